@@ -1,0 +1,31 @@
+using System.ComponentModel;
+
+using LmCore;
+using LmCore.Utility;
+using LmCore.Localization;
+using LmCore.MarkingData.Attributes;
+using LmCore.MarkingData.Converters;
+
+namespace LmCore.MarkingData
+{
+    /// <summary>
+    /// Defines control content type (ControlContentType).
+    /// </summary>
+    [TypeConverter(typeof(SortedEnumDisplayNameConverter))]
+    public enum ControlContentType
+    {
+        /// <summary>
+        /// The second arguments order FileSelect 0, FileSelectBySpecifyFileNo 1, ObjectSend 2 for
+        /// the sorted converter, unlike the numeric values 0, 2, 1.
+        /// </summary>
+        [LocalizedEnumDisplayName("FileSelectName", 0)]
+        FileSelect = 0,
+
+        [LocalizedEnumDisplayName("ObjectSendName", 2)]
+        ObjectSend = 1,
+
+        [LocalizedEnumDisplayName("RES_FileSelectBySpecifyFileNoName", 1)]
+        [TargetFunctionLimits(FunctionLimitKeys.FLK_FEATURE_V1400_1)]
+        FileSelectBySpecifyFileNo = 2,
+    }
+}

@@ -1,0 +1,37 @@
+using System.ComponentModel;
+
+using LmCore;
+using LmCore.Utility;
+using LmCore.Localization;
+using LmCore.MarkingData.Converters;
+using LmCore.MarkingData.Attributes;
+using LmCore.Attributes;
+
+namespace LmCore.MarkingData
+{
+    /// <summary>
+    /// Defines the unit used for date string creation.
+    /// </summary>
+    [TypeConverter(typeof(EnumDisplayNameConverter))]
+    public enum DateType : byte
+    {
+        /// <summary>
+        /// Only YEAR is set explicitly; MONTH to MIN follow as 1 to 4, so inserting a member shifts
+        /// every later value.
+        /// </summary>
+        [LocalizedEnumDisplayName("DateUnitYearName")]
+        YEAR = 0x00,
+
+        [LocalizedEnumDisplayName("DateUnitMonthName")]
+        MONTH,
+
+        [LocalizedEnumDisplayName("DateUnitDayName")]
+        DAY,
+
+        [LocalizedEnumDisplayName("DateUnitHourName")]
+        HOUR,
+
+        [LocalizedEnumDisplayName("DateUnitMinName")]
+        MIN,
+    }
+}

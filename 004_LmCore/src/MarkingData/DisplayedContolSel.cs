@@ -1,0 +1,22 @@
+using System.ComponentModel;
+
+using LmCore;
+using LmCore.Utility;
+using LmCore.Localization;
+using LmCore.MarkingData.Converters;
+
+namespace LmCore.MarkingData
+{
+    [TypeConverter(typeof(EnumDisplayNameConverter))]
+    public enum DisplayedContolSel
+    {
+        /// <summary>
+        /// Serial is 0; Terminal shares its resource key with DisplayedRemoteSel.Terminal.
+        /// </summary>
+        [LocalizedEnumDisplayName("ControlSerialName")]
+        Serial = 0,
+
+        [LocalizedEnumDisplayName("ControlTerminalName")]
+        Terminal = 1,
+    }
+}

@@ -1,0 +1,32 @@
+using System.ComponentModel;
+
+using LmCore;
+using LmCore.Localization;
+using LmCore.Utility;
+using LmCore.MarkingData.Converters;
+
+namespace LmCore.MarkingData
+{
+    /// <summary>
+    /// Selects the motion direction of the work during a flying mark.
+    /// </summary>
+    [TypeConverter(typeof(EnumDisplayNameConverter))]
+    public enum FlyingDirectionOptions : byte
+    {
+        /// <summary>
+        /// Implicit values: TO_MINUS_X 0, TO_PLUS_X 1, TO_MINUS_Y 2, TO_PLUS_Y 3; bit 1 marks the Y
+        /// axis, bit 0 the plus direction.
+        /// </summary>
+        [LocalizedEnumDisplayName("FlyingDirectionToMinusXName")]
+        TO_MINUS_X = 0x00,
+
+        [LocalizedEnumDisplayName("FlyingDirectionToPlusXName")]
+        TO_PLUS_X,
+
+        [LocalizedEnumDisplayName("FlyingDirectionToMinusYName")]
+        TO_MINUS_Y,
+
+        [LocalizedEnumDisplayName("FlyingDirectionToPlusYName")]
+        TO_PLUS_Y,
+    }
+}

@@ -1,0 +1,28 @@
+using System.ComponentModel;
+
+using LmCore;
+using LmCore.Utility;
+using LmCore.Localization;
+using LmCore.MarkingData.Converters;
+
+namespace LmCore.MarkingData
+{
+    /// <summary>
+    /// Defines the flying trigger option.
+    /// </summary>
+    [TypeConverter(typeof(EnumDisplayNameConverter))]
+    public enum FlyingTriggerOptions : byte
+    {
+        /// <summary>
+        /// TRIGGER is 0 and the default; EQUAL_INTERVAL and QUEUING follow implicitly as 1 and 2.
+        /// </summary>
+        [LocalizedEnumDisplayName("FlyingTriggerTriggerName")]
+        TRIGGER = 0x00,
+
+        [LocalizedEnumDisplayName("FlyingTriggerEqualIntervalName")]
+        EQUAL_INTERVAL,
+
+        [LocalizedEnumDisplayName("FlyingTriggerQueuingName")]
+        QUEUING,
+    }
+}

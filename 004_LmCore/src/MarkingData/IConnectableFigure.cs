@@ -1,0 +1,11 @@
+using LmCore.Utility;
+
+namespace LmCore.MarkingData
+{
+    /// <summary>
+    /// 閉描画対象図形Interface
+    /// </summary>
+    public interface IConnectableFigure : ILogicObject
+    {
+    }
+}

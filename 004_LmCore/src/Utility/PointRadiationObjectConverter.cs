@@ -1,0 +1,28 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using LmCore.MarkingData;
+
+namespace LmCore.Utility
+{
+    internal class PointRadiationObjectConverter : MarkingObjectBaseConveter
+    {
+        protected override DynamicDisplayDescriptor GetDynamicDisplayDescriptor(Object value, PropertyDescriptorCollection properties, PropertyDescriptor item)
+        {
+            var baseState = base.GetDynamicDisplayDescriptor(value, properties, item);
+            if (baseState != null)
+            {
+                return baseState;
+            }
+            var data = value as PointRadiationObject;
+            if (data == null)
+            {
+                return null;
+            }
+
+            // After the base converter defers, every PointRadiationObject property gets the
+            // default descriptor. Any other type gets null.
+            return new DynamicDisplayDescriptor(item);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using LmData;
+using LmData.Models;
+using LmData.Models.Messages;
+using LmComm.Clients;
+using Navi.Controllers;
+using System.Windows;
+
+namespace Navi.Models.BaseData
+{
+    /// <summary>
+    /// Sealed and empty, so it declares no state or behavior.
+    /// </summary>
+    public sealed class BasicDataManager
+    {
+    }
+}

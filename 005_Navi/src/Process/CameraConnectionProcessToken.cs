@@ -1,0 +1,27 @@
+using System.Windows;
+
+using LmCore.Process;
+using LmCore.Messaging;
+using LmCore.MarkingData;
+using LmCore.MarkerUnitInfo;
+using LmCore.Session;
+using LmCore.Comm;
+using LmCore.Property;
+using LmCore.Utility;
+using LmCore.CommonFeatures;
+
+using Navi.Messaging;
+
+namespace Navi.Process
+{
+	/// <summary>
+	/// カメラ接続プロセストークン
+	/// </summary>
+	internal enum CameraConnectionProcessToken
+	{
+		/// <summary>
+		/// 接続設定中断確認
+		/// </summary>
+		Confirm,
+	}
+}

@@ -1,0 +1,28 @@
+using System.Windows;
+
+using LmCore.Process;
+using LmCore.Messaging;
+using LmCore.MarkingData;
+using LmCore.MarkerUnitInfo;
+using LmCore.Session;
+using LmCore.Utility;
+using LmCore.CommonFeatures;
+
+using Navi.Messaging;
+using LmCore.Log;
+using LmCore.Exceptions;
+using LmCore.Property;
+
+namespace Navi.Process
+{
+	/// <summary>
+	/// 保存・保存中止確認処理プロセストークン
+	/// </summary>
+	internal enum NaviFileEditProcessToken
+	{
+		/// <summary>
+		/// データ保存（リネーム）
+		/// </summary>
+		Rename,		
+	}
+}

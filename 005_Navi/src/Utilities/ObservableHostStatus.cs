@@ -1,0 +1,368 @@
+using LmCore;
+using LmCore.Exceptions;
+using LmCore.MarkerUnitInfo;
+using LmCore.Session;
+using LmCore.Utility;
+
+namespace Navi.Utilities
+{
+    /// <summary>
+    /// ホストの状態を保持する観測可能なオブジェクトを表します。
+    /// </summary>
+    public class ObservableHostStatus : ObservableObject
+    {
+        #region プロパティ
+
+        /// <summary>
+        /// ホストを取得または設定します。
+        /// </summary>
+        internal IDestinationHost RelatedHost { get; private set; }
+
+        /// <summary>
+        /// コントロールホストを取得します。
+        /// </summary>
+        internal IControlHost ControlHost => this.RelatedHost as IControlHost;
+
+        /// <summary>
+        /// ホストの変更中であるかどうかを取得または設定します。
+        /// </summary>
+        public bool IsHostChanging { get; internal set; }
+
+        /// <summary>
+        /// ホスト結線種別を取得します。
+        /// </summary>
+        public HostConnectionType ConnectionType { get; private set; }
+
+        /// <summary>
+        /// 機種名を取得します。
+        /// </summary>
+        public string ModelName { get; private set; } = string.Empty;
+
+        /// <summary>
+        /// シリアル番号を取得します。
+        /// </summary>
+        public string SerialNumber { get; private set; } = string.Empty;
+
+        /// <summary>
+        /// エイリアス名を取得します。
+        /// </summary>
+        public string AliasName { get; private set; } = string.Empty;
+
+        /// <summary>
+        /// バックアップ＆リストア実行中かどうかを取得します。
+        /// </summary>
+        public bool IsDoingBackupRestore { get; private set; }
+
+        /// <summary>
+        /// リモートステータスがオンであるかどうかを取得します。
+        /// </summary>
+        public bool IsRemote { get; private set; }
+
+        /// <summary>
+        /// リモートステータスが抑止されているかどうかを取得します。
+        /// </summary>
+        public bool IsRemoteSuppressed { get; private set; }
+
+        /// <summary>
+        /// アラームステータスであるかどうかを取得します。
+        /// </summary>
+        public bool IsAlarmStatus { get; private set; }
+
+        /// <summary>
+        /// アボートステータスであるかどうかを取得します。
+        /// </summary>
+        public bool IsAbortStatus { get; private set; }
+
+        /// <summary>
+        /// 稼働ステータスであるかどうかを取得します。
+        /// </summary>
+        public bool IsKadoStatus { get; private set; }
+
+        /// <summary>
+        /// レディステータスであるかどうかを取得します。
+        /// </summary>
+        public bool IsReadyStatus { get; private set; }
+
+        /// <summary>
+        /// ガイド照射中であるかどうかを取得します。
+        /// </summary>
+        public bool IsGuidePointing { get; private set; }
+
+        /// <summary>
+        /// マーキング状態を取得します。
+        /// </summary>
+        public MarkingStatus MarkingStatus { get; private set; } = MarkingStatus.NoTask;
+
+        /// <summary>
+        /// エラー（アラームアボート）種別を取得します。
+        /// </summary>
+        public LaserMarkerException.ErrorType ErrorType { get; private set; }
+
+        /// <summary>
+        /// 表示用エラー（アラームアボート）種別を取得します。
+        /// </summary>
+        public LaserMarkerException.ErrorType DisplayErrorType { get; private set; }
+
+        /// <summary>
+        /// レーザーポンプのスイッチの状態を取得します。
+        /// </summary>
+        public LaserPumpType LaserPumpStatus { get; private set; }
+
+        /// <summary>
+        /// 呼び出されたジョブ番号を取得します。
+        /// </summary>
+        public long DockedNumber { get; private set; }
+
+        /// <summary>
+        /// エラー（アラームアボート）コードを取得します。
+        /// </summary>
+        public int ErrorCode { get; internal set; }
+
+        /// <summary>
+        /// 表示用エラー（アラームアボート）コードを取得します。
+        /// </summary>
+        public string DisplayErrorCode { get; internal set; } = string.Empty;
+
+        /// <summary>
+        /// エラーがキャンセル不可かどうかを取得します。
+        /// </summary>
+        public bool UncancellableError { get; internal set; }
+
+        /// <summary>
+        /// エラーメッセージを取得します。
+        /// </summary>
+        public string ErrorMessage { get; internal set; } = string.Empty;
+
+        /// <summary>
+        /// 表示用エラーメッセージを取得します。
+        /// </summary>
+        public string DisplayErrorMessage { get; internal set; } = string.Empty;
+
+        /// <summary>
+        /// 動作モードを取得します。
+        /// </summary>
+        public OperationModeType OperationMode { get; internal set; }
+
+        /// <summary>
+        /// オシレータ信号を取得します。
+        /// </summary>
+        public int OscillatorSignals { get; internal set; }
+
+        /// <summary>
+        /// メンテナンスアウト状態かどうかを取得します。
+        /// </summary>
+        public bool IsMaintenanceOut { get; internal set; }
+
+        #endregion プロパティ
+
+        /// <summary>
+        /// 現在のホストの状態を取得します。
+        /// </summary>
+        /// <param name="host">ホスト。</param>
+        /// <param name="status">ホストの状態(既に取得済みの場合は指定して下さい)。</param>
+        public void FetchHostStatus(IDestinationHost host, HostStatus status = null)
+        {
+            // A null host is accepted: the identity fields become empty strings and every status
+            // field falls through to the reset block below.
+            this.RelatedHost = host;
+            this.ConnectionType = BuildConnectionType(host);
+            this.AliasName = this.BuildAliasName(host);
+
+            if (host != null)
+            {
+                this.ModelName = host.ModelName;
+                this.SerialNumber = host.SerialNumber;
+            }
+            else
+            {
+                this.ModelName = string.Empty;
+                this.SerialNumber = string.Empty;
+            }
+
+            // Stays true unless the host is a control host and a status is available. In every
+            // other case the live fields are cleared, so stale values from a previous host never
+            // remain.
+            bool needToReset = true;
+
+            if (host is IControlHost)
+            {
+                this.IsDoingBackupRestore = CommonFeatures.IsDoingBackupRestore;
+
+                // A status passed in by the caller is used as given. The host's own Status is read
+                // only when none was supplied.
+                status = status ?? (host as IControlHost).Status;
+
+                if (status != null)
+                {
+                    needToReset = false;
+
+                    this.IsRemote = RemoteStatus.On == status.RemoteStatus;
+                    this.IsRemoteSuppressed = status.IsRemoteSurpless;
+                    this.IsAlarmStatus = status.IsAlarmStatus;
+                    this.IsAbortStatus = status.IsAbortStatus;
+                    this.IsKadoStatus = status.IsKadoStatus;
+                    this.IsReadyStatus = status.IsReadyStatus;
+                    this.IsGuidePointing = status.IsGuidePointing;
+                    this.MarkingStatus = status.MarkingStatus;
+                    this.LaserPumpStatus = status.GetLaserPumpType();
+                    this.DockedNumber = status.DockedNumber;
+
+                    this.ErrorType = status.ErrorType;
+                    this.ErrorCode = status.ErrorValue;
+                    this.OscillatorSignals = status.OscillatorSignals;
+                    this.IsMaintenanceOut = status.GetMaintenanceOut(FunctionLimitChecker.Current);
+
+                    var errorType = this.ErrorType;
+
+                    // アラーム／アボート
+                    if (errorType == LaserMarkerException.ErrorType.Alarm ||
+                        errorType == LaserMarkerException.ErrorType.Abort ||
+                        errorType == LaserMarkerException.ErrorType.FatalAlarm ||
+                        errorType == LaserMarkerException.ErrorType.FatalAbort)
+                    {
+                        int mainErrorCode;
+                        uint subErrorCode;
+                        // The signed error value is reinterpreted as uint before being split, so
+                        // the bit pattern is kept even if the int is negative.
+                        LaserMarkerException.ConvertToMainSubError((uint)this.ErrorCode, out mainErrorCode, out subErrorCode);
+                        string mainCode = StringHelper.GetMainErrorCode(mainErrorCode);
+                        this.DisplayErrorCode = StringHelper.GetDisplayErrorCode(mainCode, subErrorCode);
+                        this.DisplayErrorMessage = StringHelper.GetErrorMessage(mainCode, subErrorCode);
+                        this.DisplayErrorType = this.ErrorType;
+                        // Only the fatal kinds are marked uncancellable. A plain alarm or abort
+                        // clears the flag.
+                        if (this.ErrorType == LaserMarkerException.ErrorType.FatalAlarm ||
+                            this.ErrorType == LaserMarkerException.ErrorType.FatalAbort)
+                        {
+                            this.UncancellableError = true;
+                        }
+                        else
+                        {
+                            this.UncancellableError = false;
+                        }
+                    }
+                    // その他
+                    else
+                    {
+                        // With no alarm or abort reported, DigitStatus can still carry a code to
+                        // show. If either bit under 0x60000 is set, the low 16 bits are shown as
+                        // uppercase hex without padding. For example, 0x6002A shows "2A", and the
+                        // display type is forced to Abort.
+                        int digitStatus = status.DigitStatus;
+                        if ((digitStatus & 0x60000) != 0)
+                        {
+                            this.DisplayErrorCode = (digitStatus & 0xFFFF).ToString("X");
+                            this.DisplayErrorMessage = StringHelper.GetErrorMessage(this.DisplayErrorCode, 0u);
+                            this.DisplayErrorType = LaserMarkerException.ErrorType.Abort;
+                        }
+                        else
+                        {
+                            this.DisplayErrorCode = string.Empty;
+                            this.DisplayErrorMessage = string.Empty;
+                            this.DisplayErrorType = LaserMarkerException.ErrorType.None;
+                        }
+                        // Errors taken from DigitStatus are never treated as uncancellable.
+                        this.UncancellableError = false;
+                    }
+
+                    // Precedence is Remote, then Operating, then Setting. A remote host reports
+                    // Remote even while it is also in the Kado state.
+                    if (this.IsRemote)
+                    {
+                        this.OperationMode = OperationModeType.Remote;
+                    }
+                    else if (this.IsKadoStatus)
+                    {
+                        this.OperationMode = OperationModeType.Operating;
+                    }
+                    else
+                    {
+                        this.OperationMode = OperationModeType.Setting;
+                    }
+                }
+            }
+            else
+            {
+                // Only a control host can be in backup or restore, so the global flag is ignored
+                // for other hosts.
+                this.IsDoingBackupRestore = false;
+            }
+
+            if (needToReset)
+            {
+                this.IsRemote = false;
+                this.IsRemoteSuppressed = false;
+                this.IsAlarmStatus = false;
+                this.IsAbortStatus = false;
+                this.IsKadoStatus = false;
+                this.IsReadyStatus = false;
+                this.IsGuidePointing = false;
+                this.MarkingStatus = MarkingStatus.NoTask;
+                this.ErrorType = LaserMarkerException.ErrorType.None;
+                this.LaserPumpStatus = LaserPumpType.NoDetection;
+                this.DockedNumber = 0;
+
+                // The display message and display type are not in this list and keep whatever they
+                // last held.
+                this.OperationMode = OperationModeType.None;
+                this.ErrorCode = 0;
+                this.DisplayErrorCode = string.Empty;
+                this.UncancellableError = false;
+                this.IsMaintenanceOut = false;
+            }
+        }
+
+        /// <summary>
+        /// ホストの結線種別を構築します。
+        /// </summary>
+        /// <param name="host">ホスト。</param>
+        /// <returns>構築したホストの結線種別データ。</returns>
+        internal static HostConnectionType BuildConnectionType(IDestinationHost host)
+        {
+            // Null hosts and unrecognised host types map to Disconnected.
+            var currentConnectionType = HostConnectionType.Disconnected;
+
+            if (host is IControlHost)
+            {
+                currentConnectionType = HostConnectionType.Online;
+            }
+            else if (host is ArchivedFileEditingContext)
+            {
+                var editMode = (host as ArchivedFileEditingContext).GetTargetEditMode();
+                // Edit modes other than Local and Backup leave the result as Disconnected.
+                switch (editMode)
+                {
+                    case EditMode.Local:
+                        currentConnectionType = HostConnectionType.Offline;
+                        break;
+                    case EditMode.Backup:
+                        currentConnectionType = HostConnectionType.Backup;
+                        break;
+                }
+            }
+
+            return currentConnectionType;
+        }
+
+        /// <summary>
+        /// エイリアス名を構築します。
+        /// </summary>
+        /// <param name="host">ホスト。</param>
+        /// <returns>構築したエイリアス名。</returns>
+        private string BuildAliasName(IDestinationHost host)
+        {
+            // A missing alias becomes an empty string, so AliasName is never null.
+            var currentAliasName = (host != null) ? (host.GetAliasName() ?? string.Empty) : string.Empty;
+            return currentAliasName;
+        }
+
+        /// <summary>
+        /// エイリアス名を更新します。
+        /// </summary>
+        /// <param name="host">対象ホスト。</param>
+        internal void UpdateAliasName(IDestinationHost host)
+        {
+            this.AliasName = BuildAliasName(host);
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Diagnostics;
+
+namespace LmCore
+{
+    /// <summary>
+    /// <see cref="ArchivedFileEditingContext"/> のファクトリ。
+    /// </summary>
+    internal class ArchivedFileEditingContextFactory
+    {
+        #region instance
+
+        /// <summary>
+        /// Created on the first call to GetInstance and reused afterwards.
+        /// </summary>
+        private static ArchivedFileEditingContextFactory instance = null;
+
+        #endregion
+
+        #region constructor
+
+        [DebuggerStepThrough]
+        private ArchivedFileEditingContextFactory()
+        {
+        }
+
+        #endregion
+
+        #region method
+
+        /// <summary>
+        /// インスタンスを取得します。
+        /// </summary>
+        /// <returns><see cref="ArchivedFileEditingContextFactory"/> のインスタンス。</returns>
+        [DebuggerStepThrough]
+        internal static ArchivedFileEditingContextFactory GetInstance()
+        {
+            // The instance is made lazily with no locking, and the same instance is returned on
+            // every later call.
+            return instance ?? (instance = new ArchivedFileEditingContextFactory());
+        }
+
+        /// <summary>
+        /// パッケージファイル（マーキングファイル or バックアップファイル）に従ったインスタンスを返します。
+        /// </summary>
+        /// <param name="type">ファイルの種類。</param>
+        /// <returns>生成したインスタンス。</returns>
+        /// <exception cref="NotSupportedException">対応していない型</exception>
+        internal ArchivedFileEditingContext Create(NaviFileType type)
+        {
+            // Each call returns a new context that the caller must dispose. Marking and backup
+            // file types, including their compatible forms, get ArchivedBackupFileEditingContext.
+            // Package file and folder types get ArchivedMarkingFileEditingContext.
+            switch (type)
+            {
+                case NaviFileType.MarkingFile:
+                case NaviFileType.MarkingCompatibleFile:
+                case NaviFileType.BackupFile:
+                case NaviFileType.BackupCompatibleFile:
+                    return new ArchivedBackupFileEditingContext();
+
+                case NaviFileType.PackageFile:
+                case NaviFileType.PackageCompatibleFile:
+                case NaviFileType.PackageFolder:
+                case NaviFileType.PackageCompatibleFolder:
+                    return new ArchivedMarkingFileEditingContext();
+
+                default:
+                    break;
+            }
+
+            // Any other type, including values added to NaviFileType later, throws
+            // NotSupportedException rather than returning null.
+            throw new NotSupportedException($"対応していないファイルタイプです。: {type}");
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace LmCore.Utility
+{
+    [LocalizedDisplayName("RES_LPABR30RegionSetting")]
+    public class LPABR30RegionSetting : LPABR30TableSettingBase
+    {
+        /// <summary>
+        /// Hidden from the grid. It is null until assigned, as it has no initializer.
+        /// </summary>
+        [Browsable(false)]
+        public IEnumerable<LPABR30RegionSettingChild> RegionChildList { get; set; }
+    }
+}

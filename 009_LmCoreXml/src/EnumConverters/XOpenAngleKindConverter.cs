@@ -1,0 +1,19 @@
+using LmCore.MarkingData;
+using LmCore.Xml.EnumConverters.Core;
+using System;
+using System.Collections.Generic;
+
+namespace LmCore.Xml.EnumConverters
+{
+    /// <summary>
+    /// Texts replace the underscores of the enum names with spaces, e.g. "Less than 180 degrees".
+    /// </summary>
+    internal class XOpenAngleKindConverter : XEnumConverter
+    {
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
+        {
+            yield return (OpenAngleKind.Less_than_180_degrees, "Less than 180 degrees");
+            yield return (OpenAngleKind.More_than_180_degrees, "More than 180 degrees");
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using LmCore.MarkingData;
+using LmCore.Xml.EnumConverters.Core;
+using System;
+using System.Collections.Generic;
+
+namespace LmCore.Xml.EnumConverters
+{
+    internal class XParallelInputTypeConverter : XEnumConverter
+    {
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
+        {
+            // Written with the bit width first, e.g. bit4_x4 becomes "4-bit x 4".
+            yield return (ParallelInputType.bit8_x2, "8-bit x 2");
+            yield return (ParallelInputType.bit4_x4, "4-bit x 4");
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using LmCore.MarkingData;
+using LmCore.Xml.EnumConverters.Core;
+using System;
+using System.Collections.Generic;
+
+namespace LmCore.Xml.EnumConverters
+{
+    internal class XQRModeConverter : XEnumConverter
+    {
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
+        {
+            // Enum names are upper case, but the texts are title case, e.g. NUMERIC becomes
+            // "Numeric".
+            yield return (QRMode.NUMERIC, "Numeric");
+            yield return (QRMode.ALPHANUMERIC, "Alphanumeric");
+            yield return (QRMode.BYTE, "Byte");
+            yield return (QRMode.KANJI, "Kanji");
+            yield return (QRMode.AUTO, "Auto");
+        }
+    }
+}

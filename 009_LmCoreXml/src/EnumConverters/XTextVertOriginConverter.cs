@@ -1,0 +1,18 @@
+using LmCore.MarkingData;
+using LmCore.Xml.EnumConverters.Core;
+using System;
+using System.Collections.Generic;
+
+namespace LmCore.Xml.EnumConverters
+{
+    internal class XTextVertOriginConverter : XEnumConverter
+    {
+        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        {
+            yield return (TextVertOrigin.FirstBaseline, "1st baseline");
+            yield return (TextVertOrigin.Top, "Top");
+            yield return (TextVertOrigin.Center, "Center");
+            yield return (TextVertOrigin.Bottom, "Bottom");
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using LmCore.MarkingData;
+using LmCore.Xml.EnumConverters.Core;
+using System;
+using System.Collections.Generic;
+
+namespace LmCore.Xml.EnumConverters
+{
+    internal class XTriggerModeOptionsConverter : XEnumConverter
+    {
+        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        {
+            yield return (TriggerModeOptions.SingleTrigger, "Single trigger");
+            yield return (TriggerModeOptions.ContinuTrigger, "Continuous trigger");
+        }
+    }
+}

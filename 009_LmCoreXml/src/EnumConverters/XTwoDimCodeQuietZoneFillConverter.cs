@@ -1,0 +1,19 @@
+using LmCore.MarkingData;
+using LmCore.Xml.EnumConverters.Core;
+using System;
+using System.Collections.Generic;
+
+namespace LmCore.Xml.EnumConverters
+{
+    internal class XTwoDimCodeQuietZoneFillConverter : XEnumConverter
+    {
+        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        {
+            yield return (TwoDimCodeQuietZoneFill.MarkingOff, "Marking OFF");
+            yield return (TwoDimCodeQuietZoneFill.LightModules, "Light modules");
+            yield return (TwoDimCodeQuietZoneFill.Pattern1, "Pattern 1");
+            yield return (TwoDimCodeQuietZoneFill.Pattern2, "Pattern 2");
+            yield return (TwoDimCodeQuietZoneFill.Pattern3, "Pattern 3");
+        }
+    }
+}

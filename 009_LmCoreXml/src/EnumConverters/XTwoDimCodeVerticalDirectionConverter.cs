@@ -1,0 +1,17 @@
+using LmCore.MarkingData;
+using LmCore.Xml.EnumConverters.Core;
+using System;
+using System.Collections.Generic;
+
+namespace LmCore.Xml.EnumConverters
+{
+    internal class XTwoDimCodeVerticalDirectionConverter : XEnumConverter
+    {
+        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        {
+            yield return (TwoDimCodeVerticalDirection.TopToBottom, "Top to bottom");
+            yield return (TwoDimCodeVerticalDirection.BottomToTop, "Bottom to top");
+            yield return (TwoDimCodeVerticalDirection.Alternative, "Alternate");
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using LmCore.Utility;
+using System.Windows.Controls;
+
+using ZenlaLix.WPF.Configurations;
+
+namespace ZenlaLix.WPF.Dialogs
+{
+	/// <summary>
+	/// AlSettingFileView.xaml の相互作用ロジック
+	/// </summary>
+	public partial class AlSettingFileView : Dialog
+	{
+		/// <summary>
+		/// Parameterless so a message action can create it by type.
+		/// </summary>
+		public AlSettingFileView()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+using ZenlaLix.Properties;
+using LmCore.Utility;
+
+namespace ZenlaLix.WPF.Dialogs
+{
+    public partial class AxisTransformTypeSelector
+    {
+        /// <summary>
+        /// Only loads the XAML. The list and both buttons are declared there.
+        /// </summary>
+        public AxisTransformTypeSelector() => InitializeComponent();
+    }
+}
