@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using LmCore.Conversion.Properties;
+using Resources = LmCore.Conversion.Properties.Resources;
 using LmCore.MarkingData;
 using LmCore.Utility;
 using LmData.Properties;

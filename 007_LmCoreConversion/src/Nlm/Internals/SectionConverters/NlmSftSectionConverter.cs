@@ -6,6 +6,7 @@ using System.Linq;
 using LmCore.Conversion.Nlm;
 using LmCore.Conversion.Nlm.IO;
 using LmCore.Conversion.Properties;
+using Resources = LmCore.Conversion.Properties.Resources;
 using LmCore.MarkingData;
 using LmCore.Utility;
 using LmData.Properties;

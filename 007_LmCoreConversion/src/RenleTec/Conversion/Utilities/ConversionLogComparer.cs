@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using LmData.Properties;
 
-namespace RenleTec.Conversion.Utilities
+namespace LmCore.Conversion.Utilities
 {
 	/// <summary>
 	/// Orders logs by Code, then by the segments of their OldNames paths, with numbered segments in

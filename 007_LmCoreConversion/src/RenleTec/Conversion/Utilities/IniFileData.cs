@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Tx = System.ComponentModel;
 
-namespace RenleTec.Conversion.Utilities
+namespace LmCore.Conversion.Utilities
 {
 	/// <summary>
 	/// Section name to key to value. Sections and keys are unique by construction.

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Linq;
 
-namespace RenleTec.Conversion.Utilities
+namespace LmCore.Conversion.Utilities
 {
 	/// <summary>
 	/// Reads a private temp copy through the Win32 profile API. Dispose or the finalizer deletes
@@ -15,14 +15,14 @@ namespace RenleTec.Conversion.Utilities
 		{
 			try {
 				// A missing file makes no copy, and _internalPath stays null.
-				if(RenleTec.Utility.WinFileSystemHelper.FileExists(path)) {
+				if(LmCore.Utility.WinFileSystemHelper.FileExists(path)) {
 					_internalPath = System.IO.Path.GetTempFileName();
 					// Overwrite is required because GetTempFileName has already created the empty
 					// file.
-					RenleTec.Utility.WinFileSystemHelper.Copy(path, _internalPath, true);
+					LmCore.Utility.WinFileSystemHelper.Copy(path, _internalPath, true);
 				}
 			} catch {
-				RenleTec.Utility.WinFileSystemHelper.DeleteFile(_internalPath);
+				LmCore.Utility.WinFileSystemHelper.DeleteFile(_internalPath);
 				throw;
 			}
 		}
@@ -32,14 +32,14 @@ namespace RenleTec.Conversion.Utilities
 				_internalPath = System.IO.Path.GetTempFileName();
 				// The using ends with the try block, so the copy is closed before any read and
 				// before the delete in the catch.
-				using var fs = RenleTec.Utility.WinFileSystemHelper.CreateFileStream(_internalPath, FileMode.Create, FileAccess.Write, FileShare.None);
+				using var fs = LmCore.Utility.WinFileSystemHelper.CreateFileStream(_internalPath, FileMode.Create, FileAccess.Write, FileShare.None);
 
 				// Needs a seekable stream. It always copies from the start, whatever the current
 				// position.
 				stream.Seek(0, SeekOrigin.Begin);
 				stream.CopyTo(fs);
 			} catch {
-				RenleTec.Utility.WinFileSystemHelper.DeleteFile(_internalPath);
+				LmCore.Utility.WinFileSystemHelper.DeleteFile(_internalPath);
 				throw;
 			}
 		}
@@ -47,7 +47,7 @@ namespace RenleTec.Conversion.Utilities
 		protected virtual void Dispose(bool disposing)
 		{
 			if(!_disposedValue) {
-				RenleTec.Utility.WinFileSystemHelper.DeleteFile(_internalPath);
+				LmCore.Utility.WinFileSystemHelper.DeleteFile(_internalPath);
 				_disposedValue = true;
 			}
 		}
@@ -116,7 +116,7 @@ namespace RenleTec.Conversion.Utilities
 			var values = new byte[1024];
 			var count = NativeMethods.GetPrivateProfileStringByByteArray(section, key, string.Empty, values, (uint)values.Length, this._internalPath);
 			// Bytes are decoded as Shift-JIS, whatever the system code page is.
-			var result = RenleTec.Utility.EncodingBox.SJIS.GetString(values, 0, (int)count);
+			var result = LmCore.Utility.EncodingBox.SJIS.GetString(values, 0, (int)count);
 			return result;
 		}
 		/// <summary>
@@ -127,7 +127,7 @@ namespace RenleTec.Conversion.Utilities
 		{
 			var sections = new byte[0x1000];
 			var count = NativeMethods.GetPrivateProfileStringByByteArray(section, key, defaultValue, sections, (uint)sections.Length, this._internalPath);
-			var strSections = RenleTec.Utility.EncodingBox.SJIS.GetString(sections, 0, (int)count);
+			var strSections = LmCore.Utility.EncodingBox.SJIS.GetString(sections, 0, (int)count);
 			var arraySections = strSections.Split(new char[]{'\0'}, System.StringSplitOptions.RemoveEmptyEntries);
 			// Duplicate names in the file would otherwise make the later Dictionary.Add calls
 			// throw.

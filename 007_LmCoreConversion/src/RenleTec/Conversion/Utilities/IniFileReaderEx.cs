@@ -1,4 +1,4 @@
-namespace RenleTec.Conversion.Utilities
+namespace LmCore.Conversion.Utilities
 {
 	/// <summary>
 	/// Each call makes its own temp copy and deletes it before returning.

@@ -5,7 +5,7 @@ using LmCore.Utility;
 
 namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 {
-    internal class ZlmBarSectionConverter : ZlmSectionConverter
+    internal partial class ZlmBarSectionConverter : ZlmSectionConverter
     {
         /// <summary>
         /// Reads the composite settings for barcode id from the BAR section. Missing entries leave

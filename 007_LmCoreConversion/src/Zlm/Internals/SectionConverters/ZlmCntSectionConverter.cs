@@ -1,5 +1,6 @@
 using System.Linq;
 using LmCore.Conversion.Properties;
+using Resources = LmCore.Conversion.Properties.Resources;
 using LmCore.MarkingData;
 using LmCore.Utility;
 using LmData.Properties;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LmData.Properties;
 using LmCore.Conversion.Properties;
+using Resources = LmCore.Conversion.Properties.Resources;
 using LmCore.MarkingData;
 
 namespace LmCore.Conversion.Zlm.Internals.SectionConverters
