@@ -33,7 +33,7 @@ namespace LmCore.Conversion
         /// <param name="context">インポート作業の状態を含むオブジェクト。</param>
         /// <param name="defaultId">ファイルNoの既定値。</param>
         /// <returns>MarkingFile。</returns>
-        internal MarkingFile Read(FileConversionContext context, int? defaultId)
+        internal MarkingFile Read(FileConversionContext context, int? defaultId = null)
         {
             var converters = this.BuildConverters();
             var file = new MarkingFile();

@@ -6,6 +6,11 @@ namespace LmCore.Conversion
     public enum FileConversionResults
     {
         /// <summary>
+        /// No result; the log code stays empty.
+        /// </summary>
+        Nothing = -1,
+
+        /// <summary>
         /// ファイルの変換が完了しました。
         /// </summary>
         Completed = 0,
@@ -24,6 +29,16 @@ namespace LmCore.Conversion
         /// 変換元ファイルの設定に疑義があるため終了
         /// </summary>
         InvalidSetting = 3,
+
+        /// <summary>
+        /// The item could not be converted.
+        /// </summary>
+        CanNotConvert = 4,
+
+        /// <summary>
+        /// The item was not found.
+        /// </summary>
+        NotFound = 5,
 
         #region Level 99 /////////////////////////////////////////////////
 
