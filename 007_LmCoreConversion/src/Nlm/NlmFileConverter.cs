@@ -1,7 +1,6 @@
 namespace LmCore.Conversion.Nlm {
     using System;
     using System.Collections.Generic;
-    using LmData.Models;
     using LmData.Properties;
     using MarkingData;
     using Internals.SectionConverters;

@@ -162,5 +162,72 @@ namespace LmCore.Conversion.Zlm.Internals
         internal static readonly IEnumerable<int> LayerIds = Enumerable.Range(0, 16);
 
         #endregion
+
+        #region SFT lot weekdays
+
+        /// <summary>
+        /// Weekday value of a lot period whose entry is absent (LotDayOfWeekType.None).
+        /// </summary>
+        internal const int LotDayOfWeekUndefined = 7;
+
+        #endregion
+
+        #region BAR models
+
+        /// <summary>
+        /// Barcode model numbers (entry M) and sub types (entry T) of a BAR section. The GS1
+        /// family numbers are a base plus a kind: base 4 alone, 48 with CC-A, 64 with CC-B and
+        /// 80 with CC-C; kind 0 JAN/UPC, 1 RSS-14, 2 RSS-14 truncated, 3 RSS-14 expanded and
+        /// 4 UCC/EAN-128.
+        /// </summary>
+        internal static class Bar
+        {
+            internal enum Model
+            {
+                Itf01 = 0,
+                Itf14 = 1,
+                JanUpcA01 = 4,
+                Rss14A01 = 5,
+                Rss14A02 = 6,
+                Rss14B01 = 7,
+                UccEan128A01 = 8,
+                Code128A01 = 9,
+                Code128B01 = 10,
+                Code128C01 = 11,
+                Qr00 = 16,
+                Qr01 = 17,
+                Qr02 = 18,
+                JanUpcCCA01 = 48,
+                Rss14CCA00 = 49,
+                Rss14CCA01 = 50,
+                Rss14CCA02 = 51,
+                UccEan128CCA08 = 52,
+                JanUpcCCB01 = 64,
+                Rss14CCB00 = 65,
+                Rss14CCB01 = 66,
+                Rss14CCB02 = 67,
+                UccEan128CCB084 = 68,
+                UccEan128CCC01 = 84,
+            }
+
+            internal enum Subtype
+            {
+                Rss14OmniAndTruncated = 0,
+                Rss14Stacked = 1,
+                Rss14StackedOmni = 2,
+                Rss14Expanded = 0,
+                Rss14ExpandedStacked = 1,
+                Rss14Limited = 0,
+                QrCodeSqrc = 0,
+                QrCodeIqrc = 0,
+                JanUpcCCA = 0,
+                JanUpcCCB = 0,
+                UccEan128CCA = 0,
+                UccEan128CCB = 0,
+                UccEan128CCC = 0,
+            }
+        }
+
+        #endregion
     }
 }

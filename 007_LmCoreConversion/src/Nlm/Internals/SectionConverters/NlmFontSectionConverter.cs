@@ -2,7 +2,6 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters {
     using System;
     using System.Collections.Generic;
     using System.IO;
-    using LmData.Models;
     using LmData.Properties;
     using MarkingData;
     using Utility;

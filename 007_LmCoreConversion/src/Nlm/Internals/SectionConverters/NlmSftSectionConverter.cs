@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using LmCore.Conversion.Nlm;
-using LmCore.Conversion.Nlm.IO;
 using LmCore.Conversion.Properties;
 using Resources = LmCore.Conversion.Properties.Resources;
 using LmCore.MarkingData;

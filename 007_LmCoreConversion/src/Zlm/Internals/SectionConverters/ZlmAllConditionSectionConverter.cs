@@ -10,7 +10,6 @@ using LmCore.Utility;
 
 using LmData.Properties;
 
-using FileConversionResults = LmCore.MarkingData.ConvertResults.FileConversionResults;
 
 #endregion
 

@@ -1,11 +1,8 @@
-using LmCore.Conversion.Utility;
 using System;
 
 namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 {
-    using LmCore.Conversion.ZPL.Internals;
     using LmCore.MarkingData;
-    using LmCore.SequenceIni;
     using LmCore.Utility;
 
     /// <summary>

@@ -2,9 +2,7 @@ using FormatArgs = System.Tuple<string, System.Nullable<int>, System.Func<System
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LmCore.Extensions;
 using LmCore.MarkingData;
-using LmCore.Mvvm.ComponentModel;
 using LmCore.Utility;
 using PD = LmData.Properties.Constants.Default;
 using PR = LmCore.Conversion.Properties.Resources;
