@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using LmCore.Conversion.Nlm;
+using LmCore.Conversion.Nlm.Internals.SectionConverters;
+using LmCore.Conversion.Utilities;
+using LmCore.Conversion.Zlm;
+using LmCore.Conversion.Zlm.Internals.SectionConverters;
+using LmCore.MarkingData;
+using LmCore.Utility;
+using Xunit;
+
+namespace LmCore.Conversion.Tests
+{
+    /// <summary>
+    /// Converts hand-made legacy marking files the way LmCore's CompatibleMarkingFileReader does:
+    /// the source model's parameters, the file read as INI values, one log session around Read.
+    /// </summary>
+    public class CompatibleMarkingFileTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "legacytest-" + Guid.NewGuid().ToString("N"));
+
+        public CompatibleMarkingFileTests()
+        {
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_dir, true);
+        }
+
+        private string Write(string name, string text)
+        {
+            var path = Path.Combine(_dir, name);
+            File.WriteAllText(path, text.Replace("\n", "\r\n"));
+            return path;
+        }
+
+        private static MarkingFile Convert(string path, string sourceModelName, CompatibleMachineParameters machineInfoList, CompatibleMarkingFileConverter converter)
+        {
+            var target = MachineParameterProvider.GetInstance().GetSelectableMachines().First();
+            var context = new FileConversionContext
+            {
+                InputData = IniFileReaderEx.ReadAllValues(path),
+                TargetMachineParameters = target,
+                Logger2 = FileConversionLogger.GetInstance(),
+                Validator = new CompatibleFileValidator(),
+                TargetRootFile = new RootFile(DateTime.Now, target.ModelName),
+                SourceMachineParameters = machineInfoList.GetParameters(sourceModelName),
+                WorkingDir = string.Empty,
+            };
+            var session = context.Logger2.BeginLogSession();
+            try
+            {
+                return converter.Read(context);
+            }
+            finally
+            {
+                context.Logger2.EndLogSession(session);
+            }
+        }
+
+        private static void AssertTextAndBarcode(MarkingFile file, string name, string text, string barcodeData)
+        {
+            Assert.Equal(name, file.Name);
+            var objects = file.ObjectGroups.SelectMany(g => g.MarkingObjects).ToList();
+            var textObject = Assert.Single(objects.OfType<LookupTextObject>());
+            var row = file.LookupListSetting.ListItems.Single(i => i.ID == textObject.StartRowIndex);
+            Assert.Equal(text, row.Data);
+            var barcode = Assert.Single(objects.OfType<ITFCodeObject>());
+            Assert.Equal(barcodeData, barcode.Data);
+        }
+
+        [Fact]
+        public void ZlmFile_ConvertsTextAndBarcode()
+        {
+            var path = Write("SAMPLE.rld",
+                "[Model]\nName=LP-Z130\n[Set]\nComment=ZLMFILE\n[String]\n0=ABC\n[M0]\nSt=0\nE=0\n[BAR0]\nM=0\nL0=123456\n");
+            var model = ZlmModelSectionConverter.GetNameFromFile(path);
+
+            var file = Convert(path, model, LmuMachineParameters.GetInstance(), ZlmFileConverter.GetInstance());
+
+            AssertTextAndBarcode(file, "ZLMFILE", "ABC", "123456");
+        }
+
+        [Fact]
+        public void NlmFile_ConvertsTextAndBarcode()
+        {
+            var path = Write("SAMPLE.lmj",
+                "[Model]\nName=LP-430\n[Set]\nComment=NLMFILE\n[String]\n0=XYZ\n[M0]\nSt=0\nE=0\n[BAR0]\nM=0\nL0=654321\n");
+            var model = NlmModelSectionConverter.GetNameFromFile(path);
+
+            var file = Convert(path, model, LmdauMachineParameters.GetInstance(), NlmFileConverter.GetInstance());
+
+            AssertTextAndBarcode(file, "NLMFILE", "XYZ", "654321");
+        }
+
+        [Fact]
+        public void SourceParameters_TakeTheModelsHeadAndLaserSections()
+        {
+            var parameters = LmuMachineParameters.GetInstance().GetParameters("LP-S500W");
+
+            Assert.Equal("LP-S500W", parameters.GetString("LaserType", "Name", null));
+            Assert.Equal(new[] { "HeadType", "LaserType" }, parameters.FindSections(".").OrderBy(s => s));
+            Assert.Throws<ArgumentException>(() => LmuMachineParameters.GetInstance().GetParameters("LP-430"));
+        }
+    }
+}
