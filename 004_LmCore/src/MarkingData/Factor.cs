@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using LmCore.Utility;
 using static LmCore.Utility.UnitConvertHelper;
+using Properties = LmData.Properties;
 #pragma warning disable 1591
 
 namespace LmCore.MarkingData

@@ -15,7 +15,7 @@ namespace LmData.Properties {
 	/// 設定情報は使われていないので何もしないクラスにしています。
 	/// [VI-685] LmApp設定情報実装
 	/// </summary>
-	public sealed class DummySettings : LmCore.Utility.ISettingsService, INotifyPropertyChanged {
+	public sealed class DummySettings : ISettingsService, INotifyPropertyChanged {
 		/// <summary>
 		/// Never raised here.
 		/// </summary>
