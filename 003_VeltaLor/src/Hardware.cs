@@ -448,7 +448,7 @@ namespace VeltaLor
         {
             InTheHand.Net.Sockets.BluetoothClient bc = new InTheHand.Net.Sockets.BluetoothClient();
             bc.InquiryLength = new TimeSpan(0,0,10);
-            InTheHand.Net.Sockets.BluetoothDeviceInfo[] devices = bc.DiscoverDevices(8);
+            InTheHand.Net.Sockets.BluetoothDeviceInfo[] devices = System.Linq.Enumerable.ToArray(bc.DiscoverDevices(8));
             foreach(InTheHand.Net.Sockets.BluetoothDeviceInfo bd in devices)
             {
                 Console.WriteLine("DeviceName = {0}", bd.DeviceName);
