@@ -1814,5 +1814,10 @@ altc_sample3_data_160 = 6560,
 /// at 0, it equals the length in bytes of everything named above it.
 /// </summary>
 dummy_last = 6564,
+/// <summary>
+/// The device's own version word, past the end of the block: the FPGA number in bits 16-31 and
+/// the build in bits 0-7.
+/// </summary>
+DF_DEVICE_VERSION = 6568,
     }
 }

@@ -425,6 +425,14 @@ namespace VeltaLor
 			Failed,
 			Denied,
 			Timeout,
+			/// <summary>
+			/// Names the callers use: OK and NoError are Success, COMMAND_DATALINK_ERROR is Error,
+			/// and InvalidState, which Initialize never returns, stands for no result yet.
+			/// </summary>
+			OK = Success,
+			NoError = Success,
+			COMMAND_DATALINK_ERROR = Error,
+			InvalidState = 5,
 		};
 
 		public enum LineMonitorType:uint

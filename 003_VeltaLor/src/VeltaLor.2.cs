@@ -34,6 +34,42 @@ namespace VeltaLor
         PROG,
         ERASE,
         WREN,
+
+        /// <summary>
+        /// Names the callers use for the codes above. Each has an explicit value, so adding one
+        /// shifts nothing: the success names are all OK, the end-of-data names (the last chunk of a
+        /// read, the end of a delete or of a log) are all LAST.
+        /// </summary>
+        Ready = OK,
+        Success = OK,
+        SUCCESS = OK,
+        RES_OK = OK,
+        COMMAND_ACCEPTED = OK,
+        STS_SELF = OK,
+        NormalEnd = OK,
+        Acknowledge = OK,
+        Ack = OK,
+        LmfsEndRead = LAST,
+        ALL_DATA_READ = LAST,
+        ALTP_FILE_ERR = LAST,
+        ERR_FAULT = LAST,
+        /// <summary>
+        /// The device does not know the command.
+        /// </summary>
+        ERR_COMMAND = UNIMPL,
+        /// <summary>
+        /// The file to read or delete does not exist.
+        /// </summary>
+        LMFS_ScratchpadIsEmpty = FDESC,
+        LMFS_NotEnoughFreeCapacity = NOMEM,
+        /// <summary>
+        /// The request was passed on to remote units and their answers come later.
+        /// </summary>
+        Requiring = REMOTE,
+        /// <summary>
+        /// No answer has been had yet.
+        /// </summary>
+        COMM_ERR = FAILED,
     };
 
     public enum FormatType : uint

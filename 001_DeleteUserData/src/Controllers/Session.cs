@@ -143,7 +143,7 @@ namespace DeleteUserData.Controllers
                     while (true)
                     {
                         // EndOfFileで終了、Ready以外はエラーとする
-                        var res = LmfsReadData(ref actualSize, buff);
+                        var res = LmfsReadData(out actualSize, buff);
                         // LmfsEndRead ends the loop normally, and nothing from that final call is
                         // written to fileData.
                         if (res == Response.LmfsEndRead)
