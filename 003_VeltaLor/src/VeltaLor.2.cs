@@ -77,6 +77,10 @@ namespace VeltaLor
         main = 0,
         head = 1,
         all = 2,
+        /// <summary>
+        /// The name callers use for main, the controller board.
+        /// </summary>
+        Controller = main,
     };
 
     /// <summary>
@@ -91,6 +95,11 @@ namespace VeltaLor
         lunit = 3,
         head_clear = 4,
         lunit_clear = 5,
+        /// <summary>
+        /// The names callers use for head and lunit.
+        /// </summary>
+        Head = head,
+        Lunit = lunit,
     };
 
     public enum SettingApplyType : uint
