@@ -328,7 +328,8 @@ namespace MarkerStandIn
                     return Response.OK;
                 case Cmd.MtrxAnybus:
                     if (sub == Subcmd.Set) { anybus = Data(req, 0, 328); return Response.OK; }
-                    if (sub == Subcmd.Status) { Put(res, 1, 1, 0, anybusStatus, 0); PutBytes(res, anybus, 44, 8); PutBytes(res, anybus, 312, 4); return Response.OK; }
+                    // stored layout: 8 words, ver 20, ip 4, subnet 4, mac1 8, mac2 8, name 240, gateway 4, mac 8
+                    if (sub == Subcmd.Status) { Put(res, 1, 1, 0, anybusStatus, 0); PutBytes(res, anybus, 52, 8); PutBytes(res, anybus, 316, 4); return Response.OK; }
                     PutBytes(res, anybus, 0, anybus.Length);
                     return Response.OK;
 
