@@ -1,0 +1,201 @@
+// Stand-in for the Extended WPF Toolkit (Xceed.Wpf.Toolkit; compile-only, WPF does not run here):
+// PropertyGrid and its property items, in the extended form the program was built against
+// (CompleteEdit, RaiseCompleteEdit, RefreshProperties, AllowValidates, IUpdatablePropertyGrid).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
+
+namespace Xceed.Wpf.Toolkit.PropertyGrid
+{
+    /// <summary>
+    /// Shows and edits the properties of SelectedObject.
+    /// </summary>
+    public class PropertyGrid : Control, IUpdatablePropertyGrid
+    {
+        /// <summary>SelectedObject dependency property.</summary>
+        public static readonly DependencyProperty SelectedObjectProperty =
+            DependencyProperty.Register("SelectedObject", typeof(object), typeof(PropertyGrid), new PropertyMetadata(null, OnSelectedObjectChanged));
+
+        /// <summary>SelectedObjectChanged routed event.</summary>
+        public static readonly RoutedEvent SelectedObjectChangedEvent =
+            EventManager.RegisterRoutedEvent("SelectedObjectChanged", RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<object>), typeof(PropertyGrid));
+
+        /// <summary>The object whose properties are shown.</summary>
+        public object SelectedObject
+        {
+            get { return GetValue(SelectedObjectProperty); }
+            set { SetValue(SelectedObjectProperty, value); }
+        }
+
+        /// <summary>The type of the selected object, or null.</summary>
+        public Type SelectedObjectType => SelectedObject?.GetType();
+
+        /// <summary>Whether edited values are validated before they are written (written explicitly).</summary>
+        public bool AllowValidates { get; set; }
+
+        /// <summary>Raised when SelectedObject changes.</summary>
+        public event RoutedPropertyChangedEventHandler<object> SelectedObjectChanged
+        {
+            add { AddHandler(SelectedObjectChangedEvent, value); }
+            remove { RemoveHandler(SelectedObjectChangedEvent, value); }
+        }
+
+        private static void OnSelectedObjectChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (PropertyGrid)d;
+            grid.RaiseEvent(new RoutedPropertyChangedEventArgs<object>(e.OldValue, e.NewValue, SelectedObjectChangedEvent));
+        }
+
+        /// <summary>Raised when an edit of the grid's values is complete.</summary>
+        public event EventHandler<PropertyEditEventArgs> CompleteEdit;
+
+        /// <summary>Raises CompleteEdit.</summary>
+        public void RaiseCompleteEdit(PropertyEditEventArgs e)
+        {
+            CompleteEdit?.Invoke(this, e);
+        }
+
+        /// <summary>Re-reads the shown property values.</summary>
+        public void RefreshProperties()
+        {
+        }
+
+        /// <summary>The editors used for properties, matched by type or name.</summary>
+        public EditorDefinitionCollection EditorDefinitions { get; } = new EditorDefinitionCollection();
+    }
+
+    /// <summary>
+    /// The base of the rows of a property grid.
+    /// </summary>
+    public abstract class PropertyItemBase : Control
+    {
+        /// <summary>The element holding this row (the grid, or the parent row).</summary>
+        public FrameworkElement ParentElement { get; internal set; }
+
+        /// <summary>The sub-rows of an expanded property, or null.</summary>
+        public IList Properties { get; internal set; }
+    }
+
+    /// <summary>
+    /// A property grid row describing one property.
+    /// </summary>
+    public class CustomPropertyItem : PropertyItemBase
+    {
+        /// <summary>The descriptor of the property shown.</summary>
+        public PropertyDescriptor PropertyDescriptor { get; internal set; }
+    }
+
+    /// <summary>
+    /// A property grid row for a property of the selected object.
+    /// </summary>
+    public class PropertyItem : CustomPropertyItem
+    {
+        /// <summary>The object whose property is shown.</summary>
+        public object Instance { get; internal set; }
+    }
+
+    /// <summary>
+    /// The items control that lays out the rows of a property grid.
+    /// </summary>
+    public class PropertyItemsControl : ItemsControl
+    {
+    }
+
+    /// <summary>
+    /// The base of the editor definitions of a property grid.
+    /// </summary>
+    public abstract class EditorDefinitionBase : DependencyObject
+    {
+    }
+
+    /// <summary>
+    /// An editor given as a data template, for the properties named or typed in TargetProperties.
+    /// </summary>
+    public class EditorTemplateDefinition : EditorDefinitionBase
+    {
+        /// <summary>The template of the editor.</summary>
+        public DataTemplate EditingTemplate { get; set; }
+
+        /// <summary>The property names or types the editor is for.</summary>
+        public IList TargetProperties { get; set; } = new List<object>();
+    }
+
+    /// <summary>
+    /// The editor definitions of a property grid.
+    /// </summary>
+    public class EditorDefinitionCollection : ObservableCollection<EditorDefinitionBase>
+    {
+    }
+}
+
+namespace Xceed.Wpf.Toolkit.PropertyGrid.Converters
+{
+    /// <summary>Keeps the namespace that callers import.</summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Xceed.Wpf.Toolkit.PropertyGrid.Xaml
+{
+    /// <summary>Keeps the namespace that callers import.</summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Xceed.Wpf.Toolkit.PropertyGrid.Editors
+{
+    /// <summary>
+    /// A property grid whose edits are reported through CompleteEdit and which can be refreshed.
+    /// </summary>
+    public interface IUpdatablePropertyGrid
+    {
+        /// <summary>Raised when an edit is complete.</summary>
+        event EventHandler<PropertyEditEventArgs> CompleteEdit;
+
+        /// <summary>Re-reads the shown property values.</summary>
+        void RefreshProperties();
+    }
+
+    /// <summary>
+    /// Event data of a completed edit: the edited object, the new values per property and how to
+    /// apply them.
+    /// </summary>
+    public class PropertyEditEventArgs : EventArgs
+    {
+        /// <summary>Creates the event data.</summary>
+        public PropertyEditEventArgs(object source, IList<Tuple<PropertyDescriptor, object>> newValues, Action cancelEditing, bool useConverter, bool enableRefresh, bool undoable)
+        {
+            Source = source;
+            NewValues = newValues;
+            CancelEditing = cancelEditing;
+            UseConverter = useConverter;
+            EnableRefresh = enableRefresh;
+            Undoable = undoable;
+        }
+
+        /// <summary>The edited object.</summary>
+        public object Source { get; }
+
+        /// <summary>The new value of each edited property.</summary>
+        public IList<Tuple<PropertyDescriptor, object>> NewValues { get; }
+
+        /// <summary>Puts the editor back when the edit is not applied, or null.</summary>
+        public Action CancelEditing { get; }
+
+        /// <summary>Whether the values go through the property's converter.</summary>
+        public bool UseConverter { get; }
+
+        /// <summary>Whether the grid is refreshed after the edit.</summary>
+        public bool EnableRefresh { get; }
+
+        /// <summary>Whether the edit can be undone.</summary>
+        public bool Undoable { get; }
+    }
+}
