@@ -34,6 +34,42 @@ namespace VeltaLor
         PROG,
         ERASE,
         WREN,
+
+        /// <summary>
+        /// Names the callers use for the codes above. Each has an explicit value, so adding one
+        /// shifts nothing: the success names are all OK, the end-of-data names (the last chunk of a
+        /// read, the end of a delete or of a log) are all LAST.
+        /// </summary>
+        Ready = OK,
+        Success = OK,
+        SUCCESS = OK,
+        RES_OK = OK,
+        COMMAND_ACCEPTED = OK,
+        STS_SELF = OK,
+        NormalEnd = OK,
+        Acknowledge = OK,
+        Ack = OK,
+        LmfsEndRead = LAST,
+        ALL_DATA_READ = LAST,
+        ALTP_FILE_ERR = LAST,
+        ERR_FAULT = LAST,
+        /// <summary>
+        /// The device does not know the command.
+        /// </summary>
+        ERR_COMMAND = UNIMPL,
+        /// <summary>
+        /// The file to read or delete does not exist.
+        /// </summary>
+        LMFS_ScratchpadIsEmpty = FDESC,
+        LMFS_NotEnoughFreeCapacity = NOMEM,
+        /// <summary>
+        /// The request was passed on to remote units and their answers come later.
+        /// </summary>
+        Requiring = REMOTE,
+        /// <summary>
+        /// No answer has been had yet.
+        /// </summary>
+        COMM_ERR = FAILED,
     };
 
     public enum FormatType : uint
@@ -41,6 +77,10 @@ namespace VeltaLor
         main = 0,
         head = 1,
         all = 2,
+        /// <summary>
+        /// The name callers use for main, the controller board.
+        /// </summary>
+        Controller = main,
     };
 
     /// <summary>
@@ -55,6 +95,11 @@ namespace VeltaLor
         lunit = 3,
         head_clear = 4,
         lunit_clear = 5,
+        /// <summary>
+        /// The names callers use for head and lunit.
+        /// </summary>
+        Head = head,
+        Lunit = lunit,
     };
 
     public enum SettingApplyType : uint
