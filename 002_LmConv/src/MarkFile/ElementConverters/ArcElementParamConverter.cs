@@ -27,7 +27,7 @@ namespace LmConv.MarkFile.ElementConverters
       // Elements of this layout carry a shape type. Only Arc is converted here; any other type
       // returns null.
       if (arcElement->zukei_comm.type !=
-          (int)CustomShapeElement.CustomShapeType.Arc)
+          (int)CustomShapeType.Arc)
       {
         // 別の型なら変換しない。
         return null;
@@ -67,7 +67,7 @@ namespace LmConv.MarkFile.ElementConverters
 
         setting.OpenAngle = EnumHelper.ConvertToEnum(
           Convert.ToInt32(arcElement->open_angle),
-          OpenAngleKind.Angle_0);
+          OpenAngleKind.Under180deg);
       }
 
       return setting;

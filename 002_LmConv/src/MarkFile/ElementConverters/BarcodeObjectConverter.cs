@@ -167,17 +167,17 @@ namespace LmConv.MarkFile.ElementConverters
                 if (ReadingFileVersion >= 114)
                 {
                     gs1dataBarObj.CompositeRowHeightRatio = p->pdf417_row_height_ratio;
-                    // Stored in tenths: 25 reads back as 2.5.
-                    gs1dataBarObj.CompositeHorizontalQuietNarrowRatio = p->pdf417_hori_quiet / 10m;
+                    // Stored in tenths of the model value: 250 reads back as 25.
+                    gs1dataBarObj.CompositeHorizontalQuietNarrowRatio = p->pdf417_hori_quiet / 10;
                 }
                 if (ReadingFileVersion >= 116)
                 {
                     gs1dataBarObj.Type = (GS1DataBarObject.GS1DataBarType) p->dbar_symbol_type;
                     gs1dataBarObj.HeightRatio = p->dbar_height_ratio;
-                    gs1dataBarObj.SeparationPatternHeight = p->dbar_sep_h_ratio / 10m;
+                    gs1dataBarObj.SeparationPatternHeight = p->dbar_sep_h_ratio / 10;
                     gs1dataBarObj.SeparationPatternLaserPowerOffset = p->dbar_sep_power;
                     gs1dataBarObj.SeparationPatternScanSpeedOffset = p->dbar_sep_speed;
-                    gs1dataBarObj.CompositeSeparationPatternHeight = p->cmp_sep_h_ratio / 10m;
+                    gs1dataBarObj.CompositeSeparationPatternHeight = p->cmp_sep_h_ratio / 10;
                     gs1dataBarObj.CompositeSeparationPatternLaserPowerOffset = p->cmp_sep_power;
                     gs1dataBarObj.CompositeSeparationPatternScanSpeedOffset = p->cmp_sep_speed;
                     gs1dataBarObj.CompositeLaserPowerOffset = p->cmp_power;
@@ -193,9 +193,9 @@ namespace LmConv.MarkFile.ElementConverters
                 {
                     gs1dataBarObj.CompositeRows = p->cmp_auto_row == 0 ? p->cmp_rows : 0;
                     gs1dataBarObj.CompositeRowHeightRatio = p->cmp_row_h_ratio;
-                    gs1dataBarObj.CompositeHorizontalQuietNarrowRatio = p->cmp_h_quiet_ratio / 10m;
-                    gs1dataBarObj.LeftGuard = p->dbar_l_guard_ratio / 10m;
-                    gs1dataBarObj.RightGuard = p->dbar_r_guard_ratio / 10m;
+                    gs1dataBarObj.CompositeHorizontalQuietNarrowRatio = p->cmp_h_quiet_ratio / 10;
+                    gs1dataBarObj.LeftGuard = p->dbar_l_guard_ratio / 10;
+                    gs1dataBarObj.RightGuard = p->dbar_r_guard_ratio / 10;
                 }
                 if (ReadingFileVersion >= 119)
                 {
@@ -218,7 +218,7 @@ namespace LmConv.MarkFile.ElementConverters
                 eanCodeObj.CompositeColumns = p->cmp_cols;
                 // Mirrors the writer at 359: for CompositeCode, cmp_auto_row is the minimize flag,
                 // not an automatic-rows marker.
-                if (eanCodeObj.Type == EANCodeObject.CompositeCodeType.CompositeCode)
+                if (eanCodeObj.Type == EANCodeObject.CompositeCodeType.CCC)
                 {
                     eanCodeObj.CompositeRowsCCC = p->cmp_rows;
                     eanCodeObj.CompositeMinimizeRow = Convert.ToBoolean(p->cmp_auto_row);
@@ -233,9 +233,9 @@ namespace LmConv.MarkFile.ElementConverters
                 eanCodeObj.CompositeErrorCorectionLevel = p->cmp_ec_level == 255
                     ? EANCodeObject.COMPOSITE_AUTO_ERROR_CORECTION_LEVEL
                     : p->cmp_ec_level;
-                eanCodeObj.CompositeHorizontalQuietNarrowRatio = p->cmp_h_quiet_ratio / 10m;
-                eanCodeObj.CompositeVerticalQuietNarrowRatio = p->cmp_v_quiet_ratio / 10m;
-                eanCodeObj.CompositeSeparationPatternHeightRatio = p->cmp_sep_h_ratio / 10m;
+                eanCodeObj.CompositeHorizontalQuietNarrowRatio = p->cmp_h_quiet_ratio / 10;
+                eanCodeObj.CompositeVerticalQuietNarrowRatio = p->cmp_v_quiet_ratio / 10;
+                eanCodeObj.CompositeSeparationPatternHeightRatio = p->cmp_sep_h_ratio / 10;
                 eanCodeObj.CompositeLaserPowerOffset = p->cmp_power;
                 eanCodeObj.CompositeScanSpeedOffset = p->cmp_speed;
                 eanCodeObj.CompositePulseCycleOffset = p->cmp_pulse;
@@ -264,7 +264,7 @@ namespace LmConv.MarkFile.ElementConverters
                 if (ReadingFileVersion >= 1350)
                 {
                     // 3.5.0.unpublished以降はqr_mode2から変換
-                    if (qrCodeObj.Kind == BarcodeKind.IQRCode)
+                    if (qrCodeObj.Kind == BarcodeKind.IQR)
                     {
                         if (Enum.IsDefined(typeof(IQRMode), ((IQRMode) p->qr_mode2)))
                         {
@@ -327,11 +327,11 @@ namespace LmConv.MarkFile.ElementConverters
                         // gs1dataBarObj is null and this throws.
                         switch (gs1dataBarObj.Type)
                         {
-                            case GS1DataBarObject.GS1DataBarType.GS1DataBarCompositeA:
-                            case GS1DataBarObject.GS1DataBarType.GS1DataBarCompositeB:
+                            case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncatedCCACCB:
+                            case GS1DataBarObject.GS1DataBarType.StackedCCACCB:
                                 objType = ObjectType.Gs1DataBar;
                                 break;
-                            case GS1DataBarObject.GS1DataBarType.GS1DataBarExpandedCompositeA:
+                            case GS1DataBarObject.GS1DataBarType.ExpandedCCACCB:
                                 // Expanded Composite A with more than 12 composite rows is tagged
                                 // as the stacked object type, and 12 or fewer as plain Expanded.
                                 // Composite B uses 8 as the threshold.
@@ -339,7 +339,7 @@ namespace LmConv.MarkFile.ElementConverters
                                     ? ObjectType.Gs1DataBarExpandedStacked
                                     : ObjectType.Gs1DataBarExpanded;
                                 break;
-                            case GS1DataBarObject.GS1DataBarType.GS1DataBarExpandedCompositeB:
+                            case GS1DataBarObject.GS1DataBarType.ExpandedStackedCCACCB:
                                 objType = gs1dataBarObj.CompositeRows > 8
                                     ? ObjectType.Gs1DataBarExpandedStacked
                                     : ObjectType.Gs1DataBarExpanded;
@@ -353,15 +353,15 @@ namespace LmConv.MarkFile.ElementConverters
                     case BarcodeKind.Code93:
                         objType = ObjectType.Code93;
                         break;
-                    case BarcodeKind.JAN_UPC:
+                    case BarcodeKind.Jan:
                         // Assumes a JAN_UPC kind is an EANCodeObject; otherwise eanCodeObj is null
                         // and this throws. Any composite type other than NoComposite selects the
                         // composite object type.
-                        objType = eanCodeObj.Type == EANCodeObject.CompositeCodeType.NoComposite
+                        objType = eanCodeObj.Type == EANCodeObject.CompositeCodeType.None
                             ? ObjectType.JanUpc
                             : ObjectType.JanUpcComposite;
                         break;
-                    case BarcodeKind.GS1_128:
+                    case BarcodeKind.GS1128:
                         objType = ObjectType.GS1_128;
                         break;
                     case BarcodeKind.PDF417:
@@ -407,7 +407,7 @@ namespace LmConv.MarkFile.ElementConverters
                     p->cmp_use_text = eanCodeObj.CompositeUseHumanReadable ? (byte) 1 : (byte) 0;
                     // For CompositeCode the row and auto-row fields carry CompositeRowsCCC and the
                     // minimize flag instead. The reader at 193 must branch on the same type.
-                    if (eanCodeObj.Type == EANCodeObject.CompositeCodeType.CompositeCode)
+                    if (eanCodeObj.Type == EANCodeObject.CompositeCodeType.CCC)
                     {
                         p->cmp_rows = (byte) eanCodeObj.CompositeRowsCCC;
                         p->cmp_auto_row = Convert.ToByte(eanCodeObj.CompositeMinimizeRow);
@@ -512,7 +512,7 @@ namespace LmConv.MarkFile.ElementConverters
                     p->qr_model = (byte) qrCodeObj.Model;
                     // qr_mode never holds NDEF; NDEF is written there as Japanese. The exact mode
                     // always goes to qr_mode2, which readers use from file version 1350 onward.
-                    p->qr_mode = (byte) (qrCodeObj.QRMode != QRMode.NDEF ? qrCodeObj.QRMode : QRMode.Japanese);
+                    p->qr_mode = (byte) (qrCodeObj.QRMode != QRMode.NDEF ? qrCodeObj.QRMode : QRMode.Kanji);
                     p->qr_mode2 = (byte) qrCodeObj.QRMode;
                     p->qr_ecc = (byte) qrCodeObj.ErrorCorrection;
                 }
@@ -670,19 +670,19 @@ namespace LmConv.MarkFile.ElementConverters
                 case TBarcodeObjectElement.BarcodeType.Code39:
                     return BarcodeKind.Code39;
                 case TBarcodeObjectElement.BarcodeType.ITF:
-                    return BarcodeKind.Int25;
+                    return BarcodeKind.Itf;
                 case TBarcodeObjectElement.BarcodeType.NW7:
-                    return BarcodeKind.Codabar;
+                    return BarcodeKind.NW7;
                 case TBarcodeObjectElement.BarcodeType.JAN_UPC:
-                    return BarcodeKind.JAN_UPC;
+                    return BarcodeKind.Jan;
                 case TBarcodeObjectElement.BarcodeType.Code128:
                     return BarcodeKind.Code128;
                 case TBarcodeObjectElement.BarcodeType.QRCode:
-                    return BarcodeKind.QRCode;
+                    return BarcodeKind.QR;
                 case TBarcodeObjectElement.BarcodeType.MicroQRCode:
                     return BarcodeKind.MicroQRCode;
                 case TBarcodeObjectElement.BarcodeType.IQRCode:
-                    return BarcodeKind.IQRCode;
+                    return BarcodeKind.IQR;
                 case TBarcodeObjectElement.BarcodeType.DataMatrix:
                     return BarcodeKind.DataMatrix;
                 case TBarcodeObjectElement.BarcodeType.GS1DataMatrix:
@@ -694,7 +694,7 @@ namespace LmConv.MarkFile.ElementConverters
                 case TBarcodeObjectElement.BarcodeType.Code93:
                     return BarcodeKind.Code93;
                 case TBarcodeObjectElement.BarcodeType.GS1_128:
-                    return BarcodeKind.GS1_128;
+                    return BarcodeKind.GS1128;
             }
             throw new ArgumentOutOfRangeException();
         }
@@ -708,21 +708,21 @@ namespace LmConv.MarkFile.ElementConverters
             {
                 case BarcodeKind.Code39:
                     return TBarcodeObjectElement.BarcodeType.Code39;
-                case BarcodeKind.Int25:
+                case BarcodeKind.Itf:
                     return TBarcodeObjectElement.BarcodeType.ITF;
-                case BarcodeKind.Codabar:
+                case BarcodeKind.NW7:
                     return TBarcodeObjectElement.BarcodeType.NW7;
-                case BarcodeKind.JAN_UPC:
+                case BarcodeKind.Jan:
                     return TBarcodeObjectElement.BarcodeType.JAN_UPC;
                 case BarcodeKind.Code128:
                     return TBarcodeObjectElement.BarcodeType.Code128;
                 case BarcodeKind.Code93:
                     return TBarcodeObjectElement.BarcodeType.Code93;
-                case BarcodeKind.QRCode:
+                case BarcodeKind.QR:
                     return TBarcodeObjectElement.BarcodeType.QRCode;
                 case BarcodeKind.MicroQRCode:
                     return TBarcodeObjectElement.BarcodeType.MicroQRCode;
-                case BarcodeKind.IQRCode:
+                case BarcodeKind.IQR:
                     return TBarcodeObjectElement.BarcodeType.IQRCode;
                 case BarcodeKind.DataMatrix:
                     return TBarcodeObjectElement.BarcodeType.DataMatrix;
@@ -732,7 +732,7 @@ namespace LmConv.MarkFile.ElementConverters
                     return TBarcodeObjectElement.BarcodeType.PDF417;
                 case BarcodeKind.GS1DataBar:
                     return TBarcodeObjectElement.BarcodeType.GS1DataBar;
-                case BarcodeKind.GS1_128:
+                case BarcodeKind.GS1128:
                     return TBarcodeObjectElement.BarcodeType.GS1_128;
             }
 

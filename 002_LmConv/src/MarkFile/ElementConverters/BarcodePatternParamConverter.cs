@@ -31,9 +31,9 @@ namespace LmConv.MarkFile.ElementConverters
 
       switch (barcodeObject.Kind)
       {
-        case BarcodeKind.DSQRCode:
+        case BarcodeKind.IQR:
         case BarcodeKind.MicroQRCode:
-        case BarcodeKind.QRCode:
+        case BarcodeKind.QR:
           // The kind alone is not enough; if the object type does not match, the element is
           // skipped.
           if (scope is QRCodeObject qrObject)
@@ -61,7 +61,7 @@ namespace LmConv.MarkFile.ElementConverters
           break;
 
         case BarcodeKind.DataMatrix:
-        case BarcodeKind.DSDataMatrix:
+        case BarcodeKind.GS1DataMatrix:
           if (scope is DataMatrixObject dm2Object)
           {
             switch (element->pattern)

@@ -37,7 +37,7 @@ namespace LmConv.MarkFile.ElementConverters
         element->enabled = (byte)setting.IsEnabledImageInspection;
         // Only Enabled is stored as 1. Every other value becomes 0 and reads back as Disabled.
         element->timing_in_enabled =
-          (byte)(setting.CodeReadBundleControl == SignalInputTiming.Enabled
+          (byte)(setting.CodeReadBundleControl == SignalInputTiming.EachAction
             ? 1
             : 0);
         element->capture_times = (byte)setting.CodeReadImagingTime;
@@ -70,14 +70,14 @@ namespace LmConv.MarkFile.ElementConverters
       if (scope is MarkingFile markingFile && markingFile.General != null)
       {
         markingFile.General.IsEnabledImageInspection = element->enabled == 0
-          ? DisplayedDoNot.DoNotDisplay
-          : DisplayedDoNot.Displayed;
+          ? DisplayedDoNot.Not
+          : DisplayedDoNot.Do;
 
         ////前方コードリード（システム外）で設定した分
         markingFile.General.CodeReadBundleControl =
           element->timing_in_enabled != 0
-            ? SignalInputTiming.Enabled
-            : SignalInputTiming.Disabled;
+            ? SignalInputTiming.EachAction
+            : SignalInputTiming.Once;
 
         markingFile.General.CodeReadImageProsessor =
           element->product_type;
@@ -98,7 +98,7 @@ namespace LmConv.MarkFile.ElementConverters
 
         ////CD-RX用なので、FZが決め打ちになる。
         markingFile.General.ImageInspectionType =
-          ImageInspectionType.CharacterVerify;
+          ImageInspectionType.CharacterRead;
       }
 
       return null;

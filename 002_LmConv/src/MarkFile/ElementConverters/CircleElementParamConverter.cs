@@ -1,7 +1,6 @@
 namespace LmConv.MarkFile.ElementConverters {
   using System;
   using LmCore.MarkingData;
-  using LmData.MarkElements;
   using LmData.Properties;
 
   /// <summary>
@@ -25,7 +24,7 @@ namespace LmConv.MarkFile.ElementConverters {
 
       var entry = (TZukeiCircleParamElement*)(paramEntry);
       // Records with a non-circle figure type give null instead of a setting.
-      if ((int)FigureType.Circle != (int)entry->zukei_comm.type) {
+      if ((int)CustomShapeType.Circle != (int)entry->zukei_comm.type) {
         return null;
       }
 

@@ -25,7 +25,7 @@ namespace LmConv.MarkFile.ElementConverters
                 entry->super.element.size = (ushort)size;
                 entry->super.param_type = 17;
                 entry->enabled = (byte)setting.IsEnabledImageInspection;
-                entry->timing_in_enabled = (byte)(setting.CodeReadBundleControl == SignalInputTiming.Use ? 1 : 0);
+                entry->timing_in_enabled = (byte)(setting.CodeReadBundleControl == SignalInputTiming.EachAction ? 1 : 0);
                 entry->capture_times = (byte)setting.CodeReadImagingTime;
                 entry->target_device = (byte)setting.CodeReadImageProcessorType;
                 entry->product_type = setting.CodeReadImageProsessor;
@@ -57,7 +57,7 @@ namespace LmConv.MarkFile.ElementConverters
             if (scope is MarkingFile file && file.General != null)
             {
                 file.General.IsEnabledImageInspection = entry->enabled == 0 ? DisplayedDoNot.Not : DisplayedDoNot.Do;
-                file.General.CodeReadBundleControl = entry->timing_in_enabled != 0 ? SignalInputTiming.Use : SignalInputTiming.NotUse;
+                file.General.CodeReadBundleControl = entry->timing_in_enabled != 0 ? SignalInputTiming.EachAction : SignalInputTiming.Once;
                 file.General.CodeReadImageProsessor = entry->product_type;
 
                 // Each block reads only fields present from that file version on. Older files keep

@@ -74,19 +74,19 @@ namespace LmConv.MarkFile.ElementConverters
       switch ((TExpiryParamElement.Unit)type)
       {
         case TExpiryParamElement.Unit.Year:
-          return DateType.Year;
+          return DateType.YEAR;
 
         case TExpiryParamElement.Unit.Month:
-          return DateType.Month;
+          return DateType.MONTH;
 
         case TExpiryParamElement.Unit.Day:
-          return DateType.Day;
+          return DateType.DAY;
 
         case TExpiryParamElement.Unit.Hour:
-          return DateType.Hour;
+          return DateType.HOUR;
 
         case TExpiryParamElement.Unit.Minute:
-          return DateType.Minute;
+          return DateType.MIN;
 
         default:
           throw new ArgumentOutOfRangeException();
@@ -100,15 +100,15 @@ namespace LmConv.MarkFile.ElementConverters
     {
       switch (type)
       {
-        case DateType.Year:
+        case DateType.YEAR:
           return (byte)TExpiryParamElement.Unit.Year;
-        case DateType.Month:
+        case DateType.MONTH:
           return (byte)TExpiryParamElement.Unit.Month;
-        case DateType.Day:
+        case DateType.DAY:
           return (byte)TExpiryParamElement.Unit.Day;
-        case DateType.Hour:
+        case DateType.HOUR:
           return (byte)TExpiryParamElement.Unit.Hour;
-        case DateType.Minute:
+        case DateType.MIN:
           return (byte)TExpiryParamElement.Unit.Minute;
 
         default:

@@ -88,19 +88,19 @@ namespace LmConv.MarkFile.ElementConverters
       switch ((TExtOffsetParamElement.Mode)type)
       {
         case TExtOffsetParamElement.Mode.NoUsed:
-          return ExternalOffsetUsage.Disabled;
+          return ExternalOffsetUsage.NO_USED;
 
         case TExtOffsetParamElement.Mode.Low10bit:
-          return ExternalOffsetUsage.Low10Bit;
+          return ExternalOffsetUsage.LOW10BIT;
 
         case TExtOffsetParamElement.Mode.Low8bit:
-          return ExternalOffsetUsage.Low8Bit;
+          return ExternalOffsetUsage.LOW8BIT;
 
         case TExtOffsetParamElement.Mode.Low4bit:
-          return ExternalOffsetUsage.Low4Bit;
+          return ExternalOffsetUsage.LOW4BIT;
 
         case TExtOffsetParamElement.Mode.Serial:
-          return ExternalOffsetUsage.SerialCommunication;
+          return ExternalOffsetUsage.SERIAL_DATA;
 
         default:
           throw new ArgumentOutOfRangeException();
@@ -113,11 +113,11 @@ namespace LmConv.MarkFile.ElementConverters
       {
         // These numbers must stay equal to the TExtOffsetParamElement.Mode values the read side
         // switches on, or the mode changes on a round trip.
-        case ExternalOffsetUsage.Disabled: return 0;
-        case ExternalOffsetUsage.Low10Bit: return 3;
-        case ExternalOffsetUsage.Low8Bit: return 2;
-        case ExternalOffsetUsage.Low4Bit: return 1;
-        case ExternalOffsetUsage.SerialCommunication: return 4;
+        case ExternalOffsetUsage.NO_USED: return 0;
+        case ExternalOffsetUsage.LOW10BIT: return 3;
+        case ExternalOffsetUsage.LOW8BIT: return 2;
+        case ExternalOffsetUsage.LOW4BIT: return 1;
+        case ExternalOffsetUsage.SERIAL_DATA: return 4;
 
         default:
           throw new ArgumentOutOfRangeException();

@@ -114,12 +114,12 @@ namespace LmConv.MarkFile.ElementConverters {
       // the code verification record is written instead. This happens when inspection is off or of
       // another type.
       var orgcount = count;
-      if (r.IsEnabledImageInspection == LmCore.MarkingData.DisplayedDoNot.DisplayedDo) {
-        if (r.ImageInspectionType == LmCore.MarkingData.ImageInspectionType.TriggerOnly) {
+      if (r.IsEnabledImageInspection == LmCore.MarkingData.DisplayedDoNot.Do) {
+        if (r.ImageInspectionType == LmCore.MarkingData.ImageInspectionType.CaptureAndInspect) {
           var triggerOnly = new TriggerOnlyVerifyParamConverter();
           triggerOnly.Write(buffer, ref position, ref count, r);
 
-        } else if (r.ImageInspectionType == LmCore.MarkingData.ImageInspectionType.VerifyCharacter) {
+        } else if (r.ImageInspectionType == LmCore.MarkingData.ImageInspectionType.CharacterRead) {
           var character = new CharacterVerifyParamConverter();
           character.Write(buffer, ref position, ref count, r);
         }

@@ -37,7 +37,7 @@ namespace LmConv.MarkFile.ElementConverters {
       logo.SetFileType((LogoFileType)entry->logo_type);
       // Stays false for NoConvert, for types without intermediate data and for files before V2000.
       var variable = false;
-      if (LogoFileType.NoConvert == logo.FileType) {
+      if (LogoFileType.VEC == logo.FileType) {
         logo.ScaleX = entry->scale_x;
         logo.ScaleY = entry->scale_y;
       } else if (logo.FileType.IsIntermediateDataSupportedType()) {
@@ -110,9 +110,9 @@ namespace LmConv.MarkFile.ElementConverters {
       // For converted types two file strings follow the name: LogoFile with the bare file name and
       // an extension from its detected type, then LogoFile2 with the key unchanged. NoConvert
       // writes only LogoFile with the key unchanged.
-      if (LogoFileType.NoConvert != logo.FileType) {
+      if (LogoFileType.VEC != logo.FileType) {
         if (!string.IsNullOrEmpty(logo.DataResourceKey)) {
-          var type = logo.DataResourceKey.GetFileType();
+          var type = LmFileTypeExtention.GetFileType(logo.DataResourceKey);
           var ext = type.GetFileExtension(true);
           // GetFileNameWithoutExtension also drops any directory: "dir/a.x" keeps only "a" before
           // ext is appended.
@@ -148,12 +148,12 @@ namespace LmConv.MarkFile.ElementConverters {
       }
       switch (strtype) {
       case StringType.LogoFile:
-        if (LogoFileType.NoConvert == logo.FileType) {
+        if (LogoFileType.VEC == logo.FileType) {
           logo.SetDataResourceKey(str, true);
         } else {
           // A null or empty name leaves the data resource key as it was.
           if (!string.IsNullOrEmpty(str)) {
-            var type = str.GetFileType();
+            var type = LmFileTypeExtention.GetFileType(str);
             var ext = type.GetFileExtension(false);
             logo.SetDataResourceKey(Path.GetFileNameWithoutExtension(str) + ext, true);
           }

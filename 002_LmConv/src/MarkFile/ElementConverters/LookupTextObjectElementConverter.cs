@@ -35,7 +35,7 @@ namespace LmConv.MarkFile.ElementConverters
             switch ((TTextObjectElement.Shape)tp->shape)
             {
                 case TTextObjectElement.Shape.Horizontal:
-                    textObj.ShapeInternal = TextShape.Horizontal;
+                    textObj.ShapeInternal = TextShape.Straight;
                     break;
                 case TTextObjectElement.Shape.ArcOutward:
                     textObj.ShapeInternal = TextShape.ArcOutward;
@@ -61,13 +61,13 @@ namespace LmConv.MarkFile.ElementConverters
                     switch ((TextKerningParam)tp->kerning)
                     {
                         case TextKerningParam.Level1:
-                            textObj.Layout = TextLayout.ProportionalLevel1;
+                            textObj.Layout = TextLayout.Proportional1;
                             break;
                         case TextKerningParam.Level2:
-                            textObj.Layout = TextLayout.ProportionalLevel2;
+                            textObj.Layout = TextLayout.Proportional2;
                             break;
                         case TextKerningParam.Level3:
-                            textObj.Layout = TextLayout.ProportionalLevel3;
+                            textObj.Layout = TextLayout.Proportional3;
                             break;
                     }
                     break;
@@ -76,7 +76,7 @@ namespace LmConv.MarkFile.ElementConverters
             if (ReadingFileVersion >= 2000)
             {
                 textObj.IntervalType = EnumHelper.ConvertToEnum(
-                    (int)tp->arc_interval_type2, CharIntervalType.Pitch);
+                    (int)tp->arc_interval_type2, CharIntervalType.Length);
                 textObj.SpaceWidth = tp->space_width;
             }
             else
@@ -114,7 +114,7 @@ namespace LmConv.MarkFile.ElementConverters
                 t->font = (byte)text.Font;
                 switch (text.ShapeInternal)
                 {
-                    case (TextShape.Horizontal):
+                    case (TextShape.Straight):
                         t->shape = (int)TTextObjectElement.Shape.Horizontal;
                         break;
                     case (TextShape.ArcOutward):
@@ -135,15 +135,15 @@ namespace LmConv.MarkFile.ElementConverters
                     case (TextLayout.Justified):
                         t->layout = (int)TextLayoutParam.Justified;
                         break;
-                    case (TextLayout.ProportionalLevel1):
+                    case (TextLayout.Proportional1):
                         t->layout = (int)TextLayoutParam.Propotional;
                         t->kerning = (int)TextKerningParam.Level1;
                         break;
-                    case (TextLayout.ProportionalLevel2):
+                    case (TextLayout.Proportional2):
                         t->layout = (int)TextLayoutParam.Propotional;
                         t->kerning = (int)TextKerningParam.Level2;
                         break;
-                    case (TextLayout.ProportionalLevel3):
+                    case (TextLayout.Proportional3):
                         t->layout = (int)TextLayoutParam.Propotional;
                         t->kerning = (int)TextKerningParam.Level3;
                         break;

@@ -42,7 +42,7 @@ namespace LmConv.MarkFile.ElementConverters
                 element->source_type = (byte)lot.LotTargetType;
                 element->source_id = (sbyte)lot.TargetID;
                 element->unit = ConvertUnit(lot.Unit);
-                element->unit_option = System.Convert.ToByte(lot.Unit == LotUnitType.LotNumOfDigiSets ? 1 : 0);
+                element->unit_option = System.Convert.ToByte(lot.Unit == LotUnitType.WEEK_BASED_YEAR ? 1 : 0);
             }
             position += size;
             count++;
@@ -58,7 +58,7 @@ namespace LmConv.MarkFile.ElementConverters
                 if (!period.IsInitializeValue())
                 {
                     subconv.Write(buffer, ref position, ref count,
-                        lot.ID, i, period, lot.LotTargetType == LotTarget.Comment, lot.Unit);
+                        lot.ID, i, period, lot.LotTargetType == LotTarget.COUNTER, lot.Unit);
                 }
             }
         }
@@ -68,34 +68,34 @@ namespace LmConv.MarkFile.ElementConverters
             switch ((TLotParamElement.Unit)type)
             {
                 case TLotParamElement.Unit.Year:
-                    return LotUnitType.Year;
+                    return LotUnitType.YEAR;
                 case TLotParamElement.Unit.Month:
-                    return LotUnitType.Month;
+                    return LotUnitType.MONTH;
                 case TLotParamElement.Unit.Day:
-                    return LotUnitType.Day;
+                    return LotUnitType.DAY;
                 case TLotParamElement.Unit.YearMonth:
-                    return LotUnitType.YearMonth;
+                    return LotUnitType.YEAR_MONTH;
                 case TLotParamElement.Unit.MonthDay:
-                    return LotUnitType.MonthDay;
+                    return LotUnitType.MONTH_DAY;
                 case TLotParamElement.Unit.DayOfWeek:
-                    return LotUnitType.DayOfWeek;
+                    return LotUnitType.DAY_OF_WEEK;
                 case TLotParamElement.Unit.Hour:
-                    return LotUnitType.Hour;
+                    return LotUnitType.HOUR;
                 case TLotParamElement.Unit.Week:
-                    return LotUnitType.Week;
+                    return LotUnitType.WEEK;
                 case TLotParamElement.Unit.Minute:
-                    return LotUnitType.Minute;
+                    return LotUnitType.MINUTE;
                 case TLotParamElement.Unit.HourMinute:
-                    return LotUnitType.HourMinute;
+                    return LotUnitType.HOUR_MIN;
                 default:
-                    return LotUnitType.Year;
+                    return LotUnitType.YEAR;
             }
         }
 
         static LotUnitType ConvertUnit(byte type, byte option)
         {
             return type == (byte)TLotParamElement.Unit.Year && option == 1
-                ? LotUnitType.LotNumOfDigiSets
+                ? LotUnitType.WEEK_BASED_YEAR
                 : ConvertUnit(type);
         }
 
@@ -103,25 +103,25 @@ namespace LmConv.MarkFile.ElementConverters
         {
             switch (type)
             {
-                case LotUnitType.Year:
+                case LotUnitType.YEAR:
                     return (byte)TLotParamElement.Unit.Year;
-                case LotUnitType.Month:
+                case LotUnitType.MONTH:
                     return (byte)TLotParamElement.Unit.Month;
-                case LotUnitType.Day:
+                case LotUnitType.DAY:
                     return (byte)TLotParamElement.Unit.Day;
-                case LotUnitType.YearMonth:
+                case LotUnitType.YEAR_MONTH:
                     return (byte)TLotParamElement.Unit.YearMonth;
-                case LotUnitType.MonthDay:
+                case LotUnitType.MONTH_DAY:
                     return (byte)TLotParamElement.Unit.MonthDay;
-                case LotUnitType.DayOfWeek:
+                case LotUnitType.DAY_OF_WEEK:
                     return (byte)TLotParamElement.Unit.DayOfWeek;
-                case LotUnitType.Hour:
+                case LotUnitType.HOUR:
                     return (byte)TLotParamElement.Unit.Hour;
-                case LotUnitType.Week:
+                case LotUnitType.WEEK:
                     return (byte)TLotParamElement.Unit.Week;
-                case LotUnitType.Minute:
+                case LotUnitType.MINUTE:
                     return (byte)TLotParamElement.Unit.Minute;
-                case LotUnitType.HourMinute:
+                case LotUnitType.HOUR_MIN:
                     return (byte)TLotParamElement.Unit.HourMinute;
                 default:
                     return (byte)TLotParamElement.Unit.Year;

@@ -344,16 +344,16 @@ namespace LmConv.MarkFile.ElementConverters
         {
             switch (obj.ObjectType)
             {
-                case MarkingObjectType.Image:
+                case MarkingObjectType.LOGO:
                     return new LogoObjectConverter();
 
-                case MarkingObjectType.Figure:
+                case MarkingObjectType.FIGURE:
                     switch (((Figure)obj).FigureObjectType)
                     {
-                        case FigureType.Line:
+                        case FigureType.STRAIGHT_LINE:
                             return new LineObjectConverter();
 
-                        case FigureType.Spot:
+                        case FigureType.POINT:
                             return new SpotObjectConverter();
 
                         default:
@@ -361,22 +361,22 @@ namespace LmConv.MarkFile.ElementConverters
                     }
                     break;
 
-                case MarkingObjectType.Text:
+                case MarkingObjectType.TEXT:
                     return new TextObjectConverter();
 
-                case MarkingObjectType.Barcode:
+                case MarkingObjectType.BARCODE:
                     return new BarcodeObjectConverter();
 
-                case MarkingObjectType.TrueType:
+                case MarkingObjectType.TRUETYPE:
                     return new TrueTypeObjectConverter();
 
-                case MarkingObjectType.LookupText:
+                case MarkingObjectType.LOOKUP_TEXT:
                     return new LookupTextObjectElementConverter();
 
-                case MarkingObjectType.PtRadiation:
+                case MarkingObjectType.POINTRAD:
                     return new PointRadiationObjectConverter();
 
-                case MarkingObjectType.CustomShape:
+                case MarkingObjectType.CUSTOM_SHAPE:
                     return new CustomShapeObjectConverter();
 
                 default:

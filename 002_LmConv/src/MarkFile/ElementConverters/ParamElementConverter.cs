@@ -110,29 +110,29 @@ namespace LmConv.MarkFile.ElementConverters
         {
             switch (setting.Type)
             {
-                case SettingType.Laser:
+                case SettingType.LaserBaseSetting:
                     return new LaserParamConverter();
-                case SettingType.General:
+                case SettingType.GeneralSetting:
                     return new GeneralParamConverter();
-                case SettingType.ExpiryDate:
+                case SettingType.FunctionDateSetting:
                     return new ExpiryParamConverter();
-                case SettingType.Counter:
+                case SettingType.FunctionCounterSetting:
                     return new CounterParamConverter();
-                case SettingType.Lot:
+                case SettingType.FunctionLotSetting:
                     return new LotParamConverter();
-                case SettingType.Rank:
+                case SettingType.FunctionRankSetting:
                     return new RankParamConverter();
-                case SettingType.StepRepeat:
+                case SettingType.StepRepeatSetting:
                     return new StepRepeatParamConverter();
-                case SettingType.ExtOffset:
+                case SettingType.ExternalOffsetSetting:
                     return new ExtOffsetConverter();
-                case SettingType.Flying:
+                case SettingType.FlyingSetting:
                     return new FlyingParamConverter();
-                case SettingType.LookupList:
+                case SettingType.LookupListSetting:
                     return new LookupListParamConverter();
-                case SettingType.PointRad:
+                case SettingType.PointRadiationElement:
                     return new PointRadiationParamConverter();
-                case SettingType.ZukeiElement:
+                case SettingType.CustomShapeElement:
                     {
                         var zs = setting as CustomShapeElement;
                         if (zs != null) switch (zs.ShapeType)
@@ -146,9 +146,9 @@ namespace LmConv.MarkFile.ElementConverters
                             }
                         break;
                     }
-                case SettingType.ThreedShape:
+                case SettingType.ThreeDimensionalShape:
                     return new ThreeDimensionalShapeParamConverter();
-                case SettingType.Finder:
+                case SettingType.FinderSetting:
                     return new FinderParamConverter();
             }
             return null;

@@ -25,7 +25,7 @@ namespace LmConv.MarkFile.ElementConverters
                 entry->super.param_type = 16;
                 // The reader treats 0 as Not and any other value as Do.
                 entry->enabled = (byte)setting.PosCorDo;
-                entry->timing_in_enabled = (byte)(setting.PosCorBundleControl == SignalInputTiming.Use ? 1 : 0);
+                entry->timing_in_enabled = (byte)(setting.PosCorBundleControl == SignalInputTiming.EachAction ? 1 : 0);
                 entry->capture_times = (byte)setting.PosCorImagingTime;
                 entry->target_device = (byte)setting.PosCorImageProcessorType;
                 entry->product_type = setting.PosCorImageProsessor;
@@ -44,7 +44,7 @@ namespace LmConv.MarkFile.ElementConverters
             if (scope is MarkingFile file && file.General != null)
             {
                 file.General.PosCorDo = entry->enabled == 0 ? DisplayedDoNot.Not : DisplayedDoNot.Do;
-                file.General.PosCorBundleControl = entry->timing_in_enabled != 0 ? SignalInputTiming.Use : SignalInputTiming.NotUse;
+                file.General.PosCorBundleControl = entry->timing_in_enabled != 0 ? SignalInputTiming.EachAction : SignalInputTiming.Once;
                 file.General.PosCorImageProsessor = entry->product_type;
 
                 // Capture times and processor type exist from version 108, and the timeout from

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using LmCore.MarkingData;
 
 namespace LmConv.MarkFile.ElementConverters
@@ -34,6 +35,49 @@ namespace LmConv.MarkFile.ElementConverters
 
             count++;
             position += size;                     
+        }
+
+        /// <summary>
+        /// Sets the text on the rank condition and text position that the flat index names, in the
+        /// FunctionRankSetting read earlier into the same scope, and returns null.
+        /// </summary>
+        protected override unsafe SettingBase ReadTypeSpecified(TParamElement* paramEntry, MarkingDataBase scope)
+        {
+            var element = (TRankDataParamElement*)paramEntry;
+            var setting = scope?.Settings?.OfType<FunctionRankSetting>().FirstOrDefault();
+            if (setting != null)
+            {
+                var rankNum = ConvertToRankNum((int)element->index, setting.RankTextCount);
+                var textIndex = ConvertToSettingIndex((int)element->index, setting.RankTextCount);
+                var condition = setting.RankConditionSettings.FirstOrDefault(r => r.ID == rankNum);
+                var rankText = condition?.MarkingCharacter.ElementAtOrDefault(textIndex);
+                if (rankText != null)
+                {
+                    rankText.Data = new string(element->text);
+                }
+            }
+
+            return null;
+        }
+
+        protected override void WriteEntry(SettingBase setting, LmConv.Common.ExtendableBuffer buffer, ref int position, ref int count)
+        {
+            // RankParamConverter から Write を呼ぶので、この要素単体での変換処理は不要です。
+            throw new NotImplementedException();
+        }
+
+        private static unsafe void SetString(TRankDataParamElement* element, string str)
+        {
+            str = str ?? string.Empty;
+            if (str.Length > MarkFileSpec.MaxLengthOfRankText)
+            {
+                throw new ArgumentOutOfRangeException();
+            }
+
+            for (var i = 0; i < str.Length; i++)
+            {
+                element->text[i] = str[i];
+            }
         }
 
         //メモ

@@ -97,9 +97,9 @@ namespace LmConv.MarkFile.ElementConverters
             switch (mode)
             {
                 case TRankParamElement.RankMode.Sixteen:
-                    return ParallelInputType.Sixteen;
+                    return ParallelInputType.EIGHT_BITS;
                 case TRankParamElement.RankMode.Eight:
-                    return ParallelInputType.Eight;
+                    return ParallelInputType.FOUR_BITS;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -112,9 +112,9 @@ namespace LmConv.MarkFile.ElementConverters
         {
             switch (type)
             {
-                case ParallelInputType.Sixteen:
+                case ParallelInputType.EIGHT_BITS:
                     return (byte)TRankParamElement.RankMode.Sixteen;
-                case ParallelInputType.Eight:
+                case ParallelInputType.FOUR_BITS:
                     return (byte)TRankParamElement.RankMode.Eight;
                 default:
                     throw new ArgumentOutOfRangeException();

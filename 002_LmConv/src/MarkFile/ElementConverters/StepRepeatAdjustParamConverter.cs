@@ -46,6 +46,12 @@ namespace LmConv.MarkFile.ElementConverters
             count++;
         }
 
+        protected override void WriteEntry(SettingBase setting, LmConv.Common.ExtendableBuffer buffer, ref int position, ref int count)
+        {
+            // StepRepeatParamConverter から呼ぶ WriteEntry を使うので、この形での変換処理は不要です。
+            throw new NotImplementedException();
+        }
+
         protected override unsafe SettingBase ReadTypeSpecified(TParamElement* paramEntry, MarkingDataBase scope)
         {
             var element = (TStepRepeatAdjustParamElement*)paramEntry;
@@ -85,9 +91,9 @@ namespace LmConv.MarkFile.ElementConverters
             switch ((TStepRepeatAdjustParamElement.AdjustKind)adjustKind)
             {
                 case TStepRepeatAdjustParamElement.AdjustKind.FineAdjust:
-                    return StepAdjustKind.FineAdjust;
+                    return StepAdjustKind.Adjust;
                 case TStepRepeatAdjustParamElement.AdjustKind.MarkOff:
-                    return StepAdjustKind.MarkingOff;
+                    return StepAdjustKind.MarkOff;
                 default:
                     throw new System.ArgumentOutOfRangeException();
             }
@@ -100,9 +106,9 @@ namespace LmConv.MarkFile.ElementConverters
         {
             switch (kind)
             {
-                case StepAdjustKind.FineAdjust:
+                case StepAdjustKind.Adjust:
                     return (byte)TStepRepeatAdjustParamElement.AdjustKind.FineAdjust;
-                case StepAdjustKind.MarkingOff:
+                case StepAdjustKind.MarkOff:
                     return (byte)TStepRepeatAdjustParamElement.AdjustKind.MarkOff;
                 default:
                     throw new System.ArgumentOutOfRangeException();
@@ -117,13 +123,13 @@ namespace LmConv.MarkFile.ElementConverters
             switch ((TStepRepeatAdjustParamElement.TargetKind)targetKind)
             {
                 case TStepRepeatAdjustParamElement.TargetKind.Single:
-                    return StepAdjustTargetKind.SingleLocation;
+                    return StepAdjustTargetKind.Single;
                 case TStepRepeatAdjustParamElement.TargetKind.Rows:
-                    return StepAdjustTargetKind.MultipleRow;
+                    return StepAdjustTargetKind.Rows;
                 case TStepRepeatAdjustParamElement.TargetKind.Cols:
-                    return StepAdjustTargetKind.MultipleColumn;
+                    return StepAdjustTargetKind.Cols;
                 case TStepRepeatAdjustParamElement.TargetKind.RectArea:
-                    return StepAdjustTargetKind.RectangleArea;
+                    return StepAdjustTargetKind.Rect;
                 default:
                     throw new System.ArgumentOutOfRangeException();
             }
@@ -136,13 +142,13 @@ namespace LmConv.MarkFile.ElementConverters
         {
             switch (kind)
             {
-                case StepAdjustTargetKind.SingleLocation:
+                case StepAdjustTargetKind.Single:
                     return (byte)TStepRepeatAdjustParamElement.TargetKind.Single;
-                case StepAdjustTargetKind.MultipleRow:
+                case StepAdjustTargetKind.Rows:
                     return (byte)TStepRepeatAdjustParamElement.TargetKind.Rows;
-                case StepAdjustTargetKind.MultipleColumn:
+                case StepAdjustTargetKind.Cols:
                     return (byte)TStepRepeatAdjustParamElement.TargetKind.Cols;
-                case StepAdjustTargetKind.RectangleArea:
+                case StepAdjustTargetKind.Rect:
                     return (byte)TStepRepeatAdjustParamElement.TargetKind.RectArea;
                 default:
                     throw new System.ArgumentOutOfRangeException();

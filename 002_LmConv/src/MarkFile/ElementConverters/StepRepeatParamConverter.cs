@@ -31,11 +31,11 @@ namespace LmConv.MarkFile.ElementConverters
                 // 打刻(マーキング)OFFの場合はステップアンドリピートのカウントを行わないかどうか
                 CountUpEachStep = Convert.ToBoolean(element->count_each_step),
                 MarkingOffCountAction = element->count_mark_off != 0 ?
-                    StepRepeatCountOption.CountUpWithMarkingOff : StepRepeatCountOption.NoCountUpWithMarkingOff,
+                    StepRepeatCountOption.CountMarkOffStep : StepRepeatCountOption.None,
 
                 // 打刻方向
                 MarkingDirection = element->count_direction == 0 ?
-                    StepRepeatMarkDirection.Normal : StepRepeatMarkDirection.Inverted,
+                    StepRepeatMarkDirection.Horizontal : StepRepeatMarkDirection.Vertical,
             };
 
             // Below version 126, count_start_pos is ignored, and CountStartPosition keeps the
@@ -88,8 +88,8 @@ namespace LmConv.MarkFile.ElementConverters
                 // 各処理前にカウントアップするかどうか
                 // 打刻(マーキング)OFFの場合はステップアンドリピートのカウントを行わないかどうか
                 e->count_each_step = Convert.ToByte(srSetting.CountUpEachStep);
-                e->count_mark_off = srSetting.MarkingOffCountAction == StepRepeatCountOption.CountUpWithMarkingOff ? (byte)1 : (byte)0;
-                e->count_direction = srSetting.MarkingDirection == StepRepeatMarkDirection.Normal ? (byte)0 : (byte)1;
+                e->count_mark_off = srSetting.MarkingOffCountAction == StepRepeatCountOption.CountMarkOffStep ? (byte)1 : (byte)0;
+                e->count_direction = srSetting.MarkingDirection == StepRepeatMarkDirection.Horizontal ? (byte)0 : (byte)1;
                 // Always written, even though a file read as older than version 126 ignores this
                 // field.
                 e->count_start_pos = ConvertFromStepRepeatCountAnchorOption(srSetting.CountStartPosition);
@@ -154,9 +154,9 @@ namespace LmConv.MarkFile.ElementConverters
             switch (value)
             {
                 case StepRepeatCountAnchorOption.LeftTop: return 0;
-                case StepRepeatCountAnchorOption.TopRight: return 1;
+                case StepRepeatCountAnchorOption.RightTop: return 1;
                 case StepRepeatCountAnchorOption.RightBottom: return 2;
-                case StepRepeatCountAnchorOption.BottomLeft: return 3;
+                case StepRepeatCountAnchorOption.LeftBottom: return 3;
                 // Any option other than the four corners, FixedAnchor among them, is stored as -1,
                 // which reads back as FixedAnchor.
                 default: return -1;
@@ -173,11 +173,11 @@ namespace LmConv.MarkFile.ElementConverters
             switch (value)
             {
                 case 0: return StepRepeatCountAnchorOption.LeftTop;
-                case 1: return StepRepeatCountAnchorOption.TopRight;
+                case 1: return StepRepeatCountAnchorOption.RightTop;
                 case 2: return StepRepeatCountAnchorOption.RightBottom;
-                case 3: return StepRepeatCountAnchorOption.BottomLeft;
+                case 3: return StepRepeatCountAnchorOption.LeftBottom;
                 // Any value other than 0 to 3, -1 included, reads as FixedAnchor.
-                default: return StepRepeatCountAnchorOption.FixedAnchor;
+                default: return StepRepeatCountAnchorOption.BasePosition;
             }
         }
     }

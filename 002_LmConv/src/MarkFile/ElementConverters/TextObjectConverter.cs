@@ -72,7 +72,7 @@ namespace LmConv.MarkFile.ElementConverters
             switch ((TTextObjectElement.Shape)textEntry->shape)
             {
                 case TTextObjectElement.Shape.Horizontal:
-                    markingObj.ShapeInternal = TextShape.Horizontal;
+                    markingObj.ShapeInternal = TextShape.Straight;
                     break;
 
                 case TTextObjectElement.Shape.ArcOutward:
@@ -111,15 +111,15 @@ namespace LmConv.MarkFile.ElementConverters
                     switch ((TextKerning)textEntry->kerning)
                     {
                         case TextKerning.Level1:
-                            markingObj.Layout = TextLayout.Propotional1;
+                            markingObj.Layout = TextLayout.Proportional1;
                             break;
 
-                        case TextKerning.Level1_25:
-                            markingObj.Layout = TextLayout.Propotional2;
+                        case TextKerning.Level2:
+                            markingObj.Layout = TextLayout.Proportional2;
                             break;
 
-                        case TextKerning.Level1_5:
-                            markingObj.Layout = TextLayout.Propotional3;
+                        case TextKerning.Level3:
+                            markingObj.Layout = TextLayout.Proportional3;
                             break;
 
                         default:
@@ -138,11 +138,11 @@ namespace LmConv.MarkFile.ElementConverters
                     break;
 
                 case TextKerningParam.Level2:
-                    markingObj.Kerning = TextKerning.Level1_25;
+                    markingObj.Kerning = TextKerning.Level2;
                     break;
 
                 case TextKerningParam.Level3:
-                    markingObj.Kerning = TextKerning.Level1_5;
+                    markingObj.Kerning = TextKerning.Level3;
                     break;
 
                 default:
@@ -216,7 +216,7 @@ namespace LmConv.MarkFile.ElementConverters
 
                 switch (markingObj.ShapeInternal)
                 {
-                    case TextShape.Horizontal:
+                    case TextShape.Straight:
                         textEntry->shape = 0;
                         break;
 
@@ -242,9 +242,9 @@ namespace LmConv.MarkFile.ElementConverters
                         textEntry->layout = (byte)TextLayoutParam.Justified;
                         break;
 
-                    case TextLayout.Propotional1:
-                    case TextLayout.Propotional2:
-                    case TextLayout.Propotional3:
+                    case TextLayout.Proportional1:
+                    case TextLayout.Proportional2:
+                    case TextLayout.Proportional3:
                         textEntry->layout = (byte)TextLayoutParam.Propotional;
                         break;
 
@@ -259,11 +259,11 @@ namespace LmConv.MarkFile.ElementConverters
                         textEntry->kerning = (byte)TextKerningParam.Level1;
                         break;
 
-                    case TextKerning.Level1_25:
+                    case TextKerning.Level2:
                         textEntry->kerning = (byte)TextKerningParam.Level2;
                         break;
 
-                    case TextKerning.Level1_5:
+                    case TextKerning.Level3:
                         textEntry->kerning = (byte)TextKerningParam.Level3;
                         break;
                 }

@@ -26,7 +26,7 @@ namespace LmConv.MarkFile.ElementConverters
                 // The writer does not check ImageInspectionType. It emits whatever the shared
                 // code-read settings currently hold.
                 entry->enabled = (byte)setting.IsEnabledImageInspection;
-                entry->timing_in_enabled = (byte)(setting.CodeReadBundleControl == SignalInputTiming.Use ? 1 : 0);
+                entry->timing_in_enabled = (byte)(setting.CodeReadBundleControl == SignalInputTiming.EachAction ? 1 : 0);
                 entry->capture_times = (byte)setting.CodeReadImagingTime;
                 entry->target_device = (byte)setting.CodeReadImageProcessorType;
                 entry->product_type = setting.CodeReadImageProsessor;
@@ -46,13 +46,13 @@ namespace LmConv.MarkFile.ElementConverters
             if (scope is MarkingFile file && file.General != null)
             {
                 file.General.IsEnabledImageInspection = entry->enabled == 0 ? DisplayedDoNot.Not : DisplayedDoNot.Do;
-                file.General.CodeReadBundleControl = entry->timing_in_enabled != 0 ? SignalInputTiming.Use : SignalInputTiming.NotUse;
+                file.General.CodeReadBundleControl = entry->timing_in_enabled != 0 ? SignalInputTiming.EachAction : SignalInputTiming.Once;
                 file.General.CodeReadImageProsessor = entry->product_type;
                 file.General.CodeReadImagingTime = entry->capture_times;
 
                 file.General.CodeReadImageProcessorType = (ImageProcessorType)entry->target_device;
                 file.General.ImageInspectionResponseTimeOut = entry->connect_timeout;
-                file.General.ImageInspectionType = ImageInspectionType.OnlyForReceivingTrigger;
+                file.General.ImageInspectionType = ImageInspectionType.CaptureAndInspect;
             }
 
             return null;
