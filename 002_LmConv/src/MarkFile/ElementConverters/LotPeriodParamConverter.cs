@@ -14,7 +14,7 @@ namespace LmConv.MarkFile.ElementConverters
         {
             var element = (TLotPeriodParamElement*)paramEntry;
 
-            var setting = (scope as MarkingFile)
+            var setting = scope
                 .Settings
                 .OfType<FunctionLotSetting>()
                 .SingleOrDefault(s => s.ID == element->lot_id);
