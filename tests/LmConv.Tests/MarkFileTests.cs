@@ -1,0 +1,95 @@
+using System.IO;
+using System.Linq;
+using LmConv.MarkFile;
+using LmCore.MarkingData;
+using LmCore.Utility;
+using Xunit;
+
+namespace LmConv.Tests
+{
+    /// <summary>
+    /// A marking file written by MarkFileWriter reads back through MarkFileReader.
+    /// </summary>
+    public class MarkFileTests
+    {
+        /// <summary>
+        /// The host registers the editing context with the current machine, as LmUtil and the GUI do
+        /// at start; groups and the machine-info element read it.
+        /// </summary>
+        private sealed class EditingContextProvider : ISharedEditingContextProvider
+        {
+            private readonly SharedEditingContext _context = new SharedEditingContext();
+
+            internal EditingContextProvider()
+            {
+                _context.CurrentMachineModelName = MachineParameterProvider.GetInstance().GetSupportedMachines().First().ModelName;
+            }
+
+            public SharedEditingContext GetContext() => _context;
+        }
+
+        public MarkFileTests()
+        {
+            ServiceLocator.Instance.Release<ISharedEditingContextProvider>();
+            ServiceLocator.Instance.Register<ISharedEditingContextProvider>(new EditingContextProvider());
+        }
+
+        private static MarkingFile CreateFile()
+        {
+            var file = new MarkingFile("job");
+            file.AddDirect(new GeneralSetting(file) { XOffset = 120, YOffset = -40, RotateOffset = 15 });
+            file.AddDirect(new FunctionCounterSetting(file) { ID = 1, InitialValue = 5, EndValue = 999, StepValue = 2 });
+
+            var group = new ObjectGroup { ID = 3, Name = "G3", PositionX = 1000, PositionY = -2000, OverWritingNumOfTimes = 2 };
+            group.AddDirect(new TextObject { ID = 1, Name = "T1", Data = "LOT-A", CharHeight = 2500, PositionX = 300 });
+            group.AddDirect(new QRCodeObject(BarcodeKind.QR) { ID = 2, Name = "Q2", Data = "https://example.invalid/42", PositionY = 700 });
+            file.AddDirect(group);
+            return file;
+        }
+
+        private static byte[] Write(MarkingFile file)
+        {
+            using (var ms = new MemoryStream())
+            {
+                new MarkFileWriter().Write(file, ms);
+                return ms.ToArray();
+            }
+        }
+
+        [Fact]
+        public void WrittenFileReadsBackWithSettingsGroupAndObjects()
+        {
+            var read = new MarkFileReader().Read(new MemoryStream(Write(CreateFile())));
+
+            Assert.Equal(MarkFileSpec.FILE_VERSION.ToString(), read.Version);
+            Assert.Equal(new[] { 120, -40, 15 }, new[] { read.General.XOffset, read.General.YOffset, read.General.RotateOffset });
+            var counter = read.Settings.OfType<FunctionCounterSetting>().Single();
+            Assert.Equal(new[] { 1, 5, 999, 2 }, new[] { counter.ID, counter.InitialValue, counter.EndValue, counter.StepValue });
+
+            var group = read.ObjectGroups.Single();
+            Assert.Equal(new object[] { 3, "G3", 1000, -2000, 2 }, new object[] { group.ID, group.Name, group.PositionX, group.PositionY, group.OverWritingNumOfTimes });
+            var text = Assert.IsType<TextObject>(group.MarkingObjects[0]);
+            Assert.Equal(new object[] { 1, "T1", "LOT-A", 2500, 300 }, new object[] { text.ID, text.Name, text.Data, text.CharHeight, text.PositionX });
+            var qr = Assert.IsType<QRCodeObject>(group.MarkingObjects[1]);
+            Assert.Equal(new object[] { 2, "Q2", "https://example.invalid/42", BarcodeKind.QR, 700 }, new object[] { qr.ID, qr.Name, qr.Data, qr.Kind, qr.PositionY });
+        }
+
+        [Fact]
+        public void TruncatedFileGivesEndOfStream()
+        {
+            var bytes = Write(CreateFile());
+            var truncated = bytes.Take(bytes.Length - 16).ToArray();
+
+            Assert.Throws<EndOfStreamException>(() => new MarkFileReader().Read(new MemoryStream(truncated)));
+        }
+
+        [Fact]
+        public void OtherFileTypeReadsAsNull()
+        {
+            var bytes = Write(CreateFile());
+            bytes[4] = 0x01; // file type: common settings, not a marking file
+
+            Assert.Null(new MarkFileReader().Read(new MemoryStream(bytes)));
+        }
+    }
+}
