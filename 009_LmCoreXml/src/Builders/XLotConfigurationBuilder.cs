@@ -1,6 +1,6 @@
-using LmCore.Linq;
 using LmCore.MarkingData;
 using LmCore.Utility;
+using LmCore.Xml.Builders.Core;
 using LmCore.Xml.Definitions;
 using LmCore.Xml.Definitions.Core;
 using LmCore.Xml.Utilities;

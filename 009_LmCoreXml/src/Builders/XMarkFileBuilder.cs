@@ -1,4 +1,5 @@
 using LmCore.Utility;
+using LmCore.Xml.Builders.Core;
 using LmCore.Xml.Definitions;
 using LmCore.Xml.Definitions.Core;
 using LmCore.Xml.Utilities;

@@ -1,4 +1,3 @@
-using LmCore.Logging;
 using LmCore.MarkingData;
 using LmCore.Xml.Definitions;
 using LmCore.Xml.Utilities;

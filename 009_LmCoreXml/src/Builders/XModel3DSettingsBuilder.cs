@@ -1,4 +1,3 @@
-using LmCore.Linq;
 using LmCore.MarkingData;
 using LmCore.Utility;
 using LmCore.Xml.Definitions;

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Linq;
-using LmCore.Extensions;
 using LmCore.MarkingData;
 using LmCore.Utility;
 using LmCore.Xml.Builders.Core;

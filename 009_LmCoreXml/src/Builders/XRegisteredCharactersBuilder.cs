@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using LmCore.Extensions;
 using LmCore.MarkingData;
 using LmCore.Xml.Builders.Core;
 using LmCore.Xml.Definitions;

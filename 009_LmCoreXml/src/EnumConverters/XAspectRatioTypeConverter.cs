@@ -20,7 +20,7 @@ namespace LmCore.Xml.EnumConverters
         /// These strings are the exact text used in XML. Changing one breaks existing files that
         /// hold the old text, for example "Height/Width" for HeightByWidth.
         /// </summary>
-        protected override IEnumerable<(Enum Value, string ExpressionString)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (AspectRatioType.HeightByWidth, "Height/Width");
             yield return (AspectRatioType.Width, "Width");

@@ -7,7 +7,7 @@ namespace LmCore.Xml.EnumConverters
 {
     internal class XTextOriginConverter : XEnumConverter
     {
-        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (TextOrigin.Left, "Left");
             yield return (TextOrigin.Center, "Center");

@@ -7,7 +7,7 @@ namespace LmCore.Xml.EnumConverters
 {
     internal class XTextShapeConverter : XEnumConverter
     {
-        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (TextShape.Normal, "Straight line (horizontal)");
             yield return (TextShape.ArcOutsideWithAngle, "Arc outside, char. spacing by angle");

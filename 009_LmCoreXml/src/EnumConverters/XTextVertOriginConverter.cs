@@ -7,7 +7,7 @@ namespace LmCore.Xml.EnumConverters
 {
     internal class XTextVertOriginConverter : XEnumConverter
     {
-        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (TextVertOrigin.FirstBaseline, "1st baseline");
             yield return (TextVertOrigin.Top, "Top");

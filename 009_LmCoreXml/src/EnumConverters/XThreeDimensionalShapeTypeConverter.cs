@@ -7,7 +7,7 @@ namespace LmCore.Xml.EnumConverters
 {
     internal class XThreeDimensionalShapeTypeConverter : XEnumConverter
     {
-        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (ThreeDimensionalShapeType.Plane, "Plane");
             yield return (ThreeDimensionalShapeType.Cylinder, "Cylinder");

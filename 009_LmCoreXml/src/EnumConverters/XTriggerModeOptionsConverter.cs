@@ -7,7 +7,7 @@ namespace LmCore.Xml.EnumConverters
 {
     internal class XTriggerModeOptionsConverter : XEnumConverter
     {
-        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (TriggerModeOptions.SingleTrigger, "Single trigger");
             yield return (TriggerModeOptions.ContinuTrigger, "Continuous trigger");

@@ -7,7 +7,7 @@ namespace LmCore.Xml.EnumConverters
 {
     internal class XTwoDimCodeHorizontalDirectionConverter : XEnumConverter
     {
-        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (TwoDimCodeHorizontalDirection.LeftToRight, "Left to right");
             yield return (TwoDimCodeHorizontalDirection.RightToLeft, "Right to left");

@@ -7,7 +7,7 @@ namespace LmCore.Xml.EnumConverters
 {
     internal class XTwoDimCodePatternTypeConverter : XEnumConverter
     {
-        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (TwoDimCodePatternType.Font, "Font");
             yield return (TwoDimCodePatternType.HorizontalLine, "Horizontal line");

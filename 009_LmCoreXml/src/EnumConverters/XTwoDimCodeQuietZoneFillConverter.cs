@@ -7,7 +7,7 @@ namespace LmCore.Xml.EnumConverters
 {
     internal class XTwoDimCodeQuietZoneFillConverter : XEnumConverter
     {
-        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (TwoDimCodeQuietZoneFill.MarkingOff, "Marking OFF");
             yield return (TwoDimCodeQuietZoneFill.LightModules, "Light modules");

@@ -7,7 +7,7 @@ namespace LmCore.Xml.EnumConverters
 {
     internal class XTwoDimCodeVerticalDirectionConverter : XEnumConverter
     {
-        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (TwoDimCodeVerticalDirection.TopToBottom, "Top to bottom");
             yield return (TwoDimCodeVerticalDirection.BottomToTop, "Bottom to top");

@@ -244,11 +244,11 @@ internal class XFileSettingsParser : XMarkDataParser
 
         var general = sct.GetComponent<GeneralSetting>();
 
-        // Compatibility values are parsed under a fixed Compatible2000D platform mode, whatever
+        // Compatibility values are parsed under a fixed LpMSZCompat platform mode, whatever
         // platform mode is used elsewhere.
         var tgtDepContext = new TargetDependentContext
         {
-            PlatformCompatibleMode = PlatformCompatibleMode.Compatible2000D
+            PlatformCompatibleMode = PlatformCompatibleMode.LpMSZCompat
         };
 
         using (var innerSct = this.BeginParse(general, tgtDepContext))

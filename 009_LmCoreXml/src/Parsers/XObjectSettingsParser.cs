@@ -60,7 +60,7 @@ namespace LmCore.Xml.Parsers
 
                     // 変数オブジェクトグループ番号の検証
                     if (!IsValidGroupNo(objectGroupType, group.ID))
-                        throw CreateException(XMarkDataParseError.UnimportableData, e);
+                        throw XMarkDataParseError.UnimportableData.CreateException(e);
 
                     // 変数オブジェクトグループの設定値のパース
                     group.ResolveDefaultSettings();
@@ -100,7 +100,7 @@ namespace LmCore.Xml.Parsers
 
             // 変数オブジェクトグループ番号に重複がないかチェック
             if (Context.MarkFile.FindGroups(g => g.ID == group.ID).Any())
-                throw CreateException(XMarkDataParseError.DuplicateUniqueData, element);
+                throw XMarkDataParseError.DuplicateUniqueData.CreateException(element);
         }
 
         /// <summary>

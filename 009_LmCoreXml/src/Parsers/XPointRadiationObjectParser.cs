@@ -30,7 +30,7 @@ namespace LmCore.Xml.Parsers
 
             // 制限ロック機能の確認
             if (Context.FuncLimChecker.IsNotSupported(RegistrationFunction_PointRadiationMarking))
-                throw CreateException(XMarkDataParseError.InconsistentData, element);
+                throw XMarkDataParseError.InconsistentData.CreateException(element);
 
             var obj = new PointRadiationObject();
             using (var sct = BeginParse(obj))

@@ -25,7 +25,7 @@ namespace LmCore.Xml.Parsers
 
             // 制限ロック機能の確認
             if(Context.FuncLimChecker.IsNotSupported(RegistrationFunction_ReferenceCharacterString))
-                throw CreateException(XMarkDataParseError.InconsistentData, element);
+                throw XMarkDataParseError.InconsistentData.CreateException(element);
 
             var referenceStringDef = ReferenceCharacterStrings_ReferenceCharacterString;
 

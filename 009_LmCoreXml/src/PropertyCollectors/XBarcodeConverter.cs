@@ -54,8 +54,8 @@ namespace LmCore.Xml.PropertyCollectors
             switch (descriptor.Name) {
                 // Bidirectionは通信互換性がレーザ部型式の場合は無効です。
                 case nameof(OneDimBarcodeObject.Bidirection):
-                    // Only LSSB hides Bidirection. Every other compatibility mode shows it.
-                    browsable = this.Context.PlatformCompatibleMode != PlatformCompatibleMode.LSSB ? (bool?)true : false;
+                    // Only LpMSZCompat hides Bidirection. Every other compatibility mode shows it.
+                    browsable = this.Context.PlatformCompatibleMode != PlatformCompatibleMode.LpMSZCompat ? (bool?)true : false;
                     break;
                     // テキスト（人可読）オフセットX/Yは人可読が有効かつ、ISSN時以外の自動調整でない場合は有効です。
                     // 自動調整で場合はオフセットを入力では使用状況表示になります。

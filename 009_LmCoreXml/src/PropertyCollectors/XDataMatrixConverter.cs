@@ -51,8 +51,8 @@ namespace LmCore.Xml.PropertyCollectors
 
             switch (descriptor.Name) {
                 case nameof(DataMatrixObject.SkipMarking):
-                    // Only LSSB hides SkipMarking. Every other compatibility mode shows it.
-                    browsable = this.Context.PlatformCompatibleMode != PlatformCompatibleMode.LSSB ? (bool?)true : false;
+                    // Only LpMSZCompat hides SkipMarking. Every other compatibility mode shows it.
+                    browsable = this.Context.PlatformCompatibleMode != PlatformCompatibleMode.LpMSZCompat ? (bool?)true : false;
 
                     break;
                 // テキスト（人可読）オフセットX/Yは人可読が有効かつ、自動調整でない場合は有効です。

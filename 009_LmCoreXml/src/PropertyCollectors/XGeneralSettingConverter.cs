@@ -55,8 +55,8 @@ namespace LmCore.Xml.PropertyCollectors
                 // スキャン時のレーザモードとプラットフォーム互換モード機能のみ使用します。
                 case nameof(GeneralSetting.FormerBarcodeDirection):
                 case nameof(GeneralSetting.FormerBarcodeSkipMarking):
-                    // These are shown only under LSSB.
-                    browsable = this.Context.PlatformCompatibleMode == PlatformCompatibleMode.LSSB;
+                    // These are shown only under LpMSZCompat.
+                    browsable = this.Context.PlatformCompatibleMode == PlatformCompatibleMode.LpMSZCompat;
                     break;
                 default:
                     // ここから先は通常マーキングの場合です。

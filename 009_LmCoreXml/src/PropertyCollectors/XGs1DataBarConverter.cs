@@ -50,8 +50,8 @@ namespace LmCore.Xml.PropertyCollectors
             switch (descriptor.Name) {
                 // Bidirectionは通信互換性がレーザ部型式の場合は無効です。
                 case nameof(GS1DataBarObject.Bidirection):
-                    // Only LSSB hides Bidirection.
-                    browsable = this.Context.PlatformCompatibleMode != PlatformCompatibleMode.LSSB;
+                    // Only LpMSZCompat hides Bidirection.
+                    browsable = this.Context.PlatformCompatibleMode != PlatformCompatibleMode.LpMSZCompat;
                     break;
                     // テキスト（人可読）オフセットX/Yは人可読が有効かつ、自動調整でない場合は有効です。
                     // 自動調整で場合はオフセットを入力では使用状況表示になります。

@@ -71,12 +71,12 @@ namespace LmCore.Xml.PropertyCollectors
                 case nameof(TextObject.SpaceWidth):
                     switch (this.Context.PlatformCompatibleMode)
                     {
-                        case PlatformCompatibleMode.Off:
+                        case PlatformCompatibleMode.NotUsed:
                             browsable = obj.Layout == TextLayout.Proportional;
                             return browsable;
 
-                        case PlatformCompatibleMode.Power:
-                        case PlatformCompatibleMode.Integrated:
+                        case PlatformCompatibleMode.Lp400Compat:
+                        case PlatformCompatibleMode.LpMSZCompat:
                         default:
                             browsable = obj.Layout.IsProportional()
                               && this.Context.MarkFile.IsKerningLevel1();

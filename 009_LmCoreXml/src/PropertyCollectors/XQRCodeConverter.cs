@@ -64,10 +64,10 @@ namespace LmCore.Xml.PropertyCollectors
 
             switch (descriptor.Name)
             {
-                // SkipMarking is hidden only in Integrated compatibility mode. Off, Power and any
+                // SkipMarking is hidden only in LpMSZCompat compatibility mode. NotUsed, Lp400Compat and any
                 // other mode show it.
                 case nameof(BarcodeObject.SkipMarking):
-                    browsable = this.Context.PlatformCompatibleMode != PlatformCompatibleMode.Integrated;
+                    browsable = this.Context.PlatformCompatibleMode != PlatformCompatibleMode.LpMSZCompat;
                     break;
 
                 // The offsets show only when human-readable text is used and is not placed

@@ -61,12 +61,12 @@ namespace LmCore.Xml.PropertyCollectors
                     // and also needs kerning level 1 on the edited file.
                     switch (this.Context.PlatformCompatibleMode)
                     {
-                        case PlatformCompatibleMode.Off:
+                        case PlatformCompatibleMode.NotUsed:
                             browsable = obj.Layout == TextLayout.Proportional;
                             return browsable;
 
-                        case PlatformCompatibleMode.Power:
-                        case PlatformCompatibleMode.Integrated:
+                        case PlatformCompatibleMode.Lp400Compat:
+                        case PlatformCompatibleMode.LpMSZCompat:
                         default:
                             browsable = obj.Layout.IsProportional()
                                && this.Context.MarkFile.IsKerningLevel1();

@@ -76,7 +76,7 @@ namespace LmCore.Xml.Builders.Core
 		}
 
 		protected XElement Build( object component, PropertyDescriptorCollection descriptors, XPropertyDef def,
-			bool throwOnNullDef = true )
+			bool throwOnNullDef = true, bool shouldSkipDefaultValue = false )
 		{
 			// A null def is allowed only when the caller opts out with throwOnNullDef = false. The
 			// element is then omitted.
@@ -89,6 +89,12 @@ namespace LmCore.Xml.Builders.Core
 			}
 
 			var descriptor = descriptors.Find( def.PropertyName, false );
+			// A value the descriptor reports as its default is left out when asked; reading the
+			// file then keeps the default.
+			if ( shouldSkipDefaultValue && descriptor != null && !descriptor.ShouldSerializeValue( component ) ) {
+				return null;
+			}
+
 			return XMarkDataPropertyBuilder.Build( component, def, descriptor, Context );
 		}
 
@@ -165,14 +171,15 @@ namespace LmCore.Xml.Builders.Core
 				return _builder.Build( _component, _descriptors, def );
 			}
 
-			internal XElement Build( XPropertyDef def, bool throwOnNullDef = true )
+			internal XElement Build( XPropertyDef def, bool throwOnNullDef = true, bool shouldSkipDefaultValue = false )
 			{
-				return _builder.Build( _component, _descriptors, def, throwOnNullDef );
+				return _builder.Build( _component, _descriptors, def, throwOnNullDef, shouldSkipDefaultValue );
 			}
 
-			internal XElement Build( XDefResolver defResolver, XPropertyDef keyDef, bool throwOnNullDef = true )
+			internal XElement Build( XDefResolver defResolver, XPropertyDef keyDef, bool required = true,
+				bool shouldSkipDefaultValue = false )
 			{
-				return _builder.Build( _component, _descriptors, defResolver.Resolve( keyDef ), throwOnNullDef );
+				return _builder.Build( _component, _descriptors, defResolver.Resolve( keyDef ), required, shouldSkipDefaultValue );
 			}
 
 			public void Dispose()

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LmCore.MarkingData.GS1DataBarObject;
+using static LmCore.MarkingData.GS1DataBarObject;
 using LmCore.Xml.Definitions.Core;
 
 namespace LmCore.Xml.Definitions.Barcode

@@ -1,4 +1,3 @@
-using LmData.Enum;
 using LmCore.Xml.Definitions.Core;
 
 namespace LmCore.Xml.Definitions.Barcode;

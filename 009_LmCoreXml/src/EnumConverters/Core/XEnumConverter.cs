@@ -19,8 +19,8 @@ namespace LmCore.Xml.EnumConverters.Core
                 string xValue = new LmCore.Xml.Utilities.XObjectProxy(xObject).Value;
                 foreach (var item in GetStandardValues())
                 {
-                    var enumValue = item.Value;
-                    if (StringHelper.CompareOrdinalIgnoreCase(item.XValue, xValue) && IsSupported(enumValue))
+                    var enumValue = item.value;
+                    if (StringHelper.CompareOrdinalIgnoreCase(item.text, xValue) && IsSupported(enumValue))
                     {
                         return enumValue;
                     }
@@ -42,8 +42,8 @@ namespace LmCore.Xml.EnumConverters.Core
 
                 foreach (var item in GetStandardValues())
                 {
-                    var ev = item.Value;
-                    var ax = item.XValue;
+                    var ev = item.value;
+                    var ax = item.text;
                     if (IsSupported(ev) && ev.Equals(enumValue))
                     {
                         return ax;
@@ -58,7 +58,7 @@ namespace LmCore.Xml.EnumConverters.Core
             throw new NotSupportedException("指定したEnum値をXML値に変換できません。");
         }
 
-        protected virtual IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected virtual IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             throw CreateNotCreatedValuesException();
         }

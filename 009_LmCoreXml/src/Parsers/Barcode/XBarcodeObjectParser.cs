@@ -74,7 +74,7 @@ namespace LmCore.Xml.Parsers.Barcode
 
             // MEMO : canCreateNewObjectでfalseにならない限り、withFuncLim: trueにしてもfalseにならない。
             return BarcodeObjectHelper.CreateNewObject(kind, subType, this.Context.FuncLimChecker,
-                withFuncLim: true);
+                throwError: true);
         }
 
         // 共通　ここから

@@ -78,8 +78,8 @@ namespace LmCore.Xml.Parsers.Barcode
             ParseAndSetValue(xElements, XCode39ObjectDef.Module_Invert);
 
             var obj = GetObj<ITFCodeObject>();
-            var context = new TargetDependentContext { PlatformCompatibleMode = PlatformCompatibleMode.Unique };
-            // The marking direction is set inside a section opened with a Unique
+            var context = new TargetDependentContext { PlatformCompatibleMode = PlatformCompatibleMode.NotUsed };
+            // The marking direction is set inside a section opened with a NotUsed
             // platform-compatible context. The using block ends the section after that single
             // value.
             using (var section = BeginParse(obj, context))

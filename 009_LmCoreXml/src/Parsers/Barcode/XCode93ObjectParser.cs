@@ -105,12 +105,12 @@ namespace LmCore.Xml.Parsers.Barcode
             //--------------------------------------------------------------
             ParseAndSetValue(loader, XCode93ObjectDef.Module_Invert);
 
-            // Set a default parse context (Unkown PCM mode). The value(s) to
+            // Set a default parse context (NotUsed PCM mode). The value(s) to
             // be parsed in this scope do not depend on the platform PCM mode.
             var obj = this.GetObj<Code93Object>();
             var context = new TargetDependentContext
             {
-                PlatformCompatibleMode = PlatformCompatibleMode.Unkown
+                PlatformCompatibleMode = PlatformCompatibleMode.NotUsed
             };
 
             using (var section = BeginParse(obj, context))

@@ -4,8 +4,6 @@ using LmCore.MarkingData;
 using LmCore.Xml.Definitions;
 using LmCore.Xml.Definitions.Barcode;
 using LmCore.Xml.Definitions.Core;
-using LmCore.Xml.Definitions.Group;
-using LmCore.Xml.Definitions.Tune;
 using LmCore.Xml.Parsers.Core;
 
 namespace LmCore.Xml.Parsers.Barcode;
@@ -103,7 +101,7 @@ internal class XDataBarObjectParser : XBarcodeObjectParser
         // Only the marking direction is parsed inside a context set to the Old platform-compatible
         // mode. The using declaration ends that context when the method returns.
         var obj = GetObj<GS1DataBarObject>();
-        var targetContext = new TargetDependentContext { PlatformCompatibleMode = PlatformCompatibleMode.Old };
+        var targetContext = new TargetDependentContext { PlatformCompatibleMode = PlatformCompatibleMode.NotUsed };
         using var _ = BeginParse(obj, targetContext);
         _.ParseAndSetValue(parser, XDataBarObjectDef.Module_CodeMarkingDirection, false);
     }

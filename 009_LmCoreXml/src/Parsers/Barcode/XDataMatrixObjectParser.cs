@@ -139,7 +139,7 @@ namespace LmCore.Xml.Parsers.Barcode
             // PlatformCompatibleMode None, so this one value is set without the compatibility mode
             // used for the other properties. The section ends when the using block disposes it, so
             // later values go back to the normal path.
-            using (XMarkDataParser.XMarkDataParseSection section = BeginParse(GetObj<LmCore.MarkingData.DataMatrixObject>(), new TargetDependentContext() { PlatformCompatibleMode = LmCore.MarkingData.PlatformCompatibleMode.None }))
+            using (XMarkDataParser.XMarkDataParseSection section = BeginParse(GetObj<LmCore.MarkingData.DataMatrixObject>(), new TargetDependentContext() { PlatformCompatibleMode = LmCore.MarkingData.PlatformCompatibleMode.NotUsed }))
             {
                 section.ParseAndSetValue(loader, XDataMatrixObjectDef.Module_ModuleMarkingOrder, false);
             }

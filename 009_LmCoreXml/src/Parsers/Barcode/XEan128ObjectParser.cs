@@ -100,14 +100,14 @@ namespace LmCore.Xml.Parsers.Barcode
             // Invert goes through the regular section, unlike the direction below.
             this.ParseAndSetValue(loader, XEan128ObjectDef.Module_Invert);
 
-            // Marking direction is parsed in its own section with PlatformCompatibleMode.Invalid
-            // and checkReadOnly: false. That lets it be set even where the normal section would
+            // Marking direction is parsed in its own section with PlatformCompatibleMode.NotUsed
+            // and ignoreReadOnly: true. That lets it be set even where the normal section would
             // treat the property as read-only.
             var bObj = this.GetObj<EANCodeObject>();
-            var context = new TargetDependentContext() { PlatformCompatibleMode = PlatformCompatibleMode.Invalid };
+            var context = new TargetDependentContext() { PlatformCompatibleMode = PlatformCompatibleMode.NotUsed };
             using (var section = this.BeginParse(bObj, context))
             {
-                section.ParseAndSetValue(loader, XEan128ObjectDef.Module_CodeMarkingDirection, checkReadOnly: false);
+                section.ParseAndSetValue(loader, XEan128ObjectDef.Module_CodeMarkingDirection, ignoreReadOnly: true);
             }
         }
         private void ParseCodeSettings2d(XElement element)

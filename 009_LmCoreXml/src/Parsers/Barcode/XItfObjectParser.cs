@@ -113,13 +113,13 @@ namespace LmCore.Xml.Parsers.Barcode
             // without it.
             var ctx = new TargetDependentContext
             {
-                PlatformCompatibleMode = PlatformCompatibleMode.ParseModSubCatToItemCode
+                PlatformCompatibleMode = PlatformCompatibleMode.NotUsed
             };
             using (var parseSec = BeginParse(module, ctx))
             {
                 // The direction is read from a child element, not from an attribute.
                 parseSec.ParseAndSetValue(loader, XItfObjectDef.Module_CodeMarkingDirection,
-                    isAttribute: false);
+                    ignoreReadOnly: false);
             }
         }
 

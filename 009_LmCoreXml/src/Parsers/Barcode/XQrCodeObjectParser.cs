@@ -175,7 +175,7 @@ namespace LmCore.Xml.Parsers.Barcode
             // Every other value uses the normal path.
             TargetDependentContext context = new()
             {
-                PlatformCompatibleMode = MarkingData.PlatformCompatibleMode.Common,
+                PlatformCompatibleMode = MarkingData.PlatformCompatibleMode.NotUsed,
             };
             // Disposing the section ends the scoped parse, so any value parsed after this block
             // falls back to the default context.

@@ -5,13 +5,13 @@ using LmCore.Xml.Utilities;
 
 namespace LmCore.Xml.Parsers.Core
 {
-    internal class ParsingElementResolver
+    internal static class ParsingElementResolver
     {
         /// <summary>
         /// An attribute looked up here is always required. A missing one throws MissingRequiredData
         /// at the element's line.
         /// </summary>
-        internal static XAttribute FindAttribute(XElement element, XAttributeDef def)
+        internal static XAttribute FindAttribute(this XElement element, XAttributeDef def)
         {
             Utility.ThrowIf.Null(def, "def");
             return FindUniqueAttribute(element, def.XmlName);
@@ -37,7 +37,7 @@ namespace LmCore.Xml.Parsers.Core
             return null;
         }
 
-        internal static XElement FindElement(XElement element, XObjectDef def)
+        internal static XElement FindElement(this XElement element, XObjectDef def)
         {
             Utility.ThrowIf.Null(def, "def");
             // Required decides between returning null and throwing for a missing element; a

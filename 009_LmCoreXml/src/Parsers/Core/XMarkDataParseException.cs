@@ -46,6 +46,11 @@ namespace LmCore.Xml.Parsers.Core
             return new XMarkDataParseException(errorType, lineNumber);
         }
         internal static XMarkDataParseException CreateException(
+            this XObject xObject, XMarkDataParseError errorType)
+        {
+            return errorType.CreateException(xObject);
+        }
+        internal static XMarkDataParseException CreateException(
             this XMarkDataParseError errorType, Exception innerException)
         {
             return new XMarkDataParseException(errorType, innerException);

@@ -284,7 +284,7 @@ namespace LmCore.Xml.TypeConverters.Core
                 return false;
             }
 
-            var limitations = enumValue.GetAttributeFrom<TargetFunctionLimitsAttribute>();
+            var limitations = CustomAttributeHelper.GetAttributeFrom<TargetFunctionLimitsAttribute>(enumValue);
 
             // An enum value without TargetFunctionLimitsAttribute is always supported. Otherwise
             // the context's FuncLimChecker decides, so this is valid only while a conversion is
