@@ -60,9 +60,9 @@ namespace LmCore.Xml.Builders
             // so no list element is added.
             switch (setting.Usage)
             {
-                case ExternalOffsetUsage.ReflectWithId1To4:
-                case ExternalOffsetUsage.ReflectWithId5To6:
-                case ExternalOffsetUsage.ReflectWithIdParts:
+                case ExternalOffsetUsage.LOW10BIT:
+                case ExternalOffsetUsage.LOW8BIT:
+                case ExternalOffsetUsage.LOW4BIT:
                     var list = Build(XFunctionSettingsDef.ExternalOffsetList);
 
                     // Entries still at their initial value come back null and are skipped. If

@@ -82,11 +82,11 @@ namespace LmCore.Xml.Builders
             var (eFrom, eTo) = default((XElement, XElement));
             switch (targetType)
             {
-                case LotTarget.Counter:
+                case LotTarget.COUNTER:
                     (eFrom, eTo) = BuildElementsForCounter(sct);
                     break;
                 // ExpirationDate and any unlisted target take the expiry path.
-                case LotTarget.ExpirationDate:
+                case LotTarget.PERIOD_DATE:
                 default:
                     (eFrom, eTo) = BuildElementsForExpiry(sct, unitType);
                     break;
@@ -111,38 +111,38 @@ namespace LmCore.Xml.Builders
             // properties into one text with a separator.
             switch (unitType)
             {
-                case LotUnitType.Year:
+                case LotUnitType.YEAR:
                 // YearSerial reads the same year properties as Year.
-                case LotUnitType.YearSerial:
+                case LotUnitType.WEEK_BASED_YEAR:
                     aloneDef = ("StartPeriodYear", "EndPeriodYear");
                     break;
-                case LotUnitType.Month:
+                case LotUnitType.MONTH:
                     aloneDef = ("StartPeriodMonth", "EndPeriodMonth");
                     break;
-                case LotUnitType.Day:
+                case LotUnitType.DAY:
                     aloneDef = ("StartPeriodDay", "EndPeriodDay");
                     break;
-                case LotUnitType.YearMonth:
+                case LotUnitType.YEAR_MONTH:
                     multipleDef = (SPLITTER_YMD, _ => _, _ => _, "StartPeriodYear", "StartPeriodMonth", "EndPeriodYear", "EndPeriodMonth" );
                     break;
-                case LotUnitType.MonthDay:
+                case LotUnitType.MONTH_DAY:
                     multipleDef = (SPLITTER_YMD, _ => _, _ => _, "StartPeriodMonth", "StartPeriodDay", "EndPeriodMonth", "EndPeriodDay");
                     break;
-                case LotUnitType.DayOfWeek:
+                case LotUnitType.DAY_OF_WEEK:
                     aloneDef = ("StartPeriodDayOfWeek", "EndPeriodDayOfWeek");
                     break;
-                case LotUnitType.Hour:
+                case LotUnitType.HOUR:
                     aloneDef = ("StartPeriodHour", "EndPeriodHour");
                     break;
-                case LotUnitType.Min:
+                case LotUnitType.MINUTE:
                     aloneDef = ("StartPeriodMin", "EndPeriodMin");
                     break;
-                case LotUnitType.HourMin:
+                case LotUnitType.HOUR_MIN:
                     // Only the minute part is padded to two digits. Example: hour "9" and minute
                     // "5" give "9", SPLITTER_HM, "05".
                     multipleDef = (SPLITTER_HM, _ => _, s => s.PadLeft(2, '0'), "StartPeriodHour", "StartPeriodMin", "EndPeriodHour", "EndPeriodMin");
                     break;
-                case LotUnitType.Week:
+                case LotUnitType.WEEK:
                     aloneDef = ("StartPeriodWeek", "EndPeriodWeek");
                     break;
                 default:

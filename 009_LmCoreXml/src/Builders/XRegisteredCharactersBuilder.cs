@@ -88,13 +88,13 @@ namespace LmCore.Xml.Builders
         {
             switch (setting.ParallelInput)
             {
-                case ParallelInputType.Two:
+                case ParallelInputType.EIGHT_BITS:
 
                     yield return (0, setting.RankCondition1);
                     yield return (1, setting.RankCondition2);
 
                     break;
-                case ParallelInputType.Four:
+                case ParallelInputType.FOUR_BITS:
 
                     yield return (0, setting.RankCondition1);
                     yield return (1, setting.RankCondition2);

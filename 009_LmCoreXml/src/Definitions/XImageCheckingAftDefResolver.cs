@@ -26,7 +26,7 @@ namespace LmCore.Xml.Definitions
             switch (processorType)
             {
                 // PV-230の場合。
-                case ImageProcessorType.Pv:
+                case ImageProcessorType.PV230:
                     switch (inspectionType)
                     {
                         case ImageInspectionType.CodeRead:
@@ -48,8 +48,8 @@ namespace LmCore.Xml.Definitions
                     }
                     // DataMan handles only CodeRead; any other mode throws.
                     break;
-                case ImageProcessorType.Crina:
-                case ImageProcessorType.DataControl:
+                case ImageProcessorType.ABR10:
+                case ImageProcessorType.ABR30:
                     // These models have no post-marking check settings, so they get an empty
                     // dictionary instead of an exception.
                     return new Dictionary<string, XPropertyDef>();

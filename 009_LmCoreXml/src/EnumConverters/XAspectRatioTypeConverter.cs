@@ -22,10 +22,10 @@ namespace LmCore.Xml.EnumConverters
         /// </summary>
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (AspectRatioType.HeightByWidth, "Height/Width");
-            yield return (AspectRatioType.Width, "Width");
-            yield return (AspectRatioType.Height, "Height");
-            yield return (AspectRatioType.AsOriginalSize, "As original size");
+            yield return (AspectRatioType.FREE, "Height/Width");
+            yield return (AspectRatioType.WIDTH, "Width");
+            yield return (AspectRatioType.HEIGHT, "Height");
+            yield return (AspectRatioType.Default, "As original size");
         }
 
         #endregion

@@ -16,20 +16,20 @@ namespace LmCore.Xml.EnumConverters
         /// </summary>
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (BarcodeKind.CODE39, "CODE39");
-            yield return (BarcodeKind.ITF, "ITF");
+            yield return (BarcodeKind.Code39, "CODE39");
+            yield return (BarcodeKind.Itf, "ITF");
             yield return (BarcodeKind.NW7, "NW-7");
-            yield return (BarcodeKind.European_article_number, "EAN/UPC/JAN");
-            yield return (BarcodeKind.CODE128, "CODE128");
-            yield return (BarcodeKind.CODE93, "CODE93");
-            yield return (BarcodeKind.QR_Code, "QR Code");
-            yield return (BarcodeKind.Micro_QR_Code, "Micro QR Code");
-            yield return (BarcodeKind.iQR_Code, "iQR Code");
-            yield return (BarcodeKind.Data_Matrix_Code, "Data Matrix");
-            yield return (BarcodeKind.GS1_DataMatrix, "GS1 DataMatrix");
-            yield return (BarcodeKind.GS1_DataBar, "GS1 DataBar");
+            yield return (BarcodeKind.Jan, "EAN/UPC/JAN");
+            yield return (BarcodeKind.Code128, "CODE128");
+            yield return (BarcodeKind.Code93, "CODE93");
+            yield return (BarcodeKind.QR, "QR Code");
+            yield return (BarcodeKind.MicroQRCode, "Micro QR Code");
+            yield return (BarcodeKind.IQR, "iQR Code");
+            yield return (BarcodeKind.DataMatrix, "Data Matrix");
+            yield return (BarcodeKind.GS1DataMatrix, "GS1 DataMatrix");
+            yield return (BarcodeKind.GS1DataBar, "GS1 DataBar");
             yield return (BarcodeKind.PDF417, "PDF417");
-            yield return (BarcodeKind.GS1_128, "GS1-128");
+            yield return (BarcodeKind.GS1128, "GS1-128");
         }
     }
 }

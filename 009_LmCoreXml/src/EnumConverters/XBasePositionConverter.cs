@@ -14,11 +14,11 @@ namespace LmCore.Xml.EnumConverters
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (BasePosition.Center, "Center");
-            yield return (BasePosition.Bottom_left, "Bottom left");
-            yield return (BasePosition.Bottom_right, "Bottom right");
-            yield return (BasePosition.Top_left, "Top left");
-            yield return (BasePosition.Top_right, "Top right");
-            yield return (BasePosition.As_original_graphic, "As original graphic");
+            yield return (BasePosition.BottomLeft, "Bottom left");
+            yield return (BasePosition.BottomRight, "Bottom right");
+            yield return (BasePosition.TopLeft, "Top left");
+            yield return (BasePosition.TopRight, "Top right");
+            yield return (BasePosition.Default, "As original graphic");
         }
     }
 }

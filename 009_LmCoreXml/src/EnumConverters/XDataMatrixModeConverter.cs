@@ -12,8 +12,8 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (DataMatrixMode.Alphanumeric, "Alphanumeric");
-            yield return (DataMatrixMode.Kanji, "Kanji");
+            yield return (DataMatrixMode.ASCII, "Alphanumeric");
+            yield return (DataMatrixMode.ShiftJIS, "Kanji");
         }
     }
 }

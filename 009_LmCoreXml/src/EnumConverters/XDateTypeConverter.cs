@@ -13,11 +13,11 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (DateType.Year, "Year");
-            yield return (DateType.Month, "Month");
-            yield return (DateType.Day, "Day");
-            yield return (DateType.Hour, "Hour");
-            yield return (DateType.Minute, "Minute");
+            yield return (DateType.YEAR, "Year");
+            yield return (DateType.MONTH, "Month");
+            yield return (DateType.DAY, "Day");
+            yield return (DateType.HOUR, "Hour");
+            yield return (DateType.MIN, "Minute");
         }
     }
 }

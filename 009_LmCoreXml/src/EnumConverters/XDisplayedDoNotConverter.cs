@@ -12,8 +12,8 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (DisplayedDoNot.OFF, "OFF");
-            yield return (DisplayedDoNot.ON, "ON");
+            yield return (DisplayedDoNot.Not, "OFF");
+            yield return (DisplayedDoNot.Do, "ON");
         }
     }
 }

@@ -11,7 +11,7 @@ namespace LmCore.Xml.EnumConverters
         {
             yield return (EastAsianFontOptions.Japanese, "Japanese");
             // Simplified_Chinese is written with a space, not the underscore of its enum name.
-            yield return (EastAsianFontOptions.Simplified_Chinese, "Simplified Chinese");
+            yield return (EastAsianFontOptions.SimplifiedChinese, "Simplified Chinese");
         }
     }
 }

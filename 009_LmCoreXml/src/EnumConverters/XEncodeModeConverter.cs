@@ -16,7 +16,7 @@ namespace LmCore.Xml.EnumConverters
             yield return (PDF417Object.EncodeMode.Auto, "Auto");
             yield return (PDF417Object.EncodeMode.Text, "Text");
             yield return (PDF417Object.EncodeMode.Byte, "Byte");
-            yield return (PDF417Object.EncodeMode.Numeric, "Numeric");
+            yield return (PDF417Object.EncodeMode.Number, "Numeric");
         }
     }
 }

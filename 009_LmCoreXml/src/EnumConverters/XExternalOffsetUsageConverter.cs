@@ -9,13 +9,13 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (ExternalOffsetUsage.OFF, "OFF");
+            yield return (ExternalOffsetUsage.NO_USED, "OFF");
             // Enum names OFF_n_bits are written as "Lower n bits", so OFF_8_bits becomes "Lower 8
             // bits", not "OFF".
-            yield return (ExternalOffsetUsage.OFF_10_bits, "Lower 10 bits");
-            yield return (ExternalOffsetUsage.OFF_8_bits, "Lower 8 bits");
-            yield return (ExternalOffsetUsage.OFF_4_bits, "Lower 4 bits");
-            yield return (ExternalOffsetUsage.Using_SEO_command, "Using SEO command");
+            yield return (ExternalOffsetUsage.LOW10BIT, "Lower 10 bits");
+            yield return (ExternalOffsetUsage.LOW8BIT, "Lower 8 bits");
+            yield return (ExternalOffsetUsage.LOW4BIT, "Lower 4 bits");
+            yield return (ExternalOffsetUsage.SERIAL_DATA, "Using SEO command");
         }
     }
 }

@@ -9,9 +9,9 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (FillMethodType.Alternate, "Alternate");
+            yield return (FillMethodType.AlternateLines, "Alternate");
             // One_direction is written with a space, "One direction", not the enum name.
-            yield return (FillMethodType.One_direction, "One direction");
+            yield return (FillMethodType.OneDirectionLines, "One direction");
         }
     }
 }

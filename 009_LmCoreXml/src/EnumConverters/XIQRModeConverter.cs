@@ -12,9 +12,9 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (IQRMode.Numeric, "Numeric");
+            yield return (IQRMode.Num, "Numeric");
             yield return (IQRMode.Text, "Text");
-            yield return (IQRMode.Byte, "Byte");
+            yield return (IQRMode.Binary, "Byte");
             yield return (IQRMode.Kanji, "Kanji");
         }
     }

@@ -9,21 +9,21 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (LotUnitType.Year, "Year");
-            yield return (LotUnitType.Month, "Month");
-            yield return (LotUnitType.Day, "Day");
+            yield return (LotUnitType.YEAR, "Year");
+            yield return (LotUnitType.MONTH, "Month");
+            yield return (LotUnitType.DAY, "Day");
             // Compound units use a slash, e.g. YearMonth becomes "Year/month" and HourMinute
             // becomes "Hour/minute".
-            yield return (LotUnitType.YearMonth, "Year/month");
-            yield return (LotUnitType.MonthDay, "Month/day");
-            yield return (LotUnitType.DayOfWeek, "Day of week");
-            yield return (LotUnitType.Hour, "Hour");
-            yield return (LotUnitType.Minute, "Minute");
-            yield return (LotUnitType.HourMinute, "Hour/minute");
-            yield return (LotUnitType.Week, "Week");
+            yield return (LotUnitType.YEAR_MONTH, "Year/month");
+            yield return (LotUnitType.MONTH_DAY, "Month/day");
+            yield return (LotUnitType.DAY_OF_WEEK, "Day of week");
+            yield return (LotUnitType.HOUR, "Hour");
+            yield return (LotUnitType.MINUTE, "Minute");
+            yield return (LotUnitType.HOUR_MIN, "Hour/minute");
+            yield return (LotUnitType.WEEK, "Week");
             // Year_Week_based is written as "Year (week-based)", distinct from the plain "Year"
             // text.
-            yield return (LotUnitType.Year_Week_based, "Year (week-based)");
+            yield return (LotUnitType.WEEK_BASED_YEAR, "Year (week-based)");
         }
     }
 }

@@ -12,12 +12,12 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (MarkingEnergyThresholdEnableType.OFF, "OFF");
+            yield return (MarkingEnergyThresholdEnableType.Disabled, "OFF");
             // Upper and Lower are written as "Upper limit" and "Lower limit"; Upper_and_lower
             // becomes "Upper/lower limit".
-            yield return (MarkingEnergyThresholdEnableType.Upper, "Upper limit");
-            yield return (MarkingEnergyThresholdEnableType.Lower, "Lower limit");
-            yield return (MarkingEnergyThresholdEnableType.Upper_and_lower, "Upper/lower limit");
+            yield return (MarkingEnergyThresholdEnableType.Max, "Upper limit");
+            yield return (MarkingEnergyThresholdEnableType.Min, "Lower limit");
+            yield return (MarkingEnergyThresholdEnableType.Both, "Upper/lower limit");
         }
     }
 }

@@ -12,8 +12,8 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (MySweepDirection.CCW, "CCW");
-            yield return (MySweepDirection.CW, "CW");
+            yield return (MySweepDirection.Counterclockwise, "CCW");
+            yield return (MySweepDirection.Clockwise, "CW");
         }
     }
 }

@@ -9,10 +9,10 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (ObjectGroupType.Normal, "Normal");
+            yield return (ObjectGroupType.Basic, "Normal");
             // LP400V and LPMSZ gain punctuation: they are written "LP-400/V" and "LP-M/S/Z".
-            yield return (ObjectGroupType.LP400V, "LP-400/V");
-            yield return (ObjectGroupType.LPMSZ, "LP-M/S/Z");
+            yield return (ObjectGroupType.Compatible_1, "LP-400/V");
+            yield return (ObjectGroupType.Compatible_2, "LP-M/S/Z");
         }
     }
 }

@@ -12,8 +12,8 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (OpenAngleKind.Less_than_180_degrees, "Less than 180 degrees");
-            yield return (OpenAngleKind.More_than_180_degrees, "More than 180 degrees");
+            yield return (OpenAngleKind.Under180deg, "Less than 180 degrees");
+            yield return (OpenAngleKind.Over180deg, "More than 180 degrees");
         }
     }
 }

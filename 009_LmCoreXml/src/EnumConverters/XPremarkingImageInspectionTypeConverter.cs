@@ -10,7 +10,7 @@ namespace LmCore.Xml.EnumConverters
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             // This list holds a single entry, so only this text has a mapping here.
-            yield return (PremarkingImageInspectionType.Marking_position_correction, "Marking position correction");
+            yield return (PremarkingImageInspectionType.PositionCorrection, "Marking position correction");
         }
     }
 }

@@ -12,7 +12,7 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (ProjectionType.Labeling, "Labeling");
+            yield return (ProjectionType.Label, "Labeling");
             yield return (ProjectionType.Projection, "Projection");
         }
     }

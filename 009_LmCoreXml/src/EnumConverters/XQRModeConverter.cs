@@ -11,11 +11,11 @@ namespace LmCore.Xml.EnumConverters
         {
             // Enum names are upper case, but the texts are title case, e.g. NUMERIC becomes
             // "Numeric".
-            yield return (QRMode.NUMERIC, "Numeric");
-            yield return (QRMode.ALPHANUMERIC, "Alphanumeric");
-            yield return (QRMode.BYTE, "Byte");
-            yield return (QRMode.KANJI, "Kanji");
-            yield return (QRMode.AUTO, "Auto");
+            yield return (QRMode.Num, "Numeric");
+            yield return (QRMode.Alnum, "Alphanumeric");
+            yield return (QRMode.Binary, "Byte");
+            yield return (QRMode.Kanji, "Kanji");
+            yield return (QRMode.Auto, "Auto");
         }
     }
 }

@@ -11,8 +11,8 @@ namespace LmCore.Xml.EnumConverters
         {
             // Underscores in the names become a slash and a space, e.g. GB_T_18284 becomes "GB/T
             // 18284".
-            yield return (QRStandard.ISO_IEC_18004, "ISO/IEC 18004");
-            yield return (QRStandard.GB_T_18284, "GB/T 18284");
+            yield return (QRStandard.IsoIec18004, "ISO/IEC 18004");
+            yield return (QRStandard.Gbt18284, "GB/T 18284");
         }
     }
 }

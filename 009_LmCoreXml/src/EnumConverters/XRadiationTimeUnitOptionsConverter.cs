@@ -12,10 +12,10 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (RadiationTimeUnitOptions.ms, "ms");
-            yield return (RadiationTimeUnitOptions.s, "s");
-            yield return (RadiationTimeUnitOptions.min, "min");
-            yield return (RadiationTimeUnitOptions.h, "h");
+            yield return (RadiationTimeUnitOptions.Milliseconds, "ms");
+            yield return (RadiationTimeUnitOptions.Seconds, "s");
+            yield return (RadiationTimeUnitOptions.Minutes, "min");
+            yield return (RadiationTimeUnitOptions.Hours, "h");
         }
     }
 }

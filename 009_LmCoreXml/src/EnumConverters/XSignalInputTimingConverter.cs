@@ -12,8 +12,8 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (SignalInputTiming.Disabled, "Disabled");
-            yield return (SignalInputTiming.Enabled, "Enabled");
+            yield return (SignalInputTiming.Once, "Disabled");
+            yield return (SignalInputTiming.EachAction, "Enabled");
         }
     }
 }

@@ -10,9 +10,9 @@ namespace LmCore.Xml.EnumConverters
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             // Texts spell the count as a word, e.g. Skip_two becomes "Skip two", not a digit.
-            yield return (SkipMarking.Skip_none, "Skip none");
-            yield return (SkipMarking.Skip_one, "Skip one");
-            yield return (SkipMarking.Skip_two, "Skip two");
+            yield return (SkipMarking.None, "Skip none");
+            yield return (SkipMarking.Skip1Cell, "Skip one");
+            yield return (SkipMarking.Skip2Cells, "Skip two");
         }
     }
 }

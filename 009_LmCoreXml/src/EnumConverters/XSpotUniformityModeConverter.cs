@@ -9,12 +9,12 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (SpotUniformityMode.OFF, "OFF");
+            yield return (SpotUniformityMode.None, "OFF");
             // Texts do not follow the enum names: SUF_HD is "Near field alignment", LUF "Base
             // field alignment", SUF_SM1 "Far field alignment".
-            yield return (SpotUniformityMode.SUF_HD, "Near field alignment");
-            yield return (SpotUniformityMode.LUF, "Base field alignment");
-            yield return (SpotUniformityMode.SUF_SM1, "Far field alignment");
+            yield return (SpotUniformityMode.NearArea, "Near field alignment");
+            yield return (SpotUniformityMode.BaseArea, "Base field alignment");
+            yield return (SpotUniformityMode.FarArea, "Far field alignment");
         }
     }
 }

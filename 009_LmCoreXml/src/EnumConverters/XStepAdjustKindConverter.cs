@@ -11,8 +11,8 @@ namespace LmCore.Xml.EnumConverters
         {
             // Position_power is written "Position/power" and Marking_OFF "Marking OFF", with the
             // capitals kept.
-            yield return (StepAdjustKind.Position_power, "Position/power");
-            yield return (StepAdjustKind.Marking_OFF, "Marking OFF");
+            yield return (StepAdjustKind.Adjust, "Position/power");
+            yield return (StepAdjustKind.MarkOff, "Marking OFF");
         }
     }
 }

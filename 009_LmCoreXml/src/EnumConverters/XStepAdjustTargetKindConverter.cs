@@ -13,10 +13,10 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (StepAdjustTargetKind.Single_step, "Single step");
-            yield return (StepAdjustTargetKind.Row, "Row");
-            yield return (StepAdjustTargetKind.Column, "Column");
-            yield return (StepAdjustTargetKind.Rectangle_range, "Rectangle range");
+            yield return (StepAdjustTargetKind.Single, "Single step");
+            yield return (StepAdjustTargetKind.Rows, "Row");
+            yield return (StepAdjustTargetKind.Cols, "Column");
+            yield return (StepAdjustTargetKind.Rect, "Rectangle range");
         }
     }
 }

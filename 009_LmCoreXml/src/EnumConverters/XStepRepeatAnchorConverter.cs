@@ -13,10 +13,10 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (StepRepeatAnchor.Top_left, "Top left");
-            yield return (StepRepeatAnchor.Top_right, "Top right");
-            yield return (StepRepeatAnchor.Bottom_left, "Bottom left");
-            yield return (StepRepeatAnchor.Bottom_right, "Bottom right");
+            yield return (StepRepeatAnchor.LeftTop, "Top left");
+            yield return (StepRepeatAnchor.RightTop, "Top right");
+            yield return (StepRepeatAnchor.LeftBottom, "Bottom left");
+            yield return (StepRepeatAnchor.RightBottom, "Bottom right");
         }
     }
 }

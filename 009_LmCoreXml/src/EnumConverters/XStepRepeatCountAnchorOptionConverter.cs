@@ -11,11 +11,11 @@ namespace LmCore.Xml.EnumConverters
         {
             // Base_position is the one entry beyond the four corners; its text is "Base position".
             // Each text must stay unique in this list.
-            yield return (StepRepeatCountAnchorOption.Base_position, "Base position");
-            yield return (StepRepeatCountAnchorOption.Top_left, "Top left");
-            yield return (StepRepeatCountAnchorOption.Top_right, "Top right");
-            yield return (StepRepeatCountAnchorOption.Bottom_left, "Bottom left");
-            yield return (StepRepeatCountAnchorOption.Bottom_right, "Bottom right");
+            yield return (StepRepeatCountAnchorOption.BasePosition, "Base position");
+            yield return (StepRepeatCountAnchorOption.LeftTop, "Top left");
+            yield return (StepRepeatCountAnchorOption.RightTop, "Top right");
+            yield return (StepRepeatCountAnchorOption.LeftBottom, "Bottom left");
+            yield return (StepRepeatCountAnchorOption.RightBottom, "Bottom right");
         }
     }
 }

@@ -11,9 +11,9 @@ namespace LmCore.Xml.EnumConverters
         {
             // Kerning levels 1 to 3 are written with a space, e.g. Proportional_1 becomes
             // "Proportional 1".
-            yield return (TextKerning.Proportional_1, "Proportional 1");
-            yield return (TextKerning.Proportional_2, "Proportional 2");
-            yield return (TextKerning.Proportional_3, "Proportional 3");
+            yield return (TextKerning.Level1, "Proportional 1");
+            yield return (TextKerning.Level2, "Proportional 2");
+            yield return (TextKerning.Level3, "Proportional 3");
         }
     }
 }

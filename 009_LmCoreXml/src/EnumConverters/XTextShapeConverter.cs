@@ -9,11 +9,11 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (TextShape.Normal, "Straight line (horizontal)");
-            yield return (TextShape.ArcOutsideWithAngle, "Arc outside, char. spacing by angle");
-            yield return (TextShape.ArcInsideWithAngle, "Arc inside, char. spacing by angle");
-            yield return (TextShape.ArcOutsideWithLength, "Arc outside, char. spacing by length");
-            yield return (TextShape.ArcInsideWithLength, "Arc inside, char. spacing by length");
+            yield return (TextShape.Straight, "Straight line (horizontal)");
+            yield return (TextShape.ArcOutward, "Arc outside, char. spacing by angle");
+            yield return (TextShape.ArcInward, "Arc inside, char. spacing by angle");
+            yield return (TextShape.ArcOutwardByLength, "Arc outside, char. spacing by length");
+            yield return (TextShape.ArcInwardByLength, "Arc inside, char. spacing by length");
         }
     }
 }

@@ -9,9 +9,9 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (TextVertOrigin.FirstBaseline, "1st baseline");
+            yield return (TextVertOrigin.FirstLine, "1st baseline");
             yield return (TextVertOrigin.Top, "Top");
-            yield return (TextVertOrigin.Center, "Center");
+            yield return (TextVertOrigin.Middle, "Center");
             yield return (TextVertOrigin.Bottom, "Bottom");
         }
     }

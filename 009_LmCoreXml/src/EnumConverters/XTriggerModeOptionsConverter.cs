@@ -9,8 +9,8 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (TriggerModeOptions.SingleTrigger, "Single trigger");
-            yield return (TriggerModeOptions.ContinuTrigger, "Continuous trigger");
+            yield return (TriggerModeOptions.Single, "Single trigger");
+            yield return (TriggerModeOptions.Continuous, "Continuous trigger");
         }
     }
 }

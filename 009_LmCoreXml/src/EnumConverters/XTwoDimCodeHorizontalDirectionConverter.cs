@@ -11,7 +11,7 @@ namespace LmCore.Xml.EnumConverters
         {
             yield return (TwoDimCodeHorizontalDirection.LeftToRight, "Left to right");
             yield return (TwoDimCodeHorizontalDirection.RightToLeft, "Right to left");
-            yield return (TwoDimCodeHorizontalDirection.Alternative, "Alternate");
+            yield return (TwoDimCodeHorizontalDirection.Bidirection, "Alternate");
         }
     }
 }

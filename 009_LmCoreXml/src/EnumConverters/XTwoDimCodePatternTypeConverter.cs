@@ -10,12 +10,12 @@ namespace LmCore.Xml.EnumConverters
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
             yield return (TwoDimCodePatternType.Font, "Font");
-            yield return (TwoDimCodePatternType.HorizontalLine, "Horizontal line");
-            yield return (TwoDimCodePatternType.VerticalLine, "Vertical line");
-            yield return (TwoDimCodePatternType.Dot, "Dot");
+            yield return (TwoDimCodePatternType.Horizontal, "Horizontal line");
+            yield return (TwoDimCodePatternType.Vertical, "Vertical line");
+            yield return (TwoDimCodePatternType.Dots, "Dot");
             yield return (TwoDimCodePatternType.Circle, "Circle");
-            yield return (TwoDimCodePatternType.HorizontalRaster, "Horizontal raster");
-            yield return (TwoDimCodePatternType.VerticalRaster, "Vertical raster");
+            yield return (TwoDimCodePatternType.RasterHorizontal, "Horizontal raster");
+            yield return (TwoDimCodePatternType.RasterVertical, "Vertical raster");
         }
     }
 }

@@ -9,8 +9,8 @@ namespace LmCore.Xml.EnumConverters
     {
         protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (TwoDimCodeQuietZoneFill.MarkingOff, "Marking OFF");
-            yield return (TwoDimCodeQuietZoneFill.LightModules, "Light modules");
+            yield return (TwoDimCodeQuietZoneFill.None, "Marking OFF");
+            yield return (TwoDimCodeQuietZoneFill.LightModule, "Light modules");
             yield return (TwoDimCodeQuietZoneFill.Pattern1, "Pattern 1");
             yield return (TwoDimCodeQuietZoneFill.Pattern2, "Pattern 2");
             yield return (TwoDimCodeQuietZoneFill.Pattern3, "Pattern 3");

@@ -11,7 +11,7 @@ namespace LmCore.Xml.EnumConverters
         {
             yield return (TwoDimCodeVerticalDirection.TopToBottom, "Top to bottom");
             yield return (TwoDimCodeVerticalDirection.BottomToTop, "Bottom to top");
-            yield return (TwoDimCodeVerticalDirection.Alternative, "Alternate");
+            yield return (TwoDimCodeVerticalDirection.Bidirection, "Alternate");
         }
     }
 }

@@ -18,7 +18,7 @@ namespace LmCore.Xml.Parsers
 
             // The whole section is refused when the camera-settings feature is unavailable, even
             // if the category inside it is empty.
-            if (Context.FuncLimChecker.IsNotSupported(FunctionLimitKeys.CameraSettings)) {
+            if (Context.FuncLimChecker.IsNotSupported(FunctionLimitKeys.FLK_FINDER_CAMERA_VIEW)) {
                 throw element.CreateException(XMarkDataParseError.InconsistentData);
             }
 

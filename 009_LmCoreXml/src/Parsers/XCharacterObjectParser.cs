@@ -38,7 +38,7 @@ namespace LmCore.Xml.Parsers
             if (typeStr == XCharacterObjectDef.TypeValue_Reference) {
                 // Table-backed text needs the character-index feature; without it the file is
                 // rejected rather than loaded as plain text.
-                if (Context.FuncLimChecker.IsNotSupported(FunctionLimitKeys.CharacterIndex)) {
+                if (Context.FuncLimChecker.IsNotSupported(FunctionLimitKeys.FLK_FEATURE_V1300_1)) {
                     throw element.CreateException(XMarkDataParseError.InconsistentData);
                 }
                 return new LookupTextObject();

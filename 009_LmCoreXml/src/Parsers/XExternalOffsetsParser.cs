@@ -51,9 +51,9 @@ internal class XExternalOffsetsParser : XMarkDataParser
         // list present throws InconsistentData. A missing list is accepted under every usage.
         switch (setting.Usage)
         {
-            case ExternalOffsetUsage.ChangeBeforeEachPass:
-            case ExternalOffsetUsage.ChangeBeforeEachFile:
-            case ExternalOffsetUsage.ChangeBeforeEachProcess:
+            case ExternalOffsetUsage.LOW10BIT:
+            case ExternalOffsetUsage.LOW8BIT:
+            case ExternalOffsetUsage.LOW4BIT:
                 break;
 
             default:

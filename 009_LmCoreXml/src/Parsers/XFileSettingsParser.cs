@@ -92,7 +92,7 @@ internal class XFileSettingsParser : XMarkDataParser
         var general = sct.GetComponent<GeneralSetting>();
         // Trigger values are parsed in a context with no flying mode, so they resolve as for
         // marking without on-the-fly movement.
-        var tgtDepContext = new TargetDependentContext { FlyingMode = FlyingModeOptions.None };
+        var tgtDepContext = new TargetDependentContext { FlyingMode = FlyingModeOptions.STILL };
 
         using (var innerSct = this.BeginParse(general, tgtDepContext))
         {

@@ -21,7 +21,7 @@ internal class XFlyingSettingsParser : XMarkDataParser
 
         // A flying section in a file for a target without the Flying function throws
         // InconsistentData before any of its contents are read.
-        if (this.Context.FuncLimChecker.IsNotSupported(FunctionLimitKeys.Flying))
+        if (this.Context.FuncLimChecker.IsNotSupported(FunctionLimitKeys.FLK_FLYING))
         {
             throw XMarkDataParseExtensionMethods.CreateException(XMarkDataParseError.InconsistentData, element);
         }
@@ -62,8 +62,8 @@ internal class XFlyingSettingsParser : XMarkDataParser
         // context is fixed here and is not read from the file.
         var tgtDepContext = new TargetDependentContext
         {
-            FlyingMode = FlyingModeOptions.OneFile,
-            FlyingTriggerMode = FlyingTriggerOptions.AB_phase,
+            FlyingMode = FlyingModeOptions.FLYING,
+            FlyingTriggerMode = FlyingTriggerOptions.EQUAL_INTERVAL,
         };
 
         using (var innerSct = this.BeginParse(setting, tgtDepContext))

@@ -127,7 +127,7 @@ namespace LmCore.Xml.Parsers
             var enable = componet.MarkingEnergyThresholdEnable;
             // Max is checked against min only when both limits are enabled. Equal values pass. Max
             // 50 with min 60 rejects the whole section.
-            if (enable == MarkingEnergyThresholdEnableType.BOTH_LIMIT)
+            if (enable == MarkingEnergyThresholdEnableType.Both)
             {
                 if (componet.MarkingEnergyThresholdMax < componet.MarkingEnergyThresholdMin)
                 {

@@ -81,10 +81,10 @@ namespace LmCore.Xml.Parsers
             if (element == null) return;
             switch (targetType)
             {
-                case LotTarget.ExpiryDate:
+                case LotTarget.PERIOD_DATE:
                     sct.ParseAndSetValue(element, XFunctionSettingsDef.LotConfiguration_LotUnit);
                     break;
-                case LotTarget.Count:
+                case LotTarget.COUNTER:
                 default:
                     throw element.CreateException(XMarkDataParseError.InconsistentData);
             }
@@ -114,7 +114,7 @@ namespace LmCore.Xml.Parsers
                 var subsetting = setting.PeriodSettings[lotId - 1];
                 using (XMarkDataParseSection sct = BeginParse(subsetting))
                 {
-                    if (targetType == LotTarget.Count)
+                    if (targetType == LotTarget.COUNTER)
                     {
                         ParseLotPeriodCharacterForCounter(entry, sct);
                     }
@@ -202,14 +202,14 @@ namespace LmCore.Xml.Parsers
                 case LotUnitType.DAY:
                     yield return ("StartPeriodDay", element.Value);
                     break;
-                case LotUnitType.YEAR_AND_MONTH:
+                case LotUnitType.YEAR_MONTH:
                 {
                     var (year, month) = SplitValues(element, SpecialCharacters.SPLITTER_YMD);
                     yield return ("StartPeriodYear", year);
                     yield return ("StartPeriodMonth", month);
                     break;
                 }
-                case LotUnitType.MONTH_AND_DAY:
+                case LotUnitType.MONTH_DAY:
                 {
                     var (month, day) = SplitValues(element, SpecialCharacters.SPLITTER_YMD);
                     yield return ("StartPeriodMonth", month);
@@ -225,7 +225,7 @@ namespace LmCore.Xml.Parsers
                 case LotUnitType.MINUTE:
                     yield return ("StartPeriodMin", element.Value);
                     break;
-                case LotUnitType.HOUR_AND_MINUTE:
+                case LotUnitType.HOUR_MIN:
                 {
                     var (hour, min) = SplitValues(element, SpecialCharacters.SPLITTER_HM);
                     yield return ("StartPeriodHour", hour);
@@ -259,14 +259,14 @@ namespace LmCore.Xml.Parsers
                 case LotUnitType.DAY:
                     yield return ("EndPeriodDay", element.Value);
                     break;
-                case LotUnitType.YEAR_AND_MONTH:
+                case LotUnitType.YEAR_MONTH:
                 {
                     var (year, month) = SplitValues(element, SpecialCharacters.SPLITTER_YMD);
                     yield return ("EndPeriodYear", year);
                     yield return ("EndPeriodMonth", month);
                     break;
                 }
-                case LotUnitType.MONTH_AND_DAY:
+                case LotUnitType.MONTH_DAY:
                 {
                     var (month, day) = SplitValues(element, SpecialCharacters.SPLITTER_YMD);
                     yield return ("EndPeriodMonth", month);
@@ -282,7 +282,7 @@ namespace LmCore.Xml.Parsers
                 case LotUnitType.MINUTE:
                     yield return ("EndPeriodMin", element.Value);
                     break;
-                case LotUnitType.HOUR_AND_MINUTE:
+                case LotUnitType.HOUR_MIN:
                 {
                     var (hour, min) = SplitValues(element, SpecialCharacters.SPLITTER_HM);
                     yield return ("EndPeriodHour", hour);

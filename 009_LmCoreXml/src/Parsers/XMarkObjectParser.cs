@@ -182,7 +182,7 @@ namespace LmCore.Xml.Parsers
 
             // ３Ｄサポート機能のないモデル数値が記載（指定されている）されていないか
             // ※ ２次元の場合は次の判定で弾かれるので不要だが、例外処理では判定する。
-            if (Context.FuncLimChecker.IsNotSupported(FunctionLimitKeys.LM_3D_MAX_GROUP_NUM))
+            if (Context.FuncLimChecker.IsNotSupported(FunctionLimitKeys.FLK_3DMARKING))
                 throw element.CreateException(XMarkDataParseError.InconsistentData);
 
             // 3D settings are rejected with InconsistentData unless the model supports 3D groups

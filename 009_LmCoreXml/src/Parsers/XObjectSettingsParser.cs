@@ -112,9 +112,9 @@ namespace LmCore.Xml.Parsers
         {
             return groupType switch
             {
-                ObjectGroupType.Standard => true,
-                ObjectGroupType.Compatible => id == Constants.Default.CompatibleObjectGroupFixedId,
-                ObjectGroupType.CompatibleMulti => id == Constants.Default.CompatibleObjectGroupFixedId ||
+                ObjectGroupType.Basic => true,
+                ObjectGroupType.Compatible_1 => id == Constants.Default.CompatibleObjectGroupFixedId,
+                ObjectGroupType.Compatible_2 => id == Constants.Default.CompatibleObjectGroupFixedId ||
                     Constants.Default.CompatibleMultiObjectGroupStartId <= id &&
                     id <= Constants.Default.CompatibleMultiObjectGroupEndId,
                 _ => false

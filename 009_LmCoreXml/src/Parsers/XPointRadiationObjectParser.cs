@@ -29,7 +29,7 @@ namespace LmCore.Xml.Parsers
                 return;
 
             // 制限ロック機能の確認
-            if (Context.FuncLimChecker.IsNotSupported(RegistrationFunction_PointRadiationMarking))
+            if (Context.FuncLimChecker.IsNotSupported(FLK_FEATURE_V1250_1))
                 throw XMarkDataParseError.InconsistentData.CreateException(element);
 
             var obj = new PointRadiationObject();

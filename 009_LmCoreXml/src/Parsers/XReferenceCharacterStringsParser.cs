@@ -24,7 +24,7 @@ namespace LmCore.Xml.Parsers
                 return;
 
             // 制限ロック機能の確認
-            if(Context.FuncLimChecker.IsNotSupported(RegistrationFunction_ReferenceCharacterString))
+            if(Context.FuncLimChecker.IsNotSupported(FLK_FEATURE_V1300_1))
                 throw XMarkDataParseError.InconsistentData.CreateException(element);
 
             var referenceStringDef = ReferenceCharacterStrings_ReferenceCharacterString;

@@ -66,7 +66,7 @@ namespace LmCore.Xml.Parsers
             const int min = 0;
             // The id range depends on ParallelInput: the upper bound is 3 when parallel input is
             // enabled and 1 otherwise. The id then indexes RankConditionSettings directly.
-            var max = setting.ParallelInput == ParallelInputType.Enable ? 3 : 1;
+            var max = setting.ParallelInput == ParallelInputType.FOUR_BITS ? 3 : 1;
 
             var identifiers = new List<int>();
 

@@ -28,7 +28,7 @@ namespace LmCore.Xml.Parsers
 
             // An unsupported custom shape function fails the file before any object is built,
             // rather than skipping the node.
-            if (Context.FuncLimChecker.IsNotSupported(FunctionLimitKeys.ObjectCustomShape))
+            if (Context.FuncLimChecker.IsNotSupported(FunctionLimitKeys.FLK_FEATURE_V2000_1))
             {
                 throw element.CreateException(XMarkDataParseError.InconsistentData);
             }

@@ -63,7 +63,7 @@ namespace LmCore.Xml.PropertyCollectors
                 case nameof(OneDimBarcodeObject.TextOffsetY):
                     // For example, with human-readable text on and kind ISSN, the offsets stay
                     // hidden even when auto-adjust is off.
-                    browsable = obj.UseHumanReadable && obj.Kind != BarcodeKind.ISSN && !obj.IsHumanReadableAutoAdjust;
+                    browsable = obj.UseHumanReadable && obj.Kind != BarcodeKind.Jan && !obj.IsHumanReadableAutoAdjust;
                     break;
             }
 

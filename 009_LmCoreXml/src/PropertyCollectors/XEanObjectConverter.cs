@@ -60,7 +60,7 @@ namespace LmCore.Xml.PropertyCollectors
                 case nameof(EANCodeObject.TextOffsetY):
                     // For example, kind ISSN hides the offsets even when human-readable text is on
                     // and auto-adjust is off.
-                    browsable = obj.UseHumanReadable && obj.Kind != BarcodeKind.ISSN && !obj.IsHumanReadableAutoAdjust;
+                    browsable = obj.UseHumanReadable && obj.Kind != BarcodeKind.Jan && !obj.IsHumanReadableAutoAdjust;
                     break;
 
                     // シンボル（複合部）人可読テキスト（複合部）はGS1-128CC-Cの場合有効。

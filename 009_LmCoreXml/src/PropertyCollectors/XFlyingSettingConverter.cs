@@ -38,7 +38,7 @@ namespace LmCore.Xml.PropertyCollectors
             if (descriptor.Name == nameof(FlyingSetting.Mode)) {
                 // フライングモードのプロパティは常に使用不可です。
                 browsable = false;
-            } else if (this.Context.FlyingMode != FlyingModeOptions.Normal) {
+            } else if (this.Context.FlyingMode != FlyingModeOptions.STILL) {
                 // Under Normal flying mode nothing past Mode is resolved here. Every other
                 // property is left to the base class.
                 var trigger = this.Context.FlyingTriggerMode;
@@ -58,8 +58,8 @@ namespace LmCore.Xml.PropertyCollectors
                     case nameof(FlyingSetting.MarkingInterval):
                         // MarkingInterval is decided only for the Input trigger. Any other trigger
                         // leaves it null for the base class.
-                        if (trigger == FlyingTriggerOptions.Input) {
-                            browsable = setting.OverrideFlags.HasFlag(FlyingOverrideFlagOptions.GeneralTimeBased);
+                        if (trigger == FlyingTriggerOptions.EQUAL_INTERVAL) {
+                            browsable = setting.OverrideFlags.HasFlag(FlyingOverrideFlagOptions.MarkingInterval);
                         }
 
                         break;
@@ -67,16 +67,16 @@ namespace LmCore.Xml.PropertyCollectors
                         // Each property below is shown only when its own flag is set. For example,
                         // GeneralVelocity | AdvancedQualitySetting shows LineSpeed and
                         // QualityAdjustment and nothing else.
-                        browsable = setting.OverrideFlags.HasFlag(FlyingOverrideFlagOptions.GeneralVelocity);
+                        browsable = setting.OverrideFlags.HasFlag(FlyingOverrideFlagOptions.LineSpeed);
                         break;
                     case nameof(FlyingSetting.WorkReferencePosition):
-                        browsable = setting.OverrideFlags.HasFlag(FlyingOverrideFlagOptions.BasicPositionAbsolute);
+                        browsable = setting.OverrideFlags.HasFlag(FlyingOverrideFlagOptions.WorkReferencePosition);
                         break;
                     case nameof(FlyingSetting.MarkingStartPosition):
-                        browsable = setting.OverrideFlags.HasFlag(FlyingOverrideFlagOptions.BasicPositionRelative);
+                        browsable = setting.OverrideFlags.HasFlag(FlyingOverrideFlagOptions.MarkingStartPosition);
                         break;
                     case nameof(FlyingSetting.QualityAdjustment):
-                        browsable = setting.OverrideFlags.HasFlag(FlyingOverrideFlagOptions.AdvancedQualitySetting);
+                        browsable = setting.OverrideFlags.HasFlag(FlyingOverrideFlagOptions.QualityAdjustment);
                         break;
                 }
             }

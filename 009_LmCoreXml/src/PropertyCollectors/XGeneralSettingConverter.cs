@@ -34,7 +34,7 @@ namespace LmCore.Xml.PropertyCollectors
         private bool? ResolveBrowsable(MarkingData.GeneralSetting setting, PropertyDescriptor descriptor)
         {
             // The flying mode is resolved once, and both switch levels reuse it.
-            var isNormalMode = this.Context.FlyingMode == FlyingModeOptions.Normal;
+            var isNormalMode = this.Context.FlyingMode == FlyingModeOptions.STILL;
             bool? browsable = null;
 
             switch (descriptor.Name) {
@@ -69,12 +69,12 @@ namespace LmCore.Xml.PropertyCollectors
                             case nameof(MarkingData.GeneralSetting.IsMaxScanningTimesEnabled):
                             case nameof(MarkingData.GeneralSetting.ScanningInterval):
                                 // These are shown only with the External trigger mode.
-                                browsable = setting.TriggerMode == TriggerModeOptions.External;
+                                browsable = setting.TriggerMode == TriggerModeOptions.Continuous;
                                 break;
                             case nameof(MarkingData.GeneralSetting.MaxScanningTimes):
                                 // This needs both conditions. For example, External trigger with
                                 // IsMaxScanningTimesEnabled false keeps it hidden.
-                                browsable = setting.TriggerMode == TriggerModeOptions.External && setting.IsMaxScanningTimesEnabled;
+                                browsable = setting.TriggerMode == TriggerModeOptions.Continuous && setting.IsMaxScanningTimesEnabled;
                                 break;
                             default:
                                 // Every other property stays null for the base class.

@@ -70,7 +70,7 @@ namespace LmCore.Xml.PropertyCollectors
 
                 // LayerId is shown only for objects in a three-dimension shape definition group.
                 case nameof(IPlatformCompatibleObject.LayerId):
-                    browsable = type == ObjectGroupType.ThreeDimensionShapeDefinition;
+                    browsable = type == ObjectGroupType.Compatible_2;
                     break;
 
                 default:

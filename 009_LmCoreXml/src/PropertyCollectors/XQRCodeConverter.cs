@@ -66,7 +66,7 @@ namespace LmCore.Xml.PropertyCollectors
             {
                 // SkipMarking is hidden only in LpMSZCompat compatibility mode. NotUsed, Lp400Compat and any
                 // other mode show it.
-                case nameof(BarcodeObject.SkipMarking):
+                case nameof(QRCodeObject.SkipMarking):
                     browsable = this.Context.PlatformCompatibleMode != PlatformCompatibleMode.LpMSZCompat;
                     break;
 

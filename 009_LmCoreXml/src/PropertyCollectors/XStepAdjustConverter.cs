@@ -43,17 +43,16 @@ namespace LmCore.Xml.PropertyCollectors
 
             switch (descriptor.Name)
             {
-                // Only the Global adjustment hides Z, and only in 3D mode. For P1, P2 and any
+                // Only the Adjust kind hides Z, and only in 3D mode. For MarkOff and any
                 // other kind browsable stays null, so Z keeps its default handling.
                 case nameof(StepAdjustSetting.Z):
                     switch (setting.AdjustKind)
                     {
-                        case StepAdjustKind.Global:
+                        case StepAdjustKind.Adjust:
                             browsable = !this.Context.MarkFile.Is3DMode();
                             break;
 
-                        case StepAdjustKind.P1:
-                        case StepAdjustKind.P2:
+                        case StepAdjustKind.MarkOff:
                             break;
                     }
 

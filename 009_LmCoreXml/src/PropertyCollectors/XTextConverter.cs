@@ -62,7 +62,7 @@ namespace LmCore.Xml.PropertyCollectors
                     switch (this.Context.PlatformCompatibleMode)
                     {
                         case PlatformCompatibleMode.NotUsed:
-                            browsable = obj.Layout == TextLayout.Proportional;
+                            browsable = obj.Layout == TextLayout.Proportional1;
                             return browsable;
 
                         case PlatformCompatibleMode.Lp400Compat:

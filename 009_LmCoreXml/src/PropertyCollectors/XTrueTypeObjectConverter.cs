@@ -63,9 +63,9 @@ namespace LmCore.Xml.PropertyCollectors
                     return browsable;
 
                 // Text centre coordinates and base angle are always hidden for TrueType objects.
-                case nameof(MarkingObjectBase.TextCenterX):
-                case nameof(MarkingObjectBase.TextCenterY):
-                case nameof(MarkingObjectBase.BaseAngle):
+                case nameof(TrueTypeObject.TextCenterX):
+                case nameof(TrueTypeObject.TextCenterY):
+                case nameof(TrueTypeObject.BaseAngle):
                     browsable = false;
                     return browsable;
 

@@ -142,9 +142,9 @@ namespace LmCore.Xml.TypeConverters
             {
                 case EANCodeObject.CompositeCodeType.None:
                     return "None";
-                case EANCodeObject.CompositeCodeType.CC_AB:
+                case EANCodeObject.CompositeCodeType.CCA_CCB:
                     return "CC-A/CC-B";
-                case EANCodeObject.CompositeCodeType.CC_C:
+                case EANCodeObject.CompositeCodeType.CCC:
                     return "CC-C";
                 default:
                     return String.Empty;

@@ -13,7 +13,7 @@ namespace LmCore.Xml.TypeConverters
     {
         /// <summary>
         /// Each *1 list is the start of its *2 list. The *2 list is chosen only when
-        /// F_GS_SP_LM_MACRO is supported.
+        /// FLK_GS1DATABAR_2 is supported.
         /// </summary>
         private static readonly int[] STACKED_ROWS1 = { 0, 5, 6, 7, 8, 9, 10, 12 };
         private static readonly int[] STACKED_ROWS2 = { 0, 5, 6, 7, 8, 9, 10, 12, 17, 20, 23, 26 };
@@ -67,20 +67,20 @@ namespace LmCore.Xml.TypeConverters
             int[] composite;
             switch (obj.Type)
             {
-                case GS1DataBarObject.GS1DataBarType.Composite_Stacked:
-                    composite = funcLimChecker.IsNotSupported(FunctionLimitKeys.F_GS_SP_LM_MACRO) ? STACKED_ROWS1 : STACKED_ROWS2;
+                case GS1DataBarObject.GS1DataBarType.StackedCCACCB:
+                    composite = funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_GS1DATABAR_2) ? STACKED_ROWS1 : STACKED_ROWS2;
                     break;
-                case GS1DataBarObject.GS1DataBarType.Composite_Stacked_Omnidirectional:
+                case GS1DataBarObject.GS1DataBarType.StackedOmnidirectionalCCACCB:
                     // Stacked omnidirectional always gets the longer list, whatever the function
                     // limits.
                     composite = STACKED_ROWS2;
                     break;
-                case GS1DataBarObject.GS1DataBarType.Composite_Limited:
-                    composite = funcLimChecker.IsNotSupported(FunctionLimitKeys.F_GS_SP_LM_MACRO) ? LIMITED_ROWS1 : LIMITED_ROWS2;
+                case GS1DataBarObject.GS1DataBarType.LimitedCCACCB:
+                    composite = funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_GS1DATABAR_2) ? LIMITED_ROWS1 : LIMITED_ROWS2;
                     break;
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBar_Omnidirectional:
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBar_Truncated:
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBar_Stacked:
+                case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncatedCCACCB:
+                case GS1DataBarObject.GS1DataBarType.ExpandedCCACCB:
+                case GS1DataBarObject.GS1DataBarType.ExpandedStackedCCACCB:
                     composite = OTHER_ROWS;
                     break;
                 // Other bar types get no choices, so their values go to the base conversion.

@@ -64,7 +64,7 @@ namespace LmCore.Xml.TypeConverters
                 case BarcodeKind.GS1128:
                     composite = GS1128_ROWS;
                     break;
-                case BarcodeKind.JAN:
+                case BarcodeKind.Jan:
                     composite = JAN_ROWS;
                     break;
                 // Other kinds get no choices, so every value falls through to the base conversion.

@@ -54,9 +54,9 @@ namespace LmCore.Xml.TypeConverters
         {
             var valueMap = new Dictionary<ImageInspectionType, string>()
             {
-                { ImageInspectionType.CodeChecking, "Code checking" },
-                { ImageInspectionType.CharacterChecking, "Character checking" },
-                { ImageInspectionType.ImageCapturingInspection, "Image capturing and inspection" },
+                { ImageInspectionType.CodeRead, "Code checking" },
+                { ImageInspectionType.CharacterRead, "Character checking" },
+                { ImageInspectionType.CaptureAndInspect, "Image capturing and inspection" },
             };
             // When the code-reading processor is DataMan, only code checking is offered. Take(1)
             // takes the first entry enumerated, so CodeChecking must stay first in the

@@ -91,8 +91,8 @@ namespace LmCore.Xml.TypeConverters
                     case LookupListItem _ when propName == "ID":
                         // Unlike the other cases, the bounds here are the numbers themselves, read
                         // from LookupListSetting on every call rather than given by name.
-                        var firstRowIndex = LookupListSetting.GetFirstRowIndex();
-                        var endRowIndex = LookupListSetting.GetLastRowIndex();
+                        var firstRowIndex = LookupListSetting.GetFirstRowIndex(false);
+                        var endRowIndex = LookupListSetting.GetLastRowIndex(false);
                         range = new ShiftableRangeAttribute(firstRowIndex, endRowIndex);
                         break;
                 }

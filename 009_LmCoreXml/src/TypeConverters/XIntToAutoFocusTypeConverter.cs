@@ -111,8 +111,8 @@ namespace LmCore.Xml.TypeConverters
         private static IDictionary<AutoFocusType, string> GetValueMap() =>
             new Dictionary<AutoFocusType, string>
             {
-                { AutoFocusType.atft_OFF, "OFF" },
-                { AutoFocusType.atft_ON, "ON" },
+                { AutoFocusType.Unused, "OFF" },
+                { AutoFocusType.InternalSensor, "ON" },
             };
     }
 }

@@ -85,11 +85,11 @@ namespace LmCore.Xml.TypeConverters
         {
             // The array passed to the validator is built once from this list, so it keeps this
             // order.
-            yield return LmFileType.ltf;
-            yield return LmFileType.laf;
-            yield return LmFileType.lrf;
-            yield return LmFileType.rtf;
-            yield return LmFileType.rrf;
+            yield return LmFileType.VecFile;
+            yield return LmFileType.DxfFile;
+            yield return LmFileType.BmpFile;
+            yield return LmFileType.JpegFile;
+            yield return LmFileType.HpglFile;
         }
     }
 }

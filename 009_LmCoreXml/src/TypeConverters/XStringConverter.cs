@@ -47,7 +47,7 @@ namespace LmCore.Xml.TypeConverters
                         var validator = ResourceFileNameValidator.GetInstance();
                         // Unlike the logo key, an empty key gets no early pass here. The validator
                         // alone decides, and only against the TrueType file types.
-                        return validator.Validate(propValue, out _, ResourceType.TrueType, LmFileType.TrueTypes);
+                        return validator.Validate(propValue, out _, ResourceType.Font, LmFileType.TtdFile);
                 }
             }
 

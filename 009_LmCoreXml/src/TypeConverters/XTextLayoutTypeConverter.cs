@@ -66,16 +66,16 @@ namespace LmCore.Xml.TypeConverters
         {
             var dic = new Dictionary<TextLayout, string>
             {
-                {TextLayout.ttl_FixedSpaceAdjustment, "Fixed spacing"},
-                {TextLayout.ttl_ProportionalAdjustment1, "Proportional 1"},
-                {TextLayout.ttl_ProportionalAdjustment2, "Proportional 2"},
-                {TextLayout.ttl_ProportionalAdjustment3, "Proportional 3"},
+                {TextLayout.Fixed, "Fixed spacing"},
+                {TextLayout.Proportional1, "Proportional 1"},
+                {TextLayout.Proportional2, "Proportional 2"},
+                {TextLayout.Proportional3, "Proportional 3"},
             };
 
             // Justify is offered only when IsArcByLength is false for this context.
             if (!TextLayoutTypeConverter.IsArcByLength(context))
             {
-                dic.Add(TextLayout.ttl_JustifyInBox, "Justify");
+                dic.Add(TextLayout.Justified, "Justify");
             }
 
             return dic;

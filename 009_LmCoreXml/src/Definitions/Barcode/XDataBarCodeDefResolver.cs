@@ -30,25 +30,25 @@ namespace LmCore.Xml.Definitions.Barcode
             switch (type)
             {
                 // The plain, limited and expanded non-stacked variants share one property set.
-                case GS1DataBarType.RSS14_NonStacked:
-                case GS1DataBarType.RSS_Ltd_NonStacked:
-                case GS1DataBarType.RSS_Exp_NonStacked:
+                case GS1DataBarType.OmnidirectionalAndTruncated:
+                case GS1DataBarType.Limited:
+                case GS1DataBarType.Expanded:
                     return CreateForNotStacked().ToDictionary(i => i.Item1.XmlName, i => i.Item2);
-                case GS1DataBarType.RSS14_NonStacked_CCA_CCB:
-                case GS1DataBarType.RSS_Ltd_NonStacked_CCA_CCB:
-                case GS1DataBarType.RSS_Exp_NonStacked_CCA_CCB:
+                case GS1DataBarType.OmnidirectionalAndTruncatedCCACCB:
+                case GS1DataBarType.LimitedCCACCB:
+                case GS1DataBarType.ExpandedCCACCB:
                     return CreateForNotStackedCCA_CCB().ToDictionary(i => i.Item1.XmlName, i => i.Item2);
-                case GS1DataBarType.RSS14_Stacked:
+                case GS1DataBarType.Stacked:
                     return CreateForStacked().ToDictionary(i => i.Item1.XmlName, i => i.Item2);
-                case GS1DataBarType.RSS14_Stacked_CCA_CCB:
+                case GS1DataBarType.StackedCCACCB:
                     return CreateForStackedCCA_CCB().ToDictionary(i => i.Item1.XmlName, i => i.Item2);
-                case GS1DataBarType.RSS14_Stacked_Omnidirectional:
+                case GS1DataBarType.StackedOmnidirectional:
                     return CreateForStackedOmnidirectional().ToDictionary(i => i.Item1.XmlName, i => i.Item2);
-                case GS1DataBarType.RSS14_Stacked_Omnidirectional_CCA_CCB:
+                case GS1DataBarType.StackedOmnidirectionalCCACCB:
                     return CreateForStackedOmnidirectionalCCA_CCB().ToDictionary(i => i.Item1.XmlName, i => i.Item2);
-                case GS1DataBarType.RSS_Exp_Stacked:
+                case GS1DataBarType.ExpandedStacked:
                     return CreateForExpandedStacked().ToDictionary(i => i.Item1.XmlName, i => i.Item2);
-                case GS1DataBarType.RSS_Exp_Stacked_CCA_CCB:
+                case GS1DataBarType.ExpandedStackedCCACCB:
                     return CreateForExpandedStackedCCA_CCB().ToDictionary(i => i.Item1.XmlName, i => i.Item2);
                 default:
                     // Any type not listed above, including enum members added later, fails here

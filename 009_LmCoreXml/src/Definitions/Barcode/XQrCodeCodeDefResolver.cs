@@ -20,17 +20,17 @@ namespace LmCore.Xml.Definitions.Barcode
         {
             switch (kind)
             {
-                case BarcodeKind.QrCode:
+                case BarcodeKind.QR:
                     // ToDictionary throws ArgumentException if two entries share an XML name, so
                     // each list must name every property only once.
                     return CreateForQr()
                         .ToDictionary(i => i.Item1.XmlName, i => i.Item2);
 
-                case BarcodeKind.MicroQr:
+                case BarcodeKind.MicroQRCode:
                     return CreateForMicroQr()
                         .ToDictionary(i => i.Item1.XmlName, i => i.Item2);
 
-                case BarcodeKind.ItallianQr:
+                case BarcodeKind.IQR:
                     return CreateForIQr()
                         .ToDictionary(i => i.Item1.XmlName, i => i.Item2);
             }

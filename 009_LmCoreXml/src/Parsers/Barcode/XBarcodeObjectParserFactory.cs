@@ -28,26 +28,26 @@ namespace LmCore.Xml.Parsers.Barcode
                     return typeof(XCode39ObjectParser);
                 case BarcodeKind.Itf:
                     return typeof(XItfObjectParser);
-                case BarcodeKind.Codabar:
+                case BarcodeKind.NW7:
                     return typeof(XCodabarObjectParser);
-                case BarcodeKind.Ean:
+                case BarcodeKind.Jan:
                     return typeof(XEanObjectParser);
                 case BarcodeKind.Code128:
                     return typeof(XCode128ObjectParser);
                 case BarcodeKind.Code93:
                     return typeof(XCode93ObjectParser);
-                case BarcodeKind.QrCode:
-                case BarcodeKind.MicroQrCode:
-                case BarcodeKind.SpecificQrCode:
+                case BarcodeKind.QR:
+                case BarcodeKind.MicroQRCode:
+                case BarcodeKind.IQR:
                     return typeof(XQrCodeObjectParser);
                 case BarcodeKind.DataMatrix:
                 case BarcodeKind.GS1DataMatrix:
                     return typeof(XDataMatrixObjectParser);
-                case BarcodeKind.Ean128:
+                case BarcodeKind.GS1128:
                     return typeof(XEan128ObjectParser);
-                case BarcodeKind.DataBar14Base:
+                case BarcodeKind.GS1DataBar:
                     return typeof(XDataBarObjectParser);
-                case BarcodeKind.Pdf417:
+                case BarcodeKind.PDF417:
                     return typeof(XPdf417ObjectParser);
                 default:
                     // Kinds not listed above raise NotSupportedException.

@@ -21,7 +21,7 @@ internal class XDataBarObjectParser : XBarcodeObjectParser
     protected override object ParseSubType(XElement element)
     {
         // default value
-        var gs1DataBarType = GS1DataBarObject.GS1DataBarType.GS1DataBarExpanded;
+        var gs1DataBarType = GS1DataBarObject.GS1DataBarType.Expanded;
         var codeElement = ParsingElementResolver.FindElement(element, XBarcodeObjectDef.Code);
         if (codeElement == null) return gs1DataBarType;
         var typeDef = XDataBarObjectDef.Code_Gs1DataBarType;

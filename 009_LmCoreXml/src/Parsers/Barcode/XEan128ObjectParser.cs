@@ -33,7 +33,7 @@ namespace LmCore.Xml.Parsers.Barcode
 
             // A throwaway fixed object gives the parse section a target to convert the symbology
             // text against. Only the parsed value is kept.
-            var obj = BarcodeObjectHelper.CreateNewObject(BarcodeKind.Ean128, subType, Context.FuncLimChecker, isFixed: true);
+            var obj = BarcodeObjectHelper.CreateNewObject(BarcodeKind.GS1128, subType, Context.FuncLimChecker, throwError: true);
             using (var section = BeginParse(obj))
             {
                 return (EANCodeObject.CompositeCodeType)section.Parse(compositeSymbologyElem, compositeSymbologyDef);
@@ -117,7 +117,7 @@ namespace LmCore.Xml.Parsers.Barcode
             // 2D settings only make sense for a composite code. When the type is Invalid, any
             // CodeSettings2d element is inconsistent data, even an empty one.
             var compositeCodeType = this.GetObj<EANCodeObject>().Type;
-            if (compositeCodeType == EANCodeObject.CompositeCodeType.Invalid)
+            if (compositeCodeType == EANCodeObject.CompositeCodeType.None)
             {
                 throw XMarkDataParseError.InconsistentData.CreateException(element);
             }
@@ -155,7 +155,7 @@ namespace LmCore.Xml.Parsers.Barcode
 
             // Same rule as CodeSettings2d: 2D laser correction requires a composite type other
             // than Invalid.
-            if (this.GetObj<EANCodeObject>().Type == EANCodeObject.CompositeCodeType.Invalid)
+            if (this.GetObj<EANCodeObject>().Type == EANCodeObject.CompositeCodeType.None)
             {
                 throw XMarkDataParseError.InconsistentData.CreateException(element);
             }

@@ -19,9 +19,9 @@ namespace LmCore.Xml.Parsers.Barcode
         /// </summary>
         protected override object ParseSubType(System.Xml.Linq.XElement element)
         {
-            // Undefined is both the fallback result and the type given to the temporary object
+            // None is both the fallback result and the type given to the temporary object
             // below.
-            var componentCodeType = EANCodeObject.CompositeCodeType.Undefined;
+            var componentCodeType = EANCodeObject.CompositeCodeType.None;
 
             // get the code element
             var codeE = ParsingElementResolver.FindElement(element, XBarcodeObjectDef.Code);
@@ -30,13 +30,13 @@ namespace LmCore.Xml.Parsers.Barcode
 
             // get the subtype element
             var subTypeE = ParsingElementResolver.FindElement(codeE, XEanObjectDef.Code_CompositeSymbology);
-            // An element that is present but empty counts as missing, so it also yields Undefined.
+            // An element that is present but empty counts as missing, so it also yields None.
             if (subTypeE == null || string.IsNullOrEmpty(subTypeE.Value))
                 return componentCodeType;
 
             // create a temp object
             var tempObj = BarcodeObjectHelper.CreateNewObject(
-                BarcodeKind.EAN, componentCodeType, Context!.FuncLimChecker, isModuleFirst: true);
+                BarcodeKind.Jan, componentCodeType, Context!.FuncLimChecker, throwError: true);
 
             // The temporary object exists only to run the value parser for the symbology element.
             // It is not returned, and the section is disposed before the method returns.
@@ -183,7 +183,7 @@ namespace LmCore.Xml.Parsers.Barcode
                 return;
 
             // check preconditions
-            if (GetObj<EANCodeObject>().Type == EANCodeObject.CompositeCodeType.Undefined)
+            if (GetObj<EANCodeObject>().Type == EANCodeObject.CompositeCodeType.None)
                 throw XMarkDataParseError.InconsistentData.CreateException(element);
 
             // load
@@ -221,7 +221,7 @@ namespace LmCore.Xml.Parsers.Barcode
                 return;
 
             // check preconditions
-            if (GetObj<EANCodeObject>().Type == EANCodeObject.CompositeCodeType.Undefined)
+            if (GetObj<EANCodeObject>().Type == EANCodeObject.CompositeCodeType.None)
                 throw XMarkDataParseError.InconsistentData.CreateException(element);
 
             // load
