@@ -14,12 +14,12 @@ namespace LmCore.Xml
         /// </summary>
         internal static void ResolveDefaultSettings(this MarkingFile file, IFunctionLimitChecker funcLimChecker)
         {
-            file.Add(new LaserBaseSetting(file, funcLimChecker));
-            file.Add(new ExternalOffsetSetting(file));
-            file.Add(new GeneralSetting(file));
-            file.Add(new FunctionRankSetting(file));
-            file.Add(new FlyingSetting(file));
-            file.Add(new FinderSetting(file));
+            file.AddDirect(new LaserBaseSetting(file, funcLimChecker));
+            file.AddDirect(new ExternalOffsetSetting(file));
+            file.AddDirect(new GeneralSetting(file));
+            file.AddDirect(new FunctionRankSetting(file));
+            file.AddDirect(new FlyingSetting(file));
+            file.AddDirect(new FinderSetting(file));
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace LmCore.Xml
         /// </summary>
         internal static void ResolveDefaultSettings(this ObjectGroup group)
         {
-            group.Add(new StepRepeatSetting(group));
+            group.AddDirect(new StepRepeatSetting(group));
         }
 
         /// <summary>
