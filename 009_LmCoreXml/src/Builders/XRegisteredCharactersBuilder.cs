@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using LmCore.Extensions;
 using LmCore.MarkingData;
 using LmCore.Xml.Builders.Core;
 using LmCore.Xml.Definitions;
@@ -89,13 +88,13 @@ namespace LmCore.Xml.Builders
         {
             switch (setting.ParallelInput)
             {
-                case ParallelInputType.Two:
+                case ParallelInputType.EIGHT_BITS:
 
                     yield return (0, setting.RankCondition1);
                     yield return (1, setting.RankCondition2);
 
                     break;
-                case ParallelInputType.Four:
+                case ParallelInputType.FOUR_BITS:
 
                     yield return (0, setting.RankCondition1);
                     yield return (1, setting.RankCondition2);

@@ -20,12 +20,12 @@ namespace LmCore.Xml.EnumConverters
         /// These strings are the exact text used in XML. Changing one breaks existing files that
         /// hold the old text, for example "Height/Width" for HeightByWidth.
         /// </summary>
-        protected override IEnumerable<(Enum Value, string ExpressionString)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (AspectRatioType.HeightByWidth, "Height/Width");
-            yield return (AspectRatioType.Width, "Width");
-            yield return (AspectRatioType.Height, "Height");
-            yield return (AspectRatioType.AsOriginalSize, "As original size");
+            yield return (AspectRatioType.FREE, "Height/Width");
+            yield return (AspectRatioType.WIDTH, "Width");
+            yield return (AspectRatioType.HEIGHT, "Height");
+            yield return (AspectRatioType.Default, "As original size");
         }
 
         #endregion

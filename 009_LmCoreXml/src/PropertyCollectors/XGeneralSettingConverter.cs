@@ -34,7 +34,7 @@ namespace LmCore.Xml.PropertyCollectors
         private bool? ResolveBrowsable(MarkingData.GeneralSetting setting, PropertyDescriptor descriptor)
         {
             // The flying mode is resolved once, and both switch levels reuse it.
-            var isNormalMode = this.Context.FlyingMode == FlyingModeOptions.Normal;
+            var isNormalMode = this.Context.FlyingMode == FlyingModeOptions.STILL;
             bool? browsable = null;
 
             switch (descriptor.Name) {
@@ -55,8 +55,8 @@ namespace LmCore.Xml.PropertyCollectors
                 // スキャン時のレーザモードとプラットフォーム互換モード機能のみ使用します。
                 case nameof(GeneralSetting.FormerBarcodeDirection):
                 case nameof(GeneralSetting.FormerBarcodeSkipMarking):
-                    // These are shown only under LSSB.
-                    browsable = this.Context.PlatformCompatibleMode == PlatformCompatibleMode.LSSB;
+                    // These are shown only under LpMSZCompat.
+                    browsable = this.Context.PlatformCompatibleMode == PlatformCompatibleMode.LpMSZCompat;
                     break;
                 default:
                     // ここから先は通常マーキングの場合です。
@@ -69,12 +69,12 @@ namespace LmCore.Xml.PropertyCollectors
                             case nameof(MarkingData.GeneralSetting.IsMaxScanningTimesEnabled):
                             case nameof(MarkingData.GeneralSetting.ScanningInterval):
                                 // These are shown only with the External trigger mode.
-                                browsable = setting.TriggerMode == TriggerModeOptions.External;
+                                browsable = setting.TriggerMode == TriggerModeOptions.Continuous;
                                 break;
                             case nameof(MarkingData.GeneralSetting.MaxScanningTimes):
                                 // This needs both conditions. For example, External trigger with
                                 // IsMaxScanningTimesEnabled false keeps it hidden.
-                                browsable = setting.TriggerMode == TriggerModeOptions.External && setting.IsMaxScanningTimesEnabled;
+                                browsable = setting.TriggerMode == TriggerModeOptions.Continuous && setting.IsMaxScanningTimesEnabled;
                                 break;
                             default:
                                 // Every other property stays null for the base class.
