@@ -1,6 +1,7 @@
 using System.Text;
 using VeltaLor;
 using DeleteUserData.Controllers.Datas;
+using DeviceInfo = DeleteUserData.Controllers.Datas.DeviceInfo;
 using System.IO;
 using DeleteUserData.Utility;
 

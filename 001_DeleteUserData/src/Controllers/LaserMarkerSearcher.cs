@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using VeltaLor;
 using DeleteUserData.Controllers.Datas;
+using DeviceInfo = DeleteUserData.Controllers.Datas.DeviceInfo;
 
 namespace DeleteUserData.Controllers
 {
