@@ -339,7 +339,7 @@ namespace LmVect
             }
         }
 
-        public bool TryGetReferencedFuncSettingFlags(string text, out ReferencedFuncSettingFlags flags)
+        public bool TryGetReferencedFuncSettingFlags(string text, ref ReferencedFuncSettingFlags flags)
         {
             return VectorEngine.TryGetReferencedFuncSettingFlags(text, out flags);
         }
