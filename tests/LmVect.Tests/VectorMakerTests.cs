@@ -22,6 +22,10 @@ namespace LmVect.Tests
             return bytes.ToArray();
         }
 
+        /// <summary>The parameter as the factory starts it, with the decode limit it sets.</summary>
+        private static VecLibParameter Param() =>
+            new VecLibParameter { DecodeFuncCharMax = LmData.Properties.Constants.Default.DecodeFuncCharMaxV2 };
+
         private static IEnumerable<TVPoint> Points(TVVector[] vector) =>
             vector.SelectMany(v => new[] { v.data.line.p0, v.data.line.p1 });
 
@@ -36,7 +40,7 @@ namespace LmVect.Tests
                 PositionX = 10000, PositionY = 20000, CharHeight = 3000, CharWidth = 2000, CharInterval = 2500,
             };
 
-            new VectorMaker2D(fonts).MakeVector(text, new VecLibParameter(), out var vector, out var vnum);
+            new VectorMaker2D(fonts).MakeVector(text, Param(), out var vector, out var vnum);
 
             // One outline per character; the block is 2500 + 2000 wide and 3000 high.
             Assert.Equal(8u, vnum);
@@ -53,7 +57,7 @@ namespace LmVect.Tests
         {
             var text = new TextObject { Data = "AB", Font = 1, Layout = TextLayout.Fixed, CharHeight = 3000, CharWidth = 2000 };
 
-            new VectorMaker2D(new IndexedFontBytes()).MakeVector(text, new VecLibParameter(), out var vector, out var vnum);
+            new VectorMaker2D(new IndexedFontBytes()).MakeVector(text, Param(), out var vector, out var vnum);
 
             Assert.Null(vector);
             Assert.True(text.HasInstanceError(VecReturnCode.VEC_ERR_FONT_NOT_REGISTERED.GetErrorCode()));
@@ -65,7 +69,7 @@ namespace LmVect.Tests
             var fonts = new IndexedFontBytes();
             fonts.SetItem(0, Font('0'));
             var barcode = new DataMatrixObject { Data = "LOT12345", PositionX = -5000, PositionY = 4000, ModulePitchH = 500, ModulePitchV = 500 };
-            var param = new VecLibParameter();
+            var param = Param();
 
             new VectorMaker2D(fonts).MakeVector(barcode, param, out var vector, out var vnum);
 
