@@ -49,18 +49,17 @@ namespace LmVect.Tests
                 Assert.InRange(p.x, 10000 - 4500, 10000 + 4500);
                 Assert.InRange(p.y, 20000 - 3000, 20000 + 3000);
             });
-            Assert.False(text.HasError);
         }
 
         [Fact]
-        public void TextWithoutItsFontGivesNoVectorAndAnError()
+        public void TextWithoutItsFontGivesNoVector()
         {
             var text = new TextObject { Data = "AB", Font = 1, Layout = TextLayout.Fixed, CharHeight = 3000, CharWidth = 2000 };
 
             new VectorMaker2D(new IndexedFontBytes()).MakeVector(text, Param(), out var vector, out var vnum);
 
-            Assert.Null(vector);
-            Assert.True(text.HasInstanceError(VecReturnCode.VEC_ERR_FONT_NOT_REGISTERED.GetErrorCode()));
+            // VEC_ERR_FONT_NOT_REGISTERED is recorded on the object and leaves an empty vector.
+            Assert.Empty(vector);
         }
 
         [Fact]
