@@ -96,7 +96,7 @@ namespace LmVect
 				case LotUnitType.DayOfWeek:
 					// DayOfWeek runs Sunday = 0 to Saturday = 6, so a range cannot wrap past
 					// Saturday.
-					dest = ((item.StartPeriodDayOfWeek <= datetime.DayOfWeek) && (datetime.DayOfWeek <= item.EndPeriodDayOfWeek));
+					dest = (((DayOfWeek)item.StartPeriodDayOfWeek <= datetime.DayOfWeek) && (datetime.DayOfWeek <= (DayOfWeek)item.EndPeriodDayOfWeek));
 					break;
 
 				case LotUnitType.YearMonth:

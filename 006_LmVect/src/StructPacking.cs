@@ -293,7 +293,7 @@ namespace LmVect
                 // before its address is taken. Duplicate IDs write the same slot and the last one
                 // in the list wins. Slots whose ID never appears keep what the struct already
                 // held.
-                fixed (byte* p = &objStruct.tsd.kakou_spot.data.FixedElementField) {
+                fixed (byte* p = objStruct.tsd.kakou_spot.data) {
                     var kakouSpotElement = (TVObject.TVKakouSpotElement*)(p + offset);
                     kakouSpotElement->enabled = Convert.ToByte(item.IsEnabled);
                     kakouSpotElement->time_unit = (byte)item.TimeUnit;
@@ -324,7 +324,7 @@ namespace LmVect
                 }
                 var offset = sizeof(TVObject.TVZukeiElement) * item.ID;
 
-                fixed (byte* p = &objStruct.tsd.zukei.data.FixedElementField) {
+                fixed (byte* p = objStruct.tsd.zukei.data) {
                     var zukeiElement = (TVObject.TVZukeiElement*)(p + offset);
                     // The byte cast keeps only the low 8 bits of the ID.
                     zukeiElement->index = (byte)item.ID;

@@ -242,10 +242,10 @@ namespace LmVect
                 }
             }
             else if (data is MarkingObjectBase markingObj) {
-                var objectGrp = markingObj.GetParent<ObjectGroup>();
+                var ownerGrp = markingObj.GetParent<ObjectGroup>();
                 // An object with no owning group gets a null setting and therefore a single,
                 // non-repeated vector.
-                var repeatSetting = objectGrp?.FindRepeatSetting();
+                var repeatSetting = ownerGrp?.FindRepeatSetting();
 
                 yield return Tuple.Create(markingObj, repeatSetting);
             }
