@@ -7,10 +7,10 @@ namespace LmCore.Xml.EnumConverters
 {
     internal class XTriggerModeOptionsConverter : XEnumConverter
     {
-        protected override IEnumerable<(Enum Value, string XValue)> GetStandardValues()
+        protected override IEnumerable<(Enum value, string text)> GetStandardValues()
         {
-            yield return (TriggerModeOptions.SingleTrigger, "Single trigger");
-            yield return (TriggerModeOptions.ContinuTrigger, "Continuous trigger");
+            yield return (TriggerModeOptions.Single, "Single trigger");
+            yield return (TriggerModeOptions.Continuous, "Continuous trigger");
         }
     }
 }

@@ -24,8 +24,8 @@ namespace LmCore.Xml.Parsers
                 return;
 
             // 制限ロック機能の確認
-            if(Context.FuncLimChecker.IsNotSupported(RegistrationFunction_ReferenceCharacterString))
-                throw CreateException(XMarkDataParseError.InconsistentData, element);
+            if(Context.FuncLimChecker.IsNotSupported(FLK_FEATURE_V1300_1))
+                throw XMarkDataParseError.InconsistentData.CreateException(element);
 
             var referenceStringDef = ReferenceCharacterStrings_ReferenceCharacterString;
 
