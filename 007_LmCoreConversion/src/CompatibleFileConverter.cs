@@ -50,7 +50,7 @@ namespace LmCore.Conversion
                 converters.Where(c => c.ConversionPriority == priority).AsParallel().ForAll(c => {
                     // 多言語対応のcontext.Logger2.Add()でLogMessageを取得できるよう、SetUICultureを併せて保存しておく。
                     Thread.CurrentThread.CurrentUICulture = uiCulture;
-                    c.Convert(context, targets);
+                    c.ConvertSection(context, targets);
                 });
             }
 

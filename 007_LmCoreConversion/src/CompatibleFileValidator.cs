@@ -157,11 +157,11 @@ namespace LmCore.Conversion
             int max;
 
             // 二次元コードの種類で最大値を決定する。
-            if (qr.Kind == BarcodeKind.MicroQR)
+            if (qr.Kind == BarcodeKind.MicroQRCode)
             {
                 max = MAX_MQR_VER;
             }
-            else if (qr.Model == QRModel.QR1)
+            else if (qr.Model == QRModel.Model1)
             {
                 max = MAX_QR1_VER;
             }

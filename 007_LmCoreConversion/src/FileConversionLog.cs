@@ -46,7 +46,7 @@ namespace LmCore.Conversion
         /// <param name="oldValue">互換前の値。</param>
         /// <param name="newValue">互換後の値。</param>
         /// <returns>下位互換ログ。</returns>
-        public static FileConversionLog Create(FileConversionResults result, string[] oldNames, string[] newNames, object oldValue = null, object newValue = null)
+        public static FileConversionLog Create(FileConversionResults result, string[] oldNames, string[] newNames = null, object oldValue = null, object newValue = null)
         {
             // Detail is always Nothing here, so the last two code digits are that enum's numeric
             // value.
@@ -64,7 +64,7 @@ namespace LmCore.Conversion
         /// <param name="oldValue">互換前の値。</param>
         /// <param name="newValue">互換後の値。</param>
         /// <returns>下位互換ログ。</returns>
-        public static FileConversionLog Create(string code, string[] oldNames, string[] newNames, object oldValue = null, object newValue = null)
+        public static FileConversionLog Create(string code, string[] oldNames, string[] newNames = null, object oldValue = null, object newValue = null)
         {
             var log2 = new FileConversionLog
             {

@@ -39,7 +39,7 @@ namespace LmCore.Conversion
         public static FileConversionLogFormatter GetInstance()
             => instance ?? (instance = new FileConversionLogFormatter());
 
-        internal static string FormatIndexedName(MarkingDataBase data, int? index)
+        internal static string FormatIndexedName(MarkingDataBase data, int? index = null)
         {
             if (data == null)
             {
@@ -50,7 +50,7 @@ namespace LmCore.Conversion
             var displayName = PropertyNameHelper.ToDisplayName(data.GetType());
             return FormatIndexedName(displayName, index);
         }
-        internal static string FormatIndexedName(string name, int? index)
+        internal static string FormatIndexedName(string name, int? index = null)
         {
             if (!index.HasValue)
             {

@@ -12,8 +12,8 @@ namespace LmCore.Conversion
         public static int GetLeftGuard(this Gs1GuardInfo info, GS1DataBarObject.GS1DataBarType type, bool isGuard)
         {
             switch (type) {
-                case GS1DataBarObject.GS1DataBarType.RSExpanded:
-                case GS1DataBarObject.GS1DataBarType.RSExpandedStacked:
+                case GS1DataBarObject.GS1DataBarType.Expanded:
+                case GS1DataBarObject.GS1DataBarType.ExpandedStacked:
                     // A null info falls back to the default Std2011 settings.
                     info = info ?? new Gs1GuardInfo();
                     switch (info.Gs1Ltd) {
@@ -37,21 +37,21 @@ namespace LmCore.Conversion
                         default:
                             throw new ArgumentOutOfRangeException("info.Gs1Ltd");
                     }
-                case GS1DataBarObject.GS1DataBarType.EANUCCComposite:
-                case GS1DataBarObject.GS1DataBarType.CompositeEAN13:
-                case GS1DataBarObject.GS1DataBarType.CompositeEAN8:
-                case GS1DataBarObject.GS1DataBarType.CompositeUPCA:
-                case GS1DataBarObject.GS1DataBarType.CompositeUPCE:
-                case GS1DataBarObject.GS1DataBarType.GSI1128Composite:
+                case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncatedCCACCB:
+                case GS1DataBarObject.GS1DataBarType.StackedCCACCB:
+                case GS1DataBarObject.GS1DataBarType.StackedOmnidirectionalCCACCB:
+                case GS1DataBarObject.GS1DataBarType.LimitedCCACCB:
+                case GS1DataBarObject.GS1DataBarType.ExpandedCCACCB:
+                case GS1DataBarObject.GS1DataBarType.ExpandedStackedCCACCB:
                     if (!isGuard) {
                         return 10;
                     } else {
                         return 20;
                     }
-                case GS1DataBarObject.GS1DataBarType.Ltd:
-                case GS1DataBarObject.GS1DataBarType.TruncatedOmnidirectional:
-                case GS1DataBarObject.GS1DataBarType.StackOmnidirectional:
-                case GS1DataBarObject.GS1DataBarType.UnionEANUPC:
+                case GS1DataBarObject.GS1DataBarType.Limited:
+                case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated:
+                case GS1DataBarObject.GS1DataBarType.StackedOmnidirectional:
+                case GS1DataBarObject.GS1DataBarType.Stacked:
                     if (!isGuard) {
                         return 10;
                     } else {
@@ -69,8 +69,8 @@ namespace LmCore.Conversion
         public static int GetRightGuard(this Gs1GuardInfo info, GS1DataBarObject.GS1DataBarType type, bool isGuard)
         {
             switch (type) {
-                case GS1DataBarObject.GS1DataBarType.RSExpanded:
-                case GS1DataBarObject.GS1DataBarType.RSExpandedStacked:
+                case GS1DataBarObject.GS1DataBarType.Expanded:
+                case GS1DataBarObject.GS1DataBarType.ExpandedStacked:
                     // A null info falls back to the default Std2011 settings.
                     info = info ?? new Gs1GuardInfo();
                     switch (info.Gs1Ltd) {
@@ -89,26 +89,26 @@ namespace LmCore.Conversion
                         default:
                             throw new ArgumentOutOfRangeException("info.Gs1Ltd");
                     }
-                case GS1DataBarObject.GS1DataBarType.Ltd:
-                case GS1DataBarObject.GS1DataBarType.EANUCCComposite:
-                case GS1DataBarObject.GS1DataBarType.CompositeEAN13:
-                case GS1DataBarObject.GS1DataBarType.CompositeEAN8:
-                case GS1DataBarObject.GS1DataBarType.CompositeUPCA:
-                case GS1DataBarObject.GS1DataBarType.CompositeUPCE:
-                case GS1DataBarObject.GS1DataBarType.GSI1128Composite:
+                case GS1DataBarObject.GS1DataBarType.Limited:
+                case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncatedCCACCB:
+                case GS1DataBarObject.GS1DataBarType.StackedCCACCB:
+                case GS1DataBarObject.GS1DataBarType.StackedOmnidirectionalCCACCB:
+                case GS1DataBarObject.GS1DataBarType.LimitedCCACCB:
+                case GS1DataBarObject.GS1DataBarType.ExpandedCCACCB:
+                case GS1DataBarObject.GS1DataBarType.ExpandedStackedCCACCB:
                     if (!isGuard) {
                         return 10;
                     } else {
                         return 20;
                     }
-                case GS1DataBarObject.GS1DataBarType.TruncatedOmnidirectional:
-                case GS1DataBarObject.GS1DataBarType.StackOmnidirectional:
+                case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated:
+                case GS1DataBarObject.GS1DataBarType.StackedOmnidirectional:
                     if (!isGuard) {
                         return 10;
                     } else {
                         return 30;
                     }
-                case GS1DataBarObject.GS1DataBarType.UnionEANUPC:
+                case GS1DataBarObject.GS1DataBarType.Stacked:
                     if (!isGuard) {
                         return 10;
                     } else {

@@ -7,12 +7,14 @@
  *   - otherwise:    the value of the key (first match), or the default.
  * Names compare case-insensitively (ASCII); values are trimmed, and one pair of
  * surrounding quotes is removed. Lines starting with ';' are comments.
- * Mono loads it through the dllmap in LmCore.Conversion.dll.config.
+ * Mono loads it (libkernel32ini.so) through the dllmap in LmCore.Conversion.dll.config.
  */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <ctype.h>
+
+#define API __attribute__((visibility("default")))
 
 typedef unsigned int DWORD;
 
@@ -73,7 +75,7 @@ static int in_list(const char *list, DWORD used, const char *name)
     return 0;
 }
 
-DWORD GetPrivateProfileStringA(const char *section, const char *key, const char *def,
+API DWORD GetPrivateProfileStringA(const char *section, const char *key, const char *def,
                                char *buf, DWORD size, const char *path)
 {
     FILE *fp;

@@ -84,7 +84,7 @@ namespace LmCore.Conversion.Nlm {
             // A new converter on each call, so the returned logs hold only this conversion's
             // entries.
             var conv = new NlmSetSectionConverter();
-            conv.Convert(context, targets);
+            conv.ConvertSection(context, targets);
             // Logs are read after Convert so that they include every entry Convert added.
             return conv.Logs;
         }

@@ -96,7 +96,7 @@ namespace LmCore.Conversion.Zlm
             // SET sections use their own converter outside BuildConverters, and its logs are
             // returned to the caller.
             ZlmSetSectionConverter converter = new ZlmSetSectionConverter();
-            converter.Convert(context, targets);
+            converter.ConvertSection(context, targets);
 
             return converter.Logs;
         }
@@ -202,19 +202,19 @@ namespace LmCore.Conversion.Zlm
             int result = 0;
             switch (obj.ObjectType)
             {
-                case MarkingObjectType.Matrix:
+                case MarkingObjectType.BARCODE:
                     result = 0;
                     break;
-                case MarkingObjectType.String:
+                case MarkingObjectType.LOOKUP_TEXT:
                     result = 1;
                     break;
-                case MarkingObjectType.PointList:
+                case MarkingObjectType.POINTRAD:
                     result = 2;
                     break;
-                case MarkingObjectType.Label:
+                case MarkingObjectType.LOGO:
                     result = 3;
                     break;
-                case MarkingObjectType.Surface:
+                case MarkingObjectType.CUSTOM_SHAPE:
                     result = 4;
                     break;
             }

@@ -31,9 +31,9 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 		private readonly Dictionary<int, TextKerning> dictTextKerning =
 			new Dictionary<int, TextKerning>
 		{
-			{ 0, TextKerning.NlmLeft },
-			{ 1, TextKerning.NlmLeftAndRight },
-			{ 2, TextKerning.NlmRight }
+			{ 0, TextKerning.Level1 },
+			{ 1, TextKerning.Level2 },
+			{ 2, TextKerning.Level3 }
 		};
 
 		/// <summary>
@@ -56,9 +56,9 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
 			if (context.UseExternalSensor)
 			{
-				// A context using the external sensor forces AutoFocus to Auto, whatever the file
+				// A context using the external sensor forces AutoFocus to the external sensor, whatever the file
 				// says.
-				targets.General.AutoFocus = AutoFocus.Auto;
+				targets.General.AutoFocus = (int)AutoFocusType.ExternalSensor;
 			}
 		}
 
@@ -159,15 +159,15 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
 			// テキストの詰め方。
 
-			var tempKerning = TextKerning.NlmRight;
+			var tempKerning = TextKerning.Level3;
 			// The default key is taken from the dictionary, so a missing P gives NlmRight (key 2).
-			var defaultKerningKey = dictTextKerning.First(i => i.Value == TextKerning.NlmRight).Key;
+			var defaultKerningKey = dictTextKerning.First(i => i.Value == TextKerning.Level3).Key;
 			var kerningKey = context.InputData.GetInt32(sectionName, "P", defaultKerningKey);
 			// Only keys 0 to 2 are known. Any other value, such as 3, is logged and replaced by
 			// NlmRight.
 			if (dictTextKerning.TryGetValue(kerningKey, out tempKerning) == false)
 			{
-				tempKerning = TextKerning.NlmRight;
+				tempKerning = TextKerning.Level3;
 				context.Logger2.Add(FileConversionLog.Create(
 					FileConversionResults.InvalidValue,
 					new[] { Resources.NLM_General, Resources.NLM_Kerning },

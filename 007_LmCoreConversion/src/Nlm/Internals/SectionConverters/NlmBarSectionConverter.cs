@@ -143,7 +143,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                 MarkingData.BarcodeKind kind;
                 if (TryConvertToBarcodeKind(barcodeType, out kind))
                 {
-                    if (MarkingData.BarcodeKind.QRCode == kind)
+                    if (MarkingData.BarcodeKind.QR == kind)
                     {
                         int type;
                         if (!context.InputData.TryGetInt32(sectionName, "V", out type))
@@ -156,7 +156,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                         // it. A missing V counts as 0 and keeps QRCode.
                         if (100 <= type)
                         {
-                            kind = MarkingData.BarcodeKind.IQRCode;
+                            kind = MarkingData.BarcodeKind.IQR;
                         }
                     }
                     // additionalInfo stays null for kinds that need no variant, and also when the
@@ -173,9 +173,9 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                         }
                     }
                     else if (
-                            (MarkingData.BarcodeKind.JANCode == kind)
+                            (MarkingData.BarcodeKind.Jan == kind)
                             ||
-                            (MarkingData.BarcodeKind.EAN128 == kind)
+                            (MarkingData.BarcodeKind.GS1128 == kind)
                             )
                     {
                         MarkingData.EANCodeObject.CompositeCodeType ccType;
@@ -1500,7 +1500,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             #region QR Code
             // Only QRCode reads the model here. MicroQRCode, which comes from model 18, keeps the
             // model that CreateBarcodeObject gave it.
-            if (MarkingData.BarcodeKind.QRCode == qrCodeObject.Kind)
+            if (MarkingData.BarcodeKind.QR == qrCodeObject.Kind)
             {
                 int model;
                 if (!context.InputData.TryGetInt32(barKey, "M", out model))
@@ -1516,7 +1516,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     case 16: qrCodeObject.Model = MarkingData.QRModel.Model2; break;
                     // Model 17 maps to MicroQR here, although MicroQRCode objects come from model
                     // 18 with their own kind.
-                    case 17: qrCodeObject.Model = MarkingData.QRModel.MicroQR; break;
+                    case 17: qrCodeObject.Model = MarkingData.QRModel.Model1; break;
                     default: throw new InvalidOperationException("UnExpected Model");
                 }
             }
@@ -1683,7 +1683,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
             // PatternType is set to Normal after the layout has been read, and before OnConvert
             // runs the pattern settings step.
-            qrCodeObject.PatternType = MarkingData.TwoDimCodePatternType.Normal;
+            qrCodeObject.PatternType = MarkingData.TwoDimCodePatternType.Font;
             #endregion
         }
 
@@ -1784,8 +1784,8 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
                 qrCodeObject.QuietZoneFillType =
                     (nonPatternsEnabled) ?
-                        MarkingData.TwoDimCodeQuietZoneFill.UseBoardSettings :
-                        MarkingData.TwoDimCodeQuietZoneFill.Automatic;
+                        MarkingData.TwoDimCodeQuietZoneFill.None :
+                        MarkingData.TwoDimCodeQuietZoneFill.LightModule;
             }
         }
 
@@ -2032,7 +2032,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             }
             else
             {
-                dataMatrixObject.Mode = MarkingData.DataMatrixMode.AutoDetection;
+                dataMatrixObject.Mode = MarkingData.DataMatrixMode.ASCII;
             }
             #endregion
             #endregion
@@ -2259,7 +2259,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
             // PatternType is set at the end, and ConvertDataMatrixPatternSettings runs after this
             // method in OnConvert.
-            dataMatrixObject.PatternType = MarkingData.TwoDimCodePatternType.Normal;
+            dataMatrixObject.PatternType = MarkingData.TwoDimCodePatternType.Font;
             
         }
 
@@ -2345,8 +2345,8 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
                 dataMatrixObject.QuietZoneFillType =
                     (nonPatternsEnabled) ?
-                        MarkingData.TwoDimCodeQuietZoneFill.UseBoardSettings :
-                        MarkingData.TwoDimCodeQuietZoneFill.Automatic;
+                        MarkingData.TwoDimCodeQuietZoneFill.None :
+                        MarkingData.TwoDimCodeQuietZoneFill.LightModule;
             }
         }
 
@@ -2600,7 +2600,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             // JANCode skips the main text block even when BT is 1, so the C_ keys in
             // ConvertEanCodeObjectCompositeHumanReadable are free to set its shared character
             // properties.
-            if (eanCodeObject.UseHumanReadable && (MarkingData.BarcodeKind.JANCode != eanCodeObject.Kind))
+            if (eanCodeObject.UseHumanReadable && (MarkingData.BarcodeKind.Jan != eanCodeObject.Kind))
             {
                 var textOffsetX = context.InputData.GetInt32(section, "BX", eanCodeObject.TextOffsetX);
                 if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(eanCodeObject, "TextOffsetX"), textOffsetX))
@@ -3104,7 +3104,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                 // JANCode takes the composite keys even when its main text is on.
                 // ConvertEanCodeObject skips the BX to BWH block for JANCode, so the shared
                 // character properties got nothing from the main keys.
-                if (MarkingData.BarcodeKind.JANCode == eANCodeObject.Kind)
+                if (MarkingData.BarcodeKind.Jan == eANCodeObject.Kind)
                 {
                     var charHeight = context.InputData.GetInt32(barKey, "C_BH", eANCodeObject.CharHeight);
                     if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(eANCodeObject, "CharHeight"), charHeight))
@@ -3562,21 +3562,21 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             // apart.
             this.dictSupportedBarcodeModels = new Dictionary<int, MarkingData.BarcodeKind>
                                                 {
-                                                    { 0, MarkingData.BarcodeKind.ITF },
-                                                    { 1, MarkingData.BarcodeKind.ITFCheck },
+                                                    { 0, MarkingData.BarcodeKind.Itf },
+                                                    { 1, MarkingData.BarcodeKind.Itf },
                                                     { 3, MarkingData.BarcodeKind.NW7 },
-                                                    { 2, MarkingData.BarcodeKind.NW7Check },
+                                                    { 2, MarkingData.BarcodeKind.NW7 },
 
-                                                    { 52, MarkingData.BarcodeKind.EAN128 },
-                                                    { 68, MarkingData.BarcodeKind.EAN128 },
-                                                    { 84, MarkingData.BarcodeKind.EAN128 },
+                                                    { 52, MarkingData.BarcodeKind.GS1128 },
+                                                    { 68, MarkingData.BarcodeKind.GS1128 },
+                                                    { 84, MarkingData.BarcodeKind.GS1128 },
 
-                                                    { 4, MarkingData.BarcodeKind.JANCode },
-                                                    { 48, MarkingData.BarcodeKind.JANCode },
-                                                    { 64, MarkingData.BarcodeKind.JANCode },
+                                                    { 4, MarkingData.BarcodeKind.Jan },
+                                                    { 48, MarkingData.BarcodeKind.Jan },
+                                                    { 64, MarkingData.BarcodeKind.Jan },
 
-                                                    { 16, MarkingData.BarcodeKind.QRCode },
-                                                    { 17, MarkingData.BarcodeKind.QRCode },
+                                                    { 16, MarkingData.BarcodeKind.QR },
+                                                    { 17, MarkingData.BarcodeKind.QR },
                                                     { 18, MarkingData.BarcodeKind.MicroQRCode },
                                                     { 32, MarkingData.BarcodeKind.DataMatrix },
                                                     { 33, MarkingData.BarcodeKind.GS1DataMatrix },
@@ -3598,7 +3598,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         {
             // kind is set to ITF only so that the out parameter is assigned. Callers must check
             // the return value before using kind.
-            kind = MarkingData.BarcodeKind.ITF;
+            kind = MarkingData.BarcodeKind.Itf;
 
             if (this.dictSupportedBarcodeModels.ContainsKey(modelNumber))
             {
@@ -3639,7 +3639,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         {
             // When the method returns false, type is left at Omnidirectional. The caller then
             // ignores it.
-            type = MarkingData.GS1DataBarObject.GS1DataBarType.Omnidirectional;
+            type = MarkingData.GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated;
 
             // RSS14 
             if (5 == modelNumber)
@@ -3648,7 +3648,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                 switch (subType)
                 {
                     case 0:
-                        type = MarkingData.GS1DataBarObject.GS1DataBarType.Omnidirectional;
+                        type = MarkingData.GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated;
                         return true;
                     case 1:
                         type = MarkingData.GS1DataBarObject.GS1DataBarType.Stacked;
@@ -3694,13 +3694,13 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     // Models 49 and 65 share one mapping. The difference between them is not
                     // carried into this type.
                     case 0:
-                        type = MarkingData.GS1DataBarObject.GS1DataBarType.RssCompositeStandardStackedOmnidirectional;
+                        type = MarkingData.GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncatedCCACCB;
                         return true;
                     case 1:
-                        type = MarkingData.GS1DataBarObject.GS1DataBarType.RssCompositeExtendedStackedOmnidirectional;
+                        type = MarkingData.GS1DataBarObject.GS1DataBarType.StackedCCACCB;
                         return true;
                     case 2:
-                        type = MarkingData.GS1DataBarObject.GS1DataBarType.RssCompositeUpcStackedOmnidirectional;
+                        type = MarkingData.GS1DataBarObject.GS1DataBarType.StackedOmnidirectionalCCACCB;
                         return true;
                     default:
                         return false;
@@ -3712,7 +3712,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             {
                 // Models 50 and 66 both map to the same limited composite type, whatever the sub
                 // type.
-                type = MarkingData.GS1DataBarObject.GS1DataBarType.RssCompositeLimitedUpcStackedOmnidirectional;
+                type = MarkingData.GS1DataBarObject.GS1DataBarType.LimitedCCACCB;
                 return true;
             }
 
@@ -3723,10 +3723,10 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                 switch (subType)
                 {
                     case 0:
-                        type = MarkingData.GS1DataBarObject.GS1DataBarType.RssCompositeExtendedStandardStackedOmnidirectional;
+                        type = MarkingData.GS1DataBarObject.GS1DataBarType.ExpandedCCACCB;
                         return true;
                     case 1:
-                        type = MarkingData.GS1DataBarObject.GS1DataBarType.RssCompositeExtendedExtendedStackedOmnidirectional;
+                        type = MarkingData.GS1DataBarObject.GS1DataBarType.ExpandedStackedCCACCB;
                         return true;
                     default:
                         return false;
@@ -3778,13 +3778,11 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             
             switch (kind)
             {
-                case MarkingData.BarcodeKind.ITF:
-                case MarkingData.BarcodeKind.ITFCheck:
+                case MarkingData.BarcodeKind.Itf:
                 case MarkingData.BarcodeKind.NW7:
-                case MarkingData.BarcodeKind.JANCode:
-                case MarkingData.BarcodeKind.NW7Check:
-                case MarkingData.BarcodeKind.EAN128:
-                case MarkingData.BarcodeKind.QRCode:
+                case MarkingData.BarcodeKind.Jan:
+                case MarkingData.BarcodeKind.GS1128:
+                case MarkingData.BarcodeKind.QR:
                 case MarkingData.BarcodeKind.MicroQRCode:
                 case MarkingData.BarcodeKind.DataMatrix:
                 case MarkingData.BarcodeKind.GS1DataMatrix:
@@ -3796,10 +3794,8 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     break;
                 // SQRC, IQRCode and TwoDimCode are recognized but no object is made for them. The
                 // null result makes OnInitialize log them as unsupported.
-                case MarkingData.BarcodeKind.SQRC:
-                case MarkingData.BarcodeKind.IQRCode:
-                    break;
-                case MarkingData.BarcodeKind.TwoDimCode:
+                case MarkingData.BarcodeKind.SecurityQR:
+                case MarkingData.BarcodeKind.IQR:
                     break;
             }
 
@@ -3816,7 +3812,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     // 2D codes are created unidirectional with SkipIfComment. Every other barcode
                     // is bidirectional.
                     twoDimBarcodeObject.Bidirection = false;
-                    twoDimBarcodeObject.SkipMarking = MarkingData.SkipMarking.SkipIfComment;
+                    twoDimBarcodeObject.SkipMarking = MarkingData.SkipMarking.None;
                 }
                 else
                 {

@@ -45,7 +45,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters {
 
             // This object is never added to targets. It exists only to supply property metadata,
             // such as the category name and the descriptor used for range checks.
-            var dummyGs1db = new LmCore.MarkingData.GS1DataBarObject(MarkingData.BarcodeKind.GS1DataBarTruncated, Gs1DataBarType.Omnidirectional, null);
+            var dummyGs1db = new LmCore.MarkingData.GS1DataBarObject(MarkingData.BarcodeKind.GS1DataBar, Gs1DataBarType.OmnidirectionalAndTruncated, null);
 
             // GS1Guard情報を作る
             context.Gs1Guards = new Gs1GuardInfo();

@@ -163,7 +163,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     var name = PropertyNameHelper.GetDisplayName<AspectRatioType>(() => logoObject.AspectRatio);
                     var oldFormat = new string[] { FileConversionLogFormatter.FormatIndexedName(Properties.Resources.NLM_Logo, id), Properties.Resources.NLM_Size };
                     var newFormat = new string[] { FileConversionLogFormatter.FormatIndexedName(logoObject, logoObject.ID), name };
-                    var entirelyNewValue = AspectRatioType.Keep;
+                    var entirelyNewValue = AspectRatioType.Default;
                     context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, oldFormat, newFormat, ratio, entirelyNewValue));
                     ratio = (int)entirelyNewValue;
                 }
@@ -193,7 +193,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     var name = PropertyNameHelper.GetDisplayName(() => logoObject.FillAngle);
                     var oldFormat = new string[] { FileConversionLogFormatter.FormatIndexedName(Properties.Resources.NLM_Logo, id), Properties.Resources.NLM_FillDirection };
                     var newFormat = new string[] { FileConversionLogFormatter.FormatIndexedName(logoObject, logoObject.ID), name };
-                    var entirelyNewValue = FillDirectionType.Angle000;
+                    var entirelyNewValue = FillDirectionType.Horizontal;
                     context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, oldFormat, newFormat, direction, entirelyNewValue));
                     direction = (int)entirelyNewValue;
                 }

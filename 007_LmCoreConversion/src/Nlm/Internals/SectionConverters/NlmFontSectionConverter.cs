@@ -163,7 +163,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters {
             if (!string.IsNullOrEmpty(fileName)) {
                 // The extension is checked first. A wrong extension is logged as InvalidFormat
                 // with no items, because the slot display name has not been resolved yet.
-                if (LmFileTypeExtention.IsValidExtension(LmFileType.Font, ResourceFileValidator.GetInstance().SafeGetExtension(fileName))) {
+                if (LmFileTypeExtention.IsValidExtension(LmFileType.FontFile, ResourceFileValidator.GetInstance().SafeGetExtension(fileName))) {
                     // フォントスロット番号から展開先パス
                     string slotKey = FontSlot.ConvertToSlotKey(fontNum);
                     // 入力されたファイル名が正しいフォントファイルを形にしているかチェック

@@ -347,9 +347,9 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         /// </summary>
         private readonly Dictionary<int, PulseCycleType> laserFrequencyDictionary = new Dictionary<int, PulseCycleType>
                                                                                         {
-                                                                                            { 0, PulseCycleType._50kHz },
-                                                                                            { 1, PulseCycleType._100kHz },
-                                                                                            { 2, PulseCycleType._200kHz }
+                                                                                            { 0, PulseCycleType.FiveKHz },
+                                                                                            { 1, PulseCycleType.TenKHz },
+                                                                                            { 2, PulseCycleType.TwentyKHz }
                                                                                         };
 
         #endregion Fields

@@ -28,7 +28,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
 				// 途中の連番でないレイヤーを読み取ろうとした際に発生するので、一つ処理する際に作る。
 				// （NLMでは途中にレイヤー番号が来ないようにして保存されるが、超なか無しでは歯抜けみたいなのが出来てるので…）
-				var obj = MarkingObjectBase.CreateNewObject(MarkingObjectType.CustomShape) as CustomShapeObject;
+				var obj = MarkingObjectBase.CreateNewObject(MarkingObjectType.CUSTOM_SHAPE) as CustomShapeObject;
 
 				// Ids outside LayerSectionIds are logged as invalid format and skipped. The shape
 				// made just above is then discarded and never registered.

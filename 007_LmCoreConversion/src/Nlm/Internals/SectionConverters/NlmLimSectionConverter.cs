@@ -184,15 +184,15 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             expiry.Limit = limit;
 
             // TargetName: FunctionLimitDateSetting.DateUnitType
-            var timing = context.InputData.GetInt32(section, "M", (int)DateType.Day);
+            var timing = context.InputData.GetInt32(section, "M", (int)DateType.DAY);
             if (!context.Validator.IsEnumDefined(typeof(DateType), (byte)timing))
             {
                 var full = new[] { this.oldFunctionName, Resources.NLM_ExpiryUnit };
                 var objectName = PropertyNameHelper.GetCategoryName(() => expiry.DateUnitType);
                 var propertyName = PropertyNameHelper.GetDisplayName(() => expiry.DateUnitType);
                 var target = new[] { FileConversionLogFormatter.FormatIndexedName(expiry, expiry.ID), objectName, propertyName };
-                context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, full, target, timing, DateType.Day));
-                timing = (int)DateType.Day;
+                context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, full, target, timing, DateType.DAY));
+                timing = (int)DateType.DAY;
             }
 
             expiry.DateUnitType = (DateType)(byte)timing;
@@ -243,7 +243,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             }
             // Defaults for an absent section are a limit of 1 day, including today.
             expiry.Limit = 1;
-            expiry.DateUnitType = DateType.Day;
+            expiry.DateUnitType = DateType.DAY;
             expiry.IsIncludeToday = true;
             return expiry;
         }

@@ -22,7 +22,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         {
             if(targets.Owner is MarkingFile markingFile)
             {
-                targets.Group = new ObjectGroup(ObjectGroupType.StepRepeat);
+                targets.Group = new ObjectGroup(ObjectGroupType.Compatible_1);
                 targets.StepRepeat = new StepRepeatSetting(targets.Group);
 
                 // Only purely numeric keys are adjustment lines. The named keys of the section (M,
@@ -157,14 +157,14 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
                 stepAdjustSetting.ID = id;
                 // Only kind 2 skips the cell. Every other kind, including unknown ones, marks it.
-                stepAdjustSetting.AdjustKind = values[0] == "2" ? StepAdjustKind.Skip : StepAdjustKind.Marking;
+                stepAdjustSetting.AdjustKind = values[0] == "2" ? StepAdjustKind.MarkOff : StepAdjustKind.Adjust;
                 // In every branch, out-of-range values are logged but still assigned, so the
                 // file's value is kept.
                 switch(values[0])
                 {
                     case "1":
                     case "2":
-                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.SingleCell;
+                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.Single;
                         if(!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(StepAdjustSetting.TargetRow)), row))
                         {
                             context.Logger2.LogOutOfRange(Properties.Resources.NLM_StepRepeat,
@@ -184,7 +184,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                         // Kind 3 spans from the given column to the last column of the grid; only
                         // the column span is set. With Col = 10 and a file column of 4, it covers
                         // columns 4 to 10.
-                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.RowCells;
+                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.Rows;
                         if(!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(StepAdjustSetting.StartCol)), col))
                         {
                             context.Logger2.LogOutOfRange(Properties.Resources.NLM_StepRepeat,
@@ -202,7 +202,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     case "4":
                         // Kind 4 spans from the given row to the last row. With Row = 8 and a file
                         // row of 3, it covers rows 3 to 8.
-                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.ColumnCells;
+                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.Cols;
                         if(!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(StepAdjustSetting.StartRow)), row))
                         {
                             context.Logger2.LogOutOfRange(Properties.Resources.NLM_StepRepeat,
@@ -220,7 +220,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     case "5":
                         // Kind 5 shares the target kind of 3, but start and end are both the given
                         // column, a span of one.
-                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.RowCells;
+                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.Rows;
                         if(!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(StepAdjustSetting.StartCol)), col))
                         {
                             context.Logger2.LogOutOfRange(Properties.Resources.NLM_StepRepeat,
@@ -239,7 +239,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     case "6":
                         // Kind 6 shares the target kind of 4, but start and end are both the given
                         // row.
-                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.ColumnCells;
+                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.Cols;
                         if(!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(StepAdjustSetting.StartRow)), row))
                         {
                             context.Logger2.LogOutOfRange(Properties.Resources.NLM_StepRepeat,
@@ -260,7 +260,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                         context.Logger2.LogOutOfRange(Properties.Resources.NLM_StepRepeat,
                                                       FileConversionLogFormatter.FormatIndexedName(Properties.Resources.NLM_StepAdjust, id),
                                                       Properties.Resources.NLM_StepAdjustItem);
-                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.SingleCell;
+                        stepAdjustSetting.TargetKind = StepAdjustTargetKind.Single;
                         if(!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(StepAdjustSetting.TargetRow)), row))
                         {
                             context.Logger2.LogOutOfRange(Properties.Resources.NLM_StepRepeat,
@@ -388,21 +388,21 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             stepRepeatSetting.ColStep = colStep;
 
             // (NOTE) So far only one setting can be selected
-            stepRepeatSetting.BasePosition = StepRepeatAnchor.UpperLeft;
+            stepRepeatSetting.BasePosition = StepRepeatAnchor.LeftTop;
 
             // M holds bit flags. For example, M = 0x15 sets 0x10, 0x4 and 0x1: the grid is enabled
             // and counts up each step. With 0x8 and 0x2 clear, a marking-off cell still counts up
             // and counting starts at Start1, and with 0x1 set marking goes left first.
             stepRepeatSetting.CountUpEachStep = (commonSetting & 0x4) != 0;
             stepRepeatSetting.MarkingOffCountAction = (commonSetting & 0x8) == 0
-                                                    ? StepRepeatCountOption.Countup
-                                                    : StepRepeatCountOption.Skip;
+                                                    ? StepRepeatCountOption.CountMarkOffStep
+                                                    : StepRepeatCountOption.None;
             stepRepeatSetting.CountStartPosition = (commonSetting & 0x2) == 0
-                                                 ? StepRepeatCountAnchorOption.Start1
-                                                 : StepRepeatCountAnchorOption.Start2;
+                                                 ? StepRepeatCountAnchorOption.BasePosition
+                                                 : StepRepeatCountAnchorOption.LeftTop;
             stepRepeatSetting.MarkingDirection = (commonSetting & 0x1) == 0
-                                               ? StepRepeatMarkDirection.RightFirst
-                                               : StepRepeatMarkDirection.LeftFirst;
+                                               ? StepRepeatMarkDirection.Vertical
+                                               : StepRepeatMarkDirection.Horizontal;
         }
 
         /// <summary>

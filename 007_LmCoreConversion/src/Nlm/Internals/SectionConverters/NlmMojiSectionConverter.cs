@@ -314,7 +314,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                 case 0:
                     ReadStraightOrProportionalTextObjectSetting(context, section, textObject, id);
                     textObject.Shape = TextShape.Straight;
-                    textObject.Layout = TextLayout.Straight;
+                    textObject.Layout = TextLayout.Proportional1;
                     break;
                 // Proportional uses the same position keys as straight. Only the layout differs,
                 // and it is taken from the general kerning setting.
@@ -330,13 +330,13 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     break;
                 case 3:
                     ReadArcTextObjectSetting(context, section, textObject, id);
-                    textObject.Shape = TextShape.Arc;
-                    textObject.Layout = TextLayout.Straight;
+                    textObject.Shape = TextShape.ArcOutward;
+                    textObject.Layout = TextLayout.Proportional1;
                     break;
                 case 4:
                     ReadArcTextObjectSetting(context, section, textObject, id);
-                    textObject.Shape = TextShape.ArcAlignToEnd;
-                    textObject.Layout = TextLayout.Straight;
+                    textObject.Shape = TextShape.ArcOutwardByLength;
+                    textObject.Layout = TextLayout.Proportional1;
                     break;
                 // An unknown LS value is logged as an invalid layout, and the text is rejected
                 // before its row range or common settings are read.
@@ -453,10 +453,10 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     string propertyValue = FileConversionLogFormatter.FormatIndexedName(textObject, textObject.ID);
                     string[] loggingValue = new[] { propertyValue, propertyName };
 
-                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, loggingTarget, loggingValue, value, TextOrigin.BottomLeft));
+                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, loggingTarget, loggingValue, value, TextOrigin.Left));
                     // Origin is the only common setting that gets a fallback. Every other
                     // out-of-range value below is logged but still stored unchanged.
-                    origin = TextOrigin.BottomLeft;
+                    origin = TextOrigin.Left;
                 }
 
                 textObject.HOrigin = origin;

@@ -31,7 +31,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             foreach (var sectionName in sectionNames)
             {
                 var id = ConvertToId("PointRad", sectionName);
-                var newPointRad = MarkingObjectBase.CreateNewObject(MarkingObjectType.PointRadiationObject) as PointRadiationObject;
+                var newPointRad = MarkingObjectBase.CreateNewObject(MarkingObjectType.POINTRAD) as PointRadiationObject;
 
                 // Ids outside PointRadSectionIds are logged as format errors and never registered.
                 // The object created for them is discarded.
@@ -284,9 +284,9 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                 re.RadiationTime = radTime_;
 
                 // 単位は固定
-                if (re.TimeUnit != RadiationTimeUnitOptions.Millisecond)
+                if (re.TimeUnit != RadiationTimeUnitOptions.Milliseconds)
                 {
-                    re.TimeUnit = RadiationTimeUnitOptions.Millisecond;
+                    re.TimeUnit = RadiationTimeUnitOptions.Milliseconds;
                 }
 
                 // 出力補正

@@ -26,16 +26,16 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 		/// </summary>
 		private readonly Dictionary<int, LotUnitType> lotUnitTypeDictionary = new Dictionary<int, LotUnitType>
 		{
-			{ 0, LotUnitType.Year },
-			{ 1, LotUnitType.Month },
-			{ 2, LotUnitType.Day },
-			{ 3, LotUnitType.YearMonth },
-			{ 4, LotUnitType.MonthDay },
-			{ 5, LotUnitType.DayOfWeek },
-			{ 6, LotUnitType.Hour },
-			{ 7, LotUnitType.Week },
-			{ 8, LotUnitType.Minute },
-			{ 9, LotUnitType.HourMinute }
+			{ 0, LotUnitType.YEAR },
+			{ 1, LotUnitType.MONTH },
+			{ 2, LotUnitType.DAY },
+			{ 3, LotUnitType.YEAR_MONTH },
+			{ 4, LotUnitType.MONTH_DAY },
+			{ 5, LotUnitType.DAY_OF_WEEK },
+			{ 6, LotUnitType.HOUR },
+			{ 7, LotUnitType.WEEK },
+			{ 8, LotUnitType.MINUTE },
+			{ 9, LotUnitType.HOUR_MIN }
 		};
 
 		/// <summary>
@@ -281,7 +281,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 			// A missing M entry reads as 1, which the table maps to Month. A value the table does
 			// not know fails the lot.
 			int num = context.InputData.GetInt32(section, "M", 1);
-			LotUnitType value = LotUnitType.Month;
+			LotUnitType value = LotUnitType.MONTH;
 			if (!lotUnitTypeDictionary.TryGetValue(num, out value))
 			{
 				string[] targetNames = new string[2] { oldFunctionName, Resources.NLM_LotUnit };
@@ -292,7 +292,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 			// W is read only for the Year unit. A value of 1 gives WeekBasedYear. Any other
 			// boolean value keeps Year. A non-boolean W is logged and still keeps Year. A W that
 			// cannot be parsed fails the whole lot.
-			if (value == LotUnitType.Year && context.InputData.HasEntry(section, "W"))
+			if (value == LotUnitType.YEAR && context.InputData.HasEntry(section, "W"))
 			{
 				int result = 0;
 				if (context.InputData.TryParse(section, "W", out result))
@@ -310,7 +310,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 					}
 					else if (1 == result)
 					{
-						value = LotUnitType.WeekBasedYear;
+						value = LotUnitType.WEEK_BASED_YEAR;
 					}
 				}
 				else
@@ -340,7 +340,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 				rawEndPeriod = value2;
 			}
 			// Counter targets keep the raw start and end values whatever the unit is.
-			if (lot.LotTargetType == LotTarget.MarkingCounter)
+			if (lot.LotTargetType == LotTarget.COUNTER)
 			{
 				Tuple<string, int?, Func<int?, int?>, string>[] array = new Tuple<string, int?, Func<int?, int?>, string>[2]
 				{
@@ -352,8 +352,8 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 			}
 			switch (lot.Unit)
 			{
-			case LotUnitType.Year:
-			case LotUnitType.WeekBasedYear:
+			case LotUnitType.YEAR:
+			case LotUnitType.WEEK_BASED_YEAR:
 			{
 				Tuple<string, int?, Func<int?, int?>, string>[] array3 = new Tuple<string, int?, Func<int?, int?>, string>[2]
 				{
@@ -363,7 +363,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 				SetLotPeriods(context, periodSetting, periodIndex, array3);
 				break;
 			}
-			case LotUnitType.Month:
+			case LotUnitType.MONTH:
 			{
 				Tuple<string, int?, Func<int?, int?>, string>[] array2 = new Tuple<string, int?, Func<int?, int?>, string>[2]
 				{
@@ -373,7 +373,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 				SetLotPeriods(context, periodSetting, periodIndex, array2);
 				break;
 			}
-			case LotUnitType.Day:
+			case LotUnitType.DAY:
 			{
 				Tuple<string, int?, Func<int?, int?>, string>[] array7 = new Tuple<string, int?, Func<int?, int?>, string>[2]
 				{
@@ -383,7 +383,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 				SetLotPeriods(context, periodSetting, periodIndex, array7);
 				break;
 			}
-			case LotUnitType.YearMonth:
+			case LotUnitType.YEAR_MONTH:
 			{
 				// The year comes from the upper byte plus 1980 and the month from the lower byte.
 				Tuple<string, int?, Func<int?, int?>, string>[] array5 = new Tuple<string, int?, Func<int?, int?>, string>[4]
@@ -396,7 +396,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 				SetLotPeriods(context, periodSetting, periodIndex, array5);
 				break;
 			}
-			case LotUnitType.MonthDay:
+			case LotUnitType.MONTH_DAY:
 			{
 				// The month comes from the upper byte and the day from the lower byte.
 				Tuple<string, int?, Func<int?, int?>, string>[] array6 = new Tuple<string, int?, Func<int?, int?>, string>[4]
@@ -409,10 +409,10 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 				SetLotPeriods(context, periodSetting, periodIndex, array6);
 				break;
 			}
-			case LotUnitType.DayOfWeek:
+			case LotUnitType.DAY_OF_WEEK:
 				SetPeriodDayOfWeeks(context, lot, periodSetting, periodIndex, rawStartPeriod, rawEndPeriod);
 				break;
-			case LotUnitType.HourMinute:
+			case LotUnitType.HOUR_MIN:
 			{
 				// The hour comes from the upper byte and the minute from the lower byte.
 				Tuple<string, int?, Func<int?, int?>, string>[] array4 = new Tuple<string, int?, Func<int?, int?>, string>[4]
@@ -425,7 +425,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 				SetLotPeriods(context, periodSetting, periodIndex, array4);
 				break;
 			}
-			case LotUnitType.Hour:
+			case LotUnitType.HOUR:
 			{
 				Tuple<string, int?, Func<int?, int?>, string>[] array9 = new Tuple<string, int?, Func<int?, int?>, string>[2]
 				{
@@ -435,7 +435,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 				SetLotPeriods(context, periodSetting, periodIndex, array9);
 				break;
 			}
-			case LotUnitType.Minute:
+			case LotUnitType.MINUTE:
 			{
 				Tuple<string, int?, Func<int?, int?>, string>[] array8 = new Tuple<string, int?, Func<int?, int?>, string>[2]
 				{
@@ -445,7 +445,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 				SetLotPeriods(context, periodSetting, periodIndex, array8);
 				break;
 			}
-			case LotUnitType.Week:
+			case LotUnitType.WEEK:
 			{
 				Tuple<string, int?, Func<int?, int?>, string>[] array10 = new Tuple<string, int?, Func<int?, int?>, string>[2]
 				{

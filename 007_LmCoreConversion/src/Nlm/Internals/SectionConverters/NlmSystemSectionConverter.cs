@@ -280,7 +280,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                                  notCoversionNames,
                                  notCoversionPropNames,
                                  twoTrig,
-                                 DetectedTriggerWarningType.Hardware
+                                 DetectedTriggerWarningType.EXISTENCE
                                  ));
                     }
                 }
@@ -340,8 +340,8 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         /// </summary>
         private static readonly Dictionary<int, DetectedTriggerWarningType> dictTriggerWarningType
           = new Dictionary<int, DetectedTriggerWarningType>{
-              {0, DetectedTriggerWarningType.Hardware},
-              {1, DetectedTriggerWarningType.None},
+              {0, DetectedTriggerWarningType.EXISTENCE},
+              {1, DetectedTriggerWarningType.NON_EXISTENCE},
           };
 
         /// <summary>
@@ -351,10 +351,10 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         /// </summary>
         private static readonly Dictionary<int, Tuple<RefreshTimingType, FirstWeekType>> dictWeekMode
           = new Dictionary<int, Tuple<RefreshTimingType, FirstWeekType>>{
-              {0, Tuple.Create(RefreshTimingType.Change,FirstWeekType.Current)}, //次週へ切替（現在のカレンダー）
-              {1, Tuple.Create(RefreshTimingType.Work,FirstWeekType.Current)}, //最終加工開始（現在のカレンダー）
-              {2, Tuple.Create(RefreshTimingType.Change,FirstWeekType.Next)},　//次週へ切替（次週のカレンダー）
-              {3, Tuple.Create(RefreshTimingType.Work,FirstWeekType.Next)} //最終加工開始（次週のカレンダー）
+              {0, Tuple.Create(RefreshTimingType.MONDAY,FirstWeekType.JAN_1ST_WEEK)}, //次週へ切替（現在のカレンダー）
+              {1, Tuple.Create(RefreshTimingType.SUNDAY,FirstWeekType.JAN_1ST_WEEK)}, //最終加工開始（現在のカレンダー）
+              {2, Tuple.Create(RefreshTimingType.MONDAY,FirstWeekType.FIRST_THU_WEEK)},　//次週へ切替（次週のカレンダー）
+              {3, Tuple.Create(RefreshTimingType.SUNDAY,FirstWeekType.FIRST_THU_WEEK)} //最終加工開始（次週のカレンダー）
           };
     }
 }

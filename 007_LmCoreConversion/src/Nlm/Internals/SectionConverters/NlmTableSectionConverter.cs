@@ -115,10 +115,10 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             switch (modeValue & 0xFF)
             {
                 case 4:
-                    rank.ParallelInput = M::ParallelInputType.Disable;
+                    rank.ParallelInput = M::ParallelInputType.EIGHT_BITS;
                     break;
                 case 8:
-                    rank.ParallelInput = M::ParallelInputType.Enable;
+                    rank.ParallelInput = M::ParallelInputType.FOUR_BITS;
                     break;
                 // For an unknown mode, the raw value and the unchanged ParallelInput are logged,
                 // and no rank text is read at all.
@@ -132,10 +132,10 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             // Disabled parallel input converts only Rank1 and Rank2, while enabled converts Rank1
             // through Rank4. The loop steps through the enum, so these four values must be
             // consecutive.
-            M::RankIDType maxId = (rank.ParallelInput == M::ParallelInputType.Disable)
-                ? M::RankIDType.Rank2
-                : M::RankIDType.Rank4;
-            for (M::RankIDType rankId = M::RankIDType.Rank1; rankId <= maxId; rankId++)
+            M::RankIDType maxId = (rank.ParallelInput == M::ParallelInputType.EIGHT_BITS)
+                ? M::RankIDType.SECOND
+                : M::RankIDType.FOURTH;
+            for (M::RankIDType rankId = M::RankIDType.FIRST; rankId <= maxId; rankId++)
             {
                 int rankIdAsInt32 = (int)rankId;
                 // RankConditionSettings is indexed by the integer value of the enum.
@@ -183,13 +183,13 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         {
             switch (id)
             {
-                case M::RankIDType.Rank1:
+                case M::RankIDType.FIRST:
                     return Prop::Resources.RankCondition1Name;
-                case M::RankIDType.Rank2:
+                case M::RankIDType.SECOND:
                     return Prop::Resources.RankCondition2Name;
-                case M::RankIDType.Rank3:
+                case M::RankIDType.THIRD:
                     return Prop::Resources.RankCondition3Name;
-                case M::RankIDType.Rank4:
+                case M::RankIDType.FOURTH:
                     return Prop::Resources.RankCondition4Name;
                 default:
                     return string.Empty;
@@ -206,14 +206,14 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             switch ((modeValue >> 8) & 0xFF)
             {
                 case 0x00:
-                    external.Usage = M::ExternalOffsetUsage.Disable;
+                    external.Usage = M::ExternalOffsetUsage.NO_USED;
                     // Disabled usage ends here without reading any offset entries.
                     return;
                 case 0x01:
-                    external.Usage = M::ExternalOffsetUsage.Common;
+                    external.Usage = M::ExternalOffsetUsage.LOW10BIT;
                     break;
                 case 0x04:
-                    external.Usage = M::ExternalOffsetUsage.Parallel;
+                    external.Usage = M::ExternalOffsetUsage.LOW8BIT;
                     break;
                 default:
                     // For an unknown usage, the raw Mode and the unchanged Usage are logged, and

@@ -73,7 +73,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                              notCoversionNames,
                              notCoversionPropNames,
                              markDir,
-                             FlyingDirectionOptions.Forward
+                             FlyingDirectionOptions.TO_PLUS_X
                              ));
                 }
 
@@ -107,7 +107,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                              notCoversionNames,
                              notCoversionPropNames,
                              trigMode,
-                             FlyingTriggerOptions.Hardware
+                             FlyingTriggerOptions.TRIGGER
                              ));
                 }
 
@@ -138,7 +138,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                              notCoversionNames,
                              notCoversionPropNames,
                              encodMode,
-                             EncoderSignalOptions.Hardware
+                             EncoderSignalOptions.EXTERNAL
                              ));
 
                 }
@@ -180,23 +180,23 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         /// </summary>
         private static readonly Dictionary<int, Tuple<FlyingModeOptions, FlyingDirectionOptions>> dictDirectionOptions
            = new Dictionary<int, Tuple<FlyingModeOptions, FlyingDirectionOptions>>{
-                    {0,  Tuple.Create(FlyingModeOptions.Fly,FlyingDirectionOptions.Forward)},
-                    {1,  Tuple.Create(FlyingModeOptions.Retour,FlyingDirectionOptions.Forward)},
-                    {2,  Tuple.Create(FlyingModeOptions.Retour,FlyingDirectionOptions.First)},
-                    {3,  Tuple.Create(FlyingModeOptions.Retour,FlyingDirectionOptions.Middle)},
-                    {4,  Tuple.Create(FlyingModeOptions.Retour,FlyingDirectionOptions.Last)},
+                    {0,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_PLUS_X)},
+                    {1,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_PLUS_X)},
+                    {2,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_MINUS_Y)},
+                    {3,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_PLUS_Y)},
+                    {4,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_MINUS_X)},
            };
 
         private static readonly Dictionary<int, FlyingTriggerOptions> dictTriggerOptions
             = new Dictionary<int, FlyingTriggerOptions> {
-                    {0, FlyingTriggerOptions.Hardware },
-                    {1, FlyingTriggerOptions.SoftWare}
+                    {0, FlyingTriggerOptions.TRIGGER },
+                    {1, FlyingTriggerOptions.EQUAL_INTERVAL}
             };
 
         private static readonly Dictionary<int, EncoderSignalOptions> dictEncoderSignals
            = new Dictionary<int, EncoderSignalOptions> {
-                    {0, EncoderSignalOptions.Hardware },
-                    {1, EncoderSignalOptions.SoftWare}
+                    {0, EncoderSignalOptions.EXTERNAL },
+                    {1, EncoderSignalOptions.INTERNAL}
            };
     }
 }

@@ -104,7 +104,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                              notCoversionNames,
                              notCoversionPropNames,
                              stop,
-                             StopBitsType.bit1
+                             StopBitsType.Stop1
                              ));
                 }
             }
@@ -170,7 +170,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                              notCoversionNames,
                              notCoversionPropNames,
                              bps,
-                             BaudRateType.bps9600
+                             BaudRateType.Rate9600
                              ));
                 }
             }
@@ -234,7 +234,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                              notCoversionNames,
                              notCoversionPropNames,
                              checkSum,
-                             DisplayedCheckSum.Reception
+                             DisplayedCheckSum.Enable
                              ));
                 }
             }
@@ -245,8 +245,8 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         /// </summary>
         private static readonly Dictionary<int, StopBitsType> dictStopBitsType
             = new Dictionary<int, StopBitsType> {
-                    { 1, StopBitsType.bit1},
-                    { 2, StopBitsType.bit2}
+                    { 1, StopBitsType.Stop1},
+                    { 2, StopBitsType.Stop2}
             };
 
         private static readonly Dictionary<int, ParityType> dictParityType
@@ -261,14 +261,14 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         /// </summary>
         private static readonly Dictionary<int, BaudRateType> dictBaudRateType
             = new Dictionary<int, BaudRateType> {
-                    { 1200, BaudRateType.bps1200},
-                    { 2400, BaudRateType.bps2400},
-                    { 4800, BaudRateType.bps4800},
-                    { 9600, BaudRateType.bps9600},
-                    {19200, BaudRateType.bps19200},
-                    {38400, BaudRateType.bps38400},
-                    {57600, BaudRateType.bps57600},
-                   {115200, BaudRateType.bps115200},
+                    { 1200, BaudRateType.Rate1200},
+                    { 2400, BaudRateType.Rate2400},
+                    { 4800, BaudRateType.Rate4800},
+                    { 9600, BaudRateType.Rate9600},
+                    {19200, BaudRateType.Rate19200},
+                    {38400, BaudRateType.Rate38400},
+                    {57600, BaudRateType.Rate57600},
+                   {115200, BaudRateType.Rate115200},
             };
 
         private static readonly Dictionary<int, DelimiterType> dictDelimiterType
@@ -279,8 +279,8 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
         private static readonly Dictionary<int, DisplayedCheckSum> dictCheckSumType
             = new Dictionary<int, DisplayedCheckSum> {
-                    { 0, DisplayedCheckSum.Reception},
-                    { 1, DisplayedCheckSum.Nothing}
+                    { 0, DisplayedCheckSum.Enable},
+                    { 1, DisplayedCheckSum.Disable}
             };
     }
 }

@@ -221,7 +221,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
       {
         var valRegiNum = Convert.ToBoolean(regiNum);
 
-        authFile.Settings.Add(ExecutableOperationId.EvoRecalling, valRegiNum);
+        authFile.Settings.Add(ExecutableOperationId.SelectFile, valRegiNum);
       }
       else
       {
@@ -239,7 +239,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     {
                       Messages.RES_AccessAuthorities,
                       Messages.RES_OperationPrivilege,
-                      EnumHelper.GetDisplayName(ExecutableOperationId.EvoRecalling),
+                      EnumHelper.GetDisplayName(ExecutableOperationId.SelectFile),
                     };
 
         context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, paths, names, regiNum, false));
@@ -251,7 +251,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
       {
         var valSave = Convert.ToBoolean(save);
 
-        authFile.Settings.Add(ExecutableOperationId.EvoSave, valSave);
+        authFile.Settings.Add(ExecutableOperationId.SaveFile, valSave);
       }
       else
       {
@@ -267,7 +267,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     {
                       Messages.RES_AccessAuthorities,
                       Messages.RES_OperationPrivilege,
-                      EnumHelper.GetDisplayName(ExecutableOperationId.EvoSave),
+                      EnumHelper.GetDisplayName(ExecutableOperationId.SaveFile),
                     };
 
         context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, paths, names, save, false));
@@ -279,7 +279,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
       {
         var valPowerCheck = Convert.ToBoolean(powerCheck);
 
-        authFile.Settings.Add(ExecutableOperationId.EvoPointIrradiation, valPowerCheck);
+        authFile.Settings.Add(ExecutableOperationId.PointIrradiate, valPowerCheck);
       }
       else
       {
@@ -295,7 +295,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     {
                       Messages.RES_AccessAuthorities,
                       Messages.RES_OperationPrivilege,
-                      EnumHelper.GetDisplayName(ExecutableOperationId.EvoPointIrradiation),
+                      EnumHelper.GetDisplayName(ExecutableOperationId.PointIrradiate),
                     };
 
         context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, paths, names, powerCheck, false));
@@ -319,11 +319,11 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         // list's first and last row index, and an empty error message means it passed.
         EditableRangeParser.Parse(editables, firstRowIndex, lastRowIndex, out errorMessage);
 
-        const EditableRangeCollectionId EDITABLE_RANGES = EditableRangeCollectionId.MarkingText;
+        const EditableRangeCollectionId EDITABLE_RANGES = EditableRangeCollectionId.LookupList;
 
         if (String.IsNullOrEmpty(errorMessage))
         {
-          authFile.Settings.Add(EDITABLE_RANGES, EditableRangeType.Editable, editables);
+          authFile.Settings.Add(EDITABLE_RANGES, EditableRangeType.ForEdit, editables);
           return;
         }
         else

@@ -26,9 +26,9 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters {
         /// The keys are the raw P values of the section.
         /// </summary>
         private readonly Dictionary<int, TextKerning> dictTextKerning = new Dictionary<int, TextKerning> {
-            { 0, TextKerning.SingleLine },
-            { 1, TextKerning.DoubleSpace },
-            { 2, TextKerning.ThreeSpace },
+            { 0, TextKerning.Level1 },
+            { 1, TextKerning.Level2 },
+            { 2, TextKerning.Level3 },
         };
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters {
             // offset by CompatibleMultiObjectGroupStartId. Otherwise a single group is keyed 0.
             if (context.Is3D) {
                 foreach (var id in ZlmFileDefinitions.LayerIds) {
-                    var group = new ObjectGroup(ObjectGroupType.MarkingGroup) {
+                    var group = new ObjectGroup(ObjectGroupType.Compatible_2) {
                         ID = id + Constants.Default.CompatibleMultiObjectGroupStartId,
                     };
 
@@ -68,7 +68,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters {
                     targets.Groups.Add(id, group);
                 }
             } else {
-                var group = new ObjectGroup(ObjectGroupType.MarkingGroup);
+                var group = new ObjectGroup(ObjectGroupType.Compatible_2);
 
                 group.Add(new StepRepeatSetting(group));
 
@@ -80,7 +80,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters {
             // group gets a StepRepeatSetting above.
             var stepRepeat = targets.Groups[0].Settings.First(
                                                               st => st.Type
-                                                                      == SettingType.StepRepeat)
+                                                                      == SettingType.StepRepeatSetting)
                                     as StepRepeatSetting;
 
             targets.StepRepeat = stepRepeat;
@@ -104,7 +104,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters {
 
             if (context.UseExternalSensor) {
                 // 외부센서 마킹시 자동초점 옵션을 시스템연동으로 설정해야 합니다.(불가능-10020)
-                targets.General.AutoFocus = AutoFocus.UseSystemSetting;
+                targets.General.AutoFocus = (int)AutoFocusType.ExternalSensor;
             }
         }
 
@@ -117,7 +117,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters {
             // This scratch setting has no owning file, and only selected fields are copied out of
             // it.
             var general = new GeneralSetting(null);
-            var group = new ObjectGroup(ObjectGroupType.MarkingGroup);
+            var group = new ObjectGroup(ObjectGroupType.Compatible_2);
 
             // Both parts are parsed into scratch objects first, so a section that fails to parse
             // leaves the targets untouched. Because of the &&, group entries are not read at all
@@ -479,7 +479,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters {
                     // Only the values 0 to 2 are mapped. Anything else falls back to ThreeSpace
                     // and logs both the read value and the fallback.
                     if (dictTextKerning.TryGetValue(value, out TextKerning kerning) == false) {
-                        kerning = TextKerning.ThreeSpace;
+                        kerning = TextKerning.Level3;
 
                         var patterns = new[] {
                                                  Resources.ZLM_General,

@@ -103,7 +103,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // The fill is Space only when the space module is the sole enabled one of the
                 // three. If the quiet zone or the mark module is also enabled, the fill is
                 // Background.
-                dataMatrixObject.QuietZoneFillType = isSpaceModuleOnly ? TwoDimCodeQuietZoneFill.Space : TwoDimCodeQuietZoneFill.Background;
+                dataMatrixObject.QuietZoneFillType = isSpaceModuleOnly ? TwoDimCodeQuietZoneFill.LightModule : TwoDimCodeQuietZoneFill.None;
             }
 
             return true;
@@ -447,7 +447,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 // UPC supplemental codes skip the text offsets, character size and interval. Their
                 // font, bold weight and laser offsets are still read.
-                if (eanCodeObject.Kind != BarcodeKind.UPCSupplementalCode)
+                if (eanCodeObject.Kind != BarcodeKind.Code93)
                 {
                     // Process TextOffsetX
                     if (context.InputData.HasEntry(key, "BX"))

@@ -277,7 +277,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // human-readable text on. They overwrite whatever the main text settings put into
                 // CharHeight, CharWidth and CharInterval. Font, BoldWeight and the offsets are
                 // still reported as merged further down.
-                if (eanCodeObject.Kind == BarcodeKind.EAN128)
+                if (eanCodeObject.Kind == BarcodeKind.GS1128)
                 {
                     if (context.InputData.HasEntry(section, "C_BH"))
                     {

@@ -439,10 +439,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 switch (model)
                 {
                     case 16:
-                        qrcodeObject.Model = QRModel.QR1;
+                        qrcodeObject.Model = QRModel.Model1;
                         break;
                     case 17:
-                        qrcodeObject.Model = QRModel.QR2;
+                        qrcodeObject.Model = QRModel.Model2;
                         break;
                     default:
                         throw new InvalidOperationException("UnExpected Model");
@@ -655,7 +655,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 
             // PatternType is set to Fixed whatever the input holds. It is set only when every
             // earlier entry converted, because any false return skips it.
-            qrcodeObject.PatternType = TwoDimCodePatternType.Fixed; //固定値
+            qrcodeObject.PatternType = TwoDimCodePatternType.Font; //固定値
 
             return true;
         }
@@ -752,7 +752,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // Minimum only when both the margin and the dark module are disabled. If either is
                 // enabled the fill becomes Reserve.
                 var fill = !qrCodeObject.Margin.Enabled &&!qrCodeObject.DarkModuleEnabled;
-                qrCodeObject.QuietZoneFillType = fill ? TwoDimCodeQuietZoneFill.Minimum : TwoDimCodeQuietZoneFill.Reserve;
+                qrCodeObject.QuietZoneFillType = fill ? TwoDimCodeQuietZoneFill.None : TwoDimCodeQuietZoneFill.LightModule;
             }
             return true;
         }

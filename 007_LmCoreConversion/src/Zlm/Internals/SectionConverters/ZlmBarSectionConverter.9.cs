@@ -53,8 +53,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                             FileConversionLogFormatter.FormatIndexedName(Properties.Resources.ZLM_Barcode, zlmBarNumber),
                             Properties.Resources.ZLM_LayerNo
                             },
-                            value: improperZlmLayerNo,
-                            defaultValue: 0));
+                            oldValue: improperZlmLayerNo,
+                            newValue: 0));
                         improperZlmLayerNo = 0;
                     }
                 }
@@ -104,7 +104,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     // CreateBarcodeObject returns null for those, so such a barcode ends up logged
                     // as unsupported. For example, V=100 gives QRCode_Enhanced, no object, and an
                     // Unsupported log. A missing V counts as 0 and keeps the standard kind.
-                    if (barcodeKind == ZlmBarcodeKind.QRCode)
+                    if (barcodeKind == ZlmBarcodeKind.QR)
                     {
                         int version;
                         if (!context.InputData.TryGetInt32(section, "V", out version))
@@ -113,7 +113,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         }
                         if (100 <= version)
                         {
-                            barcodeKind = ZlmBarcodeKind.QRCode_Enhanced;
+                            barcodeKind = ZlmBarcodeKind.IQR;
                         }
                     }
                     if (barcodeKind == ZlmBarcodeKind.DataMatrix)
@@ -125,14 +125,14 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         }
                         if (100 <= version)
                         {
-                            barcodeKind = ZlmBarcodeKind.DataMatrix_Enhanced;
+                            barcodeKind = ZlmBarcodeKind.IQR;
                         }
                     }
 
                     object additionalInfo = null;
                     // If the model and subtype pair has no GS1 DataBar type, additionalInfo stays
                     // null and is still passed to CreateBarcodeObject.
-                    if (barcodeKind == ZlmBarcodeKind.Gs1DataBar)
+                    if (barcodeKind == ZlmBarcodeKind.GS1DataBar)
                     {
                         GS1DataBarObject.GS1DataBarType type;
                         if (TryConvertToGs1DataBarType(zlmBarcodeModel, subType, out type))
@@ -140,7 +140,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                             additionalInfo = type;
                         }
                     }
-                    else if (barcodeKind == ZlmBarcodeKind.EAN128_Normal || barcodeKind == ZlmBarcodeKind.EAN128_Composite)
+                    else if (barcodeKind == ZlmBarcodeKind.GS1128 || barcodeKind == ZlmBarcodeKind.GS1128)
                     {
                         EANCodeObject.CompositeCodeType type;
                         if (TryConvertToEANCodeType(zlmBarcodeModel, out type))
@@ -310,39 +310,39 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 #region Code128
                 { (int)ZlmFileDefinitions.Bar.Model.Code128A01, ZlmBarcodeKind.Code128 },
-                { (int)ZlmFileDefinitions.Bar.Model.Code128B01, ZlmBarcodeKind.Code128B },
-                { (int)ZlmFileDefinitions.Bar.Model.Code128C01, ZlmBarcodeKind.Code128C },
+                { (int)ZlmFileDefinitions.Bar.Model.Code128B01, ZlmBarcodeKind.Code128 },
+                { (int)ZlmFileDefinitions.Bar.Model.Code128C01, ZlmBarcodeKind.Code128 },
                 #endregion Code128
                 #region JAN/UPC
-                { (int)ZlmFileDefinitions.Bar.Model.JanUpcA01, ZlmBarcodeKind.JAN_UPC },
+                { (int)ZlmFileDefinitions.Bar.Model.JanUpcA01, ZlmBarcodeKind.Jan },
                 #endregion JAN/UPC
                 #region EAN128
-                { (int)ZlmFileDefinitions.Bar.Model.UccEan128CCA08, ZlmBarcodeKind.EAN128_Composite },
-                { (int)ZlmFileDefinitions.Bar.Model.UccEan128CCB084, ZlmBarcodeKind.EAN128_Composite },
-                { (int)ZlmFileDefinitions.Bar.Model.UccEan128CCC01, ZlmBarcodeKind.EAN128_Composite },
-                { (int)ZlmFileDefinitions.Bar.Model.UccEan128A01, ZlmBarcodeKind.EAN128_Normal },
-                { (int)ZlmFileDefinitions.Bar.Model.JanUpcCCA01, ZlmBarcodeKind.EAN128_Normal },
-                { (int)ZlmFileDefinitions.Bar.Model.JanUpcCCB01, ZlmBarcodeKind.EAN128_Normal },
+                { (int)ZlmFileDefinitions.Bar.Model.UccEan128CCA08, ZlmBarcodeKind.GS1128 },
+                { (int)ZlmFileDefinitions.Bar.Model.UccEan128CCB084, ZlmBarcodeKind.GS1128 },
+                { (int)ZlmFileDefinitions.Bar.Model.UccEan128CCC01, ZlmBarcodeKind.GS1128 },
+                { (int)ZlmFileDefinitions.Bar.Model.UccEan128A01, ZlmBarcodeKind.GS1128 },
+                { (int)ZlmFileDefinitions.Bar.Model.JanUpcCCA01, ZlmBarcodeKind.GS1128 },
+                { (int)ZlmFileDefinitions.Bar.Model.JanUpcCCB01, ZlmBarcodeKind.GS1128 },
                 #endregion EAN128
                 #region QR-Code
-                { (int)ZlmFileDefinitions.Bar.Model.Qr00, ZlmBarcodeKind.QRCode },
-                { (int)ZlmFileDefinitions.Bar.Model.Qr01, ZlmBarcodeKind.QRCode },
+                { (int)ZlmFileDefinitions.Bar.Model.Qr00, ZlmBarcodeKind.QR },
+                { (int)ZlmFileDefinitions.Bar.Model.Qr01, ZlmBarcodeKind.QR },
                 { (int)ZlmFileDefinitions.Bar.Model.Qr02, ZlmBarcodeKind.DataMatrix },
                 #endregion QR-Code
                 #region ITF
-                { (int)ZlmFileDefinitions.Bar.Model.Itf01, ZlmBarcodeKind.ITF },
-                { (int)ZlmFileDefinitions.Bar.Model.Itf14, ZlmBarcodeKind.ITF14 },
+                { (int)ZlmFileDefinitions.Bar.Model.Itf01, ZlmBarcodeKind.Itf },
+                { (int)ZlmFileDefinitions.Bar.Model.Itf14, ZlmBarcodeKind.Itf },
                 #endregion ITF
                 #region GS1 DataBar
-                { (int)ZlmFileDefinitions.Bar.Model.Rss14A01, ZlmBarcodeKind.Gs1DataBar },
-                { (int)ZlmFileDefinitions.Bar.Model.Rss14A02, ZlmBarcodeKind.Gs1DataBar },
-                { (int)ZlmFileDefinitions.Bar.Model.Rss14B01, ZlmBarcodeKind.Gs1DataBar },
-                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCA00, ZlmBarcodeKind.Gs1DataBar },
-                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCA01, ZlmBarcodeKind.Gs1DataBar },
-                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCA02, ZlmBarcodeKind.Gs1DataBar },
-                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCB00, ZlmBarcodeKind.Gs1DataBar },
-                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCB01, ZlmBarcodeKind.Gs1DataBar },
-                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCB02, ZlmBarcodeKind.Gs1DataBar },
+                { (int)ZlmFileDefinitions.Bar.Model.Rss14A01, ZlmBarcodeKind.GS1DataBar },
+                { (int)ZlmFileDefinitions.Bar.Model.Rss14A02, ZlmBarcodeKind.GS1DataBar },
+                { (int)ZlmFileDefinitions.Bar.Model.Rss14B01, ZlmBarcodeKind.GS1DataBar },
+                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCA00, ZlmBarcodeKind.GS1DataBar },
+                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCA01, ZlmBarcodeKind.GS1DataBar },
+                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCA02, ZlmBarcodeKind.GS1DataBar },
+                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCB00, ZlmBarcodeKind.GS1DataBar },
+                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCB01, ZlmBarcodeKind.GS1DataBar },
+                { (int)ZlmFileDefinitions.Bar.Model.Rss14CCB02, ZlmBarcodeKind.GS1DataBar },
                 #endregion GS1 DataBar
             };
         }
@@ -520,19 +520,19 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
         {
             // RSS14 is a placeholder whenever this returns false. A model that is not handled
             // here, or a subtype its switch does not list, returns false.
-            type = GS1DataBarObject.GS1DataBarType.RSS14;
+            type = GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated;
             if ((int)ZlmFileDefinitions.Bar.Model.Rss14A01 == modelNumber)
             {
                 switch ((ZlmFileDefinitions.Bar.Subtype)subType)
                 {
                     case ZlmFileDefinitions.Bar.Subtype.Rss14OmniAndTruncated:
-                        type = GS1DataBarObject.GS1DataBarType.RSS14;
+                        type = GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated;
                         return true;
                     case ZlmFileDefinitions.Bar.Subtype.Rss14Stacked:
-                        type = GS1DataBarObject.GS1DataBarType.RSS14_Stacked;
+                        type = GS1DataBarObject.GS1DataBarType.Stacked;
                         return true;
                     case ZlmFileDefinitions.Bar.Subtype.Rss14StackedOmni:
-                        type = GS1DataBarObject.GS1DataBarType.RSS14_Std_Stacked;
+                        type = GS1DataBarObject.GS1DataBarType.StackedOmnidirectional;
                         return true;
                     default:
                         break;
@@ -542,7 +542,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 // For Rss14A02 the subtype is ignored, and the result is always the truncated
                 // type.
-                type = GS1DataBarObject.GS1DataBarType.RSS14_Truncated;
+                type = GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated;
                 return true;
             }
             else if ((int)ZlmFileDefinitions.Bar.Model.Rss14B01 == modelNumber)
@@ -550,10 +550,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 switch ((ZlmFileDefinitions.Bar.Subtype)subType)
                 {
                     case ZlmFileDefinitions.Bar.Subtype.Rss14Expanded:
-                        type = GS1DataBarObject.GS1DataBarType.RSSExp;
+                        type = GS1DataBarObject.GS1DataBarType.Expanded;
                         return true;
                     case ZlmFileDefinitions.Bar.Subtype.Rss14ExpandedStacked:
-                        type = GS1DataBarObject.GS1DataBarType.RSSExp_Stacked;
+                        type = GS1DataBarObject.GS1DataBarType.ExpandedStacked;
                         return true;
                     default:
                         break;
@@ -567,13 +567,13 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 switch ((ZlmFileDefinitions.Bar.Subtype)subType)
                 {
                     case ZlmFileDefinitions.Bar.Subtype.Rss14OmniAndTruncated:
-                        type = GS1DataBarObject.GS1DataBarType.CCA;
+                        type = GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncatedCCACCB;
                         return true;
                     case ZlmFileDefinitions.Bar.Subtype.Rss14Stacked:
-                        type = GS1DataBarObject.GS1DataBarType.CCA_Stacked;
+                        type = GS1DataBarObject.GS1DataBarType.StackedCCACCB;
                         return true;
                     case ZlmFileDefinitions.Bar.Subtype.Rss14StackedOmni:
-                        type = GS1DataBarObject.GS1DataBarType.CCA_Std_Stacked;
+                        type = GS1DataBarObject.GS1DataBarType.StackedOmnidirectionalCCACCB;
                         return true;
                     default:
                         break;
@@ -584,7 +584,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 // For the 01 composite models the subtype is ignored, and the result is always
                 // CCA_Truncated.
-                type = GS1DataBarObject.GS1DataBarType.CCA_Truncated;
+                type = GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncatedCCACCB;
                 return true;
             }
             else if ((int)ZlmFileDefinitions.Bar.Model.Rss14CCA02 == modelNumber
@@ -593,10 +593,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 switch ((ZlmFileDefinitions.Bar.Subtype)subType)
                 {
                     case ZlmFileDefinitions.Bar.Subtype.Rss14Expanded:
-                        type = GS1DataBarObject.GS1DataBarType.CCA_Expanded;
+                        type = GS1DataBarObject.GS1DataBarType.ExpandedCCACCB;
                         return true;
                     case ZlmFileDefinitions.Bar.Subtype.Rss14ExpandedStacked:
-                        type = GS1DataBarObject.GS1DataBarType.CCA_Expanded_Stacked;
+                        type = GS1DataBarObject.GS1DataBarType.ExpandedStackedCCACCB;
                         return true;
                     default:
                         break;
@@ -614,7 +614,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
         /// <returns>変換に成功した場合、true</returns>
         private bool TryConvertToEANCodeType(int modelNumber, out EANCodeObject.CompositeCodeType type)
         {
-            type = EANCodeObject.CompositeCodeType.EAN128;
+            type = EANCodeObject.CompositeCodeType.None;
             // Only composite EAN-128 and JAN/UPC models are mapped here. UccEan128A01 returns
             // false, and its EAN128_Normal barcode is created with null additional info.
             switch ((ZlmFileDefinitions.Bar.Model)modelNumber)
@@ -623,10 +623,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 case ZlmFileDefinitions.Bar.Model.UccEan128CCB084:
                 case ZlmFileDefinitions.Bar.Model.JanUpcCCA01:
                 case ZlmFileDefinitions.Bar.Model.JanUpcCCB01:
-                    type = EANCodeObject.CompositeCodeType.RSS_Exp;
+                    type = EANCodeObject.CompositeCodeType.CCA_CCB;
                     return true;
                 case ZlmFileDefinitions.Bar.Model.UccEan128CCC01:
-                    type = EANCodeObject.CompositeCodeType.CC_C;
+                    type = EANCodeObject.CompositeCodeType.CCC;
                     return true;
             }
             return false;
@@ -649,22 +649,15 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             switch (kind)
             {
                 case BarcodeKind.Code128:
-                case BarcodeKind.Code128B:
-                case BarcodeKind.Code128C:
-                case BarcodeKind.EAN128_Normal:
-                case BarcodeKind.JAN_UPC:
-                case BarcodeKind.EAN128_Composite:
-                case BarcodeKind.QRCode:
+                case BarcodeKind.GS1128:
+                case BarcodeKind.Jan:
+                case BarcodeKind.QR:
                 case BarcodeKind.DataMatrix:
-                case BarcodeKind.ITF:
-                case BarcodeKind.ITF14:
-                case BarcodeKind.Gs1DataBar:
+                case BarcodeKind.Itf:
+                case BarcodeKind.GS1DataBar:
                     barcode = BarcodeObjectHelper.CreateNewObject(kind, additionalInfo, funcLimChecker, false);
                     break;
-                case BarcodeKind.DataMatrix_Enhanced:
-                case BarcodeKind.QRCode_Enhanced:
-                    break;
-                case BarcodeKind.JAN8:
+                case BarcodeKind.IQR:
                     break;
             }
 

@@ -338,7 +338,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             }
             else
             {
-                dataMatrixObject.Mode = DataMatrixMode.EccAuto;
+                dataMatrixObject.Mode = DataMatrixMode.ASCII;
             }
 
             if (context.InputData.HasEntry(barSectionName, ZlmFileKeys.Bar.BarcodeModulePitchV))
@@ -736,7 +736,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 
             // Set unconditionally at the end, so a DataMatrix converted here never keeps a pattern
             // type from earlier steps.
-            dataMatrixObject.PatternType = TwoDimCodePatternType.NotUsed;
+            dataMatrixObject.PatternType = TwoDimCodePatternType.Font;
 
             return true;
         }

@@ -151,7 +151,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         return false;
                     }
 
-                    if (!context.Validator.IsInRange<int>(PropertyNameHelper.GetPropertyDescriptor(logoObject, "LaserPowerOffset"), powerCorrectionPercent))
+                    if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(logoObject, "LaserPowerOffset"), powerCorrectionPercent))
                     {
                         context.Logger2.LogOutOfRange(new[] { FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Logo, id), Resources.ZLM_PowerCor });
                     }
@@ -177,7 +177,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         return false;
                     }
 
-                    if (!context.Validator.IsInRange<int>(PropertyNameHelper.GetPropertyDescriptor(logoObject, "ScanSpeedOffset"), scanSpeedCorrectionPercent))
+                    if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(logoObject, "ScanSpeedOffset"), scanSpeedCorrectionPercent))
                     {
                         context.Logger2.LogOutOfRange(new[] { FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Logo, id), Resources.ZLM_ScanSpeedCor });
                     }
@@ -203,7 +203,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         return false;
                     }
 
-                    if (!context.Validator.IsInRange<int>(PropertyNameHelper.GetPropertyDescriptor(logoObject, "PulseCycleOffset"), frequencyCorrectionPercent))
+                    if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(logoObject, "PulseCycleOffset"), frequencyCorrectionPercent))
                     {
                         context.Logger2.LogOutOfRange(new[] { FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Logo, id), Resources.ZLM_PulseCycleCor });
                     }
@@ -277,7 +277,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     if (!context.Validator.IsEnumDefined<int>(typeof(BasePosition), originId))
                     {
                         var propDesc = PropertyNameHelper.GetDisplayName<BasePosition>(() => logoObject.BasePosition);
-                        BasePosition correction = BasePosition.LowerLeft;
+                        BasePosition correction = BasePosition.BottomLeft;
 
                         context.Logger2.Add(FileConversionLog.Create(
                             FileConversionResults.InvalidValue,
@@ -304,7 +304,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     if (!context.Validator.IsEnumDefined<int>(typeof(AspectRatioType), aspectRatioId))
                     {
                         var propDesc = PropertyNameHelper.GetDisplayName<AspectRatioType>(() => logoObject.AspectRatio);
-                        AspectRatioType correction = AspectRatioType.FixLongSide;
+                        AspectRatioType correction = AspectRatioType.Default;
 
                         context.Logger2.Add(FileConversionLog.Create(
                             FileConversionResults.InvalidValue,

@@ -177,7 +177,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             ResourceFile os = null;
             if (!string.IsNullOrEmpty(fileName))
             {
-                if (LmFileTypeExtention.IsValidExtension(LmFileType.Font, ResourceFileValidator.GetInstance().SafeGetExtension(fileName)))
+                if (LmFileTypeExtention.IsValidExtension(LmFileType.FontFile, ResourceFileValidator.GetInstance().SafeGetExtension(fileName)))
                 {
                     // The slot key is built only after the extension check passes, which is why
                     // the bad-extension log below carries no display names.

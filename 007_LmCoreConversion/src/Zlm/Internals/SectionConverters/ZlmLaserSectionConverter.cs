@@ -118,7 +118,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             var tLaser = new LaserBaseSetting(null, null);
             // The scratch group only carries LineWidth back to the real groups and is not added to
             // targets.Groups.
-            var tGroup = new ObjectGroup(ObjectGroupType.Control);
+            var tGroup = new ObjectGroup(ObjectGroupType.Compatible_2);
             if (this.OnConvertLaser(context, tLaser) && this.OnConvertObjectGroup(context, tGroup))
             {
                 // Only the fields listed here reach the real setting. A value that OnConvertLaser
@@ -251,9 +251,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 if (context.InputData.TryParse<byte>(kSectionLaser, "SM_M", out uniformSpotMode))
                 {
-                    // TapDelayControl is a defined enum value but is still replaced with None, the
-                    // same as an undefined value.
-                    if (!context.Validator.IsEnumDefined(typeof(SpotUniformityMode), uniformSpotMode) || uniformSpotMode == (byte)SpotUniformityMode.TapDelayControl)
+                    // A mode that SpotUniformityMode does not define is replaced with None.
+                    if (!context.Validator.IsEnumDefined(typeof(SpotUniformityMode), uniformSpotMode))
                     {
                         var categoryNames = new string[] { Resources.ZLM_LaserSetting, Resources.ZLM_UniformSpotMode, Resources.ZLM_UniformSportModeMode };
                         var displayNames = new string[] { PropertyNameHelper.GetCategoryName<SpotUniformityMode>(() => laser.SpotAveMode), PropertyNameHelper.GetDisplayName<SpotUniformityMode>(() => laser.SpotAveMode) };
@@ -274,7 +273,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 if (context.InputData.TryParse<byte>(kSectionLaser, "SM", out uniformSpotMode))
                 {
-                    if (!context.Validator.IsEnumDefined(typeof(SpotUniformityMode), uniformSpotMode) || uniformSpotMode == (byte)SpotUniformityMode.TapDelayControl)
+                    if (!context.Validator.IsEnumDefined(typeof(SpotUniformityMode), uniformSpotMode))
                     {
                         var categoryNames = new string[] { Resources.ZLM_LaserSetting, Resources.ZLM_UniformSpotMode, Resources.ZLM_UniformSportModeMode };
                         var displayNames = new string[] { PropertyNameHelper.GetCategoryName<SpotUniformityMode>(() => laser.SpotAveMode), PropertyNameHelper.GetDisplayName<SpotUniformityMode>(() => laser.SpotAveMode) };

@@ -37,7 +37,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters {
             // the section id used as the key in CustomShapeObjects.
             foreach( var sectionName in context.InputData.FindSections("^Layer\\d+$") ) {
                 var sectionId = ConvertToId("Layer", sectionName);
-                var shape = MarkingObjectBase.CreateNewObject(MarkingObjectType.CustomShape) as CustomShapeObject;
+                var shape = MarkingObjectBase.CreateNewObject(MarkingObjectType.CUSTOM_SHAPE) as CustomShapeObject;
                 // Ids outside LayerSectionIds are not converted. Any earlier logs for this layer
                 // are cleared first, so that a single InvalidFormat entry stands for the whole
                 // section.

@@ -166,9 +166,9 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 						var oldFunctionCategoryName = PropertyNameHelper.GetCategoryName(() => expiry.DateUnitType);
 						var oldFunctionDisplayName = PropertyNameHelper.GetDisplayName(() => expiry.DateUnitType);
 						string[] propertyNames = new string[] { FileConversionLogFormatter.FormatIndexedName(expiry, expiry.ID), oldFunctionCategoryName, oldFunctionDisplayName };
-						var logger = FileConversionLog.Create(FileConversionResults.InvalidValue, oldFcuntionNames, propertyNames, dateUnitType, DateType.Shots);
+						var logger = FileConversionLog.Create(FileConversionResults.InvalidValue, oldFcuntionNames, propertyNames, dateUnitType, DateType.DAY);
 						context.Logger2.Add(logger);
-						dateUnitType = (int)DateType.Shots;
+						dateUnitType = (int)DateType.DAY;
 					}
 
 					expiry.DateUnitType = (DateType)(byte)dateUnitType;
@@ -227,7 +227,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 			}
 
 			outData.Limit = 1;
-			outData.DateUnitType = DateType.Shots;
+			outData.DateUnitType = DateType.DAY;
 			outData.IsIncludeToday = true;
 
 			return outData;

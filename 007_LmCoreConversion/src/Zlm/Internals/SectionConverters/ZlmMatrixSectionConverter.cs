@@ -97,7 +97,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 dstStepAdjusts.Add(dstStepAdjust);
             }
 
-            var dstObjectGroup = new ObjectGroup(ObjectGroupType.MatrixLpb);
+            var dstObjectGroup = new ObjectGroup(ObjectGroupType.Compatible_2);
             if (!OnConvertObjectGroup(context, dstObjectGroup))
             {
                 OnFormatError(context, targets);
@@ -144,7 +144,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 return false;
             }
 
-            stepAdjustSetting.TargetKind = StepAdjustTargetKind.Row;
+            stepAdjustSetting.TargetKind = StepAdjustTargetKind.Rows;
             var keyword = entries[0];
             int rule;
             if (TryParse(keyword, out rule))
@@ -178,7 +178,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             stepAdjustSetting.ID = id;
             // This compares the raw text, not the parsed rule. Only the exact string "2" gives
             // Disable. Every other rule, including one reset to 1 above, gives Enable.
-            stepAdjustSetting.AdjustKind = entries[0] == "2" ? StepAdjustKind.Disable : StepAdjustKind.Enable;
+            stepAdjustSetting.AdjustKind = entries[0] == "2" ? StepAdjustKind.MarkOff : StepAdjustKind.Adjust;
 
             // password is stored as a row and targetPosition as a column. Example: "3,0,2,..." on
             // a grid with Col 5 gives a Range kind from column 2 to column 5.
@@ -186,7 +186,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 case 1:
                 case 2:
-                    stepAdjustSetting.TargetKind = StepAdjustTargetKind.Row;
+                    stepAdjustSetting.TargetKind = StepAdjustTargetKind.Rows;
 
                     if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(stepAdjustSetting.TargetRow)), password))
                     {
@@ -203,7 +203,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // The end column is the grid's column count, which can be a default when the file
                 // has no C entry.
                 case 3:
-                    stepAdjustSetting.TargetKind = StepAdjustTargetKind.Range;
+                    stepAdjustSetting.TargetKind = StepAdjustTargetKind.Rect;
 
                     if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(stepAdjustSetting.StartCol)), targetPosition))
                     {
@@ -223,7 +223,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // The end row is the grid's row count, which can be a default when the file has no
                 // L entry.
                 case 4:
-                    stepAdjustSetting.TargetKind = StepAdjustTargetKind.Column;
+                    stepAdjustSetting.TargetKind = StepAdjustTargetKind.Cols;
 
                     if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(stepAdjustSetting.StartRow)), password))
                     {
@@ -240,7 +240,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     break;
                 // Start and end are the same column.
                 case 5:
-                    stepAdjustSetting.TargetKind = StepAdjustTargetKind.Range;
+                    stepAdjustSetting.TargetKind = StepAdjustTargetKind.Rect;
 
                     if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(stepAdjustSetting.StartCol)), targetPosition))
                     {
@@ -256,7 +256,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     break;
                 // Start and end are the same row.
                 case 6:
-                    stepAdjustSetting.TargetKind = StepAdjustTargetKind.Column;
+                    stepAdjustSetting.TargetKind = StepAdjustTargetKind.Cols;
 
                     if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(stepAdjustSetting, nameof(stepAdjustSetting.StartRow)), password))
                     {
@@ -484,27 +484,27 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             var repeatOptionValue = value & 3;
             if (repeatOptionValue == 0)
             {
-                stepRepeatSetting.BasePosition = StepRepeatAnchor.FirstPosition;
+                stepRepeatSetting.BasePosition = StepRepeatAnchor.LeftTop;
             }
             else if (1 == repeatOptionValue)
             {
-                stepRepeatSetting.BasePosition = StepRepeatAnchor.RowReturnPosition;
+                stepRepeatSetting.BasePosition = StepRepeatAnchor.RightTop;
             }
             else if (2 == repeatOptionValue)
             {
-                stepRepeatSetting.BasePosition = StepRepeatAnchor.LineBackPosition;
+                stepRepeatSetting.BasePosition = StepRepeatAnchor.LeftBottom;
             }
             else if (3 == repeatOptionValue)
             {
-                stepRepeatSetting.BasePosition = StepRepeatAnchor.DiagonalBackPosition;
+                stepRepeatSetting.BasePosition = StepRepeatAnchor.RightBottom;
             }
             // Always FirstRow; M has no bit for this option.
-            stepRepeatSetting.CountStartPosition = StepRepeatCountAnchorOption.FirstRow;
+            stepRepeatSetting.CountStartPosition = StepRepeatCountAnchorOption.BasePosition;
             stepRepeatSetting.CountUpEachStep = (value & 0b_0000_1000) != 0;
             // Bit 0x10 set gives Nothing; clear gives CountValueOnly.
-            stepRepeatSetting.MarkingOffCountAction = (value & 0b_0001_0000) == 0 ? StepRepeatCountOption.CountValueOnly : StepRepeatCountOption.Nothing;
+            stepRepeatSetting.MarkingOffCountAction = (value & 0b_0001_0000) == 0 ? StepRepeatCountOption.CountMarkOffStep : StepRepeatCountOption.None;
 
-            stepRepeatSetting.MarkingDirection = (value & 0b_0000_0100) == 0 ? StepRepeatMarkDirection.LeftToRight : StepRepeatMarkDirection.RightToLeft;
+            stepRepeatSetting.MarkingDirection = (value & 0b_0000_0100) == 0 ? StepRepeatMarkDirection.Horizontal : StepRepeatMarkDirection.Vertical;
 
             return true;
         }

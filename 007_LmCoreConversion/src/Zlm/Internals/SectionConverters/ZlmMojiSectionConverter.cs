@@ -325,7 +325,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                             return false;
                         }
                         textObject.Shape = TextShape.Straight;
-                        textObject.Layout = TextLayout.Normal;
+                        textObject.Layout = TextLayout.Proportional1;
                         break;
                     case 1:
                         if (!this.ReadStraightOrProportionalTextObjectSetting(context, section, textObject, id))
@@ -338,7 +338,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 						// that layout is Space.
 						textObject.Layout = kerning.ToTextLayout();
 
-                        if (textObject.Layout == TextLayout.Space)
+                        if (textObject.Layout == TextLayout.Justified)
                         {
                             textObject.SpaceWidth = spaceWidthValue;
                         }
@@ -350,7 +350,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                             return false;
                         }
                         textObject.Shape = TextShape.Straight;
-                        textObject.Layout = TextLayout.FixedWidth;
+                        textObject.Layout = TextLayout.Fixed;
                         break;
                     case 3:
                         if (!this.ReadArcTextObjectSetting(context, section, textObject, id))
@@ -360,18 +360,18 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 
                         if (arcProportion)
                         {
-                            textObject.Shape = TextShape.InnerCircle;
+                            textObject.Shape = TextShape.ArcInward;
 							textObject.Layout = kerning.ToTextLayout();
 
-                            if (textObject.Layout == TextLayout.Space)
+                            if (textObject.Layout == TextLayout.Justified)
                             {
                                 textObject.SpaceWidth = spaceWidthValue;
                             }
                         }
                         else
                         {
-                            textObject.Shape = TextShape.Circle;
-                            textObject.Layout = TextLayout.Normal;
+                            textObject.Shape = TextShape.ArcOutward;
+                            textObject.Layout = TextLayout.Proportional1;
                         }
 
                         break;
@@ -383,19 +383,19 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 
                         if (arcProportion)
                         {
-                            textObject.Shape = TextShape.OuterCircle;
+                            textObject.Shape = TextShape.ArcOutwardByLength;
                             textObject.Layout = kerning.ToTextLayout();
 
 
-                            if (textObject.Layout == TextLayout.Space)
+                            if (textObject.Layout == TextLayout.Justified)
                             {
                                 textObject.SpaceWidth = spaceWidthValue;
                             }
                         }
                         else
                         {
-                            textObject.Shape = TextShape.ReverseCircle;
-                            textObject.Layout = TextLayout.Normal;
+                            textObject.Shape = TextShape.ArcInwardByLength;
+                            textObject.Layout = TextLayout.Proportional1;
                         }
 
                         break;
@@ -404,8 +404,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 }
             }
 
-            var firstRowIndex = LookupListSetting.GetFirstRowIndex(checkOffset: false);
-            var lastRowIndex = LookupListSetting.GetLastRowIndex(checkOffset: false);
+            var firstRowIndex = LookupListSetting.GetFirstRowIndex(false);
+            var lastRowIndex = LookupListSetting.GetLastRowIndex(false);
 
             if (context.InputData.HasEntry(section, "St"))
             {
@@ -513,8 +513,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                             },
                             new[] { FileConversionLogFormatter.FormatIndexedName(textObject, textObject.ID), propertyName },
                             value,
-                            TextOrigin.UpperLeft));
-                        value = (int)TextOrigin.UpperLeft;
+                            TextOrigin.Left));
+                        value = (int)TextOrigin.Left;
                     }
 					textObject.HOrigin = (TextOrigin)value;
                 }

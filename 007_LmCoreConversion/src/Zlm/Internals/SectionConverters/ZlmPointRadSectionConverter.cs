@@ -25,7 +25,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 int key = ConvertToId("PointRad", section);
 
-                var pointRad = MarkingObjectBase.CreateNewObject(MarkingObjectType.GotoPoint) as PointRadiationObject;
+                var pointRad = MarkingObjectBase.CreateNewObject(MarkingObjectType.POINTRAD) as PointRadiationObject;
 
                 // An unknown section id is logged and skipped. It is never registered, so
                 // OnConvert never sees it.
@@ -294,9 +294,9 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 else
                     return false;
                 // Times in the file are always microseconds, so the unit is forced to match.
-                if (element.TimeUnit != RadiationTimeUnitOptions.Microseconds)
+                if (element.TimeUnit != RadiationTimeUnitOptions.Milliseconds)
                 {
-                    element.TimeUnit = RadiationTimeUnitOptions.Microseconds;
+                    element.TimeUnit = RadiationTimeUnitOptions.Milliseconds;
                 }
 
                 ushort uint16Value;

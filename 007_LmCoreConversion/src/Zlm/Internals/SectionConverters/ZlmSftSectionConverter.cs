@@ -2,9 +2,9 @@ using FormatArgs = System.Tuple<string, System.Nullable<int>, System.Func<System
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using LmCore.Extensions;
 using LmCore.MarkingData;
 using LmCore.Utility;
-using PD = LmData.Properties.Constants.Default;
 using PR = LmCore.Conversion.Properties.Resources;
 
 namespace LmCore.Conversion.Zlm.Internals.SectionConverters
@@ -15,6 +15,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
     /// </summary>
     internal class ZlmSftSectionConverter : ZlmSectionConverter
     {
+        private static readonly LmData.Properties.Constants PD = LmData.Properties.Constants.Default;
+
         internal override int? InitializationPriority => 3;
 
         internal override int? ConversionPriority => 2;
@@ -280,7 +282,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 if (context.InputData.TryParse(section, "M", out int inputUnitType))
                 {
-                    var unitType = LotUnitType.Month;
+                    var unitType = LotUnitType.MONTH;
                     if (false == this.lotUnitTypeDictionary.TryGetValue(inputUnitType, out unitType))
                     {
                         return false;
@@ -289,7 +291,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     // Entry "W" only matters for the Year unit. A value of 1 selects YearWord and
                     // 0 keeps Year. Any other number is logged as invalid and keeps Year, and an
                     // unparsable value fails the lot.
-                    if ((LotUnitType.Year == unitType) && context.InputData.HasEntry(section, "W"))
+                    if ((LotUnitType.YEAR == unitType) && context.InputData.HasEntry(section, "W"))
                     {
                         if (context.InputData.TryParse(section, "W", out int wordSize))
                         {
@@ -303,7 +305,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                             }
                             else if (1 == wordSize)
                             {
-                                unitType = LotUnitType.YearWord;
+                                unitType = LotUnitType.WEEK_BASED_YEAR;
                             }
                         }
                         else
@@ -358,7 +360,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             }
 
             // Common lots store the raw start and end values, whatever the unit.
-            if (LotTarget.CommonLot == lot.LotTargetType)
+            if (LotTarget.COUNTER == lot.LotTargetType)
             {
                 var start = Tuple.Create<string, int?, Func<int?, int?>, string>("StartPeriod", startPeriod, this.GetRawValue, PR.ZLM_LotStartPeriod);
                 var end = Tuple.Create<string, int?, Func<int?, int?>, string>("EndPeriod", endPeriod, this.GetRawValue, PR.ZLM_LotEndPeriod);
@@ -368,8 +370,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 switch (lot.Unit)
                 {
-                    case LotUnitType.Year:
-                    case LotUnitType.YearWord:
+                    case LotUnitType.YEAR:
+                    case LotUnitType.WEEK_BASED_YEAR:
                         {
                             var start = Tuple.Create<string, int?, Func<int?, int?>, string>("StartPeriodYear", startPeriod, this.GetRawValue, PR.ZLM_LotStartPeriod);
                             var end = Tuple.Create<string, int?, Func<int?, int?>, string>("EndPeriodYear", endPeriod, this.GetRawValue, PR.ZLM_LotEndPeriod);
@@ -377,7 +379,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         }
                         break;
 
-                    case LotUnitType.Month:
+                    case LotUnitType.MONTH:
                         {
                             var start = Tuple.Create<string, int?, Func<int?, int?>, string>("StartPeriodMonth", startPeriod, this.GetRawValue, PR.ZLM_LotStartPeriod);
                             var end = Tuple.Create<string, int?, Func<int?, int?>, string>("EndPeriodMonth", endPeriod, this.GetRawValue, PR.ZLM_LotEndPeriod);
@@ -385,7 +387,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         }
                         break;
 
-                    case LotUnitType.Day:
+                    case LotUnitType.DAY:
                         {
                             var start = Tuple.Create<string, int?, Func<int?, int?>, string>("StartPeriodDay", startPeriod, this.GetRawValue, PR.ZLM_LotStartPeriod);
                             var end = Tuple.Create<string, int?, Func<int?, int?>, string>("EndPeriodDay", endPeriod, this.GetRawValue, PR.ZLM_LotEndPeriod);
@@ -393,7 +395,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         }
                         break;
 
-                    case LotUnitType.YearMonth:
+                    case LotUnitType.YEAR_MONTH:
                         {
                             var startYear = Tuple.Create<string, int?, Func<int?, int?>, string>("StartPeriodYear", startPeriod, this.GetYear, PR.ZLM_LotStartYear);
                             var endYear = Tuple.Create<string, int?, Func<int?, int?>, string>("EndPeriodYear", endPeriod, this.GetYear, PR.ZLM_LotEndYear);
@@ -403,7 +405,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         }
                         break;
 
-                    case LotUnitType.MonthDay:
+                    case LotUnitType.MONTH_DAY:
                         {
                             var startMonth = Tuple.Create<string, int?, Func<int?, int?>, string>("StartPeriodMonth", startPeriod, this.GetUpperByte, PR.ZLM_LotStartMonth);
                             var endMonth = Tuple.Create<string, int?, Func<int?, int?>, string>("EndPeriodMonth", endPeriod, this.GetUpperByte, PR.ZLM_LotEndMonth);
@@ -413,13 +415,13 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         }
                         break;
 
-                    case LotUnitType.DayOfWeek:
+                    case LotUnitType.DAY_OF_WEEK:
                         {
                             this.SetPeriodDayOfWeeks(context, lot, periodSetting, periodIndex, startPeriod, endPeriod);
                         }
                         break;
 
-                    case LotUnitType.TimeOfDay:
+                    case LotUnitType.HOUR_MIN:
                         {
                             var startHour = Tuple.Create<string, int?, Func<int?, int?>, string>("StartPeriodHour", startPeriod, this.GetUpperByte, PR.ZLM_LotStartHour);
                             var endHour = Tuple.Create<string, int?, Func<int?, int?>, string>("EndPeriodHour", endPeriod, this.GetUpperByte, PR.ZLM_LotEndHour);
@@ -429,7 +431,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         }
                         break;
 
-                    case LotUnitType.Hour:
+                    case LotUnitType.HOUR:
                         {
                             var start = Tuple.Create<string, int?, Func<int?, int?>, string>("StartPeriodHour", startPeriod, this.GetRawValue, PR.ZLM_LotStartPeriod);
                             var end = Tuple.Create<string, int?, Func<int?, int?>, string>("EndPeriodHour", endPeriod, this.GetRawValue, PR.ZLM_LotEndPeriod);
@@ -437,7 +439,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         }
                         break;
 
-                    case LotUnitType.Minute:
+                    case LotUnitType.MINUTE:
                         {
                             var start = Tuple.Create<string, int?, Func<int?, int?>, string>("StartPeriodMin", startPeriod, this.GetRawValue, PR.ZLM_LotStartPeriod);
                             var end = Tuple.Create<string, int?, Func<int?, int?>, string>("EndPeriodMin", endPeriod, this.GetRawValue, PR.ZLM_LotEndPeriod);
@@ -445,7 +447,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         }
                         break;
 
-                    case LotUnitType.PeriodOfWeek:
+                    case LotUnitType.WEEK:
                         {
                             var start = Tuple.Create<string, int?, Func<int?, int?>, string>("StartPeriodWeek", startPeriod, this.GetRawValue, PR.ZLM_LotStartPeriod);
                             var end = Tuple.Create<string, int?, Func<int?, int?>, string>("EndPeriodWeek", endPeriod, this.GetRawValue, PR.ZLM_LotEndPeriod);
@@ -553,8 +555,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 var propName = PropertyNameHelper.GetDisplayName(() => periodSetting.StartPeriodDayOfWeek);
                 var propFmtName = lotPropName.FormatIndexedName(periodIndex + 1);
                 var fmtArgs = new[] { lotName, propFmtName, propName };
-                context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, ctxArgs, fmtArgs, startPeriod, LotDayOfWeekType.Undefined));
-                startWk = LotDayOfWeekType.Undefined;
+                context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, ctxArgs, fmtArgs, startPeriod, LotDayOfWeekType.None));
+                startWk = LotDayOfWeekType.None;
             }
             periodSetting.StartPeriodDayOfWeek = startWk;
 
@@ -568,8 +570,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 var propName = PropertyNameHelper.GetDisplayName(() => periodSetting.EndPeriodDayOfWeek);
                 var propFmtName = lotPropName.FormatIndexedName(periodIndex + 1);
                 var fmtArgs = new[] { lotName, propFmtName, propName };
-                context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, ctxArgs, fmtArgs, endPeriod, LotDayOfWeekType.Undefined));
-                endWk = LotDayOfWeekType.Undefined;
+                context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, ctxArgs, fmtArgs, endPeriod, LotDayOfWeekType.None));
+                endWk = LotDayOfWeekType.None;
             }
             periodSetting.EndPeriodDayOfWeek = endWk;
         }
@@ -586,16 +588,16 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
         /// </summary>
         private readonly Dictionary<int, LotUnitType> lotUnitTypeDictionary = new Dictionary<int, LotUnitType>
         {
-            { 0, LotUnitType.Year },
-            { 1, LotUnitType.Month },
-            { 2, LotUnitType.Day },
-            { 3, LotUnitType.YearMonth },
-            { 4, LotUnitType.MonthDay },
-            { 5, LotUnitType.DayOfWeek },
-            { 6, LotUnitType.Hour },
-            { 7, LotUnitType.PeriodOfWeek },
-            { 8, LotUnitType.Minute },
-            { 9, LotUnitType.TimeOfDay },
+            { 0, LotUnitType.YEAR },
+            { 1, LotUnitType.MONTH },
+            { 2, LotUnitType.DAY },
+            { 3, LotUnitType.YEAR_MONTH },
+            { 4, LotUnitType.MONTH_DAY },
+            { 5, LotUnitType.DAY_OF_WEEK },
+            { 6, LotUnitType.HOUR },
+            { 7, LotUnitType.WEEK },
+            { 8, LotUnitType.MINUTE },
+            { 9, LotUnitType.HOUR_MIN },
         };
 
         private readonly Func<int?, int?> GetRawValue = (v) => v;

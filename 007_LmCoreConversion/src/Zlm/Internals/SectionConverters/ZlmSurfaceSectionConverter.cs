@@ -163,47 +163,47 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 {
                     case 0:
                         dimShape.ShapeType = ThreeDimensionalShapeType.Plane;
-                        dimShape.ProjectionType = ProjectionType.Disable;
+                        dimShape.ProjectionType = ProjectionType.Label;
                         break;
                     case 1:
-                        dimShape.ShapeType = ThreeDimensionalShapeType.Circle;
+                        dimShape.ShapeType = ThreeDimensionalShapeType.Cylinder;
                         dimShape.ConcaveConvexType = ConcaveConvexType.Convex;
-                        dimShape.ProjectionType = ProjectionType.Disable;
+                        dimShape.ProjectionType = ProjectionType.Label;
                         break;
                     case 2:
-                        dimShape.ShapeType = ThreeDimensionalShapeType.Circle;
+                        dimShape.ShapeType = ThreeDimensionalShapeType.Cylinder;
                         dimShape.ConcaveConvexType = ConcaveConvexType.Concave;
-                        dimShape.ProjectionType = ProjectionType.Disable;
+                        dimShape.ProjectionType = ProjectionType.Label;
                         break;
                     case 3:
-                        dimShape.ShapeType = ThreeDimensionalShapeType.Oval;
+                        dimShape.ShapeType = ThreeDimensionalShapeType.Sphere;
                         dimShape.ConcaveConvexType = ConcaveConvexType.Convex;
-                        dimShape.ProjectionType = ProjectionType.Disable;
+                        dimShape.ProjectionType = ProjectionType.Label;
                         break;
                     case 4:
-                        dimShape.ShapeType = ThreeDimensionalShapeType.Oval;
+                        dimShape.ShapeType = ThreeDimensionalShapeType.Sphere;
                         dimShape.ConcaveConvexType = ConcaveConvexType.Concave;
-                        dimShape.ProjectionType = ProjectionType.Disable;
+                        dimShape.ProjectionType = ProjectionType.Label;
                         break;
                     case 5:
-                        dimShape.ShapeType = ThreeDimensionalShapeType.Cone;
+                        dimShape.ShapeType = ThreeDimensionalShapeType.VerticalCone;
                         dimShape.ConcaveConvexType = ConcaveConvexType.Convex;
-                        dimShape.ProjectionType = ProjectionType.Cone;
+                        dimShape.ProjectionType = ProjectionType.Projection;
                         break;
                     case 6:
-                        dimShape.ShapeType = ThreeDimensionalShapeType.Cone;
+                        dimShape.ShapeType = ThreeDimensionalShapeType.VerticalCone;
                         dimShape.ConcaveConvexType = ConcaveConvexType.Concave;
-                        dimShape.ProjectionType = ProjectionType.Cone;
+                        dimShape.ProjectionType = ProjectionType.Projection;
                         break;
                     case 7:
-                        dimShape.ShapeType = ThreeDimensionalShapeType.Truncated;
+                        dimShape.ShapeType = ThreeDimensionalShapeType.HorizontalCone;
                         dimShape.ConcaveConvexType = ConcaveConvexType.Convex;
-                        dimShape.ProjectionType = ProjectionType.Cone;
+                        dimShape.ProjectionType = ProjectionType.Projection;
                         break;
                     case 8:
-                        dimShape.ShapeType = ThreeDimensionalShapeType.Truncated;
+                        dimShape.ShapeType = ThreeDimensionalShapeType.HorizontalCone;
                         dimShape.ConcaveConvexType = ConcaveConvexType.Concave;
-                        dimShape.ProjectionType = ProjectionType.Cone;
+                        dimShape.ProjectionType = ProjectionType.Projection;
                         break;
                     default:
                         return false;

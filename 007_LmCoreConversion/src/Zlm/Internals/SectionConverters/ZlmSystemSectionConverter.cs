@@ -629,7 +629,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                             PropertyNameHelper.GetDisplayName<DetectedTriggerWarningType>(
                                     (ExpContext)(() => io.DetectedTriggerWarningType)),
                         };
-                        var log = FileConversionLog.Create(FileConversionResults.InvalidValue, systemOffset, keyNames, val, DetectedTriggerWarningType.Emit);
+                        var log = FileConversionLog.Create(FileConversionResults.InvalidValue, systemOffset, keyNames, val, DetectedTriggerWarningType.EXISTENCE);
                         context.Logger2.Add(log);
                     }
                 }
@@ -729,8 +729,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
         private static readonly Dictionary<int, DetectedTriggerWarningType> dictTriggerWarningType =
             new Dictionary<int, DetectedTriggerWarningType>
             {
-                { 0, DetectedTriggerWarningType.Emit },
-                { 1, DetectedTriggerWarningType.Position },
+                { 0, DetectedTriggerWarningType.EXISTENCE },
+                { 1, DetectedTriggerWarningType.NON_EXISTENCE },
             };
 
         /// <summary>
@@ -740,10 +740,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
         private static readonly Dictionary<int, Tuple<RefreshTimingType, FirstWeekType>> dictWeekMode =
             new Dictionary<int, Tuple<RefreshTimingType, FirstWeekType>>
             {
-                { 0, Tuple.Create(RefreshTimingType.AtTurnOn,       FirstWeekType.Sunday) },
-                { 1, Tuple.Create(RefreshTimingType.AtSameTime,     FirstWeekType.Sunday) },
-                { 2, Tuple.Create(RefreshTimingType.AtTurnOn,       FirstWeekType.Monday) },
-                { 3, Tuple.Create(RefreshTimingType.AtSameTime,     FirstWeekType.Monday) },
+                { 0, Tuple.Create(RefreshTimingType.MONDAY,       FirstWeekType.JAN_1ST_WEEK) },
+                { 1, Tuple.Create(RefreshTimingType.SUNDAY,     FirstWeekType.JAN_1ST_WEEK) },
+                { 2, Tuple.Create(RefreshTimingType.MONDAY,       FirstWeekType.FIRST_THU_WEEK) },
+                { 3, Tuple.Create(RefreshTimingType.SUNDAY,     FirstWeekType.FIRST_THU_WEEK) },
             };
     }
 }

@@ -87,11 +87,11 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 				switch(mode)
 				{
 				case 0x04:      // 二加工機指定
-					rank.ParallelInput = ParallelInputType.Two;
+					rank.ParallelInput = ParallelInputType.FOUR_BITS;
 					break;
 
 				case 0x08:      // 四加工機指定
-					rank.ParallelInput = ParallelInputType.Four;
+					rank.ParallelInput = ParallelInputType.EIGHT_BITS;
 					break;
 
 				default:		// 指定は無効
@@ -111,8 +111,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 
 			// Only Two limits reading to ids One and Two; any other value reads up to Four. The
 			// loop relies on RankIDType values being consecutive.
-			var end = rank.ParallelInput == ParallelInputType.Two ? RankIDType.Two : RankIDType.Four;
-			for(RankIDType id = RankIDType.One; id <= end; id++)
+			var end = rank.ParallelInput == ParallelInputType.FOUR_BITS ? RankIDType.SECOND : RankIDType.FOURTH;
+			for(RankIDType id = RankIDType.FIRST; id <= end; id++)
 			{
 				int index = (int)id;
 				var condition = rank.RankConditionSettings[index];
@@ -173,16 +173,16 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 		{
 			switch(id)
 			{
-			case RankIDType.One:
+			case RankIDType.FIRST:
 				return LmData.Properties.Resources.RankCondition1Name;
 
-			case RankIDType.Two:
+			case RankIDType.SECOND:
 				return LmData.Properties.Resources.RankCondition2Name;
 
-			case RankIDType.Three:
+			case RankIDType.THIRD:
 				return LmData.Properties.Resources.RankCondition3Name;
 
-			case RankIDType.Four:
+			case RankIDType.FOURTH:
 				return LmData.Properties.Resources.RankCondition4Name;
 			}
 
@@ -205,25 +205,25 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 				switch(mode)
 				{
 				case 0x00:      // 調整値を使用しない
-					external.Usage = ExternalOffsetUsage.OffsetInvalid;
+					external.Usage = ExternalOffsetUsage.NO_USED;
 					// Returns at once, so no O entries are read and the offsets keep their initial
 					// values.
 					return true;
 
 				case 0x01:      // 二加工機GM1は適用
-					external.Usage = ExternalOffsetUsage.OffsetParallelInputTwo01;
+					external.Usage = ExternalOffsetUsage.LOW10BIT;
 					break;
 
 				case 0x04:      // 四加工機GM1は適用
-					external.Usage = ExternalOffsetUsage.OffsetParallelInputFour01;
+					external.Usage = ExternalOffsetUsage.LOW8BIT;
 					break;
 
 				case 0x05:      // 四加工機GM2は適用
-					external.Usage = ExternalOffsetUsage.OffsetParallelInputFour02;
+					external.Usage = ExternalOffsetUsage.LOW4BIT;
 					break;
 
 				case 0x08:      // 四加工機GM3は適用
-					external.Usage = ExternalOffsetUsage.OffsetParallelInputFour03;
+					external.Usage = ExternalOffsetUsage.LOW4BIT;
 					break;
 
 				default:        // 設定値が無効

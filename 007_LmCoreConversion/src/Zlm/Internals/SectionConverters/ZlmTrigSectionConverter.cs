@@ -16,11 +16,11 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 		// マーキング方向、フライング開始トリガー、エンコーダ信号、エンコーダパルス
 		private static readonly Dictionary<int, Tuple<FlyingModeOptions, FlyingDirectionOptions>> dictDirectionOptions = new Dictionary<int, Tuple<FlyingModeOptions, FlyingDirectionOptions>>()
 		{
-			{ 0x00, Tuple.Create(FlyingModeOptions.Fix, FlyingDirectionOptions.None) },
-			{ 0x01, Tuple.Create(FlyingModeOptions.Flying, FlyingDirectionOptions.None) },
-			{ 0x02, Tuple.Create(FlyingModeOptions.Flying, FlyingDirectionOptions.Forward) },
-			{ 0x03, Tuple.Create(FlyingModeOptions.Flying, FlyingDirectionOptions.Backward) },
-			{ 0x04, Tuple.Create(FlyingModeOptions.Flying, FlyingDirectionOptions.Bidirectional) },
+			{ 0x00, Tuple.Create(FlyingModeOptions.STILL, FlyingDirectionOptions.TO_MINUS_X) },
+			{ 0x01, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.TO_MINUS_X) },
+			{ 0x02, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.TO_PLUS_X) },
+			{ 0x03, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.TO_MINUS_X) },
+			{ 0x04, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.TO_PLUS_Y) },
 		};
 		/// <summary>
 		/// Codes absent from these tables are logged as invalid values; they never abort the
@@ -28,13 +28,13 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 		/// </summary>
 		private static readonly Dictionary<int, FlyingTriggerOptions> dictTriggerOptions = new Dictionary<int, FlyingTriggerOptions>()
 		{
-			{ 0x00, FlyingTriggerOptions.None },
-			{ 0x01, FlyingTriggerOptions.Position },
+			{ 0x00, FlyingTriggerOptions.TRIGGER },
+			{ 0x01, FlyingTriggerOptions.EQUAL_INTERVAL },
 		};
 		private static readonly Dictionary<int, EncoderSignalOptions> dictEncoderSignalOptions = new Dictionary<int, EncoderSignalOptions>()
 		{
-			{ 0x00, EncoderSignalOptions.Phase },
-			{ 0x01, EncoderSignalOptions.Pulse },
+			{ 0x00, EncoderSignalOptions.INTERNAL },
+			{ 0x01, EncoderSignalOptions.EXTERNAL },
 		};
 
 		internal override int? InitializationPriority => 2;

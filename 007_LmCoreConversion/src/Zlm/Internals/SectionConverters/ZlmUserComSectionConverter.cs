@@ -126,7 +126,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         // The last argument is the value reported in place of the rejected one:
                         // One for stop bits, None for parity and delimiter, B9600 for baud rate,
                         // Hide for checksum.
-                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, categories, contextParameters, stop, StopBitsType.One));
+                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, categories, contextParameters, stop, StopBitsType.Stop1));
                     }
                 }
                 else
@@ -172,7 +172,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     {
                         var categories = new string[] { resource.ZLM_EnvironmentSettings, resource.ZLM_Communication_IOSettings, resource.ZLM_Rs232c, resource.ZLM_BoudRate };
                         var contextParameters = new string[] { PropertyNameHelper.ToDisplayName(rs232c.GetType()), PropertyNameHelper.GetDisplayName(() => rs232c.BaudRate) };
-                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, categories, contextParameters, bps, BaudRateType.B9600));
+                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, categories, contextParameters, bps, BaudRateType.Rate9600));
                     }
                 }
                 else
@@ -194,7 +194,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     {
                         var categories = new string[] { resource.ZLM_EnvironmentSettings, resource.ZLM_Communication_IOSettings, resource.ZLM_Rs232c, resource.ZLM_Delimit };
                         var contextParameters = new string[] { PropertyNameHelper.ToDisplayName(rs232c.GetType()), PropertyNameHelper.GetDisplayName(() => rs232c.Delimiter) };
-                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, categories, contextParameters, delimit, DelimiterType.None));
+                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, categories, contextParameters, delimit, DelimiterType.CR));
                     }
                 }
                 else
@@ -216,7 +216,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     {
                         var categories = new string[] { resource.ZLM_EnvironmentSettings, resource.ZLM_Communication_IOSettings, resource.ZLM_Rs232c, resource.ZLM_CheckSum };
                         var contextParameters = new string[] { PropertyNameHelper.ToDisplayName(rs232c.GetType()), PropertyNameHelper.GetDisplayName(() => rs232c.DisplayedCheckSum) };
-                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, categories, contextParameters, checkSum, DisplayedCheckSum.Hide));
+                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, categories, contextParameters, checkSum, DisplayedCheckSum.Disable));
                     }
                 }
                 else
@@ -233,8 +233,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
         // StopBitsType
         private static readonly Dictionary<int, StopBitsType> dictStopBitsType = new Dictionary<int, StopBitsType>()
         {
-            { 1, StopBitsType.One },
-            { 2, StopBitsType.Two },
+            { 1, StopBitsType.Stop1 },
+            { 2, StopBitsType.Stop2 },
         };
 
         // Parity Type
@@ -248,28 +248,28 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
         // BaudRateType
         private static readonly Dictionary<int, BaudRateType> dictBaudRateType = new Dictionary<int, BaudRateType>()
         {
-            { 1200, BaudRateType.B1200 },
-            { 2400, BaudRateType.B2400 },
-            { 4800, BaudRateType.B4800 },
-            { 9600, BaudRateType.B9600 },
-            { 19200, BaudRateType.B19200 },
-            { 38400, BaudRateType.B38400 },
-            { 57600, BaudRateType.B57600 },
-            { 115200, BaudRateType.B115200 },
+            { 1200, BaudRateType.Rate1200 },
+            { 2400, BaudRateType.Rate2400 },
+            { 4800, BaudRateType.Rate4800 },
+            { 9600, BaudRateType.Rate9600 },
+            { 19200, BaudRateType.Rate19200 },
+            { 38400, BaudRateType.Rate38400 },
+            { 57600, BaudRateType.Rate57600 },
+            { 115200, BaudRateType.Rate115200 },
         };
 
         // DelimiterType
         private static readonly Dictionary<int, DelimiterType> dictDelimiterType = new Dictionary<int, DelimiterType>()
         {
-            { 0, DelimiterType.None },
-            { 1, DelimiterType.CrLf },
+            { 0, DelimiterType.CR },
+            { 1, DelimiterType.CRLF },
         };
 
         // DisplayedCheckSum
         private static readonly Dictionary<int, DisplayedCheckSum> dictCheckSumType = new Dictionary<int, DisplayedCheckSum>()
         {
-            { 0, DisplayedCheckSum.Hide },
-            { 1, DisplayedCheckSum.Show },
+            { 0, DisplayedCheckSum.Disable },
+            { 1, DisplayedCheckSum.Enable },
         };
 
         #endregion

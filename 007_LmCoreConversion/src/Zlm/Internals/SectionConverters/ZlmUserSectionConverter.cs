@@ -62,7 +62,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     var editableSetting = auth.Settings.Find(laserPowerDefinition.UnifiedId);
                     if (null != editableSetting)
                     {
-                        auth2.Settings.Add(laserPowerDefinition, editableSetting.IsEditable);
+                        auth2.Settings.Add(laserPowerDefinition, editableSetting.IsEditable, editableSetting.IsBrowsable);
                     }
                 }
 
@@ -72,7 +72,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     var editableSetting = auth.Settings.Find(scanSpeedDefinition.UnifiedId);
                     if (null != editableSetting)
                     {
-                        auth2.Settings.Add(scanSpeedDefinition, editableSetting.IsEditable);
+                        auth2.Settings.Add(scanSpeedDefinition, editableSetting.IsEditable, editableSetting.IsBrowsable);
                     }
                 }
 
@@ -82,7 +82,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     var editableSetting = auth.Settings.Find(pulseCyclelaserDefinition.UnifiedId);
                     if (null != editableSetting)
                     {
-                        auth2.Settings.Add(pulseCyclelaserDefinition, editableSetting.IsEditable);
+                        auth2.Settings.Add(pulseCyclelaserDefinition, editableSetting.IsEditable, editableSetting.IsBrowsable);
                     }
                 }
 
@@ -94,7 +94,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     var editableSetting = auth.Settings.Find(xOffsetDefinition.UnifiedId);
                     if (null != editableSetting)
                     {
-                        auth2.Settings.Add(xOffsetDefinition, editableSetting.IsEditable);
+                        auth2.Settings.Add(xOffsetDefinition, editableSetting.IsEditable, editableSetting.IsBrowsable);
                     }
                 }
 
@@ -104,7 +104,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     var editableSetting = auth.Settings.Find(yOffsetDefinition.UnifiedId);
                     if (null != editableSetting)
                     {
-                        auth2.Settings.Add(yOffsetDefinition, editableSetting.IsEditable);
+                        auth2.Settings.Add(yOffsetDefinition, editableSetting.IsEditable, editableSetting.IsBrowsable);
                     }
                 }
 
@@ -114,35 +114,35 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     var editableSetting = auth.Settings.Find(zOffsetDefinition.UnifiedId);
                     if (null != editableSetting)
                     {
-                        auth2.Settings.Add(zOffsetDefinition, editableSetting.IsEditable);
+                        auth2.Settings.Add(zOffsetDefinition, editableSetting.IsEditable, editableSetting.IsBrowsable);
                     }
                 }
 
                 // Operation permissions are keyed by ExecutableOperationId and carry CanExecute
                 // rather than IsEditable.
-                var registerSetting = auth.Settings.Find(ExecutableOperationId.RegisterFileId);
+                var registerSetting = auth.Settings.Find(ExecutableOperationId.SelectFile);
                 if (null != registerSetting)
                 {
-                    auth2.Settings.Add(ExecutableOperationId.RegisterFileId, registerSetting.CanExecute);
+                    auth2.Settings.Add(ExecutableOperationId.SelectFile, registerSetting.CanExecute);
                 }
 
-                var saveSetting = auth.Settings.Find(ExecutableOperationId.SaveFileId);
+                var saveSetting = auth.Settings.Find(ExecutableOperationId.SaveFile);
                 if (null != saveSetting)
                 {
-                    auth2.Settings.Add(ExecutableOperationId.SaveFileId, saveSetting.CanExecute);
+                    auth2.Settings.Add(ExecutableOperationId.SaveFile, saveSetting.CanExecute);
                 }
 
-                var irradiateSetting = auth.Settings.Find(ExecutableOperationId.IrradiateFileId);
+                var irradiateSetting = auth.Settings.Find(ExecutableOperationId.PointIrradiate);
                 if (null != irradiateSetting)
                 {
-                    auth2.Settings.Add(ExecutableOperationId.IrradiateFileId, irradiateSetting.CanExecute);
+                    auth2.Settings.Add(ExecutableOperationId.PointIrradiate, irradiateSetting.CanExecute);
                 }
 
                 // The text-line range is copied as its original range text, for example "-5".
-                var editRange = auth.Settings.Find(EditableRangeCollectionId.TextData, EditableRangeType.Line);
+                var editRange = auth.Settings.Find(EditableRangeCollectionId.LookupList, EditableRangeType.ForEdit);
                 if (null != editRange)
                 {
-                    auth2.Settings.Add(EditableRangeCollectionId.TextData, EditableRangeType.Line, editRange.RangeText);
+                    auth2.Settings.Add(EditableRangeCollectionId.LookupList, EditableRangeType.ForEdit, editRange.RangeText);
                 }
             }
             else
@@ -245,7 +245,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         var definition = AuthEditableSettingDefinitionTable.Find(laserBaseDefinitions, "LaserPower");
                         if (null != definition)
                         {
-                            auth.Settings.Add(definition, isEditable);
+                            auth.Settings.Add(definition, isEditable, false);
                         }
                     }
                     else
@@ -272,7 +272,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         var definition = AuthEditableSettingDefinitionTable.Find(laserBaseDefinitions, "ScanSpeed");
                         if (null != definition)
                         {
-                            auth.Settings.Add(definition, isEditable);
+                            auth.Settings.Add(definition, isEditable, false);
                         }
                     }
                     else
@@ -299,7 +299,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         var definition = AuthEditableSettingDefinitionTable.Find(laserBaseDefinitions, "PulseCycle3");
                         if (null != definition)
                         {
-                            auth.Settings.Add(definition, isEditable);
+                            auth.Settings.Add(definition, isEditable, false);
                         }
                     }
                     else
@@ -330,12 +330,12 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 
                         if (null != xOffsetDefinition)
                         {
-                            auth.Settings.Add(xOffsetDefinition, isEditable);
+                            auth.Settings.Add(xOffsetDefinition, isEditable, false);
                         }
 
                         if (null != yOffsetDefinition)
                         {
-                            auth.Settings.Add(yOffsetDefinition, isEditable);
+                            auth.Settings.Add(yOffsetDefinition, isEditable, false);
                         }
                     }
                     else
@@ -361,7 +361,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     if (context.Validator.IsBoolean(regiNum))
                     {
                         var isEditable = System.Convert.ToBoolean(regiNum);
-                        auth.Settings.Add(ExecutableOperationId.RegisterFileId, isEditable);
+                        auth.Settings.Add(ExecutableOperationId.SelectFile, isEditable);
                     }
                     else
                     {
@@ -384,7 +384,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     if (context.Validator.IsBoolean(save))
                     {
                         var isEditable = System.Convert.ToBoolean(save);
-                        auth.Settings.Add(ExecutableOperationId.SaveFileId, isEditable);
+                        auth.Settings.Add(ExecutableOperationId.SaveFile, isEditable);
                     }
                     else
                     {
@@ -407,7 +407,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     if (context.Validator.IsBoolean(powerCheck))
                     {
                         var isEditable = System.Convert.ToBoolean(powerCheck);
-                        auth.Settings.Add(ExecutableOperationId.IrradiateFileId, isEditable);
+                        auth.Settings.Add(ExecutableOperationId.PointIrradiate, isEditable);
                     }
                     else
                     {
@@ -438,11 +438,11 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     // first and last row indexes, and the raw text is stored when no error message
                     // comes back.
                     EditableRangeParser.Parse(userText, firstRowIndex, lastRowIndex, out errorMessage);
-                    var id = EditableRangeCollectionId.TextData;
+                    var id = EditableRangeCollectionId.LookupList;
 
                     if (string.IsNullOrEmpty(errorMessage))
                     {
-                        auth.Settings.Add(id, EditableRangeType.Line, userText);
+                        auth.Settings.Add(id, EditableRangeType.ForEdit, userText);
                     }
                     else
                     {
@@ -472,7 +472,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         var definition = AuthEditableSettingDefinitionTable.Find(generalSettingDefinitions, "ZOffset");
                         if (null != definition)
                         {
-                            auth.Settings.Add(definition, isEditable);
+                            auth.Settings.Add(definition, isEditable, false);
                         }
                     }
                     else
