@@ -445,7 +445,7 @@ namespace LmUtil.Actions {
             // A fresh root collects only the resources found below, and it carries the machine
             // root's modified date.
             var refRootFile = new RootFile(
-                fileManager.LmRootFileInfo.DateModified, string.Empty);
+                ((FileManager)fileManager).LmRootFileInfo.DateModified, string.Empty);
 
             // Keys come only from logo and TrueType objects. Duplicates are removed ignoring case,
             // so a resource used twice is retrieved once.
@@ -453,7 +453,7 @@ namespace LmUtil.Actions {
                 .FindObjects< ResourcedObjectBase>( o => o is LogoObject || o is TrueTypeObject)
                 .Select( ro => ro.DataResourceKey).Distinct( StringComparer.OrdinalIgnoreCase);
 
-            var lmRootFile = fileManager.LmRootFile;
+            var lmRootFile = ((FileManager)fileManager).LmRootFile;
             var files = lmRootFile.Files;
             LmUtilResourceFileUtil resourceFileUtil = LmUtilResourceFileUtil.GetInstance();
 

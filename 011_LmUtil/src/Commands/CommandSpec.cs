@@ -17,15 +17,15 @@ namespace LmUtil.Commands
         /// <param name="code">コマンド識別子</param>
         /// <param name="minArgLength">最小引数個数の値</param>
         /// <param name="maxArgLength">最大引数個数の値</param>
-        /// <param name="isPrimary">一次的処理対象指定であることを示す値</param>
-        /// <param name="canBatch">バッチ処理の適用の可能を示す値</param>
-        internal CommandSpec(CommandCode code, int minArgLength, int? maxArgLength, bool isPrimary, bool canBatch)
+        /// <param name="isExecutable">一次的処理対象指定であることを示す値</param>
+        /// <param name="hasFileCommitSideEffect">バッチ処理の適用の可能を示す値</param>
+        internal CommandSpec(CommandCode code, int minArgLength, int? maxArgLength = null, bool isExecutable = false, bool hasFileCommitSideEffect = false)
         {
             Code = code;
             MinArgLength = minArgLength;
             MaxArgLength = maxArgLength;
-            IsPrimary = isPrimary;
-            CanBatch = canBatch;
+            IsPrimary = isExecutable;
+            CanBatch = hasFileCommitSideEffect;
             // Options is built once. Its first entry is always the full option name.
             Options = BuildOptions(code).ToArray();
         }

@@ -150,7 +150,7 @@ namespace LmUtil.Core
             {
                 try
                 {
-                    _fileManager.Enter();
+                    _fileManager.Enter(false);
                 }
                 catch (LaserMarkerException ex)
                 {

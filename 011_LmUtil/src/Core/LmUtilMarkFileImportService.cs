@@ -20,7 +20,7 @@ namespace LmUtil.Core
         internal LmUtilMarkFileImportService(
             LmUtilFileManager fileManager, 
             LmUtilMarkFileImportInteraction interaction,
-            LmUtilMarkFileImportResult result) : base(fileManager, interaction)
+            LmUtilMarkFileImportResult result) : base((FileManager)fileManager, interaction)
         {
             _fileManager = fileManager;
             _result = result;

@@ -60,7 +60,7 @@ namespace LmUtil.Core
                 return ResultCode.ExceedNumOfFile;
             }
 
-            if (!ClusterCapacityCheckerFacade.HasCapacity(fileManager, addingFile))
+            if (!ClusterCapacityCheckerFacade.HasCapacity((FileManager)fileManager, addingFile))
             {
                 return ResultCode.ExceedClusterCapacity;
             }
@@ -84,7 +84,7 @@ namespace LmUtil.Core
                 return ResultCode.ExceedNumOfFile;
             }
 
-            if (!ClusterCapacityCheckerFacade.HasCapacity(fileManager, addingFile))
+            if (!ClusterCapacityCheckerFacade.HasCapacity((FileManager)fileManager, addingFile))
             {
                 return ResultCode.ExceedClusterCapacity;
             }

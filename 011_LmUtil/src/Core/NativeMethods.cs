@@ -27,7 +27,9 @@ namespace LmUtil.Core
         {
             // This is zero when the process has no console window, and then the menu is left
             // alone.
-            IntPtr hWnd = GetConsoleWindow();
+            IntPtr hWnd;
+            // Where the Windows console API is missing (Mono on Linux) there is no window to change.
+            try { hWnd = GetConsoleWindow(); } catch (TypeLoadException) { return; }
             if (IntPtr.Zero == hWnd) return;
             // A bRevert of 0 returns the current system menu so it can be changed.
             IntPtr hMenu = GetSystemMenu(hWnd, 0);
