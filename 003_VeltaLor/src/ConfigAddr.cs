@@ -1819,5 +1819,81 @@ dummy_last = 6564,
 /// the build in bits 0-7.
 /// </summary>
 DF_DEVICE_VERSION = 6568,
+/// <summary>
+/// The members from here on lie past the axis block that dummy_last closes, after
+/// DF_DEVICE_VERSION: one word each from 6572 on, still inside the two 1024-word config pages
+/// (8192 bytes), so the system config pages carry them while backup and restore, which stop at
+/// dummy_last, leave them out.
+/// </summary>
+ext_software_port_no = 6572,
+interlock_activation_mode = 6576,
+nextpage_wait = 6580,
+nextpage_wait_kind = 6584,
+/// <summary>
+/// Four consecutive output timing words, 6588 to 6600: shutter close, shutter open, mark switch on
+/// and mark switch off. The IO setting's one-shot time fills all four.
+/// </summary>
+shutter_close_time = 6588,
+shutter_open_time = 6592,
+mark_sw_on_time = 6596,
+mark_sw_off_time = 6600,
+detection_warning = 6604,
+stop1_action = 6608,
+ecn_end_kind = 6612,
+sensor_in_mode = 6616,
+max10_version_level = 6620,
+/// <summary>
+/// The image processor for position correction: type, on/off and address mask, then its address
+/// as four words (one byte each), the DataMan (command) address as four more, the command port and
+/// the read port, 13 words from 6624 to 6672. The code reader's image processor repeats this shape
+/// from image_proc_type2 at 6676 (52 higher).
+/// </summary>
+image_proc_type = 6624,
+image_proc_onoff = 6628,
+image_proc_addr_mask = 6632,
+image_proc_addr1_0 = 6636,
+image_proc_addr1_1 = 6640,
+image_proc_addr1_2 = 6644,
+image_proc_addr1_3 = 6648,
+image_cpm_ip_0 = 6652,
+image_cpm_ip_1 = 6656,
+image_cpm_ip_2 = 6660,
+image_cpm_ip_3 = 6664,
+top_port_no = 6668,
+gan_port_no = 6672,
+image_proc_type2 = 6676,
+image_proc_onoff2 = 6680,
+image_proc_addr_mask2 = 6684,
+image_proc_addr2_0 = 6688,
+image_proc_addr2_1 = 6692,
+image_proc_addr2_2 = 6696,
+image_proc_addr2_3 = 6700,
+data_man_addr_0 = 6704,
+data_man_addr_1 = 6708,
+data_man_addr_2 = 6712,
+data_man_addr_3 = 6716,
+top_port = 6720,
+gan_port = 6724,
+power_correction_old_version = 6728,
+axis_transform_type = 6732,
+full_string_method = 6736,
+power_drop_detection_level = 6740,
+auto_light_adjustment = 6744,
+mdl_direction_mode = 6748,
+multitrig_timeout = 6752,
+console_setting = 6756,
+l_henni_info_y_offset_unit_at_led_width_320 = 6760,
+l_henni_info_x_offset_unit_at_led_width_400 = 6764,
+l_henni_info_x_max_limit_unit_at_led_width_400 = 6768,
+l_henni_info_x_min_limit_unit_at_led_width_400 = 6772,
+l_accuracy_adjust_info_unit_shift_0 = 6776,
+l_accuracy_adjust_info_unit_smoothing_lower = 6780,
+l_accuracy_adjust_info_unit_teach_ga_lim = 6784,
+l_accuracy_adjust_info_unit_end_ga_lim = 6788,
+/// <summary>
+/// Names no setting: SystemConfigHelper reads it as 0 and ignores writes to it. It still takes a
+/// word of its own, the last one named, so that no two members share a value.
+/// </summary>
+NULL = 6792,
     }
 }
