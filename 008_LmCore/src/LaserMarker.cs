@@ -800,14 +800,14 @@ namespace LmCore
                     // changed by the item stay local.
                     var changeAddrs = new ConfigAddr[]
                     {
-                         ConfigAddr.L_HENNI_INFO_Y_OFFSET_UNIT_AT_LED_WIDTH_320
-                       , ConfigAddr.L_HENNI_INFO_X_OFFSET_UNIT_AT_LED_WIDTH_400
-                       , ConfigAddr.L_HENNI_INFO_X_MAX_LIMIT_UNIT_AT_LED_WIDTH_400
-                       , ConfigAddr.L_HENNI_INFO_X_MIN_LIMIT_UNIT_AT_LED_WIDTH_400
-                       , ConfigAddr.L_ACCURACY_ADJUST_INFO_UNIT_SHIFT_0
-                       , ConfigAddr.L_ACCURACY_ADJUST_INFO_UNIT_SMOOTHING_LOWER
-                       , ConfigAddr.L_ACCURACY_ADJUST_INFO_UNIT_TEACH_GA_LIM
-                       , ConfigAddr.L_ACCURACY_ADJUST_INFO_UNIT_END_GA_LIM
+                         ConfigAddr.l_henni_info_y_offset_unit_at_led_width_320
+                       , ConfigAddr.l_henni_info_x_offset_unit_at_led_width_400
+                       , ConfigAddr.l_henni_info_x_max_limit_unit_at_led_width_400
+                       , ConfigAddr.l_henni_info_x_min_limit_unit_at_led_width_400
+                       , ConfigAddr.l_accuracy_adjust_info_unit_shift_0
+                       , ConfigAddr.l_accuracy_adjust_info_unit_smoothing_lower
+                       , ConfigAddr.l_accuracy_adjust_info_unit_teach_ga_lim
+                       , ConfigAddr.l_accuracy_adjust_info_unit_end_ga_lim
                     };
                     EnvironmentManager.WriteSpecificSystemReserveSetting(sysRes, changeAddrs);
                 }

@@ -94,20 +94,20 @@ namespace LmCore.LoggingData
             if (null == interpreted || null == noticeInfo)
                 return;
 
-            var flags = (MaintenanceFlags)noticeInfo.GetValue(ConfigAddr.CONTROLLER_SERVICENOTICE);
-            var counter = noticeInfo.GetValue(ConfigAddr.METER_POWER);
+            var flags = (MaintenanceFlags)noticeInfo.GetValue(ConfigAddr.maintenance_arrival_maintenance_flags);
+            var counter = noticeInfo.GetValue(ConfigAddr.metric_main_power_time);
 
             // 出射ポート清掃を通知するか。
 
-            var lPortNoticeEnable = noticeInfo.GetValue(ConfigAddr.SHOW_NOTICE_BAK_MAG);
+            var lPortNoticeEnable = noticeInfo.GetValue(ConfigAddr.maintenance_config_protection_glass_notice);
             // A notice is raised only when its enable value is nonzero and its flag bit is set in
             // the service notice word.
             var lPortNotice = (lPortNoticeEnable != 0) && flags.HasFlag(MaintenanceFlags.EmissionPortCleaning);
-            var lPortDateTime = noticeInfo.GetDateTime(ConfigAddr.BAK_MAG_YEAR_MONTH, ConfigAddr.BAK_MAG_DAY_TIME);
+            var lPortDateTime = noticeInfo.GetDateTime(ConfigAddr.maintenance_arrival_protection_glass_time0, ConfigAddr.maintenance_arrival_protection_glass_time1);
             // Elapsed is the meter power value minus the value noted at the last cleaning, for
             // example 1500 - 1200 = 300.
-            var lPortElapsed = counter - noticeInfo.GetValue(ConfigAddr.BAK_MAG_NOTICE_VALUE);
-            var lPortCycle = noticeInfo.GetValue(ConfigAddr.BAK_MAG_NOTICE_VALUE_TIME);
+            var lPortElapsed = counter - noticeInfo.GetValue(ConfigAddr.maintenance_config_protection_glass_time);
+            var lPortCycle = noticeInfo.GetValue(ConfigAddr.maintenance_config_protection_glass_limit);
 
             interpreted.LPortNoticeEnable = lPortNoticeEnable;
             interpreted.LPortNotice = lPortNotice;
@@ -117,13 +117,13 @@ namespace LmCore.LoggingData
 
             // エアフィルタ清掃を通知するか。
 
-            var filterNoticeEnable = noticeInfo.GetValue(ConfigAddr.SHOW_NOTICE_FILTER);
+            var filterNoticeEnable = noticeInfo.GetValue(ConfigAddr.maintenance_config_air_filter_notice);
             var filterNotice = (filterNoticeEnable != 0) && flags.HasFlag(MaintenanceFlags.AirFilter);
-            var filterDateTime = noticeInfo.GetDateTime(ConfigAddr.FILTER_YEAR_MONTH, ConfigAddr.FILTER_DAY_TIME);
+            var filterDateTime = noticeInfo.GetDateTime(ConfigAddr.maintenance_arrival_air_filter_time0, ConfigAddr.maintenance_arrival_air_filter_time1);
             // Worked the same way as the emission port: meter power minus the value noted at the
             // last filter cleaning.
-            var filterElapsed = counter - noticeInfo.GetValue(ConfigAddr.FILTER_NOTICE_VALUE);
-            var filterCycle = noticeInfo.GetValue(ConfigAddr.FILTER_NOTICE_VALUE_TIME);
+            var filterElapsed = counter - noticeInfo.GetValue(ConfigAddr.maintenance_config_air_filter_time);
+            var filterCycle = noticeInfo.GetValue(ConfigAddr.maintenance_config_air_filter_limit);
 
             interpreted.FilterNoticeEnable = filterNoticeEnable;
             interpreted.FilterNotice = filterNotice;

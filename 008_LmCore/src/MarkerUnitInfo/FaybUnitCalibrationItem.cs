@@ -121,10 +121,10 @@ namespace LmCore.MarkerUnitInfo
         [LocalizedDescription ("")]
         public int MarkingPositionX
         {
-            get { return GetDirectly (VeltaLor.ConfigAddr.MARKER_CALIB_X); }
+            get { return GetDirectly (VeltaLor.ConfigAddr.machine_user_offset_x); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_CALIB_X, value, MarkingPositionX,
+                SetPropertyValue (VeltaLor.ConfigAddr.machine_user_offset_x, value, MarkingPositionX,
                     SetDirectly, "MarkingPositionX");
             }
         }
@@ -139,10 +139,10 @@ namespace LmCore.MarkerUnitInfo
         [LocalizedDescription ("")]
         public int MarkingPositionY
         {
-            get { return GetDirectly (VeltaLor.ConfigAddr.MARKER_CALIB_Y); }
+            get { return GetDirectly (VeltaLor.ConfigAddr.machine_user_offset_y); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_CALIB_Y, value, MarkingPositionY,
+                SetPropertyValue (VeltaLor.ConfigAddr.machine_user_offset_y, value, MarkingPositionY,
                     SetDirectly, "MarkingPositionY");
             }
         }
@@ -160,10 +160,10 @@ namespace LmCore.MarkerUnitInfo
         [LocalizedDescription ("")]
         public int ParallelogramX
         {
-            get { return GetLowWord (VeltaLor.ConfigAddr.MARKER_RHOMBUS_COEF_XY); }
+            get { return GetLowWord (VeltaLor.ConfigAddr.area_user_correction_rect); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_RHOMBUS_COEF_XY, value, ParallelogramX,
+                SetPropertyValue (VeltaLor.ConfigAddr.area_user_correction_rect, value, ParallelogramX,
                     SetLowWord, "ParallelogramX");
             }
         }
@@ -178,10 +178,10 @@ namespace LmCore.MarkerUnitInfo
         [LocalizedDescription ("")]
         public int ParallelogramY
         {
-            get { return GetHighWord (VeltaLor.ConfigAddr.MARKER_RHOMBUS_COEF_XY); }
+            get { return GetHighWord (VeltaLor.ConfigAddr.area_user_correction_rect); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_RHOMBUS_COEF_XY, value, ParallelogramY,
+                SetPropertyValue (VeltaLor.ConfigAddr.area_user_correction_rect, value, ParallelogramY,
                     SetHighWord, "ParallelogramY");
             }
         }
@@ -196,10 +196,10 @@ namespace LmCore.MarkerUnitInfo
         [LocalizedDescription ("")]
         public int PincushionX
         {
-            get { return GetLowWord (VeltaLor.ConfigAddr.MARKER_PINCUSHION_COEF_XY); }
+            get { return GetLowWord (VeltaLor.ConfigAddr.area_user_correction_ito); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_PINCUSHION_COEF_XY, value, PincushionX,
+                SetPropertyValue (VeltaLor.ConfigAddr.area_user_correction_ito, value, PincushionX,
                     SetLowWord, "PincushionX");
             }
         }
@@ -214,10 +214,10 @@ namespace LmCore.MarkerUnitInfo
         [LocalizedDescription ("")]
         public int PincushionY
         {
-            get { return GetHighWord (VeltaLor.ConfigAddr.MARKER_PINCUSHION_COEF_XY); }
+            get { return GetHighWord (VeltaLor.ConfigAddr.area_user_correction_ito); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_PINCUSHION_COEF_XY, value, PincushionY,
+                SetPropertyValue (VeltaLor.ConfigAddr.area_user_correction_ito, value, PincushionY,
                     SetHighWord, "PincushionY");
             }
         }
@@ -232,10 +232,10 @@ namespace LmCore.MarkerUnitInfo
         [LocalizedDescription ("")]
         public int TrapezoidX
         {
-            get { return GetLowWord (VeltaLor.ConfigAddr.MARKER_RECTANGLE_COEF_XY); }
+            get { return GetLowWord (VeltaLor.ConfigAddr.area_user_correction_dai); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_RECTANGLE_COEF_XY, value, TrapezoidX,
+                SetPropertyValue (VeltaLor.ConfigAddr.area_user_correction_dai, value, TrapezoidX,
                     SetLowWord, "TrapezoidX");
             }
         }
@@ -250,10 +250,10 @@ namespace LmCore.MarkerUnitInfo
         [LocalizedDescription ("")]
         public int TrapezoidY
         {
-            get { return GetHighWord (VeltaLor.ConfigAddr.MARKER_RECTANGLE_COEF_XY); }
+            get { return GetHighWord (VeltaLor.ConfigAddr.area_user_correction_dai); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_RECTANGLE_COEF_XY, value, TrapezoidY,
+                SetPropertyValue (VeltaLor.ConfigAddr.area_user_correction_dai, value, TrapezoidY,
                     SetHighWord, "TrapezoidY");
             }
         }
@@ -268,10 +268,10 @@ namespace LmCore.MarkerUnitInfo
         [LocalizedDescription ("")]
         public int BowShapeX
         {
-            get { return GetLowWord (VeltaLor.ConfigAddr.MARKER_BOW_COEF_XY); }
+            get { return GetLowWord (VeltaLor.ConfigAddr.area_user_correction_yumi); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_BOW_COEF_XY, value, BowShapeX,
+                SetPropertyValue (VeltaLor.ConfigAddr.area_user_correction_yumi, value, BowShapeX,
                     SetLowWord, "BowShapeX");
             }
         }
@@ -286,10 +286,10 @@ namespace LmCore.MarkerUnitInfo
         [LocalizedDescription ("")]
         public int BowShapeY
         {
-            get { return GetHighWord (VeltaLor.ConfigAddr.MARKER_BOW_COEF_XY); }
+            get { return GetHighWord (VeltaLor.ConfigAddr.area_user_correction_yumi); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_BOW_COEF_XY, value, BowShapeY,
+                SetPropertyValue (VeltaLor.ConfigAddr.area_user_correction_yumi, value, BowShapeY,
                     SetHighWord, "BowShapeY");
             }
         }
@@ -352,10 +352,10 @@ namespace LmCore.MarkerUnitInfo
         [TargetFunctionLimits (MarkingData.FunctionLimitKeys.WD_BY_RULER)]
         public int WdOffset
         {
-            get { return GetDirectly (VeltaLor.ConfigAddr.MARKER_WD_OFFSET); }
+            get { return GetDirectly (VeltaLor.ConfigAddr.work_dist_correction_user_offset); }
             set
             {
-                SetPropertyValue (VeltaLor.ConfigAddr.MARKER_WD_OFFSET, value,
+                SetPropertyValue (VeltaLor.ConfigAddr.work_dist_correction_user_offset, value,
                     WdOffset, SetDirectly, "WdOffset");
             }
         }

@@ -118,47 +118,47 @@ namespace LmCore.Session
 
         private Boolean TryGetDelayDistance(out Int32 delayDistance)
         {
-            return this.TryGetRawValue(ConfigAddr.DF_DELAY_DISTANCE, out delayDistance);
+            return this.TryGetRawValue(ConfigAddr.default_value_fly_delay, out delayDistance);
         }
 
         private Boolean TryGetMarkingInterval(out Int32 interval)
         {
-            return this.TryGetRawValue(ConfigAddr.DF_MARK_INTERVAL, out interval);
+            return this.TryGetRawValue(ConfigAddr.default_value_fly_interval, out interval);
         }
 
         private Boolean TryGetLineSpeed(out Int32 speed)
         {
-            return this.TryGetRawValue(ConfigAddr.DF_INTERVAL_SPEED, out speed);
+            return this.TryGetRawValue(ConfigAddr.default_value_fly_speed, out speed);
         }
 
         private Boolean TryGetEncoderPulse(out Int32 pulse)
         {
-            return this.TryGetRawValue(ConfigAddr.DF_ENC_RESOLUTION, out pulse);
+            return this.TryGetRawValue(ConfigAddr.default_value_fly_pulse, out pulse);
         }
 
         private Boolean TryGetMarkingStartPosition(out Int32 boundary)
         {
-            return this.TryGetRawValue(ConfigAddr.DF_MARK_BORDER, out boundary);
+            return this.TryGetRawValue(ConfigAddr.default_value_fly_boundary, out boundary);
         }
 
         private Boolean TryGetAutoEncoderDistance(out Int32 distance)
         {
-            return this.TryGetRawValue(ConfigAddr.DF_ENC_DIST, out distance);
+            return this.TryGetRawValue(ConfigAddr.default_value_fly_distance, out distance);
         }
 
         private Boolean TryGetWorkReferencePosition(out Int32 reference)
         {
-            return this.TryGetRawValue(ConfigAddr.DF_MP_POSITION, out reference);
+            return this.TryGetRawValue(ConfigAddr.default_value_fly_reference, out reference);
         }
 
         private Boolean TryGetMultiTriggerTimeoutPeriod(out Int32 period)
         {
-            return this.TryGetRawValue(ConfigAddr.DF_MULTITRIG_TIMEOUT, out period);
+            return this.TryGetRawValue(ConfigAddr.multitrig_timeout, out period);
         }
 
         private Boolean TryGetAlgorithm(out Int32 algorithm)
         {
-            return this.TryGetRawValue(ConfigAddr.DF_FLY_ALG, out algorithm);
+            return this.TryGetRawValue(ConfigAddr.default_value_fly_algorithm, out algorithm);
         }
 
         /// <summary>

@@ -81,43 +81,43 @@ namespace LmCore.Session
             // leaving the later addresses at their old values.
             CommandExecuter.Execute(delegate
             {
-                Response response = this._commands.SudoConfigArraySet(ConfigAddr.DF_FLY_SETTINGS, data1.Length, data1);
+                Response response = this._commands.SudoConfigArraySet(ConfigAddr.default_value_fly_mode, data1.Length, data1);
                 if (Response.RES_OK != response)
                 {
                     return;
                 }
 
-                response = this._commands.SudoConfigData(ConfigAddr.DF_MARK_INTERVAL, setting.MarkingInterval);
+                response = this._commands.SudoConfigData(ConfigAddr.default_value_fly_interval, setting.MarkingInterval);
                 if (Response.RES_OK != response)
                 {
                     return;
                 }
 
-                response = this._commands.SudoConfigData(ConfigAddr.DF_INTERVAL_SPEED, setting.LineSpeed);
+                response = this._commands.SudoConfigData(ConfigAddr.default_value_fly_speed, setting.LineSpeed);
                 if (Response.RES_OK != response)
                 {
                     return;
                 }
 
-                response = this._commands.SudoConfigData(ConfigAddr.DF_ENC_RESOLUTION, setting.EncoderPulse);
+                response = this._commands.SudoConfigData(ConfigAddr.default_value_fly_pulse, setting.EncoderPulse);
                 if (Response.RES_OK != response)
                 {
                     return;
                 }
 
-                response = this._commands.SudoConfigData(ConfigAddr.DF_MARK_BORDER, setting.MarkingStartPosition);
+                response = this._commands.SudoConfigData(ConfigAddr.default_value_fly_boundary, setting.MarkingStartPosition);
                 if (Response.RES_OK != response)
                 {
                     return;
                 }
 
-                response = this._commands.SudoConfigArraySet(ConfigAddr.DF_ENC_OPTIONS, data2.Length, data2);
+                response = this._commands.SudoConfigArraySet(ConfigAddr.default_value_fly_distance, data2.Length, data2);
                 if (Response.RES_OK != response)
                 {
                     return;
                 }
 
-                response = this._commands.SudoConfigData(ConfigAddr.DF_MULTITRIG_TIMEOUT, setting.MultiTriggerTimeoutPeriod);
+                response = this._commands.SudoConfigData(ConfigAddr.multitrig_timeout, setting.MultiTriggerTimeoutPeriod);
                 if (Response.RES_OK != response)
                 {
                     return;

@@ -32,17 +32,17 @@ namespace LmCore.Session
 		/// </summary>
 		private static readonly Dictionary<FinderSettingKind, ConfigAddr> CameraSettingToConfigAddrTable = new Dictionary<FinderSettingKind, ConfigAddr>()
 		{
-			{ FinderSettingKind.Brightness, ConfigAddr.RHC_SENSOR_CAM_1_BRI },
-			{ FinderSettingKind.Contrast, ConfigAddr.RHC_SENSOR_CAM_1_CST },
-			{ FinderSettingKind.Hue, ConfigAddr.RHC_SENSOR_CAM_1_HUE },
-			{ FinderSettingKind.Saturation, ConfigAddr.RHC_SENSOR_CAM_1_SAT },
-			{ FinderSettingKind.Sharpness, ConfigAddr.RHC_SENSOR_CAM_1_SR },
-			{ FinderSettingKind.GammaCorrection, ConfigAddr.RHC_SENSOR_CAM_1_GAM },
-			{ FinderSettingKind.AutoExposure, ConfigAddr.RHC_SENSOR_CAM_1_AEX },
-			{ FinderSettingKind.Gain, ConfigAddr.RHC_SENSOR_CAM_1_AGC },
-			{ FinderSettingKind.Exposure, ConfigAddr.RHC_SENSOR_CAM_1_EXP },
-			{ FinderSettingKind.Light1Brightness, ConfigAddr.RHC_SENSOR_LED_LG_USER_LEVEL },
-			{ FinderSettingKind.Light2Brightness, ConfigAddr.RHC_SENSOR_LED_HG_USER_LEVEL },
+			{ FinderSettingKind.Brightness, ConfigAddr.finder_user_config_brightness },
+			{ FinderSettingKind.Contrast, ConfigAddr.finder_user_config_contrast },
+			{ FinderSettingKind.Hue, ConfigAddr.finder_user_config_hue },
+			{ FinderSettingKind.Saturation, ConfigAddr.finder_user_config_saturation },
+			{ FinderSettingKind.Sharpness, ConfigAddr.finder_user_config_sharpness },
+			{ FinderSettingKind.GammaCorrection, ConfigAddr.finder_user_config_gamma },
+			{ FinderSettingKind.AutoExposure, ConfigAddr.finder_user_config_auto_exposure },
+			{ FinderSettingKind.Gain, ConfigAddr.finder_user_config_gain },
+			{ FinderSettingKind.Exposure, ConfigAddr.finder_user_config_exposure },
+			{ FinderSettingKind.Light1Brightness, ConfigAddr.light_config_user_value_0 },
+			{ FinderSettingKind.Light2Brightness, ConfigAddr.light_config_user_value_1 },
 		};
 
 		private static readonly int LIGHT_USER_LEVEL_MAX = 5;
@@ -205,7 +205,7 @@ namespace LmCore.Session
 					0
 				};
 				int intSize = array.Count();
-				Response response = _commands.SudoConfigArraySet(ConfigAddr.RHC_EXTERNAL_232_ENABLE, intSize, array);
+				Response response = _commands.SudoConfigArraySet(ConfigAddr.rs232c_config_enable, intSize, array);
 				result = response == Response.COMMAND_ACCEPTED;
 			});
 
@@ -220,7 +220,7 @@ namespace LmCore.Session
 			{
 				// Linking is sent as 0, and every other purpose as 2.
 				int selend = setting.UsePurpose == RS232CPortUsePurpsoe.Linking ? 0 : 2;
-				Response response = _commands.SudoConfigData(ConfigAddr.EX_PORT_SELEND, selend);
+				Response response = _commands.SudoConfigData(ConfigAddr.rs232c_config_mode, selend);
 				// Add 150914
 				setting.UsePurposeForCompair = setting.UsePurpose;
 				result = response == Response.COMMAND_ACCEPTED;
@@ -252,12 +252,12 @@ namespace LmCore.Session
 			CommandExecuter.Execute(() =>
 			{
 				// PC port then command port. It stops at the first rejection and returns false.
-				Response response = _commands.SudoConfigData(ConfigAddr.ETC_PC_PORT, ethernet.PcPort);
+				Response response = _commands.SudoConfigData(ConfigAddr.navi_config_port, ethernet.PcPort);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
-				response = _commands.SudoConfigData(ConfigAddr.ETC_CMD_PORT, ethernet.CmdPort);
+				response = _commands.SudoConfigData(ConfigAddr.ext_software_port_no, ethernet.CmdPort);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -281,7 +281,7 @@ namespace LmCore.Session
 			CommandExecuter.Execute(() =>
 			{
 				Response response;
-				response = _commands.SudoConfigData(ConfigAddr.VGC_PARAM_ZD_DELAY, systemReserve.zmo_correction_zd);
+				response = _commands.SudoConfigData(ConfigAddr.zmo_correction_zd, systemReserve.zmo_correction_zd);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -289,52 +289,52 @@ namespace LmCore.Session
 				systemReserve.ChangedProperty.Remove("zmo_correction_zd");
 				if (!onlyZd)
 				{
-					response = _commands.SudoConfigData(ConfigAddr.Z_OFFSET, systemReserve.guide_config_zd);
+					response = _commands.SudoConfigData(ConfigAddr.guide_config_zd, systemReserve.guide_config_zd);
 					if (response != Response.COMMAND_ACCEPTED)
 					{
 						return;
 					}
 					systemReserve.ChangedProperty.Remove("guide_config_zd");
-					response = _commands.SudoConfigData(ConfigAddr.VGC_PARAM_ZA_DELAY, systemReserve.zmo_correction_za);
+					response = _commands.SudoConfigData(ConfigAddr.zmo_correction_za, systemReserve.zmo_correction_za);
 					if (response != Response.COMMAND_ACCEPTED)
 					{
 						return;
 					}
 					systemReserve.ChangedProperty.Remove("zmo_correction_za");
-					response = _commands.SudoConfigData(ConfigAddr.VGC_PARAM_ZB_DELAY, systemReserve.zmo_correction_zb);
+					response = _commands.SudoConfigData(ConfigAddr.zmo_correction_zb, systemReserve.zmo_correction_zb);
 					if (response != Response.COMMAND_ACCEPTED)
 					{
 						return;
 					}
 					systemReserve.ChangedProperty.Remove("zmo_correction_zb");
-					response = _commands.SudoConfigData(ConfigAddr.VGC_PARAM_ZC_DELAY, systemReserve.zmo_correction_zc);
+					response = _commands.SudoConfigData(ConfigAddr.zmo_correction_zc, systemReserve.zmo_correction_zc);
 					if (response != Response.COMMAND_ACCEPTED)
 					{
 						return;
 					}
 					systemReserve.ChangedProperty.Remove("zmo_correction_zc");
-					response = _commands.SudoConfigData(ConfigAddr.VGC_PARAM_ZS_DELAY, systemReserve.zmo_correction_zs);
+					response = _commands.SudoConfigData(ConfigAddr.zmo_correction_zs, systemReserve.zmo_correction_zs);
 					if (response != Response.COMMAND_ACCEPTED)
 					{
 						return;
 					}
 					systemReserve.ChangedProperty.Remove("zmo_correction_zs");
-					response = _commands.SudoConfigData(ConfigAddr.VGC_PARAM_ZD_NEAR, systemReserve.zmo_setting_near_zd_value);
+					response = _commands.SudoConfigData(ConfigAddr.zmo_setting_near_zd_value, systemReserve.zmo_setting_near_zd_value);
 					if(response != Response.COMMAND_ACCEPTED) {
 						return;
 					}
 					systemReserve.ChangedProperty.Remove("zmo_setting_near_zd_value");
-					response = _commands.SudoConfigData(ConfigAddr.VGC_PARAM_ZD_BASE, systemReserve.zmo_setting_base_zd_value);
+					response = _commands.SudoConfigData(ConfigAddr.zmo_setting_base_zd_value, systemReserve.zmo_setting_base_zd_value);
 					if(response != Response.COMMAND_ACCEPTED) {
 						return;
 					}
 					systemReserve.ChangedProperty.Remove("zmo_setting_base_zd_value");
-					response = _commands.SudoConfigData(ConfigAddr.VGC_PARAM_ZD_FAR, systemReserve.zmo_setting_far_zd_value);
+					response = _commands.SudoConfigData(ConfigAddr.zmo_setting_far_zd_value, systemReserve.zmo_setting_far_zd_value);
 					if(response != Response.COMMAND_ACCEPTED) {
 						return;
 					}
 					systemReserve.ChangedProperty.Remove("zmo_setting_far_zd_value");
-					response = _commands.SudoConfigData(ConfigAddr.VGC_PARAM_ZD_FARF, systemReserve.zmo_setting_fare_zd_value);
+					response = _commands.SudoConfigData(ConfigAddr.zmo_setting_fare_zd_value, systemReserve.zmo_setting_fare_zd_value);
 					if(response != Response.COMMAND_ACCEPTED) {
 						return;
 					}
@@ -565,7 +565,7 @@ namespace LmCore.Session
 					(uint)offsetSetting.SysScaleOffsetY
 				};
 				int intSize = array.Count();
-				Response response = _commands.SudoConfigArraySet(ConfigAddr.RHC_MARK_OFFSET_X, intSize, array);
+				Response response = _commands.SudoConfigArraySet(ConfigAddr.system_offset_x, intSize, array);
 				result = response == Response.COMMAND_ACCEPTED;
 			});
 
@@ -604,7 +604,7 @@ namespace LmCore.Session
 						break;
 				}
 
-				var response = _commands.SudoConfigData(ConfigAddr.AXIS_TRANS_MODE, setData);
+				var response = _commands.SudoConfigData(ConfigAddr.axis_transform_type, setData);
 				result = response == Response.COMMAND_ACCEPTED;
 			});
 
@@ -625,7 +625,7 @@ namespace LmCore.Session
 			{
 				// [R5対応]：互換性設定
 				if(!context.IsLimited(FunctionLimitKeys.CompatibilitySettingr5Over)) {
-					Response response = _commands.SudoConfigData(ConfigAddr.GUI_COMPATIBLE, out int sysreserve);
+					Response response = _commands.SudoConfigData(ConfigAddr.marking_condition_compatibility, out int sysreserve);
 					if(Response.COMMAND_ACCEPTED != response) {
 						result = false;
 						return;
@@ -636,7 +636,7 @@ namespace LmCore.Session
 					// supported 0110, marker 1011 and setting 0100: (1001 & 1011) | (0110 & 0100)
 					// = 1001 | 0100 = 1101.
 					var data = (~(int)supported & sysreserve) | (int)(supported & compatibilitySetting.Compatibility);
-					response = _commands.SudoConfigData(ConfigAddr.GUI_COMPATIBLE, data);
+					response = _commands.SudoConfigData(ConfigAddr.marking_condition_compatibility, data);
 					if(Response.COMMAND_ACCEPTED != response) {
 						result = false;
 						return;
@@ -648,7 +648,7 @@ namespace LmCore.Session
 					// Text font and human-readable font go in two consecutive words from
 					// SYST_TEXT_FONT.
 					uint[] array = new[] { (uint)compatibilitySetting.DefaultTextFont, (uint)compatibilitySetting.DefaultHumanReadableFont };
-					var response = _commands.SudoConfigArraySet(ConfigAddr.SYST_TEXT_FONT, array.Length, array);
+					var response = _commands.SudoConfigArraySet(ConfigAddr.default_value_text_fontno, array.Length, array);
 					if (Response.COMMAND_ACCEPTED != response)
 					{
 						result = false;
@@ -658,7 +658,7 @@ namespace LmCore.Session
 				// [R5対応]：デフォルトフォントの 日本語対応フォント（東アジア言語）
 				if (!context.IsLimited(FunctionLimitKeys.DefaultEastAsianFontSetting)) {
 					int setData = Convert.ToInt32(compatibilitySetting.DefaultEastAsianFont);
-					var response = _commands.SudoConfigData(ConfigAddr.SYST_FONT_EAST, setData);
+					var response = _commands.SudoConfigData(ConfigAddr.full_string_method, setData);
 					if (Response.COMMAND_ACCEPTED != response)
 					{
 						result = false;
@@ -668,7 +668,7 @@ namespace LmCore.Session
 				// [r.0.9対応]：電力検知レベル
 				if (!context.IsLimited(FunctionLimitKeys.PowerDropDetectionLevelSetting)) {
 					var setData = compatibilitySetting.PowerDropDetectionLevel;
-					var response = _commands.SudoConfigData(ConfigAddr.POWER_DROP_THRE, setData);
+					var response = _commands.SudoConfigData(ConfigAddr.power_drop_detection_level, setData);
 					if (Response.COMMAND_ACCEPTED != response)
 					{
 						result = false;
@@ -678,7 +678,7 @@ namespace LmCore.Session
 				// [r.3.5対応] : ソルX前置最適化レベル
 				if (!context.IsLimited(FunctionLimitKeys.PrescanOptimizationLevel)) {
 					int setData = (int)compatibilitySetting.PrescanOptimizationLevel;
-					var response = _commands.SudoConfigData(ConfigAddr.MARK_OPT_LEVEL, setData);
+					var response = _commands.SudoConfigData(ConfigAddr.runx_config_optimization_level, setData);
 					if (Response.COMMAND_ACCEPTED != response)
 					{
 						result = false;
@@ -709,12 +709,12 @@ namespace LmCore.Session
 					(uint)((markerActionSetting.Shutter_Sel) ? 1 : 0),
 				};
 				int intSize = array.Count();
-				Response response = _commands.SudoConfigArraySet(ConfigAddr.RHC_KEY_ONOFF, intSize, array);
+				Response response = _commands.SudoConfigArraySet(ConfigAddr.init_config_buzzer_mute, intSize, array);
 				result = response == Response.COMMAND_ACCEPTED;
 
 				// [r.1対応]
 				if(!context.IsLimited(FunctionLimitKeys.InterlockActivationMode)) {
-					response = _commands.SudoConfigData(ConfigAddr.INTLOCK_SW, markerActionSetting.InterlockActivationMode);
+					response = _commands.SudoConfigData(ConfigAddr.interlock_activation_mode, markerActionSetting.InterlockActivationMode);
 					result = response == Response.COMMAND_ACCEPTED;
 				}
 
@@ -745,7 +745,7 @@ namespace LmCore.Session
 							break;
 					}
 
-					var response = _commands.SudoConfigData(ConfigAddr.HOLD_TIME_END, setData);
+					var response = _commands.SudoConfigData(ConfigAddr.timehold_config_auto_timehold, setData);
 					if (Response.COMMAND_ACCEPTED != response)
 					{
 						result = false;
@@ -772,7 +772,7 @@ namespace LmCore.Session
 					(uint)markerActionSetting.PotBacklightColor_Error,
 					(uint)markerActionSetting.PotLanguage
 				};
-				Response response = _commands.SudoConfigArraySet(ConfigAddr.RHC_POT_BACKLIGHT_LANG, array.Length, array);
+				Response response = _commands.SudoConfigArraySet(ConfigAddr.display_color_config_normal, array.Length, array);
 				result = (Response.COMMAND_ACCEPTED == response);
 			});
 
@@ -804,7 +804,7 @@ namespace LmCore.Session
 				CommandExecuter.Execute(() =>
 				{
 					Response response = _commands.SudoConfigData(
-						ConfigAddr.ANC_OFST_MRK_MODE, Convert.ToInt32(mode));
+						ConfigAddr.compat_config_enable, Convert.ToInt32(mode));
 					if (Response.COMMAND_ACCEPTED != response) {
 						result = false;
 						return;
@@ -830,7 +830,7 @@ namespace LmCore.Session
 				CommandExecuter.Execute(() =>
 				{
 					Response response = _commands.SudoConfigData(
-						ConfigAddr.SOLX3_COMPATIBLE_EFFECT_AREA, Convert.ToInt32(mode));
+						ConfigAddr.compat_msz_config_target_model, Convert.ToInt32(mode));
 					if(Response.COMMAND_ACCEPTED != response) {
 						result = false;
 						return;
@@ -857,7 +857,7 @@ namespace LmCore.Session
 			{
 				// OP IN側 パイロット発光
 				int setData = ioSetting.SensorIn_Sel ? 3 : 0;
-				var response = _commands.SudoConfigData(ConfigAddr.SENS_LED_MODE, setData);
+				var response = _commands.SudoConfigData(ConfigAddr.sensor_in_mode, setData);
 				if (response == Response.COMMAND_ACCEPTED)
 				{
 					result = true;
@@ -954,7 +954,7 @@ namespace LmCore.Session
 					(uint)lpCommand.ReadingResponse,
 					};
 					int intSize = array.Count();
-					Response response = _commands.SudoConfigArraySet(ConfigAddr.RHC_STARTCODE_FLAG, intSize, array);
+					Response response = _commands.SudoConfigArraySet(ConfigAddr.rs232c_config_startcode, intSize, array);
 					if (response != Response.COMMAND_ACCEPTED)
 					{
 						result = false;
@@ -964,7 +964,7 @@ namespace LmCore.Session
 
 				// [r.1対応]
 				if(!context.IsLimited(FunctionLimitKeys.LPCommandNameEncoding)) {
-					Response response = _commands.SudoConfigData(ConfigAddr.LP_LITS_CODE_ID, (int)lpCommand.Encoding);
+					Response response = _commands.SudoConfigData(ConfigAddr.encoding_config_interpret, (int)lpCommand.Encoding);
 					if(response != Response.COMMAND_ACCEPTED) {
 						result = false;
 						return;
@@ -977,7 +977,7 @@ namespace LmCore.Session
 					// the word so that only the bits in DefinedCtrlCharsInputOptions come from the
 					// setting. The marker's remaining bits are written back as they were read.
 					Response response = _commands.SudoConfigData(
-						ConfigAddr.GUI_LP_COMMAND_REPLACE_FLAGS, out int mixedFlags);
+						ConfigAddr.command_config_option, out int mixedFlags);
 					if(response != Response.COMMAND_ACCEPTED) {
 						result = false;
 						return;
@@ -986,7 +986,7 @@ namespace LmCore.Session
 					int mineFlags = mixedFlags.SetFlag(definedCtrlCharsInputOptions, false);
 					int mineFlagsData = lpCommand.CtrlCharsInputOptions.SetFlag(~definedCtrlCharsInputOptions, false);
 					int data = mineFlags.SetFlag(mineFlagsData, true);
-					response = _commands.SudoConfigData(ConfigAddr.GUI_LP_COMMAND_REPLACE_FLAGS, data);
+					response = _commands.SudoConfigData(ConfigAddr.command_config_option, data);
 					if(response != Response.COMMAND_ACCEPTED) {
 						result = false;
 						return;
@@ -1017,14 +1017,14 @@ namespace LmCore.Session
 					(uint)ioSetting.OneShotTime,
 					(uint)ioSetting.OneShotTime
 				};
-				var response = _commands.SudoConfigArraySet(ConfigAddr.IO_OUT_TIM, length, array);
+				var response = _commands.SudoConfigArraySet(ConfigAddr.shutter_close_time, length, array);
 
 				result = response == Response.COMMAND_ACCEPTED;
 
 				// [r2対応]
 				if(result) {
 					int setData = ioSetting.DetectedTriggerWarningType == DetectedTriggerWarningType.AlwaysDetection ? 1 : 0;
-					response = _commands.SudoConfigData(ConfigAddr.DETECTLD_OFF, setData);
+					response = _commands.SudoConfigData(ConfigAddr.detection_warning, setData);
 				}
 				result = response == Response.COMMAND_ACCEPTED;
 
@@ -1032,7 +1032,7 @@ namespace LmCore.Session
 				if(result)
 				{
 					int setData = ioSetting.IsDualLaserStop1Action ? 1 : 0;
-					response = _commands.SudoConfigData(ConfigAddr.DUALLD_STOP1_SW, setData);
+					response = _commands.SudoConfigData(ConfigAddr.stop1_action, setData);
 				}
 				result = response == Response.COMMAND_ACCEPTED;
 			});
@@ -1055,7 +1055,7 @@ namespace LmCore.Session
 				dataInt |= (setting.FinishTerminal2 << 16);
 				dataInt |= (setting.FinishTerminal3 << 24);
 
-				Response response = _commands.SudoConfigData(ConfigAddr.IO_END_SW, dataInt);
+				Response response = _commands.SudoConfigData(ConfigAddr.init_config_cend_select, dataInt);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					result = false;
@@ -1081,7 +1081,7 @@ namespace LmCore.Session
 			CommandExecuter.Execute(() =>
 			{
 				int setData = bluetooth.Enable ? 1 : 0;
-				var response = _commands.SudoConfigData(ConfigAddr.BLUE_TOOTH_MODE, setData);
+				var response = _commands.SudoConfigData(ConfigAddr.bluetooth_config_enable, setData);
 
 				result = response == Response.COMMAND_ACCEPTED;
 			});
@@ -1113,20 +1113,20 @@ namespace LmCore.Session
 				{
 					kind += Convert.ToInt32(image.ImageProcessorType);
 				}
-				Response response = _commands.SudoConfigData(ConfigAddr.IMG_NET_KIND, kind);
+				Response response = _commands.SudoConfigData(ConfigAddr.image_proc_type, kind);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
 
-				response = _commands.SudoConfigData(ConfigAddr.IMG_NET_ST, 1);
+				response = _commands.SudoConfigData(ConfigAddr.image_proc_onoff, 1);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
 
 				int dataPorcplanMarker = (1 == kind) ? 1 : 0;
-				response = _commands.SudoConfigData(ConfigAddr.IMG_PLAN_MARKER, dataPorcplanMarker);
+				response = _commands.SudoConfigData(ConfigAddr.image_proc_addr_mask, dataPorcplanMarker);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -1149,7 +1149,7 @@ namespace LmCore.Session
 					ip[i] = byteIp[i];
 				}
 
-				response = _commands.SudoConfigArraySet(ConfigAddr.IMG_NET_IP0, 4, ip);
+				response = _commands.SudoConfigArraySet(ConfigAddr.image_proc_addr1_0, 4, ip);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -1158,12 +1158,12 @@ namespace LmCore.Session
 				// VISION SENSOR
 				if (image.ImageProcessorType == ImageProcessorType.VisionSensor)
 				{
-					response = _commands.SudoConfigArraySet(ConfigAddr.IMG_NET_A_IP0, 4, ip);
+					response = _commands.SudoConfigArraySet(ConfigAddr.image_cpm_ip_0, 4, ip);
 					if (response != Response.COMMAND_ACCEPTED)
 					{
 						return;
 					}
-					response = _commands.SudoConfigData(ConfigAddr.IMG_NET_A_PORT, image.PortA);
+					response = _commands.SudoConfigData(ConfigAddr.top_port_no, image.PortA);
 					if (response != Response.COMMAND_ACCEPTED)
 					{
 						return;
@@ -1188,7 +1188,7 @@ namespace LmCore.Session
 						break;
 				}
 
-				response = _commands.SudoConfigData(ConfigAddr.IMG_NET_PORT, port);
+				response = _commands.SudoConfigData(ConfigAddr.gan_port_no, port);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -1215,20 +1215,20 @@ namespace LmCore.Session
 				{
 					kind += Convert.ToInt32(image.ImageProcessorType);
 				}
-				Response response = _commands.SudoConfigData(ConfigAddr.IMG_CDR_KIND, kind);
+				Response response = _commands.SudoConfigData(ConfigAddr.image_proc_type2, kind);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
 
-				response = _commands.SudoConfigData(ConfigAddr.IMG_CDR_ST, 1);
+				response = _commands.SudoConfigData(ConfigAddr.image_proc_onoff2, 1);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
 
 				int dataPorcplanMarker = (1 == kind) ? 1 : 0;
-				response = _commands.SudoConfigData(ConfigAddr.IMG_CDR_MARKER, dataPorcplanMarker);
+				response = _commands.SudoConfigData(ConfigAddr.image_proc_addr_mask2, dataPorcplanMarker);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -1247,7 +1247,7 @@ namespace LmCore.Session
 					ip[i] = byteIp[i];
 				}
 
-				response = _commands.SudoConfigArraySet(ConfigAddr.IMG_CDR_PRC_IP0, 4, ip);
+				response = _commands.SudoConfigArraySet(ConfigAddr.image_proc_addr2_0, 4, ip);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -1256,12 +1256,12 @@ namespace LmCore.Session
 				// VISION SENSOR
 				if (image.ImageProcessorType == ImageProcessorType.VisionSensor)
 				{
-					response = _commands.SudoConfigArraySet(ConfigAddr.IMG_CDR_A_IP0, 4, ip);
+					response = _commands.SudoConfigArraySet(ConfigAddr.data_man_addr_0, 4, ip);
 					if (response != Response.COMMAND_ACCEPTED)
 					{
 						return;
 					}
-					response = _commands.SudoConfigData(ConfigAddr.IMG_CDR_A_PORT, image.PortA);
+					response = _commands.SudoConfigData(ConfigAddr.top_port, image.PortA);
 					if (response != Response.COMMAND_ACCEPTED)
 					{
 						return;
@@ -1287,7 +1287,7 @@ namespace LmCore.Session
 						break;
 				}
 
-				response = _commands.SudoConfigData(ConfigAddr.IMG_CDR_PRC_PORT, port);
+				response = _commands.SudoConfigData(ConfigAddr.gan_port, port);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -1313,7 +1313,7 @@ namespace LmCore.Session
 			CommandExecuter.Execute(() =>
 			{
 				int setData = (int)codeReader.ControlContentType;
-				Response response = _commands.SudoConfigData(ConfigAddr.GUI_CORD_READ_KIND, setData);
+				Response response = _commands.SudoConfigData(ConfigAddr.handy_reader_config_mode, setData);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -1337,7 +1337,7 @@ namespace LmCore.Session
 				{
 					readStartDigit, readDigitLength
 				};
-				Response response2 = _commands.SudoConfigArraySet(ConfigAddr.GUI_CORD_READ_LOC, size, array);
+				Response response2 = _commands.SudoConfigArraySet(ConfigAddr.handy_reader_config_param_pos, size, array);
 				if (response2 != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -1346,7 +1346,7 @@ namespace LmCore.Session
 				// 文字列切り出しの場合のみ
 				if (codeReader.ControlContentType == ControlContentType.StringCutOut)
 				{
-					var response3 = _commands.SudoConfigData(ConfigAddr.GUI_CORD_OBJECT_NO, codeReader.TargetObjNum);
+					var response3 = _commands.SudoConfigData(ConfigAddr.handy_reader_config_objno, codeReader.TargetObjNum);
 					if (response3 != Response.COMMAND_ACCEPTED)
 					{
 						return;
@@ -1379,7 +1379,7 @@ namespace LmCore.Session
 				uint[] data = new uint[2]{
 					(uint)setting.LowerValue, (uint)setting.UpperValue
 				};
-				Response response = _commands.SudoConfigArraySet(ConfigAddr.EXT_ZSNSR_CONV_MIN, length, data);
+				Response response = _commands.SudoConfigArraySet(ConfigAddr.external_autofocus_displacement_4ma, length, data);
 				if (Response.COMMAND_ACCEPTED == response)
 				{
 					result = true;
@@ -1406,7 +1406,7 @@ namespace LmCore.Session
 					(uint)(week.RefreshTiming == RefreshTimingType.TimingType1 ? 0 : 1),
 					(uint)(week.FirstWeek == FirstWeekType.Sunday ? 0 : 1)
 				};
-				Response response = _commands.SudoConfigArraySet( ConfigAddr.RHC_WEEK_NUMBER_CALENDER, length, data );
+				Response response = _commands.SudoConfigArraySet( ConfigAddr.calendar_config_first_day, length, data );
 				if (Response.COMMAND_ACCEPTED == response)
 				{
 					result = true;
@@ -1431,7 +1431,7 @@ namespace LmCore.Session
 
 			CommandExecuter.Execute(() =>
 			{
-				var response = _commands.SudoConfigData(ConfigAddr.RHC_GMT_OFFSET, timeZone.UtcOffset);
+				var response = _commands.SudoConfigData(ConfigAddr.timezone_base_offset, timeZone.UtcOffset);
 				if (Response.COMMAND_ACCEPTED == response)
 				{
 					result = true;
@@ -1651,12 +1651,12 @@ namespace LmCore.Session
 				// Six consecutive words, so they can be read in one call.
 				ConfigAddr[] addrs = new ConfigAddr[] 
 				{ 
-					ConfigAddr.ALTP_FILE_EXIST,
-					ConfigAddr.ALTP_FILE_SIZE,
-					ConfigAddr.ALTP_FILE_CRC,
-					ConfigAddr.ALTP_FILE_TIME,
-					ConfigAddr.ALTP_FILE_DATE,
-					ConfigAddr.ALTP_FILE_NAME_SIZE,
+					ConfigAddr.altp_config_exist,
+					ConfigAddr.altp_config_size,
+					ConfigAddr.altp_config_checksum,
+					ConfigAddr.altp_config_datetime0,
+					ConfigAddr.altp_config_datetime1,
+					ConfigAddr.altp_config_fnlen,
 				};
 				uint[] data = new uint[addrs.Length];
 
@@ -1677,7 +1677,7 @@ namespace LmCore.Session
 				const int fileNameDataLength = 32;
 				uint[] fileNameData = new uint[fileNameDataLength];
 
-				response = _commands.SudoConfigArrayGet(ConfigAddr.ALTP_FILE_NAME, fileNameDataLength, fileNameData);
+				response = _commands.SudoConfigArrayGet(ConfigAddr.altp_config_name_0, fileNameDataLength, fileNameData);
 				if (Response.COMMAND_ACCEPTED != response)
 				{
 					return;
@@ -1774,7 +1774,7 @@ namespace LmCore.Session
 			CommandExecuter.Execute(() =>
 			{
 				// 書き込み_非周期I/OデータサイズHost to Net
-				Response response = _commands.SudoConfigData(ConfigAddr.RHC_CENBST_EHD8_DATA_SIZE, setting.AperiodicDataSize);
+				Response response = _commands.SudoConfigData(ConfigAddr.anybusx_config_eip_acyclic_max, setting.AperiodicDataSize);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -1800,7 +1800,7 @@ namespace LmCore.Session
 				int size = 2;
 				uint[] array = terminalConnections;
 
-				Response response = _commands.SudoConfigArraySet(ConfigAddr.RHC_TERMINAL_MASK_LOW, size, array);
+				Response response = _commands.SudoConfigArraySet(ConfigAddr.anybus_io_config_term_in, size, array);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -1971,48 +1971,48 @@ namespace LmCore.Session
 			CommandExecuter.Execute(() =>
 			{
 				int data0 = (int)consoleSetting.DefaultUserType;
-				Response response = _commands.SudoConfigData(ConfigAddr.SYST_DEFAULT_LOGIN, data0);
+				Response response = _commands.SudoConfigData(ConfigAddr.console_config_default_login_user, data0);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
 
 				int data1 = (int)consoleSetting.VgaResolutionType;
-				response = _commands.SudoConfigData(ConfigAddr.SYST_VGA_RESOLUTION, data1);
+				response = _commands.SudoConfigData(ConfigAddr.console_config_vga_mode, data1);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
 
 				int data2 = (int)consoleSetting.BacklightAutoOffType;
-				response = _commands.SudoConfigData(ConfigAddr.SYST_BACKLIGHT_AUTO_OFF, data2);
+				response = _commands.SudoConfigData(ConfigAddr.console_config_backlight_sleep_mode, data2);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
 
 				// Minutes are converted to seconds, so 5 is sent as 300.
-				response = _commands.SudoConfigData(ConfigAddr.SYST_BACKLIGHT_OFF_TIME, (int)TimeSpan.FromMinutes(consoleSetting.BacklightOffTime).TotalSeconds);
+				response = _commands.SudoConfigData(ConfigAddr.console_config_backlight_sleep_time, (int)TimeSpan.FromMinutes(consoleSetting.BacklightOffTime).TotalSeconds);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
 
 				int data3 = (int)consoleSetting.MonitorRefreshType;
-				response = _commands.SudoConfigData(ConfigAddr.SYST_MONITOR_REFRESH, data3);
+				response = _commands.SudoConfigData(ConfigAddr.console_config_monitor_update_mode, data3);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
 
-				response = _commands.SudoConfigData(ConfigAddr.SYST_REFRESH_FREQ, consoleSetting.RefreshFrequency);
+				response = _commands.SudoConfigData(ConfigAddr.console_config_monitor_update_time, consoleSetting.RefreshFrequency);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
 				}
 
 				int data4 = (int)consoleSetting.MonitorDisplayModeType;
-				response = _commands.SudoConfigData(ConfigAddr.SYST_IOPANEL_DISPMODE, data4);
+				response = _commands.SudoConfigData(ConfigAddr.console_config_monitor_display_mode, data4);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					return;
@@ -2344,13 +2344,13 @@ namespace LmCore.Session
 			CommandExecuter.Execute(() =>
 			{
 				ConfigAddr[] addrs = new ConfigAddr[] {
-					ConfigAddr.RHC_MARK_OFFSET_X,
-					ConfigAddr.RHC_MARK_OFFSET_Y,
-					ConfigAddr.RHC_MARK_OFFSET_Z,
-					ConfigAddr.RHC_MARK_OFFSET_ANGLE,
-					ConfigAddr.RHC_MARK_OFFSET_POWER,
-					ConfigAddr.RHC_MARK_OFFSET_SCALE_X,
-					ConfigAddr.RHC_MARK_OFFSET_SCALE_Y
+					ConfigAddr.system_offset_x,
+					ConfigAddr.system_offset_y,
+					ConfigAddr.system_offset_z,
+					ConfigAddr.system_offset_angle,
+					ConfigAddr.system_offset_power,
+					ConfigAddr.system_offset_scale_x,
+					ConfigAddr.system_offset_scale_y
 				};
 				uint[] data = new uint[addrs.Length];
 
@@ -3090,11 +3090,11 @@ namespace LmCore.Session
 		/// <param name="value1">HGLight のユーザ設定</param> 
 		private void WriteLightUserLevel(int value0, int value1)
 		{
-			if (!WriteSingleConfigData(ConfigAddr.RHC_SENSOR_LED_LG_USER_LEVEL, value0))
+			if (!WriteSingleConfigData(ConfigAddr.light_config_user_value_0, value0))
 			{
 				ThrowNotRespondingWarning();
 			}
-			if (!WriteSingleConfigData(ConfigAddr.RHC_SENSOR_LED_HG_USER_LEVEL, value1))
+			if (!WriteSingleConfigData(ConfigAddr.light_config_user_value_1, value1))
 			{
 				ThrowNotRespondingWarning();
 			}
@@ -3121,10 +3121,10 @@ namespace LmCore.Session
 			switch (lightId)
 			{
 				case LightId.Light1:
-					return ConfigAddr.RHC_SENSOR_LED_LG_LEVEL_LIMIT;
+					return ConfigAddr.light_config_limit_0;
 				case LightId.Light2:
 				default:
-					return ConfigAddr.RHC_SENSOR_LED_HG_LEVEL_LIMIT;
+					return ConfigAddr.light_config_limit_1;
 			}
 		}
 
@@ -3201,7 +3201,7 @@ namespace LmCore.Session
 			CommandExecuter.Execute(() =>
 			{
 				int setData = ((setting.Enable == DisplayedDoNot.Displayed) ? 1 : 0);
-				Response response = _commands.SudoConfigData(ConfigAddr.POWER_COMP_USE, setData);
+				Response response = _commands.SudoConfigData(ConfigAddr.altp_config_power_enable, setData);
 				result = response == Response.COMMAND_ACCEPTED;
 			});
 			
@@ -3283,7 +3283,7 @@ namespace LmCore.Session
 					(uint)sysdata.altc_reference_data_6,
 					(uint)sysdata.altc_reference_data_8,
 				};
-				Response response = _commands.SudoConfigArraySet(ConfigAddr.ALTC_CTRL1_ENABLE, array.Length, array);
+				Response response = _commands.SudoConfigArraySet(ConfigAddr.altc_config_enable, array.Length, array);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					ThrowNotRespondingWarning();
@@ -3537,7 +3537,7 @@ namespace LmCore.Session
 					(uint)sysdata.altc_sample3_data_158,
 					(uint)sysdata.altc_sample3_data_160,
 				};
-				Response response = _commands.SudoConfigArraySet(ConfigAddr.ALTC_SAMPLE1_DATA_X1, array.Length, array);
+				Response response = _commands.SudoConfigArraySet(ConfigAddr.altc_sample1_data_0, array.Length, array);
 				if (response != Response.COMMAND_ACCEPTED)
 				{
 					ThrowNotRespondingWarning();
@@ -3615,7 +3615,7 @@ namespace LmCore.Session
 				};
 				int length = values.Length;
 				Response response = _commands.SudoConfigArraySet(
-					ConfigAddr.RHC_SENSOR_CAM_1_BRI,
+					ConfigAddr.finder_user_config_brightness,
 					length,
 					values
 				);
@@ -3678,7 +3678,7 @@ namespace LmCore.Session
 				}
 
 				Response response = _commands.SudoConfigArraySet(
-					ConfigAddr.RHC_CAM_CLB_K_0_0,
+					ConfigAddr.finder_hizumi_config_k_0,
 					values.Length,
 					values
 				);
@@ -3770,19 +3770,19 @@ namespace LmCore.Session
 				{
 					// Near
 					result = SetFinderMarkingAreaMapping(setting.NearMarkingAreaMapping,
-						ConfigAddr.RHC_CAM_CLB_NEAR_LT_X);
+						ConfigAddr.finder_area_config_near_0);
 				}
 				if (result)
 				{
 					// Base
 					result = SetFinderMarkingAreaMapping(setting.BaseMarkingAreaMapping,
-						ConfigAddr.RHC_CAM_CLB_BASE_LT_X);
+						ConfigAddr.finder_area_config_base_0);
 				}
 				if (result)
 				{
 					// Far
 					result = SetFinderMarkingAreaMapping(setting.FarMarkingAreaMapping,
-						ConfigAddr.RHC_CAM_CLB_FAR_LT_X);
+						ConfigAddr.finder_area_config_far_0);
 				}
 			});
 
@@ -3914,7 +3914,7 @@ namespace LmCore.Session
 				};
 				int length = values.Length;
 				Response response = _commands.SudoConfigArraySet(
-					ConfigAddr.RHC_SENSOR_LED_LG_USER_LEVEL,
+					ConfigAddr.light_config_user_value_0,
 					length,
 					values
 				);
@@ -3945,7 +3945,7 @@ namespace LmCore.Session
 			bool result = true;
 			CommandExecuter.Execute(() =>
 			{
-				ConfigAddr addr = ConfigAddr.RHC_CLSENSOR_MARK_START_ADC_DATA;
+				ConfigAddr addr = ConfigAddr.internal_autofocus_near_ad_value;
 
 				uint[] values = setting.ADValuesAtMarkingSurface;
 				int length = values.Length;
@@ -4043,13 +4043,13 @@ namespace LmCore.Session
 		internal bool GetMaintenanceNotificationInfo1(out PickedSystemConfig info)
 		{
 			ConfigAddr[] maintenancePeriods = {
-				ConfigAddr.RHC_FAN_TIME_LIMIT, ConfigAddr.RHC_GALVANO_TIME_LIMIT, ConfigAddr.RHC_EX_FLASH_LIFE
+				ConfigAddr.maintenance_config_laser_limit, ConfigAddr.maintenance_config_shutter_limit, ConfigAddr.maintenance_config_contactor_limit
 			};
 			ConfigAddr[] laserInfos = {
-				ConfigAddr.LAS_LOG_ON_MINIT, ConfigAddr.LAS_LOG_SHUT_MIN, ConfigAddr.LAS_LOG_LD_CUEENT_MAX, ConfigAddr.LAS_LOG_LD_CUEENT_MIN, ConfigAddr.LAS_LOG_FLASH_COUNT, ConfigAddr.LAS_LOG_TEMP_MAX, ConfigAddr.LAS_LOG_TEMP_MIN
+				ConfigAddr.maintenance_arrival_laser_time0, ConfigAddr.maintenance_arrival_laser_time1, ConfigAddr.maintenance_arrival_shutter_time0, ConfigAddr.maintenance_arrival_shutter_time1, ConfigAddr.maintenance_arrival_contactor_time0, ConfigAddr.maintenance_arrival_contactor_time1, ConfigAddr.maintenance_arrival_maintenance_flags
 			};
 			ConfigAddr[] markFilterInfos = {
-				ConfigAddr.MRKFILTER_ON_MINIT, ConfigAddr.MRKFILTER_MARK_MINIT, ConfigAddr.MRKFILTER_OFF_MINIT
+				ConfigAddr.maintenancex_config_reiki_limit, ConfigAddr.maintenancex_config_reiki_time0, ConfigAddr.maintenancex_config_reiki_time1
 			};
 			ConfigAddr[][] list = { maintenancePeriods, laserInfos, markFilterInfos };
 
@@ -4060,15 +4060,15 @@ namespace LmCore.Session
 		{
 			ConfigAddr[][] list = {
 				new ConfigAddr[]
-				{ ConfigAddr.RHC_SOLENOID_SHUT_MIN },
+				{ ConfigAddr.metric_main_power_time },
 				new ConfigAddr[]
-				{ ConfigAddr.RHC_FAN_TIMING, ConfigAddr.RHC_FAN_MARK_TIME, ConfigAddr.RHC_FAN_ON_TIME, ConfigAddr.RHC_FAN_OFF_TIME },
+				{ ConfigAddr.maintenance_config_air_filter_time, ConfigAddr.maintenance_config_protection_glass_time, ConfigAddr.maintenance_config_air_filter_limit, ConfigAddr.maintenance_config_protection_glass_limit },
 				new ConfigAddr[]
-				{ ConfigAddr.MTE_SOUNDBASE_FAN_FILTER_LAST_TIME, ConfigAddr.MTE_SOUNDBASE_FAN_FILTER_NEXT_TIME, ConfigAddr.MTE_SOUNDBASE_EXHAUST_OF_COGGING_LAST_TIME, ConfigAddr.MTE_SOUNDBASE_EXHAUST_OF_COGGING_NEXT_TIME },
+				{ ConfigAddr.maintenance_arrival_air_filter_time0, ConfigAddr.maintenance_arrival_air_filter_time1, ConfigAddr.maintenance_arrival_protection_glass_time0, ConfigAddr.maintenance_arrival_protection_glass_time1 },
 				new ConfigAddr[]
-				{ ConfigAddr.MTE_SOUNDBASE_FAN_FILTER_USE, ConfigAddr.MTE_SOUNDBASE_EXHAUST_OF_COGGING_USE },
+				{ ConfigAddr.maintenance_config_air_filter_notice, ConfigAddr.maintenance_config_protection_glass_notice },
 				new ConfigAddr[]
-				{ ConfigAddr.LAS_LOG_TEMP_MIN }
+				{ ConfigAddr.maintenance_arrival_maintenance_flags }
 			};
 
 			return GetMaintenanceExtraInfoCore(list, out info);
@@ -4115,10 +4115,10 @@ namespace LmCore.Session
 			switch (type)
 			{
 				case LoggingData.MetricTypeEx.AirFilter:
-					addr = ConfigAddr.MTE_SOUNDBASE_FAN_FILTER_INTERVAL;
+					addr = ConfigAddr.maintenance_config_air_filter_limit;
 					break;
 				case LoggingData.MetricTypeEx.EmissionPortCleaning:
-					addr = ConfigAddr.MTE_SOUNDBASE_EXHAUST_OF_COGGING_INTERVAL;
+					addr = ConfigAddr.maintenance_config_protection_glass_limit;
 					break;
 			}
 
@@ -4150,10 +4150,10 @@ namespace LmCore.Session
 			switch (type)
 			{
 				case LoggingData.MetricTypeEx.AirFilter:
-					addr = ConfigAddr.MTE_SOUNDBASE_FAN_FILTER_USE;
+					addr = ConfigAddr.maintenance_config_air_filter_notice;
 					break;
 				case LoggingData.MetricTypeEx.EmissionPortCleaning:
-					addr = ConfigAddr.MTE_SOUNDBASE_EXHAUST_OF_COGGING_USE;
+					addr = ConfigAddr.maintenance_config_protection_glass_notice;
 					break;
 			}
 
@@ -4180,7 +4180,7 @@ namespace LmCore.Session
         internal bool ApplyEnergyFactorValue(uint energyFactor) {
 	        bool result = false;
 	        CommandExecuter.Execute(() => {
-		        Response response = _commands.SudoConfigData(ConfigAddr.COEFF_AREA_ENERGY, (int)energyFactor);
+		        Response response = _commands.SudoConfigData(ConfigAddr.pmonxx_config_energy_factor, (int)energyFactor);
 		        result = (Response.COMMAND_ACCEPTED == response);
 	        });
 

@@ -1556,7 +1556,7 @@ namespace LmCore.Session
                 }
                 // The detection level is read in the same call as the result. A failure in either
                 // step gives false and a null result.
-                rsp = _commands.SudoConfigData(ConfigAddr.CONF_PMEA_HENTYO_HAJIKI, out level);
+                rsp = _commands.SudoConfigData(ConfigAddr.pmonx_user_config_pmea_power_thresh, out level);
                 if (Response.STS_SELF != rsp)
                 {
                     return;
@@ -1619,7 +1619,7 @@ namespace LmCore.Session
             {
                 // The threshold is written to the same config address that GetMeasuredPower and
                 // GetPowerDropDetectionLevel read.
-                Response rsp = _commands.SudoConfigData(ConfigAddr.CONF_PMEA_HENTYO_HAJIKI, level);
+                Response rsp = _commands.SudoConfigData(ConfigAddr.pmonx_user_config_pmea_power_thresh, level);
                 if (Response.STS_SELF != rsp)
                 {
                     return;
@@ -1640,7 +1640,7 @@ namespace LmCore.Session
             int val = 0;
             CommandExecuter.Execute(() =>
             {
-                Response rsp = _commands.SudoConfigData(ConfigAddr.CONF_PMEA_HENTYO_HAJIKI, out val);
+                Response rsp = _commands.SudoConfigData(ConfigAddr.pmonx_user_config_pmea_power_thresh, out val);
                 if (Response.STS_SELF != rsp)
                 {
                     return;
@@ -1689,8 +1689,8 @@ namespace LmCore.Session
         internal bool GetLastCalibrationDate(out DateTime? dt)
         {
             ConfigAddr[] addrs = new ConfigAddr[2] {
-                ConfigAddr.CONF_VFS_EIGYO_WATT_SEC,
-                ConfigAddr.CONF_VFS_USER_WATT_SEC
+                ConfigAddr.pmonxx_user_config_last_calibration_time0,
+                ConfigAddr.pmonxx_user_config_last_calibration_time1
             };
             var length = addrs.Length;
             uint[] result = new uint[length];
@@ -1725,12 +1725,12 @@ namespace LmCore.Session
             var offSet = 0;
             CommandExecuter.Execute(() =>
             {
-                Response rsp = _commands.SudoConfigData(ConfigAddr.CONF_PRCS_POINT_BASE_WATT, out baseWatt);
+                Response rsp = _commands.SudoConfigData(ConfigAddr.pmonx_config_power_watt, out baseWatt);
                 if (Response.STS_SELF != rsp)
                 {
                     return;
                 }
-                rsp = _commands.SudoConfigData(ConfigAddr.CONF_PRCS_POINT_OFFSET_WATT, out offSet);
+                rsp = _commands.SudoConfigData(ConfigAddr.pmonxx_config_power_watt_err, out offSet);
                 if (Response.STS_SELF != rsp)
                 {
                     return;
@@ -1819,7 +1819,7 @@ namespace LmCore.Session
 
             CommandExecuter.Execute(() =>
             {
-                Response rsp = _commands.SudoConfigData(ConfigAddr.CONF_PMEA_MANUAL_HOSEI_RATIO, out ratio);
+                Response rsp = _commands.SudoConfigData(ConfigAddr.pmonx_user_config_power_hosei, out ratio);
                 if (Response.STS_SELF != rsp)
                 {
                     return;
@@ -1888,7 +1888,7 @@ namespace LmCore.Session
         {
             var length = 2;
             uint[] data = new uint[length];
-            var rsp = _commands.SudoConfigArrayGet(ConfigAddr.CONF_PMEA_AUTO_HOSEI_SEC, length, data);
+            var rsp = _commands.SudoConfigArrayGet(ConfigAddr.pmonx_user_config_last_hosei_time0, length, data);
             if (Response.STS_SELF != rsp)
             {
                 sec = 0;
@@ -1975,7 +1975,7 @@ namespace LmCore.Session
             CommandExecuter.Execute(() =>
             {
                 // The flag is written as 1 or 0 to CONF_CTRL_DEBUG.
-                Response rsp = _commands.SudoConfigData(VeltaLor.ConfigAddr.CONF_CTRL_DEBUG, enable? 1: 0);
+                Response rsp = _commands.SudoConfigData(VeltaLor.ConfigAddr.pmon_config_enable, enable? 1: 0);
                 result = (Response.STS_SELF == rsp);
             });
             return result;
@@ -2074,7 +2074,7 @@ namespace LmCore.Session
             {
                 // The work distance given here becomes the reference for tool-focus mode, which
                 // measures the change from the registered distance.
-                Response rsp = _commands.SudoConfigData(ConfigAddr.CONF_HENNI_HOKEN_REF, workDistance);
+                Response rsp = _commands.SudoConfigData(ConfigAddr.internal_autofocus_calibration, workDistance);
                 result = (rsp == Response.STS_SELF);
             });
             return result;

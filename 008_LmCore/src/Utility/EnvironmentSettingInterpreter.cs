@@ -298,14 +298,14 @@ namespace LmCore.Utility
                     break;
             }
 
-            SetData(ConfigAddr.Rs232c_sel, rs232C_Sel);
+            SetData(ConfigAddr.rs232c_config_mode, rs232C_Sel);
             // The external RS-232C port is always switched on whenever this setting is present.
-            SetData(ConfigAddr.Extn232_Onoff, 1);
-            SetData(ConfigAddr.Extn232_Baudrate, (uint)extn232Baudrate);
-            SetData(ConfigAddr.Extn232_Parity, (uint)extn232Parity);
-            SetData(ConfigAddr.Extn232_StopBit, (uint)extn232StopBit);
-            SetData(ConfigAddr.Extn232_CheckSum, (uint)extn232CheckSum);
-            SetData(ConfigAddr.Extn232_Dlmi, (uint)extn232Delimiter);
+            SetData(ConfigAddr.rs232c_config_enable, 1);
+            SetData(ConfigAddr.rs232c_config_baudrate, (uint)extn232Baudrate);
+            SetData(ConfigAddr.rs232c_config_parity, (uint)extn232Parity);
+            SetData(ConfigAddr.rs232c_config_stopbit, (uint)extn232StopBit);
+            SetData(ConfigAddr.rs232c_config_checksum, (uint)extn232CheckSum);
+            SetData(ConfigAddr.rs232c_config_delimiter, (uint)extn232Delimiter);
             // The snapshot is taken after writing, so a later comparison detects edits made since
             // this commit.
             setting.UsePurposeForCompair = setting.UsePurpose;
@@ -335,11 +335,11 @@ namespace LmCore.Utility
                 ? new byte[4]
                 : setting.DefaultGateway.GetAddressBytes()).Select(d => (uint)d).ToArray();
 
-            SetData(ConfigAddr.Ip_addr, 4, ipAddr);
-            SetData(ConfigAddr.Sub_net_mask, 4, subnetMask);
-            SetData(ConfigAddr.Default_gw, 4, defaultGateway);
-            SetData(ConfigAddr.Pc_port, (uint)setting.PcPort);
-            SetData(ConfigAddr.Reiki_port, (uint)setting.CmdPort);
+            SetData(ConfigAddr.ipaddr_config_addr_0, 4, ipAddr);
+            SetData(ConfigAddr.ipaddr_config_subnet_0, 4, subnetMask);
+            SetData(ConfigAddr.ipaddr_config_gateway_0, 4, defaultGateway);
+            SetData(ConfigAddr.navi_config_port, (uint)setting.PcPort);
+            SetData(ConfigAddr.ext_software_port_no, (uint)setting.CmdPort);
             // These values are snapshots of what was just written, used to detect later edits.
             setting.IPForCompair = AddressHelper.Copy(setting.IP);
             setting.SubnetMaskForCompair = AddressHelper.Copy(setting.SubnetMask);
@@ -357,13 +357,13 @@ namespace LmCore.Utility
                 return;
             }
 
-            SetData(ConfigAddr.X_offset, (uint)setting.SysOffsetX);
-            SetData(ConfigAddr.Y_offset, (uint)setting.SysOffsetY);
-            SetData(ConfigAddr.Z_offset, (uint)setting.SysOffsetZ);
-            SetData(ConfigAddr.Rota_angle_os, (uint)setting.SysAngleOffset);
-            SetData(ConfigAddr.Laser_power_os, (uint)setting.LaserPowerOffset);
-            SetData(ConfigAddr.X_scale, (uint)setting.SysScaleOffsetX);
-            SetData(ConfigAddr.Y_scale, (uint)setting.SysScaleOffsetY);
+            SetData(ConfigAddr.system_offset_x, (uint)setting.SysOffsetX);
+            SetData(ConfigAddr.system_offset_y, (uint)setting.SysOffsetY);
+            SetData(ConfigAddr.system_offset_z, (uint)setting.SysOffsetZ);
+            SetData(ConfigAddr.system_offset_angle, (uint)setting.SysAngleOffset);
+            SetData(ConfigAddr.system_offset_power, (uint)setting.LaserPowerOffset);
+            SetData(ConfigAddr.system_offset_scale_x, (uint)setting.SysScaleOffsetX);
+            SetData(ConfigAddr.system_offset_scale_y, (uint)setting.SysScaleOffsetY);
 
             ResetChangedProperty(setting);
         }
@@ -379,21 +379,21 @@ namespace LmCore.Utility
                 return;
             }
 
-            SetData(ConfigAddr.Remote_sel, (uint)(setting.Remote_Sel ? 1 : 0));
-            SetData(ConfigAddr.Reiki_sel, (uint)(setting.Reiki_Sel ? 1 : 0));
-            SetData(ConfigAddr.Guide_sel, (uint)(setting.Guide_Sel ? 1 : 0));
-            SetData(ConfigAddr.Shutter_sel, (uint)(setting.Shutter_Sel ? 1 : 0));
-            SetData(ConfigAddr.Dip1_sel, (uint)(setting.Dip1 ? 1 : 0));
-            SetData(ConfigAddr.Dip2_sel, (uint)(setting.Dip2 ? 1 : 0));
+            SetData(ConfigAddr.init_config_remote_select, (uint)(setting.Remote_Sel ? 1 : 0));
+            SetData(ConfigAddr.init_config_reiki_select, (uint)(setting.Reiki_Sel ? 1 : 0));
+            SetData(ConfigAddr.init_config_guide_select, (uint)(setting.Guide_Sel ? 1 : 0));
+            SetData(ConfigAddr.init_config_shutter_select, (uint)(setting.Shutter_Sel ? 1 : 0));
+            SetData(ConfigAddr.init_config_buzzer_mute, (uint)(setting.Dip1 ? 1 : 0));
+            SetData(ConfigAddr.init_config_remote_start, (uint)(setting.Dip2 ? 1 : 0));
             // Both next-page wait fields are always forced to 0 whenever this setting is present.
-            SetData(ConfigAddr.Nextpage_wait, 0u);
-            SetData(ConfigAddr.Nextpage_wait_kind, 0u);
+            SetData(ConfigAddr.nextpage_wait, 0u);
+            SetData(ConfigAddr.nextpage_wait_kind, 0u);
 
             // 動作モード - インターロック発動条件
             if (IsEnableInterlockActivation())
             {
                 SetData(
-                    ConfigAddr.Interlock_activate_cond,
+                    ConfigAddr.interlock_activation_mode,
                     (uint)setting.InterlockActivationMode);
             }
 
@@ -404,13 +404,13 @@ namespace LmCore.Utility
                 switch (setting.TimeHoldControlType)
                 {
                     case TimeHoldControlType.Off:
-                        SetData(ConfigAddr.Light_hold_time, 0u);
+                        SetData(ConfigAddr.timehold_config_auto_timehold, 0u);
                         break;
                     case TimeHoldControlType.On:
-                        SetData(ConfigAddr.Light_hold_time, (uint)setting.TimeHoldEndTime);
+                        SetData(ConfigAddr.timehold_config_auto_timehold, (uint)setting.TimeHoldEndTime);
                         break;
                     default:
-                        SetData(ConfigAddr.Light_hold_time, 0u);
+                        SetData(ConfigAddr.timehold_config_auto_timehold, 0u);
                         break;
                 }
             }
@@ -435,10 +435,10 @@ namespace LmCore.Utility
                         break;
                 }
 
-                SetData(ConfigAddr.Led_normal_color, (uint)setting.PotBacklightColor_Normal);
-                SetData(ConfigAddr.Led_warning_color, (uint)setting.PotBacklightColor_Warning);
-                SetData(ConfigAddr.Led_error_color, (uint)setting.PotBacklightColor_Error);
-                SetData(ConfigAddr.Pot_disp_lang, sys_display);
+                SetData(ConfigAddr.display_color_config_normal, (uint)setting.PotBacklightColor_Normal);
+                SetData(ConfigAddr.display_color_config_warning, (uint)setting.PotBacklightColor_Warning);
+                SetData(ConfigAddr.display_color_config_error, (uint)setting.PotBacklightColor_Error);
+                SetData(ConfigAddr.display_color_config_lang, sys_display);
             }
 
             var isEnablePlatformCompatible1 = IsEnablePlatformCompatible1();
@@ -463,7 +463,7 @@ namespace LmCore.Utility
                         break;
                 }
 
-                SetData(ConfigAddr.Platform_compatible, platformCompatibleSetting);
+                SetData(ConfigAddr.compat_config_enable, platformCompatibleSetting);
 
                 // The target switch is written only in mode 2. In any other mode,
                 // Platform_compatible_switch keeps its stored value.
@@ -485,7 +485,7 @@ namespace LmCore.Utility
                             break;
                     }
 
-                    SetData(ConfigAddr.Platform_compatible_switch, platformCompatibleSwitch);
+                    SetData(ConfigAddr.compat_msz_config_target_model, platformCompatibleSwitch);
                 }
             }
 
@@ -529,11 +529,11 @@ namespace LmCore.Utility
                     break;
             }
 
-            SetData(ConfigAddr.Lp_start_sp, lp_start_sp);
-            SetData(ConfigAddr.Lp_res_type, lp_res_type);
-            SetData(ConfigAddr.Lp_res_ok, (uint)setting.NormalResponse);
-            SetData(ConfigAddr.Lp_res_ng, (uint)setting.AbnormalResponse);
-            SetData(ConfigAddr.Lp_res_read, (uint)setting.ReadingResponse);
+            SetData(ConfigAddr.rs232c_config_startcode, lp_start_sp);
+            SetData(ConfigAddr.rs232c_config_response_cmd, lp_res_type);
+            SetData(ConfigAddr.rs232c_config_response_ack, (uint)setting.NormalResponse);
+            SetData(ConfigAddr.rs232c_config_response_nak, (uint)setting.AbnormalResponse);
+            SetData(ConfigAddr.rs232c_config_response_ans, (uint)setting.ReadingResponse);
 
             if (IsEnableControlCodes())
             {
@@ -545,18 +545,18 @@ namespace LmCore.Utility
 
                     if (IsEnableLatin1())
                     {
-                        SetData(ConfigAddr.Lp_command_string_encoding, (uint)setting.Encoding);
+                        SetData(ConfigAddr.encoding_config_interpret, (uint)setting.Encoding);
                     }
                 }
                 else
                 {
                     // 文字列符号化方式 (Latin-1以外) の機能制限
 
-                    SetData(ConfigAddr.Lp_command_string_encoding, (uint)setting.Encoding);
+                    SetData(ConfigAddr.encoding_config_interpret, (uint)setting.Encoding);
                 }
 
                 // L-P通信 - 制御コード
-                var data = (int)Interpret(ConfigAddr.Lp_command_ctrl_char_flags);
+                var data = (int)Interpret(ConfigAddr.command_config_option);
 
                 // 定義済制御文字入力 機能維持フラグ
                 var flagMask = LPCommandConnection.DefinedCtrlCharsInputOptions;
@@ -576,7 +576,7 @@ namespace LmCore.Utility
                 // bits cannot disturb the kept bits.
                 data = FlagOperation.SetFlag(resultInKeep, manipulandum, isSet: true);
 
-                SetData(ConfigAddr.Lp_command_ctrl_char_flags, (uint)data);
+                SetData(ConfigAddr.command_config_option, (uint)data);
             }
 
             ResetChangedProperty(setting);
@@ -607,15 +607,15 @@ namespace LmCore.Utility
             }
 
             // A single one-shot time drives all four shutter and mark-switch timings.
-            SetData(ConfigAddr.Shutter_close_time, (uint)setting.OneShotTime);
-            SetData(ConfigAddr.Shutter_open_time, (uint)setting.OneShotTime);
-            SetData(ConfigAddr.Mark_sw_on_time, (uint)setting.OneShotTime);
-            SetData(ConfigAddr.Mark_sw_off_time, (uint)setting.OneShotTime);
-            SetData(ConfigAddr.Trig_warning, warningType);
-            SetData(ConfigAddr.Stop1_action, setting.IsDualLaserStop1Action ? 1u : 0u);
+            SetData(ConfigAddr.shutter_close_time, (uint)setting.OneShotTime);
+            SetData(ConfigAddr.shutter_open_time, (uint)setting.OneShotTime);
+            SetData(ConfigAddr.mark_sw_on_time, (uint)setting.OneShotTime);
+            SetData(ConfigAddr.mark_sw_off_time, (uint)setting.OneShotTime);
+            SetData(ConfigAddr.detection_warning, warningType);
+            SetData(ConfigAddr.stop1_action, setting.IsDualLaserStop1Action ? 1u : 0u);
 
             // センサ入力制御
-            SetData(ConfigAddr.Sensor_in_mode, setting.SensorIn_Sel ? 3u : 0u);
+            SetData(ConfigAddr.sensor_in_mode, setting.SensorIn_Sel ? 3u : 0u);
 
             // When no counter-finish output is set, the stored word is left unchanged.
             if (setting.CounterFinishOutput is CounterFinishOutputSetting counterFinishOutput)
@@ -628,7 +628,7 @@ namespace LmCore.Utility
                 data |= (0xff & counterFinishOutput.FinishTerminal1) << 0x08;
                 data |= (0xff & counterFinishOutput.FinishTerminal2) << 0x10;
                 data |= (0xff & counterFinishOutput.FinishTerminal3) << 0x18;
-                SetData(ConfigAddr.Counter_finish_port_option, (uint)data);
+                SetData(ConfigAddr.init_config_cend_select, (uint)data);
             }
 
             ResetChangedProperty(setting);
@@ -645,7 +645,7 @@ namespace LmCore.Utility
                 return;
             }
 
-            SetData(ConfigAddr.Wlan_onoff, setting.Enable ? 1u : 0u);
+            SetData(ConfigAddr.bluetooth_config_enable, setting.Enable ? 1u : 0u);
 
             setting.EnableForCompair = setting.Enable;
             ResetChangedProperty(setting);
@@ -667,8 +667,8 @@ namespace LmCore.Utility
                 var twoByteTerminalConnectionSetting =
                     setting.TerminalConnections.ElementAtOrDefault(1);
 
-                SetData(ConfigAddr.Pfnet_terminal_tightening_1, parallelTerminalConnectionSetting);
-                SetData(ConfigAddr.Pfnet_terminal_tightening_2, twoByteTerminalConnectionSetting);
+                SetData(ConfigAddr.anybus_io_config_term_in, parallelTerminalConnectionSetting);
+                SetData(ConfigAddr.anybus_io_config_io_in, twoByteTerminalConnectionSetting);
 
                 setting.TerminalConnectionsForCompair = new[]
                 {
@@ -694,10 +694,10 @@ namespace LmCore.Utility
                 var twoByteTerminalConnectionSetting =
                     setting.TerminalConnections.ElementAtOrDefault(1);
 
-                SetData(ConfigAddr.Pfnet_terminal_tightening_1, parallelTerminalConnectionSetting);
-                SetData(ConfigAddr.Pfnet_terminal_tightening_2, twoByteTerminalConnectionSetting);
+                SetData(ConfigAddr.anybus_io_config_term_in, parallelTerminalConnectionSetting);
+                SetData(ConfigAddr.anybus_io_config_io_in, twoByteTerminalConnectionSetting);
 
-                SetData(ConfigAddr.Ethip_data_size, (uint)setting.AperiodicDataSize);
+                SetData(ConfigAddr.anybusx_config_eip_acyclic_max, (uint)setting.AperiodicDataSize);
 
                 setting.TerminalConnectionsForCompair = new[]
                 {
@@ -728,8 +728,8 @@ namespace LmCore.Utility
             // Model_name_dlen.
             SetString(
                 systemInfo.ModelType,
-                ConfigAddr.Model_name,
-                ConfigAddr.Model_name_dlen,
+                ConfigAddr.model_type_setting_data_0,
+                ConfigAddr.model_type_setting_dlen,
                 7,
                 EncodingBox.ASCII);
         }
@@ -778,14 +778,14 @@ namespace LmCore.Utility
                     break;
             }
 
-            SetData(ConfigAddr.Data_string_method, dataString_method);
-            SetData(ConfigAddr.Data_string_find_offset, dataString_findOffset);
-            SetData(ConfigAddr.Data_string_retrive, dataString_retrive);
+            SetData(ConfigAddr.handy_reader_config_mode, dataString_method);
+            SetData(ConfigAddr.handy_reader_config_param_pos, dataString_findOffset);
+            SetData(ConfigAddr.handy_reader_config_param_len, dataString_retrive);
             // The target object index only matters for bracketed numbers. For the other methods,
             // Data_string_index keeps its stored value.
             if (ControlContentType.NumberInBrackets == setting.ControlContentType)
             {
-                SetData(ConfigAddr.Data_string_index, (uint)setting.TargetObjNum);
+                SetData(ConfigAddr.handy_reader_config_objno, (uint)setting.TargetObjNum);
             }
 
             ResetChangedProperty(setting);
@@ -825,27 +825,27 @@ namespace LmCore.Utility
                     .Select(d => (uint)d)
                     .ToArray();
 
-                SetData(ConfigAddr.Image_proc_type, imageProcType);
-                SetData(ConfigAddr.Image_proc_onoff, 1u);
+                SetData(ConfigAddr.image_proc_type, imageProcType);
+                SetData(ConfigAddr.image_proc_onoff, 1u);
                 // The address mask is 1 only for the DataMan code. Every other type gets 0.
-                SetData(ConfigAddr.Image_proc_addr_mask, (uint)((imageProcType == 1u) ? 1 : 0));
-                SetData(ConfigAddr.Image_proc_addr1, 4, ip);
+                SetData(ConfigAddr.image_proc_addr_mask, (uint)((imageProcType == 1u) ? 1 : 0));
+                SetData(ConfigAddr.image_proc_addr1_0, 4, ip);
 
                 // Addresses and ports not listed for the chosen type are left at their stored
                 // values. For example, Image_cpm_ip is written only for DataMan.
                 switch (posCorrectionSetting.ImageProcessorType)
                 {
                     case ImageProcessorType.DataMan:
-                        SetData(ConfigAddr.Image_cpm_ip, 4, ip);
-                        SetData(ConfigAddr.Top_port_no, (uint)posCorrectionSetting.PortA);
-                        SetData(ConfigAddr.Gan_port_no, (uint)posCorrectionSetting.PortB);
+                        SetData(ConfigAddr.image_cpm_ip_0, 4, ip);
+                        SetData(ConfigAddr.top_port_no, (uint)posCorrectionSetting.PortA);
+                        SetData(ConfigAddr.gan_port_no, (uint)posCorrectionSetting.PortB);
                         break;
                     case ImageProcessorType.ABR:
-                        SetData(ConfigAddr.Gan_port_no, (uint)posCorrectionSetting.PortDataMan);
+                        SetData(ConfigAddr.gan_port_no, (uint)posCorrectionSetting.PortDataMan);
                         break;
                     case ImageProcessorType.ABRStandAlone:
                     case ImageProcessorType.DCCast:
-                        SetData(ConfigAddr.Gan_port_no, (uint)posCorrectionSetting.PortAbr);
+                        SetData(ConfigAddr.gan_port_no, (uint)posCorrectionSetting.PortAbr);
                         break;
                     default:
                         break;
@@ -881,24 +881,24 @@ namespace LmCore.Utility
                     .Select(d => (uint)d)
                     .ToArray();
 
-                SetData(ConfigAddr.Image_proc_type2, imageProcType);
-                SetData(ConfigAddr.Image_proc_onoff2, 1u);
-                SetData(ConfigAddr.Image_proc_addr_mask2, (uint)((imageProcType == 1u) ? 1 : 0));
-                SetData(ConfigAddr.Image_proc_addr2, 4, ip);
+                SetData(ConfigAddr.image_proc_type2, imageProcType);
+                SetData(ConfigAddr.image_proc_onoff2, 1u);
+                SetData(ConfigAddr.image_proc_addr_mask2, (uint)((imageProcType == 1u) ? 1 : 0));
+                SetData(ConfigAddr.image_proc_addr2_0, 4, ip);
 
                 switch (codeReaderSetting.ImageProcessorType)
                 {
                     case ImageProcessorType.DataMan:
-                        SetData(ConfigAddr.Data_man_addr, 4, ip);
-                        SetData(ConfigAddr.Top_port, (uint)codeReaderSetting.PortA);
-                        SetData(ConfigAddr.Gan_port, (uint)codeReaderSetting.PortB);
+                        SetData(ConfigAddr.data_man_addr_0, 4, ip);
+                        SetData(ConfigAddr.top_port, (uint)codeReaderSetting.PortA);
+                        SetData(ConfigAddr.gan_port, (uint)codeReaderSetting.PortB);
                         break;
                     case ImageProcessorType.ABR:
-                        SetData(ConfigAddr.Gan_port, (uint)codeReaderSetting.PortDataMan);
+                        SetData(ConfigAddr.gan_port, (uint)codeReaderSetting.PortDataMan);
                         break;
                     case ImageProcessorType.ABRStandAlone:
                     case ImageProcessorType.DCCast:
-                        SetData(ConfigAddr.Gan_port, (uint)codeReaderSetting.PortAbr);
+                        SetData(ConfigAddr.gan_port, (uint)codeReaderSetting.PortAbr);
                         break;
                     default:
                         break;
@@ -928,8 +928,8 @@ namespace LmCore.Utility
                 return;
             }
 
-            SetData(ConfigAddr.Sensor_in_lower, (uint)setting.LowerValue);
-            SetData(ConfigAddr.Sensor_in_higher, (uint)setting.UpperValue);
+            SetData(ConfigAddr.external_autofocus_displacement_4ma, (uint)setting.LowerValue);
+            SetData(ConfigAddr.external_autofocus_displacement_20ma, (uint)setting.UpperValue);
 
             ResetChangedProperty(setting);
         }
@@ -971,8 +971,8 @@ namespace LmCore.Utility
                     break;
             }
 
-            SetData(ConfigAddr.Sys_week_kind, sys_week_kind);
-            SetData(ConfigAddr.First_week, first_week);
+            SetData(ConfigAddr.calendar_config_first_day, sys_week_kind);
+            SetData(ConfigAddr.calendar_config_first_week, first_week);
 
             ResetChangedProperty(setting);
         }
@@ -988,7 +988,7 @@ namespace LmCore.Utility
                 return;
             }
 
-            SetData(ConfigAddr.Utcoffset, (uint)setting.UtcOffset);
+            SetData(ConfigAddr.timezone_base_offset, (uint)setting.UtcOffset);
         }
 
         /// <summary>
@@ -1016,7 +1016,7 @@ namespace LmCore.Utility
                     break;
             }
 
-            SetData(ConfigAddr.Eva_temp_onoff, evaTemp_onoff);
+            SetData(ConfigAddr.altp_config_power_enable, evaTemp_onoff);
 
             ResetChangedProperty(setting);
         }
@@ -1050,7 +1050,7 @@ namespace LmCore.Utility
                     break;
             }
 
-            SetData(ConfigAddr.Axis_transform_type, axisTransformType);
+            SetData(ConfigAddr.axis_transform_type, axisTransformType);
 
             ResetChangedProperty(setting);
         }
@@ -1072,20 +1072,20 @@ namespace LmCore.Utility
                 // This reads the word from the array, which holds the copied base data unless an
                 // earlier step of this pass already wrote it. Because of that, flags this host
                 // does not manage survive the merge below.
-                var current = Interpret(ConfigAddr.Super_conpati);
+                var current = Interpret(ConfigAddr.marking_condition_compatibility);
                 var maskBit = CompatibilitySetting.GetSupportedFlags(targetVersion);
                 // Only the bits this host version supports come from the setting. All other bits
                 // keep the word already in the array. For example, with maskBit 0x0F, current 0xF3
                 // and setting 0x05, the result is (0xF0 & 0xF3) | (0x0F & 0x05) = 0xF5.
                 var data = (~maskBit & current) | (maskBit & setting.Compatibility);
-                SetData(ConfigAddr.Super_conpati, data);
+                SetData(ConfigAddr.marking_condition_compatibility, data);
             }
 
             // デフォルトフォント
             if (IsEnableDefaultFont())
             {
-                SetData(ConfigAddr.Font_kind, (uint)setting.DefaultTextFont);
-                SetData(ConfigAddr.Human_font_kind, (uint)setting.DefaultHumanReadableFont);
+                SetData(ConfigAddr.default_value_text_fontno, (uint)setting.DefaultTextFont);
+                SetData(ConfigAddr.default_value_barcode_fontno, (uint)setting.DefaultHumanReadableFont);
             }
 
             // 東アジア言語
@@ -1105,19 +1105,19 @@ namespace LmCore.Utility
                         break;
                 }
 
-                SetData(ConfigAddr.Full_string_method, fullStringMethod);
+                SetData(ConfigAddr.full_string_method, fullStringMethod);
             }
 
             // 停電対策 - 停電検出レベル
             if (IsEnablePowerMonitor())
             {
-                SetData(ConfigAddr.Power_drop_detection, (uint)setting.PowerDropDetectionLevel);
+                SetData(ConfigAddr.power_drop_detection_level, (uint)setting.PowerDropDetectionLevel);
             }
 
             // プリスキャン
             if (IsEnablePrescanOptimization())
             {
-                SetData(ConfigAddr.Prescan_mode, (uint)setting.PrescanOptimizationLevel);
+                SetData(ConfigAddr.runx_config_optimization_level, (uint)setting.PrescanOptimizationLevel);
             }
 
             ResetChangedProperty(setting);
@@ -1133,8 +1133,8 @@ namespace LmCore.Utility
             // to Marker_name_dlen.
             SetString(
                 markerName,
-                ConfigAddr.Marker_name,
-                ConfigAddr.Marker_name_dlen,
+                ConfigAddr.info_name_0,
+                ConfigAddr.info_nlen,
                 64,
                 EncodingBox.Unicode);
         }
@@ -1161,7 +1161,7 @@ namespace LmCore.Utility
                 (uint)setting.WhiteBalance,
             };
 
-            SetData(ConfigAddr.Lcm_csis_brightness, common.Length, common);
+            SetData(ConfigAddr.finder_user_config_brightness, common.Length, common);
         }
 
         /// <summary>
@@ -1178,7 +1178,7 @@ namespace LmCore.Utility
                 (uint)setting.Light2Brightness,
             };
 
-            SetData(ConfigAddr.Csis_light_brightness, common.Length, common);
+            SetData(ConfigAddr.light_config_user_value_0, common.Length, common);
         }
 
         /// <summary>POT設定を使用できるか 判定する。</summary>

@@ -19,7 +19,7 @@ namespace LmCore.Utility
       // Enumeration stops at EndAddr and skips addresses that are neither readable nor writable.
       foreach (ConfigAddr addr in Enum.GetValues(typeof(ConfigAddr)))
       {
-        if (ConfigAddr.EndAddr == addr)
+        if (ConfigAddr.dummy_last == addr)
           break;
         if (0 == (InvariableNaviCommands.GetConfigFlag(addr) & (InvariableNaviCommands.Readable | InvariableNaviCommands.Writable)))
           continue;

@@ -141,7 +141,7 @@ namespace LmCore.Utility
 				return;
 			}
 			// Only 0 means command use, and any nonzero value means checksum use.
-			var usePurpose = Interpret(ConfigAddr.ExtnUsePurpose);
+			var usePurpose = Interpret(ConfigAddr.rs232c_config_mode);
 			switch (usePurpose)
 			{
 				case 0:
@@ -153,7 +153,7 @@ namespace LmCore.Utility
 			}
 			// A baud-rate code not listed below leaves BaudRate unchanged. The same applies to
 			// parity and stop bits.
-			var baudRate = (Extn232Baudrate)(int)Interpret(ConfigAddr.Extn232Baudrate);
+			var baudRate = (Extn232Baudrate)(int)Interpret(ConfigAddr.rs232c_config_baudrate);
 			switch (baudRate)
 			{
 				case Extn232Baudrate.Rate9600:
@@ -181,7 +181,7 @@ namespace LmCore.Utility
 					setting.BaudRate = BaudRateType.Rate921600;
 					break;
 			}
-			var parity = (Extn232Parity)(int)Interpret(ConfigAddr.Extn232Parity);
+			var parity = (Extn232Parity)(int)Interpret(ConfigAddr.rs232c_config_parity);
 			switch (parity)
 			{
 				case Extn232Parity.None:
@@ -194,7 +194,7 @@ namespace LmCore.Utility
 					setting.Parity = ParityType.Even;
 					break;
 			}
-			var stopBits = (Extn232StopBit)(int)Interpret(ConfigAddr.Extn232StopBit);
+			var stopBits = (Extn232StopBit)(int)Interpret(ConfigAddr.rs232c_config_stopbit);
 			switch (stopBits)
 			{
 				case Extn232StopBit.TwoBit:
@@ -205,7 +205,7 @@ namespace LmCore.Utility
 					break;
 			}
 			// Codes other than Valid are shown as no checksum.
-			var checkSum = (Extn232CheckSum)(int)Interpret(ConfigAddr.Extn232CheckSum);
+			var checkSum = (Extn232CheckSum)(int)Interpret(ConfigAddr.rs232c_config_checksum);
 			switch (checkSum)
 			{
 				case Extn232CheckSum.Invalid:
@@ -219,7 +219,7 @@ namespace LmCore.Utility
 					break;
 			}
 			// Any code other than CrLf reads as Lf.
-			var delimt = (Extn232Delimiter)(int)Interpret(ConfigAddr.Extn232Delimiter);
+			var delimt = (Extn232Delimiter)(int)Interpret(ConfigAddr.rs232c_config_delimiter);
 			switch (delimt)
 			{
 				case Extn232Delimiter.CrLf:
@@ -247,28 +247,28 @@ namespace LmCore.Utility
 			// Each of the four words is truncated to one byte. For example, the words 192, 168, 0,
 			// 10 give 192.168.0.10. When parsing yields null, the current address is kept.
 			var ip = AddressHelper.ParseIPAddress(
-				Interpret(ConfigAddr.Ipaddress, 4).Select(d => (byte)d));
+				Interpret(ConfigAddr.ipaddr_config_addr_0, 4).Select(d => (byte)d));
 			if (ip != null)
 			{
 				setting.IP = ip;
 			}
 			var subMask = AddressHelper.ParseIPAddress(
-				Interpret(ConfigAddr.SubnetMask, 4).Select(d => (byte)d));
+				Interpret(ConfigAddr.ipaddr_config_subnet_0, 4).Select(d => (byte)d));
 			if (subMask != null)
 			{
 				setting.SubnetMask = subMask;
 			}
 			var gateway = AddressHelper.ParseIPAddress(
-				Interpret(ConfigAddr.Gateway, 4).Select(d => (byte)d));
+				Interpret(ConfigAddr.ipaddr_config_gateway_0, 4).Select(d => (byte)d));
 			if (gateway != null)
 			{
 				setting.DefaultGateway = gateway;
 			}
-			setting.PcPort = (int)Interpret(ConfigAddr.IpPortNumber);
-			setting.CmdPort = (int)Interpret(ConfigAddr.ExtSoftwarePortNo);
+			setting.PcPort = (int)Interpret(ConfigAddr.navi_config_port);
+			setting.CmdPort = (int)Interpret(ConfigAddr.ext_software_port_no);
 			// The MAC address is read from six consecutive words starting at the higher address.
 			var mac = AddressHelper.ParsePhysicalAddress(
-				Interpret(ConfigAddr.MacAddressHigher, 6).Select(d => (int)d));
+				Interpret(ConfigAddr.info_mac_0, 6).Select(d => (int)d));
 			if (mac != null)
 			{
 				setting.MAC = mac;
@@ -294,13 +294,13 @@ namespace LmCore.Utility
 			}
 			// Offsets are stored as two's-complement words, so the int cast turns 0xFFFFFFFF into
 			// -1.
-			setting.SysOffsetX = (int)Interpret(ConfigAddr.SysOffsetX);
-			setting.SysOffsetY = (int)Interpret(ConfigAddr.SysOffsetY);
-			setting.SysOffsetZ = (int)Interpret(ConfigAddr.SysOffsetZFrequency);
-			setting.SysAngleOffset = (int)Interpret(ConfigAddr.SysAngleOffset);
-			setting.LaserPowerOffset = (int)Interpret(ConfigAddr.ExposureOutputOffset);
-			setting.SysScaleOffsetX = (int)Interpret(ConfigAddr.SysScaleOffsetX);
-			setting.SysScaleOffsetY = (int)Interpret(ConfigAddr.SysScaleOffsetY);
+			setting.SysOffsetX = (int)Interpret(ConfigAddr.system_offset_x);
+			setting.SysOffsetY = (int)Interpret(ConfigAddr.system_offset_y);
+			setting.SysOffsetZ = (int)Interpret(ConfigAddr.system_offset_z);
+			setting.SysAngleOffset = (int)Interpret(ConfigAddr.system_offset_angle);
+			setting.LaserPowerOffset = (int)Interpret(ConfigAddr.system_offset_power);
+			setting.SysScaleOffsetX = (int)Interpret(ConfigAddr.system_offset_scale_x);
+			setting.SysScaleOffsetY = (int)Interpret(ConfigAddr.system_offset_scale_y);
 		}
 
 		/// <summary>
@@ -312,14 +312,14 @@ namespace LmCore.Utility
 			{
 				return;
 			}
-			setting.Remote_Sel = Interpret(ConfigAddr.Remote_Sel) != 0;
-			setting.Reiki_Sel = Interpret(ConfigAddr.Reiki_Sel) != 0;
-			setting.Guide_Sel = Interpret(ConfigAddr.Guide_Sel) != 0;
-			setting.Shutter_Sel = Interpret(ConfigAddr.Shutter_Sel) != 0;
-			setting.Dip1 = Interpret(ConfigAddr.Dip1) != 0;
-			setting.Dip2 = Interpret(ConfigAddr.Dip2) != 0;
-			setting.InterlockActivationMode = (int)Interpret(ConfigAddr.InterlockActivationMode);
-			var time = Interpret(ConfigAddr.TimeHold);
+			setting.Remote_Sel = Interpret(ConfigAddr.init_config_remote_select) != 0;
+			setting.Reiki_Sel = Interpret(ConfigAddr.init_config_reiki_select) != 0;
+			setting.Guide_Sel = Interpret(ConfigAddr.init_config_guide_select) != 0;
+			setting.Shutter_Sel = Interpret(ConfigAddr.init_config_shutter_select) != 0;
+			setting.Dip1 = Interpret(ConfigAddr.init_config_buzzer_mute) != 0;
+			setting.Dip2 = Interpret(ConfigAddr.init_config_remote_start) != 0;
+			setting.InterlockActivationMode = (int)Interpret(ConfigAddr.interlock_activation_mode);
+			var time = Interpret(ConfigAddr.timehold_config_auto_timehold);
 			// A time of 0 means no limit. In that case 3600 is filled in as the end time, while
 			// any nonzero value is the end time itself.
 			if (time == 0)
@@ -332,10 +332,10 @@ namespace LmCore.Utility
 				setting.TimeHoldControlType = TimeHoldControlType.Limit;
 				setting.TimeHoldEndTime = (int)time;
 			}
-			setting.PotBacklightColor_Normal = (int)Interpret(ConfigAddr.PotBacklightColor_Normal);
-			setting.PotBacklightColor_Warning = (int)Interpret(ConfigAddr.PotBacklightColor_Warning);
-			setting.PotBacklightColor_Error = (int)Interpret(ConfigAddr.PotBacklightColor_Error);
-			var language = Interpret(ConfigAddr.PotLanguage);
+			setting.PotBacklightColor_Normal = (int)Interpret(ConfigAddr.display_color_config_normal);
+			setting.PotBacklightColor_Warning = (int)Interpret(ConfigAddr.display_color_config_warning);
+			setting.PotBacklightColor_Error = (int)Interpret(ConfigAddr.display_color_config_error);
+			var language = Interpret(ConfigAddr.display_color_config_lang);
 			// Code 0 and any unknown code both select Japanese. The compatibility codes below
 			// follow the same rule with Manual and Normal.
 			switch (language)
@@ -351,7 +351,7 @@ namespace LmCore.Utility
 					setting.PotLanguage = PotLanguages.Japanese;
 					break;
 			}
-			var compatible = Interpret(ConfigAddr.PlatformCompatibleMode);
+			var compatible = Interpret(ConfigAddr.compat_config_enable);
 			switch (compatible)
 			{
 				case 1:
@@ -365,7 +365,7 @@ namespace LmCore.Utility
 					setting.PlatformCompatibleMode = PlatformCompatibleMode.Manual;
 					break;
 			}
-			var compatibleModel = Interpret(ConfigAddr.PlatformCompatibleTargetMSZ);
+			var compatibleModel = Interpret(ConfigAddr.compat_msz_config_target_model);
 			switch (compatibleModel)
 			{
 				case 1:
@@ -390,7 +390,7 @@ namespace LmCore.Utility
 			{
 				return;
 			}
-			var isCode = Interpret(ConfigAddr.ExtnStartCode);
+			var isCode = Interpret(ConfigAddr.rs232c_config_startcode);
 			// Only exactly 1 counts as present, so 2 or higher reads as absent. The skip flag
 			// below follows the same rule.
 			if (isCode == 1)
@@ -401,7 +401,7 @@ namespace LmCore.Utility
 			{
 				setting.StartCodeExistence = StartCodeExistence.NoExist;
 			}
-			var isSkip = Interpret(ConfigAddr.ExtnSkip);
+			var isSkip = Interpret(ConfigAddr.rs232c_config_response_cmd);
 			if (isSkip == 1)
 			{
 				setting.ResponseCommandSkipType = ResponseCommandSkipType.Skip;
@@ -410,10 +410,10 @@ namespace LmCore.Utility
 			{
 				setting.ResponseCommandSkipType = ResponseCommandSkipType.Transmit;
 			}
-			setting.NormalResponse = (int)Interpret(ConfigAddr.ExtnNormal);
-			setting.AbnormalResponse = (int)Interpret(ConfigAddr.ExtnAbnormal);
-			setting.ReadingResponse = (int)Interpret(ConfigAddr.ExtnReading);
-			var encoding = Interpret(ConfigAddr.ExtnEncoding);
+			setting.NormalResponse = (int)Interpret(ConfigAddr.rs232c_config_response_ack);
+			setting.AbnormalResponse = (int)Interpret(ConfigAddr.rs232c_config_response_nak);
+			setting.ReadingResponse = (int)Interpret(ConfigAddr.rs232c_config_response_ans);
+			var encoding = Interpret(ConfigAddr.encoding_config_interpret);
 			// Code 0 and any unknown code select Shift JIS.
 			switch (encoding)
 			{
@@ -428,7 +428,7 @@ namespace LmCore.Utility
 					setting.Encoding = CommandEncodingOptions.UseShiftJIS;
 					break;
 			}
-			setting.CtrlCharsInputOptions = (int)Interpret(ConfigAddr.CtrlCharsInputOptions);
+			setting.CtrlCharsInputOptions = (int)Interpret(ConfigAddr.command_config_option);
 		}
 
 		/// <summary>
@@ -440,8 +440,8 @@ namespace LmCore.Utility
 			{
 				return;
 			}
-			setting.OneShotTime = (int)Interpret(ConfigAddr.OshotTim);
-			var isDetectionWarning = Interpret(ConfigAddr.DetectionWarning);
+			setting.OneShotTime = (int)Interpret(ConfigAddr.shutter_close_time);
+			var isDetectionWarning = Interpret(ConfigAddr.detection_warning);
 			if (isDetectionWarning == 1)
 			{
 				setting.DetectedTriggerWarningType = DetectedTriggerWarningType.Do;
@@ -450,7 +450,7 @@ namespace LmCore.Utility
 			{
 				setting.DetectedTriggerWarningType = DetectedTriggerWarningType.DoNot;
 			}
-			var kind = Interpret(ConfigAddr.EcnEndKind);
+			var kind = Interpret(ConfigAddr.ecn_end_kind);
 			var counterOutput = setting.CounterFinishOutput;
 			// Only bit 0 of EcnEndKind decides the action, and the other bits are ignored.
 			if ((kind & 1) == 0)
@@ -461,7 +461,7 @@ namespace LmCore.Utility
 			{
 				setting.LaserStop2ActionKind = LaserStop2ActionKind.Interruption;
 			}
-			setting.SensorIn_Sel = Interpret(ConfigAddr.Sensor_In_Sel) != 0;
+			setting.SensorIn_Sel = Interpret(ConfigAddr.sensor_in_mode) != 0;
 			// A missing counter output skips only the terminal bytes, because every other IO value
 			// has already been assigned.
 			if (counterOutput == null)
@@ -470,7 +470,7 @@ namespace LmCore.Utility
 			}
 			// The cast to int keeps all 32 bits, and every shift is masked, so a set top bit
 			// cannot leak into terminal 3.
-			var res = (int)Interpret(ConfigAddr.EcnEndTerminal);
+			var res = (int)Interpret(ConfigAddr.init_config_cend_select);
 			// The four finish terminals are packed one byte each, with terminal 0 in the lowest
 			// byte. For example, 0x04030201 gives 1, 2, 3 and 4.
 			counterOutput.FinishTerminal0 = (0xFF & res);
@@ -489,7 +489,7 @@ namespace LmCore.Utility
 				return;
 			}
 			// Only exactly 1 enables Bluetooth.
-			setting.Enable = 1 == Interpret(ConfigAddr.BluetoothEnabled);
+			setting.Enable = 1 == Interpret(ConfigAddr.bluetooth_config_enable);
 			setting.EnableForCompair = setting.Enable;
 		}
 
@@ -502,8 +502,8 @@ namespace LmCore.Utility
 			{
 				return;
 			}
-			var res0 = Interpret(ConfigAddr.ProfinetParam0);
-			var res1 = Interpret(ConfigAddr.ProfinetParam1);
+			var res0 = Interpret(ConfigAddr.anybus_io_config_term_in);
+			var res1 = Interpret(ConfigAddr.anybus_io_config_io_in);
 			// Two separate arrays are used, so changing the editable one does not alter the
 			// comparison copy.
 			setting.TerminalConnections = new[] { res0, res1 };
@@ -521,9 +521,9 @@ namespace LmCore.Utility
 			}
 			// These are the same two words that TakeProfinet reads. Only the aperiodic data size
 			// is specific to EtherNet/IP.
-			var res0 = Interpret(ConfigAddr.ProfinetParam0);
-			var res1 = Interpret(ConfigAddr.ProfinetParam1);
-			var res2 = Interpret(ConfigAddr.EtherNetIpAperiodicDataSize);
+			var res0 = Interpret(ConfigAddr.anybus_io_config_term_in);
+			var res1 = Interpret(ConfigAddr.anybus_io_config_io_in);
+			var res2 = Interpret(ConfigAddr.anybusx_config_eip_acyclic_max);
 			setting.TerminalConnections = new[] { res0, res1 };
 			setting.AperiodicDataSize = (int)res2;
 			setting.TerminalConnectionsForCompair = new[] { res0, res1 };
@@ -538,7 +538,7 @@ namespace LmCore.Utility
 			// The limit of 7 and ASCII encoding are shared by the model-type strings below.
 			// Serials use 4 and lots use 2.
 			return GetString(
-				ConfigAddr.ModelTypeHigher, ConfigAddr.ModelTypeDataLength,
+				ConfigAddr.model_type_setting_data_0, ConfigAddr.model_type_setting_dlen,
 				7, EncodingBox.ASCII);
 		}
 
@@ -574,13 +574,13 @@ namespace LmCore.Utility
 				case VersionCompareResult.Less:
 				case VersionCompareResult.Equal:
 					var headModelType = GetString(
-						ConfigAddr.HeadModelTypeHigher, ConfigAddr.HeadModelTypeDataLength,
+						ConfigAddr.head_modelname_data_0, ConfigAddr.head_modelname_dlen,
 						7, EncodingBox.ASCII);
 					var mainModelType = GetString(
-						ConfigAddr.MainModelTypeHigher, ConfigAddr.MainModelTypeDataLength,
+						ConfigAddr.ctrl_modelname_data_0, ConfigAddr.ctrl_modelname_dlen,
 						7, EncodingBox.ASCII);
 					var oscModelType = GetString(
-						ConfigAddr.OscModelTypeHigher, ConfigAddr.OscModelTypeDataLength,
+						ConfigAddr.lunit_modelname_data_0, ConfigAddr.lunit_modelname_dlen,
 						7, EncodingBox.ASCII);
 					// An empty per-unit model string falls back to the overall model type, so
 					// these three fields are never left empty while ModelType has a value.
@@ -599,10 +599,10 @@ namespace LmCore.Utility
 					break;
 			}
 			systemInfo.MainSerial = GetString(
-				ConfigAddr.MainSerialHigher, ConfigAddr.MainSerialDataLength,
+				ConfigAddr.manufacture_info_serial_main_data_0, ConfigAddr.manufacture_info_serial_main_dlen,
 				4, EncodingBox.ASCII);
 			systemInfo.MainLot = GetString(
-				ConfigAddr.MainLotHigher, ConfigAddr.MainLotDataLength,
+				ConfigAddr.manufacture_info_lot_main_data_0, ConfigAddr.manufacture_info_lot_main_dlen,
 				2, EncodingBox.ASCII);
 			systemInfo.MainVersion = mainVersionInfo.ToShortString();
 			versionInfo.MainFpgaVer = mainVersionInfo.ToString();
@@ -612,13 +612,13 @@ namespace LmCore.Utility
 			// Board versions are always built from a raw word and are never null, so ToString is
 			// called directly.
 			versionInfo.MainBoardVer = GetMcuBoardVersion().ToString();
-			versionInfo.TerminfoBoardType = (int)Interpret(ConfigAddr.TerminfoBoardType);
+			versionInfo.TerminfoBoardType = (int)Interpret(ConfigAddr.terminfo_board_type);
 			var headVersion = GetHeadVersion();
 			systemInfo.HeadSerial = GetString(
-				ConfigAddr.HeadSerialHigher, ConfigAddr.HeadSerialDataLength,
+				ConfigAddr.manufacture_info_serial_head_data_0, ConfigAddr.manufacture_info_serial_head_dlen,
 				4, EncodingBox.ASCII);
 			systemInfo.HeadLot = GetString(
-				ConfigAddr.HeadLotHigher, ConfigAddr.HeadLotDataLength,
+				ConfigAddr.manufacture_info_lot_head_data_0, ConfigAddr.manufacture_info_lot_head_dlen,
 				2, EncodingBox.ASCII);
 			systemInfo.HeadVersion = headVersion?.ToShortString() ?? string.Empty;
 			versionInfo.HeadFpgaVer = headVersion?.ToString() ?? string.Empty;
@@ -631,28 +631,28 @@ namespace LmCore.Utility
 			// 発振ユニットの初期ロットは異なるため、取得値に置き換えます。
 			var lunitVersion = GetLunitVersion();
 			systemInfo.OscillatorUnitSerial = GetString(
-				ConfigAddr.LunitSerialHigher, ConfigAddr.LunitSerialDataLength,
+				ConfigAddr.manufacture_infox_serial_lunit_data_0, ConfigAddr.manufacture_infox_serial_lunit_dlen,
 				4, EncodingBox.ASCII);
 			systemInfo.OscillatorUnitLot = GetString(
-				ConfigAddr.LunitLotHigher, ConfigAddr.LunitLotDataLength,
+				ConfigAddr.manufacture_infox_lot_lunit_data_0, ConfigAddr.manufacture_infox_lot_lunit_dlen,
 				2, EncodingBox.ASCII);
 			systemInfo.OscillatorUnitVersion = lunitVersion?.ToShortString() ?? string.Empty;
 			versionInfo.OscillatorUnitVersion = lunitVersion?.ToString() ?? string.Empty;
 			versionInfo.OscillatorUnitBoardVersion = GetLunitBoardVersion().ToString();
 			// オプションネットワーク
-			systemInfo.OptionalNetwork = (int)Interpret(ConfigAddr.OptionalNetwork);
-			systemInfo.NetworkType = (int)Interpret(ConfigAddr.NetworkType);
+			systemInfo.OptionalNetwork = (int)Interpret(ConfigAddr.hardware_config_anybus_enable);
+			systemInfo.NetworkType = (int)Interpret(ConfigAddr.anybus_config_type);
 			var consoleVersion = GetConsoleVersion();
 			systemInfo.ConsoleVersion = consoleVersion?.ToShortString() ?? string.Empty;
 			versionInfo.ConsoleVer = consoleVersion?.ToString() ?? string.Empty;
 			versionInfo.ConsoleModel = GetString(
-				ConfigAddr.ConsoleModelHigher, ConfigAddr.ConsoleModelDataLength,
+				ConfigAddr.console_sysinfo_model_data_0, ConfigAddr.console_sysinfo_model_dlen,
 				7, EncodingBox.ASCII);
 			versionInfo.ConsoleSerial = GetString(
-				ConfigAddr.ConsoleSerialHigher, ConfigAddr.ConsoleSerialDataLength,
+				ConfigAddr.console_sysinfo_serial_data_0, ConfigAddr.console_sysinfo_serial_dlen,
 				4, EncodingBox.ASCII);
 			versionInfo.ConsoleLot = GetString(
-				ConfigAddr.ConsoleLotHigher, ConfigAddr.ConsoleLotDataLength,
+				ConfigAddr.console_sysinfo_lot_data_0, ConfigAddr.console_sysinfo_lot_dlen,
 				2, EncodingBox.ASCII);
 			versionInfo.ConsoleBoardVer = GetConsoleBoardVersion().ToString();
 		}
@@ -662,7 +662,7 @@ namespace LmCore.Utility
 		/// </summary>
 		private SystemConfigVersionInfo GetMainVersion()
 		{
-			var versionLevel = Interpret(ConfigAddr.MainVersionLevel);
+			var versionLevel = Interpret(ConfigAddr.info_version_main);
 			var result = SystemConfigVersionInfo.Create(versionLevel);
 			// 取得値が正しくない場合は設定ファイルに未保存として null を返す。
 			if (!result.Validate())
@@ -678,7 +678,7 @@ namespace LmCore.Utility
 		/// </summary>
 		private SystemConfigVersionInfo GetConsoleVersion()
 		{
-			var versionLevel = Interpret(ConfigAddr.ConsoleVersionLevel);
+			var versionLevel = Interpret(ConfigAddr.console_info_sys_version);
 			var result = SystemConfigVersionInfo.Create(versionLevel);
 			// 取得値が正しくない場合は設定ファイルに未保存として null を返す。
 			if (!result.Validate())
@@ -694,7 +694,7 @@ namespace LmCore.Utility
 		/// </summary>
 		private SystemConfigVersionInfo GetMcuVersion()
 		{
-			var versionLevel = Interpret(ConfigAddr.McuVersionLevel);
+			var versionLevel = Interpret(ConfigAddr.info_version_mcu);
 			var result = SystemConfigVersionInfo.Create(versionLevel);
 			// 取得値が正しくない場合は設定ファイルに未保存として null を返す。
 			if (!result.Validate())
@@ -710,7 +710,7 @@ namespace LmCore.Utility
 		/// </summary>
 		private SystemConfigVersionInfo GetMax10Version()
 		{
-			var versionLevel = Interpret(ConfigAddr.Max10VersionLevel);
+			var versionLevel = Interpret(ConfigAddr.max10_version_level);
 			var result = SystemConfigVersionInfo.Create(versionLevel);
 			// 取得値が正しくない場合は設定ファイルに未保存として null を返す。
 			if (!result.Validate())
@@ -729,10 +729,10 @@ namespace LmCore.Utility
 			var result = new SystemConfigVersionInfo();
 			// A board type of 0 selects the packed layout, and any other value reads McuBoardVer
 			// directly.
-			if (Interpret(ConfigAddr.TerminfoBoardType) == 0)
+			if (Interpret(ConfigAddr.terminfo_board_type) == 0)
 			{
 				// 古いバージョンの場合
-				var mcuVerLevel = Interpret(ConfigAddr.McuVersionLevel);
+				var mcuVerLevel = Interpret(ConfigAddr.info_version_mcu);
 				// Older terminal boards have no separate board-version word, so the board version
 				// sits in bits 8 to 15 of the MCU version word. For example, 0x0312 gives board
 				// version 3.
@@ -742,7 +742,7 @@ namespace LmCore.Utility
 			else
 			{
 				// 新しいバージョンの場合
-				var boardVer = Interpret(ConfigAddr.McuBoardVer);
+				var boardVer = Interpret(ConfigAddr.terminfo_board_vers);
 				result.Major = boardVer;
 			}
 			return result;
@@ -754,21 +754,21 @@ namespace LmCore.Utility
 		private SystemConfigVersionInfo GetHeadVersion()
 		{
 			SystemConfigVersionInfo result;
-			var numOfDigits = Interpret(ConfigAddr.HeadVersionNumOfDigits);
+			var numOfDigits = Interpret(ConfigAddr.headinfo_valid);
 			// Only a digit-count word of 1 selects the three separate version words. Any other
 			// value uses the packed legacy word.
 			if (1 == numOfDigits)
 			{
 				// 新しいバージョンの場合。
-				var headMajor = Interpret(ConfigAddr.HeadVersionMajor);
-				var headMiddle = Interpret(ConfigAddr.HeadVersionMiddle);
-				var headMinor = Interpret(ConfigAddr.HeadVersionMinor);
+				var headMajor = Interpret(ConfigAddr.headinfo_fpga);
+				var headMiddle = Interpret(ConfigAddr.headinfo_revision);
+				var headMinor = Interpret(ConfigAddr.headinfo_build);
 				result = SystemConfigVersionInfo.Create(headMajor, headMiddle, headMinor);
 			}
 			else
 			{
 				// 古いバージョンの場合。
-				var versionLevel = Interpret(ConfigAddr.HeadVersionLevel);
+				var versionLevel = Interpret(ConfigAddr.info_version_head);
 				result = SystemConfigVersionInfo.CreateWithLegacyFormat(versionLevel);
 			}
 			// 取得値が正しくない場合は設定ファイルに未保存として null を返す。
@@ -784,7 +784,7 @@ namespace LmCore.Utility
 		/// </summary>
 		private SystemConfigVersionInfo GetHeadBoardVersion()
 		{
-			var headVerLevel = Interpret(ConfigAddr.HeadVersionLevel);
+			var headVerLevel = Interpret(ConfigAddr.info_version_head);
 			// Only the low byte of HeadVersionLevel is used here, whichever format GetHeadVersion
 			// chose. For example, 0x0105 gives board version 5.
 			var boardVer = headVerLevel & 0xFF;
@@ -798,20 +798,20 @@ namespace LmCore.Utility
 		private SystemConfigVersionInfo GetTermVersion()
 		{
 			SystemConfigVersionInfo result;
-			var numOfDigits = Interpret(ConfigAddr.TermVersionNumOfDigits);
+			var numOfDigits = Interpret(ConfigAddr.terminfo_valid);
 			// Only a digit-count word of 1 selects the separate major, minor and middle words.
 			if (1 == numOfDigits)
 			{
 				// 新しいバージョンの場合。
-				var termMajor = Interpret(ConfigAddr.TermVersionMj);
-				var termMinor = Interpret(ConfigAddr.TermVersionMi);
-				var termMiddle = Interpret(ConfigAddr.TermVersionMdl);
+				var termMajor = Interpret(ConfigAddr.terminfo_fpga);
+				var termMinor = Interpret(ConfigAddr.terminfo_revision);
+				var termMiddle = Interpret(ConfigAddr.terminfo_build);
 				result = SystemConfigVersionInfo.Create(termMajor, termMinor, termMiddle);
 			}
 			else
 			{
 				// 古いバージョンの場合。
-				var versionLevel = Interpret(ConfigAddr.TermVersionLevel);
+				var versionLevel = Interpret(ConfigAddr.info_version_term);
 				result = SystemConfigVersionInfo.CreateWithLegacyFormat(versionLevel);
 			}
 			// 取得値が正しくない場合は設定ファイルに未保存として null を返す。
@@ -827,7 +827,7 @@ namespace LmCore.Utility
 		/// </summary>
 		private SystemConfigVersionInfo GetTermBoardVersion()
 		{
-			var termVerLevel = Interpret(ConfigAddr.TermVersionLevel);
+			var termVerLevel = Interpret(ConfigAddr.info_version_term);
 			// Only the low byte of TermVersionLevel is used, for either version format. For
 			// example, 0x0207 gives 7.
 			var boardVer = termVerLevel & 0xFF;
@@ -840,7 +840,7 @@ namespace LmCore.Utility
 		/// </summary>
 		private SystemConfigVersionInfo GetPotVersion()
 		{
-			var versionLevel = Interpret(ConfigAddr.PotVersionLevel);
+			var versionLevel = Interpret(ConfigAddr.display_config_version);
 			var result = SystemConfigVersionInfo.Create(versionLevel);
 			// 取得値が正しくない場合は設定ファイルに未保存として null を返す。
 			if (!result.Validate())
@@ -858,13 +858,13 @@ namespace LmCore.Utility
 			// Only format 1 can produce an oscillator unit version, and any other format gives
 			// null and therefore empty strings.
 			const int newFormatFlag = 1;
-			var versionInfoFormatType = Interpret(ConfigAddr.LunitVerInfoFormatType);
+			var versionInfoFormatType = Interpret(ConfigAddr.lunitinfo_valid);
 			if (newFormatFlag == versionInfoFormatType)
 			{
 				// 新しいバージョンの場合。
-				var lunitMajor = Interpret(ConfigAddr.LunitVersionMajor);
-				var lunitMiddle = Interpret(ConfigAddr.LunitVersionMiddle);
-				var lunitMinor = Interpret(ConfigAddr.LunitVersionMinor);
+				var lunitMajor = Interpret(ConfigAddr.lunitinfo_fpga);
+				var lunitMiddle = Interpret(ConfigAddr.lunitinfo_build);
+				var lunitMinor = Interpret(ConfigAddr.lunitinfo_revision);
 				var result = SystemConfigVersionInfo.Create(lunitMajor, lunitMiddle, lunitMinor);
 				// 取得値が正しくない場合は設定ファイルに未保存として null を返す。
 				if (!result.Validate())
@@ -882,7 +882,7 @@ namespace LmCore.Utility
 		/// </summary>
 		private SystemConfigVersionInfo GetLunitBoardVersion()
 		{
-			var boardVer = Interpret(ConfigAddr.LunitBoardVer);
+			var boardVer = Interpret(ConfigAddr.lunitinfo_board_type);
 			var result = new SystemConfigVersionInfo { Major = boardVer };
 			return result;
 		}
@@ -892,7 +892,7 @@ namespace LmCore.Utility
 		/// </summary>
 		private SystemConfigVersionInfo GetConsoleBoardVersion()
 		{
-			var boardVer = Interpret(ConfigAddr.CoreBoardVer);
+			var boardVer = Interpret(ConfigAddr.console_info_board_vers);
 			var result = new SystemConfigVersionInfo { Major = boardVer };
 			return result;
 		}
@@ -906,7 +906,7 @@ namespace LmCore.Utility
 			{
 				return;
 			}
-			var control = Interpret(ConfigAddr.CR_CtrlType);
+			var control = Interpret(ConfigAddr.handy_reader_config_mode);
 			switch (control)
 			{
 				case 1:
@@ -919,8 +919,8 @@ namespace LmCore.Utility
 					setting.ControlContentType = ControlContentType.ObjNum;
 					break;
 			}
-			var cutPosition = (int)Interpret(ConfigAddr.CR_CutPos);
-			var digitLength = (int)Interpret(ConfigAddr.CR_DigitLength);
+			var cutPosition = (int)Interpret(ConfigAddr.handy_reader_config_param_pos);
+			var digitLength = (int)Interpret(ConfigAddr.handy_reader_config_param_len);
 			// A position and length of both 0 means the whole value is used. The length then comes
 			// from the file-number digit count when the control type is FileNo, and from the
 			// file-name maximum otherwise.
@@ -945,7 +945,7 @@ namespace LmCore.Utility
 				setting.ReadDigitLength = digitLength;
 			}
 			// 取り込みオブジェクト指定
-			setting.TargetObjNum = (int)Interpret(ConfigAddr.CR_ObjNum);
+			setting.TargetObjNum = (int)Interpret(ConfigAddr.handy_reader_config_objno);
 		}
 
 		private void TakeImageProcessor(ImageProcessorSetting setting)
@@ -959,7 +959,7 @@ namespace LmCore.Utility
 			{
 				if (posCorrection != null)
 				{
-					var type = (int)Interpret(ConfigAddr.IpPC_Type);
+					var type = (int)Interpret(ConfigAddr.image_proc_type);
 					switch (type)
 					{
 						// Any type code other than the three listed is treated as DataManAUX.
@@ -978,13 +978,13 @@ namespace LmCore.Utility
 					}
 					// The count here is sizeof(uint), which is 4 words, one per address octet.
 					// Unlike in TakeEthernet, the words are passed without a byte conversion.
-					var ipAddress = AddressHelper.ParseIPAddress(Interpret(ConfigAddr.IpPC_IPAddr, sizeof(uint)));
+					var ipAddress = AddressHelper.ParseIPAddress(Interpret(ConfigAddr.image_proc_addr1_0, sizeof(uint)));
 					if (ipAddress != null)
 					{
 						posCorrection.IPAddress = ipAddress;
 					}
-					posCorrection.PortA = (int)Interpret(ConfigAddr.IpPC_PortCmd);
-					var dataPort = (int)Interpret(ConfigAddr.IpPC_PortRead);
+					posCorrection.PortA = (int)Interpret(ConfigAddr.top_port_no);
+					var dataPort = (int)Interpret(ConfigAddr.gan_port_no);
 					// The read port goes only into the field that matches the type just decided,
 					// and the other port fields keep their current values.
 					switch (posCorrection.ImageProcessorType)
@@ -1008,7 +1008,7 @@ namespace LmCore.Utility
 			{
 				if (codeReader != null)
 				{
-					var type = (int)Interpret(ConfigAddr.IpCR_Type);
+					var type = (int)Interpret(ConfigAddr.image_proc_type2);
 					switch (type)
 					{
 						case (int)ImageProcessorTypeForSystemConfig.DataMan:
@@ -1024,13 +1024,13 @@ namespace LmCore.Utility
 							codeReader.ImageProcessorType = ImageProcessorType.DataManAUX;
 							break;
 					}
-					var ipAddress = AddressHelper.ParseIPAddress(Interpret(ConfigAddr.IpCR_IPAddr, sizeof(uint)));
+					var ipAddress = AddressHelper.ParseIPAddress(Interpret(ConfigAddr.image_proc_addr2_0, sizeof(uint)));
 					if (ipAddress != null)
 					{
 						codeReader.IPAddress = ipAddress;
 					}
-					codeReader.PortA = (int)Interpret(ConfigAddr.IpCR_PortCmd);
-					var dataPort = (int)Interpret(ConfigAddr.IpCR_PortRead);
+					codeReader.PortA = (int)Interpret(ConfigAddr.top_port);
+					var dataPort = (int)Interpret(ConfigAddr.gan_port);
 					switch (codeReader.ImageProcessorType)
 					{
 						case ImageProcessorType.DataMan:
@@ -1059,7 +1059,7 @@ namespace LmCore.Utility
 				return;
 			}
 
-			var iWkCondition = (int)Interpret(ConfigAddr.Wkconfig);
+			var iWkCondition = (int)Interpret(ConfigAddr.calendar_config_first_day);
 			// Any nonzero value means updating during operation.
 			if (iWkCondition == 0) // 起動時のみ更新
 			{
@@ -1070,7 +1070,7 @@ namespace LmCore.Utility
 				setting.RefreshTiming = RefreshTimingType.Execute;
 			}
 
-			var iWkstart = (int)Interpret(ConfigAddr.Wkstart);
+			var iWkstart = (int)Interpret(ConfigAddr.calendar_config_first_week);
 			// Any nonzero value means the week starts on Sunday.
 			if (iWkstart == 0) // 月曜日起算
 			{
@@ -1094,7 +1094,7 @@ namespace LmCore.Utility
 			}
 			// The stored word holds a signed minute count, and the cast restores its sign. For
 			// example, 540 means +9:00, and 0xFFFFFE5C reads as -420, which is -7:00.
-			var utcOffsetMinutes = (int)Interpret(ConfigAddr.UtcOffsetMinutes);
+			var utcOffsetMinutes = (int)Interpret(ConfigAddr.timezone_base_offset);
 			setting.UtcOffset = utcOffsetMinutes;
 		}
 
@@ -1107,7 +1107,7 @@ namespace LmCore.Utility
 			{
 				return;
 			}
-			var enable = Interpret(ConfigAddr.PowerCorrectionEnable);
+			var enable = Interpret(ConfigAddr.altp_config_power_enable);
 			// Only exactly 1 enables power correction.
 			if (enable == 1)
 			{
@@ -1120,18 +1120,18 @@ namespace LmCore.Utility
 			var parameterSetting = setting.ParameterSetting;
 			if (parameterSetting != null)
 			{
-				var isOld = Interpret(ConfigAddr.PowerCorrectionOldVersion);
-				var sideCorrectionAddr = ConfigAddr.PowerCorrectionSideValue;
-				var angleCorrectionAddr = ConfigAddr.PowerCorrectionAngleValue;
-				var curveCorrectionAddr = ConfigAddr.PowerCorrectionCurveValue;
+				var isOld = Interpret(ConfigAddr.power_correction_old_version);
+				var sideCorrectionAddr = ConfigAddr.altp_config_power_value_0;
+				var angleCorrectionAddr = ConfigAddr.altp_config_power_corner_0;
+				var curveCorrectionAddr = ConfigAddr.altp_config_power_curve_0;
 				// An old-version flag of 1 moves all three four-word blocks to the old addresses.
 				// The order within each block stays the same.
 				if (1 == isOld)
 				{
 					// 旧バージョンの場合。
-					sideCorrectionAddr = ConfigAddr.PowerCorrectionSideValueOld;
-					angleCorrectionAddr = ConfigAddr.PowerCorrectionAngleValueOld;
-					curveCorrectionAddr = ConfigAddr.PowerCorrectionCurveValueOld;
+					sideCorrectionAddr = ConfigAddr.altp_config_old_power_value_0;
+					angleCorrectionAddr = ConfigAddr.altp_config_old_power_corner_0;
+					curveCorrectionAddr = ConfigAddr.altp_config_old_power_curve_0;
 				}
 				var sideValues = Interpret(sideCorrectionAddr, 4);
 				parameterSetting.RightEdgePowerCorrectionValue = (int)sideValues[0];
@@ -1162,7 +1162,7 @@ namespace LmCore.Utility
 			{
 				return;
 			}
-			var trans = Interpret(ConfigAddr.AxisTransformParam);
+			var trans = Interpret(ConfigAddr.axis_transform_type);
 			switch (trans)
 			{
 				case (uint)OpNwAxisTransform.XYDirectionCoordinateTransform:
@@ -1190,15 +1190,15 @@ namespace LmCore.Utility
 			{
 				return;
 			}
-			setting.Compatibility = Interpret(ConfigAddr.Compatibility);
-			var text = (int)Interpret(ConfigAddr.MojiFontNo);
-			var barcode = (int)Interpret(ConfigAddr.BarCode_FontNo);
+			setting.Compatibility = Interpret(ConfigAddr.marking_condition_compatibility);
+			var text = (int)Interpret(ConfigAddr.default_value_text_fontno);
+			var barcode = (int)Interpret(ConfigAddr.default_value_barcode_fontno);
 			// The stored font numbers are only applied after being replaced by valid slots where
 			// needed.
 			ToValidTextFonts(ref text, ref barcode);
 			setting.DefaultTextFont = text;
 			setting.DefaultHumanReadableFont = barcode;
-			var isChina = (int)Interpret(ConfigAddr.ChinaMode);
+			var isChina = (int)Interpret(ConfigAddr.full_string_method);
 			// Only 1 selects the serif gothic font, and 0 or any other code selects Basic.
 			switch (isChina)
 			{
@@ -1210,11 +1210,11 @@ namespace LmCore.Utility
 					setting.DefaultEastAsianFont = EastAsianFontOptions.Basic;
 					break;
 			}
-			setting.PowerDropDetectionLevel = (int)Interpret(ConfigAddr.PowerDropDetectionLevel);
+			setting.PowerDropDetectionLevel = (int)Interpret(ConfigAddr.power_drop_detection_level);
 
 			// v3.2.0 での変更 #19204
 			// 互換設定に項目を追加し、2件目のマーキングから操作可能とする。
-			var optiLv = Interpret(ConfigAddr.ExtPrescanOptimizationLevel);
+			var optiLv = Interpret(ConfigAddr.runx_config_optimization_level);
 			// Code 0 and any unknown level select Normal.
 			switch (optiLv)
 			{
@@ -1261,7 +1261,7 @@ namespace LmCore.Utility
 				return;
 			}
 			// Only the low four bits are kept. For example, 0x23 gives 3, and 0x1F gives 15.
-			info.DipSwitchEnables = ((int)Interpret(ConfigAddr.DipSwitchEnables)) & 15;
+			info.DipSwitchEnables = ((int)Interpret(ConfigAddr.terminfo_dsw)) & 15;
 		}
 
 		/// <summary>
@@ -1282,8 +1282,8 @@ namespace LmCore.Utility
 		internal string GetMarkerName()
 		{
 			return GetString(
-				ConfigAddr.MarkerNameDataHigherAddr,
-				ConfigAddr.MarkerNameDataLengthAddr,
+				ConfigAddr.info_name_0,
+				ConfigAddr.info_nlen,
 				64,
 				EncodingBox.Unicode);
 		}
@@ -1297,19 +1297,19 @@ namespace LmCore.Utility
 			{
 				return;
 			}
-			var useFlag = Interpret(ConfigAddr.CommonFinderUseFlag);
+			var useFlag = Interpret(ConfigAddr.finder_config_enable);
 			// A use flag of 0 leaves every finder value, including the lights, as it was.
 			if (0 == useFlag)
 			{
 				return;
 			}
-			setting.Brightness = (int)Interpret(ConfigAddr.CommonFinderBrightness);
-			setting.Contrast = (int)Interpret(ConfigAddr.CommonFinderContrast);
-			setting.Hue = (int)Interpret(ConfigAddr.CommonFinderHue);
-			setting.Saturation = (int)Interpret(ConfigAddr.CommonFinderSaturation);
-			setting.Sharpness = (int)Interpret(ConfigAddr.CommonFinderSharpness);
-			setting.GammaCorrection = (int)Interpret(ConfigAddr.CommonFinderGammaCorrection);
-			var auto = (int)Interpret(ConfigAddr.CommonFinderAutoExposure);
+			setting.Brightness = (int)Interpret(ConfigAddr.finder_user_config_brightness);
+			setting.Contrast = (int)Interpret(ConfigAddr.finder_user_config_contrast);
+			setting.Hue = (int)Interpret(ConfigAddr.finder_user_config_hue);
+			setting.Saturation = (int)Interpret(ConfigAddr.finder_user_config_saturation);
+			setting.Sharpness = (int)Interpret(ConfigAddr.finder_user_config_sharpness);
+			setting.GammaCorrection = (int)Interpret(ConfigAddr.finder_user_config_gamma);
+			var auto = (int)Interpret(ConfigAddr.finder_user_config_auto_exposure);
 			// Only exactly 1 turns auto exposure on.
 			if (auto == 1)
 			{
@@ -1319,74 +1319,74 @@ namespace LmCore.Utility
 			{
 				setting.AutoExposure = AutoExposureOptions.Off;
 			}
-			setting.Gain = (int)Interpret(ConfigAddr.CommonFinderGain);
-			setting.Exposure = (int)Interpret(ConfigAddr.CommonFinderExpGain);
-			setting.WhiteBalance = (int)Interpret(ConfigAddr.CommonFinderWBparam);
-			setting.NearZ = (int)Interpret(ConfigAddr.CommonFinderNearZ);
-			setting.BaseZ = (int)Interpret(ConfigAddr.CommonFinderBaseZ);
-			setting.FarZ = (int)Interpret(ConfigAddr.CommonFinderFarZ);
-			setting.NearLeftTop = GetMappingPoint(ConfigAddr.CommonFinderNearLeftTop);
-			setting.NearRightTop = GetMappingPoint(ConfigAddr.CommonFinderNearRightTop);
-			setting.NearLeftBottom = GetMappingPoint(ConfigAddr.CommonFinderNearLeftBottom);
-			setting.NearRightBottom = GetMappingPoint(ConfigAddr.CommonFinderNearRightBottom);
-			setting.BaseLeftTop = GetMappingPoint(ConfigAddr.CommonFinderBaseLeftTop);
-			setting.BaseRightTop = GetMappingPoint(ConfigAddr.CommonFinderBaseRightTop);
-			setting.BaseLeftBottom = GetMappingPoint(ConfigAddr.CommonFinderBaseLeftBottom);
-			setting.BaseRightBottom = GetMappingPoint(ConfigAddr.CommonFinderBaseRightBottom);
-			setting.FarLeftTop = GetMappingPoint(ConfigAddr.CommonFinderFarLeftTop);
-			setting.FarRightTop = GetMappingPoint(ConfigAddr.CommonFinderFarRightTop);
-			setting.FarLeftBottom = GetMappingPoint(ConfigAddr.CommonFinderFarLeftBottom);
-			setting.FarRightBottom = GetMappingPoint(ConfigAddr.CommonFinderFarRightBottom);
+			setting.Gain = (int)Interpret(ConfigAddr.finder_user_config_gain);
+			setting.Exposure = (int)Interpret(ConfigAddr.finder_user_config_exposure);
+			setting.WhiteBalance = (int)Interpret(ConfigAddr.finder_user_config_white_balance);
+			setting.NearZ = (int)Interpret(ConfigAddr.finder_config_near_z_height);
+			setting.BaseZ = (int)Interpret(ConfigAddr.finder_config_base_z_height);
+			setting.FarZ = (int)Interpret(ConfigAddr.finder_config_far_z_height);
+			setting.NearLeftTop = GetMappingPoint(ConfigAddr.finder_area_config_near_0);
+			setting.NearRightTop = GetMappingPoint(ConfigAddr.finder_area_config_near_1);
+			setting.NearLeftBottom = GetMappingPoint(ConfigAddr.finder_area_config_near_2);
+			setting.NearRightBottom = GetMappingPoint(ConfigAddr.finder_area_config_near_3);
+			setting.BaseLeftTop = GetMappingPoint(ConfigAddr.finder_area_config_base_0);
+			setting.BaseRightTop = GetMappingPoint(ConfigAddr.finder_area_config_base_1);
+			setting.BaseLeftBottom = GetMappingPoint(ConfigAddr.finder_area_config_base_2);
+			setting.BaseRightBottom = GetMappingPoint(ConfigAddr.finder_area_config_base_3);
+			setting.FarLeftTop = GetMappingPoint(ConfigAddr.finder_area_config_far_0);
+			setting.FarRightTop = GetMappingPoint(ConfigAddr.finder_area_config_far_1);
+			setting.FarLeftBottom = GetMappingPoint(ConfigAddr.finder_area_config_far_2);
+			setting.FarRightBottom = GetMappingPoint(ConfigAddr.finder_area_config_far_3);
 			setting.DistortionCorrection_K_0_0 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_K_0_0_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_K_0_0_Lower);
+				ConfigAddr.finder_hizumi_config_k_0,
+				ConfigAddr.finder_hizumi_config_k_1);
 			setting.DistortionCorrection_K_0_1 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_K_0_1_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_K_0_1_Lower);
+				ConfigAddr.finder_hizumi_config_k_2,
+				ConfigAddr.finder_hizumi_config_k_3);
 			setting.DistortionCorrection_K_0_2 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_K_0_2_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_K_0_2_Lower);
+				ConfigAddr.finder_hizumi_config_k_4,
+				ConfigAddr.finder_hizumi_config_k_5);
 			setting.DistortionCorrection_K_1_0 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_K_1_0_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_K_1_0_Lower);
+				ConfigAddr.finder_hizumi_config_k_6,
+				ConfigAddr.finder_hizumi_config_k_7);
 			setting.DistortionCorrection_K_1_1 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_K_1_1_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_K_1_1_Lower);
+				ConfigAddr.finder_hizumi_config_k_8,
+				ConfigAddr.finder_hizumi_config_k_9);
 			setting.DistortionCorrection_K_1_2 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_K_1_2_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_K_1_2_Lower);
+				ConfigAddr.finder_hizumi_config_k_10,
+				ConfigAddr.finder_hizumi_config_k_11);
 			setting.DistortionCorrection_K_2_0 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_K_2_0_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_K_2_0_Lower);
+				ConfigAddr.finder_hizumi_config_k_12,
+				ConfigAddr.finder_hizumi_config_k_13);
 			setting.DistortionCorrection_K_2_1 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_K_2_1_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_K_2_1_Lower);
+				ConfigAddr.finder_hizumi_config_k_14,
+				ConfigAddr.finder_hizumi_config_k_15);
 			setting.DistortionCorrection_K_2_2 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_K_2_2_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_K_2_2_Lower);
+				ConfigAddr.finder_hizumi_config_k_16,
+				ConfigAddr.finder_hizumi_config_k_17);
 			setting.DistortionCorrection_d_0 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_d_0_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_d_0_Lower);
+				ConfigAddr.finder_hizumi_config_d_0,
+				ConfigAddr.finder_hizumi_config_d_1);
 			setting.DistortionCorrection_d_1 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_d_1_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_d_1_Lower);
+				ConfigAddr.finder_hizumi_config_d_2,
+				ConfigAddr.finder_hizumi_config_d_3);
 			setting.DistortionCorrection_d_2 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_d_2_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_d_2_Lower);
+				ConfigAddr.finder_hizumi_config_d_4,
+				ConfigAddr.finder_hizumi_config_d_5);
 			setting.DistortionCorrection_d_3 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_d_3_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_d_3_Lower);
+				ConfigAddr.finder_hizumi_config_d_6,
+				ConfigAddr.finder_hizumi_config_d_7);
 			setting.DistortionCorrection_d_4 = GetDisortionCorrection(
-				ConfigAddr.CommonFinderDistortionCorrection_d_4_Higher,
-				ConfigAddr.CommonFinderDistortionCorrection_d_4_Lower);
+				ConfigAddr.finder_hizumi_config_d_8,
+				ConfigAddr.finder_hizumi_config_d_9);
 			// 照明調整パラメータ
-			var auto_Light_Adjustment = Interpret(ConfigAddr.Auto_Light_Adjustment);
+			var auto_Light_Adjustment = Interpret(ConfigAddr.auto_light_adjustment);
 			// Light brightness is read only when auto light adjustment is nonzero. Otherwise both
 			// brightness values stay as they were.
 			if (0 != auto_Light_Adjustment)
 			{
-				setting.Light1Brightness = (int)Interpret(ConfigAddr.Light1_Brightness);
-				setting.Light2Brightness = (int)Interpret(ConfigAddr.Light2_Brightness);
+				setting.Light1Brightness = (int)Interpret(ConfigAddr.light_config_user_value_0);
+				setting.Light2Brightness = (int)Interpret(ConfigAddr.light_config_user_value_1);
 			}
 		}
 
@@ -1439,7 +1439,7 @@ namespace LmCore.Utility
 				return;
 			}
 			// The byte cast keeps only the low 8 bits, so 0x101 would read as mode 1.
-			var mdlMode = (byte)Interpret(ConfigAddr.MdlMode);
+			var mdlMode = (byte)Interpret(ConfigAddr.default_value_fly_mode);
 			if (1 == mdlMode)
 			{
 				setting.Mode = FlyingModeOptions.PlannedMarking;
@@ -1448,7 +1448,7 @@ namespace LmCore.Utility
 			{
 				setting.Mode = FlyingModeOptions.Normal;
 			}
-			var mdlDirection = (byte)Interpret(ConfigAddr.MdlDirection);
+			var mdlDirection = (byte)Interpret(ConfigAddr.default_value_fly_direction);
 			// Code 0 and any unknown code read as Backward, which matches the 0 that
 			// SetFlyingSetting writes for Backward.
 			switch (mdlDirection)
@@ -1466,7 +1466,7 @@ namespace LmCore.Utility
 					setting.Direction = FlyingDirectionOptions.Backward;
 					break;
 			}
-			var mdlEncoderMode = (byte)Interpret(ConfigAddr.MdlEncoderMode);
+			var mdlEncoderMode = (byte)Interpret(ConfigAddr.default_value_fly_encoder);
 			// Code 0 and any unknown code read as no detection.
 			switch (mdlEncoderMode)
 			{
@@ -1480,7 +1480,7 @@ namespace LmCore.Utility
 					setting.EncoderSignal = EncoderSignalOptions.NoDetection;
 					break;
 			}
-			var mdlTriggerMode = (byte)Interpret(ConfigAddr.MdlTriggerMode);
+			var mdlTriggerMode = (byte)Interpret(ConfigAddr.default_value_fly_trigger);
 			// Code 0 and any unknown code read as free triggering.
 			switch (mdlTriggerMode)
 			{
@@ -1494,14 +1494,14 @@ namespace LmCore.Utility
 					setting.Trigger = FlyingTriggerOptions.Free;
 					break;
 			}
-			setting.DelayDistance = (int)Interpret(ConfigAddr.MdlDelayDistance);
-			setting.MarkingInterval = (int)Interpret(ConfigAddr.MdlStripInterval);
-			setting.LineSpeed = (int)Interpret(ConfigAddr.MdlLinespeed);
-			setting.EncoderPulse = (int)Interpret(ConfigAddr.MdlEncoderPulse);
-			setting.MarkingStartPosition = (int)Interpret(ConfigAddr.FlyPosi);
-			setting.AutoEncoderDistance = (int)Interpret(ConfigAddr.EncoderDist);
-			setting.WorkReferencePosition = (int)Interpret(ConfigAddr.WorkRefPos);
-			setting.MultiTriggerTimeoutPeriod = (int)Interpret(ConfigAddr.TrigTo);
+			setting.DelayDistance = (int)Interpret(ConfigAddr.default_value_fly_delay);
+			setting.MarkingInterval = (int)Interpret(ConfigAddr.default_value_fly_interval);
+			setting.LineSpeed = (int)Interpret(ConfigAddr.default_value_fly_speed);
+			setting.EncoderPulse = (int)Interpret(ConfigAddr.default_value_fly_pulse);
+			setting.MarkingStartPosition = (int)Interpret(ConfigAddr.default_value_fly_boundary);
+			setting.AutoEncoderDistance = (int)Interpret(ConfigAddr.default_value_fly_distance);
+			setting.WorkReferencePosition = (int)Interpret(ConfigAddr.default_value_fly_reference);
+			setting.MultiTriggerTimeoutPeriod = (int)Interpret(ConfigAddr.multitrig_timeout);
 		}
 
 		/// <summary>
@@ -1569,20 +1569,20 @@ namespace LmCore.Utility
 			}
 			// Every line-marking word is overwritten on each save, including the ones whose enum
 			// value was not recognised.
-			SetData(ConfigAddr.MdlMode, mdlMode);
-			SetData(ConfigAddr.MdlDirection, mdlDirection);
-			SetData(ConfigAddr.MdlEncoderMode, mdlEncoderMode);
-			SetData(ConfigAddr.MdlTriggerMode, mdlTriggerMode);
-			SetData(ConfigAddr.MdlDelayDistance, (uint)setting.DelayDistance);
-			SetData(ConfigAddr.MdlStripInterval, (uint)setting.MarkingInterval);
-			SetData(ConfigAddr.MdlLinespeed, (uint)setting.LineSpeed);
-			SetData(ConfigAddr.MdlEncoderPulse, (uint)setting.EncoderPulse);
-			SetData(ConfigAddr.FlyPosi, (uint)setting.MarkingStartPosition);
-			SetData(ConfigAddr.EncoderDist, (uint)setting.AutoEncoderDistance);
-			SetData(ConfigAddr.WorkRefPos, (uint)setting.WorkReferencePosition);
-			SetData(ConfigAddr.TrigTo, (uint)setting.MultiTriggerTimeoutPeriod);
+			SetData(ConfigAddr.default_value_fly_mode, mdlMode);
+			SetData(ConfigAddr.default_value_fly_direction, mdlDirection);
+			SetData(ConfigAddr.default_value_fly_encoder, mdlEncoderMode);
+			SetData(ConfigAddr.default_value_fly_trigger, mdlTriggerMode);
+			SetData(ConfigAddr.default_value_fly_delay, (uint)setting.DelayDistance);
+			SetData(ConfigAddr.default_value_fly_interval, (uint)setting.MarkingInterval);
+			SetData(ConfigAddr.default_value_fly_speed, (uint)setting.LineSpeed);
+			SetData(ConfigAddr.default_value_fly_pulse, (uint)setting.EncoderPulse);
+			SetData(ConfigAddr.default_value_fly_boundary, (uint)setting.MarkingStartPosition);
+			SetData(ConfigAddr.default_value_fly_distance, (uint)setting.AutoEncoderDistance);
+			SetData(ConfigAddr.default_value_fly_reference, (uint)setting.WorkReferencePosition);
+			SetData(ConfigAddr.multitrig_timeout, (uint)setting.MultiTriggerTimeoutPeriod);
 			// 工業製品（0）固定とする。
-			SetData(ConfigAddr.MdlDirectionMode, 0u);
+			SetData(ConfigAddr.mdl_direction_mode, 0u);
 		}
 
 		/// <summary>
@@ -1592,19 +1592,19 @@ namespace LmCore.Utility
 		internal LmAltpInfo MakeAltpInfo()
 		{
 			LmAltpInfo result = null;
-			var fileNameSet = Interpret(ConfigAddr.AltpFileSet);
+			var fileNameSet = Interpret(ConfigAddr.altp_config_exist);
 			// A set flag of 0 means no file information is stored, and the other ALTP words are
 			// then not read.
 			if (fileNameSet != 0)
 			{
 				var raw = new RawLmAltpInfo
 				{
-					FileSize = Interpret(ConfigAddr.AltpFileSize),
-					Checksum = Interpret(ConfigAddr.AltpChecksum),
-					DateTime0 = Interpret(ConfigAddr.AltpFileUpdt0),
-					DateTime1 = Interpret(ConfigAddr.AltpFileUpdt1),
-					FileNameLen = Interpret(ConfigAddr.AltpBufFileLen),
-					FileNameData = Interpret(ConfigAddr.AltpBufFileName, 32),
+					FileSize = Interpret(ConfigAddr.altp_config_size),
+					Checksum = Interpret(ConfigAddr.altp_config_checksum),
+					DateTime0 = Interpret(ConfigAddr.altp_config_datetime0),
+					DateTime1 = Interpret(ConfigAddr.altp_config_datetime1),
+					FileNameLen = Interpret(ConfigAddr.altp_config_fnlen),
+					FileNameData = Interpret(ConfigAddr.altp_config_name_0, 32),
 				};
 				result = raw.ToAltpInfo();
 			}
@@ -1624,24 +1624,24 @@ namespace LmCore.Utility
 			{
 				// A null info zeroes the set flag along with every field, and MakeAltpInfo then
 				// returns null for this data.
-				SetData(ConfigAddr.AltpFileSet, 0);
-				SetData(ConfigAddr.AltpFileSize, 0);
-				SetData(ConfigAddr.AltpChecksum, 0);
-				SetData(ConfigAddr.AltpFileUpdt0, 0);
-				SetData(ConfigAddr.AltpFileUpdt1, 0);
-				SetData(ConfigAddr.AltpBufFileLen, 0);
-				SetData(ConfigAddr.AltpBufFileName, LengthInUint, new uint[LengthInUint]);
+				SetData(ConfigAddr.altp_config_exist, 0);
+				SetData(ConfigAddr.altp_config_size, 0);
+				SetData(ConfigAddr.altp_config_checksum, 0);
+				SetData(ConfigAddr.altp_config_datetime0, 0);
+				SetData(ConfigAddr.altp_config_datetime1, 0);
+				SetData(ConfigAddr.altp_config_fnlen, 0);
+				SetData(ConfigAddr.altp_config_name_0, LengthInUint, new uint[LengthInUint]);
 			}
 			else
 			{
 				var raw = RawLmAltpInfo.FromFileInfo(altpInfo);
-				SetData(ConfigAddr.AltpFileSet, 1);
-				SetData(ConfigAddr.AltpFileSize, raw.FileSize);
-				SetData(ConfigAddr.AltpChecksum, raw.Checksum);
-				SetData(ConfigAddr.AltpFileUpdt0, raw.DateTime0);
-				SetData(ConfigAddr.AltpFileUpdt1, raw.DateTime1);
-				SetData(ConfigAddr.AltpBufFileLen, raw.FileNameLen);
-				SetData(ConfigAddr.AltpBufFileName, LengthInUint, raw.FileNameData);
+				SetData(ConfigAddr.altp_config_exist, 1);
+				SetData(ConfigAddr.altp_config_size, raw.FileSize);
+				SetData(ConfigAddr.altp_config_checksum, raw.Checksum);
+				SetData(ConfigAddr.altp_config_datetime0, raw.DateTime0);
+				SetData(ConfigAddr.altp_config_datetime1, raw.DateTime1);
+				SetData(ConfigAddr.altp_config_fnlen, raw.FileNameLen);
+				SetData(ConfigAddr.altp_config_name_0, LengthInUint, raw.FileNameData);
 			}
 		}
 
@@ -1652,11 +1652,11 @@ namespace LmCore.Utility
 		{
 			// A Console_Setting of 0 leaves every console value unchanged.
 			if ((setting == null)
-				|| (Interpret(ConfigAddr.Console_Setting) == 0))
+				|| (Interpret(ConfigAddr.console_setting) == 0))
 			{
 				return;
 			}
-			var defaultUser = Interpret(ConfigAddr.Console_DefaultUser);
+			var defaultUser = Interpret(ConfigAddr.console_config_default_login_user);
 			// Code 2 and any unknown code select the production-site user.
 			switch (defaultUser)
 			{
@@ -1671,7 +1671,7 @@ namespace LmCore.Utility
 					setting.DefaultUserType = DefaultUserType.ProductionSite;
 					break;
 			}
-			var resolution = Interpret(ConfigAddr.Console_Resolution);
+			var resolution = Interpret(ConfigAddr.console_config_vga_mode);
 			if (resolution != 0 && resolution == 1)
 			{
 				setting.VgaResolutionType = VgaResolutionType.Xga;
@@ -1680,7 +1680,7 @@ namespace LmCore.Utility
 			{
 				setting.VgaResolutionType = VgaResolutionType.Vga;
 			}
-			var backlightAutoOff = Interpret(ConfigAddr.Console_Backl_ATOFF);
+			var backlightAutoOff = Interpret(ConfigAddr.console_config_backlight_sleep_mode);
 			if (backlightAutoOff != 0 && backlightAutoOff == 1)
 			{
 				setting.BacklightAutoOffType = BacklightAutoOffType.Use;
@@ -1691,8 +1691,8 @@ namespace LmCore.Utility
 			}
 			// The word holds seconds, while the setting is in whole minutes and truncated. For
 			// example, 150 seconds becomes 2 minutes.
-			setting.BacklightOffTime = (int)TimeSpan.FromSeconds(Interpret(ConfigAddr.Console_Backl_OFF_Time)).TotalMinutes;
-			var refrashType = Interpret(ConfigAddr.Console_Backl_REFESH);
+			setting.BacklightOffTime = (int)TimeSpan.FromSeconds(Interpret(ConfigAddr.console_config_backlight_sleep_time)).TotalMinutes;
+			var refrashType = Interpret(ConfigAddr.console_config_monitor_update_mode);
 			// Code 1 and any unknown code select horizontal refresh.
 			switch (refrashType)
 			{
@@ -1704,8 +1704,8 @@ namespace LmCore.Utility
 					setting.MonitorRefreshType = MonitorRefreshType.Horizontal;
 					break;
 			}
-			setting.RefreshFrequency = (int)Interpret(ConfigAddr.Console_Backl_Refesh_HZ);
-			var displayMode = Interpret(ConfigAddr.Console_DisplayMode);
+			setting.RefreshFrequency = (int)Interpret(ConfigAddr.console_config_monitor_update_time);
+			var displayMode = Interpret(ConfigAddr.console_config_monitor_display_mode);
 			if (displayMode != 0 && displayMode == 1)
 			{
 				setting.MonitorDisplayModeType = MonitorDisplayModeType.Extend;
@@ -1726,8 +1726,8 @@ namespace LmCore.Utility
 				return;
 			}
 			// Both bounds are stored as they are, and no order between them is enforced here.
-			var lowerValue = (int)Interpret(ConfigAddr.LowerValue);
-			var upperValue = (int)Interpret(ConfigAddr.UpperValue);
+			var lowerValue = (int)Interpret(ConfigAddr.external_autofocus_displacement_4ma);
+			var upperValue = (int)Interpret(ConfigAddr.external_autofocus_displacement_20ma);
 			setting.LowerValue = lowerValue;
 			setting.UpperValue = upperValue;
 		}
