@@ -209,21 +209,21 @@ namespace Navi.ViewModels
             {
                 double[,] intrinsicMtx = new double[3, 3];
                 double[] distortionCoeffs = new double[5];
-                intrinsicMtx[0, 0] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamZerozero1, ConfigAddr.CameraCalibrateParamZerozero2);
-                intrinsicMtx[0, 1] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamZeroone1, ConfigAddr.CameraCalibrateParamZeroone2);
-                intrinsicMtx[0, 2] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamZerotwo1, ConfigAddr.CameraCalibrateParamZerotwo2);
-                intrinsicMtx[1, 0] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamOnezero1, ConfigAddr.CameraCalibrateParamOnezero2);
-                intrinsicMtx[1, 1] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamOneone1, ConfigAddr.CameraCalibrateParamOneone2);
-                intrinsicMtx[1, 2] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamOnetwo1, ConfigAddr.CameraCalibrateParamOnetwo2);
-                intrinsicMtx[2, 0] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamTwozero1, ConfigAddr.CameraCalibrateParamTwozero2);
-                intrinsicMtx[2, 1] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamTwoone1, ConfigAddr.CameraCalibrateParamTwoone2);
-                intrinsicMtx[2, 2] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamTwotwo1, ConfigAddr.CameraCalibrateParamTwotwo2);
+                intrinsicMtx[0, 0] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_k_0, ConfigAddr.finder_hizumi_config_k_1);
+                intrinsicMtx[0, 1] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_k_2, ConfigAddr.finder_hizumi_config_k_3);
+                intrinsicMtx[0, 2] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_k_4, ConfigAddr.finder_hizumi_config_k_5);
+                intrinsicMtx[1, 0] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_k_6, ConfigAddr.finder_hizumi_config_k_7);
+                intrinsicMtx[1, 1] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_k_8, ConfigAddr.finder_hizumi_config_k_9);
+                intrinsicMtx[1, 2] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_k_10, ConfigAddr.finder_hizumi_config_k_11);
+                intrinsicMtx[2, 0] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_k_12, ConfigAddr.finder_hizumi_config_k_13);
+                intrinsicMtx[2, 1] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_k_14, ConfigAddr.finder_hizumi_config_k_15);
+                intrinsicMtx[2, 2] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_k_16, ConfigAddr.finder_hizumi_config_k_17);
 
-                distortionCoeffs[0] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamTransone1, ConfigAddr.CameraCalibrateParamTransone2);
-                distortionCoeffs[1] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamTranstwo1, ConfigAddr.CameraCalibrateParamTranstwo2);
-                distortionCoeffs[2] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamTransthree1, ConfigAddr.CameraCalibrateParamTransthree2);
-                distortionCoeffs[3] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamTransfour1, ConfigAddr.CameraCalibrateParamTransfour2);
-                distortionCoeffs[4] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.CameraCalibrateParamTransfive1, ConfigAddr.CameraCalibrateParamTransfive2);
+                distortionCoeffs[0] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_d_0, ConfigAddr.finder_hizumi_config_d_1);
+                distortionCoeffs[1] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_d_2, ConfigAddr.finder_hizumi_config_d_3);
+                distortionCoeffs[2] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_d_4, ConfigAddr.finder_hizumi_config_d_5);
+                distortionCoeffs[3] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_d_6, ConfigAddr.finder_hizumi_config_d_7);
+                distortionCoeffs[4] = ConvertTwoIntsToDouble(sysReserveSetting, ConfigAddr.finder_hizumi_config_d_8, ConfigAddr.finder_hizumi_config_d_9);
                 CameraHelper.GetInstance().CameraManager?.SetCalibrationParameter(intrinsicMtx, distortionCoeffs);
             }
         }
@@ -524,21 +524,21 @@ namespace Navi.ViewModels
                 return;
             }
 
-            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[0, 0], ConfigAddr.CameraCalibrateParamZerozero1, ConfigAddr.CameraCalibrateParamZerozero2);
-            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[0, 1], ConfigAddr.CameraCalibrateParamZeroone1, ConfigAddr.CameraCalibrateParamZeroone2);
-            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[0, 2], ConfigAddr.CameraCalibrateParamZerotwo1, ConfigAddr.CameraCalibrateParamZerotwo2);
-            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[1, 0], ConfigAddr.CameraCalibrateParamOnezero1, ConfigAddr.CameraCalibrateParamOnezero2);
-            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[1, 1], ConfigAddr.CameraCalibrateParamOneone1, ConfigAddr.CameraCalibrateParamOneone2);
-            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[1, 2], ConfigAddr.CameraCalibrateParamOnetwo1, ConfigAddr.CameraCalibrateParamOnetwo2);
-            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[2, 0], ConfigAddr.CameraCalibrateParamTwozero1, ConfigAddr.CameraCalibrateParamTwozero2);
-            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[2, 1], ConfigAddr.CameraCalibrateParamTwoone1, ConfigAddr.CameraCalibrateParamTwoone2);
-            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[2, 2], ConfigAddr.CameraCalibrateParamTwotwo1, ConfigAddr.CameraCalibrateParamTwotwo2);
+            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[0, 0], ConfigAddr.finder_hizumi_config_k_0, ConfigAddr.finder_hizumi_config_k_1);
+            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[0, 1], ConfigAddr.finder_hizumi_config_k_2, ConfigAddr.finder_hizumi_config_k_3);
+            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[0, 2], ConfigAddr.finder_hizumi_config_k_4, ConfigAddr.finder_hizumi_config_k_5);
+            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[1, 0], ConfigAddr.finder_hizumi_config_k_6, ConfigAddr.finder_hizumi_config_k_7);
+            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[1, 1], ConfigAddr.finder_hizumi_config_k_8, ConfigAddr.finder_hizumi_config_k_9);
+            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[1, 2], ConfigAddr.finder_hizumi_config_k_10, ConfigAddr.finder_hizumi_config_k_11);
+            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[2, 0], ConfigAddr.finder_hizumi_config_k_12, ConfigAddr.finder_hizumi_config_k_13);
+            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[2, 1], ConfigAddr.finder_hizumi_config_k_14, ConfigAddr.finder_hizumi_config_k_15);
+            SetDoubleParameterToSystemReserve(setting, intrinsicMtx[2, 2], ConfigAddr.finder_hizumi_config_k_16, ConfigAddr.finder_hizumi_config_k_17);
 
-            SetDoubleParameterToSystemReserve(setting, distortionCoeffs[0], ConfigAddr.CameraCalibrateParamTransone1, ConfigAddr.CameraCalibrateParamTransone2);
-            SetDoubleParameterToSystemReserve(setting, distortionCoeffs[1], ConfigAddr.CameraCalibrateParamTranstwo1, ConfigAddr.CameraCalibrateParamTranstwo2);
-            SetDoubleParameterToSystemReserve(setting, distortionCoeffs[2], ConfigAddr.CameraCalibrateParamTransthree1, ConfigAddr.CameraCalibrateParamTransthree2);
-            SetDoubleParameterToSystemReserve(setting, distortionCoeffs[3], ConfigAddr.CameraCalibrateParamTransfour1, ConfigAddr.CameraCalibrateParamTransfour2);
-            SetDoubleParameterToSystemReserve(setting, distortionCoeffs[4], ConfigAddr.CameraCalibrateParamTransfive1, ConfigAddr.CameraCalibrateParamTransfive2);
+            SetDoubleParameterToSystemReserve(setting, distortionCoeffs[0], ConfigAddr.finder_hizumi_config_d_0, ConfigAddr.finder_hizumi_config_d_1);
+            SetDoubleParameterToSystemReserve(setting, distortionCoeffs[1], ConfigAddr.finder_hizumi_config_d_2, ConfigAddr.finder_hizumi_config_d_3);
+            SetDoubleParameterToSystemReserve(setting, distortionCoeffs[2], ConfigAddr.finder_hizumi_config_d_4, ConfigAddr.finder_hizumi_config_d_5);
+            SetDoubleParameterToSystemReserve(setting, distortionCoeffs[3], ConfigAddr.finder_hizumi_config_d_6, ConfigAddr.finder_hizumi_config_d_7);
+            SetDoubleParameterToSystemReserve(setting, distortionCoeffs[4], ConfigAddr.finder_hizumi_config_d_8, ConfigAddr.finder_hizumi_config_d_9);
         }
 
         private void SetDoubleParameterToSystemReserve(SystemReserveSetting sysReserve, double value, ConfigAddr addr1, ConfigAddr addr2)

@@ -158,20 +158,20 @@ namespace Navi.ViewModels
 
             if (sysReserve != null)
             {
-                _finderMarkingAreaMappingSetting.NearMarkingAreaMapping.TopLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_near_marking_area_top_left);
-                _finderMarkingAreaMappingSetting.NearMarkingAreaMapping.TopRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_near_marking_area_top_right);
-                _finderMarkingAreaMappingSetting.NearMarkingAreaMapping.BottomLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_near_marking_area_bottom_left);
-                _finderMarkingAreaMappingSetting.NearMarkingAreaMapping.BottomRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_near_marking_area_bottom_right);
+                _finderMarkingAreaMappingSetting.NearMarkingAreaMapping.TopLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_near_0);
+                _finderMarkingAreaMappingSetting.NearMarkingAreaMapping.TopRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_near_1);
+                _finderMarkingAreaMappingSetting.NearMarkingAreaMapping.BottomLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_near_2);
+                _finderMarkingAreaMappingSetting.NearMarkingAreaMapping.BottomRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_near_3);
 
-                _finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.TopLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_base_marking_area_top_left);
-                _finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.TopRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_base_marking_area_top_right);
-                _finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.BottomLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_base_marking_area_bottom_left);
-                _finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.BottomRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_base_marking_area_bottom_right);
+                _finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.TopLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_base_0);
+                _finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.TopRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_base_1);
+                _finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.BottomLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_base_2);
+                _finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.BottomRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_base_3);
 
-                _finderMarkingAreaMappingSetting.FarMarkingAreaMapping.TopLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_far_marking_area_top_left);
-                _finderMarkingAreaMappingSetting.FarMarkingAreaMapping.TopRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_far_marking_area_top_right);
-                _finderMarkingAreaMappingSetting.FarMarkingAreaMapping.BottomLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_far_marking_area_bottom_left);
-                _finderMarkingAreaMappingSetting.FarMarkingAreaMapping.BottomRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.em_config_far_marking_area_bottom_right);
+                _finderMarkingAreaMappingSetting.FarMarkingAreaMapping.TopLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_far_0);
+                _finderMarkingAreaMappingSetting.FarMarkingAreaMapping.TopRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_far_1);
+                _finderMarkingAreaMappingSetting.FarMarkingAreaMapping.BottomLeft = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_far_2);
+                _finderMarkingAreaMappingSetting.FarMarkingAreaMapping.BottomRight = GetMappingPoint(sysReserve, VeltaLor.ConfigAddr.finder_area_config_far_3);
             }
         }
         private Point GetMappingPoint(LmCore.MarkingData.SystemReserveSetting sysReserve, VeltaLor.ConfigAddr addr)
@@ -1271,20 +1271,20 @@ namespace Navi.ViewModels
                 // The keys are written one by one in this order. If a point throws in
                 // ConvertMappingPointToInt, the keys already written keep their new values and the
                 // rest keep their old ones.
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_near_marking_area_top_left)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.NearMarkingAreaMapping.TopLeft);
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_near_marking_area_top_right)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.NearMarkingAreaMapping.TopRight);
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_near_marking_area_bottom_left)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.NearMarkingAreaMapping.BottomLeft);
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_near_marking_area_bottom_right)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.NearMarkingAreaMapping.BottomRight);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_near_0)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.NearMarkingAreaMapping.TopLeft);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_near_1)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.NearMarkingAreaMapping.TopRight);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_near_2)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.NearMarkingAreaMapping.BottomLeft);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_near_3)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.NearMarkingAreaMapping.BottomRight);
 
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_base_marking_area_top_left)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.TopLeft);
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_base_marking_area_top_right)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.TopRight);
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_base_marking_area_bottom_left)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.BottomLeft);
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_base_marking_area_bottom_right)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.BottomRight);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_base_0)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.TopLeft);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_base_1)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.TopRight);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_base_2)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.BottomLeft);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_base_3)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.BaseMarkingAreaMapping.BottomRight);
 
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_far_marking_area_top_left)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.FarMarkingAreaMapping.TopLeft);
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_far_marking_area_top_right)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.FarMarkingAreaMapping.TopRight);
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_far_marking_area_bottom_left)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.FarMarkingAreaMapping.BottomLeft);
-                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.em_config_far_marking_area_bottom_right)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.FarMarkingAreaMapping.BottomRight);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_far_0)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.FarMarkingAreaMapping.TopLeft);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_far_1)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.FarMarkingAreaMapping.TopRight);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_far_2)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.FarMarkingAreaMapping.BottomLeft);
+                sysReserve.Dict[Enum.GetName(typeof(VeltaLor.ConfigAddr), VeltaLor.ConfigAddr.finder_area_config_far_3)] = ConvertMappingPointToInt(_finderMarkingAreaMappingSetting.FarMarkingAreaMapping.BottomRight);
             }
         }
 

@@ -43,9 +43,9 @@ namespace Navi.ViewModels
             {
                 // The keys are ConfigAddr member names, the same keys UpdateSystemReserveSetting
                 // writes.
-                ADValueAtNear = (uint)reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.CONFIG_IDS_OFFSET_NEAR)];
-                ADValueAtBase = (uint)reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.CONFIG_IDS_OFFSET_BASE)];
-                ADValueAtFar = (uint)reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.CONFIG_IDS_OFFSET_FAR)];
+                ADValueAtNear = (uint)reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.internal_autofocus_near_ad_value)];
+                ADValueAtBase = (uint)reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.internal_autofocus_base_ad_value)];
+                ADValueAtFar = (uint)reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.internal_autofocus_far_ad_value)];
             }
         }
 
@@ -172,9 +172,9 @@ namespace Navi.ViewModels
                 return;
             }
 
-            reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.CONFIG_IDS_OFFSET_NEAR)] = (int)ADValueAtNear;
-            reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.CONFIG_IDS_OFFSET_BASE)] = (int)ADValueAtBase;
-            reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.CONFIG_IDS_OFFSET_FAR)] = (int)ADValueAtFar;
+            reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.internal_autofocus_near_ad_value)] = (int)ADValueAtNear;
+            reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.internal_autofocus_base_ad_value)] = (int)ADValueAtBase;
+            reserveSetting.Dict[Enum.GetName(typeof(ConfigAddr), ConfigAddr.internal_autofocus_far_ad_value)] = (int)ADValueAtFar;
         }
 
         public ICommand CloseDialogCommand

@@ -68,8 +68,8 @@ namespace Navi.ViewModels
 			{
 				// The keys are ConfigAddr member names, the same strings that
 				// UpdateSystemReserveSetting writes with ConfigAddr.ToString().
-				this.LightLevel1 = (UInt32)(reserveSetting.Dict[nameof(MK2_LGT1_LEVEL1)]);
-				this.LightLevel2 = (UInt32)(reserveSetting.Dict[nameof(MK2_LGT2_LEVEL1)]);
+				this.LightLevel1 = (UInt32)(reserveSetting.Dict[nameof(light_config_limit_0)]);
+				this.LightLevel2 = (UInt32)(reserveSetting.Dict[nameof(light_config_limit_1)]);
 				// Assigning LightLevelAdjusted is not a plain copy. Its setter sends the level to
 				// the controller and writes it back to the reserve setting.
 				UpdateLightLevelAdjusted();
@@ -199,11 +199,11 @@ namespace Navi.ViewModels
 		{
 			if (lightId == LightId.One)
 			{
-				return MK2_LGT1_LEVEL1;
+				return light_config_limit_0;
 			}
 			else
 			{
-				return MK2_LGT2_LEVEL1;
+				return light_config_limit_1;
 			}
 		}
 

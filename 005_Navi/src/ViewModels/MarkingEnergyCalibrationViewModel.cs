@@ -195,7 +195,7 @@ namespace Navi.ViewModels
             }
             // The key is the enum member's name. The uint is stored as int, so factors above
             // int.MaxValue wrap to negative.
-            setting.Dict[Enum.GetName( typeof( ConfigAddr ), ConfigAddr.test_marking_energy_factor )] = (int)this.EnergyFactor;
+            setting.Dict[Enum.GetName( typeof( ConfigAddr ), ConfigAddr.pmonxx_config_energy_factor )] = (int)this.EnergyFactor;
         }
     }
 }

@@ -155,7 +155,7 @@ namespace Navi.ViewModels
     }
     #endregion
     #region Private Field
-    private readonly ConfigAddr _rawAddress = ConfigAddr.cfgMAX;
+    private readonly ConfigAddr _rawAddress = ConfigAddr.dummy_last;
     private readonly SystemReserveSetting? _refSetting;
 
     private readonly int _address;
