@@ -1,7 +1,6 @@
 using System;
 using LmCore.Utility;
 using System.ComponentModel;
-using LmCore.Language;
 
 namespace LmCore
 {

@@ -6,7 +6,7 @@ namespace LmCore
     using System.Linq;
     using LmCore.Utility;
     using LmData.Properties;
-    using static LmCore.MarkingData;
+    using LmCore.MarkingData;
 
     /// <summary>
     /// Extension methods over LmFileType that resolve types from file extensions and classify types

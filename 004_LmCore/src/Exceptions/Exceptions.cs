@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using LmCore.Logging;
 using LmCore.Utility;
 
 namespace LmCore.Exceptions

@@ -2,9 +2,6 @@ using System.ComponentModel;
 
 using LmCore;
 using LmCore.Utility;
-using LmCore.Localization;
-using LmCore.MarkingData.Attributes;
-using LmCore.MarkingData.Converters;
 
 namespace LmCore.MarkingData
 {

@@ -2,10 +2,6 @@ using System.ComponentModel;
 
 using LmCore;
 using LmCore.Utility;
-using LmCore.Localization;
-using LmCore.MarkingData.Converters;
-using LmCore.MarkingData.Attributes;
-using LmCore.Attributes;
 
 namespace LmCore.MarkingData
 {

@@ -1,7 +1,5 @@
 using LmCore;
 using LmCore.Utility;
-using LmCore.Localization;
-using LmCore.MarkingData.Converters;
 
 namespace LmCore.MarkingData
 {

@@ -1,7 +1,5 @@
 using LmCore;
-using LmCore.Localization;
 using LmCore.Utility;
-using LmCore.MarkingData.Converters;
 using System.ComponentModel;
 
 namespace LmCore.MarkingData

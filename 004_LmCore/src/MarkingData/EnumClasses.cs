@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using LmCore.Language;
 using LmCore.Utility;
 
 namespace LmCore.MarkingData

@@ -1,5 +1,4 @@
 using LmCore.Utility;
-using LmCore.MarkingData.Attributes;
 
 namespace LmCore.MarkingData
 {

@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using LmCore;
-using LmCore.Localization;
 using LmCore.Utility;
-using LmCore.MarkingData.Converters;
 
 namespace LmCore.MarkingData
 {

@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using LmCore.Utility;
+using Properties = LmData.Properties;
 using static LmCore.Utility.UnitConvertHelper;
 #pragma warning disable 1591
 
@@ -696,18 +697,6 @@ namespace LmCore.MarkingData
 	}
 
 	/// <summary>
-	/// フライングモード
-	/// </summary>
-	[TypeConverter(typeof(EnumDisplayNameConverter))]
-	public enum FlyingModeOptions
-	{
-		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_FlyingModeOptionsInterval))]
-		OptionsFlyingModeInterval = 0x00,
-		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_FlyingModeOptionsVelocity))]
-		OptionsFlyingModeVelocity = 0x01,
-	}
-
-	/// <summary>
 	/// フライングシグナル
 	/// </summary>
 	[TypeConverter(typeof(EnumDisplayNameConverter))]
@@ -1261,6 +1250,76 @@ namespace LmCore.MarkingData
 		/// タイミング値
 		/// </summary>
 		public short timing;
+	}
+
+	/// <summary>
+	/// 座標 (μm)
+	/// </summary>
+	/// <remarks>
+	/// Shared with the native vector library: x, y and z are 32-bit integers in this order, 12 bytes.
+	/// </remarks>
+	[StructLayout(LayoutKind.Sequential, Pack = 4)]
+	public struct TVPoint
+	{   // 12byte
+		/// <summary>
+		/// X座標
+		/// </summary>
+		public int x;
+		/// <summary>
+		/// Y座標
+		/// </summary>
+		public int y;
+		/// <summary>
+		/// Z座標
+		/// </summary>
+		public int z;
+	}
+
+	/// <summary>
+	/// ベクタのデータ部。type に応じて spot, line, bezier, spline のいずれかが有効です。
+	/// </summary>
+	[StructLayout(LayoutKind.Explicit, Pack = 4)]
+	public struct TVVectorData
+	{   // 48byte
+		/// <summary>
+		/// スポット
+		/// </summary>
+		[FieldOffset(0)] public TVSpot spot;
+		/// <summary>
+		/// ライン
+		/// </summary>
+		[FieldOffset(0)] public TVLine line;
+		/// <summary>
+		/// ベジェ
+		/// </summary>
+		[FieldOffset(0)] public TVBezier bezier;
+		/// <summary>
+		/// スプライン
+		/// </summary>
+		[FieldOffset(0)] public TVSpline spline;
+	}
+
+	/// <summary>
+	/// ベクタ
+	/// </summary>
+	/// <remarks>
+	/// Shared with the native vector library: type (uint), mod (4 shorts), then the 48-byte data union; 60 bytes.
+	/// </remarks>
+	[StructLayout(LayoutKind.Sequential, Pack = 4)]
+	public struct TVVector
+	{   // 60byte
+		/// <summary>
+		/// ベクタ型
+		/// </summary>
+		public VVectorType type;
+		/// <summary>
+		/// レーザ条件
+		/// </summary>
+		public TVMod mod;
+		/// <summary>
+		/// データ
+		/// </summary>
+		public TVVectorData data;
 	}
 
 	/// <summary>

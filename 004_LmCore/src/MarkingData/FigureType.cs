@@ -3,8 +3,6 @@ using System.ComponentModel;
 
 using LmCore;
 using LmCore.Utility;
-using LmCore.Localization;
-using LmCore.MarkingData.Converters;
 
 namespace LmCore.MarkingData
 {

@@ -1,9 +1,7 @@
 using System.ComponentModel;
 
 using LmCore;
-using LmCore.Localization;
 using LmCore.Utility;
-using LmCore.MarkingData.Converters;
 
 namespace LmCore.MarkingData
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
 using LmCore.Utility;
-using LmScript.Data;
 using LmData.Properties;
 
 namespace LmCore.MarkingData {

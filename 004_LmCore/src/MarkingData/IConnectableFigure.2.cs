@@ -9,7 +9,7 @@ namespace LmCore.MarkingData
     /// <summary>
     /// A drawing figure that can be linked to a previous and a next figure to form a chain.
     /// </summary>
-    public interface IConnectableFigure
+    public partial interface IConnectableFigure
     {
         #region プロパティ
         /// <summary>

@@ -5,7 +5,7 @@ namespace LmCore.MarkingData
     /// <summary>
     /// 閉描画対象図形Interface
     /// </summary>
-    public interface IConnectableFigure : ILogicObject
+    public partial interface IConnectableFigure : ILogicObject
     {
     }
 }

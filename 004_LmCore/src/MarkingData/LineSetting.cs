@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Xml.Serialization;
-using LmCore.Language;
 using LmCore.Utility;
 using LmData.Properties;
 

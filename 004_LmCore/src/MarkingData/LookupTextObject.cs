@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using LmCore.Utility;
 using LmData.Properties;
-using MarkingDataBase;
 
 namespace LmCore.MarkingData
 {

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
-using LmCore.Licensing;
 using LmCore.Utility;
 using LmData.Properties;
 

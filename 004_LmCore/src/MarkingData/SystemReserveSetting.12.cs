@@ -1,5 +1,4 @@
 using System;
-using LmCore.Config;
 using LmCore.Utility;
 
 
@@ -12,10 +11,7 @@ namespace LmCore.MarkingData
     /// all three together. Changing only the key string makes the property point at a different
     /// stored entry. Changing only the resource key leaves the editor without its label.
     /// </summary>
-    [Serializable]
-    [LmCore.Utility.LocalizedDisplayNameAttribute("SystemReserveSettingName")]
-    [System.ComponentModel.TypeConverter(typeof(LmCore.Utility.SortedPropertyConverter))]
-    public class SystemReserveSetting : SettingBase, IChagedProperty
+    public partial class SystemReserveSetting : SettingBase, IChagedProperty
     {
 
         #region リザーブ、内部設定

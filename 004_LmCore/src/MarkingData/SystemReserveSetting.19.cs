@@ -8,10 +8,7 @@ using LmCore.Utility;
 
 namespace LmCore.MarkingData
 {
-    [Serializable]
-    [LocalizedDisplayName("SystemReserveSettingName")]
-    [TypeConverter(typeof(SortedPropertyConverter))]
-    public class SystemReserveSetting : SettingBase, IChagedProperty
+    public partial class SystemReserveSetting : SettingBase, IChagedProperty
     {
         /// <summary>
         /// Each member's value is its position in this list, counted from zero. Only the first

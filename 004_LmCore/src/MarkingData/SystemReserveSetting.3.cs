@@ -1,5 +1,4 @@
 using LmCore.Utility;
-using LmCore.Xml;
 using System.ComponentModel.DataAnnotations;
 using System.Windows.Media.Media3D;
 using System.Windows;

@@ -1,4 +1,3 @@
-using LmCore.Xml;
 using LmCore.Utility;
 
 namespace LmCore.MarkingData

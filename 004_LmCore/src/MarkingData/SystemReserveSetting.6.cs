@@ -1,7 +1,4 @@
-using LmCore.Converter;
 using LmCore.Utility;
-using LmCore.LMC400.App;
-using LmCore.Common;
 
 namespace LmCore.MarkingData
 {

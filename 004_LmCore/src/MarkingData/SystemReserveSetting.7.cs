@@ -1,7 +1,6 @@
 namespace LmCore.MarkingData
 {
     using global::LmCore.Utility;
-    using LmGlobal;
     using System.Xml.Serialization;
 
     /// <summary>

@@ -13,7 +13,7 @@ namespace LmCore.MarkingData
     [Serializable]
     [LocalizedDisplayName("SystemReserveSettingName")]
     [TypeConverter(typeof(SortedPropertyConverter))]
-    public class SystemReserveSetting : SettingBase, IChagedProperty
+    public partial class SystemReserveSetting : SettingBase, IChagedProperty
     {
         /// <summary>
         /// This is a compile-time constant, so its value is copied into every place that uses it.

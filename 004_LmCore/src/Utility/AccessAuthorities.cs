@@ -1,4 +1,3 @@
-using LmCore.Data;
 using LmData.Properties;
 using System;
 using System.Collections;

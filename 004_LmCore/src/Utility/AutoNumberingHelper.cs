@@ -1,5 +1,4 @@
 using System;
-using LmCore.Function;
 using LmCore.MarkingData;
 
 namespace LmCore.Utility

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using LmCore.Utility;
-using LmCore.Services;
 
 namespace LmCore.Utility
 {

@@ -1,5 +1,4 @@
 using LmCore.MarkingData;
-using LmCore.Script;
 using System.Linq;
 
 namespace LmCore.Utility

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 
 using LmCore.MarkingData;
-using LmCore.Libs;
-using LmCore.Results;
 
 namespace LmCore.Utility
 {

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using Properties = LmData.Properties;
 
 #pragma warning disable 1591
 namespace LmCore.Utility

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using LmCore.Function;
 using LmCore.MarkingData;
 
 namespace LmCore.Utility {

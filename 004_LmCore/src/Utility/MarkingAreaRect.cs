@@ -124,7 +124,7 @@ namespace LmCore.Utility
                 var direction = OverridingFlyingSetting.GetDirection(commonFlyingSetting, flyingSetting);
                 switch (mode)
                 {
-                    case FlyingModeOptions.RADIAL:
+                    case FlyingModeOptions.FLYING:
                         // X軸方向で囲まれなくてもよいように、X軸方向に長くする。
                         if (direction == FlyingDirectionOptions.NONE || FlyingDirectionOptions.TO_PLUS_X == direction)
                         {
@@ -136,7 +136,7 @@ namespace LmCore.Utility
                         {
                             return new MarkingAreaRect(CreateVerticallyElongatedRect(areaSize, invertY));
                         }
-                        // RADIAL with a direction not listed above breaks out to the fixed square.
+                        // FLYING with a direction not listed above breaks out to the fixed square.
                         break;
                     default:
                         // 通常の大きさ

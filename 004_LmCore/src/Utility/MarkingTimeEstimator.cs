@@ -4,10 +4,8 @@ using System.Linq;
 
 using LmCore.MarkingData;
 using LmCore.Utility;
-using LmCore.IO;
 using System.Windows;
 using System.Windows.Media;
-using LmCore.LmcData;
 using System.Windows.Threading;
 
 namespace LmCore.Utility
@@ -533,7 +531,7 @@ namespace LmCore.Utility
 
             // Any flying mode other than Off makes the estimate unsupported.
             byte flyingMode = (byte)markFile.GetFlyingMode(rootFile);
-            if (flyingMode != (byte)FlyingModeOptions.Off)
+            if (flyingMode != (byte)FlyingModeOptions.STILL)
             {   // オブジェクト位置補正有効の場合
                 return false;
             }

@@ -1,4 +1,3 @@
-using LmCore.Dependency;
 using LmCore.MarkingData;
 using System;
 using System.Collections.Generic;

@@ -490,6 +490,29 @@ namespace LmCore.Utility
         }
 
         /// <summary>
+        /// Gives the first point of one vector, z included: the spot's point, or p0 of a line,
+        /// Bezier or spline segment. None gives the origin.
+        /// </summary>
+        internal static TVPoint FirstPoint(this TVVector vector)
+        {
+            switch (vector.type)
+            {
+                case VVectorType.Spot:
+                    return vector.data.spot.p;
+                case VVectorType.Line:
+                    return vector.data.line.p0;
+                case VVectorType.Bezier:
+                    return vector.data.bezier.p0;
+                case VVectorType.SplineStart:
+                case VVectorType.SplineMiddle:
+                case VVectorType.SplineEnd:
+                    return vector.data.spline.p0;
+                default:
+                    return new TVPoint();
+            }
+        }
+
+        /// <summary>
         /// Gives the entry point: p0 for Line, Bezier and SplineStart, and the single point for
         /// Spot. SplineMiddle and SplineEnd throw.
         /// </summary>

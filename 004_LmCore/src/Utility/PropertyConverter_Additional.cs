@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Security.Policy;
-using LmCore.Collections;
 using LmCore.MarkingData;
 
 namespace LmCore.Utility {
@@ -838,7 +837,7 @@ namespace LmCore.Utility {
                 var mode = commonFlyingSetting.Mode;
                 // With flying disabled, every property except Mode is hidden, so Mode is the only
                 // way to turn the feature back on.
-                if (FlyingModeOptions.Disable == mode) {
+                if (FlyingModeOptions.STILL == mode) {
                     visibled = false;
                 }
                 else {

@@ -1,14 +1,4 @@
 using LmCore.MarkingData;
-using LmData.DataAccessor.Contact;
-using LmData.DataAccessor.Default;
-using LmData.DataAccessor.Text;
-using LmData.DataAccessor.Text.Contact;
-using LmData.DataAccessor.Text.Default;
-using LmData.DataModel;
-using Plugin;
-using Plugin.LmCore;
-using Plugin.Reader;
-using Plugin.Writer;
 using System;
 using System.Collections;
 using System.Collections.Generic;
