@@ -66,7 +66,7 @@ namespace LmCore.MarkingData
 
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[ShiftableRange(nameof(ObjPositionXMin), nameof(ObjPositionXMax))]
+		[ShiftableRange(nameof(Constants.Default.ObjPositionXMin), nameof(Constants.Default.ObjPositionXMax))]
 		[PropertyOrder((int)DisplayOrder.StartPositionX)]
 		[LocalizedDisplayName("RES_StartPositionXName")]
 		[LocalizedDescription("")]
@@ -81,7 +81,7 @@ namespace LmCore.MarkingData
 
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[ShiftableRange(nameof(ObjPositionYMin), nameof(ObjPositionYMax))]
+		[ShiftableRange(nameof(Constants.Default.ObjPositionYMin), nameof(Constants.Default.ObjPositionYMax))]
 		[PropertyOrder((int)DisplayOrder.StartPositionY)]
 		[LocalizedDisplayName("RES_StartPositionYName")]
 		[LocalizedDescription("")]
@@ -96,7 +96,7 @@ namespace LmCore.MarkingData
 
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[ShiftableRange(nameof(ObjPositionXMin), nameof(ObjPositionXMax))]
+		[ShiftableRange(nameof(Constants.Default.ObjPositionXMin), nameof(Constants.Default.ObjPositionXMax))]
 		[PropertyOrder((int)DisplayOrder.EndPositionX)]
 		[LocalizedDisplayName("RES_EndPositionXName")]
 		[LocalizedDescription("")]
@@ -111,7 +111,7 @@ namespace LmCore.MarkingData
 
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[ShiftableRange(nameof(ObjPositionYMin), nameof(ObjPositionYMax))]
+		[ShiftableRange(nameof(Constants.Default.ObjPositionYMin), nameof(Constants.Default.ObjPositionYMax))]
 		[PropertyOrder((int)DisplayOrder.EndPositionY)]
 		[LocalizedDisplayName("RES_EndPositionYName")]
 		[LocalizedDescription("")]
@@ -130,7 +130,7 @@ namespace LmCore.MarkingData
 		/// </summary>
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[ShiftableRange(nameof(ArcRadiusMin), nameof(ArcRadiusMax))]
+		[ShiftableRange(nameof(Constants.Default.ArcRadiusMin), nameof(Constants.Default.ArcRadiusMax))]
 		[PropertyOrder((int)DisplayOrder.Radius)]
 		[LocalizedDisplayName("RES_CircleRadiusName")]
 		[LocalizedDescription("")]

@@ -73,7 +73,7 @@ namespace LmCore.MarkingData
 		/// <value>中心倒X座標(mm/1000)</value>
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[ShiftableRange(nameof(ObjPositionXMin), nameof(ObjPositionXMax))]
+		[ShiftableRange(nameof(Constants.Default.ObjPositionXMin), nameof(Constants.Default.ObjPositionXMax))]
 		[PropertyOrder((int)DisplayOrder.CenterPositionX)]
 		[LocalizedDisplayName("RES_CetnerPositionXName")]
 		[LocalizedDescription("")]
@@ -92,7 +92,7 @@ namespace LmCore.MarkingData
 		/// <value>中心倒Y座標(mm/1000)</value>
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[ShiftableRange(nameof(ObjPositionYMin), nameof(ObjPositionYMax))]
+		[ShiftableRange(nameof(Constants.Default.ObjPositionYMin), nameof(Constants.Default.ObjPositionYMax))]
 		[PropertyOrder((int)DisplayOrder.CenterPositionY)]
 		[LocalizedDisplayName("RES_CetnerPositionYName")]
 		[LocalizedDescription("")]
@@ -112,7 +112,7 @@ namespace LmCore.MarkingData
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
 
-		[MachineSpecificRange(nameof(CircleRadiusMin), nameof(CircleRadiusMax), ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "E2018")]
+		[MachineSpecificRange(nameof(MachineParameters.CircleRadiusMin), nameof(MachineParameters.CircleRadiusMax), ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "E2018")]
 		[PropertyOrder((int)DisplayOrder.Radius)]
 		[LocalizedDisplayName("RES_CircleRadiusName")]
 		[LocalizedDescription("")]

@@ -102,6 +102,26 @@ namespace LmCore.MarkingData
 		public IConnectableFigure PreviousFigure => null;
 
 		/// <summary>
+		/// 先頭図形の始点
+		/// </summary>
+		[Browsable(false)]
+		public System.Drawing.Point StartPoint
+		{
+			get { return this.figureList.First?.Value.StartPoint ?? System.Drawing.Point.Empty; }
+			set { if (this.figureList.First != null) this.figureList.First.Value.StartPoint = value; }
+		}
+
+		/// <summary>
+		/// 末尾図形の終点
+		/// </summary>
+		[Browsable(false)]
+		public System.Drawing.Point EndPoint
+		{
+			get { return this.figureList.Last?.Value.EndPoint ?? System.Drawing.Point.Empty; }
+			set { if (this.figureList.Last != null) this.figureList.Last.Value.EndPoint = value; }
+		}
+
+		/// <summary>
 		/// 図形のリストを取得
 		/// </summary>
 		[Browsable(false)]

@@ -83,7 +83,7 @@ namespace LmCore.MarkingData
 		/// </summary>
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[MachineSpecificRange(nameof(DashedLineLengthMin), nameof(DashedLineLengthMax), ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "E2018")]
+		[MachineSpecificRange(nameof(MachineParameters.DashedLineLengthMin), nameof(MachineParameters.DashedLineLengthMax), ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "E2018")]
 		[PropertyOrder((int)DisplayOrder.DashedLineLength)]
 		[LocalizedDisplayName("RES_DahedLineLengthName")]
 		[LocalizedDescription("")]
@@ -100,7 +100,7 @@ namespace LmCore.MarkingData
 		/// </summary>
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[MachineSpecificRange(nameof(DashedLinePitchMin), nameof(DashedLinePitchMax), ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "E2018")]
+		[MachineSpecificRange(nameof(MachineParameters.DashedLinePitchMin), nameof(MachineParameters.DashedLinePitchMax), ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "E2018")]
 		[PropertyOrder((int)DisplayOrder.DashedLinePitch)]
 		[LocalizedDisplayName("RES_DashedLinePitchName")]
 		[LocalizedDescription("")]

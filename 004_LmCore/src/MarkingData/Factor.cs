@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using LmCore.Utility;
 using Properties = LmData.Properties;
-using static LmCore.Utility.UnitConvertHelper;
 #pragma warning disable 1591
 
 namespace LmCore.MarkingData

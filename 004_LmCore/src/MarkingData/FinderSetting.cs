@@ -8,7 +8,7 @@ namespace LmCore.MarkingData
     [Serializable]
     [TypeConverter( typeof( LmCore.Utility.FinderSettingConverter ) )]
     [LmCore.Utility.LocalizedDisplayName( "RES_FinderSettingName" )]
-    [LmCore.Utility.TargetFunctionLimits( LmCore.Utility.FunctionLimitKeys.FLK_FINDER_CAMERA_VIEW )]
+    [LmCore.Utility.TargetFunctionLimits( LmCore.MarkingData.FunctionLimitKeys.FLK_FINDER_CAMERA_VIEW )]
     public class FinderSetting : SettingBase
     {
         #region 定数

@@ -12,7 +12,7 @@ namespace LmCore.MarkingData
     [Serializable]
     [TypeConverter( typeof( CustomShapeElementConverter ) )]
     [LmCore.Utility.LocalizedDisplayName( "RES_LineElementName" )]
-    [LmCore.Utility.TargetFunctionLimits( LmCore.Utility.FunctionLimitKeys.FLK_FEATURE_V2000_1 )]
+    [LmCore.Utility.TargetFunctionLimits( LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V2000_1 )]
     public class LineElement : CustomShapeElement
     {
         /// <summary>

@@ -440,6 +440,66 @@ namespace LmCore.MarkingData {
             get { return this.MarkingAreaRangeMax; }
         }
 
+        #region 機種によらない範囲
+        // These limits are the same for every model; range attributes name them through nameof.
+
+        public int BarcodeElementWidthMin {
+            get { return Constants.Default.BarcodeElementWidthMin; }
+        }
+
+        public int BarcodeElementWidthMax {
+            get { return Constants.Default.BarcodeElementWidthMax; }
+        }
+
+        public int BarcodeQuietNarrowRatioMin {
+            get { return Constants.Default.BarcodeQuietNarrowRatioMin; }
+        }
+
+        public int BarcodeQuietNarrowRatioMax {
+            get { return Constants.Default.BarcodeQuietNarrowRatioMax; }
+        }
+
+        public int StackedBarcodeRowHeightRatioMin {
+            get { return Constants.Default.StackedBarcodeRowHeightRatioMin; }
+        }
+
+        public int StackedBarcodeRowHeightRatioMax {
+            get { return Constants.Default.StackedBarcodeRowHeightRatioMax; }
+        }
+
+        public int PDF417ColumnsMin {
+            get { return Constants.Default.PDF417ColumnsMin; }
+        }
+
+        public int PDF417ColumnsMax {
+            get { return Constants.Default.PDF417ColumnsMax; }
+        }
+
+        public int PDF417RowsMin {
+            get { return Constants.Default.PDF417RowsMin; }
+        }
+
+        public int PDF417RowsMax {
+            get { return Constants.Default.PDF417RowsMax; }
+        }
+
+        public int PDF417EcLevelValueMin {
+            get { return Constants.Default.PDF417EcLevelValueMin; }
+        }
+
+        public int PDF417EcLevelValueMax {
+            get { return Constants.Default.PDF417EcLevelValueMax; }
+        }
+
+        public int BarcodeWideNarrowRatioMin {
+            get { return int.Parse(Resources.BarcodeWideNarrowRatioMin); }
+        }
+
+        public int BarcodeWideNarrowRatioMax {
+            get { return int.Parse(Resources.BarcodeWideNarrowRatioMax); }
+        }
+        #endregion
+
         public int CircleRadiusMin {
             get { return 10; }
         }

@@ -460,6 +460,14 @@ namespace LmCore.MarkingData
         }
 
         /// <summary>
+        /// 組み合わせ検査の対象となる有効な機能をすべて取得
+        /// </summary>
+        internal virtual IList<CombCheckFunctions> GetAllValidFunctions()
+        {
+            return GetAllChildrenValidFunctions();
+        }
+
+        /// <summary>
         /// 親の有効な組込み検査機能を取得
         /// </summary>
         internal virtual IList<CombCheckFunctions> GetChildValidFunctions()

@@ -2,7 +2,6 @@ using System.Xml.Serialization;
 using LmCore.Utility;
 using Microsoft.VisualBasic;
 using static Microsoft.VisualBasic.Conversion;
-using static LmCore.MarkingData.LightMappingProvider;
 using System.CodeDom;
 
 namespace LmCore.MarkingData

@@ -11,7 +11,7 @@ namespace LmCore.Utility
         /// <summary>
         /// 初期化する
         /// </summary>
-        public TrackerUpdateTargetAttribute(bool isTarget)
+        public TrackerUpdateTargetAttribute(bool isTarget = true)
         {
             this.isTarget = isTarget;
         }
