@@ -93,7 +93,7 @@ namespace LmCore.MarkingData
         {
             SetInnerSettingsOwner( this );
 
-            if ( DeserializationUsage.ExternalData == context.ConvertToUsage() )
+            if ( DeserializationUsage.ExternalData == DeserializationContextHelper.ConvertToUsage(context) )
             {
                 // Merging happens only for external data. Other deserialization keeps the items
                 // exactly as read.

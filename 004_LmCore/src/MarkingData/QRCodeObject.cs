@@ -1165,7 +1165,7 @@ namespace LmCore.MarkingData
         [OnDeserialized]
         private void OnDeserialized(StreamingContext context)
         {
-            if (DeserializationUsage.ExternalData == context.ConvertToUsage())
+            if (DeserializationUsage.ExternalData == DeserializationContextHelper.ConvertToUsage(context))
             {
                 // A stream without mode2 takes its value from the legacy mode field. For example,
                 // a stored mode of 2 becomes mode2 = 2.

@@ -479,7 +479,7 @@ namespace LmCore.MarkingData {
             // Type here is the deserialized value, so it chooses the directory before
             // SetResourceType recomputes it below.
             string workingDir;
-            if (DeserializationUsage.ExternalData == context.ConvertToUsage()) {
+            if (DeserializationUsage.ExternalData == DeserializationContextHelper.ConvertToUsage(context)) {
                 // 元データ
                 workingDir = context.PrepareWorkingDirectory(Type);
             } else {

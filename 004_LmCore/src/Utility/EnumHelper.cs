@@ -69,7 +69,7 @@ namespace LmCore.Utility
         /// <returns>指定した値が対応する Enum型のメンバーである場合はそのEnumのメンバー。それ以外の場合は、alternateValue で指定した値。</returns>
         /// <exception cref="ArgumentException">T は列挙型ではありません。</exception>
         /// <exception cref="InvalidCastException">value が、型 T の基になる型でない場合。</exception>
-        public static T1 ConvertToEnum<T1>(object value, T1 alternateValue)
+        public static T1 ConvertToEnum<T1>(this object value, T1 alternateValue)
            where T1 : struct, IConvertible
         {
             if (!typeof(T1).IsEnum)

@@ -22,5 +22,14 @@ namespace LmCore.Utility
             }
             return model;
         }
+
+        /// <summary>
+        /// Clones the source as its own static type, so the type argument can be inferred.
+        /// </summary>
+        public static T CreateClone<T>(this T source)
+            where T : ICloneable
+        {
+            return CreateClone<T>((ICloneable)source);
+        }
     }
 }

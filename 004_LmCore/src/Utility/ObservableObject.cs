@@ -44,7 +44,7 @@ namespace LmCore.Utility
         [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
-        protected void SetPropertyValue<T>(T value, ref T field, string propertyName)
+        protected void SetPropertyValue<T>(T value, ref T field, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             // Uses the type's default equality, so assigning an equal value raises nothing.
             // Reference types that do not override Equals are compared by reference.

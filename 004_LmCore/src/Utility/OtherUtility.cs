@@ -490,6 +490,14 @@ namespace LmCore.Utility
         }
 
         /// <summary>
+        /// Gives the x and y of a vector point as a WPF point.
+        /// </summary>
+        internal static System.Windows.Point ToWindowsPoint(this TVPoint point)
+        {
+            return new System.Windows.Point(point.x, point.y);
+        }
+
+        /// <summary>
         /// Gives the first point of one vector, z included: the spot's point, or p0 of a line,
         /// Bezier or spline segment. None gives the origin.
         /// </summary>

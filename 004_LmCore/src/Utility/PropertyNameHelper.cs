@@ -149,6 +149,19 @@ namespace LmCore.Utility
 			return null;
 		}
 
+		public static PropertyDescriptor GetCurrentPropertyDescriptor<T>(T obj, string propertyName)
+		{
+			return GetCurrentPropertyDescriptor((object)obj, propertyName);
+		}
+
+		/// <summary>
+		/// Gives the member name of a member access such as () =&gt; obj.Prop, or an empty string.
+		/// </summary>
+		public static string GetPropertyName<T>(Expression<Func<T>> e)
+		{
+			return (e?.Body as MemberExpression)?.Member?.Name ?? string.Empty;
+		}
+
 		/// <summary>
 		/// Only member access such as () =&gt; obj.Prop is read. Any other expression gives an
 		/// empty string.

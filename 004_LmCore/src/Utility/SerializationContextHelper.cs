@@ -4,7 +4,7 @@ namespace LmCore.Utility
 {
     public static class SerializationContextHelper
     {
-        public static SerializationUsage ConvertToUsage(StreamingContext context)
+        public static SerializationUsage ConvertToUsage(this StreamingContext context)
         {
             // Any other context object, or none at all, is read as LocalData, so callers need no
             // null check.

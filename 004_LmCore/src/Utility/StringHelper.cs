@@ -516,7 +516,7 @@ namespace LmCore.Utility
 		}
 
 
-		public static string FindStringResource(string key, bool searchSysRsv)
+		public static string FindStringResource(this string key, bool searchSysRsv)
 		{
 			if (string.IsNullOrEmpty(key))
 			{
