@@ -17,6 +17,12 @@ namespace LmCore.MarkingData
 	[TargetFunctionLimits(FunctionLimitKeys.FLK_COUNTEREND)]
 	public class CounterFinishOutputSetting : SettingBase, IChagedProperty
 	{
+		// プロパティ名
+		public const string pnFinishTerminal0 = nameof(FinishTerminal0);
+		public const string pnFinishTerminal1 = nameof(FinishTerminal1);
+		public const string pnFinishTerminal2 = nameof(FinishTerminal2);
+		public const string pnFinishTerminal3 = nameof(FinishTerminal3);
+
 		#region 定数
 		/// <summary>
 		/// 出力ターミナル数

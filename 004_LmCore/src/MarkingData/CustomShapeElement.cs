@@ -16,6 +16,10 @@ namespace LmCore.MarkingData
 	[TargetFunctionLimits(FunctionLimitKeys.FLK_FEATURE_V2000_1)]
 	public abstract class CustomShapeElement : SettingBase
 	{
+		// プロパティ名
+		public const string DashedLineLengthPropName = nameof(DashedLineLength);
+		public const string DashedLinePitchPropName = nameof(DashedLinePitch);
+
 		private int id = Constants.Default.PointRadElementIndexInit;
 
 		/// <summary>

@@ -14,6 +14,21 @@ namespace LmCore.MarkingData
     [TypeConverter(typeof(CustomShapeElementEditInfoConverter))]
     public class CustomShapeElementEditInfo : ObservableObject, IDataErrorInfo
     {
+        // プロパティ名
+        public const string ArcRadiusPropName = nameof(ArcRadius);
+        public const string CenterPositionXPropName = nameof(CenterPositionX);
+        public const string CenterPositionYPropName = nameof(CenterPositionY);
+        public const string CircleRadiusPropName = nameof(CircleRadius);
+        public const string DashedLineLengthPropName = nameof(DashedLineLength);
+        public const string DashedLinePitchPropName = nameof(DashedLinePitch);
+        public const string DirectionPropName = nameof(Direction);
+        public const string EndPositionXPropName = nameof(EndPositionX);
+        public const string EndPositionYPropName = nameof(EndPositionY);
+        public const string OpenAnglePropName = nameof(OpenAngle);
+        public const string StartAnglePropName = nameof(StartAngle);
+        public const string StartPositionXPropName = nameof(StartPositionX);
+        public const string StartPositionYPropName = nameof(StartPositionY);
+
         #region フィールド
 
         /// <summary>

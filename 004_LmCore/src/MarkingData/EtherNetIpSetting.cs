@@ -18,6 +18,11 @@ namespace LmCore.MarkingData
     [Serializable]
     public class EtherNetIpSetting : SettingBase, IChagedProperty
     {
+        // プロパティ名
+        public const string DefaultGatewayPropName = nameof(DefaultGateway);
+        public const string IpAddressPropName = nameof(IpAddress);
+        public const string SubnetMaskPropName = nameof(SubnetMask);
+
         /// <summary>
         /// A Display sequence.
         /// </summary>

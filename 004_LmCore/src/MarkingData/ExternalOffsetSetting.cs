@@ -20,6 +20,10 @@ namespace LmCore.MarkingData
     [CompatibilitySupport]
     public class ExternalOffsetSetting : SettingBase
     {
+        // プロパティ名
+        public const string pnOffsetSettings = nameof(OffsetSettings);
+        public const string pnParallelValue = nameof(ParallelValue);
+
         //プロパティの表示順
         private enum DisplayOrder
         {

@@ -16,6 +16,9 @@ namespace LmCore.MarkingData
   public class FunctionLotSetting
     : FunctionSettingBase
   {
+    // プロパティ名
+    public const string pnUnit = nameof(Unit);
+
     private LotUnitType unit;
     private LotTarget targetType;
     private int targetID;

@@ -17,6 +17,10 @@ namespace LmCore.MarkingData
     [CompatibilitySupport]
     public class GeneralSetting : SettingBase, IDelayInitializeItem
     {
+        // プロパティ名
+        public const string CodeReadImageProcessorTypePropName = nameof(CodeReadImageProcessorType);
+        public const string PosCorImageProcessorTypePropName = nameof(PosCorImageProcessorType);
+
         #region フィールド
         private int xOffset;
         private int yOffset;

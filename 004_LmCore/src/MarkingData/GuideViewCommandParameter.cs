@@ -9,6 +9,11 @@ namespace LmCore.MarkingData
     [TypeConverter( typeof( GuideViewCommandParameterConverter ) )]
     public class GuideViewCommandParameter : MarkingOperationCommandParameter
     {
+        // プロパティ名
+        public const string pnGuideScanSpeed = nameof(GuideScanSpeed);
+        public const string pnGuideViewMode = nameof(GuideViewMode);
+        public const string pnZ_henni = nameof(Z_henni);
+
         /// <summary>
         /// 項目の表示順です。
         /// </summary>

@@ -18,6 +18,20 @@ namespace LmCore.MarkingData
     [CompatibilitySupport]
     public class LaserBaseSetting : SettingBase, IUpdateByUpdatedProperties, ILaserSettingInfo, IDelayInitializeItem
     {
+        // プロパティ名
+        public const string EndPointBarcodePropName = nameof(EndPointBarcode);
+        public const string EndPointPropName = nameof(EndPoint);
+        public const string IsSeamlessLoopPropName = nameof(IsSeamlessLoop);
+        public const string LaserFrequencyPropName = nameof(LaserFrequency);
+        public const string MarkingEnergyThresholdMaxPropName = nameof(MarkingEnergyThresholdMax);
+        public const string MarkingEnergyThresholdMinPropName = nameof(MarkingEnergyThresholdMin);
+        public const string PointDetailBarcodePropName = nameof(PointDetailBarcode);
+        public const string PrepRunPropName = nameof(PrepRun);
+        public const string PulseCycle3PropName = nameof(PulseCycle3);
+        public const string PulseWidthPropName = nameof(PulseWidth);
+        public const string StartPointBarcodePropName = nameof(StartPointBarcode);
+        public const string StartPointPropName = nameof(StartPoint);
+
         /// <summary>
         /// Sentinel for an unset pulse width. InitializePulseWidth replaces it with the machine's
         /// initial width.

@@ -11,6 +11,9 @@ namespace LmCore.MarkingData
   [LocalizedDisplayName("RES_LaserFineAdjustment")]
   public class LaserFineAdjustment : ObservableObject
   {
+    // プロパティ名
+    public const string RiseAdjustmentPropName = nameof(RiseAdjustment);
+
     /// <summary>
     /// 顯示屬性的定義。
     /// </summary>

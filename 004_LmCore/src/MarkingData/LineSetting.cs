@@ -527,6 +527,15 @@ namespace LmCore.MarkingData
     [LocalizedDisplayName("ResetCounterName")]
     public class CounterResetSetting : SettingBase
     {
+        // プロパティ名
+        public const string pnRepeatCondition = nameof(RepeatCondition);
+        public const string pnRepeatDay = nameof(RepeatDay);
+        public const string pnRepeatDayOfWeek = nameof(RepeatDayOfWeek);
+        public const string pnRepeatInterval = nameof(RepeatInterval);
+        public const string pnRepeatMonth = nameof(RepeatMonth);
+        public const string pnStartingTime = nameof(StartingTime);
+        public const string pnTrigger = nameof(Trigger);
+
         #region Definitions
         /// <summary>プロパティDisplayOrder</summary>
         private enum DisplayOrder

@@ -18,6 +18,21 @@ namespace LmCore.MarkingData
     [TargetFunctionLimits(FunctionLimitKeys.FLK_FEATURE_V1300_1)]
     public class LookupTextObject : ResourcedObjectBase, IPlatformCompatibleObject, IFunctionTextMarkObject, IFunctionTextInterpretable
     {
+        // プロパティ名
+        public const string AnglePropName = nameof(Angle);
+        public const string BaseAnglePropName = nameof(BaseAngle);
+        public const string CharIntervalAnglePropName = nameof(CharIntervalAngle);
+        public const string CharIntervalPropName = nameof(CharInterval);
+        public const string PositionXPropName = nameof(PositionX);
+        public const string PositionYPropName = nameof(PositionY);
+        public const string RadiusPropName = nameof(Radius);
+        public const string SpaceWidthPropName = nameof(SpaceWidth);
+        public const string TextCenterXPropName = nameof(TextCenterX);
+        public const string TextCenterYPropName = nameof(TextCenterY);
+        public const string TextOpenAnglePropName = nameof(TextOpenAngle);
+        public const string TextWidthPropName = nameof(TextWidth);
+        public const string VOriginPropName = nameof(VOrigin);
+
         /// <summary>
         /// ルックアップテキストオブジェクトの表示順
         /// </summary>

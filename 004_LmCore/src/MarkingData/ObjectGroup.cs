@@ -19,6 +19,21 @@ namespace LmCore.MarkingData
 	[CompatibilitySupport]
     public class ObjectGroup : ItemBase, IAutoNumberingSupported
 	{
+		// プロパティ名
+		public const string pnBasePosition = nameof(BasePosition);
+		public const string pnCol = nameof(Col);
+		public const string pnColStep = nameof(ColStep);
+		public const string pnCountStartPosition = nameof(CountStartPosition);
+		public const string pnCountUpEachStep = nameof(CountUpEachStep);
+		public const string pnFineAdjustment = nameof(FineAdjustment);
+		public const string pnFormerCompatType = nameof(FormerCompatType);
+		public const string pnMarkingDirection = nameof(MarkingDirection);
+		public const string pnMarkingOffCountAction = nameof(MarkingOffCountAction);
+		public const string pnObjectGroupID = nameof(ID);
+		public const string pnPositionZ = nameof(PositionZ);
+		public const string pnRow = nameof(Row);
+		public const string pnRowStep = nameof(RowStep);
+
 		private bool isMarkable; // マーキングフラグ
 		private int positionX; // X方向位置
 		private int positionY; // Y方向位置

@@ -12,6 +12,11 @@ namespace LmCore.MarkingData
     [TypeConverter(typeof(PointIrradationCommandParameterConverter))]
     public class PointIrradationCommandParameter : ObservableObject, ISupportInitialize, ILaserSettingInfo
     {
+        // プロパティ名
+        public const string LaserFrequencyPropName = nameof(LaserFrequency);
+        public const string MinutesPropName = nameof(Minutes);
+        public const string PulseCyclePropName = nameof(PulseCycle);
+
         #region private member
 
         /// <summary>

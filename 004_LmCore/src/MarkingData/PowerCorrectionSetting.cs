@@ -15,6 +15,9 @@ namespace LmCore.MarkingData
     [LocalizedDisplayName("PowerCorrectionName")]
     public class PowerCorrectionSetting : SettingBase, IChagedProperty
     {
+        // プロパティ名
+        public const string pnParameterSetting = nameof(ParameterSetting);
+
         private DisplayedDoNot enable;
         private PowerCorrectionParameterSetting parameterSetting;
         /// <summary>

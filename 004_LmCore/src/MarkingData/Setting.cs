@@ -436,6 +436,11 @@ namespace LmCore.MarkingData
     [Serializable]
     public class CodeReaderConnectionSetting : SettingBase, IChagedProperty
     {
+        // プロパティ名
+        public const string pnReadDigitLength = nameof(ReadDigitLength);
+        public const string pnReadStartDigit = nameof(ReadStartDigit);
+        public const string pnTargetObjNum = nameof(TargetObjNum);
+
         /// <summary>
         /// プロパティを表示する順序を定義したEnum型です。
         /// </summary>

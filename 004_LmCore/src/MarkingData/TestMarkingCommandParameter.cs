@@ -11,6 +11,12 @@ namespace LmCore.MarkingData
     [TypeConverter(typeof(TestMarkingCommandParameterConverter))]
     public class TestMarkingCommandParameter : MarkingOperationCommandParameter, ILaserSettingInfo
     {
+        // プロパティ名
+        public const string pnLaserPower = nameof(LaserPower);
+        public const string pnPulseCycle = nameof(PulseCycle);
+        public const string pnPulseWidth = nameof(PulseWidth);
+        public const string pnScanSpeed = nameof(ScanSpeed);
+
 
         #region Private Member
 

@@ -15,6 +15,12 @@ namespace LmCore.MarkingData
     [Serializable()]
     public class ThreeDimensionalShape : SettingBase, IAutoNumberingSupported
     {
+        // プロパティ名
+        public const string Diameter2PropName = nameof(Diameter2);
+        public const string DiameterPropName = nameof(Diameter);
+        public const string LengthPropName = nameof(Length);
+        public const string ShapeTypePropName = nameof(ShapeType);
+
         #region Public static field
 
         /// <summary>

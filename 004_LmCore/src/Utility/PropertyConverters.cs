@@ -59,7 +59,7 @@ namespace LmCore.Utility
          FunctionLotSetting model = value as FunctionLotSetting;
          if (model != null)
          {
-            if (item.Name == FunctionLotSettingBase.pnUnit)
+            if (item.Name == FunctionLotSetting.pnUnit)
             {
                // The unit is hidden when the lot target is the counter.
                if (model.LotTargetType == LotTarget.COUNTER)

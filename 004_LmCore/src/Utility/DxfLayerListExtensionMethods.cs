@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Linq;
+using LmCore.MarkingData;
+
+namespace LmCore.Utility
+{
+    /// <summary>
+    /// DXF レイヤ一覧の複製、比較、統合を行います。
+    /// </summary>
+    public static class DxfLayerListExtensionMethods
+    {
+        /// <summary>
+        /// 各レイヤを複製した新しい一覧を返します。null は空の一覧になります。
+        /// </summary>
+        public static List<DxfLayer> CopyLayers(this List<DxfLayer> layers)
+        {
+            return (layers ?? new List<DxfLayer>()).Select(l => new DxfLayer(l)).ToList();
+        }
+
+        /// <summary>
+        /// 指定した一覧で作り直したレイヤ一覧を返します。現在の一覧は変更しません。
+        /// </summary>
+        public static List<DxfLayer> RebuildLayers(this List<DxfLayer> current, List<DxfLayer> newLayers)
+        {
+            return newLayers.CopyLayers();
+        }
+
+        /// <summary>
+        /// 番号が一致するレイヤの使用有無を、他方の一覧から取り込みます。
+        /// </summary>
+        public static List<DxfLayer> MergeLayers(this List<DxfLayer> layers, List<DxfLayer> other)
+        {
+            foreach (var layer in layers)
+            {
+                var source = other?.FirstOrDefault(o => o != null && o.Index == layer.Index);
+                if (source != null)
+                {
+                    layer.IsUsed = source.IsUsed;
+                }
+            }
+
+            return layers;
+        }
+
+        /// <summary>
+        /// すべてのレイヤの使用有無を設定します。
+        /// </summary>
+        public static List<DxfLayer> ToggleAll(this List<DxfLayer> layers, bool isUsed)
+        {
+            foreach (var layer in layers)
+            {
+                layer.IsUsed = isUsed;
+            }
+
+            return layers;
+        }
+
+        /// <summary>
+        /// 2つの一覧の内容(番号、名前、使用有無)が順に等しいかどうかを返します。
+        /// </summary>
+        public static bool IsEqual(this List<DxfLayer> layers, List<DxfLayer> other)
+        {
+            if (layers == null || other == null)
+            {
+                return layers == other;
+            }
+
+            return layers.Count == other.Count
+                && layers.Zip(other, (a, b) => a.Index == b.Index && a.Name == b.Name && a.IsUsed == b.IsUsed).All(x => x);
+        }
+    }
+}
