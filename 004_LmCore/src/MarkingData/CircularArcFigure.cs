@@ -99,7 +99,7 @@ namespace LmCore.MarkingData
             // ---------------------------------------------------
             // Calculate central point from other data
             // ---------------------------------------------------
-            MySweepDirection dir = (PrintDirection == 0) ? MySweepDirection.CLOKCWISE : MySweepDirection.COUNTER_CLOKCWISE;
+            MySweepDirection dir = (PrintDirection == 0) ? MySweepDirection.Clockwise : MySweepDirection.Counterclockwise;
             // openAngle was just set to UNDER through OpenAngle, so isOverHalf is always false
             // here.
             bool isOverHalf = openAngle == OpenAngleType.OVER;
@@ -346,7 +346,7 @@ namespace LmCore.MarkingData
         }
 
         /// <summary>
-        /// In the update methods RIGHT maps to MySweepDirection.CLOKCWISE and LEFT to
+        /// In the update methods RIGHT maps to MySweepDirection.Clockwise and LEFT to
         /// COUNTER_CLOKCWISE.
         /// </summary>
         [RefreshProperties(RefreshProperties.All)]
@@ -607,16 +607,9 @@ namespace LmCore.MarkingData
         // ***************************************************
         internal void UpDateWithOtherData()
         {
-            // Values without a case, USER included, leave the geometry untouched.
+            // Values without a case leave the geometry untouched.
             switch (SettingType)
             {
-                // ---------------------------------------------------
-                // No data update required with user specification method
-                // because calculation was performed when setting user specified value
-                // ---------------------------------------------------
-                case OperationSettingType.USER:
-                    break;
-
                 case OperationSettingType.ON_CIRCLE:
                     UpDateOnCircle();
                     break;
@@ -739,7 +732,7 @@ namespace LmCore.MarkingData
             TMathVector vecCA = new TMathVector(pointA, pointC);
             TMathVector vecPerpendicular = vecCA.NormalUnitVector() * distance;
 
-            if (direction == MySweepDirection.CLOKCWISE)  // CW rotation
+            if (direction == MySweepDirection.Clockwise)  // CW rotation
             {
                 return pointA - vecPerpendicular;
             }
@@ -788,7 +781,7 @@ namespace LmCore.MarkingData
         {
             // dir and isOverHalf select which circle of this radius through start and end is used,
             // and which arc on it.
-            MySweepDirection dir = (PrintDirection == PrintDirectionType.RIGHT) ? MySweepDirection.CLOKCWISE : MySweepDirection.COUNTER_CLOKCWISE;
+            MySweepDirection dir = (PrintDirection == PrintDirectionType.RIGHT) ? MySweepDirection.Clockwise : MySweepDirection.Counterclockwise;
             bool isOverHalf = openAngle == OpenAngleType.OVER;
             Point center;
 
@@ -895,7 +888,7 @@ namespace LmCore.MarkingData
             // -----------------------------------------------
             // Calculate the circular arc locus
             // -----------------------------------------------
-            MySweepDirection dir = (PrintDirection == PrintDirectionType.RIGHT) ? MySweepDirection.CLOKCWISE : MySweepDirection.COUNTER_CLOKCWISE;
+            MySweepDirection dir = (PrintDirection == PrintDirectionType.RIGHT) ? MySweepDirection.Clockwise : MySweepDirection.Counterclockwise;
          
             // This must come before isOverHalf below, because UpDateOpenAngle rewrites openAngle
             // from the current points.
@@ -944,7 +937,7 @@ namespace LmCore.MarkingData
             // -----------------------------------------------
             // Calculate the direction of travel.
             // -----------------------------------------------
-            var dir = (PrintDirection == PrintDirectionType.RIGHT) ? MySweepDirection.CLOKCWISE : MySweepDirection.COUNTER_CLOKCWISE;
+            var dir = (PrintDirection == PrintDirectionType.RIGHT) ? MySweepDirection.Clockwise : MySweepDirection.Counterclockwise;
 
             // -----------------------------------------------
             // Calculate the tangent point
@@ -963,7 +956,7 @@ namespace LmCore.MarkingData
 
             // newDir starts equal to dir. UpdateWithTangent may change it through ref, and the
             // comparison below detects that.
-            MySweepDirection newDir = (PrintDirection == PrintDirectionType.RIGHT) ? MySweepDirection.CLOKCWISE : MySweepDirection.COUNTER_CLOKCWISE;
+            MySweepDirection newDir = (PrintDirection == PrintDirectionType.RIGHT) ? MySweepDirection.Clockwise : MySweepDirection.Counterclockwise;
             MathArc.UpdateWithTangent(
                 StartPoint, EndPoint, newPassPoint,
                 ref resultCenter, ref resultR,
@@ -1007,7 +1000,7 @@ namespace LmCore.MarkingData
             // -----------------------------------------------
             // Update the direction of travel because the direction of travel is also changed depending on the movement direction.
             // -----------------------------------------------
-            printDirection = (newDir == MySweepDirection.CLOKCWISE) ? 
+            printDirection = (newDir == MySweepDirection.Clockwise) ? 
                 PrintDirectionType.RIGHT : PrintDirectionType.LEFT;
             RaisePropertyChanged("PrintDirection");
         }

@@ -175,7 +175,7 @@ namespace LmCore.MarkingData
             {
                 // Depends on the parallel mode, and is passed to each condition when it is
                 // created.
-                return ParallelInput == ParallelInputType.BIT4
+                return ParallelInput == ParallelInputType.FOUR_BITS
                     ? Constants.Default.RankText8bitCountMax
                     : Constants.Default.RankText4bitCountMax;
             }
@@ -224,7 +224,7 @@ namespace LmCore.MarkingData
                 Remove(setting);
             }
 
-            RankIDType lastId = (ParallelInput == ParallelInputType.BIT4) ? RankIDType.SECOND : RankIDType.FOURTH;
+            RankIDType lastId = (ParallelInput == ParallelInputType.FOUR_BITS) ? RankIDType.SECOND : RankIDType.FOURTH;
 
             // Enum.GetValues returns values sorted by value, so the stop point depends on the enum
             // values, not on declaration order.

@@ -1718,9 +1718,9 @@ namespace LmCore.MarkingData
         {
             // 従来機種救済オフセット機能が利用可能かどうか
             var compatibilityMode = MarkerActionSetting.GetPlatformCompatibleModeFrom(data);
-            // Under Forbidden compatibility the result is always false, whatever the stored flag
+            // Under NotUsed compatibility the result is always false, whatever the stored flag
             // says.
-            if (PlatformCompatibleMode.Forbidden != compatibilityMode)
+            if (PlatformCompatibleMode.NotUsed != compatibilityMode)
             {
                 // ファイル/全体設定の場合は、その値を返す
                 if (data is GeneralSetting setting)
@@ -1753,7 +1753,7 @@ namespace LmCore.MarkingData
             var compatibilityMode = MarkerActionSetting.GetPlatformCompatibleModeFrom(data);
             // Unlike GetIsFormerOffsetSpecEnabledFrom, this does not handle a GeneralSetting
             // passed directly; it yields null. Only items below a MarkingFile get a kerning.
-            if (PlatformCompatibleMode.Forbidden != compatibilityMode)
+            if (PlatformCompatibleMode.NotUsed != compatibilityMode)
             {
                 // 設定群の要素の場合は、親のファイル情報から取得する
                 if ((data is ItemBase) && !(data is RootFile))

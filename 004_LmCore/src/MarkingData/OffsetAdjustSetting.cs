@@ -80,7 +80,7 @@ namespace LmCore.MarkingData
 					return string.Empty;
 				}
 
-				if (exOfSetting.Usage == ExternalOffsetUsage.UNKNOWN ||
+				if (exOfSetting.Usage == ExternalOffsetUsage.NO_USED ||
 					exOfSetting.Usage == ExternalOffsetUsage.SERIAL_DATA)
 				{
 					return string.Empty;

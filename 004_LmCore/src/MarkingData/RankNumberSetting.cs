@@ -112,7 +112,7 @@ namespace LmCore.MarkingData
 
 			// Only INPUT_8BIT uses the 8-bit block size; every other type uses the 4-bit one. Each
 			// ID owns one block, so with a block size of 8, ID 2 covers 16 to 23.
-			if (parallelInputType == ParallelInputType.INPUT_8BIT)
+			if (parallelInputType == ParallelInputType.EIGHT_BITS)
 			{
 				start = id * consts.RankText8bitIoRange;
 				end = (consts.RankText8bitIoRange - 1) + (id * consts.RankText8bitIoRange);

@@ -852,9 +852,9 @@ namespace LmCore.MarkingData
             // vector file path.
             base.UpdateResource(type, resource);
 
-            // Only ResourceUpdated notifications change the stored path. Other resource events
+            // Only Data resource notifications change the stored path. Other resource events
             // stop here.
-            if (type != ResourceType.ResourceUpdated)
+            if (type != ResourceType.Data)
 				return;
             
 			// A null resource leaves the previously stored path as it is.

@@ -728,7 +728,7 @@ namespace LmCore.MarkingData
         /// </summary>
         private void InitializeOptionalFields()
         {
-            this.quietZoneFillType = (int)TwoDimCodeQuietZoneFill.Dot;
+            this.quietZoneFillType = (int)TwoDimCodeQuietZoneFill.LightModule;
             this.quietZoneFillLaserPowerOffset = 1000;
             this.quietZoneFillScanSpeedOffset = 1000;
             this.quietZoneFillPulseCycleOffset = 1000;
@@ -758,11 +758,11 @@ namespace LmCore.MarkingData
         private void OnDeserialized(StreamingContext context)
         {
             // An integer that matches no enum member, for example from a newer or damaged stream,
-            // is replaced with Dot.
+            // is replaced with LightModule.
             if (!Enum.IsDefined(typeof(TwoDimCodeQuietZoneFill), quietZoneFillType))
             {
                 // 値不正時は"ドットで塗りつぶし"に補正
-                quietZoneFillType = (int)TwoDimCodeQuietZoneFill.Dot;
+                quietZoneFillType = (int)TwoDimCodeQuietZoneFill.LightModule;
             }
         }
 

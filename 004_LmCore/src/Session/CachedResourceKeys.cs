@@ -232,9 +232,9 @@ namespace LmCore.Session
 			var contains = false;
 
 			// An empty set answers false for every type, without range-checking a font number.
-			// Types other than Graphic and Font also answer false.
+			// Types other than Logo and Font also answer false.
 			if (!this.IsEmpty) {
-				if (ResourceType.Graphic == resourceType) {
+				if (ResourceType.Logo == resourceType) {
 					// The lookup ignores case, but AddLogoKey removes duplicates with the default
 					// case-sensitive comparison, so names differing only in case can both be
 					// stored.

@@ -23,7 +23,7 @@ namespace LmCore.Session
         /// <param name="checkSum">チェックサム</param>
         [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope")]
         public LmAltpInfo(uint fileSize, string filename, DateTime dateModified, uint checkSum)
-            : base(int.MaxValue, fileSize, LmFileType.ALTP, filename, dateModified, null, -1)
+            : base(int.MaxValue, fileSize, LmFileType.AlSettingFile, filename, dateModified, null, -1)
         {
             // Altp info always gets file number int.MaxValue and parent -1, which lies above every
             // number range in LmFileSpec, and has no hash.
@@ -38,7 +38,7 @@ namespace LmCore.Session
         /// <param name="dateModified">最終更新日時</param>
         [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope")]
         public LmAltpInfo(string filepath, DateTime dateModified)
-            : base(int.MaxValue, LmFileType.ALTP, System.IO.Path.GetFileName(filepath), dateModified, -1)
+            : base(int.MaxValue, LmFileType.AlSettingFile, System.IO.Path.GetFileName(filepath), dateModified, -1)
         {
             // Reads the whole file here, so the path must exist and be readable when the object is
             // built.

@@ -40,7 +40,7 @@ namespace LmCore.Utility
                             {
                                 case MarkingData.EANCodeObject.CompositeCodeType.None:
                                     return true;
-                                case MarkingData.EANCodeObject.CompositeCodeType.CCACCB:
+                                case MarkingData.EANCodeObject.CompositeCodeType.CCA_CCB:
                                 case MarkingData.EANCodeObject.CompositeCodeType.CCC:
                                     return funcLimit.IsSupported(MarkingData.FunctionLimitKeys.FLK_CODE128_GS1128);
                                 default:

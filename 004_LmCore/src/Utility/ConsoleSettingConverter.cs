@@ -29,7 +29,7 @@ namespace LmCore.Utility
             {
                 // バックライト自動消灯(もしバックライト消灯タイミングが無しの場合、
                 // 時間設定項目は表示しない。)
-                if (consoleSetting.BacklightAutoOffType == BacklightAutoOffType.NoAuto
+                if (consoleSetting.BacklightAutoOffType == BacklightAutoOffType.Off
                     && item.Name == "BacklightOffTime")
                 {
                     isEnable = false;
@@ -37,7 +37,7 @@ namespace LmCore.Utility
 
                 // モニタ更新頻度(もしモニタ更新タイプが常時リフレッシュが無しの場合、
                 // 時間設定項目は表示しない。)
-                if (consoleSetting.MonitorRefreshType == MonitorRefreshType.NoAuto
+                if (consoleSetting.MonitorRefreshType == MarkingData.MonitorRefreshType.Manual
                     && item.Name == "RefreshFrequency")
                 {
                     isEnable = false;

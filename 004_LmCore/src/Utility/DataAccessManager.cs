@@ -145,12 +145,12 @@ namespace LmCore.Utility
         public string GetLookupListIndexRangeText(bool isCommon, bool isForEdit)
         {
             var rangeCollectionId = isCommon ?
-                EditableRangeCollectionId.CommonLookupListIndex :
-                EditableRangeCollectionId.SpecifiedLookupListIndex;
+                EditableRangeCollectionId.CommonLookupList :
+                EditableRangeCollectionId.LookupList;
 
             var rangeType = isForEdit ?
-                EditableRangeType.EditableRange :
-                EditableRangeType.MarkingRange;
+                EditableRangeType.ForEdit :
+                EditableRangeType.ForBrowse;
 
             var range = _savedAuthFile?.Settings?.Find(rangeCollectionId, rangeType);
             return range?.RangeText ?? string.Empty;
@@ -216,18 +216,18 @@ namespace LmCore.Utility
 
             if (source is FunctionCounterSetting counter)
                 return (counter.Parent is RootFile ?
-                    EditableRangeCollectionId.CommonFunctionCounter :
-                    EditableRangeCollectionId.SpecifiedFunctionCounter);
+                    EditableRangeCollectionId.CommonCounter :
+                    EditableRangeCollectionId.Counter);
 
             if (source is FunctionLimitDateSetting timer)
                 return (timer.Parent is RootFile ?
-                    EditableRangeCollectionId.CommonFunctionTimer :
-                    EditableRangeCollectionId.SpecifiedFunctionTimer);
+                    EditableRangeCollectionId.CommonLimitDate :
+                    EditableRangeCollectionId.LimitDate);
 
             if (source is FunctionLotSetting lot)
                 return (lot.Parent is RootFile ?
-                    EditableRangeCollectionId.CommonFunctionLot :
-                    EditableRangeCollectionId.SpecifiedFunctionLot);
+                    EditableRangeCollectionId.CommonLot :
+                    EditableRangeCollectionId.Lot);
 
             return null;
         }

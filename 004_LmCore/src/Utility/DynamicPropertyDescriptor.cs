@@ -296,14 +296,14 @@ namespace LmCore.Utility
                 case nameof(textObj.SpaceWidth):
                     {
                         // With a compatible mode set, SpaceWidth is shown for any proportional
-                        // layout when kerning is Variable. With mode None, it is shown only for
+                        // layout when kerning is Level3. With mode NotUsed, it is shown only for
                         // Proportional1, and kerning is not read.
                         var targetMode = MarkerActionSetting.GetPlatformCompatibleModeFrom(textObj);
-                        if (PlatformCompatibleMode.None != targetMode)
+                        if (PlatformCompatibleMode.NotUsed != targetMode)
                         {
                             var kerning = GeneralSetting.GetKerningFrom(textObj);
 
-                            isVisible = textObj.Layout.IsProportional() && TextKerning.Variable == kerning;
+                            isVisible = textObj.Layout.IsProportional() && TextKerning.Level3 == kerning;
                         }
                         else
                         {
@@ -1085,8 +1085,7 @@ namespace LmCore.Utility
             {
                 TwoDimCodePatternType.Font or
                 TwoDimCodePatternType.Circle or
-                TwoDimCodePatternType.Dots or
-                TwoDimCodePatternType.RoundCorner => true,
+                TwoDimCodePatternType.Dots => true,
                 _ => false,
             };
         }

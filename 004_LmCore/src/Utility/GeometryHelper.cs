@@ -386,7 +386,7 @@ namespace LmCore.Utility
                 // to the right edge.
                 int left, right;
                 //一点を除く各点のロケ位置でBOXの左右が変わる
-                if (maxY == startPoint.Y && direction == MySweepDirection.CounterClockwise
+                if (maxY == startPoint.Y && direction == MySweepDirection.Counterclockwise
                     || maxY == endPoint.Y && direction == MySweepDirection.Clockwise)
                 {
                     left = xAxisMin;
@@ -413,7 +413,7 @@ namespace LmCore.Utility
             // clockwise. The else branches cover arcs that run counterclockwise from leftPoint to
             // rightPoint.
             if ((leftPoint.X == startPoint.X && direction == MySweepDirection.Clockwise)
-                || (leftPoint.X == endPoint.X && direction == MySweepDirection.CounterClockwise))
+                || (leftPoint.X == endPoint.X && direction == MySweepDirection.Counterclockwise))
             {
                 if (leftPoint.Y < rightPoint.Y)
                 {

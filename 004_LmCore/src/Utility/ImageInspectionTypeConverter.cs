@@ -58,7 +58,7 @@ namespace LmCore.Utility
             {
                 var processorType = (ImageInspectionType)value;
                 // 値が「Pv230」の場合
-                if (processorType == ImageInspectionType.Pv230 && context != null)
+                if (processorType == ImageInspectionType.CodeRead && context != null)
                 {
                     var generalSetting = context.ConvertInstance<GeneralSetting>();
                     // The other-than-PV name replaces the Pv230 text only when the instance is a

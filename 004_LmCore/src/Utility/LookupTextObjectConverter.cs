@@ -68,7 +68,7 @@ namespace LmCore.Utility
                     break;
                 case LookupTextObject.SpaceWidthPropName:
                     var mode = MarkerActionSetting.GetPlatformCompatibleModeFrom(data);
-                    if (mode != PlatformCompatibleMode.PlatformVersion2)
+                    if (mode != PlatformCompatibleMode.Lp400Compat)
                     {
                         var kerning = GeneralSetting.GetKerningFrom(data);
                         // Outside Version2 compatibility, SpaceWidth needs both a proportional

@@ -24,7 +24,7 @@ namespace LmCore.Utility
                 // Every other target shows only StartPeriod, EndPeriod and Data.
                 switch (lot.LotTargetType)
                 {
-                    case LotTargetType.Counter:
+                    case LotTarget.COUNTER:
 
                         // Each start field and its end counterpart share the same condition, so a
                         // change of unit shows or hides the pair together.

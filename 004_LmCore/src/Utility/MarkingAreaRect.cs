@@ -126,7 +126,7 @@ namespace LmCore.Utility
                 {
                     case FlyingModeOptions.FLYING:
                         // X軸方向で囲まれなくてもよいように、X軸方向に長くする。
-                        if (direction == FlyingDirectionOptions.NONE || FlyingDirectionOptions.TO_PLUS_X == direction)
+                        if (direction == FlyingDirectionOptions.TO_MINUS_X || FlyingDirectionOptions.TO_PLUS_X == direction)
                         {
                             return new MarkingAreaRect(CreateHorizontallyElongatedRect(areaSize, invertY));
                         }

@@ -525,9 +525,9 @@ namespace LmCore.Utility {
                     visibled = false;
                 }
                 else {
-                    // Conditions 3 and 4 are hidden while parallel input is disabled. All other
+                    // Conditions 3 and 4 are hidden while parallel input has four bits. All other
                     // conditions stay visible.
-                    if (functionRankSetting.ParallelInput == FunctionRankSetting.ParallelInputKind.Disable) {
+                    if (functionRankSetting.ParallelInput == ParallelInputType.FOUR_BITS) {
                         if (item.Name == strRankCondition3 || item.Name == strRankCondition4) {
                             visibled = false;
                         }
@@ -863,7 +863,7 @@ namespace LmCore.Utility {
                     }
                     else if (item.Name == FlyingSettingConverterBase.pnLineSpeed) {
                         var encoderSignal = commonFlyingSetting.EncoderSignal;
-                        if (EncoderSignalOptions.LINE_SPEED != encoderSignal) {
+                        if (EncoderSignalOptions.INTERNAL != encoderSignal) {
                             visibled = false;
                         }
                     }

@@ -29,7 +29,7 @@ namespace LmCore.Utility
          // The two checks are separate ifs, but an item matches at most one name.
          if (item.Name == ExternalOffsetSetting.pnOffsetSettings)
          {
-            if (model.Usage == ExternalOffsetUsage.DISABLED || model.Usage == ExternalOffsetUsage.SERIAL_DATA)
+            if (model.Usage == ExternalOffsetUsage.NO_USED || model.Usage == ExternalOffsetUsage.SERIAL_DATA)
                active = false;
          }
 
@@ -98,7 +98,7 @@ namespace LmCore.Utility
          else if (item.Name == CounterResetSetting.pnRepeatCondition)
          {
             readOnly = !model.Enabled;
-            if (model.Trigger == ResetRepeatTrigger.NONE)
+            if (model.Trigger == ResetTriggerType.FileToMarked)
             {
                active = false;
             }
@@ -106,7 +106,7 @@ namespace LmCore.Utility
          else if (item.Name == CounterResetSetting.pnStartingTime)
          {
             readOnly = !model.Enabled;
-            if (model.Trigger == ResetRepeatTrigger.NONE)
+            if (model.Trigger == ResetTriggerType.FileToMarked)
             {
                active = false;
             }
@@ -114,7 +114,7 @@ namespace LmCore.Utility
          else if (item.Name == CounterResetSetting.pnRepeatMonth)
          {
             readOnly = !model.Enabled;
-            if (model.Trigger == ResetRepeatTrigger.NONE)
+            if (model.Trigger == ResetTriggerType.FileToMarked)
             {
                active = false;
             }
@@ -127,13 +127,13 @@ namespace LmCore.Utility
          else if (item.Name == CounterResetSetting.pnRepeatDay)
          {
             readOnly = !model.Enabled;
-            if (model.Trigger == ResetRepeatTrigger.NONE)
+            if (model.Trigger == ResetTriggerType.FileToMarked)
             {
                active = false;
             }
-            else if (model.RepeatCondition == RepeatConditionType.NON_REPEAT || model.RepeatCondition == RepeatConditionType.EveryWeek)
+            else if (model.RepeatCondition == RepeatConditionType.EveryDay || model.RepeatCondition == RepeatConditionType.EveryWeek)
             {
-               // The day is hidden for non-repeating and weekly conditions, and shown for all
+               // The day is hidden for daily and weekly conditions, and shown for all
                // other conditions.
                active = false;
             }
@@ -141,7 +141,7 @@ namespace LmCore.Utility
          else if (item.Name == CounterResetSetting.pnRepeatDayOfWeek)
          {
             readOnly = !model.Enabled;
-            if (model.Trigger == ResetRepeatTrigger.NONE)
+            if (model.Trigger == ResetTriggerType.FileToMarked)
             {
                active = false;
             }
@@ -154,7 +154,7 @@ namespace LmCore.Utility
          else if (item.Name == CounterResetSetting.pnRepeatInterval)
          {
             readOnly = !model.Enabled;
-            if (model.Trigger == ResetRepeatTrigger.NONE)
+            if (model.Trigger == ResetTriggerType.FileToMarked)
             {
                active = false;
             }
@@ -272,8 +272,8 @@ namespace LmCore.Utility
             }
             else if (item.Name == nameof(ScriptObject.OutputTerminal))
             {
-               // The output terminal applies only to date-time scripts.
-               if (ScriptType.DateTime != model.Type)
+               // The output terminal applies only to output scripts.
+               if (ScriptType.Output != model.Type)
                {
                   active = false;
                }
@@ -352,7 +352,7 @@ namespace LmCore.Utility
             }
             else if (item.Name == nameof(ImageProcessorCombinationSetting.PortA) || item.Name == nameof(ImageProcessorCombinationSetting.PortB) )
             {
-               if (ImageProcessorType.NONE == model.ImageProcessorType)
+               if (ImageProcessorType.PV230 == model.ImageProcessorType)
                {
                   readOnly = true;
                }
@@ -394,7 +394,7 @@ namespace LmCore.Utility
          CodeReaderConnectionSetting model = value as CodeReaderConnectionSetting;
          if (model != null)
          {
-            if (model.CutOutRangeType != CutOutRangeType.ALL)
+            if (model.CutOutRangeType != CutOutRangeType.SET)
             {
                if ((item.Name == CodeReaderConnectionSetting.pnReadStartDigit)
                    || (item.Name == CodeReaderConnectionSetting.pnReadDigitLength))
@@ -453,7 +453,7 @@ namespace LmCore.Utility
                var mode = MarkerActionSetting.GetPlatformCompatibleModeFrom(model);
                // The former offset spec and text kerning are shown in any platform-compatible mode
                // except None.
-               active = (PlatformCompatibleMode.None != mode);
+               active = (PlatformCompatibleMode.NotUsed != mode);
             }
             else if (item.Name == nameof(GeneralSetting.TriggerMode))
             {
@@ -502,7 +502,7 @@ namespace LmCore.Utility
             {
                var status = model.GetAutoFocus();
                // The valid displacement limits are hidden while auto focus is disabled.
-               if (status == AutoFocusSetting.Disabled)
+               if (status == AutoFocusType.Unused)
                {
                   return new DynamicDisplayDescriptor(item, false);
                }
@@ -535,9 +535,9 @@ namespace LmCore.Utility
                }
                else if (!item.IsReadOnly)
                {
-                  // Once a code-read image processor other than NONE is chosen, the inspection
+                  // Once a code-read image processor other than PV230 is chosen, the inspection
                   // type becomes read-only.
-                  if (nameof(GeneralSetting.ImageInspectionType) == item.Name && ImageProcessorType.NONE != model.CodeReadImageProcessorType)
+                  if (nameof(GeneralSetting.ImageInspectionType) == item.Name && ImageProcessorType.PV230 != model.CodeReadImageProcessorType)
                   {
                      return new DynamicDisplayDescriptor(item, item.IsBrowsable, true);
                   }
@@ -881,9 +881,7 @@ namespace LmCore.Utility
          GuideViewCommandParameter model = value as GuideViewCommandParameter;
          if (model != null)
          {
-            // NONE counts as area view, the same as AREA_VIEW.
             bool guideViewModeIsAreaView =
-            model.GuideViewMode == GuideViewMode.NONE ||
             model.GuideViewMode == GuideViewMode.AREA_VIEW;
 
             if (item.Name == GuideViewCommandParameter.pnGuideScanSpeed)

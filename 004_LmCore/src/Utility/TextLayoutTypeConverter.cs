@@ -58,7 +58,7 @@ namespace LmCore.Utility
         {
             var result = base.ConvertTo(context, culture, value, destinationType);
             // Ver2互換以外の場合は、伸長なしを共通の表示名にする
-            if (GetPlatformCompatibleMode(context) != PlatformCompatibleMode.PlatformVersion2)
+            if (GetPlatformCompatibleMode(context) != PlatformCompatibleMode.Lp400Compat)
             {
                 // In Version2 compatibility mode each proportional layout keeps its own text. In
                 // every other mode they all show the shared name, which ConvertFrom resolves back

@@ -30,13 +30,10 @@ namespace LmCore.Utility
             {
                 switch (data.ShapeType)
                 {
-                    case ThreeDimensionalShapeType.VerticalCylinder:
-                    case ThreeDimensionalShapeType.VerticalRotaryCylinder:
-                        // For both vertical cylinder types, Diameter is labelled as the upper
-                        // diameter and Diameter2 as the lower one. Cones keep the default labels.
-                        return new DynamicDisplayDescriptor(descriptor, Resources.RES_UpperDiameter);
                     case ThreeDimensionalShapeType.VerticalCone:
-                    case ThreeDimensionalShapeType.VerticalRotaryCone:
+                        // For the vertical cone, Diameter is labelled as the upper diameter and
+                        // Diameter2 as the lower one. Other shapes keep the default labels.
+                        return new DynamicDisplayDescriptor(descriptor, Resources.RES_UpperDiameter);
                     default:
                         break;
                 }
@@ -45,11 +42,8 @@ namespace LmCore.Utility
             {
                 switch (data.ShapeType)
                 {
-                    case ThreeDimensionalShapeType.VerticalCylinder:
-                    case ThreeDimensionalShapeType.VerticalRotaryCylinder:
-                        return new DynamicDisplayDescriptor(descriptor, Resources.RES_LowerDiameter);
                     case ThreeDimensionalShapeType.VerticalCone:
-                    case ThreeDimensionalShapeType.VerticalRotaryCone:
+                        return new DynamicDisplayDescriptor(descriptor, Resources.RES_LowerDiameter);
                     default:
                         break;
                 }
@@ -59,12 +53,9 @@ namespace LmCore.Utility
                 switch (data.ShapeType)
                 {
                     case ThreeDimensionalShapeType.VerticalCone:
-                        // Length is labelled as height only for the non-rotary vertical cone.
+                        // Length is labelled as height only for the vertical cone.
                         // Every other shape keeps the default label.
                         return new DynamicDisplayDescriptor(descriptor, Resources.RES_Height);
-                    case ThreeDimensionalShapeType.VerticalCylinder:
-                    case ThreeDimensionalShapeType.VerticalRotaryCylinder:
-                    case ThreeDimensionalShapeType.VerticalRotaryCone:
                     default:
                         break;
                 }
