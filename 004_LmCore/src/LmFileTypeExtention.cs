@@ -60,7 +60,7 @@ namespace LmCore
         /// </summary>
         /// <param name="path">ファイルパス</param>
         /// <returns>ファイルの種類。</returns>
-        public static LmFileType GetFileType(string path)
+        public static LmFileType GetFileType(this string path)
         {
             // A path with no extension yields an empty string, which matches no key and gives
             // UnknownFile. A null path makes GetExtension return null, so ToLower throws.

@@ -102,13 +102,23 @@ namespace LmCore.MarkingData
 		public IConnectableFigure PreviousFigure => null;
 
 		/// <summary>
+		/// 先頭の図形。空の場合は null。
+		/// </summary>
+		private IConnectableFigure FirstFigure => this.figureList.First?.Value;
+
+		/// <summary>
+		/// 末尾の図形。空の場合は null。
+		/// </summary>
+		private IConnectableFigure LastFigure => this.figureList.Last?.Value;
+
+		/// <summary>
 		/// 先頭図形の始点
 		/// </summary>
 		[Browsable(false)]
 		public System.Drawing.Point StartPoint
 		{
-			get { return this.figureList.First?.Value.StartPoint ?? System.Drawing.Point.Empty; }
-			set { if (this.figureList.First != null) this.figureList.First.Value.StartPoint = value; }
+			get { return this.FirstFigure?.StartPoint ?? System.Drawing.Point.Empty; }
+			set { if (this.FirstFigure != null) this.FirstFigure.StartPoint = value; }
 		}
 
 		/// <summary>
@@ -117,8 +127,8 @@ namespace LmCore.MarkingData
 		[Browsable(false)]
 		public System.Drawing.Point EndPoint
 		{
-			get { return this.figureList.Last?.Value.EndPoint ?? System.Drawing.Point.Empty; }
-			set { if (this.figureList.Last != null) this.figureList.Last.Value.EndPoint = value; }
+			get { return this.LastFigure?.EndPoint ?? System.Drawing.Point.Empty; }
+			set { if (this.LastFigure != null) this.LastFigure.EndPoint = value; }
 		}
 
 		/// <summary>

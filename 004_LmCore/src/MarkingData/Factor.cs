@@ -1302,15 +1302,20 @@ namespace LmCore.MarkingData
 	/// ベクタ
 	/// </summary>
 	/// <remarks>
-	/// Shared with the native vector library: type (uint), mod (4 shorts), then the 48-byte data union; 60 bytes.
+	/// Shared with the native vector library: type (uint), segmentNo (uint), mod (4 shorts), then
+	/// the 48-byte data union; 64 bytes.
 	/// </remarks>
 	[StructLayout(LayoutKind.Sequential, Pack = 4)]
 	public struct TVVector
-	{   // 60byte
+	{   // 64byte
 		/// <summary>
 		/// ベクタ型
 		/// </summary>
 		public VVectorType type;
+		/// <summary>
+		/// セグメント番号。番号が変わるところで一筆書きが切れます。
+		/// </summary>
+		public uint segmentNo;
 		/// <summary>
 		/// レーザ条件
 		/// </summary>

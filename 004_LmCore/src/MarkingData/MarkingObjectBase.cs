@@ -157,7 +157,7 @@ namespace LmCore.MarkingData
 				{
 					return 0;
 				}
-				List<MarkingObjectBase> markingObjects = objectGroup.MarkingObjects;
+				IList<MarkingObjectBase> markingObjects = objectGroup.MarkingObjects;
 				return ((markingObjects != null) ? new int?(markingObjects.IndexOf(this)) : null) ?? 0;
 			}
 		}

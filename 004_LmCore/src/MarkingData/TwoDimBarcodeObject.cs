@@ -619,28 +619,28 @@ namespace LmCore.MarkingData
         {
             if (this.CharWidth == 0)
             {
-                this.CharWidth = BarcodeObject.CalcCharWidth(this.ModulePitchH);
+                this.CharWidth = this.CalcCharWidth(this.ModulePitchH);
             }
 
             if (this.CharHeight == 0)
             {
-                this.CharHeight = BarcodeObject.CalcCharHeight(this.ModulePitchH);
+                this.CharHeight = this.CalcCharHeight(this.ModulePitchH);
             }
 
             if (this.CharInterval == 0)
             {
-                this.CharInterval = BarcodeObject.CalcCharInterval(this.ModulePitchH);
+                this.CharInterval = this.CalcCharInterval(this.ModulePitchH);
             }
             if (this.LineInterval == 0)
             {
-                this.LineInterval = BarcodeObject.CalcLineInterval(this.ModulePitchH);
+                this.LineInterval = this.CalcLineInterval(this.ModulePitchH);
             }
             // The X offset is always recalculated from the text, while the Y offset is kept when
             // only centering is requested.
-            this.TextOffsetX = BarcodeObject.CalcTextOffsetXFromHumanReadable(humanReadable);
+            this.TextOffsetX = this.CalcTextOffsetXFromHumanReadable(humanReadable);
             if (!centeringOnly)
             {
-                this.TextOffsetY = BarcodeObject.CalcTextOffsetY(this.WholeHeight);
+                this.TextOffsetY = this.CalcTextOffsetY(this.WholeHeight);
             }
         }
 

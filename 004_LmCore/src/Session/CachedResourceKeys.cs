@@ -24,7 +24,7 @@ namespace LmCore.Session
 		/// One bit per font slot number; AddFontKey and ContainsKey reject numbers outside 0 to
 		/// Count-1.
 		/// </summary>
-		private static readonly int CapacityOfFonts = FontSlot.GetSlotNumbers(useRawFontName: false).Count();
+		private static readonly int CapacityOfFonts = FontSlot.GetSlotNumbers(onlyOriginalFont: false).Count();
 
 		private int _fileNo;
 		private List<string> _referencedLogos;
@@ -316,7 +316,7 @@ namespace LmCore.Session
 			var numbers = new List<int>();
 
 			// FontSlot.GetKeysと同じ順序にしたいので、一覧順
-			var rawFontNumbers = FontSlot.GetSlotNumbers(useRawFontName: false);
+			var rawFontNumbers = FontSlot.GetSlotNumbers(onlyOriginalFont: false);
 			// Only listed slots are read, then sorted, so the result is always in ascending slot
 			// order whatever order the listing uses.
 			foreach (var number in rawFontNumbers) {

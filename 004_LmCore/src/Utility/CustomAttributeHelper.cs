@@ -15,7 +15,7 @@ namespace LmCore.Utility
         /// <typeparam name="TResult"></typeparam>
         /// <param name="type"></param>
         /// <returns></returns>
-        public static TResult GetAttributeFrom<TResult>(Type type) where TResult : Attribute
+        public static TResult GetAttributeFrom<TResult>(this Type type) where TResult : Attribute
         {
             if (null != type)
             {

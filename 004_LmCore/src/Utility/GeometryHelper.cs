@@ -182,7 +182,7 @@ namespace LmCore.Utility
         /// </summary>
         /// <param name="angle">変換前の角度 [1/1000°]</param>
         /// <returns>変換後の角度 [1/1000°]</returns>
-        internal static int NormalizeMdegAngle(int angle)
+        internal static int NormalizeMdegAngle(this int angle)
         {
             // The remainder lies strictly inside ±360000 before the shift. Both +180000 and
             // -180000 are returned unchanged. For example, 270000 gives -90000 and -190000 gives

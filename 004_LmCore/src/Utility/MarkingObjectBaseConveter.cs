@@ -52,7 +52,7 @@ namespace LmCore.Utility
 
                             switch (item.Name)
                             {
-                                case nameof(LmCore.MarkingData.MarkingObjectBase.FormerObjectNumber1):
+                                case nameof(LmCore.MarkingData.LookupTextObject.FormerObjectNumber1):
                                     var isVisibleFormerObjectNum1 = false;
                                     if (owner != null)
                                     {
@@ -63,7 +63,7 @@ namespace LmCore.Utility
                                     }
                                     return new DynamicDisplayDescriptor(item, isVisibleFormerObjectNum1);
 
-                                case nameof(LmCore.MarkingData.MarkingObjectBase.FormerObjectNumber2):
+                                case nameof(LmCore.MarkingData.LookupTextObject.FormerObjectNumber2):
                                     var isVisibleFormerObjectNum2 = false;
                                     if (owner != null)
                                     {

@@ -107,9 +107,9 @@ namespace LmCore.Utility
             var commonFlyingSetting = root?.FlyingSetting;
             var flyingSetting = mf.FlyingSetting;
 
-            var objectGroupTransform = og.BuildVectorTransform(mf, useForValidation: true);
+            var objectGroupTransform = og.BuildVectorTransform(mf, ignoreSysOffset: true);
 
-            var markingArea = MarkingAreaRect.CreateForJudgeArea(commonFlyingSetting, flyingSetting, judging: false, useForValidation: true);
+            var markingArea = MarkingAreaRect.CreateForJudgeArea(commonFlyingSetting, flyingSetting, is3DMode: false, invertY: true);
 
             // The Z range is checked only when the object lies inside the marking area.
             if (!markingArea.Contains(obj, objectGroupTransform))

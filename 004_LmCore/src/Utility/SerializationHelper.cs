@@ -43,7 +43,7 @@ namespace LmCore.Utility
         /// </summary>
         /// <param name="serializedList">コンテナ</param>
         /// <returns>評価結果</returns>
-        internal static bool HasSerializedData(ArrayList serializedList)
+        internal static bool HasSerializedData(this ArrayList serializedList)
         {
             return (null != serializedList) && (0 < serializedList.Count);
         }
@@ -52,7 +52,7 @@ namespace LmCore.Utility
         /// Returns an empty sequence, never null, for a null or empty list. Items that are not of
         /// type T are skipped.
         /// </summary>
-        internal static IEnumerable<T> GetDeserializedDataFrom<T>(ArrayList serializedList)
+        internal static IEnumerable<T> GetDeserializedDataFrom<T>(this ArrayList serializedList)
         {
             if (!(HasSerializedData(serializedList)))
             {

@@ -346,7 +346,7 @@ namespace LmCore.Utility
 		}
 
 		// 全角文字列を半角文字列に変換する（特殊文字以外は英数記号のみ）
-		internal static string FullwidthToHalfwidth(string s)
+		internal static string FullwidthToHalfwidth(this string s)
 		{
 			System.Text.StringBuilder sb = new System.Text.StringBuilder(s.Length);
 
@@ -392,7 +392,7 @@ namespace LmCore.Utility
 		}
 
 		// 半角文字列を全角文字列に変換する（特殊文字以外は英数記号のみ）
-		internal static string HalfwidthToFullwidth(string s)
+		internal static string HalfwidthToFullwidth(this string s)
 		{
 			System.Text.StringBuilder sb = new System.Text.StringBuilder(s.Length);
 

@@ -66,7 +66,7 @@ namespace LmCore.Utility
         /// <param name="separator">区切り文字</param>
         /// <param name="texts">テキスト配列</param>
         /// <returns>連結結果</returns>
-        public static string JoinIgnoreEmpty(string separator, string[] texts)
+        public static string JoinIgnoreEmpty(string separator, params string[] texts)
         {
             // Whitespace-only entries are dropped as well as null and empty ones. A null array
             // throws.
