@@ -1,0 +1,8 @@
+using System.Runtime.CompilerServices;
+
+// Assemblies built on LmData that use its internal members.
+[assembly: InternalsVisibleTo("LmVect")]
+[assembly: InternalsVisibleTo("LmCore.Conversion")]
+[assembly: InternalsVisibleTo("LmCore")]
+[assembly: InternalsVisibleTo("Navi")]
+[assembly: InternalsVisibleTo("LmUtil")]
