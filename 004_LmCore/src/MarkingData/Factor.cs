@@ -1302,8 +1302,8 @@ namespace LmCore.MarkingData
 	/// ベクタ
 	/// </summary>
 	/// <remarks>
-	/// Shared with the native vector library: type (uint), segmentNo (uint), mod (4 shorts), then
-	/// the 48-byte data union; 64 bytes.
+	/// Shared with the native vector library: type (uint), mod (4 shorts), the 48-byte data union,
+	/// then segmentNo (uint); 64 bytes.
 	/// </remarks>
 	[StructLayout(LayoutKind.Sequential, Pack = 4)]
 	public struct TVVector
@@ -1313,10 +1313,6 @@ namespace LmCore.MarkingData
 		/// </summary>
 		public VVectorType type;
 		/// <summary>
-		/// セグメント番号。番号が変わるところで一筆書きが切れます。
-		/// </summary>
-		public uint segmentNo;
-		/// <summary>
 		/// レーザ条件
 		/// </summary>
 		public TVMod mod;
@@ -1324,6 +1320,10 @@ namespace LmCore.MarkingData
 		/// データ
 		/// </summary>
 		public TVVectorData data;
+		/// <summary>
+		/// セグメント番号。番号が変わるところで一筆書きが切れます。
+		/// </summary>
+		public uint segmentNo;
 	}
 
 	/// <summary>
