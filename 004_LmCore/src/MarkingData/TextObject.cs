@@ -81,6 +81,15 @@ namespace LmCore.MarkingData
         /// <summary>文字配置：文字間指定</summary>
         [OptionalField]
         private int intervalType = Convert.ToInt32(CharIntervalType.Angle);
+        /// <summary>斜体角度</summary>
+        [OptionalField]
+        private int obliqueAngle;
+        /// <summary>太線の本数</summary>
+        [OptionalField]
+        private int boldLines;
+        /// <summary>文字回転角度</summary>
+        [OptionalField]
+        private int charAngle;
         /// <summary>ファンクション文字の解釈結果</summary>
         [NonSerialized]
         private FuncCharInterpretedResults funcCharInterpretedResults;
@@ -121,6 +130,36 @@ namespace LmCore.MarkingData
                 this.funcCharInterpretedResults = null;
                 this.RaisePropertyChanged("Data");
             }
+        }
+
+        /// <summary>
+        /// 斜体角度(マーキングファイルとベクトル化で受け渡す値)
+        /// </summary>
+        [Browsable(false)]
+        public int ObliqueAngle
+        {
+            get => this.obliqueAngle;
+            set { this.obliqueAngle = value; this.RaisePropertyChanged("ObliqueAngle"); }
+        }
+
+        /// <summary>
+        /// 太線の本数(マーキングファイルとベクトル化で受け渡す値)
+        /// </summary>
+        [Browsable(false)]
+        public int BoldLines
+        {
+            get => this.boldLines;
+            set { this.boldLines = value; this.RaisePropertyChanged("BoldLines"); }
+        }
+
+        /// <summary>
+        /// 文字回転角度(マーキングファイルとベクトル化で受け渡す値)
+        /// </summary>
+        [Browsable(false)]
+        public int CharAngle
+        {
+            get => this.charAngle;
+            set { this.charAngle = value; this.RaisePropertyChanged("CharAngle"); }
         }
 
         /// <summary>

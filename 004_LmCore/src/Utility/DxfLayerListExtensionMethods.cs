@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using LmCore.MarkingData;
@@ -23,6 +24,41 @@ namespace LmCore.Utility
         public static List<DxfLayer> RebuildLayers(this List<DxfLayer> current, List<DxfLayer> newLayers)
         {
             return newLayers.CopyLayers();
+        }
+
+        /// <summary>
+        /// 現在の一覧の使用有無を、レイヤ番号ごとのビット(4語で128レイヤ)で作り直した一覧を返します。
+        /// </summary>
+        public static List<DxfLayer> RebuildLayers(this List<DxfLayer> current, Tuple<uint, uint, uint, uint> usedLayers)
+        {
+            var layers = current.CopyLayers();
+            foreach (var layer in layers)
+            {
+                layer.IsUsed = IsUsedBit(usedLayers, layer.Index);
+            }
+
+            return layers;
+        }
+
+        /// <summary>
+        /// レイヤ名の一覧から、番号を並び順としたレイヤ一覧を作ります。使用有無はビット(4語)で与え、省略時はすべて使用します。
+        /// </summary>
+        public static List<DxfLayer> RebuildLayers(this List<DxfLayer> current, IEnumerable<string> names, Tuple<uint, uint, uint, uint> usedLayers = null)
+        {
+            return (names ?? Enumerable.Empty<string>())
+                .Select((name, i) => new DxfLayer { Index = i, Name = name, IsUsed = usedLayers == null || IsUsedBit(usedLayers, i) })
+                .ToList();
+        }
+
+        private static bool IsUsedBit(Tuple<uint, uint, uint, uint> words, int index)
+        {
+            if (index < 0 || DxfLayer.MaxLayerNum <= index)
+            {
+                return false;
+            }
+
+            var word = new[] { words.Item1, words.Item2, words.Item3, words.Item4 }[index / 32];
+            return (word & (1u << (index % 32))) != 0;
         }
 
         /// <summary>
