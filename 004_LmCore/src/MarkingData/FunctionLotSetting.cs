@@ -16,6 +16,9 @@ namespace LmCore.MarkingData
   public class FunctionLotSetting
     : FunctionSettingBase
   {
+    // プロパティ名
+    public const string pnUnit = nameof(Unit);
+
     private LotUnitType unit;
     private LotTarget targetType;
     private int targetID;
@@ -189,8 +192,8 @@ namespace LmCore.MarkingData
         return;
 
       // For external data, mirror unit2 into the legacy unit field so older readers still see a
-      // unit; UNDEFINED is written as 0.
-      this.unit = (LotUnitType)(byte)(this.unit2 == (int)LotUnitType.UNDEFINED ? 0 : (byte)this.unit2.Value);
+      // unit; WEEK_BASED_YEAR, which they do not know, is written as 0.
+      this.unit = (LotUnitType)(byte)(this.unit2 == (int)LotUnitType.WEEK_BASED_YEAR ? 0 : (byte)this.unit2.Value);
     }
 
     [OnDeserialized]
