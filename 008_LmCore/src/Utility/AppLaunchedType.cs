@@ -16,6 +16,10 @@ namespace LmCore.Utility
         /// <summary>
         /// コマンドラインから起動します。
         /// </summary>
-        Console
+        Console,
+        /// <summary>
+        /// The program started its windows: the same as <see cref="Normal"/>.
+        /// </summary>
+        Gui = Normal
     }
 }
