@@ -1,0 +1,90 @@
+using System.IO;
+using System.Linq;
+using LmCore.CommandLine;
+using LmCore.Packaging;
+using LmCore.Utility;
+using LmData.Properties;
+using Xunit;
+
+namespace LmCore.Tests
+{
+    /// <summary>
+    /// Connecting to the marker stand-in, backing it up, reading the backup back and exporting its
+    /// service information in console mode.
+    /// </summary>
+    public class MarkerJobsTests : IClassFixture<MarkerFixture>
+    {
+        private readonly MarkerFixture fixture;
+
+        public MarkerJobsTests(MarkerFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public void MarkerConnectsAndListsItsFiles()
+        {
+            var marker = fixture.Connect();
+            try
+            {
+                Assert.Same(marker, SelectedHostHolder.SelectedHost);
+                Assert.Equal("LP-RH300S", marker.ModelName);
+                // The first connection to an empty marker writes its root file.
+                Assert.NotEmpty(marker.GetFileList());
+            }
+            finally
+            {
+                HostConnectionController.GetInstance().Disconnect();
+            }
+            Assert.Null(SelectedHostHolder.SelectedHost);
+        }
+
+        [Fact]
+        public void FullBackupIsReadBack()
+        {
+            var path = fixture.Backup();
+
+            using (var context = ArchivedFileEditingContextFactory.GetInstance().Create(NaviFileType.BackupFile))
+            {
+                context.OpenFile(path);
+                var env = context.GetEnvironmentSetting();
+                Assert.Equal("LP-RH300S", env.SystemInfoSetting.ModelType);
+                Assert.Equal("0000-0001", env.SystemInfoSetting.MainSerial);
+                Assert.NotNull(context.GetRootFile());
+            }
+        }
+
+        [Fact]
+        public void ConsoleModeExportsServiceInfoOfBackup()
+        {
+            var backup = fixture.Backup();
+            var output = Directory.CreateDirectory(Path.Combine(fixture.WorkDir, "export")).FullName;
+            var option = Interpret("LaserMarkerNAVIsmart.exe", "-export:serviceinfo", "-source:" + backup, "-output:" + output);
+            var provider = new CommandLineProviderFactory().Create();
+
+            Assert.True(provider.IsNeedConsoleMode(option));
+            provider.RunConsoleMode(option);
+
+            var folder = Assert.Single(Directory.GetDirectories(output));
+            Assert.StartsWith("LP-RH300S_0000-0001_", Path.GetFileName(folder));
+            var systemInfo = File.ReadAllText(Path.Combine(folder, Constants.Default.SystemInfoTextFileName));
+            Assert.Contains("LP-RH300S", systemInfo);
+        }
+
+        [Fact]
+        public void ConsoleModeOnlyWithExportAndRefusesMissingSource()
+        {
+            var provider = new CommandLineProviderFactory().Create();
+            Assert.False(provider.IsNeedConsoleMode(Interpret("LaserMarkerNAVIsmart.exe", "/p", "secret")));
+
+            var option = Interpret("LaserMarkerNAVIsmart.exe", "-e:serviceinfo", "-s:" + Path.Combine(fixture.WorkDir, "none.lmc"), "-o:" + fixture.WorkDir);
+            Assert.True(provider.IsNeedConsoleMode(option));
+            Assert.Throws<CommandLineException>(() => provider.RunConsoleMode(option));
+        }
+
+        private static CommandLineOption Interpret(params string[] args)
+        {
+            return new CommandLineArgsInterpreter().Interpret(new CommandLineArgs(args));
+        }
+    }
+}
