@@ -26,30 +26,30 @@ namespace LmVect
 				int addTodayValue = ((funcSetting.IsIncludeToday) ? -1 : 0) * addLowerDayValue;
 				switch (funcSetting.DateUnitType)
 				{
-					case DateType.Years:
+					case DateType.YEAR:
 						{
 							date = date.AddYears(funcSetting.Limit);
 							date = date.AddDays(addTodayValue);
 							break;
 						}
-					case DateType.Months:
+					case DateType.MONTH:
 						{
 							date = date.AddMonths(funcSetting.Limit);
 							date = date.AddDays(addTodayValue);
 							break;
 						}
 					// Days, hours and minutes ignore IsIncludeToday.
-					case DateType.Days:
+					case DateType.DAY:
 						{
 							date = date.AddDays(funcSetting.Limit);
 							break;
 						}
-					case DateType.Hours:
+					case DateType.HOUR:
 						{
 							date = date.AddHours(funcSetting.Limit);
 							break;
 						}
-					case DateType.Minutes:
+					case DateType.MIN:
 						{
 							date = date.AddMinutes(funcSetting.Limit);
 							break;

@@ -146,7 +146,7 @@ namespace LmVect
 			{
 				var ext = PathHelper.GetExtension(path);
 				// Files without a hidden font extension are skipped.
-				if (LmFileType.Font.IsValidHiddenFileExtension(ext))
+				if (LmFileType.FontFile.IsValidHiddenFileExtension(ext))
 				{
 					var bytes = ReadAllBytes(path);
 					SetItem(slotNumber, bytes);

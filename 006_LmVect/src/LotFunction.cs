@@ -22,7 +22,7 @@ namespace LmVect
 
 			switch (lotSetting!.LotTargetType)
 			{
-				case LotTarget.Time:
+				case LotTarget.PERIOD_DATE:
 					var datetime = currentDate;
 					var targetID = lotSetting.TargetID;
 					// TargetID 0 uses currentDate as is. IDs from CommonLimitDateIDMin upward come
@@ -45,7 +45,7 @@ namespace LmVect
 						}
 					}
 					return Search(lotSetting, item => Contains(item, datetime, lotSetting!.Unit, weekSetting));
-				case LotTarget.Counter:
+				case LotTarget.COUNTER:
 					ThrowIf.Null(counterValues, nameof(counterValues));
 
 					// TargetID indexes counterValues directly, so an out-of-range ID throws.
@@ -79,27 +79,27 @@ namespace LmVect
 
 			switch (type)
 			{
-				case LotUnitType.Year:
+				case LotUnitType.YEAR:
 					// Lifted comparisons with a null bound are false. Single-unit ranges do not
 					// wrap, so start greater than end matches nothing.
 					dest = ((item.StartPeriodYear <= datetime.Year) && (datetime.Year <= item.EndPeriodYear));
 					break;
 
-				case LotUnitType.Month:
+				case LotUnitType.MONTH:
 					dest = ((item.StartPeriodMonth <= datetime.Month) && (datetime.Month <= item.EndPeriodMonth));
 					break;
 
-				case LotUnitType.Day:
+				case LotUnitType.DAY:
 					dest = ((item.StartPeriodDay <= datetime.Day) && (datetime.Day <= item.EndPeriodDay));
 					break;
 
-				case LotUnitType.DayOfWeek:
+				case LotUnitType.DAY_OF_WEEK:
 					// DayOfWeek runs Sunday = 0 to Saturday = 6, so a range cannot wrap past
 					// Saturday.
 					dest = (((DayOfWeek)item.StartPeriodDayOfWeek <= datetime.DayOfWeek) && (datetime.DayOfWeek <= (DayOfWeek)item.EndPeriodDayOfWeek));
 					break;
 
-				case LotUnitType.YearMonth:
+				case LotUnitType.YEAR_MONTH:
 					{
 						if (!(item.StartPeriodYear.HasValue && item.StartPeriodMonth.HasValue && item.EndPeriodYear.HasValue && item.EndPeriodMonth.HasValue)) break;
 
@@ -113,7 +113,7 @@ namespace LmVect
 					}
 					break;
 
-				case LotUnitType.MonthDay:
+				case LotUnitType.MONTH_DAY:
 					{
 						if (!(item.StartPeriodMonth.HasValue && item.StartPeriodDay.HasValue && item.EndPeriodMonth.HasValue && item.EndPeriodDay.HasValue)) break;
 
@@ -124,15 +124,15 @@ namespace LmVect
 					}
 					break;
 
-				case LotUnitType.Hour:
+				case LotUnitType.HOUR:
 					dest = ((item.StartPeriodHour <= datetime.Hour) && (datetime.Hour <= item.EndPeriodHour));
 					break;
 
-				case LotUnitType.Min:
+				case LotUnitType.MINUTE:
 					dest = ((item.StartPeriodMin <= datetime.Minute) && (datetime.Minute <= item.EndPeriodMin));
 					break;
 
-				case LotUnitType.HourMin:
+				case LotUnitType.HOUR_MIN:
 					{
 						if (!(item.StartPeriodHour.HasValue && item.StartPeriodMin.HasValue && item.EndPeriodHour.HasValue && item.EndPeriodMin.HasValue)) break;
 
@@ -143,14 +143,14 @@ namespace LmVect
 					}
 					break;
 
-				case LotUnitType.WeekNumber:
+				case LotUnitType.WEEK:
 					{
 						var weekNumber = VectorEngine.CalcWeekNumber(datetime, weekSetting);
 						dest = ((item.StartPeriodWeek <= weekNumber) && (weekNumber <= item.EndPeriodWeek));
 					}
 					break;
 
-				case LotUnitType.WeekBasedYear:
+				case LotUnitType.WEEK_BASED_YEAR:
 					{
 						var weekYear = VectorEngine.CalcWeekBasedYear(datetime, weekSetting);
 						dest = ((item.StartPeriodYear <= weekYear) && (weekYear <= item.EndPeriodYear));

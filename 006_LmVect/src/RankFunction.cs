@@ -23,13 +23,13 @@ namespace LmVect
 			if (id < rankConditionSettings.Count)
 			{
 				var offset = 0;
-				if (rank?.ParallelInput == ParallelInputType.FourBit)
+				if (rank?.ParallelInput == ParallelInputType.FOUR_BITS)
 				{
 					// Each id reads its own nibble: id 1 with parallel 0x5A gives offset 5. Other
 					// input types use offset 0.
 					offset = (parallel >> (id * 4)) & 0b1111;
 				}
-				else if (rank?.ParallelInput == ParallelInputType.EightBit)
+				else if (rank?.ParallelInput == ParallelInputType.EIGHT_BITS)
 				{
 					offset = (parallel >> (id * 8)) & 0b1111_1111;
 				}

@@ -574,9 +574,9 @@ namespace LmVect
             switch (layout) {
                 case TextLayout.Fixed:
                     return VLayout.TextLayoutFixed;
-                case TextLayout.KerningPattern1:
-                case TextLayout.KerningPattern2:
-                case TextLayout.KerningPattern3:
+                case TextLayout.Proportional1:
+                case TextLayout.Proportional2:
+                case TextLayout.Proportional3:
                     return VLayout.TextLayoutPropotion;
                 case TextLayout.Justified:
                     return VLayout.TextLayoutJustified;
@@ -587,11 +587,11 @@ namespace LmVect
 
         private static VKerning ConvertKerning(TextKerning kerning) {
             switch (kerning) {
-                case TextKerning.KerningLevel1:
+                case TextKerning.Level1:
                     return VKerning.KerningLevel1;
-                case TextKerning.KerningLevel2:
+                case TextKerning.Level2:
                     return VKerning.KerningLevel2;
-                case TextKerning.KerningLevel3:
+                case TextKerning.Level3:
                     return VKerning.KerningLevel3;
                 default:
                     throw new ArgumentException();
@@ -604,11 +604,11 @@ namespace LmVect
         /// </summary>
         private static VKerning ConvertKerning(TextLayout layout) {
             switch (layout) {
-                case TextLayout.KerningPattern1:
+                case TextLayout.Proportional1:
                     return VKerning.KerningLevel1;
-                case TextLayout.KerningPattern2:
+                case TextLayout.Proportional2:
                     return VKerning.KerningLevel2;
-                case TextLayout.KerningPattern3:
+                case TextLayout.Proportional3:
                     return VKerning.KerningLevel3;
                 default:
                     return VKerning.KerningLevel1;
@@ -621,13 +621,13 @@ namespace LmVect
         /// </summary>
         private static int ConvertBasePosition(StepRepeatAnchor anchor) {
             switch (anchor) {
-                case StepRepeatAnchor.LowerLeft:
+                case StepRepeatAnchor.LeftBottom:
                     return 0;
-                case StepRepeatAnchor.Upperleft:
+                case StepRepeatAnchor.LeftTop:
                     return 1;
-                case StepRepeatAnchor.LowerRight:
+                case StepRepeatAnchor.RightBottom:
                     return 2;
-                case StepRepeatAnchor.UpperRight:
+                case StepRepeatAnchor.RightTop:
                     return 3;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(anchor));
@@ -636,9 +636,9 @@ namespace LmVect
 
         private static int ConvertMarkingDirection(StepRepeatMarkDirection direction) {
             switch (direction) {
-                case StepRepeatMarkDirection.Row:
+                case StepRepeatMarkDirection.Horizontal:
                     return 0;
-                case StepRepeatMarkDirection.Column:
+                case StepRepeatMarkDirection.Vertical:
                     return 1;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(direction));
@@ -647,16 +647,16 @@ namespace LmVect
 
         private static int ConvertCountStartPosition(StepRepeatCountAnchorOption option) {
             switch (option) {
-                case StepRepeatCountAnchorOption.Default:
+                case StepRepeatCountAnchorOption.BasePosition:
                     // Default is sent as -1, outside the 0 to 3 corner numbering.
                     return -1;
-                case StepRepeatCountAnchorOption.LowerLeft:
+                case StepRepeatCountAnchorOption.LeftBottom:
                     return 0;
-                case StepRepeatCountAnchorOption.UpperLeft:
+                case StepRepeatCountAnchorOption.LeftTop:
                     return 1;
-                case StepRepeatCountAnchorOption.LowerRight:
+                case StepRepeatCountAnchorOption.RightBottom:
                     return 2;
-                case StepRepeatCountAnchorOption.UpperRight:
+                case StepRepeatCountAnchorOption.RightTop:
                     return 3;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(option));
@@ -669,11 +669,11 @@ namespace LmVect
         /// </summary>
         private static int ConvertFormerCompatType(ObjectGroupType type) {
             switch (type) {
-                case ObjectGroupType.StepRepeat:
+                case ObjectGroupType.Basic:
                     return 0;
-                case ObjectGroupType.Compatible:
+                case ObjectGroupType.Compatible_1:
                     return 1;
-                case ObjectGroupType.IndependentMirrorOperation:
+                case ObjectGroupType.Compatible_2:
                     return 2;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(type));

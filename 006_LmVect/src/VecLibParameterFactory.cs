@@ -44,7 +44,7 @@ namespace LmVect
 
             var markingDate = InnerClock.MarkingDate;
             // With no root file a default WeekSetting is still used for the lot strings.
-            WeekSetting weekSetting = rootFile?.Week ?? new WeekSetting();
+            WeekSetting weekSetting = rootFile?.Week ?? new WeekSetting(null);
 
             var envSettingProvider = ServiceLocator.Instance.GetService<IEnvironmentSettingProvider>();
             var volatileMemoryDataProvider = ServiceLocator.Instance.GetService<IVolatileMemoryDataProvider>();
@@ -117,23 +117,23 @@ namespace LmVect
             bool enableCompositeCCB = true;
             if (funcLimChecker != null)
             {
-                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.PulseCycleChar))
+                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_PULSECYCLE))
                 {
                     isPulseCycleCharEnabled = false;
                 }
-                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.DataMatrixMacro))
+                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_DATAMATRIX_MACRO))
                 {
                     isDataMatrixMacroEnabled = false;
                 }
-                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.DecodeFunc15CharsUnfold))
+                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_DECODE_FUNC_15CHARS_UNFOLD))
                 {
                     decodeFuncCharMax = Constants.Default.DecodeFuncCharMaxV1;
                 }
-                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.GS1SeparatorGSAllow))
+                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_GS1_SEPARATOR_GS_ALLOW))
                 {
                     isGs1SeparatorGsAllow = false;
                 }
-                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.EnableCompositeCCB))
+                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_COMPOSITE_CCB))
                 {
                     enableCompositeCCB = false;
                 }
@@ -159,13 +159,13 @@ namespace LmVect
 
         private void Take(VecLibParameter param, RootFile rootFile)
         {
-            param.PlatformCompatibleMode = rootFile?.MarkerActionSetting?.PlatformCompatibleMode ?? PlatformCompatibleMode.Off;
+            param.PlatformCompatibleMode = rootFile?.MarkerActionSetting?.PlatformCompatibleMode ?? PlatformCompatibleMode.NotUsed;
         }
 
         private void Take(VecLibParameter param, WeekSetting weekSetting)
         {
-            var firstWeekType = weekSetting?.FirstWeek ?? FirstWeekType.January1;
-            var refreshTimingType = weekSetting?.RefreshTiming ?? RefreshTimingType.OnDate;
+            var firstWeekType = weekSetting?.FirstWeek ?? FirstWeekType.JAN_1ST_WEEK;
+            var refreshTimingType = weekSetting?.RefreshTiming ?? RefreshTimingType.SUNDAY;
             param.FirstWeek = VectorEngine.ConvertFirstWeek(firstWeekType);
             param.WeekStartDay = VectorEngine.ConvertWeekStartDay(refreshTimingType);
         }
@@ -176,25 +176,25 @@ namespace LmVect
 
             // When the option is unsupported the plain ASCII glyphs are forced. Otherwise unset
             // settings fall back to Yen, Archen and YenSign.
-            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.ASCIICodeOption))
+            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_ASCII_CODE_OPTION))
             {
-                param.ASCIICode5COption = ASCIICode5C.Backslash;
+                param.ASCIICode5COption = ASCIICode5C.ReverseSolidus;
                 param.ASCIICode60Option = ASCIICode60.GraveAccent;
                 param.ASCIICode7EOption = ASCIICode7E.Tilde;
             }
             else
             {
-                param.ASCIICode5COption = envSettingProvider.GetASCIICode5COption() ?? ASCIICode5C.Yen;
-                param.ASCIICode60Option = envSettingProvider.GetASCIICode60Option() ?? ASCIICode60.Archen;
-                param.ASCIICode7EOption = envSettingProvider.GetASCIICode7EOption() ?? ASCIICode7E.YenSign;
+                param.ASCIICode5COption = envSettingProvider.GetASCIICode5COption() ?? ASCIICode5C.YenSign;
+                param.ASCIICode60Option = envSettingProvider.GetASCIICode60Option() ?? ASCIICode60.LeftSingleQuatationMark;
+                param.ASCIICode7EOption = envSettingProvider.GetASCIICode7EOption() ?? ASCIICode7E.Overline;
             }
             // Without on/off support width adjustment is always on. An unset value also means on.
-            param.AdjustCharacterWidth = funcLimChecker.IsNotSupported(FunctionLimitKeys.SetAdjustCharWidthOnOff) ? true : envSettingProvider.GetAdjustCharacterWidth() ?? true;
+            param.AdjustCharacterWidth = funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_ADJUST_CHAR_WIDTH) ? true : envSettingProvider.GetAdjustCharacterWidth() ?? true;
             // The warning setting is inverted: warning on means an unspecified logo is not
             // allowed. Unsupported or unset gives false.
-            param.AllowLogoUnspecified = funcLimChecker.IsSupported(FunctionLimitKeys.SetUnspecifiedLogoFileWarnOnOff) ? !envSettingProvider.GetUnspecifiedLogoFileWarning() ?? false : false;
+            param.AllowLogoUnspecified = funcLimChecker.IsSupported(FunctionLimitKeys.FLK_LOGO_UNSPECIFIED) ? !envSettingProvider.GetUnspecifiedLogoFileWarning() ?? false : false;
             // Also inverted: path check enabled means DisableHatchPathCheck is false.
-            param.DisableHatchPathCheck = funcLimChecker.IsSupported(FunctionLimitKeys.SetDxfPathCheckOnOff) ? !envSettingProvider.GetIsEnableDXFPathCheck() ?? false : false;
+            param.DisableHatchPathCheck = funcLimChecker.IsSupported(FunctionLimitKeys.FLK_DXF_HATCH_PATH_CHECK) ? !envSettingProvider.GetIsEnableDXFPathCheck() ?? false : false;
         }
 
         private void Take(VecLibParameter param, MarkingFile markFile)
@@ -208,8 +208,8 @@ namespace LmVect
             param.FormerBarcodeDirection = generalSetting?.FormerBarcodeDirection ?? false;
             param.FormerBarcodeSkipMarking = generalSetting?.FormerBarcodeSkipMarking ?? false;
             // Stores the integer value of the EastAsianFont enum.
-            param.SystemFontType = Convert.ToInt32(generalSetting?.EastAsianFont ?? EastAsianFontOptions.Gothic);
-            param.SpotUniformityMode = markFile?.LaserBaseSetting?.SpotAveMode ?? SpotUniformityMode.Off;
+            param.SystemFontType = Convert.ToInt32(generalSetting?.EastAsianFont ?? EastAsianFontOptions.Japanese);
+            param.SpotUniformityMode = markFile?.LaserBaseSetting?.SpotAveMode ?? SpotUniformityMode.None;
         }
 
         private void TakeExpiryDate(VecLibParameter param, MarkingFile markFile, DateTime markingDate)
@@ -325,7 +325,7 @@ namespace LmVect
             // and removing an index twice has no effect.
             List<int> lackIndexes = Enumerable.Range(0, Constants.Default.NumOfLookupListItems).ToList();
 
-            int firstRowIndex = LookupListSetting.GetFirstRowIndex(isFromExternal: false);
+            int firstRowIndex = LookupListSetting.GetFirstRowIndex(isCommon: false);
 
             var listItems = markFile?.LookupListSetting?.ListItems;
             if (listItems != null)
@@ -353,7 +353,7 @@ namespace LmVect
             // the same first row index.
             List<int> lackIndexes = Enumerable.Range(halfOfNum, halfOfNum).ToList();
 
-            int firstRowIndex = LookupListSetting.GetFirstRowIndex(isFromExternal: false);
+            int firstRowIndex = LookupListSetting.GetFirstRowIndex(isCommon: false);
 
             var listItems = rootFile?.LookupListSetting?.ListItems;
             if (listItems != null)
@@ -458,10 +458,10 @@ namespace LmVect
         {
             switch (kind)
             {
-                case StepAdjustTargetKind.CrossObj:             return 1;
-                case StepAdjustTargetKind.LogoAdd:              return 2;
-                case StepAdjustTargetKind.LogoReplace:          return 3;
-                case StepAdjustTargetKind.LogoAddShiftJis:      return 4;
+                case StepAdjustTargetKind.Single:             return 1;
+                case StepAdjustTargetKind.Rows:              return 2;
+                case StepAdjustTargetKind.Cols:          return 3;
+                case StepAdjustTargetKind.Rect:      return 4;
                 default:                                        return 0;
             }
         }

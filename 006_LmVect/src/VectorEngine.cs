@@ -124,10 +124,10 @@ namespace LmVect
             VectorEngine.VecLibMethods.VecLib_SetProductModelString(param.ProductModel);
             VectorEngine.VecLibMethods.VecLib_SetProductSerialNoString(param.ProductSerial);
             VectorEngine.VecLibMethods.VecLib_SetProductLotNoString(param.ProductLot);
-            var isPlatformCompat = param.PlatformCompatibleMode != PlatformCompatibleMode.None;
+            var isPlatformCompat = param.PlatformCompatibleMode != PlatformCompatibleMode.NotUsed;
             // Outside platform-compatible mode, -1 is sent instead of the former kerning value.
             VectorEngine.VecLibMethods.VecLib_SetOverrideKerning((isPlatformCompat) ? (int)param.FormerTextKerning : -1);
-            var isPlatformFmode = param.PlatformCompatibleMode == PlatformCompatibleMode.FM;
+            var isPlatformFmode = param.PlatformCompatibleMode == PlatformCompatibleMode.LpMSZCompat;
             // Fill type and cell skip are only forwarded in FM mode, as 1 or 0 from the former
             // barcode flags. Every other mode sends -1.
             VectorEngine.VecLibMethods.VecLib_SetOverrideFillType((isPlatformFmode) ? ((param.FormerBarcodeDirection) ? 1 : 0) : -1);
@@ -141,9 +141,9 @@ namespace LmVect
             // Each option is sent as true only when it equals its named value. Any other enum
             // value sends false.
             VectorEngine.VecLibMethods.VecLib_SetASCIIConfig(
-                (ASCIICode5C.CODE5C == param.ASCIICode5COption),
-                (ASCIICode60.Code60 == param.ASCIICode60Option),
-                (ASCIICode7E.Code7E == param.ASCIICode7EOption));
+                (ASCIICode5C.ReverseSolidus == param.ASCIICode5COption),
+                (ASCIICode60.GraveAccent == param.ASCIICode60Option),
+                (ASCIICode7E.Tilde == param.ASCIICode7EOption));
             VectorEngine.VecLibMethods.VecLib_SetGS1SeparatorAllowGS(param.IsGS1SeparatorGSAllowed);
             VectorEngine.VecLibMethods.VecLib_SetEnableCompositeCCB(param.EnableCompositeCCB);
             VectorEngine.VecLibMethods.VecLib_SetTextDirectionMode(param.IsAlternateMarking);
@@ -320,11 +320,11 @@ namespace LmVect
             // Any DateType not listed falls back to unit 1, the same as Day.
             switch (unitType)
             {
-                case DateType.Day: unit = 1; break;
-                case DateType.Week: unit = 2; break;
-                case DateType.Month: unit = 3; break;
-                case DateType.Season: unit = 4; break;
-                case DateType.Year: unit = 5; break;
+                case DateType.DAY: unit = 1; break;
+                case DateType.WEEK: unit = 2; break;
+                case DateType.MONTH: unit = 3; break;
+                case DateType.SEASON: unit = 4; break;
+                case DateType.YEAR: unit = 5; break;
             }
             var vecBase = VectorEngine.ConvertDateTime(baseDate);
             VectorEngine.TDateTime vecResult = default(TDateTime);
@@ -382,7 +382,7 @@ namespace LmVect
         {
             // Every timing other than Monday maps to Sunday.
             WeekStartDay retDay = WeekStartDay.Sunday;
-            if (RefreshTimingType.Monday == refreshTimingType)
+            if (RefreshTimingType.MONDAY == refreshTimingType)
             {
                 retDay = WeekStartDay.Monday;
             }
@@ -396,7 +396,7 @@ namespace LmVect
         {
             // Every setting other than FirstThursday maps to January1.
             FirstWeek retWeek = FirstWeek.January1;
-            if (FirstWeekType.FirstThursday == firstWeekType)
+            if (FirstWeekType.FIRST_THU_WEEK == firstWeekType)
             {
                 retWeek = FirstWeek.FirstThursday;
             }

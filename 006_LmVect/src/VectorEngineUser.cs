@@ -201,7 +201,7 @@ namespace LmVect
                     case VecReturnCode.VEC_ERR_LOGO_PRESET_OFF:
                         // Without this function the PRESET_OFF result is dropped, and no error is
                         // recorded for it.
-                        if (!workingFuncLimChecker.IsSupported(FunctionLimitKeys.RefPrintOutsidedDataInRegistrationMode))
+                        if (!workingFuncLimChecker.IsSupported(FunctionLimitKeys.FLK_REF_PRINT_OUTSIDED_DATA))
                         {
                             return;
                         }
@@ -352,7 +352,7 @@ namespace LmVect
             if (obj is TextObject textObj)
             {
                 //Lineタイプの場合は0固定の為セットしない。
-                if (textObj.Shape.IsCurveText() && textObj.Layout != TextLayout.Line)
+                if (textObj.Shape.IsCurveText() && textObj.Layout != TextLayout.Justified)
                 {
                     // Without loaded fonts the angle is forced to 0 and not read from the packed
                     // struct.
@@ -362,7 +362,7 @@ namespace LmVect
             else if (obj is LookupTextObject lookupTextObj)
             {
                 //Lineタイプの場合は0固定の為セットしない。
-                if (lookupTextObj.Shape.IsCurveText() && lookupTextObj.Layout != TextLayout.Line)
+                if (lookupTextObj.Shape.IsCurveText() && lookupTextObj.Layout != TextLayout.Justified)
                 {
                     lookupTextObj.TextOpenAngle = isFontLoaded ? this.GetOpenAngle(lookupTextObj, ref objStruct) : 0;
                 }
@@ -460,7 +460,7 @@ namespace LmVect
         {
             // Only text and lookup text carry arc rows. Callers must filter the object type before
             // calling.
-            if (obj.ObjectType != MarkingObjectType.Text && obj.ObjectType != MarkingObjectType.LookupText)
+            if (obj.ObjectType != MarkingObjectType.TEXT && obj.ObjectType != MarkingObjectType.LOOKUP_TEXT)
             {
                 throw new ArgumentException();
             }

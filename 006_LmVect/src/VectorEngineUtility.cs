@@ -259,8 +259,8 @@ namespace LmVect
         internal int GetStraightTextWidth(MarkingObjectBase text)
         {
             // Only Text and RingCode objects are accepted; anything else throws.
-            if (text.ObjectType != MarkingObjectType.Text
-                && text.ObjectType != MarkingObjectType.RingCode) {
+            if (text.ObjectType != MarkingObjectType.TEXT
+                && text.ObjectType != MarkingObjectType.LOOKUP_TEXT) {
                 throw new ArgumentException();
             }
             var ownerGrp = text.GetParent<MarkingFile>();
@@ -291,8 +291,8 @@ namespace LmVect
         /// <returns>弧行ごとのオープン角度の配列。処理に失敗した場合は空の配列。</returns>
         internal int[] GetArcTextOpenAngleEachRow(MarkingObjectBase text)
         {
-            if (text.ObjectType != MarkingObjectType.Text
-                && text.ObjectType != MarkingObjectType.RingCode) {
+            if (text.ObjectType != MarkingObjectType.TEXT
+                && text.ObjectType != MarkingObjectType.LOOKUP_TEXT) {
                 throw new ArgumentException();
             }
             var ownerGrp = text.GetParent<MarkingFile>();
@@ -318,8 +318,8 @@ namespace LmVect
         /// <returns>テキスト有効文字数が1以上ならその構成文字数が並んだint配列を返す、テキストに有効文字がない場合や処理に失敗した場合は空の配列。</returns>
         internal int[] GetTextCharCountOfEachRow(MarkingObjectBase text)
         {
-            if (text.ObjectType != MarkingObjectType.Text
-                && text.ObjectType != MarkingObjectType.RingCode) {
+            if (text.ObjectType != MarkingObjectType.TEXT
+                && text.ObjectType != MarkingObjectType.LOOKUP_TEXT) {
                 throw new ArgumentException();
             }
             var ownerGrp = text.GetParent<MarkingFile>();
@@ -581,7 +581,7 @@ namespace LmVect
                 throw new InvalidOperationException("DXF file not found. path = " + (path ?? string.Empty));
             }
             string ext = PathHelper.GetExtension(path);
-            if (!LmFileType.Dra2Dxf.IsValidExtension(ext)) {
+            if (!LmFileType.DxfFile.IsValidExtension(ext)) {
                 throw new InvalidOperationException("Invalid file extension. path = " + (path ?? string.Empty));
             }
 

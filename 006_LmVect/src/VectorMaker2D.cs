@@ -86,7 +86,7 @@ namespace LmVect
                 return;
             }
             // Shape objects are skipped and keep their vectors.
-            if (MarkingObjectType.Shape == obj.ObjectType) {
+            if (MarkingObjectType.COMPOSITE == obj.ObjectType) {
                 return;
             }
             // With no fonts nothing is rebuilt, and obj keeps its previous vectors.

@@ -55,7 +55,7 @@ namespace LmVect
                 return null;
             }
 
-            if (MarkingObjectType.QrCode == obj.ObjectType)
+            if (MarkingObjectType.QR_CODE == obj.ObjectType)
             {
                 return null;
             }

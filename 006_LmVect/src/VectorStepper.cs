@@ -400,16 +400,16 @@ namespace LmVect
                 bool apply = false;
                 switch (fineAdjSetting.TargetKind)
                 {
-                    case StepAdjustTargetKind.Point:
+                    case StepAdjustTargetKind.Single:
                         apply = (row == fineAdjSetting.TargetRow && col == fineAdjSetting.TargetCol);
                         break;
-                    case StepAdjustTargetKind.Row:
+                    case StepAdjustTargetKind.Rows:
                         apply = (fineAdjSetting.StartRow <= row && row <= fineAdjSetting.EndRow);
                         break;
-                    case StepAdjustTargetKind.Col:
+                    case StepAdjustTargetKind.Cols:
                         apply = (fineAdjSetting.StartCol <= col && col <= fineAdjSetting.EndCol);
                         break;
-                    case StepAdjustTargetKind.Range:
+                    case StepAdjustTargetKind.Rect:
                         apply = (fineAdjSetting.StartRow <= row && row <= fineAdjSetting.EndRow
                             && fineAdjSetting.StartCol <= col && col <= fineAdjSetting.EndCol);
                         break;
@@ -418,10 +418,10 @@ namespace LmVect
                 {
                     switch (fineAdjSetting.AdjustKind)
                     {
-                        case StepAdjustKind.Correct:
+                        case StepAdjustKind.Adjust:
                             param += fineAdjSetting;
                             break;
-                        case StepAdjustKind.MarkingOff:
+                        case StepAdjustKind.MarkOff:
                             param.MarkOff = true;
                             break;
                         default:
@@ -478,7 +478,7 @@ namespace LmVect
             SetStepValue(_repeat, out _rowStep, out _colStep);
 
             // Marked-off cells count only with ReCount.
-            _countMarkOff = (_repeat.MarkingOffCountAction == StepRepeatCountOption.ReCount);
+            _countMarkOff = (_repeat.MarkingOffCountAction == StepRepeatCountOption.CountMarkOffStep);
 
             // 1つ目のベクターを作る
             TVVector[] vector;
@@ -505,7 +505,7 @@ namespace LmVect
                 int row = _repeat.Row;
                 int col = _repeat.Col;
 
-                if (StepRepeatMarkDirection.RowPriority == _repeat.MarkingDirection)
+                if (StepRepeatMarkDirection.Horizontal == _repeat.MarkingDirection)
                 {
                     // 行優先（縦位置が最初に決まり、そこから横位置が変わっていく）
                     for (int y = 0; y < row; ++y)
@@ -601,7 +601,7 @@ namespace LmVect
         /// <returns></returns>
         static bool IsTop(StepRepeatCountAnchorOption startPosition)
         {
-            return ((StepRepeatCountAnchorOption.Top == startPosition) || (StepRepeatCountAnchorOption.LeftTop == startPosition));
+            return ((StepRepeatCountAnchorOption.RightTop == startPosition) || (StepRepeatCountAnchorOption.LeftTop == startPosition));
         }
 
         /// <summary>
@@ -621,7 +621,7 @@ namespace LmVect
         /// <returns></returns>
         static bool IsLeft(StepRepeatCountAnchorOption startPosition)
         {
-            return ((StepRepeatCountAnchorOption.Left == startPosition) || (StepRepeatCountAnchorOption.LeftTop == startPosition));
+            return ((StepRepeatCountAnchorOption.LeftBottom == startPosition) || (StepRepeatCountAnchorOption.LeftTop == startPosition));
         }
 
         /// <summary>
@@ -634,7 +634,7 @@ namespace LmVect
         {
             // Unset means counting starts at the base anchor, so nothing is reversed. Otherwise
             // rows reverse when the anchor and the count start disagree on top or bottom.
-            if (StepRepeatCountAnchorOption.Unset == startPosition)
+            if (StepRepeatCountAnchorOption.BasePosition == startPosition)
             {
                 return false;
             }
@@ -650,7 +650,7 @@ namespace LmVect
         /// <returns>横方向に反転する場合は true を返す</returns>
         static bool IsReverseCol(StepRepeatAnchor basePosition, StepRepeatCountAnchorOption startPosition)
         {
-            if (StepRepeatCountAnchorOption.Unset == startPosition)
+            if (StepRepeatCountAnchorOption.BasePosition == startPosition)
             {
                 return false;
             }
@@ -694,7 +694,7 @@ namespace LmVect
             }
 
             int pos;
-            if (StepRepeatCountAnchorOption.Unset == startPosition)
+            if (StepRepeatCountAnchorOption.BasePosition == startPosition)
             {
                 pos = 0;
             }
@@ -731,7 +731,7 @@ namespace LmVect
             {
                 case 1: // 縦方向のみ反転
                     {
-                        if (StepRepeatMarkDirection.RowPriority != direction)
+                        if (StepRepeatMarkDirection.Horizontal != direction)
                         {
                             // 列優先
                             return (row - 1);
@@ -742,7 +742,7 @@ namespace LmVect
                     }
                 case 2: // 横方向のみ反転
                     {
-                        if (StepRepeatMarkDirection.RowPriority != direction)
+                        if (StepRepeatMarkDirection.Horizontal != direction)
                         {
                             // 列優先
                             return (num - row);
@@ -951,7 +951,7 @@ namespace LmVect
             {
                 bool used = (0 != ((extractedLotsFlag >> i) & 1));
                 var lot = _lotSettings[i];
-                if (used && (lot != null) && (lot.LotTargetType == LotTarget.Counter))
+                if (used && (lot != null) && (lot.LotTargetType == LotTarget.COUNTER))
                 {
                     countersFlag |= (uint)(1 << lot.TargetID);
                 }

@@ -340,7 +340,7 @@ static TSurface g_surfaces[32]; static int g_surface_offset;
 API int VecLib_Set_Surfaces(const TSurface *sf, int offset) { memcpy(g_surfaces, sf, sizeof g_surfaces); g_surface_offset = offset; return 0; }
 
 /* ---- vector output ---- */
-typedef struct { TVVector *v; uint32_t n, max; int full; TOffset off; TVMod mod; int out_of_area; } Sink;
+typedef struct { TVVector *v; uint32_t n, max, seg; int full; TOffset off; TVMod mod; int out_of_area; } Sink;
 static void xform(Sink *k, double x, double y, TVPoint *p) {
     double a = k->off.angle / 1000.0 * M_PI / 180.0;
     double rx = x * cos(a) - y * sin(a), ry = x * sin(a) + y * cos(a);
@@ -349,11 +349,15 @@ static void xform(Sink *k, double x, double y, TVPoint *p) {
 }
 static TVVector *emit(Sink *k, uint32_t type) {
     if (k->n >= k->max) { k->full = 1; return NULL; }
-    TVVector *v = &k->v[k->n++]; memset(v, 0, sizeof *v); v->type = type; v->mod = k->mod; return v;
+    TVVector *v = &k->v[k->n++]; memset(v, 0, sizeof *v); v->type = type; v->mod = k->mod; v->segmentNo = ++k->seg; return v;
 }
+/* A line that starts where the previous line ended continues its stroke (same segment number). */
 static void line(Sink *k, double x0, double y0, double x1, double y1) {
     TVVector *v = emit(k, VV_LINE); if (!v) return;
     xform(k, x0, y0, &v->data.line.p0); xform(k, x1, y1, &v->data.line.p1);
+    if (k->n > 1 && v[-1].type == VV_LINE && !memcmp(&v[-1].data.line.p1, &v->data.line.p0, sizeof(TVPoint))) {
+        v->segmentNo = v[-1].segmentNo; k->seg--;
+    }
 }
 static void box(Sink *k, double x0, double y0, double x1, double y1) {
     line(k, x0, y0, x1, y0); line(k, x1, y0, x1, y1); line(k, x1, y1, x0, y1); line(k, x0, y1, x0, y0);

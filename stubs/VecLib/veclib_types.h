@@ -19,6 +19,7 @@ typedef struct {
     uint32_t type;
     TVMod mod;
     union { TVSpot spot; TVLine line; TVBezier bezier; TVBezier spline; } data;
+    uint32_t segmentNo;
 } TVVector;
 enum { VV_NONE = 0, VV_SPOT, VV_LINE, VV_BEZIER, VV_SPLINE_START, VV_SPLINE_MIDDLE, VV_SPLINE_END };
 
@@ -89,7 +90,8 @@ typedef struct {
 } TVObject;
 #pragma pack(pop)
 
-_Static_assert(sizeof(TVVector) == 60, "TVVector layout");
+_Static_assert(sizeof(TVPoint) == 12 && sizeof(TVMod) == 8, "TVPoint, TVMod layout");
+_Static_assert(sizeof(TVVector) == 64, "TVVector layout");
 _Static_assert(sizeof(TZukeiElement) == 36, "TVZukeiElement layout");
 _Static_assert(sizeof(TVStepAdjust) == 32, "TVStepAdjust layout");
 _Static_assert(sizeof(TSurface) == 56, "TSurface layout");

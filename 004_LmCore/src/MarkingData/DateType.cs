@@ -29,5 +29,14 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("DateUnitMinName")]
         MIN,
+
+        /// <summary>
+        /// Week and season units of the vector engine's expiry date; not offered in the grid.
+        /// </summary>
+        [Browsable(false)]
+        WEEK,
+
+        [Browsable(false)]
+        SEASON,
     }
 }

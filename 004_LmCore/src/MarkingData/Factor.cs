@@ -818,6 +818,11 @@ namespace LmCore.MarkingData
 		Level2 = 1,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.TextLayoutProportional3Name))]
 		Level3 = 2,
+		/// <summary>
+		/// No kerning level given; sent to the vector engine as -1. Not offered in the grid.
+		/// </summary>
+		[Browsable(false)]
+		NoKerning = -1,
 	}
 
 	/// <summary>

@@ -773,7 +773,7 @@ namespace LmCore.MarkingData
 		FLK_LASER_POWER_AT_TEST_MARKING = 130,
 
 		/// <summary>
-		/// New keys take the next value after the highest, 132, and existing values must never
+		/// New keys take the next value after the highest, 139, and existing values must never
 		/// move.
 		/// </summary>
 		[XmlEnum("FLK_MFPARAM_USER_OUTPUT")]
@@ -785,5 +785,33 @@ namespace LmCore.MarkingData
 		[VersionFunctionLimit("3.5.4")]
 		[ImmutableFunctionLimit()]
 		FLK_COORDINATE_CORRECTION = 132,
+
+		/// <summary>DataMatrix macro characters</summary>
+		[XmlEnum("FLK_DATAMATRIX_MACRO")]
+		FLK_DATAMATRIX_MACRO = 133,
+
+		/// <summary>Decoding function characters up to the longer V2 limit</summary>
+		[XmlEnum("FLK_DECODE_FUNC_15CHARS_UNFOLD")]
+		FLK_DECODE_FUNC_15CHARS_UNFOLD = 134,
+
+		/// <summary>GS allowed as GS1 separator</summary>
+		[XmlEnum("FLK_GS1_SEPARATOR_GS_ALLOW")]
+		FLK_GS1_SEPARATOR_GS_ALLOW = 135,
+
+		/// <summary>CC-B composite component</summary>
+		[XmlEnum("FLK_COMPOSITE_CCB")]
+		FLK_COMPOSITE_CCB = 136,
+
+		/// <summary>Glyph options for ASCII codes 5C, 60 and 7E</summary>
+		[XmlEnum("FLK_ASCII_CODE_OPTION")]
+		FLK_ASCII_CODE_OPTION = 137,
+
+		/// <summary>Character width adjustment ON/OFF</summary>
+		[XmlEnum("FLK_ADJUST_CHAR_WIDTH")]
+		FLK_ADJUST_CHAR_WIDTH = 138,
+
+		/// <summary>Reports logo data marked outside its preset in registration mode</summary>
+		[XmlEnum("FLK_REF_PRINT_OUTSIDED_DATA")]
+		FLK_REF_PRINT_OUTSIDED_DATA = 139,
 	}
 }

@@ -19,6 +19,12 @@ namespace LmCore.MarkingData
 		BMP,
 
 		/// <summary>JPG（ビットマップ）ロゴ</summary>
-		JPG
+		JPG,
+
+		/// <summary>TrueType data, which needs no vector conversion</summary>
+		TTD,
+
+		/// <summary>Unknown file type</summary>
+		UNKNOWN
 	}
 }

@@ -38,5 +38,8 @@ namespace LmCore.MarkingData
 		[LocalizedEnumDisplayName("RES_PointRadiationObjectName")]		POINTRAD		= 11,
 
 		[LocalizedEnumDisplayName("RES_CustomShapeName")]				CUSTOM_SHAPE	= 12,
+
+		/// <summary>QR code, which has no 3D preview vector</summary>
+		QR_CODE = 13,
     }
 }

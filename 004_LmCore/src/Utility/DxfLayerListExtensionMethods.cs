@@ -50,6 +50,23 @@ namespace LmCore.Utility
                 .ToList();
         }
 
+        /// <summary>
+        /// 使用有無をレイヤ番号ごとのビット(4語で128レイヤ)で返します。一覧に無いレイヤは使用とします。
+        /// </summary>
+        public static Tuple<uint, uint, uint, uint> GetUsedFlags(this List<DxfLayer> layers)
+        {
+            var words = new[] { uint.MaxValue, uint.MaxValue, uint.MaxValue, uint.MaxValue };
+            foreach (var layer in layers ?? new List<DxfLayer>())
+            {
+                if (!layer.IsUsed && 0 <= layer.Index && layer.Index < DxfLayer.MaxLayerNum)
+                {
+                    words[layer.Index / 32] &= ~(1u << (layer.Index % 32));
+                }
+            }
+
+            return Tuple.Create(words[0], words[1], words[2], words[3]);
+        }
+
         private static bool IsUsedBit(Tuple<uint, uint, uint, uint> words, int index)
         {
             if (index < 0 || DxfLayer.MaxLayerNum <= index)

@@ -21,6 +21,7 @@ namespace LmCore.Utility
         OldFileConversion,
         ExternalCooperation,
         LmUtil,
+        MarkingPrepare,
     }
 
     public enum SaveFailureReason

@@ -74,7 +74,7 @@ namespace LmVect.LogoConv
             }
 
             // vecファイルを作成する場合
-            if (cnvParam.CnvBehavior != VecConvertBehavior.CreateVecOnly)
+            if (cnvParam.CnvBehavior != VecConvertBehavior.VecOnly)
             {
                 // This stays empty when the file type has no intermediate data, or when generation
                 // or the range check fails. The composer then saves without DRA data.
@@ -110,7 +110,7 @@ namespace LmVect.LogoConv
 
                     // In ConvertDraOnly a DRA failure is cleared so the vec file is still saved
                     // and judged by the vector result alone. draData is still empty in that case.
-                    if (cnvParam.CnvBehavior == VecConvertBehavior.ConvertDraOnly)
+                    if (cnvParam.CnvBehavior == VecConvertBehavior.Fixed)
                     {
                         // DRA生成エラーは無視する。(VEC保存を行うため)
                         draGenerateError = VecReturnCode.VEC_ERR_NONE;

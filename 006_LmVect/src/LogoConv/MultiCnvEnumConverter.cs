@@ -17,18 +17,18 @@ namespace LmVect.LogoConv
             // Any value not listed falls back to CENTER through the default branch.
             switch (value)
             {
-                case BasePosition.LeftBottom:       // 左下 
+                case BasePosition.BottomLeft:       // 左下 
                     return MC_ORIGIN.LEFT_BOTTOM; 
-                case BasePosition.RightBottom:      // 右下
+                case BasePosition.BottomRight:      // 右下
                     return MC_ORIGIN.RIGHT_BOTTOM;
-                case BasePosition.LeftTop:          // 左上
+                case BasePosition.TopLeft:          // 左上
                     return MC_ORIGIN.LEFT_TOP; 
-                case BasePosition.RightTop:         // 右上
+                case BasePosition.TopRight:         // 右上
                     return MC_ORIGIN.RIGHT_TOP;
                 // Origin keeps the drawing's own origin rather than centering it.
-                case BasePosition.Origin:           // 原点
+                case BasePosition.Default:           // 原点
                     return MC_ORIGIN.ORIGINAL;
-                case BasePosition.CenterCenter:     // 中央
+                case BasePosition.Center:     // 中央
                 default:
                     return MC_ORIGIN.CENTER;
             }
@@ -43,13 +43,13 @@ namespace LmVect.LogoConv
             // Unlisted values fall back to FREE, so the aspect ratio is not locked.
             switch (value)
             {
-                case AspectRatioType.Width:         // 横幅からアスペクト比を算出 
+                case AspectRatioType.WIDTH:         // 横幅からアスペクト比を算出 
                     return MC_ASPECT_RATIO.WIDTH;
-                case AspectRatioType.Height:        // 縦幅からアスペクト比を算出 
+                case AspectRatioType.HEIGHT:        // 縦幅からアスペクト比を算出 
                     return MC_ASPECT_RATIO.HEIGHT;
-                case AspectRatioType.Original:      // 横／縦・縦／横の原版
+                case AspectRatioType.Default:      // 横／縦・縦／横の原版
                     return MC_ASPECT_RATIO.ORIGINAL;
-                case AspectRatioType.Free:          // アスペクト比を固定にしない
+                case AspectRatioType.FREE:          // アスペクト比を固定にしない
                 default:
                     return MC_ASPECT_RATIO.FREE;
             }
@@ -64,15 +64,15 @@ namespace LmVect.LogoConv
             // Unlisted values fall back to NONE, so no travel-distance optimization is applied.
             switch (value)
             {
-                case OptimumOrderType.Stationary:   // 最も近い(X->Y)キーから優先で移動距離短縮する
+                case OptimumOrderType.Stop:   // 最も近い(X->Y)キーから優先で移動距離短縮する
                     return MC_OPTIMIZE.STATIC;
-                case OptimumOrderType.FlyingXp:     // 最も近い(X左->Y下)キーから優先で移動距離短縮する
+                case OptimumOrderType.Right:     // 最も近い(X左->Y下)キーから優先で移動距離短縮する
                     return MC_OPTIMIZE.FLYING_XP;
-                case OptimumOrderType.FlyingXm:     // 最も近い(X右->Y下)キーから優先で移動距離短縮する
+                case OptimumOrderType.Left:     // 最も近い(X右->Y下)キーから優先で移動距離短縮する
                     return MC_OPTIMIZE.FLYING_XM;
-                case OptimumOrderType.FlyingYp:     // 最も近い(Y左->X下)キーから優先で移動距離短縮する
+                case OptimumOrderType.Top:     // 最も近い(Y左->X下)キーから優先で移動距離短縮する
                     return MC_OPTIMIZE.FLYING_YP;
-                case OptimumOrderType.FlyingYm:     // 最も近い(Y右->X下)キーから優先で移動距離短縮する
+                case OptimumOrderType.Bottom:     // 最も近い(Y右->X下)キーから優先で移動距離短縮する
                     return MC_OPTIMIZE.FLYING_YM;
                 case OptimumOrderType.None:         // 移動距離短縮しない 
                 default:
@@ -89,9 +89,9 @@ namespace LmVect.LogoConv
             // Anything other than Y hatches in the X direction.
             switch (value)
             {
-                case FillDirectionType.Y:   // Y方向に塗りつぶし
+                case FillDirectionType.Vertical:   // Y方向に塗りつぶし
                     return MC_HATCH_WAY.Y;
-                case FillDirectionType.X:   // X方向に塗りつぶし
+                case FillDirectionType.Horizontal:   // X方向に塗りつぶし
                 default:
                     return MC_HATCH_WAY.X;
             }
@@ -108,11 +108,11 @@ namespace LmVect.LogoConv
             {
                 case InputModeType.Outline:  // 中身をくり抜く
                     return MC_IMAGE_TYPE.OUTLINE;
-                case InputModeType.Dither:  // ディザ
+                case InputModeType.Dithering:  // ディザ
                     return MC_IMAGE_TYPE.DITHER;
-                case InputModeType.ErrorDiffusion:  // 誤差拡散
+                case InputModeType.Diffusion:  // 誤差拡散
                     return MC_IMAGE_TYPE.ERRDIF;
-                case InputModeType.Solid: // 中身をくり抜かない 
+                case InputModeType.Fill: // 中身をくり抜かない 
                 default:
                     return MC_IMAGE_TYPE.SOLID;
             }

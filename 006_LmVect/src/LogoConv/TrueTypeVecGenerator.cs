@@ -79,8 +79,8 @@ namespace LmVect.LogoConv {
                 case TrueTypeShape.StraightHorizontal:
                     MakeStraightHorizontalVecData(param, vecDataList);
                     break;
-                case TrueTypeShape.ArcConvex:
-                case TrueTypeShape.ArcConcave:
+                case TrueTypeShape.ArcOutward:
+                case TrueTypeShape.ArcInward:
                     MakeArcVecData(param, vecDataList);
                     break;
             }
@@ -138,7 +138,7 @@ namespace LmVect.LogoConv {
                         int charInterval = param.CharInterval;
                         double charWidth = param.CharWidth;
                         var textElementList = PrepareTextElementNodes(g, hUnitFt, rowText);
-                        if (param.Layout == TrueTypeLayout.Fit && textElementList.Count > 1) {
+                        if (param.Layout == TrueTypeLayout.Justified && textElementList.Count > 1) {
                             // Fit spaces element origins evenly so that the last element's
                             // CharWidth ends at TextWidth. Example: TextWidth 1000, CharWidth 100
                             // and 5 elements give round(900 / 4) = 225.
@@ -177,7 +177,7 @@ namespace LmVect.LogoConv {
                             }
                             // Only Variety advances by the glyph's own width; other layouts treat
                             // charInterval as the whole pitch.
-                            if (param.Layout == TrueTypeLayout.Variety) {
+                            if (param.Layout == TrueTypeLayout.Proportional) {
                                 pos.X += (int)(width * scaleX1);
                             }
                             pos.X += charInterval;
@@ -259,7 +259,7 @@ namespace LmVect.LogoConv {
         }
 
         private int CalcSumWidth(Graphics g, IntPtr hFt, TrueTypeParameters param, double scaleX, string text) {
-            if (param.Layout == TrueTypeLayout.Fit) {
+            if (param.Layout == TrueTypeLayout.Justified) {
                 // Fit always fills TextWidth, except that a single UTF-16 char takes just
                 // CharWidth.
                 return text.Length <= 1 ? param.CharWidth : param.TextWidth;
@@ -274,7 +274,7 @@ namespace LmVect.LogoConv {
             while (hasNext) {
                 string textElement = (string)enumerator.Current;
                 hasNext = enumerator.MoveNext();
-                if (param.Layout == TrueTypeLayout.Variety) {
+                if (param.Layout == TrueTypeLayout.Proportional) {
                     int width, kerning;
                     CalcCharacterWidth(hDC, hFt, textElement, out width, out kerning);
                     if (param.IsKerningEnabled) {
@@ -314,7 +314,7 @@ namespace LmVect.LogoConv {
                     var arrRows = TextEditHelper.SplitIntoRows(param.Text, true);
                     int locRadius;
                     double charInterval;
-                    if (param.Shape == TrueTypeShape.ArcConvex) {
+                    if (param.Shape == TrueTypeShape.ArcOutward) {
                         locRadius = param.Radius;
                         charInterval = param.CharIntervalAngle;
                     } else {
@@ -328,16 +328,16 @@ namespace LmVect.LogoConv {
                         // −radius) lands at θ − π/2. This ∓π/2 therefore makes param.Angle the
                         // direction from the arc centre to the first element, before the HOrigin
                         // shift.
-                        double offsetAngle = param.Angle + (param.Shape == TrueTypeShape.ArcConvex ? -Math.PI / 2 : Math.PI / 2);
+                        double offsetAngle = param.Angle + (param.Shape == TrueTypeShape.ArcOutward ? -Math.PI / 2 : Math.PI / 2);
                         var textElementList = PrepareTextElementNodes(g, hUnitFt, rowText);
                         double openAngle = CalcOpenAngle(param, scaleX, locRadius, textElementList);
                         // CalcOpenAngle divides by |radius|, so the direction is set here. Concave
                         // rows run with increasing angle, and the span is negated to match the
                         // negated charInterval.
-                        if (param.Shape == TrueTypeShape.ArcConcave) {
+                        if (param.Shape == TrueTypeShape.ArcInward) {
                             openAngle = -openAngle;
                         }
-                        if (param.Layout == TrueTypeLayout.Fit && textElementList.Count > 1) {
+                        if (param.Layout == TrueTypeLayout.Justified && textElementList.Count > 1) {
                             charInterval = openAngle / (textElementList.Count - 1);
                         }
                         switch (param.HOrigin) {
@@ -361,12 +361,12 @@ namespace LmVect.LogoConv {
                             // 描画角度を求める
                             double angle = 0;
                             double sinAngle, cosAngle;
-                            if (param.Layout == TrueTypeLayout.Variety) {
+                            if (param.Layout == TrueTypeLayout.Proportional) {
                                 // A width becomes an angle (arc length / radius) only while this
                                 // row's radius still has its shape's sign. Once LineInterval steps
                                 // it to zero or past it, angle stays 0, which also avoids dividing
                                 // by zero, and elements advance by charInterval alone.
-                                if ((param.Shape == TrueTypeShape.ArcConvex && locRadius > 0) || (param.Shape == TrueTypeShape.ArcConcave && locRadius < 0)) {
+                                if ((param.Shape == TrueTypeShape.ArcOutward && locRadius > 0) || (param.Shape == TrueTypeShape.ArcInward && locRadius < 0)) {
                                     double tmp = locRadius;
                                     angle = width * scaleX / tmp;
                                     // Before every element except the first, offsetAngle drops by
@@ -393,7 +393,7 @@ namespace LmVect.LogoConv {
                                 TransformArc(param, locRadius, hatchData, sinAngle, cosAngle);
                                 vecDataList.Add(hatchData);
                             }
-                            if ((param.Shape == TrueTypeShape.ArcConvex && locRadius > 0) || (param.Shape == TrueTypeShape.ArcConcave && locRadius < 0)) {
+                            if ((param.Shape == TrueTypeShape.ArcOutward && locRadius > 0) || (param.Shape == TrueTypeShape.ArcInward && locRadius < 0)) {
                                 offsetAngle -= angle / 2;
                             }
                             // charInterval is negative for concave rows.
@@ -444,7 +444,7 @@ namespace LmVect.LogoConv {
         }
 
         private double CalcOpenAngle(TrueTypeParameters param, double scaleX, int radius, List<TTextElementNode> nodes) {
-            if (param.Layout == TrueTypeLayout.Fit) {
+            if (param.Layout == TrueTypeLayout.Justified) {
                 // Fit spreads the row over ArcOpenAngle. A single element has no span and stays at
                 // the start angle.
                 return nodes.Count <= 1 ? 0 : param.ArcOpenAngle;
@@ -452,7 +452,7 @@ namespace LmVect.LogoConv {
             double sum = 0;
             double abs = System.Math.Abs(radius);
             for (int i = 0; i < nodes.Count; i++) {
-                if (param.Layout == TrueTypeLayout.Variety) {
+                if (param.Layout == TrueTypeLayout.Proportional) {
                     int width = nodes[i].width;
                     int kerning = nodes[i].kerning;
                     if (param.IsKerningEnabled) {

@@ -128,15 +128,15 @@ namespace LmVect.LogoConv {
         /// </summary>
         private LogoConverterBase CreateConverter(LogoFileType fileType) {
             switch (fileType) {
-                case LogoFileType.Dxf:
+                case LogoFileType.DXF:
                     return new DxfToVecConverter();
-                case LogoFileType.Bmp:
-                case LogoFileType.Jpeg:
+                case LogoFileType.BMP:
+                case LogoFileType.JPG:
                     return new ImageToVecConverter();
-                case LogoFileType.Hpgl:
+                case LogoFileType.HPGL:
                     return new HpglConverter();
-                case LogoFileType.Ttd:
-                case LogoFileType.Unknown:
+                case LogoFileType.TTD:
+                case LogoFileType.UNKNOWN:
                 default:
                     throw new System.ArgumentException();  // 変換を必要とするファイル判定に用いるので、一応。
             }

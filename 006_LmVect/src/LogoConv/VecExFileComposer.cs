@@ -167,7 +167,7 @@ namespace LmVect.LogoConv
             }
 
             //マーキングデータ判定は複数OEMに影響するので、拡張子だけで判定
-            if (!LmFileType.HiddenFile.IsValidHiddenFileExtension(PathHelper.GetExtension(path)))
+            if (!LmFileType.DxfFile.IsValidHiddenFileExtension(PathHelper.GetExtension(path)))
             {
                 return;
             }
@@ -463,15 +463,15 @@ namespace LmVect.LogoConv
         {
             switch (fileType)
             {
-                case LogoFileType.DxfFile:
+                case LogoFileType.DXF:
                     return (ushort)VecExFileType.DxfFile;
-                case LogoFileType.HpglFile:
+                case LogoFileType.HPGL:
                     return (ushort)VecExFileType.HpglFile;
-                case LogoFileType.BmpFile:
+                case LogoFileType.BMP:
                     return (ushort)VecExFileType.BmpFile;
-                case LogoFileType.JpegFile:
+                case LogoFileType.JPG:
                     return (ushort)VecExFileType.JpegFile;
-                case LogoFileType.VecFile:
+                case LogoFileType.VEC:
                 default:
                     // VecFile and every unmapped type share one stored code.
                     return 3;

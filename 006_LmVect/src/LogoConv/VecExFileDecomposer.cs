@@ -339,7 +339,7 @@ namespace LmVect.LogoConv
         internal bool IsDraSupported(int version, ushort fileType)
         {
             // Both conditions must hold: version 2 or later and a DXF source.
-            return DRA_SUPPORTED_FILE_VER <= version && LogoFileType.DxfFile == this.ConvertToFileType(fileType);
+            return DRA_SUPPORTED_FILE_VER <= version && LogoFileType.DXF == this.ConvertToFileType(fileType);
         }
 
         /// <summary>
@@ -352,17 +352,17 @@ namespace LmVect.LogoConv
             switch ((VecExFileType)fileType)
             {
                 case VecExFileType.DxfFile:
-                    return LogoFileType.DxfFile;
+                    return LogoFileType.DXF;
                 case VecExFileType.HpglFile:
-                    return LogoFileType.HpglFile;
+                    return LogoFileType.HPGL;
                 case VecExFileType.BmpFile:
-                    return LogoFileType.BmpFile;
+                    return LogoFileType.BMP;
                 case VecExFileType.JpegFile:
-                    return LogoFileType.JpegFile;
+                    return LogoFileType.JPG;
                 case VecExFileType.VecFile:
                 default:
                     // Unknown codes read back as VecFile.
-                    return LogoFileType.VecFile;
+                    return LogoFileType.VEC;
             }
         }
 

@@ -6,7 +6,6 @@ using LmCore.Session;
 using LmCore.Utility;
 using LmData;
 using LmVect;
-using LmVect.SVECT;
 using System;
 using System.Collections.Generic;
 using System.IO;

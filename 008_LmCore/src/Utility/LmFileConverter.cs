@@ -3,7 +3,6 @@ using System.IO;
 using LmCore.MarkingData;
 using LmConv.MarkFile;
 using LmCore.Conversion;
-using LmVect.TextDataClass;
 using LmVect;
 using LmCore.Session;
 using System.Diagnostics.CodeAnalysis;
