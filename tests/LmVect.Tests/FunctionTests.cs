@@ -10,9 +10,9 @@ namespace LmVect.Tests
     public class FunctionTests
     {
         [Theory]
-        [InlineData(DateType.Month, 1, false, "2024-02-29")]   // the day is cut to the month's end
-        [InlineData(DateType.Day, 10, true, "2024-02-09")]     // counting today ends a day earlier
-        [InlineData(DateType.Year, 1, true, "2025-01-30")]
+        [InlineData(DateType.MONTH, 1, false, "2024-02-29")]   // the day is cut to the month's end
+        [InlineData(DateType.DAY, 10, true, "2024-02-09")]     // counting today ends a day earlier
+        [InlineData(DateType.YEAR, 1, true, "2025-01-30")]
         public void ExpiryDateIsCountedFromTheBaseDate(DateType unit, int limit, bool includeToday, string expected)
         {
             var date = VectorEngine.CalcExpiryDate(new DateTime(2024, 1, 31, 8, 0, 0), unit, limit, includeToday);
@@ -23,24 +23,24 @@ namespace LmVect.Tests
         [Fact]
         public void LimitDateOfMonthsCountingTodayEndsADayEarlier()
         {
-            var setting = new FunctionLimitDateSetting(null) { Limit = 3, DateUnitType = DateType.Months, IsIncludeToday = true };
+            var setting = new FunctionLimitDateSetting(null) { Limit = 3, DateUnitType = DateType.MONTH, IsIncludeToday = true };
 
             Assert.Equal(new DateTime(2024, 4, 9), DateFunction.GetLimitDate(new DateTime(2024, 1, 10), setting));
         }
 
         [Theory]
-        [InlineData(FirstWeekType.FirstThursday, RefreshTimingType.Monday, "2021-01-03", "W53")] // ISO week 53 of 2020
-        [InlineData(FirstWeekType.January1, RefreshTimingType.OnDate, "2024-01-07", "W02")]     // Sunday starts week 2
+        [InlineData(FirstWeekType.FIRST_THU_WEEK, RefreshTimingType.MONDAY, "2021-01-03", "W53")] // ISO week 53 of 2020
+        [InlineData(FirstWeekType.JAN_1ST_WEEK, RefreshTimingType.SUNDAY, "2024-01-07", "W02")]     // Sunday starts week 2
         public void LotOfWeekNumberFollowsTheWeekSetting(FirstWeekType firstWeek, RefreshTimingType timing, string date, string expected)
         {
-            var lot = new FunctionLotSetting(null) { LotTargetType = LotTarget.Time, Unit = LotUnitType.WeekNumber };
+            var lot = new FunctionLotSetting(null) { Period = "M00", Unit = LotUnitType.WEEK };
             for (int i = 0; i < lot.PeriodSettings.Count; i++)
             {
                 lot.PeriodSettings[i].StartPeriodWeek = i + 1;
                 lot.PeriodSettings[i].EndPeriodWeek = i + 1;
                 lot.PeriodSettings[i].Data = "W" + (i + 1).ToString("D2");
             }
-            var week = new WeekSetting { FirstWeek = firstWeek, RefreshTiming = timing };
+            var week = new WeekSetting(null) { FirstWeek = firstWeek, RefreshTiming = timing };
 
             Assert.Equal(expected, LotFunction.GetLotString(DateTime.Parse(date), null, null, lot, week, null));
         }
@@ -48,7 +48,7 @@ namespace LmVect.Tests
         [Fact]
         public void LotOfCounterTakesThePeriodHoldingTheCount()
         {
-            var lot = new FunctionLotSetting(null) { LotTargetType = LotTarget.Counter, TargetID = 2 };
+            var lot = new FunctionLotSetting(null) { Period = "C02" };
             lot.PeriodSettings[0].StartPeriod = 0;
             lot.PeriodSettings[0].EndPeriod = 99;
             lot.PeriodSettings[0].Data = "LOW";
@@ -62,7 +62,7 @@ namespace LmVect.Tests
         [Fact]
         public void RankReadsTheNibbleOfItsCondition()
         {
-            var rank = new FunctionRankSetting(null) { ParallelInput = ParallelInputType.FourBit };
+            var rank = new FunctionRankSetting(null) { ParallelInput = ParallelInputType.FOUR_BITS };
             rank.RankConditionSettings[1].MarkingCharacter[5].Data = "R5";
 
             Assert.Equal("R5", RankFunction.GetRankString(rank, 1, 0x5A));

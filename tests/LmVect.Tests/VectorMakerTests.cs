@@ -67,7 +67,7 @@ namespace LmVect.Tests
         {
             var fonts = new IndexedFontBytes();
             fonts.SetItem(0, Font('0'));
-            var barcode = new DataMatrixObject { Data = "LOT12345", PositionX = -5000, PositionY = 4000, ModulePitchH = 500, ModulePitchV = 500 };
+            var barcode = new DataMatrixObject(BarcodeKind.DataMatrix) { Data = "LOT12345", PositionX = -5000, PositionY = 4000, ModulePitchH = 500, ModulePitchV = 500 };
             var param = Param();
 
             new VectorMaker2D(fonts).MakeVector(barcode, param, out var vector, out var vnum);
