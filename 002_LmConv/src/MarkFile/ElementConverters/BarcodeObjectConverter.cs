@@ -510,9 +510,9 @@ namespace LmConv.MarkFile.ElementConverters
                     // 3.2.0以前はMicroQRの時はQRMode.Jisとしたバージョンを保存していたので当時のフォーマットに変換
                     p->qr_version = (byte) (qrCodeObj.Version < 0 ? -qrCodeObj.Version + 100 : qrCodeObj.Version);
                     p->qr_model = (byte) qrCodeObj.Model;
-                    // qr_mode never holds NDEF; NDEF is written there as Japanese. The exact mode
+                    // qr_mode never holds Auto; Auto is written there as Kanji. The exact mode
                     // always goes to qr_mode2, which readers use from file version 1350 onward.
-                    p->qr_mode = (byte) (qrCodeObj.QRMode != QRMode.NDEF ? qrCodeObj.QRMode : QRMode.Kanji);
+                    p->qr_mode = (byte) (qrCodeObj.QRMode != QRMode.Auto ? qrCodeObj.QRMode : QRMode.Kanji);
                     p->qr_mode2 = (byte) qrCodeObj.QRMode;
                     p->qr_ecc = (byte) qrCodeObj.ErrorCorrection;
                 }

@@ -134,15 +134,15 @@ namespace LmConv.MarkFile.ElementConverters
             switch ((TextKerningParam)textEntry->kerning)
             {
                 case TextKerningParam.Level1:
-                    markingObj.Kerning = TextKerning.Level1;
+                    markingObj.Layout = markingObj.Layout.IsProportional() ? TextLayout.Proportional1 : markingObj.Layout;
                     break;
 
                 case TextKerningParam.Level2:
-                    markingObj.Kerning = TextKerning.Level2;
+                    markingObj.Layout = markingObj.Layout.IsProportional() ? TextLayout.Proportional2 : markingObj.Layout;
                     break;
 
                 case TextKerningParam.Level3:
-                    markingObj.Kerning = TextKerning.Level3;
+                    markingObj.Layout = markingObj.Layout.IsProportional() ? TextLayout.Proportional3 : markingObj.Layout;
                     break;
 
                 default:
@@ -253,7 +253,7 @@ namespace LmConv.MarkFile.ElementConverters
                 }
 
                 textEntry->kerning = (byte)TextKerningParam.Level3;
-                switch (markingObj.Kerning)
+                switch ((TextKerning)(markingObj.Layout - 1))
                 {
                     case TextKerning.Level1:
                         textEntry->kerning = (byte)TextKerningParam.Level1;
