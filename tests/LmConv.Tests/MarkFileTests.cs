@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using LmConv.MarkFile;
+using LmCore;
 using LmCore.MarkingData;
 using LmCore.Utility;
 using Xunit;
@@ -12,26 +14,13 @@ namespace LmConv.Tests
     /// </summary>
     public class MarkFileTests
     {
-        /// <summary>
-        /// The host registers the editing context with the current machine, as LmUtil and the GUI do
-        /// at start; groups and the machine-info element read it.
-        /// </summary>
-        private sealed class EditingContextProvider : ISharedEditingContextProvider
-        {
-            private readonly SharedEditingContext _context = new SharedEditingContext();
-
-            internal EditingContextProvider()
-            {
-                _context.CurrentMachineModelName = MachineParameterProvider.GetInstance().GetSupportedMachines().First().ModelName;
-            }
-
-            public SharedEditingContext GetContext() => _context;
-        }
-
         public MarkFileTests()
         {
-            ServiceLocator.Instance.Release<ISharedEditingContextProvider>();
-            ServiceLocator.Instance.Register<ISharedEditingContextProvider>(new EditingContextProvider());
+            // The program's own service registration, as LmUtil and the editor start it; groups and
+            // the machine-info element read the editing context it registers.
+            RuntimeHelpers.RunClassConstructor(typeof(CommonFeatures).TypeHandle);
+            ServiceLocator.Instance.GetService<ISharedEditingContextProvider>().GetContext()
+                .CurrentMachineModelName = MachineParameterProvider.GetInstance().GetSupportedMachines().First().ModelName;
         }
 
         private static MarkingFile CreateFile()
@@ -41,8 +30,8 @@ namespace LmConv.Tests
             file.AddDirect(new FunctionCounterSetting(file) { ID = 1, InitialValue = 5, EndValue = 999, StepValue = 2 });
 
             var group = new ObjectGroup { ID = 3, Name = "G3", PositionX = 1000, PositionY = -2000, OverWritingNumOfTimes = 2 };
-            group.AddDirect(new TextObject { ID = 1, Name = "T1", Data = "LOT-A", CharHeight = 2500, PositionX = 300 });
-            group.AddDirect(new QRCodeObject(BarcodeKind.QR) { ID = 2, Name = "Q2", Data = "https://example.invalid/42", PositionY = 700 });
+            group.AddDirect(new TextObject { ID = 1, Name = "T1", Data = "LOT-A", CharHeight = 2500, PositionX = 300, Layout = TextLayout.Proportional2 });
+            group.AddDirect(new QRCodeObject(BarcodeKind.QR) { ID = 2, Name = "Q2", Data = "https://example.invalid/42", PositionY = 700, QRMode = QRMode.Auto });
             file.AddDirect(group);
             return file;
         }
@@ -69,9 +58,9 @@ namespace LmConv.Tests
             var group = read.ObjectGroups.Single();
             Assert.Equal(new object[] { 3, "G3", 1000, -2000, 2 }, new object[] { group.ID, group.Name, group.PositionX, group.PositionY, group.OverWritingNumOfTimes });
             var text = Assert.IsType<TextObject>(group.MarkingObjects[0]);
-            Assert.Equal(new object[] { 1, "T1", "LOT-A", 2500, 300 }, new object[] { text.ID, text.Name, text.Data, text.CharHeight, text.PositionX });
+            Assert.Equal(new object[] { 1, "T1", "LOT-A", 2500, 300, TextLayout.Proportional2 }, new object[] { text.ID, text.Name, text.Data, text.CharHeight, text.PositionX, text.Layout });
             var qr = Assert.IsType<QRCodeObject>(group.MarkingObjects[1]);
-            Assert.Equal(new object[] { 2, "Q2", "https://example.invalid/42", BarcodeKind.QR, 700 }, new object[] { qr.ID, qr.Name, qr.Data, qr.Kind, qr.PositionY });
+            Assert.Equal(new object[] { 2, "Q2", "https://example.invalid/42", BarcodeKind.QR, 700, QRMode.Auto }, new object[] { qr.ID, qr.Name, qr.Data, qr.Kind, qr.PositionY, qr.QRMode });
         }
 
         [Fact]

@@ -16,31 +16,44 @@ namespace LmConv.Tests
     /// </summary>
     public class RootAndAuthFileTests
     {
-        [Fact]
-        public void RootFileReadsBackFilesSettingsAndFonts()
-        {
-            var date = new DateTime(2024, 5, 6, 7, 8, 9);
-            var root = new LmRootFile { Settings = new LmFileInfo(131069, LmFileType.CommonFile, "CommonSetting", date, 12) };
-            root.Files.Add(new LmFileInfo(12, 4096, LmFileType.MarkingFile, "job12", date, Enumerable.Range(1, 16).Select(i => (byte)i).ToArray(), -1) { LocalIndex = 77 });
-            root.Files.Add(new LmFileInfo(40, 100, LmFileType.FontFile, "font.fonx", date, null, -1));
-            root.AddToFonts(2, "font.fonx");
-            root.DateFontChanged = date;
+        private static readonly DateTime Date = new DateTime(2024, 5, 6, 7, 8, 9);
 
-            byte[] bytes;
+        private static byte[] WriteRoot(out LmRootFile root)
+        {
+            root = new LmRootFile { Settings = new LmFileInfo(131069, LmFileType.CommonFile, "CommonSetting", Date, 12) };
+            root.Files.Add(new LmFileInfo(12, 4096, LmFileType.MarkingFile, "job12", Date, Enumerable.Range(1, 16).Select(i => (byte)i).ToArray(), -1) { LocalIndex = 77 });
+            root.Files.Add(new LmFileInfo(40, 100, LmFileType.FontFile, "font.fonx", Date, null, -1));
+            root.AddToFonts(2, "font.fonx");
+            root.DateFontChanged = Date;
             using (var ms = new MemoryStream())
             {
                 new RootFileWriter().Write(root, ms);
-                bytes = ms.ToArray();
+                return ms.ToArray();
             }
+        }
+
+        [Fact]
+        public void RootFileReadsBackFilesSettingsAndFonts()
+        {
+            var bytes = WriteRoot(out var root);
             var read = new RootFileReader().Read(new MemoryStream(bytes));
 
             Assert.Equal(new[] { "12:job12:4096:77:MarkingFile", "40:font.fonx:100:0:FontFile" },
                 read.Files.Select(f => $"{f.Fileno}:{f.Filename}:{f.FileSize}:{f.LocalIndex}:{f.FileType}"));
             Assert.Equal(root.Files[0].HashCode, read.Files[0].HashCode);
-            Assert.Equal(date, read.Files[1].DateModified);
+            Assert.Equal(Date, read.Files[1].DateModified);
             Assert.Equal(new object[] { 131069, "CommonSetting", 12 }, new object[] { read.Settings.Fileno, read.Settings.Filename, read.Settings.ParentFileno });
             Assert.Equal(new[] { new System.Collections.Generic.KeyValuePair<int, string>(2, "font.fonx") }, read.Fonts);
-            Assert.Equal(date, read.DateFontChanged);
+            Assert.Equal(Date, read.DateFontChanged);
+        }
+
+        [Fact]
+        public void RootFileCutInsideItsLastElementGivesEndOfStream()
+        {
+            var bytes = WriteRoot(out _);
+
+            // The font-change date is the last element: its entry is there, half its date is not.
+            Assert.Throws<EndOfStreamException>(() => new RootFileReader().Read(new MemoryStream(bytes.Take(bytes.Length - 4).ToArray())));
         }
 
         [Fact]
