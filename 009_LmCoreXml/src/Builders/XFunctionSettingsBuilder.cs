@@ -1,4 +1,5 @@
 using LmCore.MarkingData;
+using LmCore.Utility;
 using LmCore.Xml.Builders.Core;
 using LmCore.Xml.Utilities;
 using System.Linq;
@@ -48,7 +49,7 @@ namespace LmCore.Xml.Builders
             var result = Build(XMark.Counters);
             // Sorted by ID so the output order does not depend on how the mark file stores the
             // counters.
-            var counters = Context.MarkFile.FindCounters().OrderBy(s => s.ID);
+            var counters = Context.MarkFile.FindCounters(false).OrderBy(s => s.ID);
 
             foreach (var counter in counters)
             {
@@ -78,7 +79,7 @@ namespace LmCore.Xml.Builders
         private XElement BuildExpiryTimes()
         {
             var result = Build(XMark.ExpiryTimes);
-            var times = Context.MarkFile.FindLimitDates().OrderBy(s => s.ID);
+            var times = Context.MarkFile.FindLimitDates(false).OrderBy(s => s.ID);
 
             foreach (var time in times)
             {
@@ -104,7 +105,7 @@ namespace LmCore.Xml.Builders
         private XElement BuildLot()
         {
             var result = Build(XMark.Lot);
-            var lots = Context.MarkFile.FindLots().OrderBy(s => s.ID);
+            var lots = Context.MarkFile.FindLots(false).OrderBy(s => s.ID);
 
             foreach (var lot in lots)
             {

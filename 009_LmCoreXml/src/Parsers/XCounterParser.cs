@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Xml.Linq;
 using LmCore.MarkingData;
+using LmCore.Utility;
 using LmCore.Xml.Definitions;
 using LmCore.Xml.Parsers.Core;
 using LmCore.Xml.Utilities;
@@ -42,7 +43,7 @@ namespace LmCore.Xml.Parsers
             var setting = sct.GetComponent<FunctionCounterSetting>();
             // Compares against counters already in the job file; the current setting is not there
             // yet, so it cannot match itself.
-            if (Context.MarkFile.FindCounters().Any(o => o.ID == setting.ID)) {
+            if (Context.MarkFile.FindCounters(false).Any(o => o.ID == setting.ID)) {
                 throw element.CreateException(XMarkDataParseError.DuplicateUniqueData);
             }
         }

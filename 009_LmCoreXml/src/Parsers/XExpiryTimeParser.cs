@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Xml.Linq;
 using LmCore.MarkingData;
+using LmCore.Utility;
 using LmCore.Xml.Definitions;
 using LmCore.Xml.Parsers.Core;
 using LmCore.Xml.Utilities;
@@ -40,7 +41,7 @@ namespace LmCore.Xml.Parsers
             var setting = sct.GetComponent<FunctionLimitDateSetting>();
             // Runs before AddDirect below, so only entries from earlier iterations are compared
             // and a repeated ID rejects the file.
-            if (Context.MarkFile.FindLimitDates().Any(o => o.ID == setting.ID)) {
+            if (Context.MarkFile.FindLimitDates(false).Any(o => o.ID == setting.ID)) {
                 throw element.CreateException(XMarkDataParseError.DuplicateUniqueData);
             }
         }

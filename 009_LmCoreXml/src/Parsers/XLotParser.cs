@@ -44,7 +44,7 @@ namespace LmCore.Xml.Parsers
             var setting = sct.GetComponent<FunctionLotSetting>();
 
             // Lot IDs must be unique across all lot configurations in the file.
-            bool hasDuplicateId = Context.MarkFile.FindLots().Any(o => o.ID == setting.ID);
+            bool hasDuplicateId = Context.MarkFile.FindLots(false).Any(o => o.ID == setting.ID);
             if (hasDuplicateId)
             {
                 throw element.CreateException(XMarkDataParseError.DuplicateUniqueData);

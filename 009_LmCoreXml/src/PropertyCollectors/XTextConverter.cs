@@ -1,6 +1,7 @@
 namespace LmCore.Xml.PropertyCollectors
 {
     using LmCore.MarkingData;
+    using LmCore.Utility;
     using System.ComponentModel;
     using LmCore.Xml.Utilities;
 

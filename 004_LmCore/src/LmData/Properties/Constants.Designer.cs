@@ -676,7 +676,7 @@ public sealed partial class Constants : global::System.Configuration.Application
     
     [global::System.Configuration.ApplicationScopedSettingAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Configuration.DefaultSettingValueAttribute("15")]
+    [global::System.Configuration.DefaultSettingValueAttribute("16")]
     public int CommonLimitDateIDMax {
         get {
             return ((int)(this["CommonLimitDateIDMax"]));
@@ -685,7 +685,7 @@ public sealed partial class Constants : global::System.Configuration.Application
     
     [global::System.Configuration.ApplicationScopedSettingAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Configuration.DefaultSettingValueAttribute("8")]
+    [global::System.Configuration.DefaultSettingValueAttribute("9")]
     public int CommonLimitDateIDMin {
         get {
             return ((int)(this["CommonLimitDateIDMin"]));
@@ -1900,7 +1900,7 @@ public sealed partial class Constants : global::System.Configuration.Application
     
     [global::System.Configuration.ApplicationScopedSettingAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Configuration.DefaultSettingValueAttribute("7")]
+    [global::System.Configuration.DefaultSettingValueAttribute("8")]
     public int IndvidualLimitDateIDMax {
         get {
             return ((int)(this["IndvidualLimitDateIDMax"]));
@@ -1909,7 +1909,7 @@ public sealed partial class Constants : global::System.Configuration.Application
     
     [global::System.Configuration.ApplicationScopedSettingAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Configuration.DefaultSettingValueAttribute("0")]
+    [global::System.Configuration.DefaultSettingValueAttribute("1")]
     public int IndvidualLimitDateIDMin {
         get {
             return ((int)(this["IndvidualLimitDateIDMin"]));
