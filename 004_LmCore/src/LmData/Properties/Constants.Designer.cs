@@ -1792,7 +1792,7 @@ public sealed partial class Constants : global::System.Configuration.Application
     
     [global::System.Configuration.ApplicationScopedSettingAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Configuration.DefaultSettingValueAttribute("1")]
+    [global::System.Configuration.DefaultSettingValueAttribute("0")]
     public int ImageProsessorMin {
         get {
             return ((int)(this["ImageProsessorMin"]));
