@@ -1,5 +1,5 @@
 using System.Windows.Markup;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.LoggingData;
 using LmCore.Session;
 using Navi.Utilities;

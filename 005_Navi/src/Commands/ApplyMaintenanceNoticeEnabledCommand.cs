@@ -1,4 +1,4 @@
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.LoggingData;
 
 namespace Navi.Commands

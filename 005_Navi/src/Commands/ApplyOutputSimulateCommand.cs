@@ -1,7 +1,5 @@
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
-using Navi.ControlValue;
-using Navi.Data;
 using Navi.Utilities;
 
 namespace Navi.Commands

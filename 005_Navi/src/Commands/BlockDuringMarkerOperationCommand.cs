@@ -1,5 +1,5 @@
 using System;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.MarkingData;
 using LmCore.Session;
 using Navi.Utilities;

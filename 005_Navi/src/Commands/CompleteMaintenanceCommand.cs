@@ -1,5 +1,5 @@
-using LmComm.Datalink;
-using LmCore.CommonFeatures;
+using static VeltaLor.Datalink;
+using static LmCore.CommonFeatures;
 using LmCore.LoggingData;
 
 namespace Navi.Commands

@@ -1,7 +1,7 @@
 using Navi.Utilities;
 using Livet.Commands;
 using Livet.EventListeners.WeakEvents;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.Exceptions;
 using LmCore.Session;
 using LmCore.Utility;

@@ -5,10 +5,9 @@ using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using Navi.Utilities;
 using Navi.Process;
-using Navi.Movement;
 
 namespace Navi.Commands
 {

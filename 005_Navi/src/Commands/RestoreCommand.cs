@@ -4,13 +4,11 @@ using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 
 using Navi.Utilities;
 using Navi.Process;
-using Navi.Movement;
 using Navi.Messaging;
-using Navi.ControlValue;
 
 namespace Navi.Commands
 {

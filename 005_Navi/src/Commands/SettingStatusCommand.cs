@@ -2,15 +2,12 @@ using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.Exceptions;
-using Navi.ControlValue;
 
 using Navi.Utilities;
 using Navi.Process;
-using Navi.Movement;
 using Navi.Messaging;
-using Navi.File;
 
 namespace Navi.Commands
 {

@@ -1,12 +1,10 @@
 using System;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using Navi.ControlValue;
 using Navi.Messaging;
-using Navi.Movement;
 using Navi.Process;
 using Navi.Utilities;
 

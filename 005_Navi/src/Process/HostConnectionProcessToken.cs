@@ -6,7 +6,7 @@ using LmCore.Session;
 using LmCore.Comm;
 using LmCore.Property;
 using LmCore.Utility;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 
 using Navi.Messaging;
 

@@ -1,5 +1,5 @@
 using System.Windows;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.Comm;
 using LmCore.Exceptions;
 using LmCore.Log;

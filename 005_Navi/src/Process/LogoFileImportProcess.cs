@@ -6,7 +6,6 @@ using System.Windows;
 using Livet.Messaging;
 using LmData.Properties;
 using LmCore;
-using LmCore.CommonFeatures;
 using LmCore.Conversion;
 using LmCore.ExternalCooperation;
 using LmCore.MarkingData;
@@ -22,6 +21,8 @@ using Navi.ViewModels;
 
 namespace Navi.Process
 {
+    // Inside the namespace, so the CommonFeatures.MarkingDataManager property wins over the type of that name.
+    using static LmCore.CommonFeatures;
     /// <summary>
     /// ロゴファイルのインポートを行います
     /// </summary>

@@ -1,4 +1,4 @@
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.Exceptions;
 using LmCore.Log;
 using LmCore.Messaging;

@@ -1,7 +1,7 @@
 using Livet.Messaging;
 using LmCore;
 using LmCore.Backup;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.Conversion;
 using LmCore.MarkingData;
 using LmCore.Packaging;

@@ -6,7 +6,6 @@ using LmCore.Utility;
 using LmData.Properties;
 
 using Navi.Messaging;
-using Navi.Presenter;
 using Navi.Utilities;
 
 namespace Navi.Process

@@ -21,7 +21,7 @@ namespace Navi.Utilities
 			{
 				// Cleared first so a repeated call cannot start a second instance.
 				NeedsRestart = false;
-				using (Process.Start(System.Windows.Application.ResourceAssembly.Location))
+				using (System.Diagnostics.Process.Start(System.Windows.Application.ResourceAssembly.Location))
 				{ }
 			}
 		}

@@ -6,8 +6,6 @@ using LmCore.Session;
 using LmCore.Utility;
 using LmData;
 using LPABRControl;
-using Navi.MarkingData.Experimental.Converts;
-using Navi.Model.Marking.Extension;
 using System;
 using System.Collections.Specialized;
 using System.ComponentModel;

@@ -23,7 +23,7 @@ namespace Navi.Utilities {
                 try {
                     // The using only releases the Process handle, which may be null. The opened
                     // manual keeps running.
-                    using(Process.Start(filePath)) {
+                    using(System.Diagnostics.Process.Start(filePath)) {
                         return true;
                     }
                 }

@@ -1,6 +1,5 @@
 using System;
 using Conet;
-using Conet.Base;
 using Livet;
 using Livet.EventListeners;
 using LmCore;

@@ -12,7 +12,6 @@ using LmCore.Utility;
 using LmCore.DrawingMedia;
 using LmVect;
 using Navi.Utilities;
-using Brimerex.LmPa.Navi.Utilities.Helper;
 using Navi.Messaging;
 
 

@@ -8,7 +8,6 @@ using LmCore.MarkingEdit;
 using LmCore.Utility;
 
 using Navi.Messaging;
-using Navi.Properties;
 using Navi.Utilities;
 
 namespace Navi.ViewModels

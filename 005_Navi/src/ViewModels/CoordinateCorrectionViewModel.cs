@@ -4,7 +4,6 @@ using Livet;
 using LmCore;
 using LmCore.MarkingData;
 using Navi.Models;
-using Navi.Properties;
 using Navi.Utilities;
 using LmCore.DrawingMedia;
 using LmCore.Utility;

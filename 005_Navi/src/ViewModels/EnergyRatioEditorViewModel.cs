@@ -1,6 +1,4 @@
-using LmData.ExceptionHandling;
 using LmData.Properties;
-using LmVect.VectorCommands;
 using Livet.Commands;
 using Livet.EventListeners.WeakEvents;
 using LmCore.Utility;

@@ -6,8 +6,6 @@ using Livet.Commands;
 using Livet.EventListeners;
 using Livet.Messaging;
 using Navi.Commands;
-using Navi.Controls;
-using Navi.Diagnostics;
 using Navi.Messaging;
 using Navi.Process;
 using Navi.Utilities;

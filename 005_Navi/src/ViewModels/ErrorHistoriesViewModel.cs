@@ -15,7 +15,6 @@ using Navi.Commands;
 using Navi.Messaging;
 using Navi.Process;
 using Navi.Utilities;
-using Navi.Utilities.IO;
 
 namespace Navi.ViewModels
 {

@@ -8,11 +8,9 @@ using Livet.Commands;
 using Livet.Messaging;
 using Livet.Messaging.IO;
 using Navi.Commands;
-using Navi.Controls;
 using Navi.Messaging;
 using Navi.Process;
 using Navi.Utilities;
-using Navi.ViewModels.Components.PropertyGrid;
 
 namespace Navi.ViewModels
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Navi.Converters;
 using Navi.Utilities;
-using Navi.Resources;
 using LmCore.Utility;
 
 namespace Navi.ViewModels

@@ -9,7 +9,6 @@ using Navi.Messaging;
 using Navi.Utilities;
 using Livet;
 
-using Navi.Controls;
 using LmCore.Utility;
 using LmCore;
 using LmCore.MarkingEdit;

@@ -6,7 +6,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
-using Livet.DispatcherHelper;
+using static Livet.DispatcherHelper;
 
 using LmCore;
 using LmCore.MarkingData;

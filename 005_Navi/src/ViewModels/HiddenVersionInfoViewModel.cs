@@ -2,7 +2,6 @@ using Livet.Messaging;
 using LmCore;
 using LmCore.MarkingData;
 using LmCore.Utility;
-using Navi.Properties;
 
 namespace Navi.ViewModels
 {

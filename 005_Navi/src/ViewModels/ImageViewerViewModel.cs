@@ -1,4 +1,3 @@
-using Conet.Extensions;
 using Livet;
 using Livet.Commands;
 using Livet.EventListeners.WeakEvents;
@@ -13,11 +12,9 @@ using LmCore.Utility;
 using LmData;
 using LmData.Properties;
 using LmVect;
-using Navi.Definitions;
 using Navi.Models;
 using Navi.Process;
 using Navi.Utilities;
-using Navi.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -10,7 +10,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Livet;
 using Livet.Messaging;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.MarkingData;
 using LmCore.Session;
 using LmCore.Utility;

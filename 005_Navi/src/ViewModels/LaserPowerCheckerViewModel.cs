@@ -7,7 +7,6 @@ using LmCore.MarkerUnitInfo;
 using Navi.Commands;
 using Navi.Messaging;
 using Navi.Utilities;
-using Navi.ViewModels.Settings;
 using LmCore.Session;
 using System.Windows.Threading;
 using LmCore.MarkingData;
@@ -16,7 +15,6 @@ using LmCore.MarkingEdit;
 using System.Windows.Input;
 using LmCore.Property;
 using LmCore.Utility;
-using Navi.Extention;
 
 namespace Navi.ViewModels
 {

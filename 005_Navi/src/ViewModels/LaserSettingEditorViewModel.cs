@@ -12,10 +12,11 @@ using LmCore.View;
 using LmData.Properties;
 using Livet.Messaging;
 using Navi.Utilities;
-using static LmCore.CommonFeatures;
 
 namespace Navi.ViewModels
 {
+    // Inside the namespace, so the CommonFeatures.MarkingDataManager property wins over the type of that name.
+    using static LmCore.CommonFeatures;
     /// <summary>
     /// データ編集の出力設定タブ内にある設定項目の表示、編集画面のビューモデルクラスです。<br/>
     /// </summary>

@@ -8,7 +8,6 @@ namespace Navi.ViewModels
     using LmCore.MarkingEdit;
     using LmCore.Utility;
     using LmData;
-    using Navi.MarkingEdit;
     using Navi.Utilities;
 
     /// <summary>

@@ -13,10 +13,8 @@ namespace Navi.ViewModels
     using LmCore.MarkingEdit;
     using LmCore.Utility;
     using Navi.Messaging;
-    using Navi.MarkingEdit;
     using Navi.Models;
     using Navi.Utilities;
-    using Navi.Views;
 
     /// <summary>
     /// リミテッド機能が適用された情報を表す行のリストを表します。

@@ -5,7 +5,6 @@ namespace Navi.ViewModels
 
     using LmCore.MarkingData;
     using LmData;
-    using Navi.MarkingEdit;
     using Navi.Models;
     using Navi.Utilities;
 

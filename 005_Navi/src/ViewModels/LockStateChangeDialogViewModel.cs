@@ -10,7 +10,6 @@ namespace Navi.ViewModels
     using Navi.Messaging;
     using Navi.Models;
     using Navi.Utilities;
-    using Navi.Views;
 
     /// <summary>
     /// ロック状態を変更するダイアログを表します。

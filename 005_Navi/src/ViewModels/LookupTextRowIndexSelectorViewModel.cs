@@ -13,7 +13,7 @@ using LmData.Properties;
 using Livet.Messaging.Windows;
 
 using CommonFeatures = LmCore.CommonFeatures;
-using Resources = Navi.Strings.Resources;
+using Strings = LmData.Properties;
 
 namespace Navi.ViewModels
 {

@@ -16,7 +16,6 @@ using LmCore.Logging;
 using LmCore.MarkingEdit;
 using LmCore.MarkingData;
 using LmCore.Utility;
-using Navi.Extensions;
 using Navi.Utilities;
 
 namespace Navi.ViewModels

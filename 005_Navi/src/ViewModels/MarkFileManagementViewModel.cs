@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
-using Conet.Serialization;
 using LmCore;
 using LmCore.Backup;
 using LmCore.DataInvalidation;
@@ -19,10 +18,8 @@ using LmCore.Utility;
 using LmData.Properties;
 using Livet.Messaging;
 using Navi.Messaging;
-using Navi.Messaging.Inputs;
 using Navi.Process;
 using Navi.Utilities;
-using Navi.Utilities.Extensions;
 
 namespace Navi.ViewModels;
 

@@ -16,7 +16,6 @@ using LmCore.Session;
 using LmCore.Utility;
 using LmCore.Utility.SettingFile;
 using LmCore.Validation;
-using LmData.Report;
 using Navi.Commands;
 using Navi.Commands.MarkerOperation;
 using Navi.Process;

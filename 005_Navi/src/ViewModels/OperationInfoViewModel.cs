@@ -14,8 +14,6 @@ using Livet.Messaging;
 using Navi.Commands;
 using Navi.Messaging;
 using Navi.Process;
-using Navi.Properties;
-using Navi.ServiceAgents;
 using Navi.Utilities;
 
 namespace Navi.ViewModels

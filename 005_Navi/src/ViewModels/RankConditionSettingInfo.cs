@@ -14,7 +14,6 @@ using LmCore.MarkingEdit;
 using LmCore.MarkingData;
 using LmCore.Utility;
 
-using Navi.UpperTools;
 using Navi.Utilities;
 
 namespace Navi.ViewModels

@@ -10,8 +10,6 @@ using LmCore;
 using LmCore.Commands;
 using LmCore.MarkingData;
 using LmCore.Utility;
-using Navi.Extensions;
-using Navi.UpperTools;
 using Navi.Utilities;
 
 namespace Navi.ViewModels

@@ -5,7 +5,6 @@ using LmCore.MarkingData;
 using LmCore.Utility;
 using Navi.Utilities;
 
-using Settings = Navi.Properties.Settings;
 
 namespace Navi.ViewModels
 {

@@ -1,7 +1,7 @@
 using Livet;
 using Livet.Commands;
 using Livet.Messaging.Windows;
-using LmComm.SystemSettingUtility;
+using static VeltaLor.SystemSettingUtility;
 using LmCore.Session;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using LmCore;
 using LmCore.MarkingData;
 using Navi.Process;
 using Navi.Utilities;
-using Navi.ViewModels.Utility;
 
 namespace Navi.ViewModels
 {

@@ -5,7 +5,6 @@ using Livet;
 using Livet.EventListeners.WeakEvents;
 
 using Navi.Commands;
-using Navi.Constants;
 
 using LmCore;
 using LmCore.MarkingData;

@@ -12,7 +12,6 @@ using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Utility;
 using LmData.Properties;
-using Navi.ViewModels.Utility;
 using Navi.Process;
 
 namespace Navi.ViewModels

@@ -7,7 +7,6 @@ using LmCore.Communication;
 using LmCore.MarkerUnitInfo;
 using LmCore.Utility;
 
-using Navi.Extensibility;
 
 namespace Navi.ViewModels
 {

@@ -5,7 +5,6 @@ using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
 
-using Navi.Extensibility;
 
 namespace Navi.ViewModels
 {

@@ -10,7 +10,6 @@ using LmCore.Session;
 using LmCore.Utility;
 
 using Navi.Commands;
-using Navi.Notification;
 using Navi.Utilities;
 
 namespace Navi.ViewModels

@@ -2,7 +2,6 @@ using System.Windows.Input;
 using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
-using Navi.ControlValue;
 using Navi.Utilities;
 
 namespace Navi.Commands.MarkerOperation

@@ -1,6 +1,5 @@
 using LmCore.MarkingData;
 using LmCore.Session;
-using Navi.ControlValue;
 using Navi.Utilities;
 
 namespace Navi.Commands.MarkerOperation

@@ -1,7 +1,6 @@
 using System.Windows;
 using LmCore.MarkingData;
 using LmCore.Session;
-using Navi.ControlValue;
 using Navi.Utilities;
 
 namespace Navi.Commands.MarkerOperation

@@ -2,7 +2,6 @@ using System;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using Navi.ControlValue;
 using Navi.Messaging;
 using Navi.Utilities;
 

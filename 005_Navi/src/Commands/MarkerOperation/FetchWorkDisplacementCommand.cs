@@ -1,10 +1,9 @@
 using LmCore;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.MarkerUnitInfo;
 using LmCore.MarkingData;
 using LmCore.Session;
 using LmCore.Utility;
-using Navi.ControlValue;
 using Navi.Messaging;
 using Navi.Process;
 using Navi.Utilities;

@@ -1,7 +1,6 @@
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using Navi.ControlValue;
 using Navi.Messaging;
 using Navi.Utilities;
 using System;

@@ -1,8 +1,4 @@
 using LmData;
-using LmData.Models;
-using LmData.Models.Messages;
-using LmComm.Clients;
-using Navi.Controllers;
 using System.Windows;
 
 namespace Navi.Models.BaseData
