@@ -108,7 +108,7 @@ namespace Navi.ViewModels
         /// <param name="value">値</param>
         /// <param name="field">プロパティのバッキングフィールド</param>
         /// <param name="propertyName">プロパティ名</param>
-        protected internal void SetPropertyValue<T>(T value, ref T field, string propertyName)
+        protected internal void SetPropertyValue<T>(T value, ref T field, [CallerMemberName] string propertyName = "")
         {
             // Equality goes through Equals. For types that do not override it this means reference
             // equality. Assigning the same value, or null over null, raises nothing.
@@ -126,7 +126,7 @@ namespace Navi.ViewModels
         /// <param name="newValue">値</param>
         /// <param name="field">プロパティのバッキングフィールド</param>
         /// <param name="propertyName">プロパティ名</param>
-        protected internal void SetPropertyValue(string? newValue, ref string? field, string propertyName)
+        protected internal void SetPropertyValue(string? newValue, ref string? field, [CallerMemberName] string propertyName = "")
         {
             // null to a value and a value to null both raise. Two non-null strings raise only when
             // they differ ordinally.
@@ -153,7 +153,7 @@ namespace Navi.ViewModels
         /// <param name="newValue">値</param>
         /// <param name="field">プロパティのバッキングフィールド</param>
         /// <param name="propertyName">プロパティ名</param>
-        protected internal void SetPropertyValue(float newValue, ref float field, string propertyName)
+        protected internal void SetPropertyValue(float newValue, ref float field, [CallerMemberName] string propertyName = "")
         {
             ThrowIf.NullOrEmpty(propertyName, nameof(propertyName));
 
@@ -170,7 +170,7 @@ namespace Navi.ViewModels
         /// <param name="newValue">値</param>
         /// <param name="field">プロパティのバッキングフィールド</param>
         /// <param name="propertyName">プロパティ名</param>
-        protected internal void SetPropertyValue(float? newValue, ref float? field, string propertyName)
+        protected internal void SetPropertyValue(float? newValue, ref float? field, [CallerMemberName] string propertyName = "")
         {
             // Same rule as the float overload. null over null raises nothing, and null against a
             // value always raises.
@@ -197,7 +197,7 @@ namespace Navi.ViewModels
         /// <param name="newValue">値</param>
         /// <param name="field">プロパティのバッキングフィールド</param>
         /// <param name="propertyName">プロパティ名</param>
-        protected internal void SetPropertyValue(double newValue, ref double field, string propertyName)
+        protected internal void SetPropertyValue(double newValue, ref double field, [CallerMemberName] string propertyName = "")
         {
             ThrowIf.NullOrEmpty(propertyName, nameof(propertyName));
 
@@ -212,7 +212,7 @@ namespace Navi.ViewModels
         /// <param name="newValue">値</param>
         /// <param name="field">プロパティのバッキングフィールド</param>
         /// <param name="propertyName">プロパティ名</param>
-        protected internal void SetPropertyValue(double? newValue, ref double? field, string propertyName)
+        protected internal void SetPropertyValue(double? newValue, ref double? field, [CallerMemberName] string propertyName = "")
         {
             // Same rule as the double overload, with null over null raising nothing.
             ThrowIf.NullOrEmpty(propertyName, nameof(propertyName));
@@ -448,7 +448,7 @@ namespace Navi.ViewModels
         /// <typeparam name="T">返却値型</typeparam>
         /// <param name="propertyName">プロパティ名</param>
         /// <returns>ビューで使用しているイベントマネージャインスタンス</returns>
-        protected T? GetChildren<T>(string propertyName)
+        protected T? GetChildren<T>([CallerMemberName] string propertyName = "")
             where T : IDisposable
             => this.GetTaggedDisposable<T>(propertyName);
 
@@ -456,7 +456,7 @@ namespace Navi.ViewModels
         /// <param name="child">イベント登録してあるいインスタンス</param>
         /// <param name="propertyName">プロパティ名</param>
         /// <param name="isRaiseEvents">マネージャを格納した後の通知イベントも実施するかを示す値</param>
-        protected void SetChildren(IDisposable? child, string propertyName, bool isRaiseEvents = true)
+        protected void SetChildren(IDisposable? child, [CallerMemberName] string propertyName = "", bool isRaiseEvents = true)
         {
             // Any child already stored under the same name is removed first. The child is stored
             // under the bare property name, so GetChildren must be called with that same name.
