@@ -17,6 +17,7 @@ using Navi.Commands;
 using Navi.Messaging;
 using Navi.Process;
 using Navi.Utilities;
+using SM = Navi.Utilities.InteractionMessageType;
 
 namespace Navi.ViewModels
 {

@@ -21,6 +21,7 @@ using Navi.Commands;
 using Navi.Messaging;
 using Navi.Process;
 using Navi.Utilities;
+using SM = Navi.Utilities.InteractionMessageType;
 
 #pragma warning disable 0169
 

@@ -179,7 +179,7 @@ namespace Navi.ViewModels
 
             var message = new Messaging.ConfirmationMessage2(
                 errorMessage, caption, icon, button, defaultResult);
-            Utilities.MessengerHelper.Raise(nameof(MainViewModel.MK_ShowMessage), message);
+            Utilities.MessengerHelper.Raise("MK_ShowMessage", message);
         }
     }
 }
