@@ -77,7 +77,7 @@ namespace Navi.Process
             string text = Resources.RES_ConfirmExexuteTestMarking;
             string caption = Resources.RES_Warning;
             // The icon is chosen by the settings key name of the confirmation option.
-            MessageBoxImage image = MessageIconHelper.GetMessgeIcon(nameof(PointIrradiationSettingsViewModel.ConfirmBeforeLaserIrradiation));
+            MessageBoxImage image = MessageIconHelper.GetMessgeIcon("ConfirmBeforeLaserIrradiation");
             var defaultResult = MessageBoxResult.Yes;
 
             var message = new ConfirmationMessage2(text, caption, image, MessageBoxButton.YesNo, defaultResult);

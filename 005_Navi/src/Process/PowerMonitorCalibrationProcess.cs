@@ -77,7 +77,7 @@ namespace Navi.Process
             string text = Resources.RES_ConfirmCalibratePowerMonitor;
             string caption = Resources.RES_Warning;
             // The icon is chosen by the settings key name of the confirmation option.
-            var image = MessageIconHelper.GetMessgeIcon(nameof(PowerMonitorSettingsViewModel.ConfirmBeforeLaserIrradiation));
+            var image = MessageIconHelper.GetMessgeIcon("ConfirmBeforeLaserIrradiation");
             var defaultResult = MessageBoxResult.Yes;
 
             var message = new ConfirmationMessage2(text, caption, image, MessageBoxButton.YesNo, defaultResult);

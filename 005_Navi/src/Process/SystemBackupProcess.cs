@@ -118,7 +118,7 @@ namespace Navi.Process
                 }, selectMessage);
 
             //ファイル保存に成功した場合、結果を表示
-            if (results.Result == WinFileSaveErrorCode.Succeeded)
+            if (results.Result == WinFileSaveResults.ResultType.Succeeded)
             {
                 // Nothing is shown when the save is cancelled or fails; a null result is also
                 // skipped.

@@ -259,6 +259,7 @@ namespace Navi.Process {
 
         public enum ResultType {
             Succeeded,
+            OK = Succeeded,
             Failed,
             Cancel,
         }

@@ -1,4 +1,5 @@
 using LmCore.MarkingData;
+using LmCore;
 using LmCore.Utility;
 using System;
 using System.ComponentModel;

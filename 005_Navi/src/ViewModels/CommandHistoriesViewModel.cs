@@ -1,5 +1,6 @@
 using Livet;
 using Livet.EventListeners.WeakEvents;
+using Livet.Messaging;
 
 using LmCore;
 using LmCore.LoggingData;

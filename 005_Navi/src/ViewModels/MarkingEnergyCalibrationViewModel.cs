@@ -121,7 +121,7 @@ namespace Navi.ViewModels
                 return;
             }
 
-            MarkerUnitInfo.RawMarkingEnergyResult rawtestMarkingResult;
+            LmCore.MarkerUnitInfo.RawMarkingEnergyResult rawtestMarkingResult;
             // If the host has no result, the previous factor is kept.
             if (host.GetRawTestMarkingResult(out rawtestMarkingResult))
             {
@@ -129,7 +129,7 @@ namespace Navi.ViewModels
             }
         }
 
-        private void CalculateEnergyFactor( MarkerUnitInfo.RawMarkingEnergyResult rawTestMarkingResult )
+        private void CalculateEnergyFactor( LmCore.MarkerUnitInfo.RawMarkingEnergyResult rawTestMarkingResult )
         {
             try
             {

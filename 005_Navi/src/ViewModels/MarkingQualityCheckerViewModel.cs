@@ -1011,8 +1011,8 @@ namespace Navi.ViewModels
             }
 
             // Both flags are true unless autofocus is Disable.
-            this.AllowFetchWorkDisplacement = AutoFocusOptions.Disable != setting.GetAutoFocus();
-            this.AllowIsFetchAtTestMarking = AutoFocusOptions.Disable != setting.GetAutoFocus();
+            this.AllowFetchWorkDisplacement = AutoFocusType.Unused != setting.GetAutoFocus();
+            this.AllowIsFetchAtTestMarking = AutoFocusType.Unused != setting.GetAutoFocus();
         }
 
         private void OnCommandParameterPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -7,6 +7,7 @@ using Livet.EventListeners.WeakEvents;
 using VeltaLor;
 using LmCore;
 using LmCore.Session;
+using LmCore.MarkingData;
 using LmCore.Utility;
 using LmData.Properties;
 using LmCore.MarkerUnitInfo;

@@ -126,7 +126,7 @@ namespace Navi.ViewModels
             }
 
             // ホストステータス更新通知のリスナー
-            var evl = CreateHostStatusRefreshedEventListener(ctrlHost, OnHostStatusRefreshed);
+            var evl = ctrlHost.CreateHostStatusRefreshedEventListener(OnHostStatusRefreshed);
             AddTaggedDisposable(tag, evl);
         }
 
@@ -144,7 +144,7 @@ namespace Navi.ViewModels
             }
 
             // カレントファイル変更通知のリスナー
-            var evl = CreateCurrentFileChangedEventListener(mgr, OnDataManagerCurrentFileChanged);
+            var evl = mgr.CreateCurrentFileChangedEventListener(OnDataManagerCurrentFileChanged);
             AddTaggedDisposable(tag, evl);
         }
 
@@ -162,7 +162,7 @@ namespace Navi.ViewModels
             }
 
             // 一連の処理完了通知のリスナー
-            var evl = CreateEndProcessEventListener(mgr, OnDataManagerEndProcess);
+            var evl = mgr.CreateEndProcessEventListener(OnDataManagerEndProcess);
             AddTaggedDisposable(tag, evl);
         }
 

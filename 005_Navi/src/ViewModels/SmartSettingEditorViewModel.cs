@@ -145,7 +145,7 @@ namespace Navi.ViewModels
             {
                 return;
             }
-            MarkerUnitInfo.TestMarkingResult result = ctrlHost.GetTestMarkingResult();
+            LmCore.MarkerUnitInfo.TestMarkingResult result = ctrlHost.GetTestMarkingResult();
             if (result == null)
             {
                 return;

@@ -6,6 +6,7 @@ using Livet.Messaging;
 using VeltaLor;
 using LmCore;
 using LmCore.MarkingData;
+using LmCore.Utility;
 using Navi.Process;
 using Navi.Utilities;
 

@@ -332,6 +332,10 @@ namespace Navi.ViewModels
                 RefreshThumbnail(tmpValue, false);
         }
 
+        /// <summary>VECファイルを選択時に変換するか否かを示す値を取得します。</summary>
+        /// <returns>編集中のパラメータの値 (パラメータがない場合は false)</returns>
+        private bool GetIsSaveAsVecFile() => this.EditingParameter?.IsSaveAsVecFile ?? false;
+
         /// <summary>VECファイルを選択時に変換するか否かを示す値を設定します。</summary>
         /// <param name="newValue">新しく設定する値</param>
         private void SetIsSaveAsVecFile(bool newValue)
