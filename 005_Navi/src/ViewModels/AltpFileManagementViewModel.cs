@@ -170,7 +170,7 @@ namespace Navi.ViewModels {
                     switch (action) {
                     default: return;
                     case FileActionType.Create: //fail through
-                    case FileActionType.Update: {
+                    case FileActionType.UPDATE: {
                         var host = SelectedHostHolder.SelectedHost;
                         foreach (var f in targetInfo) {
                             // The screen holds at most one row, so every matching entry updates

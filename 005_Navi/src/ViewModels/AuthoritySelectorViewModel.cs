@@ -245,7 +245,7 @@ namespace Navi.ViewModels {
             if (!(oldAdmin && admin)) {
                 if (!oldOperator || admin) {
                     // Any choice other than admin sets Operator mode.
-                    var access = admin ? DataAccessMode.Admin : DataAccessMode.Operator;
+                    var access = admin ? DataAccessMode.ADMIN : DataAccessMode.OPERATOR;
                     marking.SetCurrentAccessMode(access);
                 }
             }

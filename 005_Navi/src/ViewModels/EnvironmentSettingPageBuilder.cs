@@ -24,7 +24,7 @@ namespace Navi.ViewModels
             _isManufacMode = passwordProvider?.IsManufactureMode ?? false;
             _isServiceMode = passwordProvider?.IsServiceMode ?? false;
             _isDevelopMode = passwordProvider?.IsDevelopmentMode ?? false;
-            _hasJackingDisableFlag = sysResSetting.HasInfoOptionFlag(InfoOptionFlags.JackingDisable);
+            _hasJackingDisableFlag = sysResSetting.HasInfoOptionFlag(InfoOptionFlags.jacking_disable);
         }
 
         /// <summary>

@@ -1790,8 +1790,8 @@ namespace Navi.ViewModels
 		    switch(e.Action)
 		    {
 		    // エリアデータ追加または削除
-		    case ActionState.Add:
-		    case ActionState.Remove:
+		    case ActionState.ADD:
+		    case ActionState.REMOVE:
 			    {
 				    // Adding or removing a 3D shape changes the set of layers, so the filter is
 				    // rebuilt rather than refreshed.
@@ -2457,7 +2457,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand<EANCodeObject.CompositeCodeType>(ref this._addGs1128ObjectCommand,
-				    p => this.AddGS1128Object(p), p => { return this.CanAddBarcodeObject(BarcodeKind.CODE128); });
+				    p => this.AddGS1128Object(p), p => { return this.CanAddBarcodeObject(BarcodeKind.Code128); });
 		    }
 	    }
 
@@ -2600,7 +2600,7 @@ namespace Navi.ViewModels
 
 		    var mgr = CommonFeatures.MarkingDataManager;
 		    var parentFile = mgr.GetCurrentFile();
-		    var sourceTmp = mgr.CreateNewObject(MarkingObjectType.Text, null) as TextObject;
+		    var sourceTmp = mgr.CreateNewObject(MarkingObjectType.TEXT, null) as TextObject;
 		    var source = sourceTmp;
 
 		    // The new object stays outside the file until the editor commits. CheckPrecondition
@@ -2726,7 +2726,7 @@ namespace Navi.ViewModels
 		    {
 			    return false;
 		    }
-		    if(BarcodeKind.CODE128 == kind
+		    if(BarcodeKind.Code128 == kind
 			    && FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.NaviSmart_CompositeCode_Use))
 		    {
 			    return false;
@@ -2798,12 +2798,12 @@ namespace Navi.ViewModels
 	    /// </summary>
 	    private void AddGS1128Object(EANCodeObject.CompositeCodeType type)
 	    {
-		    if(!this.CanAddBarcodeObject(BarcodeKind.CODE128))
+		    if(!this.CanAddBarcodeObject(BarcodeKind.Code128))
 		    {
 			    return;
 		    }
 
-		    this.AddBarcodeObjectCore(BarcodeKind.CODE128, type);
+		    this.AddBarcodeObjectCore(BarcodeKind.Code128, type);
 	    }
 
 	    private void AddJanUpcObject(EANCodeObject.CompositeCodeType type)
@@ -2813,7 +2813,7 @@ namespace Navi.ViewModels
 			    return;
 		    }
 
-		    this.AddBarcodeObjectCore(BarcodeKind.JAN, type);
+		    this.AddBarcodeObjectCore(BarcodeKind.Jan, type);
 	    }
 
 	    private void AddBarcodeObjectCore(BarcodeKind kind, object type)
@@ -2866,7 +2866,7 @@ namespace Navi.ViewModels
 
 		    var mgr = CommonFeatures.MarkingDataManager;
 		    var parentFile = mgr.GetCurrentFile();
-		    var sourceTmp = mgr.CreateNewObject(MarkingObjectType.TrueType, null) as TrueTypeObject;
+		    var sourceTmp = mgr.CreateNewObject(MarkingObjectType.TRUETYPE, null) as TrueTypeObject;
 		    var source = sourceTmp;
 
 		    using(var vm = new TrueTypeTextEditorViewModel())

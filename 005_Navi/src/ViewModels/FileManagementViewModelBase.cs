@@ -538,8 +538,8 @@ namespace Navi.ViewModels
             {
                 case FileActionType.Import:
                 case FileActionType.Export:
-                case FileActionType.Remove:
-                case FileActionType.Rename:
+                case FileActionType.REMOVE:
+                case FileActionType.RENAME:
                     this.RefreshByFileDataChanged(e.Action, e.Files);
                     break;
             }

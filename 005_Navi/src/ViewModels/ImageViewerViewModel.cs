@@ -535,7 +535,7 @@ namespace Navi.ViewModels
 				_currentTrackerAction = value;
 				// Ending an action always drops the base tracker, so the info texts and EndMove
 				// never see a stale tracker.
-				if (value == TrackerAction.None)
+				if (value == TrackerAction.NONE)
 				{
 					_operationBaseTracker = null;
 				}
@@ -1329,7 +1329,7 @@ namespace Navi.ViewModels
 			// Switching back to SELECT resets the cursor and ends any tracker action in progress.
 			case ImageOperationState.SELECT:
 				Cursor = null;
-				CurrentTrackerAction = TrackerAction.None;
+				CurrentTrackerAction = TrackerAction.NONE;
 				break;
 			case ImageOperationState.SCROLL:
 				Cursor = Cursors.Hand;
@@ -1743,14 +1743,14 @@ namespace Navi.ViewModels
 			if (objectGroup != null && selectionInfo.SelectedFilteringShapeId.HasValue && selectionInfo.SelectedFilteringShapeId != objectGroup.RelatedThreeDimensionalShapeId)
 			{
 				nextBaseTracker = null;
-				nextAction = TrackerAction.None;
+				nextAction = TrackerAction.NONE;
 			}
 			// A press on a non-markable object while the finder layout is shown starts a rectangle
 			// selection instead.
 			if (nextBaseTracker != null && IsShowFinderViewer && IsShowMarkingLayoutResolved && nextBaseTracker.RelatedMarkData is MarkingObjectBase markingObjectBase && !MarkingObjectPropertyResolver.GetIsMarkableResolved(markingObjectBase))
 			{
 				nextBaseTracker = null;
-				nextAction = TrackerAction.RectSelect;
+				nextAction = TrackerAction.RECT_SELECT;
 			}
 			CurrentTrackerAction = nextAction;
 			switch (CurrentTrackerAction)
@@ -1762,7 +1762,7 @@ namespace Navi.ViewModels
 					_operationBaseTracker = nextBaseTracker;
 				}
 				break;
-			case TrackerAction.Move:
+			case TrackerAction.MOVE:
 				if (nextBaseTracker != null)
 				{
 					// The selection before the press is copied so UpdateSelectedElements can tell
@@ -1799,7 +1799,7 @@ namespace Navi.ViewModels
 				}
 				selectionInfo.ClearCustomShapeElements();
 				break;
-			case TrackerAction.RectSelect:
+			case TrackerAction.RECT_SELECT:
 				// A plain press on empty space clears the selection. Shift makes the rectangle
 				// toggle items, and Ctrl or a hit keeps adding to the selection.
 				if (nextBaseTracker == null && !IsEnterCtrlOrShift)
@@ -1819,7 +1819,7 @@ namespace Navi.ViewModels
 				// Until then it is a click.
 				_isDrag = true;
 				break;
-			case TrackerAction.None:
+			case TrackerAction.NONE:
 				if (nextBaseTracker == null)
 				{
 					selectionInfo.ClearSelectedItems();
@@ -1841,7 +1841,7 @@ namespace Navi.ViewModels
 				ActExpantion(mousePos);
 				flag = true;
 				break;
-			case TrackerAction.Move:
+			case TrackerAction.MOVE:
 				ActMove(mousePos);
 				flag = true;
 				break;
@@ -1849,11 +1849,11 @@ namespace Navi.ViewModels
 				ActRotate(mousePos);
 				flag = true;
 				break;
-			case TrackerAction.RectSelect:
+			case TrackerAction.RECT_SELECT:
 				ActRectSelect(mousePos);
 				flag = true;
 				break;
-			case TrackerAction.None:
+			case TrackerAction.NONE:
 				ActNone(mousePos);
 				break;
 			}
@@ -1887,7 +1887,7 @@ namespace Navi.ViewModels
 				// for every logo.
 				if (logoObject.FileType == LogoFileType.System)
 				{
-					CurrentTrackerAction = TrackerAction.None;
+					CurrentTrackerAction = TrackerAction.NONE;
 					OperationState = ImageOperationState.SELECT;
 				}
 				MouseDoubleClickedAction?.Invoke(logoObject);
@@ -1895,28 +1895,28 @@ namespace Navi.ViewModels
 			}
 			if (relatedMarkData is TextObject textObject)
 			{
-				CurrentTrackerAction = TrackerAction.None;
+				CurrentTrackerAction = TrackerAction.NONE;
 				OperationState = ImageOperationState.SELECT;
 				ShowFunctionTextEditor(textObject);
 				return;
 			}
 			if (relatedMarkData is BarcodeObject barcode)
 			{
-				CurrentTrackerAction = TrackerAction.None;
+				CurrentTrackerAction = TrackerAction.NONE;
 				OperationState = ImageOperationState.SELECT;
 				ShowBarcodeTextEditor(barcode);
 				return;
 			}
 			if (relatedMarkData is TrueTypeObject trueTypeObject)
 			{
-				CurrentTrackerAction = TrackerAction.None;
+				CurrentTrackerAction = TrackerAction.NONE;
 				OperationState = ImageOperationState.SELECT;
 				ShowTrueTypeTextEditor(trueTypeObject);
 				return;
 			}
 			if (relatedMarkData is LookupTextObject lookupTextObject)
 			{
-				CurrentTrackerAction = TrackerAction.None;
+				CurrentTrackerAction = TrackerAction.NONE;
 				OperationState = ImageOperationState.SELECT;
 				ShowLookupTextRowIndexSelector(lookupTextObject);
 				return;
@@ -2082,7 +2082,7 @@ namespace Navi.ViewModels
 				EndExpantion();
 				flag = true;
 				break;
-			case TrackerAction.Move:
+			case TrackerAction.MOVE:
 				EndMove();
 				flag = true;
 				break;
@@ -2090,11 +2090,11 @@ namespace Navi.ViewModels
 				EndRotate();
 				flag = true;
 				break;
-			case TrackerAction.RectSelect:
+			case TrackerAction.RECT_SELECT:
 				EndRectSelect();
 				flag = true;
 				break;
-			case TrackerAction.None:
+			case TrackerAction.NONE:
 				break;
 			}
 			if (flag)
@@ -2103,7 +2103,7 @@ namespace Navi.ViewModels
 			}
 			// The action reset and EndOperateTracker always run, even when no action was in
 			// progress.
-			CurrentTrackerAction = TrackerAction.None;
+			CurrentTrackerAction = TrackerAction.NONE;
 			CommonFeatures.EndOperateTracker(delegate
 			{
 				CommandManagerHelper.RaiseRequerySuggested();

@@ -169,7 +169,7 @@ namespace Navi.ViewModels
 				TerminalKey timingPresetIn = TerminalKey.IN3_TIMING_PO_PRESET_IN;
 				TerminalKey external3TrOut = TerminalKey.NONE;
 				TerminalKey instructionIn = TerminalKey.NONE;
-				TerminalKey externalEntranceLightIn = TerminalKey.RESERVED;
+				TerminalKey externalEntranceLightIn = TerminalKey.Reserved;
 				if (!isLpGs)
 				{
 					external3TiggerIn = TerminalKey.IN3_TIMING_EXT3_TR_IN_GS;
@@ -276,9 +276,9 @@ namespace Navi.ViewModels
 			var ioOutTerminals = new DispatcherCollectionEx<TerminalViewModel>();
 			ioOutTerminals.Update(target =>
 			{
-				TerminalKey outputControlConditionSettingComplete = TerminalKey.RESERVED;
-				TerminalKey outputEmergencyStopActived = TerminalKey.RESERVED;
-				TerminalKey outputErrorActived = TerminalKey.RESERVED;
+				TerminalKey outputControlConditionSettingComplete = TerminalKey.Reserved;
+				TerminalKey outputEmergencyStopActived = TerminalKey.Reserved;
+				TerminalKey outputErrorActived = TerminalKey.Reserved;
 				if (!isLpGs)
 				{
 					outputControlConditionSettingComplete = TerminalKey.E_IO_OUTPUT_COUNTER_PRESET_COMPLETE_GS;

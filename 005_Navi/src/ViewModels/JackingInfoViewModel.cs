@@ -180,7 +180,7 @@ namespace Navi.ViewModels
 
 			RefreshManufactureParameters(setting);
 
-			IsJackDownMode = setting.HasInfoOptionFlag(InfoOptionFlags.JackDownMode);
+			IsJackDownMode = setting.HasInfoOptionFlag(InfoOptionFlags.jackdown_mode);
 
 			ManufactureSystemReserveInfo jackUpInfo = !IsJackDownMode ? CurrentManufactureParameters : null;
 			RefreshJackUpConfig(jackUpInfo);

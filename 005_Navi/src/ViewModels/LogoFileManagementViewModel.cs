@@ -166,8 +166,8 @@ namespace Navi.ViewModels
             {
                 switch (action)
                 {
-                    case FileActionType.Add:
-                    case FileActionType.Update:
+                    case FileActionType.ADD:
+                    case FileActionType.UPDATE:
                         {
                             string focusfilename = string.Empty;
                             foreach (var newFileInfo in targetInfo)
@@ -247,7 +247,7 @@ namespace Navi.ViewModels
                             break;
                         }
 
-                    case FileActionType.Remove:
+                    case FileActionType.REMOVE:
                         {
                             var lastRemovedIndex = 0;
                             foreach (var newFileInfo in targetInfo)

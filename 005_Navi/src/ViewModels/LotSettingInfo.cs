@@ -194,7 +194,7 @@ namespace Navi.ViewModels
             bool canEditIndex = false;
             // This default never enables anything: it applies only when calendar mode is off, and
             // then every date flag is false.
-            var unitType = LotUnitType.Year;
+            var unitType = LotUnitType.YEAR;
 
             if (setting != null)
             {
@@ -216,14 +216,14 @@ namespace Navi.ViewModels
             // Each flag is true only in calendar mode when Unit includes that field. YearMonth
             // enables Year and Month, MonthDay enables Month and Day, and HourMin enables Hour and
             // Minute.
-            CanEditYear = canEditDate && (LotUnitType.Year == unitType || LotUnitType.YearMonth == unitType || LotUnitType.YMD == unitType);
-            CanEditMonth = canEditDate && (LotUnitType.Month == unitType || LotUnitType.YearMonth == unitType || LotUnitType.MonthDay == unitType);
-            CanEditDay = canEditDate && (LotUnitType.Day == unitType || LotUnitType.MonthDay == unitType);
-            CanEditHour = canEditDate && (LotUnitType.Hour == unitType || LotUnitType.HourMin == unitType);
-            CanEditMin = canEditDate && (LotUnitType.Minute == unitType || LotUnitType.HourMin == unitType);
+            CanEditYear = canEditDate && (LotUnitType.YEAR == unitType || LotUnitType.YEAR_MONTH == unitType || LotUnitType.YMD == unitType);
+            CanEditMonth = canEditDate && (LotUnitType.MONTH == unitType || LotUnitType.YEAR_MONTH == unitType || LotUnitType.MONTH_DAY == unitType);
+            CanEditDay = canEditDate && (LotUnitType.DAY == unitType || LotUnitType.MONTH_DAY == unitType);
+            CanEditHour = canEditDate && (LotUnitType.HOUR == unitType || LotUnitType.HOUR_MIN == unitType);
+            CanEditMin = canEditDate && (LotUnitType.MINUTE == unitType || LotUnitType.HOUR_MIN == unitType);
             // Week and DayOfWeek each have exactly one unit that enables them.
-            CanEditWeek = canEditDate && (LotUnitType.Week == unitType);
-            CanEditDayOfWeek = canEditDate && (LotUnitType.DayOfWeek == unitType);
+            CanEditWeek = canEditDate && (LotUnitType.WEEK == unitType);
+            CanEditDayOfWeek = canEditDate && (LotUnitType.DAY_OF_WEEK == unitType);
             // The counter flag ignores Unit and depends only on counter mode.
             CanEditCounter = canEditIndex;
         }

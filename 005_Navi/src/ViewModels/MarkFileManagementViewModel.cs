@@ -547,7 +547,7 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
                 switch (action)
                 {
                     case FileActionType.Create:
-                    case FileActionType.Update:
+                    case FileActionType.UPDATE:
                     case FileActionType.Export:
                         {
                             var targetFile = this.GetCachedFileInfo(newFileInfo, host);
@@ -573,7 +573,7 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
                         }
 
                         break;
-                    case FileActionType.Remove:
+                    case FileActionType.REMOVE:
                         // Removing an already empty row is skipped.
                         if (!match.IsEmpty)
                         {
@@ -639,8 +639,8 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
         switch (action)
         {
             case FileActionType.Create:
-            case FileActionType.Remove:
-            case FileActionType.Update:
+            case FileActionType.REMOVE:
+            case FileActionType.UPDATE:
                 break;
             default:
                 return;

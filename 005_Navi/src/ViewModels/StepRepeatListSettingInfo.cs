@@ -128,7 +128,7 @@ namespace Navi.ViewModels
 
             // After an add, the rows are rebuilt and the rows bound to the new adjustments are
             // selected.
-            if (e.Action == ActionState.Add)
+            if (e.Action == ActionState.ADD)
             {
                 this.RefreshRows(this.SelectedObject);
                 var selectedItems = new List<StepRepeatListSettingRowInfo>();
