@@ -33,7 +33,7 @@ namespace Navi.Commands
 			// while that measurement runs.
 			AllowableMarkingStatus = new MarkingStatus[]
 			{
-				MarkingStatus.CorrectPowerMeasure,
+				MarkingStatus.MeasureLaserPower,
 			};
 		}
 

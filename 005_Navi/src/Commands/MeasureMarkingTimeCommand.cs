@@ -54,7 +54,7 @@ namespace Navi.Commands
 			// only during that measurement.
 			AllowableMarkingStatus = new MarkingStatus[]
 			{
-				MarkingStatus.MeasuringMarkingTime,
+				MarkingStatus.MeasureMarkingTime,
 			};
 		}
 

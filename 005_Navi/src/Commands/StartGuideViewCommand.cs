@@ -20,7 +20,7 @@ namespace Navi.Commands
             if (MarkingDataManager.GetCurrentFile() is null)
                 return false;
 
-            return MarkingDataManager.CanOperate(ExecutableOperationId.StartGuideStimulation);
+            return MarkingDataManager.CanOperate(ExecutableOperationId.GuideView);
         }
 
         protected override void Operate(Tuple<GuideViewCommandParameter, int> parameter, Navi.Utilities.ObservableHostStatus hostStatus)
@@ -81,7 +81,7 @@ namespace Navi.Commands
 
         protected override bool CanOperate(GuideViewCommandParameter parameter, Utilities.ObservableHostStatus hostStatus)
         {
-            return MarkingDataManager.CanOperate(ExecutableOperationId.StartGuideStimulation);
+            return MarkingDataManager.CanOperate(ExecutableOperationId.GuideView);
         }
 
         protected override void Operate(GuideViewCommandParameter parameter, Utilities.ObservableHostStatus hostStatus)

@@ -33,7 +33,7 @@ namespace Navi.Commands
 		{
 			// Also asks the marking data manager whether point irradiation is allowed for the
 			// current data.
-			return MarkingDataManager.CanOperate(ExecutableOperationId.PointIrradiation);
+			return MarkingDataManager.CanOperate(ExecutableOperationId.PointIrradiate);
 		}
 
 		/// <summary>

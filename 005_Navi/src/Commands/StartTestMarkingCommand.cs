@@ -88,8 +88,8 @@ namespace Navi.Commands
 			}
 
 			// フライングモードの設定値を取得
-			FlyingModeOptions flyingMode = FlyingModeOptions.Off;
-			FlyingDirectionOptions flyingDirection = FlyingDirectionOptions.Left_to_Right;
+			FlyingModeOptions flyingMode = FlyingModeOptions.STILL;
+			FlyingDirectionOptions flyingDirection = FlyingDirectionOptions.TO_PLUS_X;
 			int flyingDelayDistance = 0;
 			RootFile rootFile = MarkingDataManager.MyRoot;
 
@@ -108,7 +108,7 @@ namespace Navi.Commands
 			if (displacement == true)
 			{
 				// ワーク変位測定値取得
-				AutoFocusType type = file?.General?.GetAutoFocus() ?? AutoFocusType.Off;
+				AutoFocusType type = file?.General?.GetAutoFocus() ?? AutoFocusType.Unused;
 				int work_position = 0;
 				var hdl = hostStatus.ControlHost;
 				// With a null host the result is false, and the read counts as failed.

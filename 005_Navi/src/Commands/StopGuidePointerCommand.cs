@@ -21,7 +21,7 @@ namespace Navi.Commands
             if (!hostStatus.IsGuidePointing)
                 return false;
 
-            return MarkingDataManager.CanOperate(ExecutableOperationId.ShowGuideLine);
+            return MarkingDataManager.CanOperate(ExecutableOperationId.GuidePointer);
         }
 
         protected override void Operate(Navi.Utilities.ObservableHostStatus hostStatus)

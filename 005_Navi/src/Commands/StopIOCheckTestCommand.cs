@@ -10,7 +10,7 @@ namespace Navi.Commands
         {
             this.AllowableStatus = AllowableStatusType.None;
             // Enabled only in IOCheck status. Errors other than FaybMSG and FileIO still block it.
-            this.AllowableMarkingStatus = new[] { MarkingStatus.IOCheck };
+            this.AllowableMarkingStatus = new[] { MarkingStatus.TerminalTest };
         }
 
         protected override bool CanOperate(Navi.Utilities.ObservableHostStatus hostStatus) => true;

@@ -19,7 +19,7 @@ namespace Navi.Commands
 			: base(true)
 		{
 			AllowableStatus = AllowableStatusType.None;
-			AllowableMarkingStatus = new MarkingStatus[] { MarkingStatus.PointIrradiation };
+			AllowableMarkingStatus = new MarkingStatus[] { MarkingStatus.PointIrradation };
 		}
 
 		/// <summary>
@@ -41,7 +41,7 @@ namespace Navi.Commands
 			// Re-reads the status when it runs. If irradiation ended after the command was
 			// enabled, no stop is sent.
 			var status = hostStatus.MarkingStatus;
-			if (MarkingStatus.PointIrradiation == status)
+			if (MarkingStatus.PointIrradation == status)
 			{
 				hostStatus.ControlHost?.StopPointIrradation();
 			}

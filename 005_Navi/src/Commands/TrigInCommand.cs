@@ -63,7 +63,7 @@ namespace Navi.Commands
 			}
 
 			var flyingMode = currentFile.GetFlyingMode(MarkingDataManager.MyRoot);
-			if (FlyingModeOptions.On == flyingMode)
+			if (FlyingModeOptions.FLYING == flyingMode)
 			{
 				return false;
 			}

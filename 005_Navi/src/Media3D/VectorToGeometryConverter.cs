@@ -85,13 +85,13 @@ namespace Navi.Media3D
                 case VVectorType.Bezier:
                     this.AppendBezierVector(ref vector.data.bezier, context, isNewSegment);
                     break;
-                case VVectorType.Spline:
+                case VVectorType.SplineStart:
                     this.AppendSplineVector(ref vector.data.spline, 0, context, isNewSegment);
                     break;
-                case VVectorType.Spline1:
+                case VVectorType.SplineMiddle:
                     this.AppendSplineVector(ref vector.data.spline, 1, context, isNewSegment);
                     break;
-                case VVectorType.Spline2:
+                case VVectorType.SplineEnd:
                     this.AppendSplineVector(ref vector.data.spline, 2, context, isNewSegment);
                     break;
             }

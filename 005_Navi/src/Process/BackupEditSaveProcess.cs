@@ -256,13 +256,13 @@ namespace Navi.Process
       // recognized.
       var saveEx = ex.FindException<SaveException>();
       var reason = saveEx?.Reason;
-      if (reason == SaveFailureReason.FreeSpaceNotEnough) {
+      if (reason == SaveFailureReason.NotEnoughFreeSpace) {
         // キャッシュフォルダの空き容量不足の場合は別名で保存させる。
 
         WinFileSaveProcess saveProcess = new WinFileSaveProcess(_msgrProxy);
         saveProcess.ShowNotEnoughFreeSpaceError();
 
-        var message = CreateShowSaveFileDialogMessage(new[] { NaviFileType.LMB });
+        var message = CreateShowSaveFileDialogMessage(new[] { NaviFileType.BackupFile });
         // False here means the current file is not written again on this fallback path. On
         // success, execution falls through to the finally and the edit status is cleared.
         if (!SaveAsCore(message, false)) {
@@ -392,7 +392,7 @@ namespace Navi.Process
     var isCurrentFileEditablePage = IsCurrentFileEditablePage();
 
     // Show the save file dialog.
-    var message = CreateShowSaveFileDialogMessage(new[] { NaviFileType.LMB });
+    var message = CreateShowSaveFileDialogMessage(new[] { NaviFileType.BackupFile });
     // Here the current file is written along with the archive only if the editor page is showing.
     if (!SaveAsCore(message, isCurrentFileEditablePage)) {
       return SaveProcessResult.Cancel;

@@ -55,7 +55,7 @@ namespace Navi.Process
 
             // A missing status is treated as NoTask. Only the Stopping state blocks the
             // connection.
-            var markingStatus = selectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.NoTask;
+            var markingStatus = selectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.Standby;
             if (MarkingStatus.Stopping == markingStatus)
             {
                 if (showError)

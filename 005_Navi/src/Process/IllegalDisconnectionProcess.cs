@@ -103,7 +103,7 @@ namespace Navi.Process
 
     // Create a temporary directory to place the rescued copy of the mark file.
     // The directories created are delete via the finally block.
-    string tempDirPath = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.ForceDisconnectRescueFile);
+    string tempDirPath = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Unclassified);
     // Any exception in this block is swallowed. The temporary directory and the counter are still
     // reset in the finally.
     try {

@@ -51,7 +51,7 @@ namespace Navi.Process
             LmFileType fileType = selectedFilePath.GetFileType();
 
             // 従来のロゴファイル追加
-            if (LmFileType.VEC == fileType)
+            if (LmFileType.VecFile == fileType)
             {
                 AddNewVecFile(selectedFilePath);
                 return;
@@ -63,7 +63,7 @@ namespace Navi.Process
                 // Both the converter screen and the upgrade check run inside this try, so the temp
                 // copies exist while they are used. The directory is deleted on every exit,
                 // including the early return after an error.
-                string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.PASTE_LOGO_FILE);
+                string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Logo);
                 try
                 {
                     var spec = LogoFileRegistrationSpec.GetInstance();
@@ -111,7 +111,7 @@ namespace Navi.Process
             }
 
             // VECの場合のみ、編集ソフトのインストールされているかチェック
-            if (LmFileType.VEC == targetResource.FileType &&
+            if (LmFileType.VecFile == targetResource.FileType &&
                 !LogoEditorManager.CheckInstall())
             {
                 return false;
@@ -129,7 +129,7 @@ namespace Navi.Process
             if (null == origResource) throw new ArgumentNullException("origResource");
 
             LmFileType fileType = origResource.FileType;
-            if (LmFileType.VEC == fileType)
+            if (LmFileType.VecFile == fileType)
             {
                 EditVecFile(origResource);
             }
@@ -165,7 +165,7 @@ namespace Navi.Process
             }
 
             var spec = LogoFileRegistrationSpec.GetInstance();
-            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.PASTE_LOGO_FILE);
+            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Logo);
             try
             {
                 string orgFilePath = spec.CopyFileTo(origResourcePath, tmpDir);
@@ -209,7 +209,7 @@ namespace Navi.Process
             }
 
             var spec = LogoFileRegistrationSpec.GetInstance();
-            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.PASTE_LOGO_FILE);
+            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Logo);
             try
             {
                 string orgFilePath = spec.CopyFileTo(origResourcePath, tmpDir);
@@ -356,7 +356,7 @@ namespace Navi.Process
                 Filter = LmFileTypeExtention.GetFileDialogFilter(supportedTypes, true),
                 Title = string.Empty,
                 MultiSelect = false,
-                DefaultExt = LmFileType.VEC.GetFileExtension(false),
+                DefaultExt = LmFileType.VecFile.GetFileExtension(false),
             };
 
             // Either a null response or an empty selection means the dialog was cancelled.
@@ -386,7 +386,7 @@ namespace Navi.Process
 
         private bool AddNewVecFile(string inputFilePath)
         {
-            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.PASTE_LOGO_FILE);
+            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Logo);
             try
             {
                 // VEC型式のみ許容するように変更となりました。
@@ -537,7 +537,7 @@ namespace Navi.Process
             string renamedFileName;
             // The limit check and the file name below use the name after any rename, not the
             // generated one.
-            if (!RenameIfNeeded(LmFileType.VEC, fileName, out renamedFileName))
+            if (!RenameIfNeeded(LmFileType.VecFile, fileName, out renamedFileName))
             {
                 return null;
             }
@@ -566,7 +566,7 @@ namespace Navi.Process
             var intermediateDataPath = spec.EnsureFilePath(
                 cnvParam.ConvertedFilePath,
                 fileNameWithoutExtension,
-                LmFileType.VEC.GetFileExtension(false), // VEC型式の拡張子
+                LmFileType.VecFile.GetFileExtension(false), // VEC型式の拡張子
                 DateTime.Now);
 
             var newResource = spec.CreateNewResource(
@@ -838,7 +838,7 @@ namespace Navi.Process
             string originalLogoFileName = inputFileName + originalLogoExtension;
             string intermediateDataFileName = inputFileName + intermediateDataExtension;
 
-            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.PASTE_LOGO_FILE);
+            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Logo);
             try
             {
                 var spec = LogoFileRegistrationSpec.GetInstance();

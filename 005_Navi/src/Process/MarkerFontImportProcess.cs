@@ -126,7 +126,7 @@ namespace Navi.Process
             }
 
             // 一時フォルダを生成・登録
-            string workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Font);
+            string workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Font);
 
             // The working folder is removed in finally, so it is deleted on success, on a false
             // result and when an exception is thrown.
@@ -309,7 +309,7 @@ namespace Navi.Process
             bool isSucceeded = false;
 
             // 一時フォルダを生成・登録
-            string workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Font);
+            string workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Font);
 
             // The working folder is deleted in finally. If CreateCopyResource throws, the
             // exception still propagates after cleanup.

@@ -43,7 +43,7 @@ namespace Navi.Process
             // マーカーが選択済みであること
             var connectionType = ObservableHostStatus.BuildConnectionType(host);
             // A host must be selected and connected.
-            if (connectionType == HostConnectionType.None)
+            if (connectionType == HostConnectionType.Disconnected)
             {
                 return false;
             }

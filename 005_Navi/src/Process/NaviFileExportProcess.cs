@@ -39,7 +39,7 @@ namespace Navi.Process
 
             // 保存先にファイル名まで含める場合をサポートするため
             // マーキングファイルの拡張子はひとつのみとする
-            var fileTypes = new[] { NaviFileType.MarkingFile };
+            var fileTypes = new[] { NaviFileType.MarkerFile };
 
             // デフォルト ファイル名を組み立て
             var formatter = PackageFileNameFormatter.GetInstance();
@@ -87,7 +87,7 @@ namespace Navi.Process
 
             // 保存先にファイル名まで含める場合をサポートするため
             // マーキングファイルの拡張子はひとつのみとする
-            var fileTypes = new[] { NaviFileType.MarkingFile };
+            var fileTypes = new[] { NaviFileType.MarkerFile };
 
             // デフォルト ファイル名を組み立て
             var formatter = PackageFileNameFormatter.GetInstance();
@@ -135,7 +135,7 @@ namespace Navi.Process
                 return string.Empty;
             }
 
-            var fileType = NaviFileType.MarkingFile;
+            var fileType = NaviFileType.MarkerFile;
             int fileNo = markFile.FileInfo.Fileno;
             string filename = markFile.FileInfo.Filename;
             var formatter = PackageFileNameFormatter.GetInstance();
@@ -170,7 +170,7 @@ namespace Navi.Process
             }
 
             // サポートするファイルの拡張子
-            var fileTypes = new[] { NaviFileType.MarkingFile };
+            var fileTypes = new[] { NaviFileType.MarkerFile };
 
             // ファイル名にはパス情報を除いた形で埋める
             SavingFileSelectionMessage2 vm = CreateShowSaveMarkFileDialogMessage(

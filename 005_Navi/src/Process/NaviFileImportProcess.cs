@@ -35,7 +35,7 @@ namespace Navi.Process
 
 
             // 作業フォルダ作成
-            string workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.FileConversion);
+            string workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.OldFileConversion);
 
             // The finally deletes the working folder on every exit, including early returns and
             // exceptions thrown while unpacking or importing.
@@ -97,14 +97,14 @@ namespace Navi.Process
             // UNKNOWN. If neither recognises the file, this returns without importing or showing a
             // message.
             NaviFileType archType = PackagingUtil.GetInstance().ConvertToFileType(path);
-            if(NaviFileType.UNKNOWN != archType)
+            if(NaviFileType.UnknownFile != archType)
             {
                 ImportArchivedMarkingFile(path, fileNo);
                 return;
             }
 
             NaviFileType convType = ConversionUtil.GetInstance().ConvertToFileType(path);
-            if(NaviFileType.UNKNOWN != convType)
+            if(NaviFileType.UnknownFile != convType)
             {
                 this.ImportCompatibleMarkingFile(path, fileNo);
                 return;
@@ -143,7 +143,7 @@ namespace Navi.Process
         private void ImportArchivedMarkingFile(string path, int targetFileNo)
         {
             // 作業フォルダ作成
-            string workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.FileConversion);
+            string workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.OldFileConversion);
 
             // The finally removes the working folder even when a confirmation is declined or the
             // import fails.
@@ -197,7 +197,7 @@ namespace Navi.Process
             #endregion
 
             // 作業フォルダ作成
-            string workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.FileConversion);
+            string workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.OldFileConversion);
 
             // The finally also runs when the conversion yields null, so the working folder is
             // always deleted.

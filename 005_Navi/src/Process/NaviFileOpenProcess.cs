@@ -74,7 +74,7 @@ namespace Navi.Process
             // and after this method has returned.
             Livet.DispatcherHelper.UIDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ContextIdle, new Action(() =>
             {
-                var fileType = isBackup ? NaviFileType.Backup : NaviFileType.Lms;
+                var fileType = isBackup ? NaviFileType.BackupFile : NaviFileType.MarkerFile;
                 OpenNewArchivedFile(fileType, modelName);
             }));
         }
@@ -204,7 +204,7 @@ namespace Navi.Process
                 // recognises is ignored.
                 var pkgUtil = PackagingUtil.GetInstance();
                 var type = pkgUtil.ConvertToFileType(filepath);
-                if (NaviFileType.Unknown != type)
+                if (NaviFileType.UnknownFile != type)
                 {
                     OpenArchivedFile(filepath);
                     return;
@@ -212,7 +212,7 @@ namespace Navi.Process
 
                 var cnvUtil = ConversionUtil.GetInstance();
                 var cType = cnvUtil.ConvertToFileType(filepath);
-                if (NaviFileType.Unknown != cType)
+                if (NaviFileType.UnknownFile != cType)
                 {
                     OpenCompatibleFileOrDirectory(filepath);
                 }
@@ -432,7 +432,7 @@ namespace Navi.Process
                 // Only folders that ConversionUtil recognises as a convertible type are opened.
                 // Anything else is ignored.
                 var cType = cnvUtil.ConvertToFileType(directoryPath);
-                if (NaviFileType.Unknown != cType)
+                if (NaviFileType.UnknownFile != cType)
                 {
                     OpenCompatibleFileOrDirectory(directoryPath);
                     return;

@@ -160,14 +160,14 @@ namespace Navi.Process
                     var errProc = new WinFileSaveProcess(_msgrProxy);
                     errProc.ShowNotEnoughFreeSpaceError();
 
-                    var dlgMsg = CreateShowSaveFileDialogMessage(LmCore.NaviFileType.Lms);
+                    var dlgMsg = CreateShowSaveFileDialogMessage(LmCore.NaviFileType.MarkerFile);
                     var isOk = SaveAsCore(dlgMsg, false);
                     if (!isOk)
                     {
                         return SaveProcessResult.Cancel;
                     }
                 }
-                else if (he == SaveFailureReason.SerializeError || he == SaveFailureReason.UnknownError)
+                else if (he == SaveFailureReason.SerializeError || he == SaveFailureReason.UnknownFailed)
                 {
                     var errProc = new WinFileSaveProcess(_msgrProxy);
                     errProc.ShowFileSaveFailed(savEx);
@@ -202,7 +202,7 @@ namespace Navi.Process
                 return SaveProcessResult.Cancel;
             }
 
-            var dlgMsg = CreateShowSaveFileDialogMessage(LmCore.NaviFileType.Lms);
+            var dlgMsg = CreateShowSaveFileDialogMessage(LmCore.NaviFileType.MarkerFile);
             var isOk = SaveAsCore(dlgMsg, true);
             if (!isOk)
             {

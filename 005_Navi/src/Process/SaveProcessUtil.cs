@@ -73,7 +73,7 @@ namespace Navi.Process
         /// <returns>true:Operatorの保存が可能 false:Operatorの保存不可</returns>
         internal static bool CanSaveOperator()
         {
-            return LmCore.CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.SaveOperatorFile);
+            return LmCore.CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.SaveFile);
         }
     }
 }

@@ -59,7 +59,7 @@ namespace Navi.Process
             }
 
             // 一時ディレクトリパス作成。
-            var tempDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.MoldLoggingExport);
+            var tempDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Unclassified);
 
             // The finally block removes the temporary folder on every path: success, cancel and
             // exception. The catch only rethrows.
@@ -189,7 +189,7 @@ namespace Navi.Process
                     var failedReason = saveException?.Reason;
                     // Failures with no SaveException, or with another reason, are rethrown to the
                     // caller.
-                    if (SaveFailureReason.ShortageOfDiskSpace == failedReason)
+                    if (SaveFailureReason.NotEnoughFreeSpace == failedReason)
                     {
                         // 空き容量がないは親ディレクトリ未選択状態で続行。
                         parentDir = string.Empty;

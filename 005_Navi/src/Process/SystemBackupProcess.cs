@@ -87,7 +87,7 @@ namespace Navi.Process
             // The default file name is built from the host before the dialog opens.
             var defaultFileName = BuildSystemBackupDefaultFileName(SelectedHostHolder.SelectedHost);
 
-            var lmFileType = LmFileType.SystemReserveCsvAndBackupFiles;
+            var lmFileType = LmFileType.SystemBackupFile;
 
             var fileDialogFilter = lmFileType.GetFileDialogFilter();
             // DefaultExt takes the first extension, so First() throws if the file type lists none.
@@ -169,7 +169,7 @@ namespace Navi.Process
                 return;
             }
 
-            var lmFileType = LmFileType.SystemReserveCsvAndBackupFiles;
+            var lmFileType = LmFileType.SystemBackupFile;
 
             var selectMessage = new OpeningFileSelectionMessage2
             {
@@ -226,7 +226,7 @@ namespace Navi.Process
                 initialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             }
 
-            var lmFileType = LmFileType.SystemReserveCsvAndBackupFiles;
+            var lmFileType = LmFileType.SystemBackupFile;
             var selectMessage = new OpeningFileSelectionMessage2
             {
                 FileName = string.Empty,
@@ -326,7 +326,7 @@ namespace Navi.Process
         private bool ShowErrorIfInvalidExtension(string path)
         {
             //拡張子が正しくない場合
-            if (!LmFileType.SystemReserveCsvAndBackupFiles.IsValidExtension(PathHelper.GetExtension(path)))
+            if (!LmFileType.SystemBackupFile.IsValidExtension(PathHelper.GetExtension(path)))
             {
                 // エラーメッセージ書式に置き換え
                 var message = StringHelper.GetErrorMessage("E2001");
@@ -369,7 +369,7 @@ namespace Navi.Process
 
             // Success only for SystemBackupErrorCode.Success; the numeric error code is shown
             // either way.
-            var resultText = result.ErrorCode == SystemBackupErrorCode.Success ? Resources.RES_ResultSuccess : Resources.RES_ResultFailure;
+            var resultText = result.ErrorCode == SystemBackupErrorCode.NoError ? Resources.RES_ResultSuccess : Resources.RES_ResultFailure;
             var message = string.Format(
                     SystemReserveResource.RES_ResultOfSystemBackup, resultText, (int)result.ErrorCode);
 
@@ -393,7 +393,7 @@ namespace Navi.Process
 
             // Success only for SystemRestoreErrorCode.None. The message also carries the CSV
             // failure count, the unknown-data count and the failing address.
-            var resultText = result.ErrorCode == SystemRestoreErrorCode.None ? Resources.RES_ResultSuccess : Resources.RES_ResultFailure;
+            var resultText = result.ErrorCode == SystemRestoreErrorCode.NoError ? Resources.RES_ResultSuccess : Resources.RES_ResultFailure;
             var message = string.Format(
                     Resources.RES_ResultOfSystemRestore, resultText, (int)result.ErrorCode
                                                        , result.CsvFailCount, result.UnknownDataCount, result.FailAddress);

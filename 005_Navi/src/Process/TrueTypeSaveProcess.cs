@@ -284,7 +284,7 @@ namespace Navi.Process {
             var logoFileRegSpec = LogoFileRegistrationSpec.GetInstance();
             MarkingDataManager manager = CommonFeatures.MarkingDataManager;
 
-            string newFileName = newName + LmFileType.TrueTypeData.GetFileExtension();
+            string newFileName = newName + LmFileType.TtdFile.GetFileExtension();
             if (!logoFileRegSpec.ExceedsLimit(newFileName, out errorMessage)) {
                 return false;
             }
@@ -415,7 +415,7 @@ namespace Navi.Process {
         /// <param name="dstFileNo">上書き保存するファイルのファイル番号</param>
         /// <returns>確認メッセージ。同名のTTDファイルが登録されていない場合はnull。</returns>
         private ConfirmationMessage2 CreateConfirmOverwriteMessageWithRenamedFileName(string newFileName, int dstFileNo) {
-            string fileName = newFileName + LmFileType.TrueTypeData.GetFileExtension();
+            string fileName = newFileName + LmFileType.TtdFile.GetFileExtension();
 
             LogoFileRegistrationSpec logoFileRegSpec = LogoFileRegistrationSpec.GetInstance();
             ResourceFile oldFileInfo = logoFileRegSpec.GetRegisteredFile(fileName);
@@ -536,11 +536,11 @@ namespace Navi.Process {
             int fileIndex = 1;
             // Matches names such as twelve digits + "_TrueType_" + four digits + TTD extension,
             // ignoring case.
-            string filePattern = @"\d{12}_TrueType_\d{4}" + LmFileType.TrueTypeData.GetFileExtension();
+            string filePattern = @"\d{12}_TrueType_\d{4}" + LmFileType.TtdFile.GetFileExtension();
             Regex reg = new Regex(filePattern, RegexOptions.IgnoreCase);
             var fileInfos = host.GetFileList()
                 .Where(i =>
-                    (i.FileType == LmFileType.TrueTypeData)
+                    (i.FileType == LmFileType.TtdFile)
                     && (reg.IsMatch(i.Filename))
                 );
 

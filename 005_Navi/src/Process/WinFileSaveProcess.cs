@@ -97,7 +97,7 @@ namespace Navi.Process {
                         break;
 
                     case SaveFailureReason.FileIOError:
-                    case SaveFailureReason.PermissionDenied:
+                    case SaveFailureReason.InvalidWritePermission:
                         this.ShowFileSaveFailed(aex);
                         return WinFileSaveResults.Failed;
 
@@ -182,7 +182,7 @@ namespace Navi.Process {
 
                         switch (reason) {
                             case SaveFailureReason.FileIOError:
-                            case SaveFailureReason.PermissionDenied:
+                            case SaveFailureReason.InvalidWritePermission:
                                 this.ShowFileSaveFailed(errex);
                                 return WinFileSaveResults.Failed;
 

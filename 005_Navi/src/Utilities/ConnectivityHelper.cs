@@ -241,7 +241,7 @@ namespace Navi.Utilities
                 }
                 var conItem = ConvertUSBDeviceToMarker(item);
 
-                if (conItem.Status.ConnectionStatus == LmCore.Session.ConnectionStatus.Disconnected)
+                if (conItem.Status.ConnectionStatus == LmCore.Session.ConnectionStatus.Offline)
                 {
                     yield return conItem;
                 }

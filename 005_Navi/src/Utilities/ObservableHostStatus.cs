@@ -196,7 +196,7 @@ namespace Navi.Utilities
                 {
                     needToReset = false;
 
-                    this.IsRemote = RemoteStatus.On == status.RemoteStatus;
+                    this.IsRemote = RemoteStatus.RemoteControl == status.RemoteStatus;
                     this.IsRemoteSuppressed = status.IsRemoteSurpless;
                     this.IsAlarmStatus = status.IsAlarmStatus;
                     this.IsAbortStatus = status.IsAbortStatus;
@@ -215,10 +215,10 @@ namespace Navi.Utilities
                     var errorType = this.ErrorType;
 
                     // アラーム／アボート
-                    if (errorType == LaserMarkerException.ErrorType.Alarm ||
-                        errorType == LaserMarkerException.ErrorType.Abort ||
-                        errorType == LaserMarkerException.ErrorType.FatalAlarm ||
-                        errorType == LaserMarkerException.ErrorType.FatalAbort)
+                    if (errorType == LaserMarkerException.ErrorType.Error ||
+                        errorType == LaserMarkerException.ErrorType.Critical ||
+                        errorType == LaserMarkerException.ErrorType.Fatal ||
+                        errorType == LaserMarkerException.ErrorType.Fatal)
                     {
                         int mainErrorCode;
                         uint subErrorCode;
@@ -231,8 +231,8 @@ namespace Navi.Utilities
                         this.DisplayErrorType = this.ErrorType;
                         // Only the fatal kinds are marked uncancellable. A plain alarm or abort
                         // clears the flag.
-                        if (this.ErrorType == LaserMarkerException.ErrorType.FatalAlarm ||
-                            this.ErrorType == LaserMarkerException.ErrorType.FatalAbort)
+                        if (this.ErrorType == LaserMarkerException.ErrorType.Fatal ||
+                            this.ErrorType == LaserMarkerException.ErrorType.Fatal)
                         {
                             this.UncancellableError = true;
                         }
@@ -253,7 +253,7 @@ namespace Navi.Utilities
                         {
                             this.DisplayErrorCode = (digitStatus & 0xFFFF).ToString("X");
                             this.DisplayErrorMessage = StringHelper.GetErrorMessage(this.DisplayErrorCode, 0u);
-                            this.DisplayErrorType = LaserMarkerException.ErrorType.Abort;
+                            this.DisplayErrorType = LaserMarkerException.ErrorType.Critical;
                         }
                         else
                         {
@@ -299,7 +299,7 @@ namespace Navi.Utilities
                 this.IsGuidePointing = false;
                 this.MarkingStatus = MarkingStatus.NoTask;
                 this.ErrorType = LaserMarkerException.ErrorType.None;
-                this.LaserPumpStatus = LaserPumpType.NoDetection;
+                this.LaserPumpStatus = LaserPumpType.None;
                 this.DockedNumber = 0;
 
                 // The display message and display type are not in this list and keep whatever they
@@ -332,10 +332,10 @@ namespace Navi.Utilities
                 // Edit modes other than Local and Backup leave the result as Disconnected.
                 switch (editMode)
                 {
-                    case EditMode.Local:
+                    case EditMode.OfflineEdit:
                         currentConnectionType = HostConnectionType.Offline;
                         break;
-                    case EditMode.Backup:
+                    case EditMode.BackupEdit:
                         currentConnectionType = HostConnectionType.Backup;
                         break;
                 }

@@ -76,8 +76,8 @@ namespace Navi.ViewModels
             var key = vm.Key;
             // The auth file is updated as soon as an item changes, not when Apply runs, and Cancel
             // does not call CommitAction.
-            editAuthFile.Settings.Add(key, EditableRangeType.Edit, vm.RangeTextForEdit);
-            editAuthFile.Settings.Add(key, EditableRangeType.View, vm.RangeTextForView);
+            editAuthFile.Settings.Add(key, EditableRangeType.ForEdit, vm.RangeTextForEdit);
+            editAuthFile.Settings.Add(key, EditableRangeType.ForBrowse, vm.RangeTextForView);
         }
 
         /// <summary>
@@ -217,9 +217,9 @@ namespace Navi.ViewModels
                     // limit under the current function limits is hidden.
                     if (lim?.IsLimited(FunctionLimitChecker.Current) == true) continue;
                     var editRange = authFile.Settings
-                            .Find(id, EditableRangeType.Edit);
+                            .Find(id, EditableRangeType.ForEdit);
                     var viewRange = authFile.Settings
-                            .Find(id, EditableRangeType.View);
+                            .Find(id, EditableRangeType.ForBrowse);
                     var viewModel = new EditableRangeViewModel(id, editRange, viewRange);
                     t.Add(viewModel);
                 }

@@ -159,7 +159,7 @@ namespace Navi.ViewModels {
         protected override void RefreshByFileDataChangedCore(FileActionType action, IEnumerable<LmFileInfo> newFileInfos) {
             // Only AL setting entries matter here. Any other file type, a null input or an empty
             // input ends the method without touching the list.
-            var targetInfo = newFileInfos?.Where(i => (int)LmFileType.AL_SETTING == (int)i.FileType) ?? Enumerable.Empty<LmFileInfo>();
+            var targetInfo = newFileInfos?.Where(i => (int)LmFileType.AlSettingFile == (int)i.FileType) ?? Enumerable.Empty<LmFileInfo>();
             if (0 >= targetInfo.Count()) { return; }
 
             var rows = this.TargetFiles;
@@ -169,7 +169,7 @@ namespace Navi.ViewModels {
                 target => {
                     switch (action) {
                     default: return;
-                    case FileActionType.Create: //fail through
+                    case FileActionType.ADD: //fail through
                     case FileActionType.UPDATE: {
                         var host = SelectedHostHolder.SelectedHost;
                         foreach (var f in targetInfo) {
@@ -200,7 +200,7 @@ namespace Navi.ViewModels {
                         }
                         return;
                     }
-                    case FileActionType.Delete: {
+                    case FileActionType.REMOVE: {
                         foreach (var f in targetInfo) {
                             var row = target.FirstOrDefault();
                             // Deleting keeps the row and only clears its file info, so it becomes
@@ -209,7 +209,7 @@ namespace Navi.ViewModels {
                         }
                         return;
                     }
-                    case FileActionType.Clear: //fail through
+                    case FileActionType.RESET: //fail through
                     case FileActionType.NoChange:
                         return;
                     }
@@ -236,7 +236,7 @@ namespace Navi.ViewModels {
             if (file == null) {
                 // A host that is not an IControlHost has no file fetched, and null is returned.
                 if (host is IControlHost controlHost) {
-                    var dir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.ShowingAltpFiles);
+                    var dir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.ReadFile);
                     try {
                         file = controlHost.GetAltpFile(dir);
                         // Registering the fetched file lets the next call take it from the marking
@@ -258,7 +258,7 @@ namespace Navi.ViewModels {
         /// <param name="newFileName">新しいファイル名。</param>
         /// <returns>判定結果が正常ならtrue。</returns>
         private bool ShowErrorIfInvalidAltpFileName(string newFileName) {
-            var isValidName = ResourceFileNameValidator.GetInstance().Validate(newFileName, out var errorCode, LmFileType.AL_SETTING);
+            var isValidName = ResourceFileNameValidator.GetInstance().Validate(newFileName, out var errorCode, LmFileType.AlSettingFile);
             if (!isValidName) {
                 var caption = LProperties.RES_Error;
 
@@ -283,7 +283,7 @@ namespace Navi.ViewModels {
         /// <returns>判定結果が正常ならtrue。</returns>
         private bool ShowErrorIfInvalidFileContents(string fullpath, string hostSerialNumber) {
             var checkResult = AIFileChecker.IsValidFile(fullpath, hostSerialNumber);
-            if (AIFileChecker.AIValidationResult.NoError != checkResult ) {
+            if (AIFileChecker.AIValidationResult.Valid != checkResult ) {
                 var errorCode = EnumHelper.GetErrorCode(checkResult);
                 var errorMessage = StringHelper.GetErrorMessage(errorCode);
                 var caption = LProperties.RES_Error;
@@ -376,10 +376,10 @@ namespace Navi.ViewModels {
             var openingMessage = new OpeningFileSelectionMessage2 {
                 FileName = string.Empty, // 初期表示のファイル名はない
                 AddExtension = true,
-                Filter = LmFileTypeExtention.GetFileDialogFilter(LmFileType.AL_SETTING),
+                Filter = LmFileTypeExtention.GetFileDialogFilter(LmFileType.AlSettingFile),
                 Title = string.Empty,
                 MultiSelect = false,
-                DefaultExt = LmFileTypeExtention.GetFileExtension(LmFileType.AL_SETTING, false)
+                DefaultExt = LmFileTypeExtention.GetFileExtension(LmFileType.AlSettingFile, false)
             };
             string[] selecetdFiles = this.GetMessageResponse("MK_ShowOpenFileDialogOnAltpFileView", openingMessage)?.Response;
             if ((selecetdFiles == null) || (0 == selecetdFiles.Length)) {
@@ -411,7 +411,7 @@ namespace Navi.ViewModels {
             }
 
             /* 一時ディレクトリに設定ファイルをコピー */
-            var dir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.AddingSingleFile);
+            var dir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.SendFile);
             try {
                 var fileName = PathHelper.GetFileName(fullpath);
                 var tempfile = Path.Combine(dir, fileName);
@@ -420,7 +420,7 @@ namespace Navi.ViewModels {
                 WinFileSystemHelper.Copy(fullpath, tempfile, true);
 
                 /* ResourceFileを生成してマークデータに追加 */
-                var type = LmFileType.AL_SETTING.ToString();
+                var type = LmFileType.AlSettingFile.ToString();
                 var res = new ResourceFile(tempfile, null, type, string.Empty);
                 return CommonFeatures.MarkingDataManager.AddResourceToHost(res);
             }
@@ -543,7 +543,7 @@ namespace Navi.ViewModels {
             {
                 // Only a file info of another type blocks editing. A row with no LmFileInfo, such
                 // as the empty row, passes and leads to creating a new file.
-                if (selectedFiles.First().File is LmFileInfo info && LmFileType.AL_SETTING != info.FileType) {
+                if (selectedFiles.First().File is LmFileInfo info && LmFileType.AlSettingFile != info.FileType) {
                     return false;
                 }
             }

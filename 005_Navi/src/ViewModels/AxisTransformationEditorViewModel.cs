@@ -30,10 +30,10 @@ namespace Navi.ViewModels
             // of these four values.
             var targetList = new DispatcherCollectionEx<AxisTransformViewModel>
             {
-                new AxisTransformViewModel(AxisTransformType.Normal),
-                new AxisTransformViewModel(AxisTransformType.Rotate90),
-                new AxisTransformViewModel(AxisTransformType.Reverse),
-                new AxisTransformViewModel(AxisTransformType.Rotate270),
+                new AxisTransformViewModel(AxisTransformType.Degree_0),
+                new AxisTransformViewModel(AxisTransformType.Degree_90),
+                new AxisTransformViewModel(AxisTransformType.Degree_180),
+                new AxisTransformViewModel(AxisTransformType.Degree_m90),
             };
 
             SelectTargets = targetList;

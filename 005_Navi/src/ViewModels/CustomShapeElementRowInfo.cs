@@ -263,7 +263,7 @@ namespace Navi.ViewModels
                         string posY2 = GetConvertedText(nameof(ArcElement.EndPositionY), arc.EndPositionY);
                         string radius = GetConvertedText(nameof(ArcElement.Radius), arc.Radius);
                         string direction = arc.Direction == LmCore.Utility.MySweepDirection.Clockwise ? LmData.Properties.Constants.Default.ClockWise : LmData.Properties.Constants.Default.CounterClockWise;
-                        string openAngle = arc.OpenAngle == OpenAngleKind.Over ? LmData.Properties.Constants.Default.Over180deg : LmData.Properties.Constants.Default.Under180deg;
+                        string openAngle = arc.OpenAngle == OpenAngleKind.Over180deg ? LmData.Properties.Constants.Default.Over180deg : LmData.Properties.Constants.Default.Under180deg;
                         locationText = string.Format(ARC_FORMAT, posX1, posY1, posX2, posY2, radius, direction, openAngle);
                     }
                 }

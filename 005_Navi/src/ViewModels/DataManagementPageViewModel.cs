@@ -635,7 +635,7 @@ namespace Navi.ViewModels
 		/// <returns>名前を付けて保存メッセージ</returns>
 		private SavingFileSelectionMessage2 CreateShowSaveFileDialogMessage()
 		{
-			var fileType = NaviFileType.Backup;
+			var fileType = NaviFileType.BackupFile;
 			var fileDialogFilter = fileType.GetFileDialogFilter();
 			var supportedExtentionsAll = fileType.GetFileExtensions();
 			// The first supported extension is the default. First throws if the backup type lists
@@ -841,7 +841,7 @@ namespace Navi.ViewModels
 				var sessionId = CommonFeatures.MarkingDataManager.CurrentSessionId;
 				// Each restore gets a new temporary directory. Every failure, cancel or abort path
 				// deletes it and clears this field.
-				this._currentRestoreWorkingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.NaviBackup);
+				this._currentRestoreWorkingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Restore);
 
 				GenericInteractionMessage<object> message;
 				if (canSnippetData)

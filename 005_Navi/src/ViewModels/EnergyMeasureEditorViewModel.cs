@@ -182,7 +182,7 @@ namespace Navi.ViewModels
             var autoFocus = GetTargetMarkingFile()?.General?.GetAutoFocus();
             // No file, no General section or AutoFocusType.None all disable fetch-at-marking.
             // FetchAtMarking keeps its value but is ignored when a marking starts.
-            AllowFetchAtMarking = (autoFocus ?? AutoFocusType.None) != AutoFocusType.None;
+            AllowFetchAtMarking = (autoFocus ?? AutoFocusType.Unused) != AutoFocusType.Unused;
         }
 
         /// <summary>
@@ -1172,7 +1172,7 @@ namespace Navi.ViewModels
                 {
                     // Any enable type other than None is accepted; ApplyRatio then changes only
                     // the sides that SetMax/SetMin allow.
-                    return (enable != MarkingEnergyThresholdEnableType.None);
+                    return (enable != MarkingEnergyThresholdEnableType.Disabled);
                 };
 
             return CanSet(predicate);

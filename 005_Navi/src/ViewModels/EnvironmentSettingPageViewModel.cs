@@ -1217,8 +1217,8 @@ namespace Navi.ViewModels
         {
             // The move from InRemote to None forces a reload from the device on this refresh.
             // Other status refreshes reload nothing once the children exist.
-            if (e.OldStatus.RemoteStatus == RemoteStatus.InRemote &&
-                e.NewStatus.RemoteStatus == RemoteStatus.None)
+            if (e.OldStatus.RemoteStatus == RemoteStatus.RemoteControl &&
+                e.NewStatus.RemoteStatus == RemoteStatus.LocalControl)
             {
                 // リモートモードが終わった時
                 this._isChildContentsRefreshed = false;
@@ -1708,7 +1708,7 @@ namespace Navi.ViewModels
             var editMarkingDataManager = CommonFeatures.MarkingDataManager;
 
             // Enabled only while the marking data manager allows the point-irradiation operation.
-            return editMarkingDataManager.CanOperate(LmCore.MarkingData.ExecutableOperationId.ConfigurePointIrradiation);
+            return editMarkingDataManager.CanOperate(LmCore.MarkingData.ExecutableOperationId.PointIrradiate);
         }
         #endregion
 

@@ -482,7 +482,7 @@ namespace Navi.ViewModels
                 {
                     var provider = LoggingDataServiceInvoker.GetProvider(SelectedHostHolder.SelectedHost);
                     var exportService = new RefinedLoggingDataExportManager(provider);
-                    exportService.Export(LoggingDataType.Error, s, null);
+                    exportService.Export(LoggingDataType.ErrorLog, s, null);
                 }, path);
             }, message);
         }

@@ -160,7 +160,7 @@ namespace Navi.ViewModels
 		private bool ShowErrorIfInvalidFileContents(string fullpath, string hostSerialNumber)
 		{
 			var validationResult = AIFileChecker.IsValidFile(fullpath, hostSerialNumber);
-			if(validationResult != AIFileChecker.AIValidationResult.Success)
+			if(validationResult != AIFileChecker.AIValidationResult.Valid)
 			{
 				var errorCode = EnumHelper.GetErrorCode(validationResult);
 

@@ -225,7 +225,7 @@ namespace Navi.ViewModels
 	    private bool CanShowMarkFileSelector()
 	    {
 		    return (SelectedHostHolder.IsOnline || SelectedHostHolder.IsBackupEdit)
-			    && CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.ChangeFile);
+			    && CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.SelectFile);
 	    }
 
 	    /// <summary>
@@ -698,10 +698,10 @@ namespace Navi.ViewModels
 		    var config = new SaveConfirmOption()
 		    {
 			    CanKeep = canCancel && SaveProcessUtil.GetCanKeepWithSelectedHost(),
-			    RoutedAction = (canCancel ? SaveConfirmRoutedAction.LeaveCurrentPage : SaveConfirmRoutedAction.Overwrite),
+			    RoutedAction = (canCancel ? SaveConfirmRoutedAction.PageTransition : SaveConfirmRoutedAction.Overwrite),
 		    };
             var proc = this.CreateSaveProcess();
-		    return (SaveProcessResult.FinishProcess == proc?.SaveWithConfirm(config));
+		    return (SaveProcessResult.Completed == proc?.SaveWithConfirm(config));
 	    }
 
 	    // ページ内容を初期化する。
@@ -1638,7 +1638,7 @@ namespace Navi.ViewModels
 			    throw new InvalidOperationException("UIスレッドであるべき");
 		    }
 
-		    if(e.Status == CameraConnectionStatus.Lost)
+		    if(e.Status == CameraConnectionStatus.UnexpectedDiscconnect)
 		    {
 			    // ContextIdle defers the lost-connection message until the dispatcher is idle. It
 			    // does not interrupt the processing of the status change.
@@ -2191,7 +2191,7 @@ namespace Navi.ViewModels
 	    private bool CanImportWithLmsFile()
 	    {
 		    return (SelectedHostHolder.IsOnline || SelectedHostHolder.IsBackupEdit)
-			    && CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.ChangeFile);
+			    && CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.SelectFile);
 	    }
 
 	    /// <summary>
@@ -2514,7 +2514,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand(ref this._addPlaneShapeCommand,
-				    p => this.AddShape3D(ThreeDimensionalShapeType.PlaneShape), p => { return this.CanAddShape3D(); });
+				    p => this.AddShape3D(ThreeDimensionalShapeType.Plane), p => { return this.CanAddShape3D(); });
 		    }
 	    }
 
@@ -2524,7 +2524,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand(ref this._addCylinderShapeCommand,
-				    p => this.AddShape3D(ThreeDimensionalShapeType.CylindricalShape), p => { return this.CanAddShape3D(); });
+				    p => this.AddShape3D(ThreeDimensionalShapeType.Cylinder), p => { return this.CanAddShape3D(); });
 		    }
 	    }
 
@@ -2534,7 +2534,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand(ref this._addHorizontalConeShapeCommand,
-				    p => this.AddShape3D(ThreeDimensionalShapeType.HorizontalConeShape), p => { return this.CanAddShape3D(); });
+				    p => this.AddShape3D(ThreeDimensionalShapeType.HorizontalCone), p => { return this.CanAddShape3D(); });
 		    }
 	    }
 
@@ -2544,7 +2544,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand(ref this._addVerticalConeShapeCommand,
-				    p => this.AddShape3D(ThreeDimensionalShapeType.VerticalConeShape), p => { return this.CanAddShape3D(); });
+				    p => this.AddShape3D(ThreeDimensionalShapeType.VerticalCone), p => { return this.CanAddShape3D(); });
 		    }
 	    }
 
@@ -2554,7 +2554,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand(ref this._addSphereShapeCommand,
-				    p => this.AddShape3D(ThreeDimensionalShapeType.SphereShape), p => { return this.CanAddShape3D(); });
+				    p => this.AddShape3D(ThreeDimensionalShapeType.Sphere), p => { return this.CanAddShape3D(); });
 		    }
 	    }
 
@@ -2721,7 +2721,7 @@ namespace Navi.ViewModels
 		    {
 			    return false;
 		    }
-		    if(BarcodeKind.Code128aimUccEan == kind
+		    if(BarcodeKind.GS1128 == kind
 			    && FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.Barcode_Use_CODE128aim))
 		    {
 			    return false;
@@ -2743,7 +2743,7 @@ namespace Navi.ViewModels
 		    // 複合化データを作成できる機能であることと、実際に作成されているのはJAN(EAN)であったり
 		    // UPC(GS1-128)であるのかは無関係なので、機能フラグを見ず直結。
 		    if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.NaviSmart_CompositeCode_Use)
-			    && (type != EANCodeObject.CompositeCodeType.NonComposite))
+			    && (type != EANCodeObject.CompositeCodeType.None))
 		    {
 			    return false;
 		    }
@@ -2790,7 +2790,7 @@ namespace Navi.ViewModels
 			    return;
 		    }
 
-		    this.AddBarcodeObjectCore(BarcodeKind.GS1DataBarType, type);
+		    this.AddBarcodeObjectCore(BarcodeKind.GS1DataBar, type);
 	    }
 
 	    /// <summary>
@@ -4328,7 +4328,7 @@ namespace Navi.ViewModels
 			{
 				if(item is TextObject text)
 				{
-					if((text.Shape == TextShape.Line) || (text.Shape == TextShape.ArcUp))
+					if((text.Shape == TextShape.Straight) || (text.Shape == TextShape.ArcOutward))
 					{
 						return false;
 					}
@@ -4338,7 +4338,7 @@ namespace Navi.ViewModels
 
 				if(item is LookupTextObject lookupText)
 				{
-					if((lookupText.Shape == TextShape.Line) || (lookupText.Shape == TextShape.ArcUp))
+					if((lookupText.Shape == TextShape.Straight) || (lookupText.Shape == TextShape.ArcOutward))
 					{
 						return false;
 					}

@@ -951,14 +951,14 @@ namespace Navi.ViewModels
             {
                 throw new InvalidOperationException("UIスレッドであるべき");
             }
-            IsConnectedInternal = e.Status == LmCore.Session.CameraConnectionStatus.OK;
+            IsConnectedInternal = e.Status == LmCore.Session.CameraConnectionStatus.Connected;
             // Any status other than OK drops the displayed images at once. Only Lost also shows
             // the message and ends the capture.
-            if (e.Status != LmCore.Session.CameraConnectionStatus.OK)
+            if (e.Status != LmCore.Session.CameraConnectionStatus.Connected)
             {
                 ClearAllImages();
             }
-            if (e.Status == LmCore.Session.CameraConnectionStatus.Lost)
+            if (e.Status == LmCore.Session.CameraConnectionStatus.UnexpectedDiscconnect)
             {
                 // This runs at ContextIdle, after work queued at higher priorities such as the
                 // Render-priority bitmap creation in the image handlers. Anything those set is

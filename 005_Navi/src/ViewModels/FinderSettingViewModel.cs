@@ -308,7 +308,7 @@ namespace Navi.ViewModels
             {
                 // With auto exposure off, the camera gets zero gain and exposure instead of the
                 // slider values.
-                if (option == AutoExposureOptions.Off)
+                if (option == AutoExposureOptions.AutoExposureOff)
                 {
                     gain = 0;
                     exposure = 0;

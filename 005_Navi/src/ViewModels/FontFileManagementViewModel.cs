@@ -77,8 +77,8 @@ namespace Navi.ViewModels
 			}
 			switch (action)
 			{
-				case FileActionType.Created:
-				case FileActionType.Updated:
+				case FileActionType.ADD:
+				case FileActionType.UPDATE:
 					var fontList = LmCore.SelectedHostHolder.SelectedHost.GetFontList();
 					var relatedFiles = this.GetRelatedResourceFiles();
 					var isCopiedFileFound = false;
@@ -124,7 +124,7 @@ namespace Navi.ViewModels
 
 					break;
 
-				case FileActionType.Moved:
+				case FileActionType.RENAME:
 					var isCopiedFileRemoved = false;
 					foreach (var newFileInfo in changedRows)
 					{

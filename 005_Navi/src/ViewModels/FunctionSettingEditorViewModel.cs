@@ -420,7 +420,7 @@ namespace Navi.ViewModels
                 SelectAddedNode(addedNodeOfFile, "MK_SelectFileSettingNodes");
                 SelectAddedNode(addedNodeOfCommon, "MK_SelectCommonSettingNodes");
             }
-            else if (ActionState.Changed == e.Action)
+            else if (ActionState.UPDATE == e.Action)
             {
                 // 機能詳細設定を更新した
 

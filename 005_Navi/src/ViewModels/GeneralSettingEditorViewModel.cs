@@ -298,7 +298,7 @@ namespace Navi.ViewModels
 
             // After a load the toggle is resynced with doUpdate false, so the loaded value is
             // shown without being written back to the marking.
-            if (ActionState.DataLoaded == e.Action)
+            if (ActionState.LOAD == e.Action)
             {
                 var is3dMode = this.GetEditing3dModeFrom(displObj);
                 this.SetEditing3dMode(is3dMode, false);

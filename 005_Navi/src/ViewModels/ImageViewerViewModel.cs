@@ -160,7 +160,7 @@ namespace Navi.ViewModels
 			FlyingModeOptions mode = OverridingFlyingSetting.GetMode(common, individual);
 			// The non-short-circuit | evaluates both sides. The result is the same as ||: nothing
 			// is set unless the mode is Moving and the file is not in 3D mode.
-			if ((FlyingModeOptions.Moving != mode) | is3DMode)
+			if ((FlyingModeOptions.FLYING != mode) | is3DMode)
 			{
 				return;
 			}
@@ -168,7 +168,7 @@ namespace Navi.ViewModels
 			FlyingDirectionOptions direction = OverridingFlyingSetting.GetDirection(common, individual);
 			// Left and right flying directions mark the area as horizontal. Every other direction
 			// leaves it at its default.
-			if (direction == FlyingDirectionOptions.Left || FlyingDirectionOptions.Right == direction)
+			if (direction == FlyingDirectionOptions.TO_MINUS_X || FlyingDirectionOptions.TO_PLUS_X == direction)
 			{
 				info.IsHorizontalMarkingArea = true;
 			}
@@ -772,7 +772,7 @@ namespace Navi.ViewModels
 			using (await _activateLocker.LockAsync())
 			{
 				AxisTransformSetting axisTransformSetting = SelectedHostHolder.SelectedHost?.UserEnvironment?.AxisTransformSetting;
-				HeadDirection = axisTransformSetting?.AxisTransformType ?? AxisTransformType.None;
+				HeadDirection = axisTransformSetting?.AxisTransformType ?? AxisTransformType.Degree_0;
 				ConfirmFileVersionDiff();
 				// _isActivating makes NeedRefresh true during this first refresh, even though
 				// IsActivated is set from outside and may still be false.
@@ -1255,8 +1255,8 @@ namespace Navi.ViewModels
 
 		private Tuple<FlyingModeOptions, FlyingDirectionOptions> GetFlyingOptions()
 		{
-			FlyingModeOptions mode = FlyingModeOptions.Static;
-			FlyingDirectionOptions direction = FlyingDirectionOptions.Left;
+			FlyingModeOptions mode = FlyingModeOptions.STILL;
+			FlyingDirectionOptions direction = FlyingDirectionOptions.TO_MINUS_X;
 			CommonFlyingSetting commonFlyingSetting = GetCommonFlyingSetting();
 			FlyingSetting flyingSetting = CurrentFile?.FlyingSetting;
 			if (commonFlyingSetting != null)
@@ -1755,7 +1755,7 @@ namespace Navi.ViewModels
 			CurrentTrackerAction = nextAction;
 			switch (CurrentTrackerAction)
 			{
-			case TrackerAction.Expansion:
+			case TrackerAction.EXPAND:
 				_trackerManager.StartTransform(tag);
 				if (nextBaseTracker != null)
 				{
@@ -1789,7 +1789,7 @@ namespace Navi.ViewModels
 					}
 				}
 				break;
-			case TrackerAction.Rotation:
+			case TrackerAction.ROTATE:
 				_previousDragPoint = mousePos;
 				// The rotation angle accumulates from zero for each new drag.
 				_rotateAngle = 0.0;
@@ -1837,7 +1837,7 @@ namespace Navi.ViewModels
 			bool flag = false;
 			switch (CurrentTrackerAction)
 			{
-			case TrackerAction.Expansion:
+			case TrackerAction.EXPAND:
 				ActExpantion(mousePos);
 				flag = true;
 				break;
@@ -1845,7 +1845,7 @@ namespace Navi.ViewModels
 				ActMove(mousePos);
 				flag = true;
 				break;
-			case TrackerAction.Rotation:
+			case TrackerAction.ROTATE:
 				ActRotate(mousePos);
 				flag = true;
 				break;
@@ -2078,7 +2078,7 @@ namespace Navi.ViewModels
 			bool flag = false;
 			switch (CurrentTrackerAction)
 			{
-			case TrackerAction.Expansion:
+			case TrackerAction.EXPAND:
 				EndExpantion();
 				flag = true;
 				break;
@@ -2086,7 +2086,7 @@ namespace Navi.ViewModels
 				EndMove();
 				flag = true;
 				break;
-			case TrackerAction.Rotation:
+			case TrackerAction.ROTATE:
 				EndRotate();
 				flag = true;
 				break;
@@ -3549,7 +3549,7 @@ namespace Navi.ViewModels
 			case CameraConnectionStatus.Disconnecting:
 				HideFinderImage(turnOffLight: false, keepDispStatus: null, ignoreException: false, doRefresh: true);
 				break;
-			case CameraConnectionStatus.DisconnectedByManual:
+			case CameraConnectionStatus.Disconnected:
 				HideFinderImage(turnOffLight: true, keepDispStatus: false, ignoreException: false, doRefresh: true);
 				break;
 			}

@@ -1202,7 +1202,7 @@ namespace Navi.ViewModels
             // For 2D codes the smaller of the horizontal and vertical pitch is used.
             var markingFile = MarkingDataManager.GetCurrentFile();
             var generalSetting = markingFile?.General;
-            if (generalSetting != null && generalSetting.ImageInspectionType == ImageInspectionType.BarcodeObject)
+            if (generalSetting != null && generalSetting.ImageInspectionType == ImageInspectionType.CodeRead)
             {
                 var objID = generalSetting.TargetObjectNo;
                 foreach (var barcodeObject in markingFile.FindObjects<BarcodeObject>(

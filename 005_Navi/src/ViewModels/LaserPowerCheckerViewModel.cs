@@ -70,8 +70,8 @@ namespace Navi.ViewModels
 			{
 				// Without a control host or status, the state counts as unknown and the calibrator
 				// stays disabled.
-				MarkingStatus markingStatus = SelectedHostHolder.SelectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.MarkingUnknown;
-				return markingStatus == MarkingStatus.MarkIdle;
+				MarkingStatus markingStatus = SelectedHostHolder.SelectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.Unknown;
+				return markingStatus == MarkingStatus.Idle;
 			}
 			return false;
 		}
@@ -225,8 +225,8 @@ namespace Navi.ViewModels
 				return;
 			}
 
-			this.AllowEditMeasure = mgr.CanOperate(ExecutableOperationId.ExecutePowerMeasuring);
-			this.AllowEditCorrection = mgr.CanOperate(ExecutableOperationId.ExecutePowerCorrection);
+			this.AllowEditMeasure = mgr.CanOperate(ExecutableOperationId.PowerMeasure);
+			this.AllowEditCorrection = mgr.CanOperate(ExecutableOperationId.PowerCorrect);
 			this.AllowCalibrate = false;
 		}
 
@@ -559,7 +559,7 @@ namespace Navi.ViewModels
 			if (input != null && e.PropertyName == nameof(input.MeasureType))
 			{
 				// Only switching to Customizing shows this OK-only notice. Nothing is cancelled.
-				if (input.MeasureType == PowerMeasureType.Customizing)
+				if (input.MeasureType == PowerMeasureType.Customize)
 				{
 					ShowConfirmationCustomizing();
 				}

@@ -409,7 +409,7 @@ namespace Navi.ViewModels
 
             // The list reloads only on the transition out of power measurement, when a new record
             // may exist. It does not reload on every status refresh.
-            if (e.OldStatus.MarkingStatus == MarkingStatus.ProcessingMeasuringLaserPower && e.NewStatus.MarkingStatus != MarkingStatus.ProcessingMeasuringLaserPower)
+            if (e.OldStatus.MarkingStatus == MarkingStatus.MeasureLaserPower && e.NewStatus.MarkingStatus != MarkingStatus.MeasureLaserPower)
             {
                 this.RefreshIfVisible(this.IsShowMeasHistories);
             }

@@ -159,7 +159,7 @@ namespace Navi.ViewModels
 					host.TurnOnLight();
 				}
 
-				if (lightId == LightId.One)
+				if (lightId == LightId.Light1)
 				{
 					// Keeps the per-light cache in step, so changing the selection later restores
 					// this level.
@@ -197,7 +197,7 @@ namespace Navi.ViewModels
 		/// <returns>LmComm.ConfigAddr.</returns>
 		public VeltaLor.ConfigAddr GetConfigAddr(LightId lightId)
 		{
-			if (lightId == LightId.One)
+			if (lightId == LightId.Light1)
 			{
 				return MK2_LGT1_LEVEL1;
 			}
@@ -213,10 +213,10 @@ namespace Navi.ViewModels
 		/// <value><c>true</c> if light 1 is selected; otherwise, <c>false</c>.</value>
 		public Boolean IsLight1Selected
 		{
-			get { return this.lightSelection[(Int32)LightId.One]; }
+			get { return this.lightSelection[(Int32)LightId.Light1]; }
 			set
 			{
-				this.lightSelection[(Int32)LightId.One] = value;
+				this.lightSelection[(Int32)LightId.Light1] = value;
 				RaisePropertyChanged("IsLight1Selected");
 			}
 		}
@@ -240,10 +240,10 @@ namespace Navi.ViewModels
 		/// <value><c>true</c> if light 2 is selected; otherwise, <c>false</c>.</value>
 		public Boolean IsLight2Selected
 		{
-			get { return this.lightSelection[(Int32)LightId.Two]; }
+			get { return this.lightSelection[(Int32)LightId.Light2]; }
 			set
 			{
-				this.lightSelection[(Int32)LightId.Two] = value;
+				this.lightSelection[(Int32)LightId.Light2] = value;
 				RaisePropertyChanged("IsLight2Selected");
 			}
 		}
@@ -430,9 +430,9 @@ namespace Navi.ViewModels
 		{
 			if (!this.IsLight1Selected)
 			{
-				return LightId.Two;
+				return LightId.Light2;
 			}
-			return LightId.One;
+			return LightId.Light1;
 		}
 		public ICommand CloseDialogCommand
 		{

@@ -20,7 +20,7 @@ namespace Navi.ViewModels
         /// Lists the settings in the Drawing editable range.
         /// </summary>
         public LimitedDataEditorViewModel()
-            : base(EditableRangeType.Drawing)
+            : base(EditableRangeType.ForEdit)
         {
         }
 

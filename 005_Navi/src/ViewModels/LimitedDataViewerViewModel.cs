@@ -18,7 +18,7 @@ namespace Navi.ViewModels
         /// <summary>
         /// <see cref="LimitedDataViewerViewModel"/>クラスの新しいインスタンスを初期化します。
         /// </summary>
-        public LimitedDataViewerViewModel() : base(EditableRangeType.Display)
+        public LimitedDataViewerViewModel() : base(EditableRangeType.ForBrowse)
         {
         }
 

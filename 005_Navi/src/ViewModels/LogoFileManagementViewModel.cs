@@ -583,7 +583,7 @@ namespace Navi.ViewModels
             var ret = proc.PasteLogoFile(f);
             // The clipboard is cleared only after registration succeeds. Any other result keeps
             // the entry, so the same logo can be pasted again.
-            if (ret != LogoFileRegistrationResult.Registered)
+            if (ret != LogoFileRegistrationResult.IsSucceeded)
             {
                 return;
             }

@@ -118,7 +118,7 @@ namespace Navi.ViewModels
             if (FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.LookupList))
             {
                 var holder = LookupListViewSettingsHolder.GetInstance();
-                var fileOptions = isOperator ? LookupListTargetFileOptions.Operator : LookupListTargetFileOptions.Marker;
+                var fileOptions = isOperator ? LookupListTargetFileOptions.FileToMark : LookupListTargetFileOptions.EditingFile;
                 var isForEditImm = !isMonitoring;
 
                 var settings = holder.GetViewSettings(fileOptions, false, isForEditImm, isOperator);

@@ -458,7 +458,7 @@ namespace Navi.ViewModels
         {
             var evt = e.ErrorEvent;
             // Only errors and warnings open the notifier. Other error events are ignored.
-            if (ErrorEvent.ErrorOccurred == evt || ErrorEvent.Warning == evt)
+            if (ErrorEvent.NewError == evt || ErrorEvent.BiggerRiskError == evt)
             {
                 this.ShowErrorNotifier(e.Exception);
             }
@@ -518,7 +518,7 @@ namespace Navi.ViewModels
 
                     #region 時刻設定通知
 
-                    if (ClockConfigNotificationType.NotSet == e.ClockConfigNotice)
+                    if (ClockConfigNotificationType.NotifyUnconfigured == e.ClockConfigNotice)
                     {
                         // レーザマーカの時刻設定がされていないよ。
                         var mes = Resources.RES_NotifyClockNotSetting;
@@ -529,7 +529,7 @@ namespace Navi.ViewModels
                         var messageBoxMessage = new ConfirmationMessage2(mes, caption, icon, buttons, defaultResult);
                         MessengerHelper.Raise("MK_ShowMessage", messageBoxMessage);
                     }
-                    else if (ClockConfigNotificationType.Unconformity == e.ClockConfigNotice)
+                    else if (ClockConfigNotificationType.NeedsConfiguration == e.ClockConfigNotice)
                     {
                         // レーザマーカとパソコンの時刻を合わせるかい？
                         var mes = Resources.RES_NotifyClockSettingPrompt;

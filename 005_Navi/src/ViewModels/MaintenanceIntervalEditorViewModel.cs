@@ -52,7 +52,7 @@ namespace Navi.ViewModels
                 case MetricTypeEx.AirFilter:
                     return LmData.Properties.Resources.RES_AirFiltersReplacementInterval;
 
-                case MetricTypeEx.EmissionPort:
+                case MetricTypeEx.EmissionPortCleaning:
                     {
                         // When 3D marking is allowed, the prompt refers to the emission port's
                         // protection glass.

@@ -257,7 +257,7 @@ namespace Navi.ViewModels
         private bool CanShowPointIrradiationControlDialog()
         {
             var manager = CommonFeatures.MarkingDataManager;
-            return manager.CanOperate(ExecutableOperationId.PointIrradation);
+            return manager.CanOperate(ExecutableOperationId.PointIrradiate);
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace Navi.ViewModels
         private bool CanShowLaserPowerChecker()
         {
             var manager = CommonFeatures.MarkingDataManager;
-            return manager.CanOperate(ExecutableOperationId.LaserPowerMeasurement);
+            return manager.CanOperate(ExecutableOperationId.PowerMeasure);
         }
 
         /// <summary>

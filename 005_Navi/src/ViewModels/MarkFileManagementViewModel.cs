@@ -546,7 +546,7 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
             {
                 switch (action)
                 {
-                    case FileActionType.Create:
+                    case FileActionType.ADD:
                     case FileActionType.UPDATE:
                     case FileActionType.Export:
                         {
@@ -638,7 +638,7 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
         // as they are.
         switch (action)
         {
-            case FileActionType.Create:
+            case FileActionType.ADD:
             case FileActionType.REMOVE:
             case FileActionType.UPDATE:
                 break;
@@ -1222,7 +1222,7 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
         }
 
         var dirPath = TempDirectoryHelper.CreateTempDirectoryPath(
-            TempDirectoryID.IUIMarkingFileMove);
+            TempDirectoryID.SendFile);
         int? currentFileNo = null; // 例外発生時のファイル番号表示用
         try
         {

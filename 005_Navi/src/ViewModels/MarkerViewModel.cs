@@ -39,7 +39,7 @@ namespace Navi.ViewModels
             this.ConnectionType = (marker.ConnectionMethod?.ToString()) ?? string.Empty;
 
             //OperatingStatus の表示
-            if (marker.Status.RemoteStatus == RemoteStatus.REMOTE)
+            if (marker.Status.RemoteStatus == RemoteStatus.RemoteControl)
             {
                 // Remote takes precedence over the operating flag, so a remote machine that is
                 // running still shows as Remote.

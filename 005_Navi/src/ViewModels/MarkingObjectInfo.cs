@@ -188,7 +188,7 @@ namespace Navi.ViewModels
             // refresh.
             switch(e.Action)
             {
-                case ActionState.New:
+                case ActionState.ADD:
                     refreshObject = true;
                     targetTypes = EndProcessTargetTypes;
                     break;

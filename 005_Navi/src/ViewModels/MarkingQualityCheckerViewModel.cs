@@ -1227,7 +1227,7 @@ namespace Navi.ViewModels
                 FlyingTriggerOptions trigger = OverridingFlyingSetting.GetTrigger(commonFlyingSetting, flyingSetting);
                 // Only the time-interval trigger fills interval and line speed; any other trigger
                 // gives false and zeros.
-                if (FlyingTriggerOptions.TimeInterval == trigger)
+                if (FlyingTriggerOptions.EQUAL_INTERVAL == trigger)
                 {
                     isEqualInterval = true;
                     markingInterval = OverridingFlyingSetting.GetMarkingInterval(commonFlyingSetting, flyingSetting);

@@ -705,7 +705,7 @@ namespace Navi.ViewModels
 			// Only FlyingLaser shows direction and work reference position. Any other mode resets
 			// both to 0.
 			if (mode != FlyingModeOptions.None &&
-				mode == FlyingModeOptions.FlyingLaser)
+				mode == FlyingModeOptions.FLYING)
 			{
 				this.IsFlyingMode = true;
 				this.FlyingDirection = (int)direction;

@@ -265,7 +265,7 @@ namespace Navi.ViewModels
         {
             TargetDirectoryNames = new List<string>()
             {
-                NaviFileType.Backup.GetDirectoryName(),
+                NaviFileType.BackupFile.GetDirectoryName(),
                 NaviFileType.Log.GetDirectoryName()
             };
         }

@@ -134,7 +134,7 @@ namespace Navi.ViewModels
         /// <returns>保存に成功したか否か</returns>
         private bool GenerateLogFile()
         {
-            var type = NaviFileType.History;
+            var type = NaviFileType.FileConversionLogFile;
             var filter = type.GetFileDialogFilter();
 
             var extensions = type.GetFileExtensions();

@@ -531,7 +531,7 @@ namespace Navi.ViewModels
         {
             switch (resetType)
             {
-                case MetricTypeEx.AirFilterUsageTime:
+                case MetricTypeEx.AirFilter:
                     return LmData.Properties.Resources.RES_ConfirmResetAirFiltersReplacement;
                 case MetricTypeEx.ReminderAlarmSinceEmissionPortCleaning:
                     // The 3D marking function changes which part the cleaning prompt names.
@@ -752,7 +752,7 @@ namespace Navi.ViewModels
 
             // The file type supplies the filter, the default extension and the accepted extensions
             // together, so they stay consistent.
-            var fileType = NaviFileType.XmlFileForInfo;
+            var fileType = NaviFileType.XmlFile;
             var dialogParam = new SavingFileSelectionMessage2()
             {
                 FileName = string.Empty,

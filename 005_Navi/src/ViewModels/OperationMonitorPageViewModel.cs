@@ -517,7 +517,7 @@ namespace Navi.ViewModels
         private bool CanShowMarkFileSelector()
         {
             return SelectedHostHolder.IsOnline
-                && CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.CurrentFileAndObjectSelection);
+                && CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.SelectFile);
         }
         /// <summary>
         /// カレント加工データ選択ダイアログを表示する。

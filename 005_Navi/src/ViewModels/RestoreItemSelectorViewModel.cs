@@ -144,7 +144,7 @@ namespace Navi.ViewModels
         {
             if (isEditables is not null)
             {
-                IsVisibleIpAdress = isEditables.Contains(FullRestoreOptionType.IpAddress);
+                IsVisibleIpAdress = isEditables.Contains(FullRestoreOptionType.IpAdress);
                 IsVisibleMarkerName = isEditables.Contains(FullRestoreOptionType.MarkerName);
                 IsVisibleEtherNetIp = isEditables.Contains(FullRestoreOptionType.EtherNetIp);
                 IsVisibleFinderSetting = isEditables.Contains(FullRestoreOptionType.FinderSetting);
@@ -174,7 +174,7 @@ namespace Navi.ViewModels
         private FullRestoreOptions ConvertToRestoreOptions()
         {
             var results = new FullRestoreOptions();
-            results[FullRestoreOptionType.IpAddress] = IsCheckedIpAdress;
+            results[FullRestoreOptionType.IpAdress] = IsCheckedIpAdress;
             results[FullRestoreOptionType.MarkerName] = IsCheckedMarkerName;
             results[FullRestoreOptionType.EtherNetIp] = IsCheckedEtherNetIp;
             results[FullRestoreOptionType.FinderSetting] = IsCheckedFinderSetting;

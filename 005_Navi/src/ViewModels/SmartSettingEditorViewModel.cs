@@ -777,7 +777,7 @@ namespace Navi.ViewModels
             {
                 case SmartSettingModeOptions.Marking:
                     return new SmartSettingInfoForMarking();
-                case SmartSettingModeOptions.Processsing:
+                case SmartSettingModeOptions.Processing:
                     return new SmartSettingInfoForProcessing();
                 default:
                     return null;

@@ -188,7 +188,7 @@ namespace Navi.ViewModels
             var target = parent.SelectedObject as StepRepeatSetting;
             // The new row is created as an Adjust-type setting under the selected step-and-repeat
             // setting.
-            var setting = CommonFeatures.MarkingDataManager.CreateNewSetting(target, SettingType.Adjust);
+            var setting = CommonFeatures.MarkingDataManager.CreateNewSetting(target, SettingType.StepRepeatFineAdjustSetting);
             CommonFeatures.AddMarkingData(setting, target);
             // Visibility is recomputed from the row count after the add.
             IsVisibleMessage = (this.StepRepeatListSettingInfo.SettingRows?.Count ?? 0) == 0;

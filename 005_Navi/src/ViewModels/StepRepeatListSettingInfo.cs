@@ -147,7 +147,7 @@ namespace Navi.ViewModels
                         new GenericInteractionMessage<ICollection>(selectedItems);
                 this.RaiseMessage("MK_SelectSettings", callbackMessage);
             }
-            else if (e.Action == ActionState.Delete)
+            else if (e.Action == ActionState.REMOVE)
             {
                 // 選択されていた情報の位置を確認する
                 int index = 0;

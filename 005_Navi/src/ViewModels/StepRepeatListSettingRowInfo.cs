@@ -84,7 +84,7 @@ namespace Navi.ViewModels
                 builder = builder.Append(value.PadRight(19, PADDING));
 
                 // Marking off replaces every offset column with a single name.
-                if (instance.AdjustKind == StepAdjustKind.MarkingOff)
+                if (instance.AdjustKind == StepAdjustKind.MarkOff)
                 {
                     builder = builder.Append(Resources.MarkOffAdjustName);
                 }
@@ -177,14 +177,14 @@ namespace Navi.ViewModels
                 switch (setting.TargetKind)
                 {
                     // 対象が行列の場合。
-                    case StepAdjustTargetKind.MarkingPosition:
+                    case StepAdjustTargetKind.Single:
                         // A single cell always shows one row and one column, e.g. "R2C3".
                         builder = builder.AppendFormat(ROW_FORMAT, setting.StartRow);
                         builder = builder.AppendFormat(COL_FORMAT, setting.StartCol);
                         break;
 
                     // 対象が行の場合。
-                    case StepAdjustTargetKind.Row:
+                    case StepAdjustTargetKind.Rows:
                         builder = builder.AppendFormat(ROW_FORMAT, setting.StartRow);
                         // A one-row range collapses to "R2" instead of "R2–R2".
                         if (setting.StartRow != setting.EndRow)
@@ -194,7 +194,7 @@ namespace Navi.ViewModels
                         break;
 
                     // 対象が列の場合。
-                    case StepAdjustTargetKind.Column:
+                    case StepAdjustTargetKind.Cols:
                         builder = builder.AppendFormat(COL_FORMAT, setting.StartCol);
                         if (setting.StartCol != setting.EndCol)
                         {
@@ -203,7 +203,7 @@ namespace Navi.ViewModels
                         break;
 
                     // 対象が範囲の場合。
-                    case StepAdjustTargetKind.MarkingRange:
+                    case StepAdjustTargetKind.Rect:
                         // A block always shows both corners, even when the start equals the end.
                         builder = builder.AppendFormat(ROW_FORMAT, setting.StartRow)
                             .AppendFormat(COL_FORMAT, setting.StartCol)

@@ -222,7 +222,7 @@ namespace Navi.ViewModels
                 // The default snapshot is taken only once per simulation session. The previous
                 // snapshot is replaced on every refresh, so each toggle builds on the latest
                 // reported outputs.
-                if (e.NewStatus.MarkingStatus == MarkingStatus.OutputSimulating)
+                if (e.NewStatus.MarkingStatus == MarkingStatus.OutputSimulate)
                 {
                     if (e.NewStatus.TerminalOutput != null)
                     {
@@ -247,7 +247,7 @@ namespace Navi.ViewModels
             // confirms that simulation has ended.
             if (checkingHostStatusDockedNumberForClose.HasValue && e.NewStatus.DockedNumber > checkingHostStatusDockedNumberForClose)
             {
-                if (e.NewStatus.MarkingStatus != MarkingStatus.OutputSimulating)
+                if (e.NewStatus.MarkingStatus != MarkingStatus.OutputSimulate)
                 {
                     checkingHostStatusDockedNumber = null;
                     checkingHostStatusDockedNumberForClose = null;
@@ -268,7 +268,7 @@ namespace Navi.ViewModels
 
             if (controlHost != null && 
                 controlHost.Status != null &&
-                controlHost.Status.MarkingStatus == MarkingStatus.OutputSimulating)
+                controlHost.Status.MarkingStatus == MarkingStatus.OutputSimulate)
             {
                 checkingHostStatusDockedNumberForClose = controlHost.GetHostStatusDockedNumber();
                 controlHost.EndOutputSimulate();

@@ -1087,12 +1087,11 @@ namespace Navi.ViewModels
 			var canDrop = false;
 			switch (dropDestination)
 			{
-				case DropDestination.DropOver:
-				case DropDestination.DropAround:
-				case DropDestination.DropUnder:
+				case DropDestination.DropBefore:
+				case DropDestination.DropAfter:
 					break;
 				case DropDestination.DropOnto:
-					// Only a drop onto a node can reassign a group. Over, around and under
+					// Only a drop onto a node can reassign a group. Before and after
 					// positions are refused.
 					canDrop = CanDropMoveOnto(dragNode, dropNode);
 					break;
@@ -1120,9 +1119,8 @@ namespace Navi.ViewModels
 
 			switch (dropDestination)
 			{
-				case DropDestination.DropOver:
-				case DropDestination.DropAround:
-				case DropDestination.DropUnder:
+				case DropDestination.DropBefore:
+				case DropDestination.DropAfter:
 					break;
 				case DropDestination.DropOnto:
 					if (CanDropMoveOnto(dragNode, dropNode))

@@ -395,15 +395,15 @@ namespace Navi.ViewModels
                 var thumbnailGenResult = ThumbnailGenerator.GetInstance().GenerateThumbnail(resourceFile, root);
                 // An unsupported resource still shows any thumbnail produced, and its message
                 // counts as a warning instead of an error.
-                if (ThumbnailGenStatus.Completed == thumbnailGenResult.Status ||
-                    ThumbnailGenStatus.UnSupported == thumbnailGenResult.Status)
+                if (ThumbnailGenStatus.Succeeded == thumbnailGenResult.Status ||
+                    ThumbnailGenStatus.Warning == thumbnailGenResult.Status)
                 {
                     thumbnail = thumbnailGenResult.Thumbnail;
                 }
                 if (!string.IsNullOrEmpty(thumbnailGenResult.ErrorMessage))
                 {
                     errorMessage = thumbnailGenResult.ErrorMessage;
-                    isWarning = (ThumbnailGenStatus.UnSupported == thumbnailGenResult.Status);
+                    isWarning = (ThumbnailGenStatus.Warning == thumbnailGenResult.Status);
                 }
             }
             // Frozen because the image is built on the worker thread and later assigned on the UI

@@ -525,8 +525,8 @@ namespace Navi.ViewModels
                 }
 
                 // OutOfRange still gives a usable thumbnail and counts as finished.
-                var isFinished = ThumbnailGenStatus.Generated == dmyOrg.Status ||
-                    ThumbnailGenStatus.OutOfRange == dmyOrg.Status;
+                var isFinished = ThumbnailGenStatus.Succeeded == dmyOrg.Status ||
+                    ThumbnailGenStatus.Warning == dmyOrg.Status;
                 if (isFinished)
                     this.UnconvertedThumbnail = dmyOrg.Thumbnail;
             }
@@ -590,8 +590,8 @@ namespace Navi.ViewModels
             if (!String.IsNullOrEmpty(dmyCnv.ErrorMessage))
                 ShowError(dmyCnv.ErrorMessage);
 
-            var result = ThumbnailGenStatus.Generated == dmyCnv.Status ||
-                ThumbnailGenStatus.OutOfRange == dmyCnv.Status;
+            var result = ThumbnailGenStatus.Succeeded == dmyCnv.Status ||
+                ThumbnailGenStatus.Warning == dmyCnv.Status;
             // On failure the converted thumbnail is set to null, so the previous image is released
             // and never shown stale.
             this.ConvertedThumbnail = result ? dmyCnv.Thumbnail : null;
