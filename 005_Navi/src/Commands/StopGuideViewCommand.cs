@@ -3,7 +3,6 @@ using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
 using static LmCore.CommonFeatures;
-using LmCore.Displaying;
 using LmCore.Exceptions;
 
 using Navi.Utilities;

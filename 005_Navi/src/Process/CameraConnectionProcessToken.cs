@@ -1,12 +1,8 @@
 using System.Windows;
 
-using LmCore.Process;
-using LmCore.Messaging;
 using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
-using LmCore.Comm;
-using LmCore.Property;
 using LmCore.Utility;
 using static LmCore.CommonFeatures;
 

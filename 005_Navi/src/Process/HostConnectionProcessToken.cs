@@ -3,8 +3,6 @@ using System.Windows;
 using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
-using LmCore.Comm;
-using LmCore.Property;
 using LmCore.Utility;
 using static LmCore.CommonFeatures;
 

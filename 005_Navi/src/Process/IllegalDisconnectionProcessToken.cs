@@ -1,9 +1,6 @@
 using static LmCore.CommonFeatures;
-using LmCore.Comm;
-using LmCore.Messaging;
 using LmCore.MarkerUnitInfo;
 using LmCore.MarkingData;
-using LmCore.Property;
 using LmCore.Session;
 using LmCore.Utility;
 using Navi.Messaging;

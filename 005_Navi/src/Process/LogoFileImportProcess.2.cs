@@ -1,13 +1,7 @@
 using System.Windows;
 using static LmCore.CommonFeatures;
-using LmCore.Comm;
 using LmCore.Exceptions;
-using LmCore.Log;
 using LmCore.MarkerUnitInfo;
-using LmCore.Messaging;
-using LmCore.Path;
-using LmCore.Process;
-using LmCore.Property;
 using LmCore.Session;
 using LmCore.Utility;
 using Navi.Messaging;

@@ -11,7 +11,6 @@ using LmCore.ExternalCooperation;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Utility;
-using LmCore.Utility.FileDialog;
 using LmVect;
 using LmVect.LogoConv;
 using Navi.Commands;

@@ -1,11 +1,6 @@
 using static LmCore.CommonFeatures;
 using LmCore.Exceptions;
-using LmCore.Log;
-using LmCore.Messaging;
 using LmCore.MarkerUnitInfo;
-using LmCore.Path;
-using LmCore.Process;
-using LmCore.Property;
 using LmCore.Session;
 using LmCore.Utility;
 using Navi.Messaging;

@@ -1,7 +1,5 @@
 using System.Windows;
 
-using LmCore.Process;
-using LmCore.Messaging;
 using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
@@ -9,9 +7,7 @@ using LmCore.Utility;
 using static LmCore.CommonFeatures;
 
 using Navi.Messaging;
-using LmCore.Log;
 using LmCore.Exceptions;
-using LmCore.Property;
 
 namespace Navi.Process
 {

@@ -1,7 +1,5 @@
 using System.Windows;
 
-using LmCore.Process;
-using LmCore.Messaging;
 using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
@@ -10,9 +8,6 @@ using static LmCore.CommonFeatures;
 
 using Navi.Messaging;
 using LmCore.Exceptions;
-using LmCore.Log;
-using LmCore.Property;
-using LmCore.Comm;
 
 namespace Navi.Process
 {

@@ -1,7 +1,5 @@
 using System.Windows;
 
-using LmCore.Process;
-using LmCore.Messaging;
 using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;

@@ -12,7 +12,6 @@ using System.Windows;
 using Livet;
 using LmCore;
 using LmCore.MarkingData;
-using LmCore.ServerMessages;
 using LmCore.Utility;
 
 namespace Navi.Utilities

@@ -1,7 +1,6 @@
 using System;
 using Livet;
 using LmCore.Utility;
-using LmCore.Resources;
 using System.Collections.Generic;
 using Livet.Messaging;
 

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Livet.Commands;
 using Livet.EventListeners;
 using LmCore;
-using LmCore.Logs;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Utility;

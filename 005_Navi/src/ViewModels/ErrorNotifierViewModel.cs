@@ -5,7 +5,6 @@ using LmCore;
 using LmCore.Exceptions;
 using LmCore.MarkingData;
 using LmCore.Utility;
-using LmCore.Utility.NCDE;
 using Livet.Commands;
 using Navi.Commands;
 using Navi.Process;

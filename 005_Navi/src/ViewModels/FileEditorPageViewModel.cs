@@ -698,7 +698,7 @@ namespace Navi.ViewModels
 		    var config = new SaveConfirmOption()
 		    {
 			    CanKeep = canCancel && SaveProcessUtil.GetCanKeepWithSelectedHost(),
-			    RoutedAction = (canCancel ? SaveConfirmRoutedAction.PageTransition : SaveConfirmRoutedAction.Overwrite),
+			    RoutedAction = SaveConfirmRoutedAction.PageTransition,
 		    };
             var proc = this.CreateSaveProcess();
 		    return (SaveProcessResult.Completed == proc?.SaveWithConfirm(config));

@@ -5,7 +5,6 @@ using System.Linq;
 using LmCore.MarkingData;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.Utility.Services;
 
 namespace Navi.ViewModels
 {

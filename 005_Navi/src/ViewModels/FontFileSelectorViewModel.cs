@@ -7,7 +7,6 @@ using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.Utility.Services;
 using Navi.Process;
 using Navi.Utilities;
 

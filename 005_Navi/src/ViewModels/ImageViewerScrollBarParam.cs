@@ -1,6 +1,5 @@
 using System;
 using LmCore.DrawingMedia;
-using LmCore.Logs;
 using System.Windows;
 
 namespace Navi.ViewModels

@@ -1,4 +1,3 @@
-using LmCore.Data;
 using LmCore.MarkingData;
 using LmCore.Session;
 using LmCore.Utility;

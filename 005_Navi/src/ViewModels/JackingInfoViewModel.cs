@@ -1,6 +1,5 @@
 using LmCore.MarkingData;
 using LmCore.Session;
-using LmCore.SettingData;
 using LmCore.Utility;
 using LmData.Properties;
 using Livet.Commands;

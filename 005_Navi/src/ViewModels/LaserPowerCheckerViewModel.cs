@@ -13,7 +13,6 @@ using LmCore.MarkingData;
 using System.Windows;
 using LmCore.MarkingEdit;
 using System.Windows.Input;
-using LmCore.Property;
 using LmCore.Utility;
 
 namespace Navi.ViewModels

@@ -15,7 +15,6 @@ using LmCore;
 using LmCore.LoggingData;
 using LmCore.Packaging.LoggingData;
 using LmCore.Session;
-using LmCore.UI.ValidationRules;
 using LmCore.Utility;
 
 using LmData.Properties;

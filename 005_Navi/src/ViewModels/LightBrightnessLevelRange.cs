@@ -1,4 +1,3 @@
-using LmCore.UI.ValidationRules;
 
 using System.Linq;
 

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
-using LmCore.MarkingEdit.EditProcessing;
-using LmCore.View;
 using Livet.Messaging;
 
 namespace Navi.ViewModels

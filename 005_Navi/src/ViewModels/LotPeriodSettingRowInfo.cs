@@ -11,8 +11,6 @@ using Livet.Messaging.Windows;
 
 using VeltaLor;
 using LmCore;
-using LmCore.Commands;
-using LmCore.Logging;
 using LmCore.MarkingEdit;
 using LmCore.MarkingData;
 using LmCore.Utility;

@@ -14,8 +14,6 @@ using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.Utility.SettingFile;
-using LmCore.Validation;
 using Navi.Commands;
 using Navi.Commands.MarkerOperation;
 using Navi.Process;

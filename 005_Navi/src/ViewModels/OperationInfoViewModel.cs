@@ -8,7 +8,6 @@ using LmCore.LoggingData;
 using LmCore.MarkingData;
 using LmCore.Packaging.LoggingData;
 using LmCore.Session;
-using LmCore.StatusData;
 using LmCore.Utility;
 using Livet.Messaging;
 using Navi.Commands;

@@ -1,10 +1,6 @@
 using LmCore;
-using LmCore.CommonLawFile;
-using LmCore.CommonSettings;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
-using LmCore.MarkingPeripheral;
-using LmCore.Peripheral;
 using LmCore.Utility;
 using Navi.Utilities;
 using System;

@@ -7,7 +7,6 @@ using Livet.Commands;
 using Livet.Messaging;
 
 using LmCore;
-using LmCore.Commands;
 using LmCore.MarkingData;
 using LmCore.Utility;
 using Navi.Utilities;

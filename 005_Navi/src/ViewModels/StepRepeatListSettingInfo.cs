@@ -10,8 +10,6 @@ using Livet.Messaging;
 
 
 using LmCore;
-using LmCore.Commands;
-using LmCore.Logging;
 using LmCore.MarkingEdit;
 using LmCore.MarkingData;
 using LmCore.Utility;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
 
-using LmCore.Communication;
 
 using Navi.Utilities;
 

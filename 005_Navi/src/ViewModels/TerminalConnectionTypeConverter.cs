@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 
-using LmCore.Communication;
 using LmCore.MarkerUnitInfo;
 using LmCore.Utility;
 

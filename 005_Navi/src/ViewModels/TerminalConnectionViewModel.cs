@@ -1,6 +1,5 @@
 using System.ComponentModel;
 
-using LmCore.Communication;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;

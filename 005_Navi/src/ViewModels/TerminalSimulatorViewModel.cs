@@ -5,7 +5,6 @@ using Conet;
 
 using LmCore;
 using LmCore.MarkerUnitInfo;
-using LmCore.Services;
 using LmCore.Session;
 using LmCore.Utility;
 

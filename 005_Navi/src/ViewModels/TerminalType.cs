@@ -9,5 +9,6 @@ namespace Navi.ViewModels
         Input,
         Output,
         Unused,
+        None,
     }
 }
