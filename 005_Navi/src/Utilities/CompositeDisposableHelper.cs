@@ -41,7 +41,7 @@ namespace Navi.Utilities
                 disposables.Add(taggedDisposable);
             }
         }
-        public static void RemoveTaggedDisposable(LivetCompositeDisposable disposables, string tag)
+        public static void RemoveTaggedDisposable(LivetCompositeDisposable disposables, string tag, bool dispose = true)
         {
             string tagResolved = tag ?? string.Empty;
             if (string.IsNullOrEmpty(tagResolved))
@@ -58,7 +58,10 @@ namespace Navi.Utilities
                 foreach (TaggedDisposable r in removal)
                 {
                     disposables.Remove(r);
-                    r.Dispose();
+                    if (dispose)
+                    {
+                        r.Dispose();
+                    }
                 }
             }
         }

@@ -122,7 +122,7 @@ namespace Navi.Utilities
 				{
 					collection.EndUpdate();
 
-					ClearCore(collection, doDisposeItems: true);
+					ClearCore(collection, doDispose: true);
 
 					collection.Abandon();
 

@@ -297,8 +297,8 @@ namespace Navi.ViewModels
                            this._markingDataPrivileges.Abandon(() =>
                            {
                                this._markingDataPrivileges = null;
-                           }, dispose: true);
-                       }, dispose: true);
+                           }, doDisposeItems: true);
+                       });
         }
 
         public MarkingDataPrivilegeViewModel CurrentMarkingDataPrivilege
@@ -317,8 +317,8 @@ namespace Navi.ViewModels
                            this._editableRanges.Abandon(() =>
                            {
                                this._editableRanges = null;
-                           }, dispose: true);
-                       }, dispose: true);
+                           }, doDisposeItems: true);
+                       });
         }
 
         public ICommand ClearAllCommand =>

@@ -109,7 +109,7 @@ namespace Navi.ViewModels
                     var tmp = _finderRawImage;
                     _finderRawImage = null;
                     tmp.Cleanup();
-                }, dispose: true);
+                });
             }
         }
 
@@ -126,7 +126,7 @@ namespace Navi.ViewModels
                     var tmp = _correctedDisplayImage;
                     _correctedDisplayImage = null;
                     tmp.Cleanup();
-                }, dispose: true);
+                });
             }
         }
 

@@ -556,7 +556,7 @@ namespace Navi.ViewModels
             }
             private set
             {
-                SetChildren(value, "RegistrationInfo", disposeOldObject: true);
+                SetChildren(value, "RegistrationInfo");
             }
         }
 
@@ -584,8 +584,7 @@ namespace Navi.ViewModels
                     SetPropertyValue(
                             value,
                             ref this.fileSettingNodes,
-                            disposeOldObject: true,
-                            abandonOldObject: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.fileSettingNodes, () => this.fileSettingNodes = null, true))
+                            releaseAction: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.fileSettingNodes, () => this.fileSettingNodes = null, true))
                         );
                 } finally {
                     this.isNodesInitializeActive = false;
@@ -608,8 +607,7 @@ namespace Navi.ViewModels
                     SetPropertyValue(
                             value,
                             ref this.commonSettingNodes,
-                            disposeOldObject: true,
-                            abandonOldObject: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.commonSettingNodes, () => this.commonSettingNodes = null, true))
+                            releaseAction: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.commonSettingNodes, () => this.commonSettingNodes = null, true))
                         );
                 } finally {
                     this.isNodesInitializeActive = false;
@@ -631,8 +629,7 @@ namespace Navi.ViewModels
                 SetPropertyValue(
                         value,
                         ref this.selectedFileSettingNodes,
-                        disposeOldObject: true,
-                        abandonOldObject: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.selectedFileSettingNodes, () => this.selectedFileSettingNodes = null, false))
+                        releaseAction: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.selectedFileSettingNodes, () => this.selectedFileSettingNodes = null, false))
                     );
             }
         }
@@ -651,8 +648,7 @@ namespace Navi.ViewModels
                 SetPropertyValue(
                         value,
                         ref this.selectedCommonSettingNodes,
-                        disposeOldObject: true,
-                        abandonOldObject: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.selectedCommonSettingNodes, () => this.selectedCommonSettingNodes = null, false))
+                        releaseAction: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.selectedCommonSettingNodes, () => this.selectedCommonSettingNodes = null, false))
                     );
             }
         }
@@ -814,7 +810,7 @@ namespace Navi.ViewModels
             }
             private set
             {
-                SetChildren(value, "SelectedSettingInfo", disposeOldObject: true);
+                SetChildren(value, "SelectedSettingInfo");
             }
         }
 

@@ -50,7 +50,7 @@ namespace Navi.ViewModels
 					ImageSource markingAreaImage = _markingAreaImage;
 					_markingAreaImage = null;
 					markingAreaImage.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -69,7 +69,7 @@ namespace Navi.ViewModels
 					ImageSource cameraImage = _cameraImage;
 					_cameraImage = null;
 					cameraImage.Cleanup();
-				}, raisePropertyChanged: false);
+				}, isRaiseEvent: false);
 			}
 		}
 
@@ -189,7 +189,7 @@ namespace Navi.ViewModels
 					ImageSource markingAreaPartsImage = _markingAreaPartsImage;
 					_markingAreaPartsImage = null;
 					markingAreaPartsImage.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -208,7 +208,7 @@ namespace Navi.ViewModels
 					ImageSource markingDataImage = _markingDataImage;
 					_markingDataImage = null;
 					markingDataImage.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -301,7 +301,7 @@ namespace Navi.ViewModels
 					ImageSource verticalRuler = _verticalRuler;
 					_verticalRuler = null;
 					verticalRuler.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -320,7 +320,7 @@ namespace Navi.ViewModels
 					ImageSource horizontalRuler = _horizontalRuler;
 					_horizontalRuler = null;
 					horizontalRuler.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -355,7 +355,7 @@ namespace Navi.ViewModels
 					ImageSource trackerImageSource = _trackerImageSource;
 					_trackerImageSource = null;
 					trackerImageSource.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 

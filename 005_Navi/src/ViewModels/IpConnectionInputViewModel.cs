@@ -47,7 +47,7 @@ namespace Navi.ViewModels
         private IpConnectionInfo PreviousInfo
         {
             get { return GetChildren<IpConnectionInfo>(); }
-            set { SetChildren(value, isAutoRelease: false); }
+            set { SetChildren(value, disposePrevious: false); }
         }
 
         public ICommand ApplyCommand

@@ -232,7 +232,7 @@ namespace Navi.ViewModels
         public ObservableRect BrightnessRegion
         {
             get => this.GetChildren<ObservableRect>();
-            private set => this.SetChildren(value, retainOld: true);
+            private set => this.SetChildren(value, disposePrevious: false);
         }
 
         /// <summary>
@@ -1291,7 +1291,7 @@ namespace Navi.ViewModels
         public ViewModelBase SelectedObjectInfo
         {
             get => this.GetChildren<ViewModelBase>();
-            private set => this.SetChildren(value, retainOld: true);
+            private set => this.SetChildren(value, disposePrevious: false);
         }
         private void RefreshSelectedTableInfo()
         {

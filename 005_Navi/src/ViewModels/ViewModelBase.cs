@@ -456,11 +456,12 @@ namespace Navi.ViewModels
         /// <param name="child">イベント登録してあるいインスタンス</param>
         /// <param name="propertyName">プロパティ名</param>
         /// <param name="isRaiseEvents">マネージャを格納した後の通知イベントも実施するかを示す値</param>
-        protected void SetChildren(IDisposable? child, [CallerMemberName] string propertyName = "", bool isRaiseEvents = true)
+        /// <param name="disposePrevious">以前に格納していたインスタンスを破棄するかを示す値 (false: 外すだけで破棄しない)</param>
+        protected void SetChildren(IDisposable? child, [CallerMemberName] string propertyName = "", bool isRaiseEvents = true, bool disposePrevious = true)
         {
             // Any child already stored under the same name is removed first. The child is stored
             // under the bare property name, so GetChildren must be called with that same name.
-            this.RemoveTaggedDisposable(propertyName);
+            CompositeDisposableHelper.RemoveTaggedDisposable(this.disposables, propertyName, disposePrevious);
 
             if (child is not null)
             {

@@ -36,7 +36,7 @@ namespace Navi.ViewModels
 		public VisualEffectsSettings CurrentSettings
 		{
 			get { return GetChildren<VisualEffectsSettings>(nameof(CurrentSettings)); }
-			private set { SetChildren(value, nameof(CurrentSettings), instanceCanChange: true); }
+			private set { SetChildren(value, nameof(CurrentSettings)); }
 		}
 
 		private System.Windows.Input.ICommand _ActivateCommand;
