@@ -11,7 +11,7 @@ namespace Navi.ViewModels
         /// コンストラクタ
         /// </summary>
         public CounterSettingContainer()
-            : base(SettingType.Counter)
+            : base(SettingType.FunctionCounterSetting)
         {
         }
     }

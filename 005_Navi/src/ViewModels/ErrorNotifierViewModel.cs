@@ -217,9 +217,9 @@ namespace Navi.ViewModels
                 var command = MarkerOperationCommands.GetInstance().GetCommand<AlarmResetCommand>();
                 // If the command cannot execute at this moment, the window closes without any
                 // reset.
-                if (command.CanExecute(null)) // アラーム解除する
+                if (((System.Windows.Input.ICommand)command).CanExecute(null)) // アラーム解除する
                 {
-                    command.Execute(null);
+                    ((System.Windows.Input.ICommand)command).Execute(null);
                 }
             }
         }

@@ -491,7 +491,7 @@ namespace Navi.ViewModels
             if (!_isCalibrated) { return false; }
 
             var cmd = MarkerOperationCommands.GetInstance().GetCommand<ApplyFinderCameraCalibrationSettingCommand>();
-            return cmd.CanExecute(null);
+            return ((System.Windows.Input.ICommand)cmd).CanExecute(null);
         }
 
         private void ApplyFinderCameraCalibrationSetting()
@@ -500,7 +500,7 @@ namespace Navi.ViewModels
             if (param == null || !CanApplyFinderCameraCalibrationSetting()) { return; }
 
             var cmd = MarkerOperationCommands.GetInstance().GetCommand<ApplyFinderCameraCalibrationSettingCommand>();
-            cmd.Execute(param);
+            ((System.Windows.Input.ICommand)cmd).Execute(param);
             CameraHelper.GetInstance().CameraManager?.UpdateCalibrationParameter();
 
             UpdateSystemReserveSetting();

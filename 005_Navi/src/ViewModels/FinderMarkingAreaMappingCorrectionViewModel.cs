@@ -1241,7 +1241,7 @@ namespace Navi.ViewModels
             var param = CreateApplyFinderMarkingAreaMappingSettingParam();
             // The setting may be applied only while an image is captured and the command accepts
             // the parameter.
-            return IsCaptured && applyCommand.CanExecute(param);
+            return IsCaptured && ((System.Windows.Input.ICommand)applyCommand).CanExecute(param);
         }
 
         private void ApplyMarkingAreaMappingSetting()
@@ -1255,7 +1255,7 @@ namespace Navi.ViewModels
             }
 
             var applyCommand = MarkerOperationCommands.GetInstance().GetCommand<ApplyFinderMarkingAreaMappingSettingCommand>();
-            applyCommand.Execute(param);
+            ((System.Windows.Input.ICommand)applyCommand).Execute(param);
             // After the command runs, the locally held reserve setting is updated with the same
             // values. A later ReadMarkingAreaMappingSetting then sees them before
             // refreshEnvContents runs.

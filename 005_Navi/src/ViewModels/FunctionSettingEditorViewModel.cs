@@ -999,6 +999,19 @@ namespace Navi.ViewModels
             return CanEditFileContents(root);
         }
 
+        /// <summary>
+        /// 追加する機能詳細設定の種類と、共通設定に追加するかを取得します。
+        /// </summary>
+        /// <param name="parameter">追加先の要素 (<see cref="FunctionSettingContainerBase"/>)</param>
+        /// <param name="targetSetting">設定の種類</param>
+        /// <param name="isCommon">共通設定に追加する場合は true</param>
+        private static void GetTargetSetting(object parameter, out SettingType targetSetting, out bool isCommon)
+        {
+            var container = (FunctionSettingContainerBase)parameter;
+            targetSetting = container.SettingType;
+            isCommon = container.IsCommon;
+        }
+
         #endregion
 
 
@@ -1393,7 +1406,7 @@ namespace Navi.ViewModels
         /// <summary>
         /// The default is always replaced by the constructor.
         /// </summary>
-        private SettingType _settingType = SettingType.Counter;
+        private SettingType _settingType = SettingType.FunctionCounterSetting;
 
         #endregion
 

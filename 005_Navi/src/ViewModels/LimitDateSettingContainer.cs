@@ -11,7 +11,7 @@ namespace Navi.ViewModels
         /// コンストラクタ
         /// </summary>
         public LimitDateSettingContainer()
-            : base(SettingType.LimitDate)
+            : base(SettingType.FunctionDateSetting)
         {
         }
     }

@@ -11,7 +11,7 @@ namespace Navi.ViewModels
         /// コンストラクタ
         /// </summary>
         public LotSettingContainer()
-            : base(SettingType.Lot)
+            : base(SettingType.FunctionLotSetting)
         {
         }
     }

@@ -16,7 +16,7 @@ namespace Navi.ViewModels
     /// </summary>
     public class RegistrableFunctionSettingSelectorViewModel : ViewModelBase, IWindowCloseRequester
     {
-        private SettingType _settingType = SettingType.CounterSetting;
+        private SettingType _settingType = SettingType.FunctionCounterSetting;
         private IEnumerable<int>? _registrableIds;
         /// <summary>
         /// -1 means no selection. It stays -1 when no ID is free, because Initialize replaces it
@@ -102,19 +102,19 @@ namespace Navi.ViewModels
 
             if (parent is RootFile)
             {
-                if (type == SettingType.CounterSetting)
+                if (type == SettingType.FunctionCounterSetting)
                 {
                     var min = LmData.Properties.Constants.Default.CommonCounterIDMin;
                     var max = LmData.Properties.Constants.Default.CommonCounterIDMax;
                     RegistrableIds = CreateRegistrableIds<FunctionCounterSetting>(parent, min, max);
                 }
-                else if (type == SettingType.LimitDateSetting)
+                else if (type == SettingType.FunctionDateSetting)
                 {
                     var min = LmData.Properties.Constants.Default.CommonLimitDateIDMin;
                     var max = LmData.Properties.Constants.Default.CommonLimitDateIDMax;
                     RegistrableIds = CreateRegistrableIds<FunctionLimitDateSetting>(parent, min, max);
                 }
-                else if (type == SettingType.LotSetting)
+                else if (type == SettingType.FunctionLotSetting)
                 {
                     var min = LmData.Properties.Constants.Default.CommonLotIDMin;
                     var max = LmData.Properties.Constants.Default.CommonLotIDMax;
@@ -123,19 +123,19 @@ namespace Navi.ViewModels
             }
             else if (parent is MarkingFile)
             {
-                if (type == SettingType.CounterSetting)
+                if (type == SettingType.FunctionCounterSetting)
                 {
                     var min = LmData.Properties.Constants.Default.IndvidualCounterIDMin;
                     var max = LmData.Properties.Constants.Default.IndvidualCounterIDMax;
                     RegistrableIds = CreateRegistrableIds<FunctionCounterSetting>(parent, min, max);
                 }
-                else if (type == SettingType.LimitDateSetting)
+                else if (type == SettingType.FunctionDateSetting)
                 {
                     var min = LmData.Properties.Constants.Default.IndvidualLimitDateIDMin;
                     var max = LmData.Properties.Constants.Default.IndvidualLimitDateIDMax;
                     RegistrableIds = CreateRegistrableIds<FunctionLimitDateSetting>(parent, min, max);
                 }
-                else if (type == SettingType.LotSetting)
+                else if (type == SettingType.FunctionLotSetting)
                 {
                     var min = LmData.Properties.Constants.Default.IndvidualLotIDMin;
                     var max = LmData.Properties.Constants.Default.IndvidualLotIDMax;

@@ -89,7 +89,7 @@ namespace Navi.ViewModels
                 return;
             }
 
-            if (!startOutputSimulateCommand.CanExecute(null))
+            if (!((System.Windows.Input.ICommand)startOutputSimulateCommand).CanExecute(null))
             {
                 return;
             }
@@ -104,7 +104,7 @@ namespace Navi.ViewModels
             // only when they are newer than the start request, so a stale status cannot seed the
             // snapshots.
             checkingHostStatusDockedNumber = controlHost.GetHostStatusDockedNumber();
-            startOutputSimulateCommand.Execute(null);
+            ((System.Windows.Input.ICommand)startOutputSimulateCommand).Execute(null);
         }
 
         private bool CanSimulate(TerminalViewModel vm)
@@ -178,7 +178,7 @@ namespace Navi.ViewModels
 
                 var applyOutputSimulateCommand = MarkerOperationCommands.GetInstance().GetCommand<ApplyOutputSimulateCommand>();
 
-                if (applyOutputSimulateCommand.CanExecute(info))
+                if (((System.Windows.Input.ICommand)applyOutputSimulateCommand).CanExecute(info))
                 {
                     return true;
                 }
@@ -197,7 +197,7 @@ namespace Navi.ViewModels
 
             var applyOutputSimulateCommand = MarkerOperationCommands.GetInstance().GetCommand<ApplyOutputSimulateCommand>();
 
-            applyOutputSimulateCommand.Execute(info);
+            ((System.Windows.Input.ICommand)applyOutputSimulateCommand).Execute(info);
         }
 
         /// <summary>
