@@ -112,7 +112,7 @@ namespace Navi.Commands
 				int work_position = 0;
 				var hdl = hostStatus.ControlHost;
 				// With a null host the result is false, and the read counts as failed.
-				bool ret = hdl?.TryGetDisplacement(type, ref work_position) ?? false;
+				bool ret = hdl?.TryGetDisplacement(type, out work_position) ?? false;
 				if (!ret)
 				{
 					FetchDisplacementAction?.Invoke(null);

@@ -159,7 +159,7 @@ namespace Navi.Process
   /// </summary>
   /// <param name="filterItems">filter items.</param>
   /// <returns>A message for SaveFileDialog.</returns>
-  protected SavingFileSelectionMessage2 CreateShowSaveFileDialogMessage(NaviFileType[] filterItems) {
+  protected SavingFileSelectionMessage2 CreateShowSaveFileDialogMessage(params NaviFileType[] filterItems) {
     string filter = filterItems.GetFileDialogFilter(false);
     IEnumerable<string> extendList = filterItems.SelectMany(t => t.GetFileExtensions());
     // First throws if the filter list yields no extension. The first extension of the first type

@@ -73,7 +73,7 @@ namespace Navi.Process
                         string errorMessage = string.Empty;
                         // The file is checked for upgradability before the converter opens. If it
                         // fails, the error is shown and the screen is not shown.
-                        if (!spec.CanUpgradeVecExFile(cnvParam, ref errorMessage))
+                        if (!spec.CanUpgradeVecExFile(cnvParam, out errorMessage))
                         {
                             ShowError(errorMessage);
                             return;
@@ -217,7 +217,7 @@ namespace Navi.Process
                 // Whether the intermediate data size is limited depends on the current function
                 // limits.
                 var hasIntermediateDataSizeLimit = VecConvertParameter.GetHasIntermediateDataSizeLimit(FunctionLimitChecker.Current);
-                if (!spec.UpgradeVecExFile(orgFilePath, innerFilePath, ref errorMessage, hasIntermediateDataSizeLimit))
+                if (!spec.UpgradeVecExFile(orgFilePath, innerFilePath, out errorMessage, hasIntermediateDataSizeLimit))
                 {
                     ShowError(errorMessage);
                     return false;

@@ -108,7 +108,7 @@ namespace Navi.Process
                     // 正しいファイル名の検査
                     string refMsg = string.Empty;
                     // An invalid name is rejected and rolled back to the old name.
-                    if (!StringHelper.CheckValidMarkingFileName(result.InputText, ref refMsg))
+                    if (!StringHelper.CheckValidMarkingFileName(result.InputText, out refMsg))
                     {
                         result.ErrorMessage = refMsg;
                         result.IsRollback = true;

@@ -261,7 +261,7 @@ namespace Navi.Process
 
                 var conversionLog = string.Empty;
                 // The log dialog appears only when the conversion produced text.
-                editorCtx.GetFileConversionResult(ref conversionLog);
+                editorCtx.GetFileConversionResult(out conversionLog);
                 ShowOldFileConversionLogDialog(conversionLog);
 
                 var proc = new HostConnectionProcess(_msgrProxy);
@@ -352,7 +352,7 @@ namespace Navi.Process
                 }
 
                 var specVer = string.Empty;
-                editorCtx.GetFileOpenResult(ref specVer);
+                editorCtx.GetFileOpenResult(out specVer);
                 // A file from a newer spec version needs the user's consent. Declining returns
                 // before Connect, so the context is disposed and no host remains.
                 var isOK = ConfirmSpecVersion(specVer);

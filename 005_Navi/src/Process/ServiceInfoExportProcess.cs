@@ -146,7 +146,7 @@ namespace Navi.Process
         private void ShowFileSaveFailed()
         {
             var wfsProcess = new WinFileSaveProcess(_msgrProxy);
-            wfsProcess.ShowFileSaveFailed();
+            wfsProcess.ShowFileSaveFailed(null);
         }
 
         /// <summary>

@@ -156,7 +156,7 @@ namespace Navi.Process
                         SystemReserveResource.RES_SystemBackupFilenameFormat, today, model, serial);
 
             // ファイル名に使用できない文字列を置き換える
-            return WinFilePath.ReplaceInvalidFileNameChars(fileName);
+            return WinFilePath.ReplaceInvalidFileNameChars(fileName, "_");
         }
 
         /// <summary>

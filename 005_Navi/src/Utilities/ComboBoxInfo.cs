@@ -54,7 +54,7 @@ namespace Navi.Utilities
                 if (disposing)
                 {
                     // T が IDisposable を実装している場合に Dispose する。
-                    var itemsSourceList = this.itemsSource?.ToList<T>();
+                    var itemsSourceList = this.itemsSource?.Cast<T>().ToList();
                     if (itemsSourceList != null && 0 < itemsSourceList.Count)
                     {
                         var itemsSourceArray = itemsSourceList.ToArray();

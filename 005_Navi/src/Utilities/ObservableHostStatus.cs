@@ -91,7 +91,7 @@ namespace Navi.Utilities
         /// <summary>
         /// マーキング状態を取得します。
         /// </summary>
-        public MarkingStatus MarkingStatus { get; private set; } = MarkingStatus.NoTask;
+        public MarkingStatus MarkingStatus { get; private set; } = MarkingStatus.Standby;
 
         /// <summary>
         /// エラー（アラームアボート）種別を取得します。
@@ -297,7 +297,7 @@ namespace Navi.Utilities
                 this.IsKadoStatus = false;
                 this.IsReadyStatus = false;
                 this.IsGuidePointing = false;
-                this.MarkingStatus = MarkingStatus.NoTask;
+                this.MarkingStatus = MarkingStatus.Standby;
                 this.ErrorType = LaserMarkerException.ErrorType.None;
                 this.LaserPumpStatus = LaserPumpType.None;
                 this.DockedNumber = 0;

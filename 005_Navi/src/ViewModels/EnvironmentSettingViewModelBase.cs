@@ -78,7 +78,7 @@ namespace Navi.ViewModels
         }
 
         /// <summary>値更新のMessageのテンプレートを生成</summary>
-        internal GenericInteractionMessage<CommitPropertyItemValueMessageArgs> CreateCommitPropertyValueMessage(object target, PropertyDescriptor descriptor, object newValue, bool isRefresh)
+        internal GenericInteractionMessage<CommitPropertyItemValueMessageArgs> CreateCommitPropertyValueMessage(object target, PropertyDescriptor descriptor, object newValue, bool isRefresh = false)
         {
             // Every commit built here is undoable and bypasses the converter. Only the refresh
             // behaviour comes from the caller, and the values list holds exactly one

@@ -4499,7 +4499,7 @@ namespace Navi.ViewModels
 			    vm.ValidateText = (result) =>
 			    {
 				    var errorMessage = string.Empty;
-				    if(!StringHelper.CheckValidObjectName(result.InputText, ref errorMessage))
+				    if(!StringHelper.CheckValidObjectName(result.InputText, out errorMessage))
 				    {
 					    result.ErrorMessage = errorMessage;
 					    // An invalid name rolls the text back to the name the editor opened with.

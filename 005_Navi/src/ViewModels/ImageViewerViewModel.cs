@@ -493,7 +493,7 @@ namespace Navi.ViewModels
 				else
 				{
 					int dpWidth = 0, dpHeight = 0;
-					_trackerManager.ExpandedObjSize(_operationBaseTracker, ref dpWidth, ref dpHeight);
+					_trackerManager.ExpandedObjSize(_operationBaseTracker, out dpWidth, out dpHeight);
 					text = string.Format(Resources.RES_ImageViewerSizeTooltipFormat, (double)dpWidth / 1000.0, (double)dpHeight / 1000.0);
 				}
 			}

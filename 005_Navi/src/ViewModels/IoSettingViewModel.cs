@@ -47,7 +47,7 @@ namespace Navi.ViewModels
 
 		internal override void UpdateLimitations()
 		{
-			FunctionLimitChecker checker = FunctionLimitChecker.Current;
+			var checker = FunctionLimitChecker.Current;
 			AllowCounterEnd = checker.IsSupported(FunctionLimitKeys.CounterEndOutput);
 		}
 

@@ -1259,7 +1259,7 @@ namespace Navi.ViewModels
         {
             get => this._selectedExternalDeviceSettingNodes;
             private set => this.SetPropertyValue(value, ref this._selectedExternalDeviceSettingNodes,
-                () => this._selectedExternalDeviceSettingNodes.Abandon(() => this._selectedExternalDeviceSettingNodes = null, shouldDispose: false));
+                () => this._selectedExternalDeviceSettingNodes.Abandon(() => this._selectedExternalDeviceSettingNodes = null, doDisposeItems: false));
         }
         public Func<IEnumerable, bool> CanSelectNodesFunc => this._canSelectNodesFunc ??
                                                              (this._canSelectNodesFunc = this.CanSelectNodes);

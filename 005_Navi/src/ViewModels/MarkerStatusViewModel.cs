@@ -108,7 +108,7 @@ namespace Navi.ViewModels
         private void Refresh(IControlHost host)
         {
             // Connected only means a control host is present; the link state is not checked here.
-            this.ConnectionStatus = host == null ? ConnectionStatus.Unconnected : ConnectionStatus.Connected;
+            this.ConnectionStatus = host == null ? ConnectionStatus.Offline : ConnectionStatus.Online;
         }
         
         public ConnectionStatus ConnectionStatus

@@ -377,7 +377,7 @@ namespace Navi.ViewModels
         private void ValidateMarkerName(SimpleTextValidationResult result)
         {
             string message = string.Empty;
-            if (!StringHelper.CheckValidMarkerName(result.InputText, ref message))
+            if (!StringHelper.CheckValidMarkerName(result.InputText, out message))
             {
                 result.ErrorMessage = message;
                 result.IsRollback = true;

@@ -224,7 +224,7 @@ namespace Navi.ViewModels
                 _rawPowerCorrectionRatio = value;
                 // Only the scaled property is announced, because the view binds to
                 // PowerCorrectionRatio.
-                RaisePropertyChanged(() => PowerCorrectionRatio);
+                RaisePropertyChanged(nameof(PowerCorrectionRatio));
             }
         }
 
@@ -278,7 +278,7 @@ namespace Navi.ViewModels
             var minValue = 0;
             var maxValue = 0;
             // Without a selected host both values stay 0, so the power range shows 0 W.
-            ctrlHost?.GetProcessingPointPowerRange(ref minValue, ref maxValue);
+            ctrlHost?.GetProcessingPointPowerRange(out minValue, out maxValue);
             // The host reports power in thousandths of a watt; multiplying by 0.001 converts to W,
             // e.g. 2500 becomes 2.5.
             ProcessingPointPowerMax = minValue * 0.001;

@@ -129,6 +129,36 @@ namespace Navi.ViewModels
 
         //----------------------------------------------------------------
         // <summary>
+        // 編集内容を出力オブジェクトに反映する。
+        // </summary>
+        // <param name="targetObj">処理対象となる出力オブジェクト。</param>
+        // <returns>反映した場合はtrue、それ以外の場合はfalse。</returns>
+        //----------------------------------------------------------------
+        protected override bool OnApplyText(IFunctionTextHandler targetObj)
+        {
+            if (targetObj is not LmCore.MarkingData.TrueTypeObject trueTypeObj)
+            {
+                return false;
+            }
+
+            // スロット無割当の新規データは、入力されたTTDファイル名を検査してリソースキーにする。
+            if (this.AllowEditTtdFileName)
+            {
+                if (!LmCore.Utility.StringHelper.CheckValidMarkingFileName(this.TtdFileName, out var errorMessage))
+                {
+                    this.ShowError(errorMessage);
+                    return false;
+                }
+                trueTypeObj.DataResourceKey = this.TtdFileName + LmCore.LmFileTypeExtention.GetFileExtension(LmCore.LmFileType.TtdFile);
+            }
+
+            targetObj.Data = this.TextEditingInfo.EditingText;
+            trueTypeObj.FontFamilyName = this.SelectedFontFamilyName;
+            return true;
+        }
+
+        //----------------------------------------------------------------
+        // <summary>
         // 編集中のテキストを設定する。
         // </summary>
         // <param name="newText">設定対象となるテキスト。</param>

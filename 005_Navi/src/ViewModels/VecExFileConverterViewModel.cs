@@ -277,7 +277,7 @@ namespace Navi.ViewModels
                 {
                     var logoMgr = LogoFileRegistrationSpec.GetInstance();
                     string message = string.Empty;
-                    if (!logoMgr.CanUpgradeVecExFile(cnvParam, ref message))
+                    if (!logoMgr.CanUpgradeVecExFile(cnvParam, out message))
                     {
                         ShowError(message);
                         try
@@ -444,6 +444,9 @@ namespace Navi.ViewModels
         {
             this.WindowCloseRequest?.Invoke(sender, e);
         }
+
+        /// <summary>表示中のタブのサムネイルを更新します。</summary>
+        private void RefreshThumbnail() => RefreshThumbnail(this.isOriginalThumbnail, false);
 
         /// <summary>サムネイルを更新します。</summary>
         /// <param name="isOriginal">原本のサムネイルならtrue、変換後のサムネイルならfalse。</param>

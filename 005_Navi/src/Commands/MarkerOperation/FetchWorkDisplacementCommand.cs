@@ -48,7 +48,7 @@ namespace Navi.Commands.MarkerOperation
 			int work_position = 0;
 			// Uses the selected control host rather than the hostStatus passed in.
 			var hdl = SelectedHostHolder.SelectedControlHost;
-			var ret = hdl?.TryGetDisplacement(type, ref work_position) ?? false;
+			var ret = hdl?.TryGetDisplacement(type, out work_position) ?? false;
 			if (!ret)
 			{
 				// Null marks a failed read, since Operate returns nothing.
