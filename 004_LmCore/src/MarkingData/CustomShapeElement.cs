@@ -16,6 +16,10 @@ namespace LmCore.MarkingData
 	[TargetFunctionLimits(FunctionLimitKeys.FLK_FEATURE_V2000_1)]
 	public abstract class CustomShapeElement : SettingBase
 	{
+		// プロパティ名
+		public const string DashedLineLengthPropName = nameof(DashedLineLength);
+		public const string DashedLinePitchPropName = nameof(DashedLinePitch);
+
 		private int id = Constants.Default.PointRadElementIndexInit;
 
 		/// <summary>
@@ -83,7 +87,7 @@ namespace LmCore.MarkingData
 		/// </summary>
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[MachineSpecificRange(nameof(DashedLineLengthMin), nameof(DashedLineLengthMax), ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "E2018")]
+		[MachineSpecificRange(nameof(MachineParameters.DashedLineLengthMin), nameof(MachineParameters.DashedLineLengthMax), ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "E2018")]
 		[PropertyOrder((int)DisplayOrder.DashedLineLength)]
 		[LocalizedDisplayName("RES_DahedLineLengthName")]
 		[LocalizedDescription("")]
@@ -100,7 +104,7 @@ namespace LmCore.MarkingData
 		/// </summary>
 		[TypeConverter(typeof(FixedPointConverter))]
 		[FixedPoint(3)]
-		[MachineSpecificRange(nameof(DashedLinePitchMin), nameof(DashedLinePitchMax), ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "E2018")]
+		[MachineSpecificRange(nameof(MachineParameters.DashedLinePitchMin), nameof(MachineParameters.DashedLinePitchMax), ErrorMessageResourceType = typeof(Resources), ErrorMessageResourceName = "E2018")]
 		[PropertyOrder((int)DisplayOrder.DashedLinePitch)]
 		[LocalizedDisplayName("RES_DashedLinePitchName")]
 		[LocalizedDescription("")]

@@ -1,14 +1,4 @@
 using LmCore.MarkingData;
-using LmData.DataAccessor.Contact;
-using LmData.DataAccessor.Default;
-using LmData.DataAccessor.Text;
-using LmData.DataAccessor.Text.Contact;
-using LmData.DataAccessor.Text.Default;
-using LmData.DataModel;
-using Plugin;
-using Plugin.LmCore;
-using Plugin.Reader;
-using Plugin.Writer;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,7 +43,7 @@ namespace LmCore.Utility
         /// </summary>
         /// <param name="serializedList">コンテナ</param>
         /// <returns>評価結果</returns>
-        internal static bool HasSerializedData(ArrayList serializedList)
+        internal static bool HasSerializedData(this ArrayList serializedList)
         {
             return (null != serializedList) && (0 < serializedList.Count);
         }
@@ -62,7 +52,7 @@ namespace LmCore.Utility
         /// Returns an empty sequence, never null, for a null or empty list. Items that are not of
         /// type T are skipped.
         /// </summary>
-        internal static IEnumerable<T> GetDeserializedDataFrom<T>(ArrayList serializedList)
+        internal static IEnumerable<T> GetDeserializedDataFrom<T>(this ArrayList serializedList)
         {
             if (!(HasSerializedData(serializedList)))
             {
