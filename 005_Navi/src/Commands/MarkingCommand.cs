@@ -15,6 +15,14 @@ namespace Navi.Commands
 	/// </summary>
 	public class MarkingCommand : MarkerOperationCommand
 	{
+		/// <summary>
+		/// 加工コマンドを初期化します。加工の開始はホスト状態の変化を待機します。
+		/// </summary>
+		public MarkingCommand()
+			: base(true)
+		{
+		}
+
 		#region Method
 
 		/// <summary>

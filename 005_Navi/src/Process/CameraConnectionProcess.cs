@@ -1,5 +1,6 @@
 using System.Windows;
 
+using LmCore;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;

@@ -662,6 +662,15 @@ namespace Navi.ViewModels
         }
 
         /// <summary>
+        /// すべての形式のマーカーファイルを開く処理（ファイルダイアログ付）を行います。
+        /// </summary>
+        /// <param name="parameter">コマンド パラメーター (未使用)</param>
+        private void OpenAllMarkerFileWithFileDialog(object parameter)
+        {
+            this.OpenFileWithFileDialog(new[] { NaviFileType.MarkerFile, NaviFileType.MarkerFile3 });
+        }
+
+        /// <summary>
         /// ファイルダイアログで選択されたファイルを開きます。
         /// </summary>
         /// <param name="filterItems">

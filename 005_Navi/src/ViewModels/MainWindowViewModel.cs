@@ -1183,43 +1183,43 @@ namespace Navi.ViewModels
         /// UndoCommand。
         /// </summary>
         public ICommand UndoCommand =>
-            this.CreateRelayCommand(ref this._undoCommand, action: p => this.Undo(), predicate: p => this.CanUndo());
+            this.CreateRelayCommand(ref this._undoCommand, execute: p => this.Undo(), canExecute: p => this.CanUndo());
 
         /// <summary>
         /// RedoCommand。
         /// </summary>
         public ICommand RedoCommand =>
-            this.CreateRelayCommand(ref this._redoCommand, action: p => this.Redo(), predicate: p => this.CanRedo());
+            this.CreateRelayCommand(ref this._redoCommand, execute: p => this.Redo(), canExecute: p => this.CanRedo());
 
         /// <summary>
         /// RemoveCommand。
         /// </summary>
         public ICommand RemoveCommand =>
-            this.CreateRelayCommand(ref this._removeCommand, action: p => this.Remove(), predicate: p => this.CanRemove());
+            this.CreateRelayCommand(ref this._removeCommand, execute: p => this.Remove(), canExecute: p => this.CanRemove());
 
         /// <summary>
         /// CutCommand。
         /// </summary>
         public ICommand CutCommand =>
-            this.CreateRelayCommand(ref this._cutCommand, action: p => this.Cut(), predicate: p => this.CanCut());
+            this.CreateRelayCommand(ref this._cutCommand, execute: p => this.Cut(), canExecute: p => this.CanCut());
 
         /// <summary>
         /// CopyCommand。
         /// </summary>
         public ICommand CopyCommand =>
-            this.CreateRelayCommand(ref this._copyCommand, action: p => this.Copy(), predicate: p => this.CanCopy());
+            this.CreateRelayCommand(ref this._copyCommand, execute: p => this.Copy(), canExecute: p => this.CanCopy());
 
         /// <summary>
         /// PasteCommand。
         /// </summary>
         public ICommand PasteCommand =>
-            this.CreateRelayCommand(ref this._pasteCommand, action: p => this.Paste(), predicate: p => this.CanPaste());
+            this.CreateRelayCommand(ref this._pasteCommand, execute: p => this.Paste(), canExecute: p => this.CanPaste());
 
         /// <summary>
         /// DebugCommand(デバッグ用)
         /// </summary>
         public ICommand DebugCommand =>
-            this.CreateRelayCommand(ref this._debugCommand, action: p =>
+            this.CreateRelayCommand(ref this._debugCommand, execute: p =>
             {
                 // nop.
             });
