@@ -6,6 +6,7 @@ using Livet.Messaging;
 using LmCore;
 using LmCore.MarkingData;
 using LmCore.Utility;
+using Navi.Utilities;
 
 namespace Navi.ViewModels
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using LmCore.MarkingData;
 using LmCore.Session;
 using LmCore.Utility;
+using Navi.Utilities;
 
 namespace Navi.ViewModels
 {
