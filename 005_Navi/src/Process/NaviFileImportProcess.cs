@@ -431,7 +431,7 @@ namespace Navi.Process
         public bool? ConfirmOverwriteResourceFile(ResourceFile resourceFile)
         {
             var proc = new LogoFileImportProcess(_msgrProxy);
-            return proc.ConfirmOverwrite(resourceFile, isImportOperation: true);
+            return proc.ConfirmOverwrite(resourceFile, canSelectNo: true);
         }
 
         public bool ConfirmVecFileContents(IEnumerable<ResourceFile> resourceFiles, BwDoWorkEventContext bwContext)

@@ -517,7 +517,7 @@ namespace Navi.Process
             LmCore.Conversion.FileConversionRequestData requestData = null;
             var sModels = ConversionUtil.GetInstance().GetModelNames(fileType);
             var tModels = ConversionUtil.GetInstance().GetCompatibleTargetModels(sModels);
-            using (var viewModel = new OldFileConversionTargetModelSelectorViewModel(hasSpecialOption: false))
+            using (var viewModel = new OldFileConversionTargetModelSelectorViewModel(allowSourceUnspecified: false))
             {
                 viewModel.Initialize(sModels, tModels);
                 viewModel.FixTargetModelByCurrentMachine(isFixedTargetModel);

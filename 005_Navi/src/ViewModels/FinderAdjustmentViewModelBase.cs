@@ -108,7 +108,7 @@ namespace Navi.ViewModels
             var proxy = CreateMessengerProxy();
             var process = new CameraConnectionProcess( proxy );
             // Runs for every close reason, before the subclass's own close handling.
-            process.Disconnect( cleanUpThreadResource: false , silently: false);
+            process.Disconnect( turnOffLight: false , ignoreException: false);
 
             (this as FinderAdjustmentViewModelBase).ProcessOnCloseDialog();
         }

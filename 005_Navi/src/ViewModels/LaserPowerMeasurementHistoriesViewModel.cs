@@ -39,7 +39,7 @@ namespace Navi.ViewModels
             // Completion listeners are kept under a fixed tag, so each list has at most one
             // pending listener. Reset empties that list.
             this._refreshMeasAction = new RefreshAction(
-                action: () =>
+                refreshAction: () =>
                 {
                     RefreshMeasCore(SelectedHostHolder.SelectedHost);
                 },
@@ -58,7 +58,7 @@ namespace Navi.ViewModels
             );
 
             this._refreshCorrAction = new RefreshAction(
-                action: () =>
+                refreshAction: () =>
                 {
                     RefreshCorrCore(SelectedHostHolder.SelectedHost);
                 },

@@ -414,7 +414,7 @@ namespace Navi.ViewModels
             var eventListener = EventListenerFactory.CreatePropertyChangedEventListener(
                 settings,
                 this.OnLmDataSettingsPropertyChanged,
-                stateless: true
+                throwIfMarkingData: true
             );
             this.AddTaggedDisposable(tag, eventListener);
         }
@@ -1031,7 +1031,7 @@ namespace Navi.ViewModels
             if (SaveProcessResult.Cancel != proc.SaveWithConfirm())
             {
                 // ホスト接続の解除
-                HostConnectionProcess.Disconnect(isEmergency: false);
+                HostConnectionProcess.Disconnect(ignoreException: false);
 
                 // 終了処理
                 HostConnectionProcess.PrepareForExit();

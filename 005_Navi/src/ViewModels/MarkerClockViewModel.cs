@@ -350,7 +350,7 @@ namespace Navi.ViewModels
             this.RemoveTaggedDisposable(key);
 
             // A weak subscription; the listener's lifetime is tied to the tagged disposable.
-            var listener = EventListenerFactory.CreatePropertyChangedEventListener(setting, this.OnTimeZoneSettingPropertyChanged, keepSubscriberAlive: false);
+            var listener = EventListenerFactory.CreatePropertyChangedEventListener(setting, this.OnTimeZoneSettingPropertyChanged, throwIfMarkingData: false);
             if (listener != null)
             {
                 this.AddTaggedDisposable(key, listener);

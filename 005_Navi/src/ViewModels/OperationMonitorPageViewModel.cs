@@ -384,7 +384,7 @@ namespace Navi.ViewModels
         private LookupListEditorViewModel CreateLookupListEditorVM(in IDestinationHost host)
         {
             MarkingFile mf = CommonFeatures.MarkingDataManager.GetCurrentFile();
-            var result = new LookupListEditorViewModel(isContentPage: true, isMonitorMode: true);
+            var result = new LookupListEditorViewModel(isMonitoring: true, isOperator: true);
             try
             {
                 result.Initialize(host, mf);
@@ -613,7 +613,7 @@ namespace Navi.ViewModels
 
             // Subscribed whether or not a host is connected, because the manual refresh button
             // depends only on settings.
-            IDisposable disposable = EventListenerFactory.CreatePropertyChangedEventListener(CommonFeatures.MonitorRefreshSettings, OnMonitorRefreshSettingsChanged, transferSource: true);
+            IDisposable disposable = EventListenerFactory.CreatePropertyChangedEventListener(CommonFeatures.MonitorRefreshSettings, OnMonitorRefreshSettingsChanged, throwIfMarkingData: true);
             AddTaggedDisposable(tag, disposable);
         }
         /// <summary>

@@ -238,7 +238,7 @@ namespace Navi.ViewModels
       this.RemoveTaggedDisposable(tag);
 
       var settingPropertyChangedListener = EventListenerFactory.CreatePropertyChangedEventListener(
-        setting, this.OnSystemReserveSettingPropertyChanged, initiallyComplete: false);
+        setting, this.OnSystemReserveSettingPropertyChanged, throwIfMarkingData: false);
       if (settingPropertyChangedListener is not null)
       {
         this.AddTaggedDisposable(tag, settingPropertyChangedListener);
