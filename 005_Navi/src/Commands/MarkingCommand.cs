@@ -2,13 +2,11 @@ using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 
 using Navi.Utilities;
 using Navi.Process;
-using Navi.Movement;
 using Navi.Messaging;
-using Navi.File;
 
 namespace Navi.Commands
 {
@@ -17,6 +15,14 @@ namespace Navi.Commands
 	/// </summary>
 	public class MarkingCommand : MarkerOperationCommand
 	{
+		/// <summary>
+		/// 加工コマンドを初期化します。加工の開始はホスト状態の変化を待機します。
+		/// </summary>
+		public MarkingCommand()
+			: base(true)
+		{
+		}
+
 		#region Method
 
 		/// <summary>

@@ -2,14 +2,11 @@ using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 
 using Navi.Utilities;
 using Navi.Process;
-using Navi.Movement;
 using Navi.Messaging;
-using Navi.ControlValue;
-using Navi.Data;
 
 namespace Navi.Commands
 {
@@ -22,7 +19,7 @@ namespace Navi.Commands
 			: base(true)
 		{
 			AllowableStatus = AllowableStatusType.None;
-			AllowableMarkingStatus = new MarkingStatus[] { MarkingStatus.PointIrradiation };
+			AllowableMarkingStatus = new MarkingStatus[] { MarkingStatus.PointIrradation };
 		}
 
 		/// <summary>
@@ -44,7 +41,7 @@ namespace Navi.Commands
 			// Re-reads the status when it runs. If irradiation ended after the command was
 			// enabled, no stop is sent.
 			var status = hostStatus.MarkingStatus;
-			if (MarkingStatus.PointIrradiation == status)
+			if (MarkingStatus.PointIrradation == status)
 			{
 				hostStatus.ControlHost?.StopPointIrradation();
 			}

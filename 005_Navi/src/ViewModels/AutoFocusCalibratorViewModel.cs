@@ -5,14 +5,12 @@ using System.Windows.Input;
 using Livet.Commands;
 using Livet.EventListeners;
 using LmCore;
-using LmCore.Logs;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Utility;
 using LmCore.DrawingMedia;
 using LmVect;
 using Navi.Utilities;
-using Brimerex.LmPa.Navi.Utilities.Helper;
 using Navi.Messaging;
 
 

@@ -1,4 +1,3 @@
-using Conet.Extensions;
 using Livet;
 using Livet.Commands;
 using Livet.EventListeners.WeakEvents;
@@ -13,11 +12,9 @@ using LmCore.Utility;
 using LmData;
 using LmData.Properties;
 using LmVect;
-using Navi.Definitions;
 using Navi.Models;
 using Navi.Process;
 using Navi.Utilities;
-using Navi.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -53,7 +50,7 @@ namespace Navi.ViewModels
 					ImageSource markingAreaImage = _markingAreaImage;
 					_markingAreaImage = null;
 					markingAreaImage.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -72,7 +69,7 @@ namespace Navi.ViewModels
 					ImageSource cameraImage = _cameraImage;
 					_cameraImage = null;
 					cameraImage.Cleanup();
-				}, raisePropertyChanged: false);
+				}, isRaiseEvent: false);
 			}
 		}
 
@@ -163,7 +160,7 @@ namespace Navi.ViewModels
 			FlyingModeOptions mode = OverridingFlyingSetting.GetMode(common, individual);
 			// The non-short-circuit | evaluates both sides. The result is the same as ||: nothing
 			// is set unless the mode is Moving and the file is not in 3D mode.
-			if ((FlyingModeOptions.Moving != mode) | is3DMode)
+			if ((FlyingModeOptions.FLYING != mode) | is3DMode)
 			{
 				return;
 			}
@@ -171,7 +168,7 @@ namespace Navi.ViewModels
 			FlyingDirectionOptions direction = OverridingFlyingSetting.GetDirection(common, individual);
 			// Left and right flying directions mark the area as horizontal. Every other direction
 			// leaves it at its default.
-			if (direction == FlyingDirectionOptions.Left || FlyingDirectionOptions.Right == direction)
+			if (direction == FlyingDirectionOptions.TO_MINUS_X || FlyingDirectionOptions.TO_PLUS_X == direction)
 			{
 				info.IsHorizontalMarkingArea = true;
 			}
@@ -192,7 +189,7 @@ namespace Navi.ViewModels
 					ImageSource markingAreaPartsImage = _markingAreaPartsImage;
 					_markingAreaPartsImage = null;
 					markingAreaPartsImage.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -211,7 +208,7 @@ namespace Navi.ViewModels
 					ImageSource markingDataImage = _markingDataImage;
 					_markingDataImage = null;
 					markingDataImage.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -304,7 +301,7 @@ namespace Navi.ViewModels
 					ImageSource verticalRuler = _verticalRuler;
 					_verticalRuler = null;
 					verticalRuler.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -323,7 +320,7 @@ namespace Navi.ViewModels
 					ImageSource horizontalRuler = _horizontalRuler;
 					_horizontalRuler = null;
 					horizontalRuler.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -358,7 +355,7 @@ namespace Navi.ViewModels
 					ImageSource trackerImageSource = _trackerImageSource;
 					_trackerImageSource = null;
 					trackerImageSource.Cleanup();
-				}, raisePropertyChanged: true);
+				}, isRaiseEvent: true);
 			}
 		}
 
@@ -496,7 +493,7 @@ namespace Navi.ViewModels
 				else
 				{
 					int dpWidth = 0, dpHeight = 0;
-					_trackerManager.ExpandedObjSize(_operationBaseTracker, ref dpWidth, ref dpHeight);
+					_trackerManager.ExpandedObjSize(_operationBaseTracker, out dpWidth, out dpHeight);
 					text = string.Format(Resources.RES_ImageViewerSizeTooltipFormat, (double)dpWidth / 1000.0, (double)dpHeight / 1000.0);
 				}
 			}
@@ -538,7 +535,7 @@ namespace Navi.ViewModels
 				_currentTrackerAction = value;
 				// Ending an action always drops the base tracker, so the info texts and EndMove
 				// never see a stale tracker.
-				if (value == TrackerAction.None)
+				if (value == TrackerAction.NONE)
 				{
 					_operationBaseTracker = null;
 				}
@@ -775,7 +772,7 @@ namespace Navi.ViewModels
 			using (await _activateLocker.LockAsync())
 			{
 				AxisTransformSetting axisTransformSetting = SelectedHostHolder.SelectedHost?.UserEnvironment?.AxisTransformSetting;
-				HeadDirection = axisTransformSetting?.AxisTransformType ?? AxisTransformType.None;
+				HeadDirection = axisTransformSetting?.AxisTransformType ?? AxisTransformType.Degree_0;
 				ConfirmFileVersionDiff();
 				// _isActivating makes NeedRefresh true during this first refresh, even though
 				// IsActivated is set from outside and may still be false.
@@ -1258,8 +1255,8 @@ namespace Navi.ViewModels
 
 		private Tuple<FlyingModeOptions, FlyingDirectionOptions> GetFlyingOptions()
 		{
-			FlyingModeOptions mode = FlyingModeOptions.Static;
-			FlyingDirectionOptions direction = FlyingDirectionOptions.Left;
+			FlyingModeOptions mode = FlyingModeOptions.STILL;
+			FlyingDirectionOptions direction = FlyingDirectionOptions.TO_MINUS_X;
 			CommonFlyingSetting commonFlyingSetting = GetCommonFlyingSetting();
 			FlyingSetting flyingSetting = CurrentFile?.FlyingSetting;
 			if (commonFlyingSetting != null)
@@ -1332,7 +1329,7 @@ namespace Navi.ViewModels
 			// Switching back to SELECT resets the cursor and ends any tracker action in progress.
 			case ImageOperationState.SELECT:
 				Cursor = null;
-				CurrentTrackerAction = TrackerAction.None;
+				CurrentTrackerAction = TrackerAction.NONE;
 				break;
 			case ImageOperationState.SCROLL:
 				Cursor = Cursors.Hand;
@@ -1746,26 +1743,26 @@ namespace Navi.ViewModels
 			if (objectGroup != null && selectionInfo.SelectedFilteringShapeId.HasValue && selectionInfo.SelectedFilteringShapeId != objectGroup.RelatedThreeDimensionalShapeId)
 			{
 				nextBaseTracker = null;
-				nextAction = TrackerAction.None;
+				nextAction = TrackerAction.NONE;
 			}
 			// A press on a non-markable object while the finder layout is shown starts a rectangle
 			// selection instead.
 			if (nextBaseTracker != null && IsShowFinderViewer && IsShowMarkingLayoutResolved && nextBaseTracker.RelatedMarkData is MarkingObjectBase markingObjectBase && !MarkingObjectPropertyResolver.GetIsMarkableResolved(markingObjectBase))
 			{
 				nextBaseTracker = null;
-				nextAction = TrackerAction.RectSelect;
+				nextAction = TrackerAction.RECT_SELECT;
 			}
 			CurrentTrackerAction = nextAction;
 			switch (CurrentTrackerAction)
 			{
-			case TrackerAction.Expansion:
+			case TrackerAction.EXPAND:
 				_trackerManager.StartTransform(tag);
 				if (nextBaseTracker != null)
 				{
 					_operationBaseTracker = nextBaseTracker;
 				}
 				break;
-			case TrackerAction.Move:
+			case TrackerAction.MOVE:
 				if (nextBaseTracker != null)
 				{
 					// The selection before the press is copied so UpdateSelectedElements can tell
@@ -1792,7 +1789,7 @@ namespace Navi.ViewModels
 					}
 				}
 				break;
-			case TrackerAction.Rotation:
+			case TrackerAction.ROTATE:
 				_previousDragPoint = mousePos;
 				// The rotation angle accumulates from zero for each new drag.
 				_rotateAngle = 0.0;
@@ -1802,7 +1799,7 @@ namespace Navi.ViewModels
 				}
 				selectionInfo.ClearCustomShapeElements();
 				break;
-			case TrackerAction.RectSelect:
+			case TrackerAction.RECT_SELECT:
 				// A plain press on empty space clears the selection. Shift makes the rectangle
 				// toggle items, and Ctrl or a hit keeps adding to the selection.
 				if (nextBaseTracker == null && !IsEnterCtrlOrShift)
@@ -1822,7 +1819,7 @@ namespace Navi.ViewModels
 				// Until then it is a click.
 				_isDrag = true;
 				break;
-			case TrackerAction.None:
+			case TrackerAction.NONE:
 				if (nextBaseTracker == null)
 				{
 					selectionInfo.ClearSelectedItems();
@@ -1840,23 +1837,23 @@ namespace Navi.ViewModels
 			bool flag = false;
 			switch (CurrentTrackerAction)
 			{
-			case TrackerAction.Expansion:
+			case TrackerAction.EXPAND:
 				ActExpantion(mousePos);
 				flag = true;
 				break;
-			case TrackerAction.Move:
+			case TrackerAction.MOVE:
 				ActMove(mousePos);
 				flag = true;
 				break;
-			case TrackerAction.Rotation:
+			case TrackerAction.ROTATE:
 				ActRotate(mousePos);
 				flag = true;
 				break;
-			case TrackerAction.RectSelect:
+			case TrackerAction.RECT_SELECT:
 				ActRectSelect(mousePos);
 				flag = true;
 				break;
-			case TrackerAction.None:
+			case TrackerAction.NONE:
 				ActNone(mousePos);
 				break;
 			}
@@ -1890,7 +1887,7 @@ namespace Navi.ViewModels
 				// for every logo.
 				if (logoObject.FileType == LogoFileType.System)
 				{
-					CurrentTrackerAction = TrackerAction.None;
+					CurrentTrackerAction = TrackerAction.NONE;
 					OperationState = ImageOperationState.SELECT;
 				}
 				MouseDoubleClickedAction?.Invoke(logoObject);
@@ -1898,28 +1895,28 @@ namespace Navi.ViewModels
 			}
 			if (relatedMarkData is TextObject textObject)
 			{
-				CurrentTrackerAction = TrackerAction.None;
+				CurrentTrackerAction = TrackerAction.NONE;
 				OperationState = ImageOperationState.SELECT;
 				ShowFunctionTextEditor(textObject);
 				return;
 			}
 			if (relatedMarkData is BarcodeObject barcode)
 			{
-				CurrentTrackerAction = TrackerAction.None;
+				CurrentTrackerAction = TrackerAction.NONE;
 				OperationState = ImageOperationState.SELECT;
 				ShowBarcodeTextEditor(barcode);
 				return;
 			}
 			if (relatedMarkData is TrueTypeObject trueTypeObject)
 			{
-				CurrentTrackerAction = TrackerAction.None;
+				CurrentTrackerAction = TrackerAction.NONE;
 				OperationState = ImageOperationState.SELECT;
 				ShowTrueTypeTextEditor(trueTypeObject);
 				return;
 			}
 			if (relatedMarkData is LookupTextObject lookupTextObject)
 			{
-				CurrentTrackerAction = TrackerAction.None;
+				CurrentTrackerAction = TrackerAction.NONE;
 				OperationState = ImageOperationState.SELECT;
 				ShowLookupTextRowIndexSelector(lookupTextObject);
 				return;
@@ -2081,23 +2078,23 @@ namespace Navi.ViewModels
 			bool flag = false;
 			switch (CurrentTrackerAction)
 			{
-			case TrackerAction.Expansion:
+			case TrackerAction.EXPAND:
 				EndExpantion();
 				flag = true;
 				break;
-			case TrackerAction.Move:
+			case TrackerAction.MOVE:
 				EndMove();
 				flag = true;
 				break;
-			case TrackerAction.Rotation:
+			case TrackerAction.ROTATE:
 				EndRotate();
 				flag = true;
 				break;
-			case TrackerAction.RectSelect:
+			case TrackerAction.RECT_SELECT:
 				EndRectSelect();
 				flag = true;
 				break;
-			case TrackerAction.None:
+			case TrackerAction.NONE:
 				break;
 			}
 			if (flag)
@@ -2106,7 +2103,7 @@ namespace Navi.ViewModels
 			}
 			// The action reset and EndOperateTracker always run, even when no action was in
 			// progress.
-			CurrentTrackerAction = TrackerAction.None;
+			CurrentTrackerAction = TrackerAction.NONE;
 			CommonFeatures.EndOperateTracker(delegate
 			{
 				CommandManagerHelper.RaiseRequerySuggested();
@@ -3552,7 +3549,7 @@ namespace Navi.ViewModels
 			case CameraConnectionStatus.Disconnecting:
 				HideFinderImage(turnOffLight: false, keepDispStatus: null, ignoreException: false, doRefresh: true);
 				break;
-			case CameraConnectionStatus.DisconnectedByManual:
+			case CameraConnectionStatus.Disconnected:
 				HideFinderImage(turnOffLight: true, keepDispStatus: false, ignoreException: false, doRefresh: true);
 				break;
 			}

@@ -8,14 +8,11 @@ using LmCore.LoggingData;
 using LmCore.MarkingData;
 using LmCore.Packaging.LoggingData;
 using LmCore.Session;
-using LmCore.StatusData;
 using LmCore.Utility;
 using Livet.Messaging;
 using Navi.Commands;
 using Navi.Messaging;
 using Navi.Process;
-using Navi.Properties;
-using Navi.ServiceAgents;
 using Navi.Utilities;
 
 namespace Navi.ViewModels
@@ -533,7 +530,7 @@ namespace Navi.ViewModels
         {
             switch (resetType)
             {
-                case MetricTypeEx.AirFilterUsageTime:
+                case MetricTypeEx.AirFilter:
                     return LmData.Properties.Resources.RES_ConfirmResetAirFiltersReplacement;
                 case MetricTypeEx.ReminderAlarmSinceEmissionPortCleaning:
                     // The 3D marking function changes which part the cleaning prompt names.
@@ -754,7 +751,7 @@ namespace Navi.ViewModels
 
             // The file type supplies the filter, the default extension and the accepted extensions
             // together, so they stay consistent.
-            var fileType = NaviFileType.XmlFileForInfo;
+            var fileType = NaviFileType.XmlFile;
             var dialogParam = new SavingFileSelectionMessage2()
             {
                 FileName = string.Empty,

@@ -8,13 +8,10 @@ using Livet.Messaging;
 
 
 using LmCore;
-using LmCore.Commands;
-using LmCore.Logging;
 using LmCore.MarkingEdit;
 using LmCore.MarkingData;
 using LmCore.Utility;
 
-using Navi.UpperTools;
 using Navi.Utilities;
 
 namespace Navi.ViewModels

@@ -7,11 +7,8 @@ using Livet.Commands;
 using Livet.Messaging;
 
 using LmCore;
-using LmCore.Commands;
 using LmCore.MarkingData;
 using LmCore.Utility;
-using Navi.Extensions;
-using Navi.UpperTools;
 using Navi.Utilities;
 
 namespace Navi.ViewModels

@@ -145,7 +145,7 @@ namespace Navi.ViewModels
             {
                 return;
             }
-            MarkerUnitInfo.TestMarkingResult result = ctrlHost.GetTestMarkingResult();
+            LmCore.MarkerUnitInfo.TestMarkingResult result = ctrlHost.GetTestMarkingResult();
             if (result == null)
             {
                 return;
@@ -777,7 +777,7 @@ namespace Navi.ViewModels
             {
                 case SmartSettingModeOptions.Marking:
                     return new SmartSettingInfoForMarking();
-                case SmartSettingModeOptions.Processsing:
+                case SmartSettingModeOptions.Processing:
                     return new SmartSettingInfoForProcessing();
                 default:
                     return null;

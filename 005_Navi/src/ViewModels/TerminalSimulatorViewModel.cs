@@ -5,12 +5,10 @@ using Conet;
 
 using LmCore;
 using LmCore.MarkerUnitInfo;
-using LmCore.Services;
 using LmCore.Session;
 using LmCore.Utility;
 
 using Navi.Commands;
-using Navi.Notification;
 using Navi.Utilities;
 
 namespace Navi.ViewModels
@@ -91,7 +89,7 @@ namespace Navi.ViewModels
                 return;
             }
 
-            if (!startOutputSimulateCommand.CanExecute(null))
+            if (!((System.Windows.Input.ICommand)startOutputSimulateCommand).CanExecute(null))
             {
                 return;
             }
@@ -106,7 +104,7 @@ namespace Navi.ViewModels
             // only when they are newer than the start request, so a stale status cannot seed the
             // snapshots.
             checkingHostStatusDockedNumber = controlHost.GetHostStatusDockedNumber();
-            startOutputSimulateCommand.Execute(null);
+            ((System.Windows.Input.ICommand)startOutputSimulateCommand).Execute(null);
         }
 
         private bool CanSimulate(TerminalViewModel vm)
@@ -180,7 +178,7 @@ namespace Navi.ViewModels
 
                 var applyOutputSimulateCommand = MarkerOperationCommands.GetInstance().GetCommand<ApplyOutputSimulateCommand>();
 
-                if (applyOutputSimulateCommand.CanExecute(info))
+                if (((System.Windows.Input.ICommand)applyOutputSimulateCommand).CanExecute(info))
                 {
                     return true;
                 }
@@ -199,7 +197,7 @@ namespace Navi.ViewModels
 
             var applyOutputSimulateCommand = MarkerOperationCommands.GetInstance().GetCommand<ApplyOutputSimulateCommand>();
 
-            applyOutputSimulateCommand.Execute(info);
+            ((System.Windows.Input.ICommand)applyOutputSimulateCommand).Execute(info);
         }
 
         /// <summary>
@@ -223,7 +221,7 @@ namespace Navi.ViewModels
                 // The default snapshot is taken only once per simulation session. The previous
                 // snapshot is replaced on every refresh, so each toggle builds on the latest
                 // reported outputs.
-                if (e.NewStatus.MarkingStatus == MarkingStatus.OutputSimulating)
+                if (e.NewStatus.MarkingStatus == MarkingStatus.OutputSimulate)
                 {
                     if (e.NewStatus.TerminalOutput != null)
                     {
@@ -248,7 +246,7 @@ namespace Navi.ViewModels
             // confirms that simulation has ended.
             if (checkingHostStatusDockedNumberForClose.HasValue && e.NewStatus.DockedNumber > checkingHostStatusDockedNumberForClose)
             {
-                if (e.NewStatus.MarkingStatus != MarkingStatus.OutputSimulating)
+                if (e.NewStatus.MarkingStatus != MarkingStatus.OutputSimulate)
                 {
                     checkingHostStatusDockedNumber = null;
                     checkingHostStatusDockedNumberForClose = null;
@@ -269,7 +267,7 @@ namespace Navi.ViewModels
 
             if (controlHost != null && 
                 controlHost.Status != null &&
-                controlHost.Status.MarkingStatus == MarkingStatus.OutputSimulating)
+                controlHost.Status.MarkingStatus == MarkingStatus.OutputSimulate)
             {
                 checkingHostStatusDockedNumberForClose = controlHost.GetHostStatusDockedNumber();
                 controlHost.EndOutputSimulate();
