@@ -74,7 +74,7 @@ namespace Navi.Process
             // and after this method has returned.
             Livet.DispatcherHelper.UIDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ContextIdle, new Action(() =>
             {
-                var fileType = isBackup ? NaviFileType.Backup : NaviFileType.Lms;
+                var fileType = isBackup ? NaviFileType.BackupFile : NaviFileType.MarkerFile;
                 OpenNewArchivedFile(fileType, modelName);
             }));
         }
@@ -204,7 +204,7 @@ namespace Navi.Process
                 // recognises is ignored.
                 var pkgUtil = PackagingUtil.GetInstance();
                 var type = pkgUtil.ConvertToFileType(filepath);
-                if (NaviFileType.Unknown != type)
+                if (NaviFileType.UnknownFile != type)
                 {
                     OpenArchivedFile(filepath);
                     return;
@@ -212,7 +212,7 @@ namespace Navi.Process
 
                 var cnvUtil = ConversionUtil.GetInstance();
                 var cType = cnvUtil.ConvertToFileType(filepath);
-                if (NaviFileType.Unknown != cType)
+                if (NaviFileType.UnknownFile != cType)
                 {
                     OpenCompatibleFileOrDirectory(filepath);
                 }
@@ -261,7 +261,7 @@ namespace Navi.Process
 
                 var conversionLog = string.Empty;
                 // The log dialog appears only when the conversion produced text.
-                editorCtx.GetFileConversionResult(ref conversionLog);
+                editorCtx.GetFileConversionResult(out conversionLog);
                 ShowOldFileConversionLogDialog(conversionLog);
 
                 var proc = new HostConnectionProcess(_msgrProxy);
@@ -352,7 +352,7 @@ namespace Navi.Process
                 }
 
                 var specVer = string.Empty;
-                editorCtx.GetFileOpenResult(ref specVer);
+                editorCtx.GetFileOpenResult(out specVer);
                 // A file from a newer spec version needs the user's consent. Declining returns
                 // before Connect, so the context is disposed and no host remains.
                 var isOK = ConfirmSpecVersion(specVer);
@@ -432,7 +432,7 @@ namespace Navi.Process
                 // Only folders that ConversionUtil recognises as a convertible type are opened.
                 // Anything else is ignored.
                 var cType = cnvUtil.ConvertToFileType(directoryPath);
-                if (NaviFileType.Unknown != cType)
+                if (NaviFileType.UnknownFile != cType)
                 {
                     OpenCompatibleFileOrDirectory(directoryPath);
                     return;
@@ -517,7 +517,7 @@ namespace Navi.Process
             LmCore.Conversion.FileConversionRequestData requestData = null;
             var sModels = ConversionUtil.GetInstance().GetModelNames(fileType);
             var tModels = ConversionUtil.GetInstance().GetCompatibleTargetModels(sModels);
-            using (var viewModel = new OldFileConversionTargetModelSelectorViewModel(hasSpecialOption: false))
+            using (var viewModel = new OldFileConversionTargetModelSelectorViewModel(allowSourceUnspecified: false))
             {
                 viewModel.Initialize(sModels, tModels);
                 viewModel.FixTargetModelByCurrentMachine(isFixedTargetModel);

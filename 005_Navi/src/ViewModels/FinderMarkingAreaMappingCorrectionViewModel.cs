@@ -951,14 +951,14 @@ namespace Navi.ViewModels
             {
                 throw new InvalidOperationException("UIスレッドであるべき");
             }
-            IsConnectedInternal = e.Status == LmCore.Session.CameraConnectionStatus.OK;
+            IsConnectedInternal = e.Status == LmCore.Session.CameraConnectionStatus.Connected;
             // Any status other than OK drops the displayed images at once. Only Lost also shows
             // the message and ends the capture.
-            if (e.Status != LmCore.Session.CameraConnectionStatus.OK)
+            if (e.Status != LmCore.Session.CameraConnectionStatus.Connected)
             {
                 ClearAllImages();
             }
-            if (e.Status == LmCore.Session.CameraConnectionStatus.Lost)
+            if (e.Status == LmCore.Session.CameraConnectionStatus.UnexpectedDiscconnect)
             {
                 // This runs at ContextIdle, after work queued at higher priorities such as the
                 // Render-priority bitmap creation in the image handlers. Anything those set is
@@ -1241,7 +1241,7 @@ namespace Navi.ViewModels
             var param = CreateApplyFinderMarkingAreaMappingSettingParam();
             // The setting may be applied only while an image is captured and the command accepts
             // the parameter.
-            return IsCaptured && applyCommand.CanExecute(param);
+            return IsCaptured && ((System.Windows.Input.ICommand)applyCommand).CanExecute(param);
         }
 
         private void ApplyMarkingAreaMappingSetting()
@@ -1255,7 +1255,7 @@ namespace Navi.ViewModels
             }
 
             var applyCommand = MarkerOperationCommands.GetInstance().GetCommand<ApplyFinderMarkingAreaMappingSettingCommand>();
-            applyCommand.Execute(param);
+            ((System.Windows.Input.ICommand)applyCommand).Execute(param);
             // After the command runs, the locally held reserve setting is updated with the same
             // values. A later ReadMarkingAreaMappingSetting then sees them before
             // refreshEnvContents runs.

@@ -5,7 +5,6 @@ namespace Navi.ViewModels
 
     using LmCore.MarkingData;
     using LmData;
-    using Navi.MarkingEdit;
     using Navi.Models;
     using Navi.Utilities;
 
@@ -19,7 +18,7 @@ namespace Navi.ViewModels
         /// <summary>
         /// <see cref="LimitedDataViewerViewModel"/>クラスの新しいインスタンスを初期化します。
         /// </summary>
-        public LimitedDataViewerViewModel() : base(EditableRangeType.Display)
+        public LimitedDataViewerViewModel() : base(EditableRangeType.ForBrowse)
         {
         }
 
