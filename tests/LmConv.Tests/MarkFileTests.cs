@@ -1,8 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using LmConv.MarkFile;
-using LmCore;
 using LmCore.MarkingData;
 using LmCore.Utility;
 using Xunit;
@@ -10,17 +9,39 @@ using Xunit;
 namespace LmConv.Tests
 {
     /// <summary>
+    /// The program's infrastructure (its shared editing services), set up as it is at start.
+    /// </summary>
+    public sealed class InfrastructureFixture : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "lmconv-" + Guid.NewGuid().ToString("N"));
+
+        public InfrastructureFixture()
+        {
+            Directory.CreateDirectory(_dir);
+            SystemDirectory.SetWorkingDirectoryPath(_dir);
+            AppInfrastructure.Initialize(null);
+        }
+
+        public void Dispose()
+        {
+            AppInfrastructure.Abandon();
+            Directory.Delete(_dir, true);
+        }
+    }
+
+    /// <summary>
     /// A marking file written by MarkFileWriter reads back through MarkFileReader.
     /// </summary>
-    public class MarkFileTests
+    public class MarkFileTests : IClassFixture<InfrastructureFixture>
     {
-        public MarkFileTests()
+        private static T UnderMachine<T>(Func<T> job)
         {
-            // The program's own service registration, as LmUtil and the editor start it; groups and
-            // the machine-info element read the editing context it registers.
-            RuntimeHelpers.RunClassConstructor(typeof(CommonFeatures).TypeHandle);
-            ServiceLocator.Instance.GetService<ISharedEditingContextProvider>().GetContext()
-                .CurrentMachineModelName = MachineParameterProvider.GetInstance().GetSupportedMachines().First().ModelName;
+            // As the program edits a file: under the target machine's parameters, which groups and
+            // the machine-info element read.
+            using (new MachineParameterContext(MachineParameterProvider.GetInstance().GetSupportedMachines().First()))
+            {
+                return job();
+            }
         }
 
         private static MarkingFile CreateFile()
@@ -48,7 +69,7 @@ namespace LmConv.Tests
         [Fact]
         public void WrittenFileReadsBackWithSettingsGroupAndObjects()
         {
-            var read = new MarkFileReader().Read(new MemoryStream(Write(CreateFile())));
+            var read = UnderMachine(() => new MarkFileReader().Read(new MemoryStream(Write(CreateFile()))));
 
             Assert.Equal(MarkFileSpec.FILE_VERSION.ToString(), read.Version);
             Assert.Equal(new[] { 120, -40, 15 }, new[] { read.General.XOffset, read.General.YOffset, read.General.RotateOffset });
@@ -66,16 +87,16 @@ namespace LmConv.Tests
         [Fact]
         public void TruncatedFileGivesEndOfStream()
         {
-            var bytes = Write(CreateFile());
+            var bytes = UnderMachine(() => Write(CreateFile()));
             var truncated = bytes.Take(bytes.Length - 16).ToArray();
 
-            Assert.Throws<EndOfStreamException>(() => new MarkFileReader().Read(new MemoryStream(truncated)));
+            Assert.Throws<EndOfStreamException>(() => UnderMachine(() => new MarkFileReader().Read(new MemoryStream(truncated))));
         }
 
         [Fact]
         public void OtherFileTypeReadsAsNull()
         {
-            var bytes = Write(CreateFile());
+            var bytes = UnderMachine(() => Write(CreateFile()));
             bytes[4] = 0x01; // file type: common settings, not a marking file
 
             Assert.Null(new MarkFileReader().Read(new MemoryStream(bytes)));
