@@ -420,7 +420,7 @@ namespace Navi.ViewModels
                 SelectAddedNode(addedNodeOfFile, "MK_SelectFileSettingNodes");
                 SelectAddedNode(addedNodeOfCommon, "MK_SelectCommonSettingNodes");
             }
-            else if (ActionState.Changed == e.Action)
+            else if (ActionState.UPDATE == e.Action)
             {
                 // 機能詳細設定を更新した
 
@@ -556,7 +556,7 @@ namespace Navi.ViewModels
             }
             private set
             {
-                SetChildren(value, "RegistrationInfo", disposeOldObject: true);
+                SetChildren(value, "RegistrationInfo");
             }
         }
 
@@ -584,8 +584,7 @@ namespace Navi.ViewModels
                     SetPropertyValue(
                             value,
                             ref this.fileSettingNodes,
-                            disposeOldObject: true,
-                            abandonOldObject: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.fileSettingNodes, () => this.fileSettingNodes = null, true))
+                            releaseAction: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.fileSettingNodes, () => this.fileSettingNodes = null, true))
                         );
                 } finally {
                     this.isNodesInitializeActive = false;
@@ -608,8 +607,7 @@ namespace Navi.ViewModels
                     SetPropertyValue(
                             value,
                             ref this.commonSettingNodes,
-                            disposeOldObject: true,
-                            abandonOldObject: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.commonSettingNodes, () => this.commonSettingNodes = null, true))
+                            releaseAction: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.commonSettingNodes, () => this.commonSettingNodes = null, true))
                         );
                 } finally {
                     this.isNodesInitializeActive = false;
@@ -631,8 +629,7 @@ namespace Navi.ViewModels
                 SetPropertyValue(
                         value,
                         ref this.selectedFileSettingNodes,
-                        disposeOldObject: true,
-                        abandonOldObject: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.selectedFileSettingNodes, () => this.selectedFileSettingNodes = null, false))
+                        releaseAction: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.selectedFileSettingNodes, () => this.selectedFileSettingNodes = null, false))
                     );
             }
         }
@@ -651,8 +648,7 @@ namespace Navi.ViewModels
                 SetPropertyValue(
                         value,
                         ref this.selectedCommonSettingNodes,
-                        disposeOldObject: true,
-                        abandonOldObject: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.selectedCommonSettingNodes, () => this.selectedCommonSettingNodes = null, false))
+                        releaseAction: (() => Navi.Utilities.DispatcherCollectionExtensionMethods.Abandon(this.selectedCommonSettingNodes, () => this.selectedCommonSettingNodes = null, false))
                     );
             }
         }
@@ -814,7 +810,7 @@ namespace Navi.ViewModels
             }
             private set
             {
-                SetChildren(value, "SelectedSettingInfo", disposeOldObject: true);
+                SetChildren(value, "SelectedSettingInfo");
             }
         }
 
@@ -1001,6 +997,19 @@ namespace Navi.ViewModels
             var mgr = CommonFeatures.MarkingDataManager;
             var root = (MarkingFile)mgr.GetCurrentFile();
             return CanEditFileContents(root);
+        }
+
+        /// <summary>
+        /// 追加する機能詳細設定の種類と、共通設定に追加するかを取得します。
+        /// </summary>
+        /// <param name="parameter">追加先の要素 (<see cref="FunctionSettingContainerBase"/>)</param>
+        /// <param name="targetSetting">設定の種類</param>
+        /// <param name="isCommon">共通設定に追加する場合は true</param>
+        private static void GetTargetSetting(object parameter, out SettingType targetSetting, out bool isCommon)
+        {
+            var container = (FunctionSettingContainerBase)parameter;
+            targetSetting = container.SettingType;
+            isCommon = container.IsCommon;
         }
 
         #endregion
@@ -1397,7 +1406,7 @@ namespace Navi.ViewModels
         /// <summary>
         /// The default is always replaced by the constructor.
         /// </summary>
-        private SettingType _settingType = SettingType.Counter;
+        private SettingType _settingType = SettingType.FunctionCounterSetting;
 
         #endregion
 

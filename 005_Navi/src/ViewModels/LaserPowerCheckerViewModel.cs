@@ -7,16 +7,13 @@ using LmCore.MarkerUnitInfo;
 using Navi.Commands;
 using Navi.Messaging;
 using Navi.Utilities;
-using Navi.ViewModels.Settings;
 using LmCore.Session;
 using System.Windows.Threading;
 using LmCore.MarkingData;
 using System.Windows;
 using LmCore.MarkingEdit;
 using System.Windows.Input;
-using LmCore.Property;
 using LmCore.Utility;
-using Navi.Extention;
 
 namespace Navi.ViewModels
 {
@@ -72,8 +69,8 @@ namespace Navi.ViewModels
 			{
 				// Without a control host or status, the state counts as unknown and the calibrator
 				// stays disabled.
-				MarkingStatus markingStatus = SelectedHostHolder.SelectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.MarkingUnknown;
-				return markingStatus == MarkingStatus.MarkIdle;
+				MarkingStatus markingStatus = SelectedHostHolder.SelectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.Unknown;
+				return markingStatus == MarkingStatus.Idle;
 			}
 			return false;
 		}
@@ -227,8 +224,8 @@ namespace Navi.ViewModels
 				return;
 			}
 
-			this.AllowEditMeasure = mgr.CanOperate(ExecutableOperationId.ExecutePowerMeasuring);
-			this.AllowEditCorrection = mgr.CanOperate(ExecutableOperationId.ExecutePowerCorrection);
+			this.AllowEditMeasure = mgr.CanOperate(ExecutableOperationId.PowerMeasure);
+			this.AllowEditCorrection = mgr.CanOperate(ExecutableOperationId.PowerCorrect);
 			this.AllowCalibrate = false;
 		}
 
@@ -561,7 +558,7 @@ namespace Navi.ViewModels
 			if (input != null && e.PropertyName == nameof(input.MeasureType))
 			{
 				// Only switching to Customizing shows this OK-only notice. Nothing is cancelled.
-				if (input.MeasureType == PowerMeasureType.Customizing)
+				if (input.MeasureType == PowerMeasureType.Customize)
 				{
 					ShowConfirmationCustomizing();
 				}

@@ -11,12 +11,9 @@ using Livet.Messaging.Windows;
 
 using VeltaLor;
 using LmCore;
-using LmCore.Commands;
-using LmCore.Logging;
 using LmCore.MarkingEdit;
 using LmCore.MarkingData;
 using LmCore.Utility;
-using Navi.Extensions;
 using Navi.Utilities;
 
 namespace Navi.ViewModels

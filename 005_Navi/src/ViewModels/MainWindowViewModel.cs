@@ -414,7 +414,7 @@ namespace Navi.ViewModels
             var eventListener = EventListenerFactory.CreatePropertyChangedEventListener(
                 settings,
                 this.OnLmDataSettingsPropertyChanged,
-                stateless: true
+                throwIfMarkingData: true
             );
             this.AddTaggedDisposable(tag, eventListener);
         }
@@ -458,7 +458,7 @@ namespace Navi.ViewModels
         {
             var evt = e.ErrorEvent;
             // Only errors and warnings open the notifier. Other error events are ignored.
-            if (ErrorEvent.ErrorOccurred == evt || ErrorEvent.Warning == evt)
+            if (ErrorEvent.NewError == evt || ErrorEvent.BiggerRiskError == evt)
             {
                 this.ShowErrorNotifier(e.Exception);
             }
@@ -518,7 +518,7 @@ namespace Navi.ViewModels
 
                     #region 時刻設定通知
 
-                    if (ClockConfigNotificationType.NotSet == e.ClockConfigNotice)
+                    if (ClockConfigNotificationType.NotifyUnconfigured == e.ClockConfigNotice)
                     {
                         // レーザマーカの時刻設定がされていないよ。
                         var mes = Resources.RES_NotifyClockNotSetting;
@@ -529,7 +529,7 @@ namespace Navi.ViewModels
                         var messageBoxMessage = new ConfirmationMessage2(mes, caption, icon, buttons, defaultResult);
                         MessengerHelper.Raise("MK_ShowMessage", messageBoxMessage);
                     }
-                    else if (ClockConfigNotificationType.Unconformity == e.ClockConfigNotice)
+                    else if (ClockConfigNotificationType.NeedsConfiguration == e.ClockConfigNotice)
                     {
                         // レーザマーカとパソコンの時刻を合わせるかい？
                         var mes = Resources.RES_NotifyClockSettingPrompt;
@@ -1031,7 +1031,7 @@ namespace Navi.ViewModels
             if (SaveProcessResult.Cancel != proc.SaveWithConfirm())
             {
                 // ホスト接続の解除
-                HostConnectionProcess.Disconnect(isEmergency: false);
+                HostConnectionProcess.Disconnect(ignoreException: false);
 
                 // 終了処理
                 HostConnectionProcess.PrepareForExit();
@@ -1183,43 +1183,43 @@ namespace Navi.ViewModels
         /// UndoCommand。
         /// </summary>
         public ICommand UndoCommand =>
-            this.CreateRelayCommand(ref this._undoCommand, action: p => this.Undo(), predicate: p => this.CanUndo());
+            this.CreateRelayCommand(ref this._undoCommand, execute: p => this.Undo(), canExecute: p => this.CanUndo());
 
         /// <summary>
         /// RedoCommand。
         /// </summary>
         public ICommand RedoCommand =>
-            this.CreateRelayCommand(ref this._redoCommand, action: p => this.Redo(), predicate: p => this.CanRedo());
+            this.CreateRelayCommand(ref this._redoCommand, execute: p => this.Redo(), canExecute: p => this.CanRedo());
 
         /// <summary>
         /// RemoveCommand。
         /// </summary>
         public ICommand RemoveCommand =>
-            this.CreateRelayCommand(ref this._removeCommand, action: p => this.Remove(), predicate: p => this.CanRemove());
+            this.CreateRelayCommand(ref this._removeCommand, execute: p => this.Remove(), canExecute: p => this.CanRemove());
 
         /// <summary>
         /// CutCommand。
         /// </summary>
         public ICommand CutCommand =>
-            this.CreateRelayCommand(ref this._cutCommand, action: p => this.Cut(), predicate: p => this.CanCut());
+            this.CreateRelayCommand(ref this._cutCommand, execute: p => this.Cut(), canExecute: p => this.CanCut());
 
         /// <summary>
         /// CopyCommand。
         /// </summary>
         public ICommand CopyCommand =>
-            this.CreateRelayCommand(ref this._copyCommand, action: p => this.Copy(), predicate: p => this.CanCopy());
+            this.CreateRelayCommand(ref this._copyCommand, execute: p => this.Copy(), canExecute: p => this.CanCopy());
 
         /// <summary>
         /// PasteCommand。
         /// </summary>
         public ICommand PasteCommand =>
-            this.CreateRelayCommand(ref this._pasteCommand, action: p => this.Paste(), predicate: p => this.CanPaste());
+            this.CreateRelayCommand(ref this._pasteCommand, execute: p => this.Paste(), canExecute: p => this.CanPaste());
 
         /// <summary>
         /// DebugCommand(デバッグ用)
         /// </summary>
         public ICommand DebugCommand =>
-            this.CreateRelayCommand(ref this._debugCommand, action: p =>
+            this.CreateRelayCommand(ref this._debugCommand, execute: p =>
             {
                 // nop.
             });

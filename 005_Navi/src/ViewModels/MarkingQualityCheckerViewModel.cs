@@ -14,9 +14,6 @@ using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.Utility.SettingFile;
-using LmCore.Validation;
-using LmData.Report;
 using Navi.Commands;
 using Navi.Commands.MarkerOperation;
 using Navi.Process;
@@ -1012,8 +1009,8 @@ namespace Navi.ViewModels
             }
 
             // Both flags are true unless autofocus is Disable.
-            this.AllowFetchWorkDisplacement = AutoFocusOptions.Disable != setting.GetAutoFocus();
-            this.AllowIsFetchAtTestMarking = AutoFocusOptions.Disable != setting.GetAutoFocus();
+            this.AllowFetchWorkDisplacement = AutoFocusType.Unused != setting.GetAutoFocus();
+            this.AllowIsFetchAtTestMarking = AutoFocusType.Unused != setting.GetAutoFocus();
         }
 
         private void OnCommandParameterPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -1228,7 +1225,7 @@ namespace Navi.ViewModels
                 FlyingTriggerOptions trigger = OverridingFlyingSetting.GetTrigger(commonFlyingSetting, flyingSetting);
                 // Only the time-interval trigger fills interval and line speed; any other trigger
                 // gives false and zeros.
-                if (FlyingTriggerOptions.TimeInterval == trigger)
+                if (FlyingTriggerOptions.EQUAL_INTERVAL == trigger)
                 {
                     isEqualInterval = true;
                     markingInterval = OverridingFlyingSetting.GetMarkingInterval(commonFlyingSetting, flyingSetting);

@@ -1,11 +1,9 @@
 using System.ComponentModel;
 
-using LmCore.Communication;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
 
-using Navi.Extensibility;
 
 namespace Navi.ViewModels
 {
