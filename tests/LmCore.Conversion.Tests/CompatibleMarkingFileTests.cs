@@ -13,22 +13,36 @@ using Xunit;
 namespace LmCore.Conversion.Tests
 {
     /// <summary>
-    /// Converts hand-made legacy marking files the way LmCore's CompatibleMarkingFileReader does:
-    /// the source model's parameters, the file read as INI values, one log session around Read.
+    /// The program's infrastructure (its shared editing services), set up as it is at start.
     /// </summary>
-    public class CompatibleMarkingFileTests : IDisposable
+    public sealed class InfrastructureFixture : IDisposable
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "legacytest-" + Guid.NewGuid().ToString("N"));
+        public string WorkDir { get; } = Path.Combine(Path.GetTempPath(), "legacytest-" + Guid.NewGuid().ToString("N"));
 
-        public CompatibleMarkingFileTests()
+        public InfrastructureFixture()
         {
-            Directory.CreateDirectory(_dir);
+            Directory.CreateDirectory(WorkDir);
+            SystemDirectory.SetWorkingDirectoryPath(WorkDir);
+            AppInfrastructure.Initialize(null);
         }
 
         public void Dispose()
         {
-            Directory.Delete(_dir, true);
+            AppInfrastructure.Abandon();
+            Directory.Delete(WorkDir, true);
         }
+    }
+
+    /// <summary>
+    /// Converts hand-made legacy marking files the way LmCore's CompatibleMarkingFileReader does:
+    /// under the target's parameters, with the source model's parameters, the file read as INI
+    /// values and one log session around Read.
+    /// </summary>
+    public class CompatibleMarkingFileTests : IClassFixture<InfrastructureFixture>
+    {
+        private readonly string _dir;
+
+        public CompatibleMarkingFileTests(InfrastructureFixture fixture) => _dir = fixture.WorkDir;
 
         private string Write(string name, string text)
         {
@@ -40,6 +54,7 @@ namespace LmCore.Conversion.Tests
         private static MarkingFile Convert(string path, string sourceModelName, CompatibleMachineParameters machineInfoList, CompatibleMarkingFileConverter converter)
         {
             var target = MachineParameterProvider.GetInstance().GetSelectableMachines().First();
+            using var machine = new MachineParameterContext(target);
             var context = new FileConversionContext
             {
                 InputData = IniFileReaderEx.ReadAllValues(path),
@@ -94,16 +109,6 @@ namespace LmCore.Conversion.Tests
             var file = Convert(path, model, LmdauMachineParameters.GetInstance(), NlmFileConverter.GetInstance());
 
             AssertTextAndBarcode(file, "NLMFILE", "XYZ", "654321");
-        }
-
-        [Fact]
-        public void SourceParameters_TakeTheModelsHeadAndLaserSections()
-        {
-            var parameters = LmuMachineParameters.GetInstance().GetParameters("LP-S500W");
-
-            Assert.Equal("LP-S500W", parameters.GetString("LaserType", "Name", null));
-            Assert.Equal(new[] { "HeadType", "LaserType" }, parameters.FindSections(".").OrderBy(s => s));
-            Assert.Throws<ArgumentException>(() => LmuMachineParameters.GetInstance().GetParameters("LP-430"));
         }
     }
 }

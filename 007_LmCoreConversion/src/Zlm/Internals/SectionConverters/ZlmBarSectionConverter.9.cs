@@ -81,7 +81,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // If T is absent, subType becomes 0 and conversion goes on. If T is present but
                 // cannot be parsed, the whole barcode is skipped, because the subtype decides GS1
                 // DataBar types and unsupported-model names.
-                if (!context.InputData.TryParse(section, "T", out subType))
+                if (!context.InputData.HasEntry(section, "T") || !context.InputData.TryParse(section, "T", out subType))
                 {   // 値が存在しない時だけ初期値に置き換えてOKとする。
                     // ただし値が存在するのにパースに失敗した場合は、とにかくログ残して無視するしか無い。
                     if (context.InputData.HasEntry(section, "T"))
