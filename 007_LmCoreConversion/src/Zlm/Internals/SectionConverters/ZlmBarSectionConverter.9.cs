@@ -140,7 +140,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                             additionalInfo = type;
                         }
                     }
-                    else if (barcodeKind == ZlmBarcodeKind.GS1128 || barcodeKind == ZlmBarcodeKind.GS1128)
+                    else if (barcodeKind == ZlmBarcodeKind.GS1128)
                     {
                         EANCodeObject.CompositeCodeType type;
                         if (TryConvertToEANCodeType(zlmBarcodeModel, out type))
