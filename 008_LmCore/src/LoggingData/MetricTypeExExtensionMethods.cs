@@ -1,4 +1,4 @@
-using LmComm.Datalink;
+using static VeltaLor.Datalink;
 
 namespace LmCore.LoggingData
 {

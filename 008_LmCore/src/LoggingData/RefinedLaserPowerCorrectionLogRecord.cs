@@ -1,4 +1,5 @@
 using LmCore.Utility;
+using Properties = LmData.Properties;
 
 namespace LmCore.LoggingData
 {

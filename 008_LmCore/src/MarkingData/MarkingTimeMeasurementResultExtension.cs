@@ -1,4 +1,5 @@
 using System;
+using LmCore.MarkerUnitInfo;
 
 namespace LmCore.MarkingData
 {

@@ -139,7 +139,7 @@ namespace LmCore.Packaging
                     // Blob files are added by their extracted path without being serialized again.
                     tmpFileList.AddOrUpdate(serializedBlobFilePath);
                 }
-                CommunicationLog sourceCommLog = root.Commands;
+                var sourceCommLog = root.Commands;
                 var commLogBuilder = new CommunicationLogBuilder();
                 CommunicationLog commLog = commLogBuilder.Build(sourceCommLog);
                 tmpOpener.AddCommandLog(commLog, tmpDir);

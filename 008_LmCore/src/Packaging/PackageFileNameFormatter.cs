@@ -1,7 +1,7 @@
 using System;
 using MarkingFileT = LmCore.MarkingData.MarkingFile;
 using RootFileT = LmCore.MarkingData.RootFile;
-using BackupRootT = LocalArchiver.BackupRoot;
+using BackupRootT = LmCore.MarkingData.LocalArchiver.BackupRoot;
 using System.Text.RegularExpressions;
 using LmCore.MarkingData;
 using LmCore.Utility;

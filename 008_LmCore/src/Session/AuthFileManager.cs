@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 
 using LmConv.AuthFile;
+using LmConv.Common;
 
 using LmCore.MarkingData;
 using LmCore.Packaging;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using VeltaLor;
-using LmComm.Datalink;
+using static VeltaLor.Datalink;
 using LmData.Properties;
 using LmCore.Utility;
 

@@ -1,6 +1,6 @@
 using System;
 using VeltaLor;
-using LmComm.Datalink;
+using static VeltaLor.Datalink;
 using LmCore.Exceptions;
 using LmCore.Utility;
 

@@ -1,5 +1,5 @@
 using VeltaLor;
-using LmComm.Datalink;
+using static VeltaLor.Datalink;
 
 namespace LmCore.Session
 {

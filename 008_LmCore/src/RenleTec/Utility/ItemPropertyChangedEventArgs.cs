@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace RenleTec.Utility
+namespace LmCore.Utility
 {
     /// <summary>
     /// This adds the changed item to the notice, besides the property name.

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-namespace RenleTec.Utility
+namespace LmCore.Utility
 {
     /// <summary>
     /// A <see langword="lock"/>-like helper object that provides additional flexibility when locking/unlocking,

@@ -1,4 +1,4 @@
-namespace RenleTec.Utility
+namespace LmCore.Utility
 {
     /// <summary>
     /// Each part is an object because the factories store a char, a string or a uint in it,

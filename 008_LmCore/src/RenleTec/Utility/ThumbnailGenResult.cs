@@ -1,6 +1,6 @@
 using OpenCvSharp;
 
-namespace RenleTec.Utility
+namespace LmCore.Utility
 {
     public class ThumbnailGenResult
     {
