@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using VeltaLor;
-using LmCore.Logic;
 using LmCore.LoggingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.MarkingData;

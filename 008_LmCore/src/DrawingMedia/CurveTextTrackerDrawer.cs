@@ -10,7 +10,6 @@ using System.Windows.Media;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Utility;
-using LmCore.DrawingMedia.Pens;
 
 using DPt = System.Drawing.Point;
 using WpfPt = System.Windows.Point;

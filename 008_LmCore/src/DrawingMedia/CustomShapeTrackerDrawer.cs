@@ -9,7 +9,6 @@ using System.Drawing;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Utility;
-using LmCore.DrawingMedia.Pens;
 
 using DPt = System.Drawing.Point;
 using WpfPt = System.Windows.Point;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Drawing;
 
 
-using LmCore.DrawingMedia.Pens;
 using LmCore.MarkingEdit;
 using LmCore.Utility;
 using DPt = System.Drawing.Point;

@@ -1,4 +1,5 @@
 using LmCore.Utility;
+using ResourceKeys = LmData.Properties.Resources;
 
 namespace LmCore.LoggingData {
     /// <summary>

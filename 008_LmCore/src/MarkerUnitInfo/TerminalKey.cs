@@ -1,5 +1,6 @@
 using LmCore.MarkingData;
 using LmCore.Utility;
+using ResourceKeys = LmData.Properties.Constants;
 using System.ComponentModel;
 
 namespace LmCore.MarkerUnitInfo {

@@ -5,7 +5,6 @@ using LmData.Properties;
 
 using System.Linq;
 
-using LmCore.HardwareInterface;
 using LmCore.Utility;
 
 namespace LmCore.MarkingData

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using LmCore.MarkingData;
 using LmData.Properties;
-using LmCore.MarkingEdit.Extensions;
 using LmCore.Utility;
 
 namespace LmCore.MarkingEdit

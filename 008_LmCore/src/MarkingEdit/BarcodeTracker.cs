@@ -3,7 +3,6 @@ using LmCore.Utility;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using static LmCore.MarkingEdit.VectorDisplayEditor;
 using Size = System.Drawing.Size;
 
 namespace LmCore.MarkingEdit

@@ -1,5 +1,4 @@
 using LmCore.MarkingData;
-using LmCore.MarkingEdit.Extensions;
 using LmCore.Utility;
 using LmData.Properties;
 using System;

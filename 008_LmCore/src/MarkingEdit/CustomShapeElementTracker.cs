@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LmCore.MarkingData;
 using System.Drawing;
-using LmCore.EventArguments;
 using LmCore.Utility;
 namespace LmCore.MarkingEdit {
     /// <summary>カスタムオブジェクトエレメントを変形対象とするトラッカの共有基底クラスです。</summary>

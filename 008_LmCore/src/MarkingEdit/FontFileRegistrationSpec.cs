@@ -3,7 +3,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.IO;
 using System.Collections.Generic;
-using LmCommon;
 using LmData.Properties;
 using LmCore.Utility;
 using LmCore.MarkingData;

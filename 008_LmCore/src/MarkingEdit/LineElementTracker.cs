@@ -4,7 +4,6 @@ using LmCore.Utility;
 using LmData.Properties;
 using System.Drawing;
 using LmCore.MarkingData;
-using LmCore.MarkingEdit.Extensions;
 
 namespace LmCore.MarkingEdit
 {

@@ -1,7 +1,6 @@
 using LmConv;
 using LmConv.MarkFile;
 using LmCore.MarkingData;
-using LmCore.Plt;
 using LmCore.Session;
 using LmCore.Utility;
 using LmData;

@@ -5,29 +5,14 @@ namespace LmCore.MarkingEdit
     using System.ComponentModel;
     using System.Linq;
     using ObjectGroupType = LmCore.MarkingData.ObjectGroupType;
-    using LmCore.Data.Runtime.Device;
-    using LmCore.Data.Runtime.Device.Com;
-    using LmCore.Data.Version;
-    using LmCore.Data.Runtime;
     using LmCore.MarkingData;
-    using LmCore.Runtime;
     using LmCore.Utility;
     using LmCore.Exceptions;
-    using LmCore.Observability.Trace;
-    using LmCore.Data.Runtime.File;
-    using LmCore.Data.Runtime.File.Marking;
-    using LmCore.Data.Runtime.File.Counter;
-    using LmCore.Common;
-    using LmCore.Data.Runtime.LightBurn;
     using LmData.Properties;
-    using LmCore.Conversion.Internal.Marking;
     using LmCore.Conversion;
     using Exc = LmCore.Exceptions.LaserMarkerException;
-    using Err = LmCore.LaserMarkerError;
     using MyEnv = LmData.Properties.Settings;
     using MyRes = LmData.Properties.Resources;
-    using V9MarkingFile = LmCore.Data.Version.V9.File.Marking.MarkingFile;
-    using V9CommonFlyingSetting = LmCore.Data.Version.V9.File.Marking.CommonFlyingSetting;
 
     /// <summary>
     /// マーキングデータの操作を行うクラスです。
@@ -666,7 +651,7 @@ namespace LmCore.MarkingEdit
                     if (target is CommonFlyingSetting)
                     {
                         // Common setting save flags are set only for online or backup editing.
-                        if (this.SelectedHostHolder.IsOnline || this.SelectedHostHolder.IsBackupEdit)
+                        if (SelectedHostHolder.IsOnline || SelectedHostHolder.IsBackupEdit)
                         {
                             this.IsNeedToSaveCommonFlyingSetting = true;
                         }
@@ -675,7 +660,7 @@ namespace LmCore.MarkingEdit
                         LookupListSetting.ContainsRowIndex(item.ID, true))
                     {
                         // カウンタ設定は、行データ出力用から出す必要はない
-                        if (this.SelectedHostHolder.IsOnline || this.SelectedHostHolder.IsBackupEdit)
+                        if (SelectedHostHolder.IsOnline || SelectedHostHolder.IsBackupEdit)
                         {
                             this.IsNeedToSaveCommonLookupListSetting = true;
                         }

@@ -3,7 +3,6 @@ using LmCore.MarkingData;
 
 using LmCore.Utility;
 using System.Drawing;
-using LmCore.EventArguments;
 using System.Linq;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using LmCore.EventArguments;
 using LmCore.MarkingData;
 using LmCore.Utility;
 

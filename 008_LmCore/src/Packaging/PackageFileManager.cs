@@ -4,21 +4,13 @@ using System.IO;
 using System.Linq;
 using VeltaLor;
 using LmCore.Conversion;
-using LmCore.Files.Ini;
 using LmCore.LoggingData;
 using LmCore.MarkingData;
-using LmCore.MarkingData.Autonumber;
-using LmCore.MarkingData.MarkingObject;
-using LmCore.MarkingData.MarkingObject.LinearCodeImpl;
-using LmCore.MarkingData.MarkingObject.TwoDimensionsCodeImpl;
 using LmCore.MarkingEdit;
 using LmCore.Session;
 using LmCore.Utility;
-using LmData.LmFile;
 using LmConv;
 using LmConv.Common;
-using LmData.Counter.Bcnt;
-using LmData.Logo;
 
 namespace LmCore.Packaging
 {

@@ -9,9 +9,6 @@ using System.Security.Cryptography;
 using LmConv.RootFile;
 using LmCore.Exceptions;
 using LmCore.MarkingData;
-using LmCore.Models.Table;
-using LmCore.Models.Table.TableEndPoints;
-using LmCore.Properties;
 using LmCore.Utility;
 using IO = System.IO;
 

@@ -1,5 +1,4 @@
 using VeltaLor;
-using LmData.Converter;
 using System;
 
 namespace LmCore.Session

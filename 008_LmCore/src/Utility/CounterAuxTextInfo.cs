@@ -2,7 +2,7 @@ using LmCore.Conversion;
 using LmCore.MarkingData;
 using LmData.Properties;
 using System.ComponentModel;
-using static LmCore.Conversion.FuncCharConverter;
+using static LmCore.Utility.FuncCharConverter;
 
 namespace LmCore.Utility
 {
@@ -28,7 +28,7 @@ namespace LmCore.Utility
         /// through RadixFormatConverter.
         /// </summary>
         private int radix = FunctionCounterSetting.RADIX_DEFAULT;
-        private AlignmentType alignment = AlignmentType.Left;
+        private AlignmentType alignment = AlignmentType.LEFT;
 
         #endregion
         #region コンストラクタ

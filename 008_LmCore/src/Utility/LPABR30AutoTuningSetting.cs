@@ -1,5 +1,4 @@
 using LmData.Properties;
-using LmUtility;
 using System.ComponentModel;
 using System.Windows;
 

@@ -2,7 +2,7 @@ using LmCore.Conversion;
 using LmCore.MarkingData;
 using LmData.Properties;
 using System.ComponentModel;
-using static LmCore.Conversion.FuncCharConverter;
+using static LmCore.Utility.FuncCharConverter;
 
 namespace LmCore.Utility
 {
@@ -25,7 +25,7 @@ namespace LmCore.Utility
         /// </summary>
         private int displayDigit = 2;
         private DateParts unit = DateParts.Day;
-        private AlignmentType alignment = AlignmentType.Left;
+        private AlignmentType alignment = AlignmentType.LEFT;
         #endregion
         #region コンストラクタ
         #endregion

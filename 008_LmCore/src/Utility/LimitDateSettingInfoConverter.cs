@@ -22,7 +22,7 @@ namespace LmCore.Utility
             switch (item.Name)
             {
                 case nameof(LimitDateAuxTextInfo.DisplayDigit):
-                    var isEndOfMonth = FuncCharConverter.DateParts.EndOfMonth == info.Unit;
+                    var isEndOfMonth = DateParts.EndOfMonth == info.Unit;
                     if (isEndOfMonth) return new DynamicDisplayDescriptor(item, item.IsBrowsable, true);
                     return new DynamicDisplayDescriptor(item);
                 default:

@@ -7,7 +7,7 @@ using LmVect.TextDataClass;
 using LmVect;
 using LmCore.Session;
 using System.Diagnostics.CodeAnalysis;
-using static LmCore.MarkingData.MarkingFileExtensionMethods;
+using static LmCore.Utility.MarkingFileExtensionMethods;
 using LmCore.Utility;
 using LmCore.MarkingEdit;
 using LmVect.LogoConv;

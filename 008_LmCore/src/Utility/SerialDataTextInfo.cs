@@ -2,7 +2,7 @@ using LmCore.Conversion;
 using LmCore.MarkingData;
 using LmData.Properties;
 using System.ComponentModel;
-using static LmCore.Conversion.FuncCharConverter;
+using static LmCore.Utility.FuncCharConverter;
 
 namespace LmCore.Utility
 {

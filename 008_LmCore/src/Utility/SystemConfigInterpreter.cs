@@ -106,7 +106,7 @@ namespace LmCore.Utility
 				case NetworkOptionState.Profinet:
 					TakeProfinet(setting.Profinet);
 					break;
-				case NetworkOptionState.EtherNetIp:
+				case NetworkOptionState.EtherNetIP:
 					TakeEtherNetIp(setting.EtherNetIp);
 					break;
 			}

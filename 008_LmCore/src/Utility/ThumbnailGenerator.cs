@@ -7,11 +7,9 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using LmCore.Kenshutsu;
 using LmCore.MarkingData;
 using LmVect;
 using LmVect.LogoConv;
-using LmCore.Utility.SoftVer;
 
 namespace LmCore.Utility
 {

@@ -1,4 +1,5 @@
 using LmConv.Common;
+using DataType = LmCore.Packaging.BackupContentFileType;
 using LmCore.LoggingData;
 using LmCore.Utility;
 using System;

@@ -1,4 +1,5 @@
 using LmConv.Common;
+using DataType = LmCore.Packaging.BackupContentFileType;
 using LmCore.Utility;
 using System.Collections.Generic;
 using System.IO;
