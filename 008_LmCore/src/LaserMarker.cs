@@ -1000,7 +1000,7 @@ namespace LmCore
                             {
                                 // The common file is named by the numeric CommonSetting value.
                                 // ConvertToLmRootFile and ConvertToRootFile use the same name.
-                                commonFileName = Path.Combine(workingDir, ((int)MarkingFileType.CommonSetting).ToString());
+                                commonFileName = Path.Combine(workingDir, (LmFileSpec.COMMONSETTING_FILENO).ToString());
                                 if (!string.IsNullOrEmpty(commonFileName))
                                 {
                                     var writer = new CommonFileWriter();
@@ -1008,7 +1008,7 @@ namespace LmCore
                                     writer.Write(rootFile, commonFileName);
 
                                     var fileInfo = new LmFileInfo(
-                                         (int)MarkingFileType.CommonSetting
+                                         LmFileSpec.COMMONSETTING_FILENO
                                        , LmFileType.TYPE_ASC_MARKING_COMMON_SETTING
                                        , LmFileSpec.COMMONSETTING_FILENAME
                                        , rootFile.FileInfo.DateModified
@@ -1019,7 +1019,7 @@ namespace LmCore
                                     // commit.
                                     lmRoot.Settings = fileInfo;
                                     FileManager.UpdateRootFile(lmRoot);
-                                    FileManager.SendFile(commonFileName, LmFileSpec.COMMONSETTING_FILENAME, (int)MarkingFileType.CommonSetting, LmFileType.TYPE_ASC_MARKING_COMMON_SETTING, null);
+                                    FileManager.SendFile(commonFileName, LmFileSpec.COMMONSETTING_FILENAME, LmFileSpec.COMMONSETTING_FILENO, LmFileType.TYPE_ASC_MARKING_COMMON_SETTING, null);
                                 }
                             }
                         }
@@ -1090,7 +1090,7 @@ namespace LmCore
                         // A failed write throws; status and info are not touched.
                         if (!this.EnvironmentManager.WriteAltpFile(fileName, flc))
                         {
-                            throw new LaserMarkerException(ErrorCode.Ee2203, LaserMarkerException.ErrorType.F_FOPERATE_READ_ERROR);
+                            throw new LaserMarkerException("E2203", LaserMarkerException.ErrorType.F_FOPERATE_READ_ERROR);
                         }
 
                         if (_statusPolling != null)
@@ -1208,7 +1208,7 @@ namespace LmCore
                 if (!OperationManager.SelectFile(fileNo))
                 {
                     // A rejected selection throws, with the file number as the message argument.
-                    throw new LaserMarkerException(ErrorCode.Ee1000, LaserMarkerException.ErrorType.F_APPLICATION_FILE_ERROR, fileNo.ToString());
+                    throw new LaserMarkerException("E1000", LaserMarkerException.ErrorType.F_APPLICATION_FILE_ERROR, fileNo.ToString());
                 }
             }
         }
@@ -1259,7 +1259,7 @@ namespace LmCore
                 }
                 else
                 {
-                    var fileInfo = GetFileInfo((int)MarkingFileType.CommonSetting);
+                    var fileInfo = GetFileInfo(LmFileSpec.COMMONSETTING_FILENO);
                     if (!FileManager.RetrieveFile(fileName, fileInfo))
                     {
                         return null;
@@ -2987,7 +2987,7 @@ namespace LmCore
             if (root == null || FileManager == null)
             {
                 // Thrown when there is no environment manager or no file manager.
-                throw new LaserMarkerException(ErrorCode.Ee1100
+                throw new LaserMarkerException("E1100"
                                              , LaserMarkerException.ErrorType.F_FOLDER_CREATE_ERROR
                                              , isCore: true);
             }
@@ -3342,10 +3342,10 @@ namespace LmCore
             ((IReportableInsideAsyncOperation)this).ReportProgress(10, null);
 
             // The common file uses the numeric CommonSetting name, the same as AddFile.
-            var tmpCommon = Path.Combine(SyncDirPath, ((int)MarkingFileType.CommonSetting).ToString());
+            var tmpCommon = Path.Combine(SyncDirPath, (LmFileSpec.COMMONSETTING_FILENO).ToString());
             var commonWriter = new CommonFileWriter();
             commonWriter.Write(rootFile, tmpCommon);
-            var settingsInfo = new LmFileInfo((int)MarkingFileType.CommonSetting
+            var settingsInfo = new LmFileInfo(LmFileSpec.COMMONSETTING_FILENO
                                             , LmFileType.TYPE_ASC_MARKING_COMMON_SETTING
                                             , LmFileSpec.COMMONSETTING_FILENAME
                                             , rootFile.FileInfo.DateModified
@@ -3384,7 +3384,7 @@ namespace LmCore
                 if (file.FileType == LmFileType.TYPE_ASC_MARKING_COMMON_SETTING)
                 {
                     // This relies on SyncDirPath set by an earlier call on this instance.
-                    ConvertCommonFile(rootFile, file, Path.Combine(this.SyncDirPath, ((int)MarkingFileType.CommonSetting).ToString()));
+                    ConvertCommonFile(rootFile, file, Path.Combine(this.SyncDirPath, (LmFileSpec.COMMONSETTING_FILENO).ToString()));
                 }
             }
             
@@ -3561,7 +3561,7 @@ namespace LmCore
         private void ThrowNotRespondingWarning()
         {
             throw new LaserMarkerException(
-                ErrorCode.Ee1100 /* コマンド実行異常エラー */,
+                "E1100" /* コマンド実行異常エラー */,
                 LaserMarkerException.ErrorType.F_NOTRESPONDING_WARNING);
         }
     }

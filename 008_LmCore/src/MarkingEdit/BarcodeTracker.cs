@@ -86,7 +86,7 @@ namespace LmCore.MarkingEdit
         protected override void TransformCore(Point wcsMouse, bool lockAspectRatio)
         {
             // Locking the aspect ratio scales both axes by one rate.
-            var rate = lockAspectRatio ? Rate.XY : Rate.None;
+            var rate = lockAspectRatio ? Rate.LockXYRate : Rate.LockNone;
             ExtendObject(WcsToTrackerCoord(wcsMouse), _size, rate);
         }
 

@@ -160,7 +160,7 @@ namespace LmCore.MarkingEdit
 
 					// 自由
 					default:
-						var rate = lockAspectRatio ? Rate.LockXYRate : Rate.Free;
+						var rate = lockAspectRatio ? Rate.LockXYRate : Rate.LockNone;
 						ExtendObject(WcsToTrackerCoord(wcsMouse), _logoSize, rate);
 						break;
 			}

@@ -502,7 +502,7 @@ public partial class MarkingDataManager : IDisposable,
 		// update and load are ended first, then the environment is refreshed and filtered before a
 		// full reload starts.
 		if (e.OldStatus.RemoteStatus == RemoteStatus.RemoteControl &&
-			e.NewStatus.RemoteStatus == RemoteStatus.Local)
+			e.NewStatus.RemoteStatus == RemoteStatus.LocalControl)
 		{
 			this.ExitFileUpdate();
 			if (this.IsBusy)

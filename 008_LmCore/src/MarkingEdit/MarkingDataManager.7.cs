@@ -1,4 +1,5 @@
 using System;
+using ErrorType = LmCore.Exceptions.LaserMarkerException.ErrorType;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
@@ -217,7 +218,7 @@ namespace LmCore.MarkingEdit
                 #region パーツ連番の補正値を適用する
 
                 // Any refreshed parts serial data forces a redraw.
-                if (newStatus.RefreshedSerialData != PartsSerialDataDefine.PartsSerialData.None)
+                if (newStatus.RefreshedSerialData != 0)
                 {
                     somethingChanged = true;
                 }
@@ -274,7 +275,7 @@ namespace LmCore.MarkingEdit
             var status = MyMarker?.Status;
             // Tracking settings are taken from the status only while it says the marker cannot be
             // controlled from Navi, with acknowledgement not counted.
-            if (status != null && !status.CanControlByNavi(allowAcknowledge: false))
+            if (status != null && !status.CanControlByNavi(allowIdle: false))
             {
                 MarkerUnitInfo.FlyingSettingChangeNotice flyingSetting = newStatus.FlyingSettingChangeNotice;
 

@@ -52,8 +52,8 @@ namespace LmCore.MarkingEdit
         protected override void TransformCore(Point wcsMouse, bool lockAspectRatio)
         {
             var newSize = new Size(_objectGroup.SizeX, _objectGroup.SizeY);
-            // With the aspect ratio locked, the resize uses Rate.SetToWorst.
-            var rate = lockAspectRatio ? Rate.SetToWorst : Rate.Ignored;
+            // With the aspect ratio locked, the resize uses Rate.LockXYRate.
+            var rate = lockAspectRatio ? Rate.LockXYRate : Rate.LockNone;
             ExtendObject(WcsToTrackerCoord(wcsMouse), newSize, rate);
         }
 

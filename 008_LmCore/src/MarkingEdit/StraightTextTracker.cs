@@ -138,7 +138,7 @@ namespace LmCore.MarkingEdit
             {
                 // Other handles resize the text around the base point, keeping the aspect ratio
                 // only when requested.
-                var rate = lockAspectRatio ? Rate.Lock : Rate.UnLock;
+                var rate = lockAspectRatio ? Rate.LockXYRate : Rate.LockNone;
                 ExtendObject(mouse, TrackerSize, rate);
             }
         }

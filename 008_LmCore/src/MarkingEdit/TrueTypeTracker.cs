@@ -175,8 +175,8 @@ namespace LmCore.MarkingEdit
                 // With the aspect ratio locked, both axes scale together. Otherwise the horizontal
                 // and height rates are handled separately.
                 RectTrackerBase.Rate horzHeightRateFix =
-                    lockAspectRatio ? RectTrackerBase.Rate.BothUniform
-                                    : RectTrackerBase.Rate.OnlyHorizontalFix;
+                    lockAspectRatio ? RectTrackerBase.Rate.LockXYRate
+                                    : RectTrackerBase.Rate.LockNone;
 
                 // The size stored when the frame was built is passed here, not the current handle
                 // positions.

@@ -90,7 +90,7 @@ namespace LmCore.Packaging {
             foreach (BackupContentFileType type in Enum.GetValues(typeof(BackupContentFileType))) {
                 // Unspecified is skipped. Every other content type is included when its file
                 // exists.
-                if (type == BackupContentFileType.Unspecified) continue;
+                if (type == BackupContentFileType.Unknown) continue;
 
                 var filePath = srcPathList.FindBackupContentFilePath(type);
                 if (!string.IsNullOrEmpty(filePath) && File.Exists(filePath)) {

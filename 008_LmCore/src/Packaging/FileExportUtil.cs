@@ -124,7 +124,7 @@ namespace LmCore.Packaging
       System.Action<string> action = null;
       switch (exportingFile.FileType)
       {
-        case Session.LmFileType.Font:
+        case LmFileType.Font:
           action = (tmpPath) => {
             ExportFontFile(exportingFile, tmpPath);
           };
@@ -149,18 +149,18 @@ namespace LmCore.Packaging
       System.Action<string> action = null;
       switch (searchFileInfo.FileType)
       {
-        case Session.LmFileType.Font: // フォント。
+        case LmFileType.Font: // フォント。
           action = (tmpPath) => {
             var exportingFile = Utility.ResourceFileUtil.GetInstance().FindFirst(searchFileInfo, searchFiles);
             if (exportingFile != null)
               ExportFontFile(exportingFile, tmpPath);
           };
           break;
-        case Session.LmFileType.Logomark:
-        case Session.LmFileType.LogomarkKs:
-        case Session.LmFileType.LogomarkKsDither:
-        case Session.LmFileType.LogomarkKsHalftone:
-        case Session.LmFileType.LogomarkKsAve:
+        case LmFileType.Logomark:
+        case LmFileType.LogomarkKs:
+        case LmFileType.LogomarkKsDither:
+        case LmFileType.LogomarkKsHalftone:
+        case LmFileType.LogomarkKsAve:
           // FSYS ロゴ保存。
           action = (tmpPath) => {
             var exportingFile = Utility.ResourceFileUtil.GetInstance().FindFirst(searchFileInfo, searchFiles);
@@ -168,11 +168,11 @@ namespace LmCore.Packaging
               ExportLogoFile(exportingFile, tmpPath);
           };
           break;
-        case Session.LmFileType.Altp:
+        case LmFileType.Altp:
           action = (tmpPath) => {
             // ALTP is looked up by type alone, so searchFileInfo's name is ignored and the first
             // ALTP in searchFiles is used.
-            var exportingFile = Utility.ResourceFileUtil.GetInstance().FindFirst(Session.LmFileType.Altp, searchFiles);
+            var exportingFile = Utility.ResourceFileUtil.GetInstance().FindFirst(LmFileType.Altp, searchFiles);
             if (exportingFile != null)
               ExportAltpFile(exportingFile, tmpPath);
           };
@@ -216,7 +216,7 @@ namespace LmCore.Packaging
       var srcFilePath = resourceFile.InnerFilepath;
       ThrowIfExportingFileNotFound(srcFilePath);
       Utility.WinFileSystemHelper.DeleteFile(dstFilePath);
-      if (Session.LmFileType.Logomark == resourceFile.FileType)
+      if (LmFileType.Logomark == resourceFile.FileType)
       {
         Utility.WinFileSystemHelper.Copy(srcFilePath, dstFilePath, true); // コピーの日時は維持しない。
         Utility.WinFileSystemHelper.RemoveReadOnlyAndHiddenAttributes(dstFilePath);

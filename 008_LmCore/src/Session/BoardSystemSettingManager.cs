@@ -135,7 +135,7 @@ namespace LmCore.Session
         public bool HasLunit(string modelType)
         {
 
-            return VeltaLor.SystemSettingUtility.GetBoardConfig(modelType).HasFlag(VeltaLor.BoardConifgFlags.HAS_LUNIT);
+            return VeltaLor.SystemSettingUtility.GetBoardConfig(modelType).HasFlag(VeltaLor.SystemSettingUtility.BoardConfig.Lunit);
         }
 
         /// <summary>

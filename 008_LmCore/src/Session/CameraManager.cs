@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using LmCore.Utility;
+using static LmCore.CommonFeatures;
 
 namespace LmCore.Session
 {
@@ -294,7 +295,7 @@ namespace LmCore.Session
 
             if (isConnectionChanged) {
                 // 未接続のイベントを発行
-                var status = isExpected ? CameraConnectionStatus.Disconnected : CameraConnectionStatus.Lost;
+                var status = isExpected ? CameraConnectionStatus.Disconnected : CameraConnectionStatus.UnexpectedDiscconnect;
                 RaiseCameraConnectionStatusChanged(status);
             }
         }
@@ -314,7 +315,7 @@ namespace LmCore.Session
         /// </summary>
         internal void StartShootingCameraImage(CameraImageProcessType processType)
         {
-            if (processType == CameraImageProcessType.NoProcessing) {
+            if (processType == CameraImageProcessType.None) {
                 return;
             }
             // The worker must exist and be idle. A second start while running is ignored, and
@@ -499,7 +500,7 @@ namespace LmCore.Session
             }
             var processType = argument.ProcessType;
             var cameraImageSize = argument.ImageSize;
-            if (processType == CameraImageProcessType.NoProcessing || cameraImageSize == 0) {
+            if (processType == CameraImageProcessType.None || cameraImageSize == 0) {
                 return;
             }
             if (!(sender is BackgroundWorker worker)) {

@@ -468,7 +468,7 @@ namespace LmCore.Session
                         newFilename,
                         ms,
                         md5Crypt.ComputeHash(strm),
-                        LmFileSpec.RootFileNo1);
+                        LmFileSpec.PRIMARY_ROOT_FILENO);
                 }
             }
             // The file only joins the index and the send queue here. Nothing is transferred until
@@ -802,12 +802,12 @@ namespace LmCore.Session
             _fOperator.RefreshTable();
 
             // rootファイルの復元
-            GetRootFile(LmFileSpec.RootFileNo1);
+            GetRootFile(LmFileSpec.PRIMARY_ROOT_FILENO);
             if (_rootFile == null)
             {
                 // The backup is read only when the primary is missing or unparsable. On success,
                 // only the primary is rewritten from it.
-                GetRootFile(LmFileSpec.RootFileNo2);
+                GetRootFile(LmFileSpec.SECONDARY_ROOT_FILENO);
 
                 // RootFile2が読めた場合は、RootFile1を復元してあげる。
                 if (_rootFile != null)
@@ -836,7 +836,7 @@ namespace LmCore.Session
             // RootFileの詳細情報を取得(!)
             // 他のファイル情報取得でルートファイルフラグに依存する場合があるため、
             // ルートファイル情報を取得するのは、Rootファイルのinfoでは、後ろの方。
-            _rootFileInfo = GetFileInfo(LmFileSpec.RootFileNo1);
+            _rootFileInfo = GetFileInfo(LmFileSpec.PRIMARY_ROOT_FILENO);
 
             // ルートファイルにファイル情報をコピーする
             for (int i = _rootFile.Files.Count - 1; i >= 0; i--)
@@ -975,9 +975,9 @@ namespace LmCore.Session
             // The backup slot goes first in the list, so the primary is written last. The capacity
             // check is made against whichever slot is written first.
             if (saveSecondary)
-                rootFileNoList.Add(LmFileSpec.RootFileNo2);
+                rootFileNoList.Add(LmFileSpec.SECONDARY_ROOT_FILENO);
 
-            rootFileNoList.Add(LmFileSpec.RootFileNo1);
+            rootFileNoList.Add(LmFileSpec.PRIMARY_ROOT_FILENO);
 
             using (var ms = new MemoryStream())
             {
@@ -986,7 +986,7 @@ namespace LmCore.Session
 
                 // ファイルサイズ取得
                 uint uiFileSize = (uint)ms.Length;
-                int targetFileNo = saveSecondary ? LmFileSpec.RootFileNo2 : LmFileSpec.RootFileNo1;
+                int targetFileNo = saveSecondary ? LmFileSpec.SECONDARY_ROOT_FILENO : LmFileSpec.PRIMARY_ROOT_FILENO;
                 ThrowIfCapacityShortage(uiFileSize, targetFileNo);
 
                 ms.Position = 0;

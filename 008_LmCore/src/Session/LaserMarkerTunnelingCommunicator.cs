@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using LmCore.Utility;
+using ResultCode = VeltaLor.Response;
 
 namespace LmCore.Session
 {

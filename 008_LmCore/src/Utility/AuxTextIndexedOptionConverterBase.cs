@@ -163,7 +163,7 @@ namespace LmCore.Utility
             var isModelNumberDiffed = false;
             // Queried on every refresh, so the service and the current machine parameters must be
             // available whenever the grid asks for values or labels.
-            var machineParam = ServiceLocator.Instance.GetService<LmCore.MarkingData.ISharedEditingContextProvider>().GetCurrentMachineParameters();
+            var machineParam = ServiceLocator.Instance.GetService<LmCore.Utility.ISharedEditingContextProvider>().GetCurrentMachineParameters();
             var modelNumber = machineParam.ModelNumber;
             if (this.prevModelNumber != modelNumber)
             {

@@ -1,6 +1,6 @@
 using System;
 
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.Exceptions;
 using LmCore.MarkingData;
 

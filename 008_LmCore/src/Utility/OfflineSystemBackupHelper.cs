@@ -21,7 +21,7 @@ namespace LmCore.Utility
       {
         if (ConfigAddr.EndAddr == addr)
           break;
-        if (0 == (InvariableNaviCommands.GetConfigFlag(addr) & (InvariableNaviCommands.Readable | InvariableNaviCommands.Writable)))
+        if (0 == (InvariableNaviCommands.GetConfigFlag(addr) & (Commands.Readable | Commands.Writable)))
           continue;
 
         yield return (int)addr;

@@ -157,9 +157,9 @@ namespace LmCore.Utility
       // Readable-only or zero-overrided entries are skipped silently. Unreadable entries with
       // nonzero overrided count as unknown.
       int flag = InvariableNaviCommands.GetConfigFlag(addr);
-      if (0 != (flag & InvariableNaviCommands.Readable))
+      if (0 != (flag & Commands.Readable))
       {
-        if ((0 != (flag & InvariableNaviCommands.Writable)) &&
+        if ((0 != (flag & Commands.Writable)) &&
             (0 != overrided))
         {
           Response response = this._commands.SudoConfigData(addr, data);

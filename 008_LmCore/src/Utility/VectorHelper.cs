@@ -11,7 +11,6 @@ using LmVect;
 using LmData.Properties;
 using LmConv;
 using OpenCvSharp.Dnn;
-using BarcodeInfoList = LmCore.Utility.StaticValueCollection.BarcodeInfoList;
 
 namespace LmCore.Utility
 {
