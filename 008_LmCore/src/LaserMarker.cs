@@ -35,12 +35,12 @@ namespace LmCore
             // The managers are taken as they are at call time. The data provider is null when
             // there is no session.
             return new FullBackupService(
-                fOperator: FOperator
+                fileOperator: FOperator
               , fileManager: FileManager
-              , environmentManager: EnvironmentManager
-              , dataProvider: CreateLoggingDataProvider()
-              , functionLimitChecker: FunctionLimitChecker.Current
-              , refResourceInfo: GetReferenceResourceList()
+              , envManager: EnvironmentManager
+              , loggingDataProvider: CreateLoggingDataProvider()
+              , funcLimChecker: FunctionLimitChecker.Current
+              , refResourceList: GetReferenceResourceList()
             );
         }
 
@@ -63,12 +63,12 @@ namespace LmCore
             }
             return new FullRestoreService(
                 fileManager: FileManager
-              , environmentManager: EnvironmentManager
+              , envManager: EnvironmentManager
               , commands: _commands
-              , operationManager: OperationManager
-              , workingDir: GetCommunicateTempDirPath()
-              , updateEnvAction: updateEnvAction
-              , updateResourceAction: updateResourceAction
+              , opeManager: OperationManager
+              , commDir: GetCommunicateTempDirPath()
+              , onEnvSettingRestored: updateEnvAction
+              , onRefResourceListResolved: updateResourceAction
             );
         }
 
@@ -2451,7 +2451,7 @@ namespace LmCore
         public IList<EnvironmentSettingFailedMessage> RefreshEnvironmentSetting()
         {
             return EnvironmentManager?.RefreshEnvironmentSetting(FunctionLimitChecker.Current
-                                                               , replaceSysresAsChecker: true);
+                                                               , replaceCheckerSysReserve: true);
         }
 
         public EnvironmentSetting CreateEditingEnvironmentSetting()
@@ -2736,7 +2736,7 @@ namespace LmCore
                 FileManager.ResetCounterList();
                 // Unlike AddFile, this keeps current counter values and includes the common
                 // counters.
-                FileManager.UpdateCounterSetting(file, updateCounterCurrentValue: true, updateCommon: true);
+                FileManager.UpdateCounterSetting(file, updateCounterCurrentValue: true);
             }
         }
                 
@@ -3232,7 +3232,7 @@ namespace LmCore
             var workingPath = Path.Combine(workingDir, fileName);
 
             // The cached copy is overwritten so it matches what was just sent.
-            WinFileSystemHelper.Copy(path, workingPath, isOverwrite: true);
+            WinFileSystemHelper.Copy(path, workingPath, overwrite: true);
         }
 
         private void DeleteCache(LmFileInfo[] fileInfos)

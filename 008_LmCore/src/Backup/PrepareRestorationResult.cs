@@ -124,7 +124,7 @@ namespace LmCore.Backup
             // Without a stored snippet, one is built from the full data on every call; with
             // neither, NoData is returned.
             return this.RestoreData != null
-                ? ArchivedFileSnippetDataFactory.GetInstance().Create(this.RestoreData, refMarkingFile: null)
+                ? ArchivedFileSnippetDataFactory.GetInstance().Create(this.RestoreData, sysReserve: null)
                 : ArchivedFileSnippetData.NoData;
         }
 

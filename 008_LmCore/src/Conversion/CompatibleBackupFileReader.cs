@@ -529,7 +529,7 @@ namespace LmCore.Conversion
 					// 機種と異なるマーキングスケールで書かれたファイルであればマーキングスケールを調整したファイルを作成
 					bool isConverted = false;
 					VecFile logovec = null;
-					if (validator.IsValidVecFile(logoTargetPath, ref logovec))
+					if (validator.IsValidVecFile(logoTargetPath, out logovec))
 					{
 						string newFilePath = Path.Combine(workingDir, fileName);
 						// The scale comes from the source model. The rescaled copy keeps the same

@@ -305,7 +305,7 @@ namespace LmCore.DrawingMedia
                     var centerPiePointPen = GeometryMakerColoring.TrackerPreviewPen;
 
                     var sweepDirection = ae.Direction; // clockwise or counterclockwise
-                    var radius = ae.Radius;
+                    double radius = ae.Radius;
 
                     // Receives the mid point computed by BendArc.
                     DPt midPoint = new DPt(0, 0);

@@ -108,7 +108,7 @@ namespace LmCore.DrawingMedia
                 // Example: a cursor at (200, 300) puts the text at (200, 260).
                 var adjustPoint = new Point(
                     cursorPos.X, cursorPos.Y - 40); // クロスカーソル付近に表示するためにCursor位置から少し離れた位置に表示
-                drawContext.DrawText(pen, infoText, INFO_FONT_SIZE, adjustPoint);
+                drawContext.DrawText(pen, infoText, INFO_FONT_SIZE, adjustPoint, null);
             }
 
             renderTarget.Render(drawVisual);

@@ -37,7 +37,7 @@ namespace LmCore.LoggingData
         /// レーザー出力測定ログを取得します。
         /// </summary>
         /// <returns>レーザー出力測定ログデータ、および、コア番号。</returns>
-        (LaserPowerCheckLog data, int coreNo) GetLaserPowerMeasureLog();
+        (LaserPowerCheckLog log, int watt) GetLaserPowerMeasureLog();
 
         /// <summary>
         /// レーザー出力補正ログを取得します。

@@ -59,7 +59,7 @@ namespace LmCore.LoggingData
         internal static string FormatRadiatedTime(uint sec)
         {
             // 日本:小数第二位切り捨てを第一位切り捨てに変更 2019/7/1
-            double value = Math.Floor(UnitConverter.SecondsToHours(sec) * 10) * 0.1;
+            double value = Math.Floor(UnitConverter.SecondsToHours((double)sec) * 10) * 0.1;
             return LoggingDataGenericFormatter.FormatValue(value, "F1");
         }
 

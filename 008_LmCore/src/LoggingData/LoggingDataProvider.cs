@@ -203,7 +203,7 @@ namespace LmCore.LoggingData
         /// コントローラから取得した "レーザパワー実測ログ" を返す。
         /// </summary>
         /// <returns></returns>
-        public (LaserPowerCheckLog Log, int Power) GetLaserPowerMeasureLog()
+        public (LaserPowerCheckLog log, int watt) GetLaserPowerMeasureLog()
         {
             var type = LaserPowerCheckLogType.MeasureLog;
 
@@ -537,7 +537,7 @@ namespace LmCore.LoggingData
                 // a controller that did not answer.
                 if (_envSettingMgr?.GetOscillatorInfoBlob(out blob) ?? false)
                 {
-                    laserInfo = new OscillatorInfo();
+                    laserInfo = new OscillatorInfo(null);
                     var inrp = new OscillatorInfoInterpreter();
                     inrp.TakeLaserInfo(blob, laserInfo);
                 }

@@ -42,13 +42,13 @@ namespace LmCore.MarkingEdit
         public override void Undo()
         {
             LogWriter.Write(TraceEventType.Information);
-            _executor?.AddShape3D(_addingShape, _parentFile, _undoGroupArgs, TakeFileSave, undo: true);
+            _executor?.AddShape3D(_addingShape, _parentFile, _undoGroupArgs, TakeFileSave, isUndo: true);
         }
 
         public override void Redo()
         {
             LogWriter.Write(TraceEventType.Information);
-            _executor?.AddShape3D(_addingShape, _parentFile, _updatingGroupArgs, TakeFileSave, redo: true);
+            _executor?.AddShape3D(_addingShape, _parentFile, _updatingGroupArgs, TakeFileSave, isRedo: true);
         }
 
         /// <summary>

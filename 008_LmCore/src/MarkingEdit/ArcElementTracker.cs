@@ -91,7 +91,7 @@ namespace LmCore.MarkingEdit
             // 開始座標、終了座標が半径以内に入る位置の円中央座標を割り出す
             Point centerPoint = new Point();
             // If no center can be found, no handles are created and the tracker area is not built.
-            if (MathArc.CalcArcCenter(startPoint, endPoint, ref centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == false)
+            if (MathArc.CalcArcCenter(startPoint, endPoint, out centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == false)
             {
                 return false;
             }
@@ -157,7 +157,7 @@ namespace LmCore.MarkingEdit
 
             // 開始座標、終了座標が半径以内に入る位置の円中央座標を割り出す
             Point centerPoint = new Point();
-            if (MathArc.CalcArcCenter(startPoint, endPoint, ref centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == false)
+            if (MathArc.CalcArcCenter(startPoint, endPoint, out centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == false)
             {
                 // If the center cannot be computed, the cursor never counts as a hit.
                 return false;
@@ -244,7 +244,7 @@ namespace LmCore.MarkingEdit
                 // 開始座標、終了座標が半径以内に入る位置の円中央座標を割り出す
                 Point centerPoint = new Point();
                 // When no center can be computed, the handle stays where it was.
-                if (MathArc.CalcArcCenter(startPoint, endPoint, ref centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == true)
+                if (MathArc.CalcArcCenter(startPoint, endPoint, out centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == true)
                 {
                     //中心頂点～マウス位置の直線が半径と交差する座標を割り出し、配置する
                     this.SelectedElementHandle.Position = GeometryHelper.GetExtentionLinePoint(centerPoint, tcsMouse, element.Radius);

@@ -242,10 +242,10 @@ namespace LmCore.MarkingEdit
             var isMajorArc = Math.Abs(Math.Atan2(point_eo.Y - CenterPoint.Y, point_eo.X - CenterPoint.X) - Math.Atan2(point_so.Y - CenterPoint.Y, point_so.X - CenterPoint.X)) >= Math.PI;
             var outerLeftPointOuter = new Point(0, 0);
             var outerRightPointOuter = new Point(0, 0);
-            GetArcEncloseRect(isMajorArc, CenterPoint, point_so, point_eo, OuterRadius, Direction, ref outerLeftPointOuter, ref outerRightPointOuter);
+            GetArcEncloseRect(isMajorArc, CenterPoint, point_so, point_eo, OuterRadius, Direction, out outerLeftPointOuter, out outerRightPointOuter);
             var innerLeftPoint = new Point(0, 0);
             var innerRightPoint = new Point(0, 0);
-            GetArcEncloseRect(isMajorArc, CenterPoint, point_si, point_ei, InnerRadius, Direction, ref innerLeftPoint, ref innerRightPoint);
+            GetArcEncloseRect(isMajorArc, CenterPoint, point_si, point_ei, InnerRadius, Direction, out innerLeftPoint, out innerRightPoint);
 
             //--- 外径側、内径側のハンドル位置計算
             var outerLeftBottom = new Point(outerLeftPointOuter.X, outerLeftPointOuter.Y);
@@ -321,7 +321,7 @@ namespace LmCore.MarkingEdit
             double radius = 0;
 
             // 直線オブジェクトの中点を中心とする円を中心を通過して作成
-            MathArc.CalcCircleData(center, left, right, ref start, ref radius);
+            MathArc.CalcCircleData(center, left, right, out start, out radius);
             CenterPoint = start;
 
             // 直線の左端を始点または終点とする
@@ -494,7 +494,7 @@ namespace LmCore.MarkingEdit
             }
             var outerLeftPoint = new Point(0, 0);
             var outerRightPoint = new Point(0, 0);
-            GetArcEncloseRect(_isMajorArc.Value, wcsPos, outerStartPos, outerEndPos, OuterRadius, Direction, ref outerLeftPoint, ref outerRightPoint);
+            GetArcEncloseRect(_isMajorArc.Value, wcsPos, outerStartPos, outerEndPos, OuterRadius, Direction, out outerLeftPoint, out outerRightPoint);
 
             // 候補１
             yield return outerLeftPoint;
@@ -764,7 +764,7 @@ namespace LmCore.MarkingEdit
                 var adjustMid = new Point(centerX, rotatedCenter.Y);
                 var centerPoint = new Point();
                 double radius = 0;
-                MathArc.CalcCircleData(startP, rotatedEnd, adjustMid, ref centerPoint, ref radius);
+                MathArc.CalcCircleData(startP, rotatedEnd, adjustMid, out centerPoint, out radius);
 
                 //指定円弧ハンドルの高さ（円弧ハンドル上下ハンドル間）が0として計算された場合は、最小サイズで再計算する
                 var rotatedHandleY = adjustMid.Y;

@@ -239,7 +239,7 @@ namespace LmCore.MarkingEdit
             {
                 var isLong = (elem.OpenAngle == OpenAngleKind.ReflexAngle);
                 var arcCenter = new Point();
-                MathArc.CalcArcCenter(elem.StartPoint, elem.EndPoint, ref arcCenter, elem.Radius, elem.Direction, isLong);
+                MathArc.CalcArcCenter(elem.StartPoint, elem.EndPoint, out arcCenter, elem.Radius, elem.Direction, isLong);
                 var arcCenterWcs = originPoint.MovePoint(arcCenter.X, arcCenter.Y);
                 var startPointWcs = originPoint.MovePoint(elem.StartPoint.X, elem.StartPoint.Y);
                 var endPointWcs = originPoint.MovePoint(elem.EndPoint.X, elem.EndPoint.Y);
@@ -256,7 +256,7 @@ namespace LmCore.MarkingEdit
                 var minPoint = new Point();
                 var maxPoint = new Point();
                 GeometryHelper.GetArcEncloseRect(
-                    isLong, centerTcs, startTcs, endTcs, elem.Radius, elem.Direction, ref minPoint, ref maxPoint);
+                    isLong, centerTcs, startTcs, endTcs, elem.Radius, elem.Direction, out minPoint, out maxPoint);
                 yield return minPoint;
                 yield return maxPoint;
                 yield return new Point(minPoint.X, maxPoint.Y);
@@ -456,9 +456,9 @@ namespace LmCore.MarkingEdit
             foreach (var elem in arcElems)
             {
                 var isLong = (elem.OpenAngle == OpenAngleKind.ReflexAngle);
-                MathArc.CalcArcCenter(elem.StartPoint, elem.EndPoint, ref arcCenter, elem.Radius, elem.Direction, isLong);
+                MathArc.CalcArcCenter(elem.StartPoint, elem.EndPoint, out arcCenter, elem.Radius, elem.Direction, isLong);
                 GeometryHelper.GetArcEncloseRect(
-                    isLong, arcCenter, elem.StartPoint, elem.EndPoint, elem.Radius, elem.Direction, ref minPoint, ref maxPoint);
+                    isLong, arcCenter, elem.StartPoint, elem.EndPoint, elem.Radius, elem.Direction, out minPoint, out maxPoint);
                 pointList.Add(maxPoint);
                 pointList.Add(minPoint);
             }

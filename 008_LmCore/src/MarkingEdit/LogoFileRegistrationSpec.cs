@@ -126,7 +126,7 @@ namespace LmCore.MarkingEdit
         public string CopyFileTo(
             string path,
             string parentDir,
-            bool hidden)
+            bool hidden = false)
         {
             // The extension comes from the file type and the hidden flag, not from the source
             // name, so the copy may get a different extension than path.

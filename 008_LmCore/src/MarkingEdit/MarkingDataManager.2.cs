@@ -255,7 +255,7 @@ namespace LmCore.MarkingEdit
                         if (savedFileInfo != null)
                         {
                             RaiseFileDataChangedEvent(this,
-                                                      new FileDataChangedEventArgs(FileActionType.ADD, savedFileInfo));
+                                                      new FileDataChangedEventArgs(FileActionType.ADD, new[] { savedFileInfo }));
                         }
                     }
                     break;
@@ -309,7 +309,7 @@ namespace LmCore.MarkingEdit
                             {
                                 RaiseFileDataChangedEvent(this,
                                                           new FileDataChangedEventArgs(FileActionType.ADD,
-                                                                                       savedFileInfo));
+                                                                                       new[] { savedFileInfo }));
                             }
                         }
                         break;

@@ -720,7 +720,7 @@ namespace LmCore.MarkingEdit
             this.ExecuteAddObj(args, true, isMove, needSave, isRaiseNumberChangedEvent, true);
         }
 
-        internal void AddShape3D(ThreeDimensionalShape addingShape, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> updatingGroups, bool isDirty, bool isUndo, bool isRedo)
+        internal void AddShape3D(ThreeDimensionalShape addingShape, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> updatingGroups, bool isDirty, bool isUndo = false, bool isRedo = false)
         {
             if (addingShape == null || parentFile == null) { return; }
 
@@ -860,7 +860,7 @@ namespace LmCore.MarkingEdit
             this.ExecuteUpdate(args, true, needSave, true);
         }
 
-        internal void UpdateShapeId(Dictionary<MarkingDataBase, MarkingDataBase> updatingShapes, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> updatingGroups, bool isDirty, bool isUndo, bool isRedo)
+        internal void UpdateShapeId(Dictionary<MarkingDataBase, MarkingDataBase> updatingShapes, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> updatingGroups, bool isDirty, bool isUndo = false, bool isRedo = false)
         {
             // A null or empty dictionary returns before any process start, so no start/end events
             // are raised.
@@ -914,7 +914,7 @@ namespace LmCore.MarkingEdit
         }
         
 
-        internal void Update3dMode(Dictionary<MarkingDataBase, MarkingDataBase> updatingGenerals, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> addingGroups, Dictionary<MarkingDataBase, MarkingDataBase> addingShapes, bool isDirty, bool isUndo, bool isRedo)
+        internal void Update3dMode(Dictionary<MarkingDataBase, MarkingDataBase> updatingGenerals, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> addingGroups, Dictionary<MarkingDataBase, MarkingDataBase> addingShapes, bool isDirty, bool isUndo = false, bool isRedo = false)
         {
             // Nothing runs, and no events are raised, unless there is at least one general object
             // and a parent file.

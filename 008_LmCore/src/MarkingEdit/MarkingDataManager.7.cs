@@ -506,7 +506,7 @@ namespace LmCore.MarkingEdit
                     if (related.Length != 0)
                     {
                         // One context covers the whole batch rather than one per object.
-                        using (new MakeVectorContext(publisher: this))
+                        using (new MakeVectorContext(eventPublisher: this))
                         {
                             foreach (var item in related)
                             {

@@ -825,7 +825,7 @@ namespace LmCore.MarkingEdit
             {
                 // When the root is unloaded, the shared font table is emptied so fonts of the old
                 // root are not kept.
-                IndexedFontBytes.Current?.SetItems(null);
+                IndexedFontBytes.Current?.SetItems((RootFile)null);
             }
             // Root events are moved from the old root to the new one around the assignment. Events
             // of a replaced root are therefore never forwarded.

@@ -97,7 +97,7 @@ namespace LmCore.MarkingEdit
             // positions, which are stored there.
             Point tcsMouse = WcsToTrackerCoord(wcsMouse);
 
-            var hitMargin = TrackerHitTest.CalcDefaultHitMargin(umPerPx);
+            var hitMargin = TrackerHitTest.CalcDefaultHitMargin<double>(umPerPx);
             var isOnLine = GeometryHelper.CheckCollision(
                 measuredStart, measuredEnd, tcsMouse, hitMargin);
 

@@ -441,7 +441,7 @@ namespace LmCore.MarkingEdit
             var moveTargets = GetMoveTargets();
             foreach (var t in moveTargets)
             {
-                CoordinateConverter.ToWorldDistance(dcsDiffX, dcsDiffY, scale, parameter, ref wcsDiffX, ref wcsDiffY);
+                CoordinateConverter.ToWorldDistance(dcsDiffX, dcsDiffY, scale, parameter, out wcsDiffX, out wcsDiffY);
 
                 // Snapping replaces both components with a grid-derived offset, so it is off while
                 // an axis is locked. Otherwise it could bring back the zeroed axis.

@@ -66,13 +66,13 @@ namespace LmCore.MarkingEdit
         public override void Undo()
         {
             LogWriter.Write(TraceEventType.Information);
-            _executor?.Update3dMode(_undoGeneralArgs, _parentFile, _addingGroupArgs, _addingShapeArgs, TakeFileSave, undo: true);
+            _executor?.Update3dMode(_undoGeneralArgs, _parentFile, _addingGroupArgs, _addingShapeArgs, TakeFileSave, isUndo: true);
         }
 
         public override void Redo()
         {
             LogWriter.Write(TraceEventType.Information);
-            _executor?.Update3dMode(_updatingGeneralArgs, _parentFile, _addingGroupArgs, _addingShapeArgs, TakeFileSave, redo: true);
+            _executor?.Update3dMode(_updatingGeneralArgs, _parentFile, _addingGroupArgs, _addingShapeArgs, TakeFileSave, isRedo: true);
         }
 
         /// <summary>

@@ -60,13 +60,13 @@ namespace LmCore.MarkingEdit
         public override void Undo()
         {
             LogWriter.Write(TraceEventType.Information);
-            _executor?.UpdateShapeId(_undoShapeArgs, _parentFile, _undoGroupArgs, TakeFileSave, undo: true);
+            _executor?.UpdateShapeId(_undoShapeArgs, _parentFile, _undoGroupArgs, TakeFileSave, isUndo: true);
         }
 
         public override void Redo()
         {
             LogWriter.Write(TraceEventType.Information);
-            _executor?.UpdateShapeId(_updatingShapeArgs, _parentFile, _updatingGroupArgs, TakeFileSave, redo: true);
+            _executor?.UpdateShapeId(_updatingShapeArgs, _parentFile, _updatingGroupArgs, TakeFileSave, isRedo: true);
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace LmCore.Packaging {
             if (fileList == null) return ArchivedFileLocalData.InvalidData;
 
             // Session情報
-            var infoList = PackageFileManager.MakeLmFileInfoList(fileList);
+            var infoList = PackageFileManager.MakeLmFileInfoList(fileList, null, null);
 
             // 管理ファイル読み込み
             var fileMgr = new PackageFileManager(fileList, infoList);

@@ -9,7 +9,7 @@ namespace LmCore.Packaging
   /// <summary>
   /// Writes one record per line, joining the fields with the delimiter.
   /// </summary>
-  internal sealed class DelimitedTextWriter : IDelimitedTextWriter
+  internal sealed class DelimitedTextWriter : IDelimitedTextWriter, IDisposable
   {
     private readonly string _delimiter = string.Empty;
     private TextWriter _writer;

@@ -922,7 +922,7 @@ namespace LmCore.Packaging
             var result = MakeAuthFileCore();
             if (null == result)
             {
-                result = AuthFile.CreateDefaultFile();
+                result = AuthFile.CreateDefaultFile(null);
             }
             return result;
         }
@@ -1104,7 +1104,8 @@ namespace LmCore.Packaging
                 LmFileType.AuthUsers,
                 LmFileSpec.AUTH_USERS_FILENAME,
                 dateModified,
-                null);
+                null,
+                -1);
             AddLmFileInfoFile(fileInfo, workingDir);
             _refPathList.AddOrUpdate(path);
         }
@@ -1134,7 +1135,8 @@ namespace LmCore.Packaging
                 LmFileType.AuthSettings,
                 LmFileSpec.AUTH_SETTINGS_FILENAME,
                 dateModified,
-                null);
+                null,
+                -1);
             AddLmFileInfoFile(fileInfo, workingDir);
             _refPathList.AddOrUpdate(path);
         }
@@ -1269,7 +1271,8 @@ namespace LmCore.Packaging
                         LmFileType.Root,
                         LmFileSpec.ROOT_FILENAME,
                         DateTime.Now,
-                        md5.ComputeHash(rootFileStream));
+                        md5.ComputeHash(rootFileStream),
+                        -1);
                 }
             }
             AddLmFileInfoFile(newInfo, workingDir);
@@ -1524,7 +1527,7 @@ namespace LmCore.Packaging
                     var resourceFileConverter = ServiceLocator.Instance.GetService<IResourceFileConverter>();
                     // When no IResourceFileConverter is registered, extraction does not run, so
                     // nothing is written at newPath2 after the delete above.
-                    resourceFileConverter?.ExtractOriginalFile(newPath1, newPath2, dateModified);
+                    resourceFileConverter?.ExtractOriginalFile(newPath1, newPath2, dateModified, false);
 
                     result = spec.CreateNewResource(newPath2, string.Empty, newPath1);
                     UpdateLocalFileInfo(fileInfo, result);

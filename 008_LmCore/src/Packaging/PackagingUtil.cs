@@ -753,7 +753,7 @@ namespace LmCore.Packaging
         {
             ThrowIf.Null(machineParameters, "machineParameters");
 
-            EnvironmentSetting environment = new EnvironmentSetting();
+            EnvironmentSetting environment = new EnvironmentSetting(null);
 
             if (needsDefaultAuthFile)
             {

@@ -65,7 +65,7 @@ namespace LmCore.Packaging
 
                     if (authFile == null)
                     {
-                        authFile = AuthFile.CreateDefaultFile();
+                        authFile = AuthFile.CreateDefaultFile(null);
                     }
 
                     environment.SetAuthFile(authFile);

@@ -75,7 +75,7 @@ namespace LmCore.Session
             // データなし
             if (authFile == null)
             {
-                authFile = AuthFile.CreateDefaultFile();
+                authFile = AuthFile.CreateDefaultFile(null);
             }
 
             return authFile;

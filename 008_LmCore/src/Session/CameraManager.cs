@@ -3,13 +3,12 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using LmCore.Utility;
-using static LmCore.CommonFeatures;
 
 namespace LmCore.Session
 {
     using OpenCvSharp;
     using MarkingData;
-    using CommonFeatures;
+    using static LmCore.CommonFeatures;
     using Point = System.Windows.Point;
 
     /// <summary>
@@ -572,9 +571,9 @@ namespace LmCore.Session
                                 if (processType.HasFlag(CameraImageProcessType.RawImage)) {
                                     isWarpTransformRequested = _isWarpTransformRequested;
                                     undistortMaps2.CameraMat =
-                                        CameraCalibrationUtil.GetCameraMatrix(_cameraCalibrator, isSaved: true);
+                                        CameraCalibrationUtil.GetCameraMatrix(_cameraCalibrator, doClone: true);
                                     undistortMaps2.Coeff =
-                                        CameraCalibrationUtil.GetCoefficient(_cameraCalibrator, isSaved: true);
+                                        CameraCalibrationUtil.GetCoefficient(_cameraCalibrator, doClone: true);
                                     if (isWarpTransformRequested) {
                                         trapezoidSourcePoints = (Point[])_trapezoidSourcePoints?.Clone();
                                     }
@@ -1289,8 +1288,8 @@ namespace LmCore.Session
         public Tuple<double[,], double[]> GetCalibrationParameter()
         {
             using (_memberLock.Lock()) {
-                var cameraMat = CameraCalibrationUtil.GetCameraMatrix(_cameraCalibrator, isSaved: false);
-                var coeff = CameraCalibrationUtil.GetCoefficient(_cameraCalibrator, isSaved: false);
+                var cameraMat = CameraCalibrationUtil.GetCameraMatrix(_cameraCalibrator, doClone: false);
+                var coeff = CameraCalibrationUtil.GetCoefficient(_cameraCalibrator, doClone: false);
                 return Tuple.Create(cameraMat, coeff);
             }
         }

@@ -2444,9 +2444,9 @@ namespace LmCore.Session
 						new Extn232Setting()
 						{
 							enable = Extn232Enable.EnableAPI,
-							baudrate = setting.BaudRate,
-							parity = setting.Parity,
-							stopbit = setting.StopBits,
+							baudrate = (Extn232Baudrate)setting.BaudRate,
+							parity = (Extn232Parity)setting.Parity,
+							stopbit = (Extn232StopBit)setting.StopBits,
 							delimiter =
 								setting.Delimiter == DelimiterType.None
 									? Extn232Delimiter.NONE
@@ -4140,7 +4140,7 @@ namespace LmCore.Session
 				}
 				SystemConfigHelper.SetValue(
 					sys, addr.Value, seconds,
-					changed: true);
+					markDirty: true);
 			}
 		}
 
@@ -4173,7 +4173,7 @@ namespace LmCore.Session
 				}
 				SystemConfigHelper.SetValue(
 					sys, addr.Value, data,
-					changed: true);
+					markDirty: true);
 			}
 		}
 

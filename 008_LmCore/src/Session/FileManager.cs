@@ -337,8 +337,8 @@ namespace LmCore.Session
             // 判定対象のカウンタ情報をリストアップ
             RootFile rootFile = file.GetParent<RootFile>();
             // Counters that the device table does not contain are skipped, not counted as changed.
-            IEnumerable<FunctionCounterSetting> counters = file.FindCounters(recursiveParent: false)
-                                                               .Union(rootFile.FindCounters(recursiveParent: false));
+            IEnumerable<FunctionCounterSetting> counters = file.FindCounters(useCache: false)
+                                                               .Union(rootFile.FindCounters(useCache: false));
 
             foreach (FunctionCounterSetting item in counters)
             {

@@ -45,7 +45,7 @@ namespace LmCore.Utility
             {
                 byte major = appliedData.ver[0]; //!< Firmware version (major)
                 byte minor = appliedData.ver[1]; //!< Firmware version (minor)
-                softwareVersion = VersionFormatter.GetInstance().Format(major, minor);
+                softwareVersion = VersionFormatter.GetInstance().Format(major, minor, null, null);
             }
             setting.FirmwareVersion = softwareVersion;
 

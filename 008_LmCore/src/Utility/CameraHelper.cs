@@ -176,9 +176,9 @@ namespace LmCore.Utility
         /// </summary>
         public void StopGettingCameraImage()
         {
-            // Ends the session with forPreview set to true and does nothing when there is no
+            // Ends the session as an expected disconnect and does nothing when there is no
             // manager.
-            this.CameraManager?.EndSession(forPreview: true);
+            this.CameraManager?.EndSession(isExpected: true);
         }
 
         /// <summary>

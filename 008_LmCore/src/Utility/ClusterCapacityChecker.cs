@@ -426,7 +426,7 @@ namespace LmCore.Utility
             if (fileInfo.FileType.IsFontFileType())
             {
                 var slotNo = FontSlot.ConvertToSlotNumber(resourceFile.Key);
-                lmRootFile.AddToFonts(slotNo: slotNo, filename: fileInfo.Filename);
+                lmRootFile.AddToFonts(slotNo: slotNo, fileName: fileInfo.Filename);
             }
         }
 
@@ -488,13 +488,13 @@ namespace LmCore.Utility
             using (var fs = WinFileSystemHelper.CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 result = new LmFileInfo(
-                            fileNo: filenoDummy,
+                            fileno: filenoDummy,
                             fileSize: (uint)fs.Length,
                             fileType: fileType,
                             filename: PathHelper.GetFileName(path),
-                            renewDateTime: dateTimeDummy,
-                            md5Checksum: md5ChecksumDummy,
-                            category: 131071);
+                            dateModified: dateTimeDummy,
+                            hashCode: md5ChecksumDummy,
+                            parentFileNo: 131071);
             }
 
             return result;
