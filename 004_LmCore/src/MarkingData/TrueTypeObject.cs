@@ -15,7 +15,7 @@ namespace LmCore.MarkingData
     [TypeConverter(typeof(TrueTypeObjectConverter))]
     [LocalizedDisplayName("ObjTypeTrueTypeName")]
     [CompatibilitySupport]
-    public class TrueTypeObject : ResourcedObjectBase, IFunctionTextHandler
+    public class TrueTypeObject : ResourcedObjectBase, IFunctionTextHandler, IResourceEdit
     {
         #region Configuration Values
 

@@ -85,7 +85,7 @@ namespace LmCore.Packaging
         {
             ThrowIf.FileNotFound(path, nameof(path));
 
-            using (var stream = CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (var stream = WinFileSystemHelper.CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 return IsValidZipSignature(stream);
             }

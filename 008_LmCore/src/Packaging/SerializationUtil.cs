@@ -149,7 +149,7 @@ namespace LmCore.Packaging
         {
             ThrowIf.FileNotFound(path, nameof(path));
 
-            using (var stream = CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (var stream = WinFileSystemHelper.CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 return DeserializeAccessAuthorities(stream);
             }
@@ -186,7 +186,7 @@ namespace LmCore.Packaging
             ThrowIf.Null(graph, nameof(graph));
             ThrowIf.NullOrEmpty(path, nameof(path));
 
-            using (var stream = CreateFileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
+            using (var stream = WinFileSystemHelper.CreateFileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
             {
                 Serialize(graph, stream);
             }
@@ -209,7 +209,7 @@ namespace LmCore.Packaging
         {
             ThrowIf.FileNotFound(path, nameof(path));
 
-            using (var stream = CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (var stream = WinFileSystemHelper.CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 var versionSerializationBinder = new VersionSerializationBinder();
                 var ctx = new DeserializationContext(DeserializationUsage.EnvironmentFile);

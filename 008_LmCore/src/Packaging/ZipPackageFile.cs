@@ -72,7 +72,7 @@ namespace LmCore.Packaging
 
                         var part = package.CreatePart(uri, string.Empty, CompressionOption.Normal);
 
-                        using (var fileStream = CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                        using (var fileStream = WinFileSystemHelper.CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
                         using (var partStream = part.GetStream())
                         {
                             CopyToStream(fileStream, partStream);
@@ -182,7 +182,7 @@ namespace LmCore.Packaging
                             // NOTE - .Uriプロパティから"\"を取り除き、圧縮するファイルのディレクトリ部分を削除したファイルパスを作成
                             var dstFilePath = System.IO.Path.Combine(dstDirectoryPath, part.Uri.OriginalString.Substring(1));
 
-                            using (var dstFileStream = CreateFileStream(dstFilePath, FileMode.Create, FileAccess.Write, FileShare.None))
+                            using (var dstFileStream = WinFileSystemHelper.CreateFileStream(dstFilePath, FileMode.Create, FileAccess.Write, FileShare.None))
                             using (var partStream = part.GetStream())
                             {
                                 CopyToStream(partStream, dstFileStream);
