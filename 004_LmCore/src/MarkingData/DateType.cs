@@ -2,10 +2,6 @@ using System.ComponentModel;
 
 using LmCore;
 using LmCore.Utility;
-using LmCore.Localization;
-using LmCore.MarkingData.Converters;
-using LmCore.MarkingData.Attributes;
-using LmCore.Attributes;
 
 namespace LmCore.MarkingData
 {
@@ -33,5 +29,14 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("DateUnitMinName")]
         MIN,
+
+        /// <summary>
+        /// Week and season units of the vector engine's expiry date; not offered in the grid.
+        /// </summary>
+        [Browsable(false)]
+        WEEK,
+
+        [Browsable(false)]
+        SEASON,
     }
 }
