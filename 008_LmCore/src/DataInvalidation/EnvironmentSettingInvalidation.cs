@@ -130,7 +130,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -178,7 +178,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -201,7 +201,7 @@ namespace LmCore.DataInvalidation
             if (counterEnd != null)
             {
                 if (this.IsLimited(
-                    FunctionLimitKeys.CounterEnd))
+                    FunctionLimitKeys.FLK_COUNTEREND))
                 {
                     this.InvalidateCounterEnd(counterEnd);
                 }
@@ -246,7 +246,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -297,7 +297,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -324,7 +324,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -372,7 +372,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -464,7 +464,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -503,7 +503,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
             defaultValue = machineParams.BarcodeFontSlotNumberInitial;
             if (defaultValue != target.DefaultHumanReadableFont)
@@ -518,7 +518,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -548,7 +548,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -577,7 +577,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (ASCIICode60.Non_Surpporting != target.ASCIICode60Option)
             {
@@ -591,7 +591,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (ASCIICode7E.Non_Surpporting != target.ASCIICode7EOption)
             {
@@ -605,7 +605,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -631,7 +631,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -659,7 +659,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -688,7 +688,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -713,7 +713,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -791,7 +791,7 @@ namespace LmCore.DataInvalidation
                     category);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -822,7 +822,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -852,7 +852,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -882,7 +882,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -912,7 +912,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -940,7 +940,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -997,7 +997,7 @@ namespace LmCore.DataInvalidation
                     category);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1050,7 +1050,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
 
                 if (target.CutOutRangeType ==
                     CutOutRangeType.NotUsed)
@@ -1067,7 +1067,7 @@ namespace LmCore.DataInvalidation
                             name);
                         this.Add(
                             fullName,
-                            FileConversionMessage.FileConversionKind.Change);
+                            FileConversionMessage.FileConversionKind.CHANGE);
                     }
                     if (Constants.Default.FileNameMax !=
                         target.ReadDigitLength)
@@ -1082,7 +1082,7 @@ namespace LmCore.DataInvalidation
                             name);
                         this.Add(
                             fullName,
-                            FileConversionMessage.FileConversionKind.Change);
+                            FileConversionMessage.FileConversionKind.CHANGE);
                     }
                 }
             }
@@ -1117,7 +1117,7 @@ namespace LmCore.DataInvalidation
                             name);
                         this.Add(
                             fullName,
-                            FileConversionMessage.FileConversionKind.Change);
+                            FileConversionMessage.FileConversionKind.CHANGE);
                     }
                     if (target.ReadDigitLength != maxDigit)
                     {
@@ -1129,7 +1129,7 @@ namespace LmCore.DataInvalidation
                             name);
                         this.Add(
                             fullName,
-                            FileConversionMessage.FileConversionKind.Change);
+                            FileConversionMessage.FileConversionKind.CHANGE);
                     }
                 }
             }
@@ -1190,7 +1190,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1220,7 +1220,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1236,7 +1236,7 @@ namespace LmCore.DataInvalidation
                 nameof(target));
 
             const CommandEncodingOptions latin1 =
-                CommandEncodingOptions.Latin1;
+                CommandEncodingOptions.LATIN1;
             // Only Latin1 is replaced with UTF under this limit; any other encoding is kept.
             if (latin1 == target.Encoding)
             {
@@ -1252,7 +1252,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1365,7 +1365,7 @@ namespace LmCore.DataInvalidation
                 fullName,
                 FileConversionMessage
                     .FileConversionKind
-                    .Change);
+                    .CHANGE);
             if (isPort)
             {
                 name =
@@ -1383,7 +1383,7 @@ namespace LmCore.DataInvalidation
                     fullName,
                     FileConversionMessage
                         .FileConversionKind
-                        .Change);
+                        .CHANGE);
             }
         }
 

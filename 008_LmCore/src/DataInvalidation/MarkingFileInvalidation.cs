@@ -72,7 +72,7 @@ namespace LmCore.DataInvalidation
         {
             // A missing section is skipped without a message, because there is nothing to reset.
             if (target is null) return;
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.MirrorTransform))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_MIRRORTRANSFORM))
                 InvalidateMirrorTransform(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.GeneralFileSetting))
             {
@@ -265,7 +265,7 @@ namespace LmCore.DataInvalidation
         private void InvalidatePosCorResponseTimeOut(LmCore.MarkingData.GeneralSetting target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            if (LmCore.MarkingData.DisplayedDoNot.DO == target.PosCorDo)
+            if (LmCore.MarkingData.DisplayedDoNot.Do == target.PosCorDo)
             {
                 // The floor is ResponseTimeOutMax. A timeout below it is raised to exactly that
                 // value; one equal to it or above it is left as is. Nothing happens unless
@@ -284,7 +284,7 @@ namespace LmCore.DataInvalidation
         private void InvalidateImageInspection(LmCore.MarkingData.GeneralSetting target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            if (LmCore.MarkingData.DisplayedDoNot.DO == target.IsEnabledImageInspection)
+            if (LmCore.MarkingData.DisplayedDoNot.Do == target.IsEnabledImageInspection)
             {
                 // This uses the same floor as the position-correction timeout, and applies only
                 // while image inspection is DO.
@@ -667,7 +667,7 @@ namespace LmCore.DataInvalidation
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
             // Only the WeekBasedYear unit is reset to None. Other units are kept.
-            if (LmCore.MarkingData.LotUnitType.WeekBasedYear == target.Unit)
+            if (LmCore.MarkingData.LotUnitType.WEEK_BASED_YEAR == target.Unit)
             {
                 target.Unit = LmCore.MarkingData.LotUnitType.None;
                 Add(JoinNames(AppendID(target),
@@ -716,7 +716,7 @@ namespace LmCore.DataInvalidation
         {
             // A null group is skipped without a message.
             if (target is null) return;
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.StepAndRepeat))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_STEPANDREPEAT))
                 InvalidateStepAndRepeat(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.GeneralFileSetting))
                 InvalidateFocalOffset(target);
@@ -831,7 +831,7 @@ namespace LmCore.DataInvalidation
             bool barcode    =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.BarcodeNumberAutoCount);
             bool truetype   =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.TrueTypeObject);
             bool dxf        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.DxfObject);
-            bool pdf417     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.Pdf417);
+            bool pdf417     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_PDF417);
             bool gs1        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.GS1Databars);
             bool radiation  =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FreeRunLotting);
             bool lookup     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.LotUnitFormat);
@@ -854,7 +854,7 @@ namespace LmCore.DataInvalidation
                         removes.Add(mark);
                     else if (truetype && mark is LmCore.MarkingData.TrueTypeObject)
                         removes.Add(mark);
-                    else if (dxf && mark is LmCore.MarkingData.LogoObject logo && LmCore.MarkingData.LogoFileType.Dxf != logo.FileType)
+                    else if (dxf && mark is LmCore.MarkingData.LogoObject logo && LmCore.MarkingData.LogoFileType.DXF != logo.FileType)
                         removes.Add(mark);
                     else if (pdf417 && mark is LmCore.MarkingData.PDF417Object)
                         removes.Add(mark);

@@ -48,7 +48,7 @@ namespace LmCore.DataInvalidation
             if (target == null)
                 return;
 
-            if (IsLimited(FunctionLimitKeys.Flying)) {
+            if (IsLimited(FunctionLimitKeys.FLK_FLYING)) {
                 InvalidateFlyingMode(target);
             }
 
@@ -161,7 +161,7 @@ namespace LmCore.DataInvalidation
         private void InvalidateWeekBasedYear(FunctionLotSetting target)
         {
             ThrowIf.Null(target, nameof(target));
-            if (target.Unit != LotUnitType.WeekBasedYear)
+            if (target.Unit != LotUnitType.WEEK_BASED_YEAR)
                 return;
 
             // Only WeekBasedYear is changed, and it always becomes SecondDigitYear.

@@ -151,15 +151,15 @@ namespace LmCore.DrawingMedia
                         {
                             // 선택된 위치가 LineElement의 핸들이면,
                             // 혹은 선이나 원, 원호를 그리는 경우, 해당 객체를 선택했을 경우엔 가이드라인 그림.
-                            if (elementTracker is LineElementTracker el && element.ShapeType == CustomShapeType.LINE)
+                            if (elementTracker is LineElementTracker el && element.ShapeType == CustomShapeType.Line)
                             {
                                 DrawLinePreview(drawContext, el);
                             }
-                            else if (elementTracker is CircleElementTracker ec && element.ShapeType == CustomShapeType.CIRCLE)
+                            else if (elementTracker is CircleElementTracker ec && element.ShapeType == CustomShapeType.Circle)
                             {
                                 DrawCirclePreview(drawContext, ec);
                             }
-                            else if (elementTracker is ArcElementTracker ea && element.ShapeType == CustomShapeType.ARC)
+                            else if (elementTracker is ArcElementTracker ea && element.ShapeType == CustomShapeType.Arc)
                             {
                                 DrawArcPreview(drawContext, ea);
                             }

@@ -269,7 +269,7 @@ namespace LmCore.LoggingData
                 case MarkingData.CommandEncodingOptions.GB2312:
                     return EncodingBox.GB2312;
 
-                case MarkingData.CommandEncodingOptions.Latin1:
+                case MarkingData.CommandEncodingOptions.LATIN1:
                     return EncodingBox.Latin1;
 
                 case MarkingData.CommandEncodingOptions.ShiftJIS:

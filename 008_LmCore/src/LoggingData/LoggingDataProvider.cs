@@ -365,7 +365,7 @@ namespace LmCore.LoggingData
         {
             // The controller's answer is split into numbered sectors; an empty set of sectors is
             // reported as no log.
-            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.MonitoringLog))
+            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_MONITORING_LOG))
                 return null;   // レベル４以下は監視ログが無い。
 
             IEnumerable<(int Key, uint[] Value)> sectors;
@@ -488,7 +488,7 @@ namespace LmCore.LoggingData
         /// <returns></returns>
         public ShutterLog GetShutterLog(ShutterLogType type)
         {
-            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.ShutterLog))
+            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_SHUTTER_LOG))
             {
                 return null;   // レベル４以下はシャッターログの取得が未実装。
             }
@@ -569,7 +569,7 @@ namespace LmCore.LoggingData
         public UnitCombinationLog GetUnitCombinationLog()
         {
             // ソフトウェア の組み合わせ は、本体ソフトの古い機種では未対応。
-            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.UnitCombinationLog))
+            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_UNITCOMBINATION_LOG))
             {
                 return null;   // レベル４以下は不整合が残る。
             }

@@ -88,7 +88,7 @@ namespace LmCore.MarkerUnitInfo
             {
                 // Only Flying mode reports a speed; -1 stands for "no speed", both in Static mode
                 // and when no encoder status has arrived yet.
-                if (status?.FlyingSettingChangeNotice?.Mode == FlyingModeOptions.Flying)
+                if (status?.FlyingSettingChangeNotice?.Mode == FlyingModeOptions.FLYING)
                 {
                     return status.AutoEncoderStatus?.LineSpeed ?? -1;
                 }

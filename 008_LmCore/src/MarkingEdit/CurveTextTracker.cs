@@ -162,9 +162,9 @@ namespace LmCore.MarkingEdit
                 switch (_direction)
                 {
                     case MySweepDirection.Clockwise:
-                        return _relatedObj.TextOpenAngle < 0 ? MySweepDirection.CounterClockwise : MySweepDirection.Clockwise;
-                    case MySweepDirection.CounterClockwise:
-                        return _relatedObj.TextOpenAngle >= 0 ? MySweepDirection.CounterClockwise : MySweepDirection.Clockwise;
+                        return _relatedObj.TextOpenAngle < 0 ? MySweepDirection.Counterclockwise : MySweepDirection.Clockwise;
+                    case MySweepDirection.Counterclockwise:
+                        return _relatedObj.TextOpenAngle >= 0 ? MySweepDirection.Counterclockwise : MySweepDirection.Clockwise;
                     default:
                         return MySweepDirection.Clockwise;
                 }
@@ -192,7 +192,7 @@ namespace LmCore.MarkingEdit
             }
             TextDirection = obj.Shape.ToDirection();
             var sweepDir = TextDirection == TextCurveDirection.CounterClockwise;
-            _direction = sweepDir ? MySweepDirection.CounterClockwise : MySweepDirection.Clockwise;
+            _direction = sweepDir ? MySweepDirection.Counterclockwise : MySweepDirection.Clockwise;
 
             //中心座標をトラッカー座標に変換する
             CenterPoint = LcsToTrackerCoord(new Point(obj.PositionX, obj.PositionY));
@@ -344,7 +344,7 @@ namespace LmCore.MarkingEdit
             if (diffY > 0)
             {
                 TextDirection = TextCurveDirection.CounterClockwise;
-                _direction = MySweepDirection.CounterClockwise;
+                _direction = MySweepDirection.Counterclockwise;
             }
             else if (diffY < 0)
             {
@@ -1315,7 +1315,7 @@ namespace LmCore.MarkingEdit
                 if (TextDirection != TextCurveDirection.CounterClockwise)
                 {
                     TextDirection = TextCurveDirection.CounterClockwise;
-                    _direction = MySweepDirection.CounterClockwise;
+                    _direction = MySweepDirection.Counterclockwise;
                 }
             }
             else if (d < 0)

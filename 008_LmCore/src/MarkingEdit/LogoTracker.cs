@@ -142,7 +142,7 @@ namespace LmCore.MarkingEdit
 			// between locked and free scaling.
 			if (_logo.FileType == LogoFileType.Bitmap)
 			{
-				aspectRatio = AspectRatioType.Free;
+				aspectRatio = AspectRatioType.FREE;
 			}
 
 			// アスペクト比に従うか （AspectRatio：　変倍モード名で表現）
@@ -211,7 +211,7 @@ namespace LmCore.MarkingEdit
 					switch (_logo.AspectRatio)
 					{
 						//-は縦または横のみの場合
-						case AspectRatioType.Free:
+						case AspectRatioType.FREE:
 						case AspectRatioType.LockVert:
 							// 横のみ可能な場合
 							logo.Width = (int)(logo.Width * ScaleX);
@@ -241,7 +241,7 @@ namespace LmCore.MarkingEdit
 					switch (_logo.AspectRatio)
 					{
 						//-は縦または横のみの場合
-						case AspectRatioType.Free:
+						case AspectRatioType.FREE:
 						case AspectRatioType.LockHorz:
 							// 横のみ可能な場合
 							logo.Height = (int)(logo.Height * ScaleY);
@@ -266,7 +266,7 @@ namespace LmCore.MarkingEdit
 					// corners.
 					case LogoFileType.Binary:
 					case LogoFileType.CSV:
-					case LogoFileType.Dxf:
+					case LogoFileType.DXF:
 						Handles[LEFT, TOP].Type = HandleType.Outline;
 						Handles[CENTER, TOP].Type = HandleType.Outline;
 						Handles[RIGHT, TOP].Type = HandleType.Outline;
@@ -286,7 +286,7 @@ namespace LmCore.MarkingEdit
 							switch (_logo.AspectRatio)
 							{
 									// 自由
-									case AspectRatioType.Free:
+									case AspectRatioType.FREE:
 										Handles[LEFT, TOP].Type = HandleType.Expand;
 										Handles[CENTER, TOP].Type = HandleType.Expand;
 										Handles[RIGHT, TOP].Type = HandleType.Expand;

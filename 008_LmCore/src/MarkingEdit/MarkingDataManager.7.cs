@@ -945,7 +945,7 @@ namespace LmCore.MarkingEdit
                 {
                     var tInfo = item.FileInfo;
                     // Only marking files are tracked. Other transferred file types are ignored.
-                    if (LmFileType.MARKINGFILE == tInfo.FileType)
+                    if (LmFileType.MarkingFile == tInfo.FileType)
                     {
                         var fileNo = tInfo.Fileno;
                         if (pendingDeleteItems.ContainsKey(fileNo))

@@ -378,7 +378,7 @@ namespace LmCore.MarkingEdit
                 switch (markObject.ObjectType)
                 {
                     // ロゴ
-                    case MarkingObjectType.Logo:
+                    case MarkingObjectType.LOGO:
                         if (markObject is LogoObject markLogo)
                         {
                             return new LogoTracker(markLogo);
@@ -387,7 +387,7 @@ namespace LmCore.MarkingEdit
                         break;
 
                     // 図形
-                    case MarkingObjectType.Figure:
+                    case MarkingObjectType.FIGURE:
                         if (markObject is Figure markFigure)
                         {
                             return CreateNewFigureTracker(markFigure);
@@ -1241,7 +1241,7 @@ namespace LmCore.MarkingEdit
         {
             switch (figure.FigureObjectType)
             {
-                case FigureType.StraightLine:
+                case FigureType.STRAIGHT_LINE:
                     // The as-casts yield null for a mismatched class. The tracker then has no
                     // data, and CreateTrackerArea does nothing.
                     return new StraightLineTracker(figure as StraightLineFigure);

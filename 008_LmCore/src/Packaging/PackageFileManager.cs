@@ -855,7 +855,7 @@ namespace LmCore.Packaging
             }
 
             AnybusSetup? eipEnvSetting = currExtraEnv.EipSetup;
-            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.EtherNetIp))
+            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_ETHERNETIP))
             {
                 changed |= eipEnvSetting.HasValue;
                 eipEnvSetting = null;
@@ -897,7 +897,7 @@ namespace LmCore.Packaging
             }
 
             byte[] oscInfo = currExtraEnv.OscInfo;
-            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.OscillatorInfo))
+            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_OSCILLATOR_INFO))
             {
                 // Dropping oscillator info marks a change only when the current file had some.
                 changed |= oscInfo != null;

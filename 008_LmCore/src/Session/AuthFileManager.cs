@@ -339,14 +339,14 @@ namespace LmCore.Session
         private LmFileInfo CreateAuthUsersFileInfo(System.DateTime dateModified)
         {
             int fno = AuthUsersFileNo;
-            LmFileInfo fileInfo = new LmFileInfo(fno, LmFileType.AUTH_USERS, LmFileSpec.AUTH_USERS_FILENAME, dateModified, -1);
+            LmFileInfo fileInfo = new LmFileInfo(fno, LmFileType.AuthUsers, LmFileSpec.AUTH_USERS_FILENAME, dateModified, -1);
 
             return fileInfo;
         }
 
         private LmFileInfo CreateAuthSettingsFileInfo(int fno, System.DateTime dateModified)
         {
-            LmFileInfo fileInfo = new LmFileInfo(fno, LmFileType.AUTH_SETTINGS, LmFileSpec.AUTH_SETTINGS_FILENAME, dateModified, -1);
+            LmFileInfo fileInfo = new LmFileInfo(fno, LmFileType.AuthSettings, LmFileSpec.AUTH_SETTINGS_FILENAME, dateModified, -1);
 
             return fileInfo;
         }

@@ -730,7 +730,7 @@ namespace LmCore.Session
 		{
 			bool result = true;
 
-			if(!context.IsLimited(FunctionLimitKeys.TimeHoldControl)) {
+			if(!context.IsLimited(FunctionLimitKeys.FLK_TIMEHOLD_CONTROL)) {
 				CommandExecuter.Execute(() =>
 				{
 					// Off and any unlisted type are sent as 0. EndTime sends TimeHoldEndTime.
@@ -2075,12 +2075,12 @@ namespace LmCore.Session
 				}
 
 				// Anybus AppCmd.const_Profinet
-				if (funcLimChecker.IsSupported(FunctionLimitKeys.Profinet))
+				if (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_PROFINET))
 				{
 					list.AddRange(ReadProfinetSetting(environment.Profinet));
 				}
 				// Anybus AppCmd.const_EtherNetIp(種類OffsetValue無し)
-				if (funcLimChecker.IsSupported(FunctionLimitKeys.EtherNetIp))
+				if (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_ETHERNETIP))
 				{
 					list.AddRange(ReadEtherNetIpSetting(environment.EtherNetIp));
 				}
@@ -2868,7 +2868,7 @@ namespace LmCore.Session
 
 		private void WriteProfinetSetting(ProfinetSetting setting, WriteContext context)
 		{
-			if (setting != null && !context.IsLimited(FunctionLimitKeys.Profinet))
+			if (setting != null && !context.IsLimited(FunctionLimitKeys.FLK_PROFINET))
 			{
 				if (context.IsRestore || setting.Overrided)
 				{
@@ -2905,7 +2905,7 @@ namespace LmCore.Session
 		private void WriteEtherNetIpSetting(IList<EnvironmentSettingFailedMessage> contents, EtherNetIpSetting setting, WriteContext context, bool isOverwriteIp)
 		{
 			// システム予約のオーバライド対応
-			if (setting == null || context.IsLimited(FunctionLimitKeys.EtherNetIp))
+			if (setting == null || context.IsLimited(FunctionLimitKeys.FLK_ETHERNETIP))
 			{
 				return;
 			}
@@ -3588,7 +3588,7 @@ namespace LmCore.Session
 					// マーカへの書き込み
 					SetFinderSetting(setting);
 				}
-				if (!context.IsLimited(FunctionLimitKeys.FinderLightingControl))
+				if (!context.IsLimited(FunctionLimitKeys.FLK_FINDER_LIGHTING_CONTROL))
 				{
 					SetFinderLightingControlSetting(setting);
 				}

@@ -243,17 +243,17 @@ namespace LmCore.Utility
                     break;
             }
 
-            Extn232Parity extn232Parity = Extn232Parity.None;
+            Extn232Parity extn232Parity = Extn232Parity.NONE;
             switch (setting.Parity)
             {
                 case ParityType.None:
-                    extn232Parity = Extn232Parity.None;
+                    extn232Parity = Extn232Parity.NONE;
                     break;
                 case ParityType.Even:
-                    extn232Parity = Extn232Parity.Even;
+                    extn232Parity = Extn232Parity.EVEN;
                     break;
                 case ParityType.Odd:
-                    extn232Parity = Extn232Parity.Odd;
+                    extn232Parity = Extn232Parity.ODD;
                     break;
                 default:
                     break;
@@ -539,7 +539,7 @@ namespace LmCore.Utility
             {
                 // When Latin-1 is chosen but not supported, nothing is written, and the previously
                 // stored encoding stays in effect.
-                if (setting.Encoding == CommandEncodingOptions.Latin1)
+                if (setting.Encoding == CommandEncodingOptions.LATIN1)
                 {
                     // L-P通信 - Latin‐1拡張出力 = Enable の機能制限
 
@@ -1277,7 +1277,7 @@ namespace LmCore.Utility
             // Unlike most checks here, this one ignores _isDataInvalidated. PROFINET fields are
             // written only when the firmware itself reports support.
             var result =
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_PROFINET);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_PROFINET);
 
             return result;
         }
@@ -1289,7 +1289,7 @@ namespace LmCore.Utility
             // Ignores _isDataInvalidated as well, so EtherNet/IP fields depend only on reported
             // support.
             var result =
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_ETHER_NET_IP);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_ETHERNETIP);
 
             return result;
         }

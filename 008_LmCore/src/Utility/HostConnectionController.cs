@@ -551,7 +551,7 @@ namespace LmCore.Utility {
                     }
                 } else {
                     // Only the no-prompt path sets the access mode here.
-                    MarkingDataManager.SetCurrentAccessMode(DataAccessMode.Admin);
+                    MarkingDataManager.SetCurrentAccessMode(DataAccessMode.ADMIN);
                 }
             }
             return success;

@@ -184,13 +184,13 @@ namespace LmCore.Utility
 			var parity = (Extn232Parity)(int)Interpret(ConfigAddr.rs232c_config_parity);
 			switch (parity)
 			{
-				case Extn232Parity.None:
+				case Extn232Parity.NONE:
 					setting.Parity = ParityType.None;
 					break;
-				case Extn232Parity.Odd:
+				case Extn232Parity.ODD:
 					setting.Parity = ParityType.Odd;
 					break;
-				case Extn232Parity.Even:
+				case Extn232Parity.EVEN:
 					setting.Parity = ParityType.Even;
 					break;
 			}
@@ -223,7 +223,7 @@ namespace LmCore.Utility
 			switch (delimt)
 			{
 				case Extn232Delimiter.CrLf:
-					setting.Delimiter = DelimiterType.CrLf;
+					setting.Delimiter = DelimiterType.CRLF;
 					break;
 				case Extn232Delimiter.Lf:
 				default:
@@ -404,7 +404,7 @@ namespace LmCore.Utility
 			var isSkip = Interpret(ConfigAddr.rs232c_config_response_cmd);
 			if (isSkip == 1)
 			{
-				setting.ResponseCommandSkipType = ResponseCommandSkipType.Skip;
+				setting.ResponseCommandSkipType = ResponseCommandSkipType.SKIP;
 			}
 			else
 			{

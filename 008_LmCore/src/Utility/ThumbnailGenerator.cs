@@ -750,11 +750,11 @@ namespace LmCore.Utility
 			// Bounds come from the vector already built. The longer side is fixed to 100000 and
 			// AspectRatio names that side; for example, 300000 by 150000 takes the Width branch.
 			if (height < width) {
-				thumbObj.AspectRatio = AspectRatioType.Width;
+				thumbObj.AspectRatio = AspectRatioType.WIDTH;
 				thumbObj.Width = 100000;
 			}
 			else if (width < height) {
-				thumbObj.AspectRatio = AspectRatioType.Height;
+				thumbObj.AspectRatio = AspectRatioType.HEIGHT;
 				thumbObj.Height = 100000;
 			}
 			else if (Math.Abs(width - height) < 0.1) {

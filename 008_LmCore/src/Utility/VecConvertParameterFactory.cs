@@ -171,7 +171,7 @@ namespace LmCore.Utility
 
             // Layer merging runs after the decomposer, so the layers read from the VecEx file are
             // already in cnvParam.DxfLayers.
-            if (cnvParam.FileType == LogoFileType.Dxf)
+            if (cnvParam.FileType == LogoFileType.DXF)
             {
                 this.MergeDxfLayers(cnvParam);
             }
