@@ -1090,7 +1090,7 @@ namespace LmCore
                         // A failed write throws; status and info are not touched.
                         if (!this.EnvironmentManager.WriteAltpFile(fileName, flc))
                         {
-                            throw new LaserMarkerException("E2203", LaserMarkerException.ErrorType.F_FOPERATE_READ_ERROR);
+                            throw new LaserMarkerException("E2203", LaserMarkerException.ErrorType.Error);
                         }
 
                         if (_statusPolling != null)
@@ -1208,7 +1208,7 @@ namespace LmCore
                 if (!OperationManager.SelectFile(fileNo))
                 {
                     // A rejected selection throws, with the file number as the message argument.
-                    throw new LaserMarkerException("E1000", LaserMarkerException.ErrorType.F_APPLICATION_FILE_ERROR, fileNo.ToString());
+                    throw new LaserMarkerException("E1000", LaserMarkerException.ErrorType.Error, fileNo.ToString());
                 }
             }
         }
@@ -1578,7 +1578,7 @@ namespace LmCore
                 }
 
                 // The stored error is cleared only after the device accepted the alarm reset.
-                DetectedErrorType = LaserMarkerException.ErrorType.F_NONE;
+                DetectedErrorType = LaserMarkerException.ErrorType.None;
                 DetectedErrorValue = 0;
             }
         }
@@ -1614,7 +1614,7 @@ namespace LmCore
             switch (compared)
             {
                 case VersionCompareResult.Equal:
-                case VersionCompareResult.Greater:
+                case VersionCompareResult.New:
                     if (OperationManager != null)
                     {
                         if (!OperationManager.RemoteSurpless(pressed))
@@ -1624,7 +1624,7 @@ namespace LmCore
                     }
                     break;
                 default:
-                    throw new LaserMarkerException("E606", LaserMarkerException.ErrorType.F_NOTRESPONDING_WARNING);
+                    throw new LaserMarkerException("E606", LaserMarkerException.ErrorType.Warning);
             }
         }
 
@@ -2988,7 +2988,7 @@ namespace LmCore
             {
                 // Thrown when there is no environment manager or no file manager.
                 throw new LaserMarkerException("E1100"
-                                             , LaserMarkerException.ErrorType.F_FOLDER_CREATE_ERROR
+                                             , LaserMarkerException.ErrorType.Error
                                              , isCore: true);
             }
             
@@ -3409,7 +3409,7 @@ namespace LmCore
         /// </summary>
         private void HostErrorCheck(LaserMarkerException.ErrorType errType, int errValue)
         {
-            if (errType == LaserMarkerException.ErrorType.F_NONE)
+            if (errType == LaserMarkerException.ErrorType.None)
             {
                 return;
             }
@@ -3431,7 +3431,7 @@ namespace LmCore
                 // stored, an event fires only when the new main value is lower than the stored one
                 // (BiggerRiskError). An equal or higher value updates the stored error without
                 // notifying anyone.
-                if (LaserMarkerException.ErrorType.F_NONE == DetectedErrorType)
+                if (LaserMarkerException.ErrorType.None == DetectedErrorType)
                 {
                     errorEvent = ErrorEvent.NewError;
                 }
@@ -3562,7 +3562,7 @@ namespace LmCore
         {
             throw new LaserMarkerException(
                 "E1100" /* コマンド実行異常エラー */,
-                LaserMarkerException.ErrorType.F_NOTRESPONDING_WARNING);
+                LaserMarkerException.ErrorType.Warning);
         }
     }
 }

@@ -139,7 +139,7 @@ namespace LmCore.Backup
 
             // Everything is staged in this directory. The finally block deletes it on every exit,
             // including cancellation and exceptions.
-            String workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.FullBackup);
+            String workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Backup);
             try
             {
                 if (cancelToken.IsCancel()) { return null; }
@@ -450,7 +450,7 @@ namespace LmCore.Backup
             var compareResult = ComponentVersionComparer.Compare(ver, toCompare);
             switch (compareResult)
             {
-                case VersionCompareResult.Less:
+                case VersionCompareResult.Old:
                 case VersionCompareResult.Equal:
                     LmAltpInfo info = envManager.RetrieveAltpFileInfo(funcLimChecker);
                     // A missing info or a failed retrieve also yields (null, null). The caller
@@ -464,7 +464,7 @@ namespace LmCore.Backup
 
                     return (info, writeTarget);
 
-                case VersionCompareResult.Greater:
+                case VersionCompareResult.New:
                 default:
                     break;
             }
@@ -540,7 +540,7 @@ namespace LmCore.Backup
             {
                 throw new LmCore.Exceptions.LaserMarkerException(
                     "E1100",
-                    LmCore.Exceptions.LaserMarkerException.ErrorType.Unrecoverable);
+                    LmCore.Exceptions.LaserMarkerException.ErrorType.Fatal);
             }
 
             EnvSetting envSetting = new EnvSetting(

@@ -392,9 +392,9 @@ namespace LmCore.Conversion
             environment.MarkerActionSetting.PlatformCompatibleMode = this._compatibleMode;
 
 			CompatibilitySetting compatible = environment.Compatibility;
-			compatible.ASCIICode5COption = ASCIICode5C.UseBackslash;	// 5C ”\”
+			compatible.ASCIICode5COption = ASCIICode5C.ReverseSolidus;	// 5C ”\”
 			compatible.ASCIICode60Option = ASCIICode60.UseAtmark;		// 60 ”@”
-			compatible.ASCIICode7EOption = ASCIICode7E.UseOverline;		// 7E ”~”
+			compatible.ASCIICode7EOption = ASCIICode7E.Overline;		// 7E ”~”
 			compatible.PrescanOptimizationLevel = PrescanOptimization.ByObject;			// オブジェクトごと
 
             compatible.AdjustCharacterWidth = false;

@@ -121,7 +121,7 @@ namespace LmCore.Conversion
                 // into error E2501.
                 if (archFileLocalData == null)
                 {
-                    throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.W0120000CE);
+                    throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.Warning);
                 }
                 return archFileLocalData;
             }
@@ -140,7 +140,7 @@ namespace LmCore.Conversion
                 var archFileReadData = InternalReadImportData(requestData);
                 if (archFileReadData == null)
                 {
-                    throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.W0120000CE);
+                    throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.Warning);
                 }
                 return archFileReadData;
             }

@@ -360,9 +360,9 @@ namespace LmCore.DataInvalidation
                 nameof(target));
 
             // Under the ZAxisGraSetting limit the only allowed transform is None.
-            if (target.AxisTransformType != AxisTransformType.None)
+            if (target.AxisTransformType != AxisTransformType.Degree_0)
             {
-                target.AxisTransformType = AxisTransformType.None;
+                target.AxisTransformType = AxisTransformType.Degree_0;
                 string category = PropertyNameHelper.ToDisplayName(
                     target.GetType());
                 string name = PropertyNameHelper.GetDisplayName(
@@ -809,10 +809,10 @@ namespace LmCore.DataInvalidation
 
             // Any mode other than Off is reset here, OrgTypeC included.
             if (target.PlatformCompatibleMode !=
-                PlatformCompatibleMode.Off)
+                PlatformCompatibleMode.NotUsed)
             {
                 target.PlatformCompatibleMode =
-                    PlatformCompatibleMode.Off;
+                    PlatformCompatibleMode.NotUsed;
                 string category = PropertyNameHelper.GetCategoryName(
                     () => target.PlatformCompatibleMode);
                 string name = PropertyNameHelper.GetDisplayName(
@@ -902,7 +902,7 @@ namespace LmCore.DataInvalidation
                 target.PlatformCompatibleMode)
             {
                 target.PlatformCompatibleMode =
-                    PlatformCompatibleMode.Off;
+                    PlatformCompatibleMode.NotUsed;
                 string category = PropertyNameHelper.GetCategoryName(
                     () => target.PlatformCompatibleMode);
                 string name = PropertyNameHelper.GetDisplayName(
@@ -1053,7 +1053,7 @@ namespace LmCore.DataInvalidation
                     FileConversionMessage.FileConversionKind.CHANGE);
 
                 if (target.CutOutRangeType ==
-                    CutOutRangeType.NotUsed)
+                    CutOutRangeType.NONE)
                 {
                     if (target.ReadStartDigit !=
                         Constants.Default.CodeReaderMinDigit)
@@ -1102,7 +1102,7 @@ namespace LmCore.DataInvalidation
                 // give exactly 10 and are kept.
                 if (maxDigit < (max - 1) &&
                     target.CutOutRangeType ==
-                    CutOutRangeType.NotUsed)
+                    CutOutRangeType.NONE)
                 {
                     // Start and length are logged separately. A range whose start is already
                     // CodeReaderMinDigit logs only the length.

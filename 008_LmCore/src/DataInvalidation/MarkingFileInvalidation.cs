@@ -78,7 +78,7 @@ namespace LmCore.DataInvalidation
             {
                 InvalidateFocalOffset(target);
                 // Under GeneralFileSetting, Disabled is the only accepted auto-focus type.
-                InvalidateAutoFocus(target, LmCore.MarkingData.AutoFocusType.Disabled);
+                InvalidateAutoFocus(target, LmCore.MarkingData.AutoFocusType.Unused);
             }
             // This runs before the ImageInspectionSettings block further down. It sets PosCorDo
             // and IsEnabledImageInspection to DO_NOT, so if both keys are limited, the later
@@ -106,9 +106,9 @@ namespace LmCore.DataInvalidation
             // call. When several of these keys are limited, only a type listed in every applicable
             // call survives.
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.AutoFocusEachJob))
-                InvalidateAutoFocus(target, LmCore.MarkingData.AutoFocusType.Disabled, LmCore.MarkingData.AutoFocusType.ContrastAutoAllJobs);
+                InvalidateAutoFocus(target, LmCore.MarkingData.AutoFocusType.Unused, LmCore.MarkingData.AutoFocusType.ContrastAutoAllJobs);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.AutoFocusEachMark))
-                InvalidateAutoFocus(target, LmCore.MarkingData.AutoFocusType.Disabled, LmCore.MarkingData.AutoFocusType.ContrastAutoEachMarkingData);
+                InvalidateAutoFocus(target, LmCore.MarkingData.AutoFocusType.Unused, LmCore.MarkingData.AutoFocusType.ContrastAutoEachMarkingData);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.Abr30))
                 InvalidateAbr30(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.PosCorImageProcessor))
@@ -129,13 +129,13 @@ namespace LmCore.DataInvalidation
                 // Each message joins the setting's display name with the property's display name
                 // and is marked Initialized, so the user can see which field was reset.
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.FlipVertical)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.FlipVertical)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (target.FlipHorizontal)
             {
                 target.FlipHorizontal = false;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.FlipHorizontal)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.FlipHorizontal)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             return;
         }
@@ -151,7 +151,7 @@ namespace LmCore.DataInvalidation
             {
                 target.ZOffset = 0;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.ZOffset)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.ZOffset)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             return;
         }
@@ -162,18 +162,18 @@ namespace LmCore.DataInvalidation
         private void InvalidateImageProcessor(LmCore.MarkingData.GeneralSetting target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            if (target.PosCorDo != LmCore.MarkingData.DisplayedDoNot.DO_NOT)
+            if (target.PosCorDo != LmCore.MarkingData.DisplayedDoNot.Not)
             {
-                target.PosCorDo = LmCore.MarkingData.DisplayedDoNot.DO_NOT;
+                target.PosCorDo = LmCore.MarkingData.DisplayedDoNot.Not;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.PosCorDo)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.PosCorDo)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
-            if (target.IsEnabledImageInspection != LmCore.MarkingData.DisplayedDoNot.DO_NOT)
+            if (target.IsEnabledImageInspection != LmCore.MarkingData.DisplayedDoNot.Not)
             {
-                target.IsEnabledImageInspection = LmCore.MarkingData.DisplayedDoNot.DO_NOT;
+                target.IsEnabledImageInspection = LmCore.MarkingData.DisplayedDoNot.Not;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
                               LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsEnabledImageInspection)),
-                    LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                    LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             return;
         }
@@ -191,7 +191,7 @@ namespace LmCore.DataInvalidation
             {
                 target.TriggerDelayTime = 0;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.TriggerDelayTime)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.TriggerDelayTime)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             return;
         }
@@ -206,7 +206,7 @@ namespace LmCore.DataInvalidation
                 target.InitializeTriggerModeValues(true);
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
                               LmCore.Utility.PropertyNameHelper.GetCategoryName(() => target.TriggerMode),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.TriggerMode)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.TriggerMode)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -220,7 +220,7 @@ namespace LmCore.DataInvalidation
             {
                 target.IsFormerOffsetSpecEnabled = enabled;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsFormerOffsetSpecEnabled)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsFormerOffsetSpecEnabled)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -232,7 +232,7 @@ namespace LmCore.DataInvalidation
             {
                 target.InitializeEastAsianFont(true, false);
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.EastAsianFont)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.EastAsianFont)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -245,7 +245,7 @@ namespace LmCore.DataInvalidation
                 target.CodeReadImageProcessorType = LmCore.MarkingData.ImageProcessorType.None;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
                               LmCore.Utility.PropertyNameHelper.GetCategoryName(() => target.CodeReadImageProcessorType),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CodeReadImageProcessorType)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CodeReadImageProcessorType)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -258,7 +258,7 @@ namespace LmCore.DataInvalidation
                 target.CodeReadImageProcessorType = LmCore.MarkingData.ImageProcessorType.None;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
                               LmCore.Utility.PropertyNameHelper.GetCategoryName(() => target.CodeReadImageProcessorType),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CodeReadImageProcessorType)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CodeReadImageProcessorType)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -276,7 +276,7 @@ namespace LmCore.DataInvalidation
                     target.PosCorResponseTimeOut = posCorResponseTimeOutMin;
                     Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
                                   LmCore.Utility.PropertyNameHelper.GetCategoryName(() => target.PosCorDo),
-                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.PosCorResponseTimeOut)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.PosCorResponseTimeOut)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
                 }
             }
         }
@@ -294,7 +294,7 @@ namespace LmCore.DataInvalidation
                     target.ImageInspectionResponseTimeOut = inspectionResponseTimeOutMin;
                     Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
                                   LmCore.Utility.PropertyNameHelper.GetCategoryName(() => target.IsEnabledImageInspection),
-                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.ImageInspectionResponseTimeOut)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.ImageInspectionResponseTimeOut)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
                 }
                 // Verification keeps inspection on but clears the target object number, the
                 // checker number and the human-readable check. Any other inspection type turns
@@ -306,27 +306,27 @@ namespace LmCore.DataInvalidation
                     {
                         target.TargetObjectNo = 0;
                         Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.TargetObjectNo)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.TargetObjectNo)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
                     }
                     if (0 < target.CodeOrCharacterObjectCheckerNo)
                     {
                         target.CodeOrCharacterObjectCheckerNo = 0;
                         Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CodeOrCharacterObjectCheckerNo)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CodeOrCharacterObjectCheckerNo)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
                     }
                     if (target.IsVerifyHumanReadableCharacter)
                     {
                         target.IsVerifyHumanReadableCharacter = false;
                         Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsVerifyHumanReadableCharacter)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsVerifyHumanReadableCharacter)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
                     }
                 }
                 else
                 {
-                    target.IsEnabledImageInspection = LmCore.MarkingData.DisplayedDoNot.DO_NOT;
+                    target.IsEnabledImageInspection = LmCore.MarkingData.DisplayedDoNot.Not;
                     target.ImageInspectionType = LmCore.MarkingData.ImageInspectionType.Verification;
                     Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsEnabledImageInspection)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsEnabledImageInspection)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
 
                 }
             }
@@ -342,7 +342,7 @@ namespace LmCore.DataInvalidation
             {
                 target.Is3DMode = false;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Is3DMode)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Is3DMode)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -358,7 +358,7 @@ namespace LmCore.DataInvalidation
             {
                 target.AutoFocus = 0;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.AutoFocus)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.AutoFocus)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -399,7 +399,7 @@ namespace LmCore.DataInvalidation
             {
                 target.PointDetailBarcode = false;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.PointDetailBarcode)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.PointDetailBarcode)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
 
             return;
@@ -415,7 +415,7 @@ namespace LmCore.DataInvalidation
             {
                 target.IsSeamlessLoop = false;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsSeamlessLoop)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsSeamlessLoop)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
 
             return;
@@ -431,7 +431,7 @@ namespace LmCore.DataInvalidation
             {
                 target.IsAdjustDotAlignment = false;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsAdjustDotAlignment)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsAdjustDotAlignment)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
 
             return;
@@ -443,11 +443,11 @@ namespace LmCore.DataInvalidation
         private void InvalidateSpotAveMode(LmCore.MarkingData.LaserBaseSetting target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            if (target.SpotAveMode != LmCore.MarkingData.SpotUniformityMode.DO_NOT)
+            if (target.SpotAveMode != LmCore.MarkingData.SpotUniformityMode.None)
             {
-                target.SpotAveMode = LmCore.MarkingData.SpotUniformityMode.DO_NOT;
+                target.SpotAveMode = LmCore.MarkingData.SpotUniformityMode.None;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.SpotAveMode)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.SpotAveMode)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
 
             return;
@@ -459,11 +459,11 @@ namespace LmCore.DataInvalidation
         private void InvalidateMarkingEnergyMeasure(LmCore.MarkingData.LaserBaseSetting target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            if (target.MarkingEnergyThresholdEnable != LmCore.MarkingData.MarkingEnergyThresholdEnableType.DO_NOT)
+            if (target.MarkingEnergyThresholdEnable != LmCore.MarkingData.MarkingEnergyThresholdEnableType.Disabled)
             {
-                target.MarkingEnergyThresholdEnable = LmCore.MarkingData.MarkingEnergyThresholdEnableType.DO_NOT;
+                target.MarkingEnergyThresholdEnable = LmCore.MarkingData.MarkingEnergyThresholdEnableType.Disabled;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.MarkingEnergyThresholdEnable)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.MarkingEnergyThresholdEnable)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
 
             return;
@@ -509,7 +509,7 @@ namespace LmCore.DataInvalidation
             if (initialized)
             {
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmData.Properties.Resources.ExternalOffsetZName), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmData.Properties.Resources.ExternalOffsetZName), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -522,11 +522,11 @@ namespace LmCore.DataInvalidation
 
             // Usage is set to Disabled only when it differs, but the adjustment entries below are
             // reinitialised either way.
-            if (target.Usage != LmCore.MarkingData.ExternalOffsetUsage.Disabled)
+            if (target.Usage != LmCore.MarkingData.ExternalOffsetUsage.NO_USED)
             {
-                target.Usage = LmCore.MarkingData.ExternalOffsetUsage.Disabled;
+                target.Usage = LmCore.MarkingData.ExternalOffsetUsage.NO_USED;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Usage)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Usage)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             // Every external adjustment entry is reinitialised whenever PositionOffsetUsage is
             // limited. This happens even if Usage was already Disabled, and it adds no message of
@@ -542,9 +542,9 @@ namespace LmCore.DataInvalidation
             // limited, Usage is already Disabled by this point and this does nothing.
             if (LmCore.MarkingData.ExternalOffsetUsage.ExtAdjust232Input == target.Usage)
             {
-                target.Usage = LmCore.MarkingData.ExternalOffsetUsage.Disabled;
+                target.Usage = LmCore.MarkingData.ExternalOffsetUsage.NO_USED;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Usage)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Usage)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
         #endregion
@@ -584,7 +584,7 @@ namespace LmCore.DataInvalidation
             if (initialized)
             {
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmData.Properties.Resources.RankMarkCharName), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmData.Properties.Resources.RankMarkCharName), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
         #endregion
@@ -614,7 +614,7 @@ namespace LmCore.DataInvalidation
             {
                 target.Mode = LmCore.MarkingData.FlyingModeOptions.Disable;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Mode)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Mode)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
         #endregion
@@ -640,7 +640,7 @@ namespace LmCore.DataInvalidation
             if (!target.IsEmpty)
             {
                 target.Clear();
-                Add(JoinNames(LmData.Properties.Resources.RES_LookupList), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                Add(JoinNames(LmData.Properties.Resources.RES_LookupList), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
         #endregion
@@ -671,7 +671,7 @@ namespace LmCore.DataInvalidation
             {
                 target.Unit = LmCore.MarkingData.LotUnitType.None;
                 Add(JoinNames(AppendID(target),
-                              LmData.Properties.Resources.LotUnitName), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmData.Properties.Resources.LotUnitName), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
         #endregion
@@ -705,7 +705,7 @@ namespace LmCore.DataInvalidation
                 markFile.Remove(group);
                 // The group is reported by its ID with the Removed kind. Its objects get no
                 // separate messages.
-                Add(JoinNames(AppendID(group)), LmCore.Utility.FileConversionMessage.FileConversionKind.Removed);
+                Add(JoinNames(AppendID(group)), LmCore.Utility.FileConversionMessage.FileConversionKind.DELETE);
             }
         }
 
@@ -739,7 +739,7 @@ namespace LmCore.DataInvalidation
             {
                 target.Enabled = false;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Enabled)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Enabled)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -757,7 +757,7 @@ namespace LmCore.DataInvalidation
             {
                 target.PositionZ = 0;
                 Add(JoinNames(itemInfo,
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.PositionZ)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.PositionZ)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             var initialized = false;
             // Only adjustment steps with a non-zero Z are returned. They are zeroed together and
@@ -771,7 +771,7 @@ namespace LmCore.DataInvalidation
             {
                 Add(JoinNames(itemInfo,
                               LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.FineAdjustment),
-                              LmData.Properties.Resources.ZFineAdjustValueName), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmData.Properties.Resources.ZFineAdjustValueName), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -787,7 +787,7 @@ namespace LmCore.DataInvalidation
             {
                 target.CountStartPosition = LmCore.MarkingData.StepRepeatCountAnchorOption.Disabled;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CountStartPosition)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CountStartPosition)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -801,7 +801,7 @@ namespace LmCore.DataInvalidation
             {
                 target.RelatedThreeDimensionalShapeId = LmCore.MarkingData.ThreeDimensionalShape.UnassignableId;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.RelatedThreeDimensionalShapeId)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.RelatedThreeDimensionalShapeId)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -814,7 +814,7 @@ namespace LmCore.DataInvalidation
             {
                 target.WorkDefocus = 0;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.WorkDefocus)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.WorkDefocus)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
         #endregion
@@ -877,7 +877,7 @@ namespace LmCore.DataInvalidation
                             removes.Add(mark);
                     }
                     else if (ean && mark is LmCore.MarkingData.EANCodeObject eanCode &&
-                        (LmCore.MarkingData.BarcodeKind.EAN128 == eanCode.Kind || eanCode.IsComposite))
+                        (LmCore.MarkingData.BarcodeKind.GS1128 == eanCode.Kind || eanCode.IsComposite))
                         removes.Add(mark);
                 }
                 foreach (var r in removes)
@@ -885,7 +885,7 @@ namespace LmCore.DataInvalidation
                     group.Remove(r);
                     // A removed object is reported by its ID alone, with the Removed kind, not
                     // with a property name.
-                    Add(AppendID(r), LmCore.Utility.FileConversionMessage.FileConversionKind.Removed);
+                    Add(AppendID(r), LmCore.Utility.FileConversionMessage.FileConversionKind.DELETE);
                 }
             }
         }
@@ -968,7 +968,7 @@ namespace LmCore.DataInvalidation
             {
                 target.IsHumanReadableAutoAdjust = false;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsHumanReadableAutoAdjust)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsHumanReadableAutoAdjust)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -985,7 +985,7 @@ namespace LmCore.DataInvalidation
                 target.QuietZoneFillType = LmCore.MarkingData.TwoDimCodeQuietZoneFill.BLACK_IMAGE;
                 Add(JoinNames(AppendID(target),
                               LmCore.Utility.PropertyNameHelper.GetCategoryName(() => target.QuietZoneFillType),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.QuietZoneFillType)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.QuietZoneFillType)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             return;
         }
@@ -1006,7 +1006,7 @@ namespace LmCore.DataInvalidation
             {
                 target.Data = data.Substring(0, maxLength);
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Data)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Data)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
 
             return;
@@ -1024,7 +1024,7 @@ namespace LmCore.DataInvalidation
             {
                 target.Data = data.Substring(0, maxLength);
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Data)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Data)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             // Composite Code
             if (target is LmCore.MarkingData.GS1DataBarObject gs1db)
@@ -1036,7 +1036,7 @@ namespace LmCore.DataInvalidation
                 {
                     gs1db.CompositeData = composite.Substring(0, maxLength);
                     Add(JoinNames(AppendID(gs1db),
-                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => gs1db.CompositeData)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => gs1db.CompositeData)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
                 }
             }
             // This is checked independently of the data bar branch above. An object of either type
@@ -1048,7 +1048,7 @@ namespace LmCore.DataInvalidation
                 {
                     eanCode.CompositeData = composite.Substring(0, maxLength);
                     Add(JoinNames(AppendID(eanCode),
-                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => eanCode.CompositeData)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => eanCode.CompositeData)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
                 }
             }
             return;
@@ -1066,7 +1066,7 @@ namespace LmCore.DataInvalidation
             {
                 target.IsInsertLineFeeds = true;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsInsertLineFeeds)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.IsInsertLineFeeds)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1081,7 +1081,7 @@ namespace LmCore.DataInvalidation
             {
                 target.Standard = LmCore.MarkingData.QRStandard.QR;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Standard)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Standard)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1094,9 +1094,9 @@ namespace LmCore.DataInvalidation
             // Auto mode is changed to Numeric. Explicit modes are kept.
             if (LmCore.MarkingData.QRMode.Auto == target.QRMode)
             {
-                target.QRMode = LmCore.MarkingData.QRMode.Numeric;
+                target.QRMode = LmCore.MarkingData.QRMode.Num;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.QRMode)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.QRMode)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1111,7 +1111,7 @@ namespace LmCore.DataInvalidation
                 // shape itself is not modified.
                 target.IntervalType = LmCore.MarkingData.CharIntervalType.CharStep;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Shape)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Shape)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
         private void InvalidateSpaceWidth(LmCore.MarkingData.TextObject target)
@@ -1123,7 +1123,7 @@ namespace LmCore.DataInvalidation
             {
                 target.SpaceWidth = 0;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.SpaceWidth)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.SpaceWidth)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
         private void InvalidateIntervalType(LmCore.MarkingData.LookupTextObject target)
@@ -1135,7 +1135,7 @@ namespace LmCore.DataInvalidation
             {
                 target.IntervalType = LmCore.MarkingData.CharIntervalType.CharStep;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Shape)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Shape)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
         private void InvalidateSpaceWidth(LmCore.MarkingData.LookupTextObject target)
@@ -1147,7 +1147,7 @@ namespace LmCore.DataInvalidation
             {
                 target.SpaceWidth = 0;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.SpaceWidth)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.SpaceWidth)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1158,7 +1158,7 @@ namespace LmCore.DataInvalidation
             {
                 target.SetIsFixedVecConvertParameter(true);    // To disenable VectorConvert information,
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.UseVariableParameters)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.UseVariableParameters)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1172,31 +1172,31 @@ namespace LmCore.DataInvalidation
             {
                 target.MarginRepeatPrintCount = 1;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.MarginRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.MarginRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (1 < target.DarkModuleRepeatPrintCount)
             {
                 target.DarkModuleRepeatPrintCount = 1;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.DarkModuleRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.DarkModuleRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (1 < target.LightModuleRepeatPrintCount)
             {
                 target.LightModuleRepeatPrintCount = 1;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.LightModuleRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.LightModuleRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (1 < target.AlignmentRepeatPrintCount)
             {
                 target.AlignmentRepeatPrintCount = 1;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.AlignmentRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.AlignmentRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (1 < target.FinderRepeatPrintCount)
             {
                 target.FinderRepeatPrintCount = 1;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.FinderRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.FinderRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
         private void InvalidateRepeatPrintCount(LmCore.MarkingData.DataMatrixObject target)
@@ -1208,25 +1208,25 @@ namespace LmCore.DataInvalidation
             {
                 target.QuietZoneRepeatPrintCount = 1;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.QuietZoneRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.QuietZoneRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (1 < target.MarkModuleRepeatPrintCount)
             {
                 target.MarkModuleRepeatPrintCount = 1;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.MarkModuleRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.MarkModuleRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (1 < target.SpaceModuleRepeatPrintCount)
             {
                 target.SpaceModuleRepeatPrintCount = 1;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.SpaceModuleRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.SpaceModuleRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (1 < target.BorderRepeatPrintCount)
             {
                 target.BorderRepeatPrintCount = 1;
                 Add(JoinNames(AppendID(target),
-                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.BorderRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                              LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.BorderRepeatPrintCount)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1235,17 +1235,17 @@ namespace LmCore.DataInvalidation
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
             // Composite rows are checked only for these two stacked composite types. Other data
             // bar types keep their row count.
-            if (LmCore.MarkingData.GS1DataBarObject.GS1DataBarType.DataBarStackStackedOmnidirectionalComposite == target.Type ||
-                LmCore.MarkingData.GS1DataBarObject.GS1DataBarType.DataBarExpandedStackingComposite == target.Type)
+            if (LmCore.MarkingData.GS1DataBarObject.GS1DataBarType.StackedOmnidirectionalCCACCB == target.Type ||
+                LmCore.MarkingData.GS1DataBarObject.GS1DataBarType.ExpandedStackedCCACCB == target.Type)
             {
                 bool initialize = false;
                 switch (target.Type)
                 {
-                    case LmCore.MarkingData.GS1DataBarObject.GS1DataBarType.DataBarStackStackedOmnidirectionalComposite:
+                    case LmCore.MarkingData.GS1DataBarObject.GS1DataBarType.StackedOmnidirectionalCCACCB:
                         // For example, 13 rows become 0 and 12 rows are kept.
                         initialize = 12 < target.CompositeRows;
                         break;
-                    case LmCore.MarkingData.GS1DataBarObject.GS1DataBarType.DataBarExpandedStackingComposite:
+                    case LmCore.MarkingData.GS1DataBarObject.GS1DataBarType.ExpandedStackedCCACCB:
                         // The limit for this type is 8 rows. For example, 9 become 0 and 8 are
                         // kept.
                         initialize = 8 < target.CompositeRows;
@@ -1258,7 +1258,7 @@ namespace LmCore.DataInvalidation
                     // An over-limit row count is reset to 0, not clamped to the limit.
                     target.CompositeRows = 0;
                     Add(JoinNames(AppendID(target),
-                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CompositeRows)), LmCore.Utility.FileConversionMessage.FileConversionKind.Initialized);
+                                  LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CompositeRows)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
                 }
             }
         }
@@ -1282,7 +1282,7 @@ namespace LmCore.DataInvalidation
             {
                 markFile.Remove(shape);
                 // Each removed shape is reported by its ID.
-                Add(AppendID(shape), LmCore.Utility.FileConversionMessage.FileConversionKind.Removed);
+                Add(AppendID(shape), LmCore.Utility.FileConversionMessage.FileConversionKind.DELETE);
             }
         }
         #endregion

@@ -74,9 +74,9 @@ namespace LmCore.DataInvalidation
             var targetName = JoinNames(settingName, propName);
 
             this.Add(
-                FileConversionMessage.GroupKind.Root,
+                FileConversionMessage.GroupKind.CommonSettings,
                 targetName,
-                FileConversionMessage.FileConversionKind.ConvertToDefaultValue);
+                FileConversionMessage.FileConversionKind.CHANGE);
         }
 
         /// <summary>
@@ -97,9 +97,9 @@ namespace LmCore.DataInvalidation
             var targetName = JoinNames(settingName, propName);
 
             this.Add(
-                FileConversionMessage.GroupKind.Root,
+                FileConversionMessage.GroupKind.CommonSettings,
                 targetName,
-                FileConversionMessage.FileConversionKind.ConvertToDefaultValue);
+                FileConversionMessage.FileConversionKind.CHANGE);
         }
         #endregion
 
@@ -132,9 +132,9 @@ namespace LmCore.DataInvalidation
             var targetName = JoinNames(Resources.RES_LookupList);
 
             this.Add(
-                FileConversionMessage.GroupKind.Root,
+                FileConversionMessage.GroupKind.CommonSettings,
                 targetName,
-                FileConversionMessage.FileConversionKind.ConvertToDefaultValue);
+                FileConversionMessage.FileConversionKind.CHANGE);
         }
 
         #endregion
@@ -171,9 +171,9 @@ namespace LmCore.DataInvalidation
             var targetName = JoinNames(settingID, unitName);
 
             this.Add(
-                FileConversionMessage.GroupKind.Root,
+                FileConversionMessage.GroupKind.CommonSettings,
                 targetName,
-                FileConversionMessage.FileConversionKind.ConvertToDefaultValue);
+                FileConversionMessage.FileConversionKind.CHANGE);
         }
         #endregion
 
@@ -214,7 +214,7 @@ namespace LmCore.DataInvalidation
                             continue;
 
                         RemoveResourceFile(
-                            FileConversionMessage.GroupKind.Font,
+                            FileConversionMessage.GroupKind.FontFile,
                             rootFile,
                             resource);
                         continue;
@@ -226,7 +226,7 @@ namespace LmCore.DataInvalidation
                         // intermediate data size is never checked.
                         if (existsCommentFormat) {
                             RemoveResourceFile(
-                                FileConversionMessage.GroupKind.Resource,
+                                FileConversionMessage.GroupKind.LogoFile,
                                 rootFile,
                                 resource);
                             continue;
@@ -250,7 +250,7 @@ namespace LmCore.DataInvalidation
                 }
 
                 RemoveResourceFile(
-                    FileConversionMessage.GroupKind.Resource,
+                    FileConversionMessage.GroupKind.LogoFile,
                     rootFile,
                     resource);
             }
@@ -270,7 +270,7 @@ namespace LmCore.DataInvalidation
             this.Add(
                 kind,
                 resourceFile.Filename,
-                FileConversionMessage.FileConversionKind.NotConvert);
+                FileConversionMessage.FileConversionKind.NONE);
         }
 
         /// <summary>
@@ -299,7 +299,7 @@ namespace LmCore.DataInvalidation
                 return;
 
             RemoveResourceFile(
-                FileConversionMessage.GroupKind.Resource,
+                FileConversionMessage.GroupKind.LogoFile,
                 rootFile,
                 resourceFile);
         }

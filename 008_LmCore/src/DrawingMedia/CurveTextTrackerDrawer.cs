@@ -217,7 +217,7 @@ namespace LmCore.DrawingMedia
             // swapping the two reverses the preview arcs.
             if (TextCurveDirection.Inner == tracker.TextDirection)
             {
-                sweepDirection = MySweepDirection.Counter;
+                sweepDirection = MySweepDirection.Counterclockwise;
             }
 
             // 원호 그림

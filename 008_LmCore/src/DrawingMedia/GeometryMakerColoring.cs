@@ -246,14 +246,14 @@ namespace LmCore.DrawingMedia
         {
             switch (type)
             {
-                case VisualEffectsSettings.LineStyles.DASH:
+                case VisualEffectsSettings.LineStyles.Dashed:
                     // Dash lengths are in units of pen thickness: at thickness 1 this gives 5 px
                     // drawn, then 5 px gap.
                     var dash = new DashStyle(new double[] { 5, 5 }, 0);
                     dash.Freeze();
                     return dash;
 
-                case VisualEffectsSettings.LineStyles.DOT:
+                case VisualEffectsSettings.LineStyles.Dotted:
                     // A zero-length dash shows as a dot only through the pen's dash cap, which is
                     // Square by default, giving one dot every 5 thicknesses.
                     var dot = new DashStyle(new double[] { 0, 5 }, 0);

@@ -549,22 +549,22 @@ namespace LmCore.DrawingMedia
         {
             switch (vec.type)
             {
-                case VVectorType.SpotVector:
+                case VVectorType.Spot:
                     DrawSpotVector(context, ref vec.data.spot, isNewSegment);
                     break;
-                case VVectorType.BezierVector:
+                case VVectorType.Bezier:
                     DrawBezierVector(context, ref vec.data.bezier, isNewSegment);
                     break;
-                case VVectorType.LineVector:
+                case VVectorType.Line:
                     DrawLineVector(context, ref vec.data.line, isNewSegment);
                     break;
-                case VVectorType.SplineVector0:
+                case VVectorType.SplineStart:
                     DrawSplineVector(context, ref vec.data.spline, 0, isNewSegment);
                     break;
-                case VVectorType.SplineVector1:
+                case VVectorType.SplineMiddle:
                     DrawSplineVector(context, ref vec.data.spline, 1, isNewSegment);
                     break;
-                case VVectorType.SplineVector2:
+                case VVectorType.SplineEnd:
                     DrawSplineVector(context, ref vec.data.spline, 2, isNewSegment);
                     break;
                 // Unknown vector types draw nothing and start no figure.

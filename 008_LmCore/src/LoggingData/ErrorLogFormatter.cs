@@ -39,17 +39,17 @@ namespace LmCore.LoggingData
             switch ((LaserMarkerException.ErrorType)enumValue)
             {
                 // Alert, System and Data all share the fixed name "Alarm".
-                case LaserMarkerException.ErrorType.Alert:
-                case LaserMarkerException.ErrorType.System:
-                case LaserMarkerException.ErrorType.Data:
+                case LaserMarkerException.ErrorType.Fatal:
+                case LaserMarkerException.ErrorType.Critical:
+                case LaserMarkerException.ErrorType.Error:
                     return "Alarm";
                 case LaserMarkerException.ErrorType.Warning:
                     return "Warning";
 
                 // Nothing, Notice and any other defined value give an empty string, the same
                 // result as an undefined byte.
-                case LaserMarkerException.ErrorType.Nothing:
-                case LaserMarkerException.ErrorType.Notice:
+                case LaserMarkerException.ErrorType.None:
+                case LaserMarkerException.ErrorType.Information:
                 default:
                     return string.Empty;
             }

@@ -14,12 +14,12 @@ namespace LmCore.LoggingData
         {
             switch (type)
             {
-                case MetricTypeEx.None             : return new MetricType[] { MetricType.None, };
-                case MetricTypeEx.MainPowerTime    : return new MetricType[] { MetricType.MainPowerTime, };
-                case MetricTypeEx.HeadReikiTime    : return new MetricType[] { MetricType.HeadReikiTime, };
-                case MetricTypeEx.HeadLaserTime    : return new MetricType[] { MetricType.HeadLaserTime, };
-                case MetricTypeEx.HeadShutterCount : return new MetricType[] { MetricType.HeadShutterCount, };
-                case MetricTypeEx.MainPowerCount   : return new MetricType[] { MetricType.MainPowerCount, };
+                case MetricTypeEx.None             : return new MetricType[] { MetricType.MetricTypeNone, };
+                case MetricTypeEx.MainPowerTime    : return new MetricType[] { MetricType.MetricTypeMainPowerTime, };
+                case MetricTypeEx.HeadReikiTime    : return new MetricType[] { MetricType.MetricTypeHeadReikiTime, };
+                case MetricTypeEx.HeadLaserTime    : return new MetricType[] { MetricType.MetricTypeHeadLaserTime, };
+                case MetricTypeEx.HeadShutterCount : return new MetricType[] { MetricType.MetricTypeHeadShutterCount, };
+                case MetricTypeEx.MainPowerCount   : return new MetricType[] { MetricType.MetricTypeMainPowerCount, };
                 case MetricTypeEx.HeadMarkCount    :
                     return new MetricType[]
                     {
@@ -29,19 +29,19 @@ namespace LmCore.LoggingData
                 case MetricTypeEx.HeadFanTime:
                     return new MetricType[]
                     {
-                        MetricType.HeadFan1Time,
-                        MetricType.HeadFan2Time,
+                        MetricType.MetricTypeHeadFan0Time,
+                        MetricType.MetricTypeHeadFan1Time,
                     };
                 case MetricTypeEx.MainFanTime:
                     return new MetricType[]
                     {
-                        MetricType.MainFan1Time,
-                        MetricType.MainFan2Time,
+                        MetricType.MetricTypeMainFan0Time,
+                        MetricType.MetricTypeMainFan1Time,
                     };
-                case MetricTypeEx.Intercnt          : return new MetricType[] { MetricType.Contactor, };
+                case MetricTypeEx.Intercnt          : return new MetricType[] { MetricType.MetricTypeIntercnt, };
                 case MetricTypeEx.ClockBattery      : return null;
-                case MetricTypeEx.AirFilter         : return new MetricType[] { MetricType.AirFilter, }; 
-                case MetricTypeEx.EmissionPortCleaning : return new MetricType[] { MetricType.EmissionPortCleaning, };
+                case MetricTypeEx.AirFilter         : return new MetricType[] { MetricType.MetricTypeAirFilter, }; 
+                case MetricTypeEx.EmissionPortCleaning : return new MetricType[] { MetricType.MetricTypeProtectionGlass, };
                 default                             : return null;
             }
         }

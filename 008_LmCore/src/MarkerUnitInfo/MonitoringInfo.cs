@@ -40,7 +40,7 @@ namespace LmCore.MarkerUnitInfo
             // constants and the threshold check counts as disabled.
             _markingEnergyThresholdMax = laserSetting?.MarkingEnergyThresholdMax ?? MarkingEnergyMax;
             _markingEnergyThresholdMin = laserSetting?.MarkingEnergyThresholdMin ?? MarkingEnergyMin;
-            _markingEmergyThresholdEnabe = laserSetting?.MarkingEnergyThresholdEnable ?? MarkingEnergyThresholdEnableType.Disable;
+            _markingEmergyThresholdEnabe = laserSetting?.MarkingEnergyThresholdEnable ?? MarkingEnergyThresholdEnableType.Disabled;
         }
 
         #endregion
@@ -64,7 +64,7 @@ namespace LmCore.MarkerUnitInfo
             get
             {
                 // A missing flying notice reads as Static, so the mode row is never empty.
-                return status?.FlyingSettingChangeNotice?.Mode ?? FlyingModeOptions.Static;
+                return status?.FlyingSettingChangeNotice?.Mode ?? FlyingModeOptions.STILL;
             }
         }
 

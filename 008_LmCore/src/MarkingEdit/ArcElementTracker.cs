@@ -86,7 +86,7 @@ namespace LmCore.MarkingEdit
             // The Max/Min open-angle flag is passed together with the radius and direction to
             // CalcArcCenter when finding the center, so the computed center belongs to the arc as
             // stored.
-            bool isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Max;
+            bool isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Over180deg;
 
             // 開始座標、終了座標が半径以内に入る位置の円中央座標を割り出す
             Point centerPoint = new Point();
@@ -153,7 +153,7 @@ namespace LmCore.MarkingEdit
 
             Point endPoint = this.EcsToTrackerCoord(element.EndPoint);
 
-            bool isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Max;
+            bool isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Over180deg;
 
             // 開始座標、終了座標が半径以内に入る位置の円中央座標を割り出す
             Point centerPoint = new Point();
@@ -239,7 +239,7 @@ namespace LmCore.MarkingEdit
 
                 endPoint = this.EcsToTrackerCoord(element.EndPoint);
 
-                isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Max;
+                isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Over180deg;
 
                 // 開始座標、終了座標が半径以内に入る位置の円中央座標を割り出す
                 Point centerPoint = new Point();
@@ -391,7 +391,7 @@ namespace LmCore.MarkingEdit
                 if (updatingData != null)
                 {
                     // The same rule as isMaxAngle: an open angle above π is stored as Max.
-                    updatingData.OpenAngle = (openAngle > Math.PI) ? OpenAngleKind.Max : OpenAngleKind.Min;
+                    updatingData.OpenAngle = (openAngle > Math.PI) ? OpenAngleKind.Over180deg : OpenAngleKind.Under180deg;
                 }
             }
         }
@@ -471,7 +471,7 @@ namespace LmCore.MarkingEdit
                 double startAngle = (new TMathVector(center.Position, start.Position)).Angle;
                 double endAngle = (new TMathVector(center.Position, end.Position)).Angle;
                 double openAngle = MathArc.CalcOpenAngle(updatingData.Direction, ref startAngle, ref endAngle);
-                updatingData.OpenAngle = (openAngle > Math.PI) ? OpenAngleKind.Max : OpenAngleKind.Min;
+                updatingData.OpenAngle = (openAngle > Math.PI) ? OpenAngleKind.Over180deg : OpenAngleKind.Under180deg;
             }
 
             return updatingData;

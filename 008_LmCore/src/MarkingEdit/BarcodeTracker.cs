@@ -216,16 +216,16 @@ namespace LmCore.MarkingEdit
                 {
                     switch (dataBar.Type)
                     {
-                        case GS1DataBarObject.GS1DataBarType.RSSLimited:
-                        case GS1DataBarObject.GS1DataBarType.RSSExpanded:
-                        case GS1DataBarObject.GS1DataBarType.RSSExpandedStacked:
+                        case GS1DataBarObject.GS1DataBarType.Limited:
+                        case GS1DataBarObject.GS1DataBarType.Expanded:
+                        case GS1DataBarObject.GS1DataBarType.ExpandedStacked:
                             // The whole height is expressed in element widths with no separator
                             // deducted, e.g. 10 × 1.2 / 0.25 = 48, stored as 4800.
                             newBarcode.HeightRatio = (int)Math.Round((oldWholeHeight * ScaleY / newWidth) * 100);
                             break;
-                        case GS1DataBarObject.GS1DataBarType.RSS14:
-                        case GS1DataBarObject.GS1DataBarType.RSS14Stacked:
-                        case GS1DataBarObject.GS1DataBarType.RSS14StackedOmnidirectional:
+                        case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated:
+                        case GS1DataBarObject.GS1DataBarType.Stacked:
+                        case GS1DataBarObject.GS1DataBarType.StackedOmnidirectional:
                             {
                                 // This uses the same separator-preserving split as the composite
                                 // EAN case.
@@ -234,9 +234,9 @@ namespace LmCore.MarkingEdit
                                 newBarcode.HeightRatio = (int)Math.Round(newRowHeightRatio * 100);
                             }
                             break;
-                        case GS1DataBarObject.GS1DataBarType.CompositeLimited:
-                        case GS1DataBarObject.GS1DataBarType.CompositeExpanded:
-                        case GS1DataBarObject.GS1DataBarType.CompositeExpandedStacked:
+                        case GS1DataBarObject.GS1DataBarType.LimitedCCACCB:
+                        case GS1DataBarObject.GS1DataBarType.ExpandedCCACCB:
+                        case GS1DataBarObject.GS1DataBarType.ExpandedStackedCCACCB:
                             {
                                 var newWholeHeight = (oldWholeHeight * ScaleY - oldCompoSepHeight * newWidth) / (oldWholeHeight - oldCompoSepHeight * oldWidth);
                                 var newCompoRowHeightRatio = oldCompoRowHeightRatio * oldWidth * newWholeHeight / newWidth;
@@ -245,8 +245,8 @@ namespace LmCore.MarkingEdit
                                 newBarcode.HeightRatio = (int)Math.Round(newRowHeightRatio * 100);
                             }
                             break;
-                        case GS1DataBarObject.GS1DataBarType.CompositeStacked:
-                        case GS1DataBarObject.GS1DataBarType.CompositeStackedOmnidirectional:
+                        case GS1DataBarObject.GS1DataBarType.StackedCCACCB:
+                        case GS1DataBarObject.GS1DataBarType.StackedOmnidirectionalCCACCB:
                         case GS1DataBarObject.GS1DataBarType.CompositeExpandedStacked_5_88mil:
                             {
                                 // Both the composite separator and the row separator keep their

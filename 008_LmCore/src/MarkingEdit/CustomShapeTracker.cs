@@ -237,7 +237,7 @@ namespace LmCore.MarkingEdit
             var arcElems = FindEnabledElements<ArcElement>(obj, CustomShapeType.Arc);
             foreach (var elem in arcElems)
             {
-                var isLong = (elem.OpenAngle == OpenAngleKind.ReflexAngle);
+                var isLong = (elem.OpenAngle == OpenAngleKind.Over180deg);
                 var arcCenter = new Point();
                 MathArc.CalcArcCenter(elem.StartPoint, elem.EndPoint, out arcCenter, elem.Radius, elem.Direction, isLong);
                 var arcCenterWcs = originPoint.MovePoint(arcCenter.X, arcCenter.Y);
@@ -455,7 +455,7 @@ namespace LmCore.MarkingEdit
             var maxPoint = new Point();
             foreach (var elem in arcElems)
             {
-                var isLong = (elem.OpenAngle == OpenAngleKind.ReflexAngle);
+                var isLong = (elem.OpenAngle == OpenAngleKind.Over180deg);
                 MathArc.CalcArcCenter(elem.StartPoint, elem.EndPoint, out arcCenter, elem.Radius, elem.Direction, isLong);
                 GeometryHelper.GetArcEncloseRect(
                     isLong, arcCenter, elem.StartPoint, elem.EndPoint, elem.Radius, elem.Direction, out minPoint, out maxPoint);

@@ -140,7 +140,7 @@ namespace LmCore.MarkingEdit
 			var aspectRatio = _logo.AspectRatio;
 			// Bitmaps ignore AspectRatio while dragging, so only the lockAspectRatio flag chooses
 			// between locked and free scaling.
-			if (_logo.FileType == LogoFileType.Bitmap)
+			if (_logo.FileType == LogoFileType.BMP)
 			{
 				aspectRatio = AspectRatioType.FREE;
 			}
@@ -197,7 +197,7 @@ namespace LmCore.MarkingEdit
 				// PositionX above is the tracker position scaled about the base-point handle, then
 				// made local. Example: base X 100, tracker X 300 and ScaleX 1.5 give 100 + 1.5 ×
 				// 200 = 400. A scale near zero leaves that axis's position and size as cloned.
-				if (_logo.FileType == LogoFileType.Bitmap)
+				if (_logo.FileType == LogoFileType.BMP)
 				{
 					//ビットマップの場合
 					// X方向スケールを設定
@@ -228,7 +228,7 @@ namespace LmCore.MarkingEdit
 
 				// The cast truncates toward zero: a ScaleY of 100 times 1.25 becomes 125, but 3
 				// times 0.5 becomes 1. The same applies to ScaleX above.
-				if (_logo.FileType == LogoFileType.Bitmap)
+				if (_logo.FileType == LogoFileType.BMP)
 				{
 					//ビットマップの場合
 					// Y方向スケールを設定
@@ -277,7 +277,7 @@ namespace LmCore.MarkingEdit
 						Handles[RIGHT, BOTTOM].Type = HandleType.Outline;
 						break;
 
-					case LogoFileType.Vector:
+					case LogoFileType.VEC:
 						// For Vector logos, Expand grabs appear only with variable parameters.
 						// With fixed parameters, or an unlisted ratio, all eight stay Outline.
 						if (_logo.UseVariableParameters)

@@ -124,12 +124,12 @@ namespace LmCore.MarkingEdit
             SettingBase ret;
             switch (settingType)
             {
-                case SettingType.LaserBase:
+                case SettingType.LaserBaseSetting:
                     // The second argument is null for both this case and the fallback below.
                     ret = new LaserBaseSetting(parent, null);
                     break;
 
-                case SettingType.General:
+                case SettingType.GeneralSetting:
                     ret = new GeneralSetting(parent);
                     break;
 
@@ -138,27 +138,27 @@ namespace LmCore.MarkingEdit
                     // default.
                     throw new InvalidOperationException();
 
-                case SettingType.FunctionCounter:
+                case SettingType.FunctionCounterSetting:
                     ret = new FunctionCounterSetting(parent);
                     break;
 
-                case SettingType.StepRepeat:
+                case SettingType.StepRepeatSetting:
                     ret = new StepRepeatSetting(parent);
                     break;
 
-                case SettingType.StepAdjust:
+                case SettingType.StepRepeatFineAdjustSetting:
                     ret = new StepAdjustSetting(parent);
                     break;
 
-                case SettingType.FunctionLimitDate:
+                case SettingType.FunctionDateSetting:
                     ret = new FunctionLimitDateSetting(parent);
                     break;
 
-                case SettingType.FunctionLot:
+                case SettingType.FunctionLotSetting:
                     ret = new FunctionLotSetting(parent);
                     break;
 
-                case SettingType.FunctionRank:
+                case SettingType.FunctionRankSetting:
                     ret = new FunctionRankSetting(parent);
                     break;
 
@@ -166,7 +166,7 @@ namespace LmCore.MarkingEdit
                     ret = new WeekSetting(parent);
                     break;
 
-                case SettingType.ExternalOffset:
+                case SettingType.ExternalOffsetSetting:
                     ret = new ExternalOffsetSetting(parent);
                     break;
 
@@ -174,23 +174,23 @@ namespace LmCore.MarkingEdit
                     ret = new FunctionOperatorSetting(parent);
                     break;
 
-                case SettingType.Step:
+                case SettingType.StepSetting:
                     ret = new StepSetting(parent);
                     break;
 
-                case SettingType.Flying:
+                case SettingType.FlyingSetting:
                     ret = new FlyingSetting(parent);
                     break;
 
-                case SettingType.CommonFlying:
+                case SettingType.CommonFlyingSetting:
                     ret = new CommonFlyingSetting(parent);
                     break;
 
-                case SettingType.LookupList:
+                case SettingType.LookupListSetting:
                     ret = new LookupListSetting(parent);
                     break;
                 
-                case SettingType.Finder:
+                case SettingType.FinderSetting:
                     ret = new FinderSetting(parent);
                     break;
 
@@ -260,8 +260,8 @@ namespace LmCore.MarkingEdit
                     }
                     break;
 
-                case EditMode.OpenedArchive:
-                case EditMode.NullFile:
+                case EditMode.BackupEdit:
+                case EditMode.OfflineEdit:
                     {
                         // In archive modes the file goes into the archive through AddFile, not to
                         // a marker.
@@ -314,8 +314,8 @@ namespace LmCore.MarkingEdit
                         }
                         break;
 
-                    case EditMode.OpenedArchive:
-                    case EditMode.NullFile:
+                    case EditMode.BackupEdit:
+                    case EditMode.OfflineEdit:
                         AddFile(currentFile);
                         break;
 
@@ -350,8 +350,8 @@ namespace LmCore.MarkingEdit
         {
             switch (Mode)
             {
-                case EditMode.OpenedArchive:
-                case EditMode.NullFile:
+                case EditMode.BackupEdit:
+                case EditMode.OfflineEdit:
                     // With no archive context open, nothing is written and no error is raised.
                     _archivedFileEditingContext?.SaveFile();
                     break;
@@ -373,8 +373,8 @@ namespace LmCore.MarkingEdit
 
             switch (Mode)
             {
-                case EditMode.OpenedArchive:
-                case EditMode.NullFile:
+                case EditMode.BackupEdit:
+                case EditMode.OfflineEdit:
                     if (_archivedFileEditingContext != null)
                     {
                         var openedFileName = _archivedFileEditingContext.GetOpenedFileName();
@@ -440,8 +440,8 @@ namespace LmCore.MarkingEdit
         {
             switch (Mode)
             {
-                case EditMode.OpenedArchive:
-                case EditMode.NullFile:
+                case EditMode.BackupEdit:
+                case EditMode.OfflineEdit:
                     // As with SaveFile(), a missing context skips the save silently.
                     _archivedFileEditingContext?.SaveFile(destFilePath);
                     break;
@@ -460,8 +460,8 @@ namespace LmCore.MarkingEdit
 
             switch (Mode)
             {
-                case EditMode.OpenedArchive:
-                case EditMode.NullFile:
+                case EditMode.BackupEdit:
+                case EditMode.OfflineEdit:
                     // Online mode ignores the path.
                     _archivedFileEditingContext?.SetOpenedFileName(savedFilePath);
                     break;
@@ -601,7 +601,7 @@ namespace LmCore.MarkingEdit
                     targetRootFile = MyRoot;
                     break;
 
-                case EditMode.OpenedArchive:
+                case EditMode.BackupEdit:
                     // NullFile mode is not accepted for export and throws below.
                     targetRootFile = _archivedFileEditingContext.GetRootFile();
                     break;
@@ -658,7 +658,7 @@ namespace LmCore.MarkingEdit
                     targetRootFile = MyRoot;
                     break;
 
-                case EditMode.OpenedArchive:
+                case EditMode.BackupEdit:
                     var pair = _archivedFileEditingContext.MakeExportingFileSet(searchFileInfo);
                     exportingFile = pair.Item1;
                     targetRootFile = pair.Item2;
@@ -715,7 +715,7 @@ namespace LmCore.MarkingEdit
                     enumResourceFiles = _onlineArchiver.MyRoot.ResourceFiles;
                     break;
 
-                case EditMode.OpenedArchive:
+                case EditMode.BackupEdit:
                     enumResourceFiles = _archivedFileEditingContext.GetResourceFiles();
                     break;
 

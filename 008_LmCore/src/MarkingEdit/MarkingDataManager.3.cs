@@ -125,7 +125,7 @@ namespace LmCore.MarkingEdit
 
             this.SetTargetRootFile(null, null, null);
 
-            this.Mode = EditMode.Unknown;
+            this.Mode = EditMode.None;
 
             if (this.MyMarker != null)
             {
@@ -341,7 +341,7 @@ namespace LmCore.MarkingEdit
             switch (this.Mode)
             {
                 case EditMode.Online:
-                case EditMode.ReadOnly:
+                case EditMode.None:
 
                     var changed = host.RenameMarkingFile(fileNo, newName);
                     
@@ -353,7 +353,7 @@ namespace LmCore.MarkingEdit
                     break;
 
                 // FileLoaded falls through to the default case and throws.
-                case EditMode.FileLoaded:
+                case EditMode.OfflineEdit:
 
                 default:
 
@@ -638,8 +638,8 @@ namespace LmCore.MarkingEdit
                 case EditMode.Online:
                     return this.MyMarker?.SystemBackup(path);
 
-                case EditMode.ReadOnly:
-                case EditMode.FileLoaded:
+                case EditMode.None:
+                case EditMode.OfflineEdit:
                     // ReadOnly and FileLoaded back up from the archived context instead of the
                     // marker.
                     return _archivedFileEditingContext?.SystemBackup(path);
@@ -693,8 +693,8 @@ namespace LmCore.MarkingEdit
                     break;
 
                 // Offline modes write the time zone to the inner clock of the archived context.
-                case EditMode.ReadOnly:
-                case EditMode.FileLoaded:
+                case EditMode.None:
+                case EditMode.OfflineEdit:
                     _archivedFileEditingContext.SetInnerClock(timeZone, funcLimChecker);
                     break;
 

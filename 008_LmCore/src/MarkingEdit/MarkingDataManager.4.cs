@@ -407,7 +407,7 @@ namespace LmCore.MarkingEdit
             {
                 throw new LaserMarkerException(
                     "E1100", 
-                    LaserMarkerException.ErrorType.SystemError, e.Error, true);
+                    LaserMarkerException.ErrorType.Error, e.Error, true);
             }
 
             if (e.Cancelled)

@@ -573,11 +573,11 @@ namespace LmCore.MarkingEdit
             // Any other edit mode throws NotSupportedException.
             switch (Mode)
             {
-                case EditMode.EditInMarker:
+                case EditMode.Online:
                     refreshResults = this.MyMarker.RefreshEnvironmentSetting();
                     break;
 
-                case EditMode.EditAsArchivedFile:
+                case EditMode.BackupEdit:
                     // 環境設定を更新する前に、現在の環境設定のイベントを解除しておく
                     var currentEnv = this._archivedFileEditingContext.GetEnvironmentSetting();
                     this.UnsubscribeCurrentEnvRelatedEvents(currentEnv);
@@ -615,8 +615,8 @@ namespace LmCore.MarkingEdit
             EnvironmentSetting result;
             switch (this.Mode)
             {
-                case EditMode.EditInMarker:
-                case EditMode.EditAsArchivedFile:
+                case EditMode.Online:
+                case EditMode.BackupEdit:
                     result = Host.CreateEditingEnvironmentSetting();
                     break;
 

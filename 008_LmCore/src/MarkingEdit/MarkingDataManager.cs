@@ -484,10 +484,10 @@ namespace LmCore.MarkingEdit
                 // then yield 0, null or nothing instead of host data.
                 switch (this.Mode)
                 {
-                    case EditMode.ForHost:
+                    case EditMode.Online:
                         return this.MyMarker;
-                    case EditMode.ForArchivedFile:
-                    case EditMode.ForArchivedFileOffline:
+                    case EditMode.BackupEdit:
+                    case EditMode.OfflineEdit:
                         return this._archivedFileEditingContext;
                     case EditMode.None:
                     default:
@@ -560,14 +560,14 @@ namespace LmCore.MarkingEdit
                 var result = false;
                 switch (this.Mode)
                 {
-                    case Utility.EditMode.ForHost:
+                    case Utility.EditMode.Online:
                         if (!this.IsBusy)
                         {
                             result = this._isOnlineLoadCompleted;
                         }
                         break;
-                    case Utility.EditMode.ForArchivedFile:
-                    case Utility.EditMode.ForArchivedFileOffline:
+                    case Utility.EditMode.BackupEdit:
+                    case Utility.EditMode.OfflineEdit:
                         result = true;
                         break;
                     default:
@@ -988,7 +988,7 @@ namespace LmCore.MarkingEdit
         {
             switch (this.Mode)
             {
-                case EditMode.ForHost:
+                case EditMode.Online:
                     // In ForHost the values are fetched once and cached until the marker changes.
                     // If the file number or marker is missing, nothing is cached and the next call
                     // tries again. Until then, Default is returned.
@@ -1003,9 +1003,9 @@ namespace LmCore.MarkingEdit
                     }
                     return _counterCurrentValues ?? CounterCurrentValueList.Default;
 
-                case EditMode.ForArchivedFileOffline:
+                case EditMode.OfflineEdit:
                 // Archived modes never query a marker for counter values.
-                case EditMode.ForArchivedFile:
+                case EditMode.BackupEdit:
                 default:
                     return CounterCurrentValueList.Default;
             }

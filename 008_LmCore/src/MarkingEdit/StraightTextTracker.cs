@@ -113,7 +113,7 @@ namespace LmCore.MarkingEdit
 
             if (SelectedHandle == CenterHandle)
             {
-                var sweep = MySweepDirection.MySweepDirection_CW;
+                var sweep = MySweepDirection.Clockwise;
                 var sweepAngle = 0D;
                 var arcCenter = new Point();
                 // BendArc works with the mouse and the left and right middle handles.

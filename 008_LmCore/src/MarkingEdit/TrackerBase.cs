@@ -396,7 +396,7 @@ namespace LmCore.MarkingEdit
                         break;
 
                     // ベクトルテキスト、シェイプテキスト
-                    case MarkingObjectType.VectorText:
+                    case MarkingObjectType.TEXT:
                     case MarkingObjectType.ShapeText:
                         if (markObject is ItemBase itemBase)
                         {
@@ -420,7 +420,7 @@ namespace LmCore.MarkingEdit
                         return null;
 
                     // TrueTypeText
-                    case MarkingObjectType.TrueTypeText:
+                    case MarkingObjectType.TRUETYPE:
                         if (markObject is TrueTypeObject trueTypeObj)
                         {
                             return new TrueTypeTracker(trueTypeObj);
@@ -428,7 +428,7 @@ namespace LmCore.MarkingEdit
 
                         break;
                     // ポイント照射
-                    case MarkingObjectType.PointRadiation:
+                    case MarkingObjectType.POINTRAD:
                         if (markObject is PointRadiationObject pointObj)
                         {
                             return new PointRadTracker(pointObj);
@@ -437,7 +437,7 @@ namespace LmCore.MarkingEdit
                         break;
 
                     // 変形シェイプテキスト
-                    case MarkingObjectType.CustomShapeText:
+                    case MarkingObjectType.CUSTOM_SHAPE:
                         if (markObject is CustomShapeObject customShapeObj)
                         {
                             return new CustomShapeTracker(customShapeObj);

@@ -42,7 +42,7 @@ namespace LmCore.MarkingEdit
 
             // Straight text measures its frame from the text metrics. Other shapes use the bounds
             // of the vector outline.
-            if (truetype.Shape == TrueTypeShape.Straight)
+            if (truetype.Shape == TrueTypeShape.StraightHorizontal)
             {
                 // 真っ直ぐ
 

@@ -51,7 +51,7 @@ namespace LmCore.Packaging
             // Only null is treated as a failed read and raised as E2501. Any non-null object from
             // the derived reader is returned unchanged.
             if (info == null)
-                throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.System);
+                throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.Error);
 
             return info;
         }
@@ -110,7 +110,7 @@ namespace LmCore.Packaging
 
                 // 中身の取得に失敗してたら例外
                 if (info == null)
-                    throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.System);
+                    throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.Error);
 
                 // 容量検証
                 if (!capacityChecker.HasCapacity())
@@ -137,7 +137,7 @@ namespace LmCore.Packaging
             // Unlike the snippet and restore reads, this path never checks for cancellation.
             var info = InternalReadExportingData(path, workingDir, readType);
             if (info == null)
-                throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.System);
+                throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.Error);
 
             return info;
         }
@@ -271,7 +271,7 @@ namespace LmCore.Packaging
                 var errorMessage =
                     MarkingDataExistingCountValidationHelper.Format(unifiedMessageList);
                 throw new LaserMarkerException(
-                    "E2020", LaserMarkerException.ErrorType.System, errorMessage);
+                    "E2020", LaserMarkerException.ErrorType.Error, errorMessage);
             }
         }
 
@@ -282,7 +282,7 @@ namespace LmCore.Packaging
         {
             // A model name with no machine parameters raises E2502.
             var param = MachineParameterProvider.GetInstance().FindByModelName(srcModelName);
-            if (param == null) throw new LaserMarkerException("E2502", LaserMarkerException.ErrorType.System);
+            if (param == null) throw new LaserMarkerException("E2502", LaserMarkerException.ErrorType.Error);
         }
 
         #endregion メソッド

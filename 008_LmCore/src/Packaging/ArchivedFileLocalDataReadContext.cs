@@ -43,7 +43,7 @@ namespace LmCore.Packaging
       {
         var param = Utility.MachineParameterProvider.GetInstance().FindByModelName(srcModelName);
         if (param == null)
-          throw new LaserMarkerException("E2502", LaserMarkerException.ErrorType.Common);
+          throw new LaserMarkerException("E2502", LaserMarkerException.ErrorType.Error);
         return param;
       }
       return Utility.MachineParameterProvider.GetInstance().GetOrFailByModelName(DestinationModelName);

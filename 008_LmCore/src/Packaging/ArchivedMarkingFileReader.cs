@@ -40,7 +40,7 @@ namespace LmCore.Packaging
 
             ArchivedFileLocalData localData = InternalReadArchiveData(readContext);
             if (localData == null)
-                throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.FileFormat);
+                throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.Error);
 
             return localData;
         }
@@ -62,7 +62,7 @@ namespace LmCore.Packaging
             {
                 ArchivedFileReadData importData = InternalReadImportData(path, workingDir, funcLimChecker);
                 if (importData == null)
-                    throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.FileFormat);
+                    throw new LaserMarkerException("E2501", LaserMarkerException.ErrorType.Error);
 
                 return importData;
             }

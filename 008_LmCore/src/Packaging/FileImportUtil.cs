@@ -90,7 +90,7 @@ namespace LmCore.Packaging
                 throw new LaserMarkerException
                 (
                     "E2501",
-                    LaserMarkerException.ErrorType.MachineStatusError
+                    LaserMarkerException.ErrorType.Error
                 );
             }
 
@@ -135,7 +135,7 @@ namespace LmCore.Packaging
                 throw new LaserMarkerException
                 (
                     "E2501",
-                    LaserMarkerException.ErrorType.MachineStatusError
+                    LaserMarkerException.ErrorType.Error
                 );
             }
 

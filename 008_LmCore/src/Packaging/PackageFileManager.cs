@@ -870,7 +870,7 @@ namespace LmCore.Packaging
                 var ipAddressSetting = envSetting.EtherNetIp;
                 if (ipAddressSetting != null)
                 {
-                    int dhcp = (ipAddressSetting.IsUseDhcpServer == SettingEnableType.True) ? 1 : 0;
+                    int dhcp = (ipAddressSetting.IsUseDhcpServer == SettingEnableType.Enable) ? 1 : 0;
                     // A missing address from the environment setting becomes four zero bytes, so
                     // it can be compared with and written over the stored setup.
                     var ip = ipAddressSetting.RawIpAddress ?? new byte[4];

@@ -180,7 +180,7 @@ namespace LmCore.Packaging
             // A missing compatible mode counts as Default; only RtcVariable and SpcCapture change
             // the group type, every other mode keeps Default.
             var compatMode = env.GetPlatformCompatibleMode() ?? PlatformCompatibleMode.Default;
-            var groupType = ObjectGroupType.Default;
+            var groupType = ObjectGroupType.Basic;
             switch (compatMode)
             {
                 case PlatformCompatibleMode.RtcVariable:
@@ -535,7 +535,7 @@ namespace LmCore.Packaging
             {
                 // Failures found in resource files are reported as E2112, without a leading ruled
                 // line.
-                throw new LaserMarkerException("E2112", LaserMarkerException.ErrorType.PackageContentUndefinedError, errorMessage);
+                throw new LaserMarkerException("E2112", LaserMarkerException.ErrorType.Error, errorMessage);
             }
         }
 
@@ -552,7 +552,7 @@ namespace LmCore.Packaging
             {
                 // Failures found in the file info list plus the altp info are reported as E2103,
                 // with a leading ruled line.
-                throw new LaserMarkerException("E2103", LaserMarkerException.ErrorType.PackageContentUndefinedError, errorMessage);
+                throw new LaserMarkerException("E2103", LaserMarkerException.ErrorType.Error, errorMessage);
             }
         }
 
@@ -681,7 +681,7 @@ namespace LmCore.Packaging
             // passes.
             if (LmData.Properties.Constants.Default.ResourceFileCountMax < fsysFileCount)
             {
-                throw new LaserMarkerException("E2124", LaserMarkerException.ErrorType.PackageContentLimitError);
+                throw new LaserMarkerException("E2124", LaserMarkerException.ErrorType.Error);
             }
         }
 
@@ -1018,7 +1018,7 @@ namespace LmCore.Packaging
 
                 EnvironmentSetting environment = CreateDefaultEnvironmentSetting(dstMachineParameters, false);
 
-                MarkingFile markFile = CreateNewMarkingFile(dstMachineParameters, ObjectGroupType.Default);
+                MarkingFile markFile = CreateNewMarkingFile(dstMachineParameters, ObjectGroupType.Basic);
                 // The default package holds one marking file, at number 0.
                 int fno = 0;
                 PrepareArchiveFile(fno, markFile, rootFile, refLogos, counters);
@@ -1170,7 +1170,7 @@ namespace LmCore.Packaging
             switch (ComponentVersionComparer.Compare(naviVersion.ToComponentVersion(), gbFontSupportedVersion))
             {
                 case VersionCompareResult.Equal:
-                case VersionCompareResult.GreaterThan:
+                case VersionCompareResult.New:
                     return true;
                 default:
                     return false;

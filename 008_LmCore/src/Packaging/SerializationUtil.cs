@@ -161,7 +161,7 @@ namespace LmCore.Packaging
 
             var bf = new BinaryFormatter
             {
-                Context = new StreamingContext(StreamingContextStates.All, new DeserializationContext(DeserializationUsage.EnvironmentFile))
+                Context = new StreamingContext(StreamingContextStates.All, new DeserializationContext(DeserializationUsage.LocalData))
             };
 
             try
@@ -199,7 +199,7 @@ namespace LmCore.Packaging
 
             var bf = new BinaryFormatter
             {
-                Context = new StreamingContext(StreamingContextStates.All, new SerializationContext(SerializationUsage.EnvironmentFile))
+                Context = new StreamingContext(StreamingContextStates.All, new SerializationContext(SerializationUsage.LocalData))
             };
 
             bf.Serialize(serializationStream, graph);
@@ -212,7 +212,7 @@ namespace LmCore.Packaging
             using (var stream = WinFileSystemHelper.CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 var versionSerializationBinder = new VersionSerializationBinder();
-                var ctx = new DeserializationContext(DeserializationUsage.EnvironmentFile);
+                var ctx = new DeserializationContext(DeserializationUsage.LocalData);
                 var sctx = new StreamingContext(StreamingContextStates.All, ctx);
                 var bf = new BinaryFormatter
                 {
@@ -230,7 +230,7 @@ namespace LmCore.Packaging
                 }
                 catch (SerializationException ex)
                 {
-                    throw new LaserMarkerException("E1006", LaserMarkerException.ErrorType.Warn, ex, PathHelper.GetFileNameWithoutExtension(path));
+                    throw new LaserMarkerException("E1006", LaserMarkerException.ErrorType.Warning, ex, PathHelper.GetFileNameWithoutExtension(path));
                 }
             }
         }

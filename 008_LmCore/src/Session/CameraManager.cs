@@ -391,7 +391,7 @@ namespace LmCore.Session
                     // ※ 自動露出のオン・オフにかかわらず設定を反映（仕様）
                     var gain = 0;
                     var exposure = 0;
-                    if (setting.AutoExposure == AutoExposureOptions.Disabled) {
+                    if (setting.AutoExposure == AutoExposureOptions.AutoExposureOff) {
                         gain = setting.Gain;
                         exposure = setting.Exposure;
                     }

@@ -21,7 +21,7 @@ namespace LmCore.Session
             }
             catch (NotImplementedException)
             {
-                throw new Exceptions.LaserMarkerException("E2048", Exceptions.LaserMarkerException.ErrorType.ReadWrite, true);
+                throw new Exceptions.LaserMarkerException("E2048", Exceptions.LaserMarkerException.ErrorType.Error, true);
             }
             catch
             {

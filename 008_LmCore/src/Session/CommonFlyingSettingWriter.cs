@@ -46,7 +46,7 @@ namespace LmCore.Session
             if (!this.Write(setting))
             {
 
-                throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Communication);
+                throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Error);
             }
 
             // The line speed monitor is reset only after every flying value was written. It is
@@ -58,7 +58,7 @@ namespace LmCore.Session
                 // tell the two apart.
                 if (!this._opeManager.ResetLineSpeedMonitoring())
                 {
-                    throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Communication);
+                    throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Error);
                 }
             }
         }
@@ -144,7 +144,7 @@ namespace LmCore.Session
                 {
                     case VersionCompareResult.Unknown: break;
                     case VersionCompareResult.Equal:
-                    case VersionCompareResult.Less: return true;
+                    case VersionCompareResult.Old: return true;
                 }
             }
 

@@ -49,7 +49,7 @@ namespace LmCore.Session
                 connMethod.Configure(this._commands);
                 if (!connMethod.Open(this._commands))
                 {
-                    throw new LaserMarkerException("E1101", LaserMarkerException.ErrorType.Communication, true);
+                    throw new LaserMarkerException("E1101", LaserMarkerException.ErrorType.Error, true);
                 }
 
                 // The console's hold is released before Initialize, since Initialize does not
@@ -71,18 +71,18 @@ namespace LmCore.Session
 
                     if (kickNeeded)
                     {
-                        throw new LaserMarkerException("E1104", LaserMarkerException.ErrorType.Communication, true);
+                        throw new LaserMarkerException("E1104", LaserMarkerException.ErrorType.Error, true);
                     }
                     else
                     {
-                        throw new LaserMarkerException("E1102", LaserMarkerException.ErrorType.Communication, true);
+                        throw new LaserMarkerException("E1102", LaserMarkerException.ErrorType.Error, true);
                     }
                 }
 
                 String mainVersion = string.Empty;
                 if (!ConnectionInfoLoader.GetMainVersion(this._commands, out mainVersion))
                 {
-                    throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Communication, true);
+                    throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Error, true);
                 }
                 // Only the text before the first '(' is parsed, so the formatted version must
                 // contain one.
@@ -93,7 +93,7 @@ namespace LmCore.Session
                 // depend on it having succeeded.
                 if (!this.GetCommNavi(fixedMainVersion))
                 {
-                    throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Communication, true);
+                    throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Error, true);
                 }
 
                 //
@@ -105,11 +105,11 @@ namespace LmCore.Session
                 var minVersionResult = ComponentVersionComparer.Compare(currentVersion, this.MinVersion);
                 // Terminate is sent before throwing. The catch below then also calls Close, so
                 // both run on this path.
-                if (VersionCompareResult.Greater == minVersionResult)
+                if (VersionCompareResult.New == minVersionResult)
                 {
                     this._commands.Terminate();
 
-                    LaserMarkerException minVersionException = new LaserMarkerException("E2087", LaserMarkerException.ErrorType.Communication, true);
+                    LaserMarkerException minVersionException = new LaserMarkerException("E2087", LaserMarkerException.ErrorType.Error, true);
                     // The required version goes into Data so the message can name it.
                     minVersionException.Data.Add("version", this.MinVersion.ToString());
 
@@ -123,11 +123,11 @@ namespace LmCore.Session
                 var recVersionResult = ComponentVersionComparer.Compare(currentVersion, this.RecVersion);
                 // ignoreRecVersion lets a caller that has already shown this warning connect
                 // anyway. The minimum check above always applies.
-                if (!ignoreRecVersion && VersionCompareResult.Greater == recVersionResult)
+                if (!ignoreRecVersion && VersionCompareResult.New == recVersionResult)
                 {
                     this._commands.Terminate();
 
-                    LaserMarkerException recVersionException = new LaserMarkerException("E2074", LaserMarkerException.ErrorType.Communication, true);
+                    LaserMarkerException recVersionException = new LaserMarkerException("E2074", LaserMarkerException.ErrorType.Error, true);
                     recVersionException.Data.Add("version", this.RecVersion.ToString());
 
                     throw recVersionException;
@@ -186,7 +186,7 @@ namespace LmCore.Session
                     // A failed query stops at once instead of being retried in the next round.
                     if (Response.RES_OK != this._commands.KickQuary(out status, out session))
                     {
-                        throw new LaserMarkerException("E1104", LaserMarkerException.ErrorType.Communication, true);
+                        throw new LaserMarkerException("E1104", LaserMarkerException.ErrorType.Error, true);
                     }
 
                     // A status of 0 means the console has let go of the link.
@@ -201,7 +201,7 @@ namespace LmCore.Session
 
                 if (!execResult)
                 {
-                    throw new LaserMarkerException("E1104", LaserMarkerException.ErrorType.Communication, true);
+                    throw new LaserMarkerException("E1104", LaserMarkerException.ErrorType.Error, true);
                 }
             }
         }
@@ -244,7 +244,7 @@ namespace LmCore.Session
                 ComponentVersion.Parse(mainVersion),
                 new ComponentVersion(1u, 1u, 0u)))
             {
-                case VersionCompareResult.Less:
+                case VersionCompareResult.Old:
                 case VersionCompareResult.Equal:
                     CommandExecuter.Execute(delegate
                     {

@@ -347,7 +347,7 @@ namespace LmCore.Session
 		{
 			CommandExecuter.Execute(() =>
 			{
-				Response response = _commands.SudoSettingApply(SettingApplyType.All);
+				Response response = _commands.SudoSettingApply(SettingApplyType.all_setting);
 			});
 		}
 
@@ -587,7 +587,7 @@ namespace LmCore.Session
 				int setData = 0;
 				switch (axisTransformSetting.AxisTransformType)
 				{
-					case AxisTransformType.None:
+					case AxisTransformType.Degree_0:
 						setData = 0;
 						break;
 					case AxisTransformType.X:
@@ -947,7 +947,7 @@ namespace LmCore.Session
 					// Five consecutive words from RHC_STARTCODE_FLAG. No start code is sent as 0,
 					// otherwise 1, and PassThrough is sent as 1.
 					uint[] array = new uint[] {
-					(uint)((lpCommand.StartCodeExistence == StartCodeExistence.None) ? 0 : 1),
+					(uint)((lpCommand.StartCodeExistence == StartCodeExistence.NON_EXISTENCE) ? 0 : 1),
 					(uint)((lpCommand.ResponseCommandSkipType == ResponseCommandSkipType.PassThrough) ? 1 : 0),
 					(uint)lpCommand.NormalResponse,
 					(uint)lpCommand.AbnormalResponse,
@@ -1827,12 +1827,12 @@ namespace LmCore.Session
 			// ProfinetSettingのクラス名でいいので、直値依存性を高い事無しにして、コード量を削減する。
 			// ※ この分岐を取り除くためには型チェックをしない方が良いが、
 			//    型チェックを残しておかないまま、後ろでシステム予約から埋めることになるのデバック性が落ちるため。
-			if (SettingType.Profinet == settingType)
+			if (SettingType.ProfinetSetting == settingType)
 			{
 				type = (uint)AnybusConfigType.Profinet;
 				name = Utility.PropertyNameHelper.ToDisplayName(typeof(LmCore.MarkingData.ProfinetSetting));
 			}
-			else if (SettingType.EtherNetIp == settingType)
+			else if (SettingType.EtherNetIpSetting == settingType)
 			{
 				type = (uint)AnybusConfigType.EtherNetIp;
 				name = Utility.PropertyNameHelper.ToDisplayName(typeof(LmCore.MarkingData.EtherNetIpSetting));
@@ -2443,18 +2443,18 @@ namespace LmCore.Session
 					Extn232Setting extn =
 						new Extn232Setting()
 						{
-							enable = Extn232Enable.EnableAPI,
+							enable = Extn232Enable.ENABLE,
 							baudrate = (Extn232Baudrate)setting.BaudRate,
 							parity = (Extn232Parity)setting.Parity,
 							stopbit = (Extn232StopBit)setting.StopBits,
 							delimiter =
 								setting.Delimiter == DelimiterType.None
 									? Extn232Delimiter.NONE
-									: Extn232Delimiter.CR_LF,
+									: Extn232Delimiter.LFCR,
 							checksum =
 								setting.CheckSum
-									? Extn232CheckSum.ENABLE
-									: Extn232CheckSum.DISABLE,
+									? Extn232CheckSum.ON
+									: Extn232CheckSum.OFF,
 						};
 
 					if (!RS232C(extn))
@@ -2857,7 +2857,7 @@ namespace LmCore.Session
 		private IEnumerable<EnvironmentSettingFailedMessage> ReadProfinetSetting(ProfinetSetting setting)
 		{
 			List<EnvironmentSettingFailedMessage> list = new List<EnvironmentSettingFailedMessage>();
-			var mtrxAnybusConfig = GetMtrxAnybus(SettingType.Profinet, list);
+			var mtrxAnybusConfig = GetMtrxAnybus(SettingType.ProfinetSetting, list);
 			if (mtrxAnybusConfig.HasValue)
 			{
 				var interpreter = new AnybusSetupInterpreter(mtrxAnybusConfig.Value);
@@ -2889,7 +2889,7 @@ namespace LmCore.Session
 		private IEnumerable<EnvironmentSettingFailedMessage> ReadEtherNetIpSetting(EtherNetIpSetting setting)
 		{
 			List<EnvironmentSettingFailedMessage> list = new List<EnvironmentSettingFailedMessage>();
-			var mtrxAnybusConfig = GetMtrxAnybus(SettingType.EtherNetIp, list);
+			var mtrxAnybusConfig = GetMtrxAnybus(SettingType.EtherNetIpSetting, list);
 			if (mtrxAnybusConfig.HasValue)
 			{
 				var interpreter = new AnybusSetupInterpreter(mtrxAnybusConfig.Value);
@@ -2914,9 +2914,9 @@ namespace LmCore.Session
 			if ((context.IsRestore && isOverwriteIp) || setting.IsOverrideConnectionSetting)
 			{
 				string name = Utility.PropertyNameHelper.ToDisplayName(setting.GetType());
-				if (CheckAnybusState(contents, SettingType.EtherNetIp, name) && !WriteEtherNetIpConnectionSetting(setting))
+				if (CheckAnybusState(contents, SettingType.EtherNetIpSetting, name) && !WriteEtherNetIpConnectionSetting(setting))
 				{
-					var failedMessage = new EnvironmentSettingFailedMessage(name, SettingType.EtherNetIp);
+					var failedMessage = new EnvironmentSettingFailedMessage(name, SettingType.EtherNetIpSetting);
 					contents?.Add(failedMessage);
 				}
 			}
@@ -3200,7 +3200,7 @@ namespace LmCore.Session
 			bool result = false;
 			CommandExecuter.Execute(() =>
 			{
-				int setData = ((setting.Enable == DisplayedDoNot.Displayed) ? 1 : 0);
+				int setData = ((setting.Enable == DisplayedDoNot.Do) ? 1 : 0);
 				Response response = _commands.SudoConfigData(ConfigAddr.altp_config_power_enable, setData);
 				result = response == Response.COMMAND_ACCEPTED;
 			});

@@ -157,12 +157,12 @@ namespace LmCore.Session
                             if (Response.LMFS_ScratchpadIsEmpty == response)
                             {
                                 // Log:ファイルが存在しません
-                                throw new LaserMarkerException("E1004", LaserMarkerException.ErrorType.ProcessingDataError);
+                                throw new LaserMarkerException("E1004", LaserMarkerException.ErrorType.Error);
                             }
                             else
                             {
                                 // Log:ファイルを開くのに失敗しました（コマンド応答:{0}）
-                                throw new LaserMarkerException("E1003", LaserMarkerException.ErrorType.ProcessingDataError);
+                                throw new LaserMarkerException("E1003", LaserMarkerException.ErrorType.Error);
                             }
                         }
                         byte[] buf = new byte[FileOperator.BUFFER_SIZE];
@@ -185,12 +185,12 @@ namespace LmCore.Session
                             if (Response.LMFS_ScratchpadIsEmpty == response)
                             {
                                 // Log:ファイルが存在しません
-                                throw new LaserMarkerException("E1004", LaserMarkerException.ErrorType.ProcessingDataError);
+                                throw new LaserMarkerException("E1004", LaserMarkerException.ErrorType.Error);
                             }
                             else
                             {
                                 // Log:ファイルを開くのに失敗しました（コマンド応答:{0}）
-                                throw new LaserMarkerException("E1003", LaserMarkerException.ErrorType.ProcessingDataError);
+                                throw new LaserMarkerException("E1003", LaserMarkerException.ErrorType.Error);
                             }
                         }
                     }

@@ -65,19 +65,19 @@ namespace LmCore.Utility
             // keep the cloned height ratio, separation height and right guard.
             switch (type)
             {          
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarOmni: // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeOmni:
+                case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated: // fallthrough
+                case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncatedCCACCB:
                     tmpObj.HeightRatio = 3300;
                     tmpObj.RightGuard = 30;
                     break;
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarStacked:
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeStacked:
+                case GS1DataBarObject.GS1DataBarType.Stacked:
+                case GS1DataBarObject.GS1DataBarType.StackedCCACCB:
                     tmpObj.HeightRatio = 700;
                     tmpObj.SeparationPatternHeight = 10;
                     tmpObj.RightGuard = 30;
                     break;
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarStackedOmni:
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeStackedOmni:
+                case GS1DataBarObject.GS1DataBarType.StackedOmnidirectional:
+                case GS1DataBarObject.GS1DataBarType.StackedOmnidirectionalCCACCB:
                     tmpObj.HeightRatio = 3300;
                     tmpObj.SeparationPatternHeight = 10;
                     tmpObj.RightGuard = 30;
@@ -87,13 +87,13 @@ namespace LmCore.Utility
                     tmpObj.HeightRatio = 1000;
                     tmpObj.RightGuard = 60;
                     break;
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarLimited: // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeLimited:
+                case GS1DataBarObject.GS1DataBarType.Limited: // fallthrough
+                case GS1DataBarObject.GS1DataBarType.LimitedCCACCB:
                     tmpObj.HeightRatio = 3400;
                     tmpObj.RightGuard = 30;
                     break;
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarExpanded: // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeExpanded:
+                case GS1DataBarObject.GS1DataBarType.Expanded: // fallthrough
+                case GS1DataBarObject.GS1DataBarType.ExpandedCCACCB:
                     tmpObj.HeightRatio = 3400;
                     tmpObj.RightGuard = 30;
                     break;
@@ -194,20 +194,20 @@ namespace LmCore.Utility
             // entry.
             switch (type)
             {
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarOmni:                   // fallthrough
+                case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated:                   // fallthrough
                 case GS1DataBarObject.GS1DataBarType.GS1_DataBarTruncated:              // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarLimited:                // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeOmni:          // fallthrough
+                case GS1DataBarObject.GS1DataBarType.Limited:                // fallthrough
+                case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncatedCCACCB:          // fallthrough
                 case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeTruncated:     // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeLimited:
+                case GS1DataBarObject.GS1DataBarType.LimitedCCACCB:
                     this.Append(sb, this.CreateAutoSettingSentenceColumn<PropertyValueType>(gs1BarInfo, () => tmpGS1DataBar.HeightRatio));
                     break;
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarStacked:                // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarStackedOmni:            // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarExpanded:               // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeStacked:       // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeStackedOmni:   // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeExpanded:
+                case GS1DataBarObject.GS1DataBarType.Stacked:                // fallthrough
+                case GS1DataBarObject.GS1DataBarType.StackedOmnidirectional:            // fallthrough
+                case GS1DataBarObject.GS1DataBarType.Expanded:               // fallthrough
+                case GS1DataBarObject.GS1DataBarType.StackedCCACCB:       // fallthrough
+                case GS1DataBarObject.GS1DataBarType.StackedOmnidirectionalCCACCB:   // fallthrough
+                case GS1DataBarObject.GS1DataBarType.ExpandedCCACCB:
                     this.Append(sb, this.CreateAutoSettingSentenceColumn<PropertyValueType>(gs1BarInfo, () => tmpGS1DataBar.HeightRatio));
                     this.Append(sb, this.CreateAutoSettingSentenceColumn<PropertyValueType>(gs1BarInfo, () => tmpGS1DataBar.SeparationPatternHeight));
                     break;

@@ -212,26 +212,26 @@ namespace LmCore.Utility
                     break;
             }
 
-            Extn232Baudrate extn232Baudrate = Extn232Baudrate.Baudrate4800;
+            Extn232Baudrate extn232Baudrate = Extn232Baudrate.BR4800;
             switch (setting.BaudRate)
             {
-                case BaudRateType.B4800:
-                    extn232Baudrate = Extn232Baudrate.Baudrate4800;
+                case BaudRateType.Rate4800:
+                    extn232Baudrate = Extn232Baudrate.BR4800;
                     break;
-                case BaudRateType.B9600:
-                    extn232Baudrate = Extn232Baudrate.Baudrate9600;
+                case BaudRateType.Rate9600:
+                    extn232Baudrate = Extn232Baudrate.BR9600;
                     break;
-                case BaudRateType.B19200:
-                    extn232Baudrate = Extn232Baudrate.Baudrate19200;
+                case BaudRateType.Rate19200:
+                    extn232Baudrate = Extn232Baudrate.BR19200;
                     break;
-                case BaudRateType.B38400:
-                    extn232Baudrate = Extn232Baudrate.Baudrate38400;
+                case BaudRateType.Rate38400:
+                    extn232Baudrate = Extn232Baudrate.BR38400;
                     break;
-                case BaudRateType.B57600:
-                    extn232Baudrate = Extn232Baudrate.Baudrate57600;
+                case BaudRateType.Rate57600:
+                    extn232Baudrate = Extn232Baudrate.BR57600;
                     break;
-                case BaudRateType.B115200:
-                    extn232Baudrate = Extn232Baudrate.Baudrate115200;
+                case BaudRateType.Rate115200:
+                    extn232Baudrate = Extn232Baudrate.BR115200;
                     break;
                 case BaudRateType.B230400:
                     extn232Baudrate = Extn232Baudrate.Baudrate230400;
@@ -259,27 +259,27 @@ namespace LmCore.Utility
                     break;
             }
 
-            Extn232StopBit extn232StopBit = Extn232StopBit.Stop1;
+            Extn232StopBit extn232StopBit = Extn232StopBit.ONE;
             switch (setting.StopBits)
             {
-                case StopBitsType.Bits1:
-                    extn232StopBit = Extn232StopBit.Stop1;
+                case StopBitsType.Stop1:
+                    extn232StopBit = Extn232StopBit.ONE;
                     break;
-                case StopBitsType.Bits2:
-                    extn232StopBit = Extn232StopBit.Stop2;
+                case StopBitsType.Stop2:
+                    extn232StopBit = Extn232StopBit.TWO;
                     break;
                 default:
                     break;
             }
 
-            Extn232CheckSum extn232CheckSum = Extn232CheckSum.Do_Not_Use;
+            Extn232CheckSum extn232CheckSum = Extn232CheckSum.OFF;
             switch (setting.DisplayedCheckSum)
             {
                 case DisplayedCheckSum.BCH:
                     extn232CheckSum = Extn232CheckSum.BinaryD5;
                     break;
-                case DisplayedCheckSum.DoNotDisplay:
-                    extn232CheckSum = Extn232CheckSum.Do_Not_Use;
+                case DisplayedCheckSum.Disable:
+                    extn232CheckSum = Extn232CheckSum.OFF;
                     break;
                 default:
                     break;
@@ -292,7 +292,7 @@ namespace LmCore.Utility
                     extn232Delimiter = Extn232Delimiter.CR;
                     break;
                 case DelimiterType.CR:
-                    extn232Delimiter = Extn232Delimiter.C_CR;
+                    extn232Delimiter = Extn232Delimiter.CR;
                     break;
                 default:
                     break;
@@ -427,7 +427,7 @@ namespace LmCore.Utility
                     case PotLanguages.English:
                         sys_display = 1u;
                         break;
-                    case PotLanguages.Chinese:
+                    case PotLanguages.SimplifiedChinese:
                         sys_display = 2u;
                         break;
                     default:
@@ -506,10 +506,10 @@ namespace LmCore.Utility
             uint lp_start_sp = 0u;
             switch (setting.StartCodeExistence)
             {
-                case StartCodeExistence.Exist:
+                case StartCodeExistence.EXISTENCE:
                     lp_start_sp = 1u;
                     break;
-                case StartCodeExistence.None:
+                case StartCodeExistence.NON_EXISTENCE:
                     lp_start_sp = 0u;
                     break;
                 default:
@@ -596,10 +596,10 @@ namespace LmCore.Utility
             uint warningType = 0u;
             switch (setting.DetectedTriggerWarningType)
             {
-                case DetectedTriggerWarningType.WithDetectedTrigger:
+                case DetectedTriggerWarningType.EXISTENCE:
                     warningType = 1u;
                     break;
-                case DetectedTriggerWarningType.WithoutDetectedTrigger:
+                case DetectedTriggerWarningType.NON_EXISTENCE:
                     warningType = 0u;
                     break;
                 default:
@@ -765,7 +765,7 @@ namespace LmCore.Utility
             uint dataString_retrive = 0;
             switch (setting.CutOutRangeType)
             {
-                case CutOutRangeType.Specify:
+                case CutOutRangeType.SET:
                     // ReadStartDigit is 1-based while the stored offset is 0-based. For example,
                     // digit 3 becomes offset 2, so ReadStartDigit is expected to be at least 1.
                     dataString_findOffset = (uint)(setting.ReadStartDigit - 1);
@@ -961,7 +961,7 @@ namespace LmCore.Utility
             uint first_week = 0u;
             switch (setting.FirstWeek)
             {
-                case FirstWeekType.January1:
+                case FirstWeekType.JAN_1ST_WEEK:
                     first_week = 0u;
                     break;
                 case FirstWeekType.Monday:
@@ -1006,10 +1006,10 @@ namespace LmCore.Utility
             // Any value other than On is stored as 0.
             switch (setting.Enable)
             {
-                case DisplayedDoNot.On:
+                case DisplayedDoNot.Do:
                     evaTemp_onoff = 1u;
                     break;
-                case DisplayedDoNot.DoNotDisplay:
+                case DisplayedDoNot.Not:
                     evaTemp_onoff = 0u;
                     break;
                 default:
@@ -1033,7 +1033,7 @@ namespace LmCore.Utility
             var axisTransformType = 0u;
             switch (setting.AxisTransformType)
             {
-                case AxisTransformType.Normal:
+                case AxisTransformType.Degree_0:
                     axisTransformType = 0u;
                     break;
                 case AxisTransformType.XAxisReversed:

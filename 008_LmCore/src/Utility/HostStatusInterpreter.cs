@@ -136,9 +136,9 @@ namespace LmCore.Utility
       switch (status)
       {
         case MarkingStatus.GuideView:
-          if (LaserMarkerException.ErrorType.GuideNoReady == errorType)
+          if (LaserMarkerException.ErrorType.Warning == errorType)
             return true;
-          if (LaserMarkerException.ErrorType.SoftSuspend == errorType)
+          if (LaserMarkerException.ErrorType.Warning == errorType)
             return true;
           return false;
       }

@@ -156,19 +156,19 @@ namespace LmCore.Utility
 			var baudRate = (Extn232Baudrate)(int)Interpret(ConfigAddr.rs232c_config_baudrate);
 			switch (baudRate)
 			{
-				case Extn232Baudrate.Rate9600:
+				case Extn232Baudrate.BR9600:
 					setting.BaudRate = BaudRateType.Rate9600;
 					break;
-				case Extn232Baudrate.Rate19200:
+				case Extn232Baudrate.BR19200:
 					setting.BaudRate = BaudRateType.Rate19200;
 					break;
-				case Extn232Baudrate.Rate38400:
+				case Extn232Baudrate.BR38400:
 					setting.BaudRate = BaudRateType.Rate38400;
 					break;
-				case Extn232Baudrate.Rate57600:
+				case Extn232Baudrate.BR57600:
 					setting.BaudRate = BaudRateType.Rate57600;
 					break;
-				case Extn232Baudrate.Rate115200:
+				case Extn232Baudrate.BR115200:
 					setting.BaudRate = BaudRateType.Rate115200;
 					break;
 				case Extn232Baudrate.Rate230400:
@@ -197,32 +197,32 @@ namespace LmCore.Utility
 			var stopBits = (Extn232StopBit)(int)Interpret(ConfigAddr.rs232c_config_stopbit);
 			switch (stopBits)
 			{
-				case Extn232StopBit.TwoBit:
-					setting.StopBits = StopBitsType.TwoBit;
+				case Extn232StopBit.TWO:
+					setting.StopBits = StopBitsType.Stop2;
 					break;
-				case Extn232StopBit.OneBit:
-					setting.StopBits = StopBitsType.OneBit;
+				case Extn232StopBit.ONE:
+					setting.StopBits = StopBitsType.Stop1;
 					break;
 			}
 			// Codes other than Valid are shown as no checksum.
 			var checkSum = (Extn232CheckSum)(int)Interpret(ConfigAddr.rs232c_config_checksum);
 			switch (checkSum)
 			{
-				case Extn232CheckSum.Invalid:
-					setting.DisplayedCheckSum = DisplayedCheckSum.DoNot;
+				case Extn232CheckSum.OFF:
+					setting.DisplayedCheckSum = DisplayedCheckSum.Disable;
 					break;
-				case Extn232CheckSum.Valid:
-					setting.DisplayedCheckSum = DisplayedCheckSum.Do;
+				case Extn232CheckSum.ON:
+					setting.DisplayedCheckSum = DisplayedCheckSum.Enable;
 					break;
 				default:
-					setting.DisplayedCheckSum = DisplayedCheckSum.DoNot;
+					setting.DisplayedCheckSum = DisplayedCheckSum.Disable;
 					break;
 			}
 			// Any code other than CrLf reads as Lf.
 			var delimt = (Extn232Delimiter)(int)Interpret(ConfigAddr.rs232c_config_delimiter);
 			switch (delimt)
 			{
-				case Extn232Delimiter.CrLf:
+				case Extn232Delimiter.LFCR:
 					setting.Delimiter = DelimiterType.CRLF;
 					break;
 				case Extn232Delimiter.Lf:
@@ -344,7 +344,7 @@ namespace LmCore.Utility
 					setting.PotLanguage = PotLanguages.English;
 					break;
 				case 2:
-					setting.PotLanguage = PotLanguages.Chinese;
+					setting.PotLanguage = PotLanguages.SimplifiedChinese;
 					break;
 				case 0:
 				default:
@@ -395,11 +395,11 @@ namespace LmCore.Utility
 			// below follows the same rule.
 			if (isCode == 1)
 			{
-				setting.StartCodeExistence = StartCodeExistence.Exist;
+				setting.StartCodeExistence = StartCodeExistence.EXISTENCE;
 			}
 			else
 			{
-				setting.StartCodeExistence = StartCodeExistence.NoExist;
+				setting.StartCodeExistence = StartCodeExistence.NON_EXISTENCE;
 			}
 			var isSkip = Interpret(ConfigAddr.rs232c_config_response_cmd);
 			if (isSkip == 1)
@@ -425,7 +425,7 @@ namespace LmCore.Utility
 					break;
 				case 0:
 				default:
-					setting.Encoding = CommandEncodingOptions.UseShiftJIS;
+					setting.Encoding = CommandEncodingOptions.ShiftJIS;
 					break;
 			}
 			setting.CtrlCharsInputOptions = (int)Interpret(ConfigAddr.command_config_option);
@@ -444,11 +444,11 @@ namespace LmCore.Utility
 			var isDetectionWarning = Interpret(ConfigAddr.detection_warning);
 			if (isDetectionWarning == 1)
 			{
-				setting.DetectedTriggerWarningType = DetectedTriggerWarningType.Do;
+				setting.DetectedTriggerWarningType = DetectedTriggerWarningType.EXISTENCE;
 			}
 			else
 			{
-				setting.DetectedTriggerWarningType = DetectedTriggerWarningType.DoNot;
+				setting.DetectedTriggerWarningType = DetectedTriggerWarningType.NON_EXISTENCE;
 			}
 			var kind = Interpret(ConfigAddr.ecn_end_kind);
 			var counterOutput = setting.CounterFinishOutput;
@@ -571,7 +571,7 @@ namespace LmCore.Utility
 			var compMainVerRet = ComponentVersionComparer.Compare(compareMainVer, compareMainTargetVer);
 			switch (compMainVerRet)
 			{
-				case VersionCompareResult.Less:
+				case VersionCompareResult.Old:
 				case VersionCompareResult.Equal:
 					var headModelType = GetString(
 						ConfigAddr.head_modelname_data_0, ConfigAddr.head_modelname_dlen,
@@ -591,7 +591,7 @@ namespace LmCore.Utility
 					systemInfo.OscillatorModelType = (string.IsNullOrEmpty(oscModelType))
 						? systemInfo.ModelType : oscModelType;
 					break;
-				case VersionCompareResult.Greater:
+				case VersionCompareResult.New:
 				default:
 					systemInfo.HeadModelType = systemInfo.ModelType;
 					systemInfo.MainModelType = systemInfo.ModelType;
@@ -1115,7 +1115,7 @@ namespace LmCore.Utility
 			}
 			else
 			{
-				setting.Enable = DisplayedDoNot.DoNot;
+				setting.Enable = DisplayedDoNot.Not;
 			}
 			var parameterSetting = setting.ParameterSetting;
 			if (parameterSetting != null)
@@ -1176,7 +1176,7 @@ namespace LmCore.Utility
 					break;
 				case (uint)OpNwAxisTransform.None:
 				default:
-					setting.AxisTransformType = AxisTransformType.None;
+					setting.AxisTransformType = AxisTransformType.Degree_0;
 					break;
 			}
 		}
@@ -1313,11 +1313,11 @@ namespace LmCore.Utility
 			// Only exactly 1 turns auto exposure on.
 			if (auto == 1)
 			{
-				setting.AutoExposure = AutoExposureOptions.On;
+				setting.AutoExposure = AutoExposureOptions.AutoExposureOn;
 			}
 			else
 			{
-				setting.AutoExposure = AutoExposureOptions.Off;
+				setting.AutoExposure = AutoExposureOptions.AutoExposureOff;
 			}
 			setting.Gain = (int)Interpret(ConfigAddr.finder_user_config_gain);
 			setting.Exposure = (int)Interpret(ConfigAddr.finder_user_config_exposure);
@@ -1454,10 +1454,10 @@ namespace LmCore.Utility
 			switch (mdlDirection)
 			{
 				case 1:
-					setting.Direction = FlyingDirectionOptions.LeftToRight;
+					setting.Direction = FlyingDirectionOptions.TO_PLUS_X;
 					break;
 				case 2:
-					setting.Direction = FlyingDirectionOptions.RightToLeft;
+					setting.Direction = FlyingDirectionOptions.TO_MINUS_X;
 					break;
 				case 3:
 					setting.Direction = FlyingDirectionOptions.SensorIn2;
@@ -1531,10 +1531,10 @@ namespace LmCore.Utility
 				case FlyingDirectionOptions.Backward:
 					mdlDirection = 0u;
 					break;
-				case FlyingDirectionOptions.LeftToRight:
+				case FlyingDirectionOptions.TO_PLUS_X:
 					mdlDirection = 1u;
 					break;
-				case FlyingDirectionOptions.RightToLeft:
+				case FlyingDirectionOptions.TO_MINUS_X:
 					mdlDirection = 2u;
 					break;
 				case FlyingDirectionOptions.SensorIn2:
@@ -1683,11 +1683,11 @@ namespace LmCore.Utility
 			var backlightAutoOff = Interpret(ConfigAddr.console_config_backlight_sleep_mode);
 			if (backlightAutoOff != 0 && backlightAutoOff == 1)
 			{
-				setting.BacklightAutoOffType = BacklightAutoOffType.Use;
+				setting.BacklightAutoOffType = BacklightAutoOffType.On;
 			}
 			else
 			{
-				setting.BacklightAutoOffType = BacklightAutoOffType.NotUse;
+				setting.BacklightAutoOffType = BacklightAutoOffType.Off;
 			}
 			// The word holds seconds, while the setting is in whole minutes and truncated. For
 			// example, 150 seconds becomes 2 minutes.

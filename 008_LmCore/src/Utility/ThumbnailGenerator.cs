@@ -828,7 +828,7 @@ namespace LmCore.Utility
 			cnvParam.OffsetAngle = 0;
 			cnvParam.Origin = BasePosition.LeftBottom;
 			cnvParam.AspectRatio = AspectRatioType.None;
-			cnvParam.Optimize = OptimumOrderType.DoNotUse;
+			cnvParam.Optimize = OptimumOrderType.None;
 			cnvParam.FillPitch = 1000;
 			cnvParam.FillDirection = FillDirectionType.OneWay;
 			cnvParam.DxfLayers.Clear();

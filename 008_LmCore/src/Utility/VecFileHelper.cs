@@ -47,7 +47,7 @@ namespace LmCore.Utility
                 // aborts the whole scan even when vector scale is enabled.
                 if (!VecFileHelper.ValidateVecFile(file.Filepath, out var vecScale))
                 {
-                    throw new LaserMarkerException("E653", LaserMarkerException.ErrorType.SystemAbort);
+                    throw new LaserMarkerException("E653", LaserMarkerException.ErrorType.Critical);
                 }
 
                 // When the machine's vector scale is enabled, no file is reported.

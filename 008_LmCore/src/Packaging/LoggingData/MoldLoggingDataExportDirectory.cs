@@ -55,7 +55,7 @@ namespace LmCore.Packaging.LoggingData
             {
                 // Permission is checked before anything is created, so a denied parent never gets
                 // an empty sub-folder.
-                throw new SaveException(SaveFailureReason.WriteDirectoryNonPermission, "", "");
+                throw new SaveException(SaveFailureReason.InvalidWritePermission, "", "");
             }
 
             // An empty result means no usable name could be resolved for this candidate under
@@ -65,14 +65,14 @@ namespace LmCore.Packaging.LoggingData
             // creating new output directory failed because of lots of SubDirs
             if (string.IsNullOrEmpty(dirName))
             {
-                throw new SaveException(SaveFailureReason.CannotResolveSubDirectoryName, "", "");
+                throw new SaveException(SaveFailureReason.InvalidPath, "", "");
             }
 
             // create the output directory
             if (!WinFileSystemHelper.TryCreateDirectory(dirName))
             {
                 // A creation failure is reported with the same permission reason as above.
-                throw new SaveException(SaveFailureReason.WriteDirectoryNonPermission, "", "");
+                throw new SaveException(SaveFailureReason.InvalidWritePermission, "", "");
             }
 
             // copy all file inside working directory
