@@ -6,6 +6,7 @@ using System.Diagnostics;
 using LmCore.Utility;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
+using LmCore.Session;
 
 namespace LmCore
 {

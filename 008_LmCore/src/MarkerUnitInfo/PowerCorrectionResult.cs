@@ -41,7 +41,7 @@ namespace LmCore.MarkerUnitInfo
         /// </summary>
         [ReadOnly(true)]
         [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(fixedPoint:1)]
+        [FixedPoint(shiftPointToLeft: 1)]
         [PropertyOrder((int)DisplayOrder.CorrectionRatio)]
         [LocalizedDisplayName("LaserPowerOffsetName")]
         public int? CorrectionRatio
@@ -57,7 +57,7 @@ namespace LmCore.MarkerUnitInfo
         /// </summary>
         [ReadOnly(true)]
         [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(fixedPoint:3, suffix:1)]
+        [FixedPoint(shiftPointToLeft: 3, numberOfDecimal: 1)]
         [PropertyOrder((int)DisplayOrder.CorrectionPower)]
         [LocalizedDisplayName("RES_CorrectionPowerName")]
         [LocalizedDescription("")]

@@ -34,7 +34,7 @@ namespace LmCore.MarkerUnitInfo
         /// </summary>
         [ReadOnly(true)]
         [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(fixedPoint:3, suffix:1)]
+        [FixedPoint(shiftPointToLeft: 3, numberOfDecimal: 1)]
         [LocalizedCategoryName("RES_PowerMeasureResultName")]
         [PropertyOrder((int)DisplayOrder.NoCorrection)]
         [LocalizedDisplayName("RES_NoCorrectionPowerName")]
@@ -53,7 +53,7 @@ namespace LmCore.MarkerUnitInfo
         /// </summary>
         [ReadOnly(true)]
         [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(fixedPoint:3, suffix:1)]
+        [FixedPoint(shiftPointToLeft: 3, numberOfDecimal: 1)]
         [LocalizedCategoryName("RES_PowerMeasureResultName")]
         [PropertyOrder((int)DisplayOrder.Correction)]
         [LocalizedDisplayName("RES_CorrectionPowerName")]
@@ -72,7 +72,7 @@ namespace LmCore.MarkerUnitInfo
         /// </summary>
         [ReadOnly(true)]
         [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(fixedPoint:1)]
+        [FixedPoint(shiftPointToLeft: 1)]
         [LocalizedCategoryName("RES_PowerMeasureResultName")]
         [PropertyOrder((int)DisplayOrder.PowerRatio)]
         [LocalizedDisplayName("RES_PowerRatioResultName")]
@@ -90,7 +90,7 @@ namespace LmCore.MarkerUnitInfo
         /// Power drop detection level
         /// </summary>
         [TypeConverter(typeof(FixedPointConverter))]
-        [FixedPoint(fixedPoint:1)]
+        [FixedPoint(shiftPointToLeft: 1)]
         [LocalizedCategoryName("RES_PowerMeasureResultName")]
         [PropertyOrder((int)DisplayOrder.PowerDropDetectionLevel)]
         [LocalizedDisplayName("RES_PowerDropDetectionLevelName")]

@@ -138,7 +138,7 @@ namespace LmCore.MarkerUnitInfo
                 return null;
             }
 
-            return DateTimeHelper.SecondsToLocalTime(_sec);
+            return DateTimeHelper.SecondsToLocalTime((uint)_sec);
         }
     }
 

@@ -967,7 +967,7 @@ namespace LmCore.MarkingEdit
 
             // For curved text the reference width comes from the stored arc. For straight text it
             // is the distance between the end handles minus one character width.
-            var isArc = TextShapeExtension.IsCurveText(_relatedObj.Shape);
+            var isArc = _relatedObj.Shape.IsCurveText();
             if (isArc)
             {
                 // 一番文字数が多い行の開き角
@@ -1029,7 +1029,7 @@ namespace LmCore.MarkingEdit
             // The count comes from the row with the largest open angle, which relies on the two
             // per-row arrays lining up by index.
             var charCount = textCharCountOfEachRow[maxAngleRowIndex];
-            var isArc = TextShapeExtension.IsCurveText(_relatedObj.Shape);
+            var isArc = _relatedObj.Shape.IsCurveText();
             if (isArc)
             {
                 // 一番文字数が多い行の開き角
