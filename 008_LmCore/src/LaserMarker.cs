@@ -1009,7 +1009,7 @@ namespace LmCore
 
                                     var fileInfo = new LmFileInfo(
                                          LmFileSpec.COMMONSETTING_FILENO
-                                       , LmFileType.TYPE_ASC_MARKING_COMMON_SETTING
+                                       , LmFileType.CommonFile
                                        , LmFileSpec.COMMONSETTING_FILENAME
                                        , rootFile.FileInfo.DateModified
                                        , rootFile.FileInfo.Fileno);
@@ -1019,7 +1019,7 @@ namespace LmCore
                                     // commit.
                                     lmRoot.Settings = fileInfo;
                                     FileManager.UpdateRootFile(lmRoot);
-                                    FileManager.SendFile(commonFileName, LmFileSpec.COMMONSETTING_FILENAME, LmFileSpec.COMMONSETTING_FILENO, LmFileType.TYPE_ASC_MARKING_COMMON_SETTING, null);
+                                    FileManager.SendFile(commonFileName, LmFileSpec.COMMONSETTING_FILENAME, LmFileSpec.COMMONSETTING_FILENO, LmFileType.CommonFile, null);
                                 }
                             }
                         }
@@ -3346,7 +3346,7 @@ namespace LmCore
             var commonWriter = new CommonFileWriter();
             commonWriter.Write(rootFile, tmpCommon);
             var settingsInfo = new LmFileInfo(LmFileSpec.COMMONSETTING_FILENO
-                                            , LmFileType.TYPE_ASC_MARKING_COMMON_SETTING
+                                            , LmFileType.CommonFile
                                             , LmFileSpec.COMMONSETTING_FILENAME
                                             , rootFile.FileInfo.DateModified
                                             , rootFile.FileInfo.Fileno);
@@ -3381,7 +3381,7 @@ namespace LmCore
             // Common settings are read first so the resources added below attach to a filled root.
             foreach (var file in fileInfos)
             {
-                if (file.FileType == LmFileType.TYPE_ASC_MARKING_COMMON_SETTING)
+                if (file.FileType == LmFileType.CommonFile)
                 {
                     // This relies on SyncDirPath set by an earlier call on this instance.
                     ConvertCommonFile(rootFile, file, Path.Combine(this.SyncDirPath, (LmFileSpec.COMMONSETTING_FILENO).ToString()));

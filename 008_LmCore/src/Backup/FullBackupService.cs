@@ -285,7 +285,7 @@ namespace LmCore.Backup
 
                         // This runs even when RetrieveFile failed. The File.Exists check below
                         // keeps resource collection off a file that was not written.
-                        if (info.FileType == LmFileType.Marking)
+                        if (info.FileType == LmFileType.MarkingFile)
                         {
                             IDictionary<Int32, Int32?> cmnCntValues = _fileManager.GetEnabledCounterCurrentValues(fileNo);
 

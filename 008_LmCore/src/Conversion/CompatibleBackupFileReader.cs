@@ -503,7 +503,7 @@ namespace LmCore.Conversion
 			// Only files directly inside BACKUP are examined, not subfolders. Files are sorted
 			// into VEC and VEC-EX by extension.
 			string[] globalFiles = Directory.GetFiles(bkupDirPath);
-			string[] logoFiles = globalFiles.Where(p => LmCore.LmFileTypeExtention.IsValidExtension(LmFileType.LOGO_Vec, Path.GetExtension(p))).ToArray();
+			string[] logoFiles = globalFiles.Where(p => LmCore.LmFileTypeExtention.IsValidExtension(LmFileType.VecFile, Path.GetExtension(p))).ToArray();
 			string[] logoVecExFiles = globalFiles.Where(p => LmCore.LmFileTypeExtention.IsValidExtension(LmFileType.LOGO_VECTOR_EXTENDED, Path.GetExtension(p))).ToArray();
 
 			// 共用データ

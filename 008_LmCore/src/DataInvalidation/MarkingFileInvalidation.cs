@@ -253,7 +253,7 @@ namespace LmCore.DataInvalidation
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
             // Only the NovaXp2_ABR30 type is reset to None. Other types stay.
-            if (LmCore.MarkingData.ImageProcessorType.NovaXp2_ABR30 == target.CodeReadImageProcessorType)
+            if (LmCore.MarkingData.ImageProcessorType.ABR30 == target.CodeReadImageProcessorType)
             {
                 target.CodeReadImageProcessorType = LmCore.MarkingData.ImageProcessorType.None;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),

@@ -88,7 +88,7 @@ namespace LmCore.ExternalCooperation
 
         public static void CleanupWorkingDirectories()
         {
-            var filter = "*" + LmFileType.AlSetting.GetFileExtension(false);
+            var filter = "*" + LmFileType.AlSettingFile.GetFileExtension(false);
 
             var workDir = SystemDirectory.GetAlSettingEditorWorkingDirectoryPath();
             WinFileSystemHelper.DeleteFilesInDirectory(workDir, filter);

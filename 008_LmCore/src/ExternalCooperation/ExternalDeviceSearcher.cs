@@ -60,7 +60,7 @@ namespace LmCore.ExternalCooperation
                         {
                             var id = dicSearchedId[pair.Key];
 
-                            var result = new SearchResult(ImageProcessorType.LpAbr30, pair.Key, id);
+                            var result = new SearchResult(ImageProcessorType.ABR30, pair.Key, id);
                             results.Add(result);
                         }
                     }

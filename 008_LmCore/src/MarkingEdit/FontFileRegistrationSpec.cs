@@ -143,7 +143,7 @@ namespace LmCore.MarkingEdit
         {
             // リソースファイル名チェック
             string message;
-            if (!ResourceFileNameValidator.GetInstance().Validate(fileName, out message, LmFileType.FONT))
+            if (!ResourceFileNameValidator.GetInstance().Validate(fileName, out message, LmFileType.FontFile))
             {
                 // The validator's message is passed through unchanged.
                 errorMessage = message;

@@ -65,7 +65,7 @@ namespace LmCore.MarkingEdit
 
             if(withTtd && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.PlotResEncryptionOption))
             {
-                supportedTypes.Add(LmFileType.LogoTtd);
+                supportedTypes.Add(LmFileType.TtdFile);
             }
 
             return supportedTypes.ToArray();

@@ -336,7 +336,7 @@ namespace LmCore.MarkingEdit
             }
 
             // マーキングファイルをリネームする
-            if (LmFileType.MarkingData != targetFileType) { return; }
+            if (LmFileType.MarkingFile != targetFileType) { return; }
 
             switch (this.Mode)
             {

@@ -124,7 +124,7 @@ namespace LmCore.Packaging
       System.Action<string> action = null;
       switch (exportingFile.FileType)
       {
-        case LmFileType.Font:
+        case LmFileType.FontFile:
           action = (tmpPath) => {
             ExportFontFile(exportingFile, tmpPath);
           };
@@ -149,7 +149,7 @@ namespace LmCore.Packaging
       System.Action<string> action = null;
       switch (searchFileInfo.FileType)
       {
-        case LmFileType.Font: // フォント。
+        case LmFileType.FontFile: // フォント。
           action = (tmpPath) => {
             var exportingFile = Utility.ResourceFileUtil.GetInstance().FindFirst(searchFileInfo, searchFiles);
             if (exportingFile != null)
@@ -168,11 +168,11 @@ namespace LmCore.Packaging
               ExportLogoFile(exportingFile, tmpPath);
           };
           break;
-        case LmFileType.Altp:
+        case LmFileType.AlSettingFile:
           action = (tmpPath) => {
             // ALTP is looked up by type alone, so searchFileInfo's name is ignored and the first
             // ALTP in searchFiles is used.
-            var exportingFile = Utility.ResourceFileUtil.GetInstance().FindFirst(LmFileType.Altp, searchFiles);
+            var exportingFile = Utility.ResourceFileUtil.GetInstance().FindFirst(LmFileType.AlSettingFile, searchFiles);
             if (exportingFile != null)
               ExportAltpFile(exportingFile, tmpPath);
           };

@@ -1268,7 +1268,7 @@ namespace LmCore.Packaging
                     newInfo = new LmFileInfo(
                         fileNo,
                         (uint)rootFileStream.Length,
-                        LmFileType.Root,
+                        LmFileType.RootFile,
                         LmFileSpec.ROOT_FILENAME,
                         DateTime.Now,
                         md5.ComputeHash(rootFileStream),
@@ -1355,7 +1355,7 @@ namespace LmCore.Packaging
                     commonFileInfo = new LmFileInfo(
                         fileNo,
                         (uint)fileStream.Length,
-                        LmFileType.MarkingCommon,
+                        LmFileType.CommonFile,
                         LmFileSpec.COMMONSETTING_FILENAME,
                         srcRootFile.FileInfo.DateModified,
                         md5.ComputeHash(fileStream),
@@ -1388,7 +1388,7 @@ namespace LmCore.Packaging
                     ResourceFile resourceFile = null;
                     switch (fileInfo.FileType)
                     {
-                        case LmFileType.Font:
+                        case LmFileType.FontFile:
                             // フォント
                             resourceFile = MakeFontFile(fileInfo, lmRootFile);
                             break;

@@ -600,7 +600,7 @@ namespace LmCore.Packaging
 
         private static bool IsValidatableResourceFileName(LmFileType fileType)
         {
-            if (fileType == LmFileType.Jpeg10 || fileType == LmFileType.Jpeg |
+            if (fileType == LmFileType.Jpeg10 || fileType == LmFileType.JpegFile |
                 fileType == LmFileType.Pdf ||
                 fileType == LmFileType.CueEx ||
                 fileType.IsFontFileType())

@@ -382,7 +382,7 @@ namespace LmCore.Session
         /// </remarks>
         internal void SendFile(string path, string newFilename, int fileno, LmFileType fileType, DateTime? dateModified)
         {
-            if (fileType == LmFileType.Unknown || fileType == LmFileType.LmExe)
+            if (fileType == LmFileType.UnknownFile || fileType == LmFileType.LmExe)
                 throw new ArgumentException();
 
             switch (fileType)
@@ -401,7 +401,7 @@ namespace LmCore.Session
                     if (string.IsNullOrEmpty(newFilename))
                         newFilename = LmData.Properties.Constants.Default.DefaultFileName;
                     break;
-                case LmFileType.Font:
+                case LmFileType.FontFile:
                 case LmFileType.Image:
                 case LmFileType.DxfDescription:
                 case LmFileType.ImageDescription:
@@ -412,7 +412,7 @@ namespace LmCore.Session
                     _needUpdateRootFile = true;
                     goto default;
                 // 共通設定の場合、入出力固定
-                case LmFileType.CommonSetting:
+                case LmFileType.CommonFile:
                     if (_rootFile.Files.HasFile(fileno))
                         DeleteFile(fileno);
 
@@ -579,8 +579,8 @@ namespace LmCore.Session
                         result = $@"[{fileno:0000}] {filename}";
                         break;
                     case LmFileType.Image:
-                    case LmFileType.Font:
-                    case LmFileType.Dxf:
+                    case LmFileType.FontFile:
+                    case LmFileType.DxfFile:
                     case LmFileType.DxfData:
                     case LmFileType.ImageData:
                     case LmFileType.NotSend:
@@ -846,7 +846,7 @@ namespace LmCore.Session
                     return;
 
                 if ((_rootFile.Files[i].FileType != LmFileType.LmMrk) &&
-                    (_rootFile.Files[i].FileType != LmFileType.CommonSetting))
+                    (_rootFile.Files[i].FileType != LmFileType.CommonFile))
                 {
                     // 実ファイルからファイル情報を取得
                     LmFileInfo fileInfo = GetFileInfo(_rootFile.Files[i].Fileno);
@@ -1004,7 +1004,7 @@ namespace LmCore.Session
                     var fileInfo = new LmFileInfo(
                         no,
                         uiFileSize,
-                        LmFileType.Unknown,
+                        LmFileType.UnknownFile,
                         LmFileSpec.ROOT_FILENAME,
                         ms1,
                         md5,
@@ -1165,7 +1165,7 @@ namespace LmCore.Session
                 // ルートファイルに保持しているマーキングファイルNoと共通設定ファイルNoとは不整合を起こすため、
                 // 一旦、保存されてるマーキングファイルと共通設定ファイルを全削除する
                 copiedFile.Files.RemoveAll(f => LmFileType.LmMrk == f.FileType ||
-                                                LmFileType.CommonSetting == f.FileType);
+                                                LmFileType.CommonFile == f.FileType);
 
                 return copiedFile;
             }

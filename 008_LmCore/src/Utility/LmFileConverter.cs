@@ -68,14 +68,14 @@ namespace LmCore.Utility
       switch (fileInfo.FileType)
       {
         case LmFileType.Logo   : ret = CreateVec    (fileInfo, workingDir);               break;
-        case LmFileType.TrueTypeDot: ret = CreateTtd(fileInfo, workingDir);               break;
-        case LmFileType.Font   : ret = CreateFont   (fileInfo, workingDir, lmRootFile);   break;
+        case LmFileType.TtdFile: ret = CreateTtd(fileInfo, workingDir);               break;
+        case LmFileType.FontFile   : ret = CreateFont   (fileInfo, workingDir, lmRootFile);   break;
         case LmFileType.LogoEx :
         case LmFileType.LogoEx1:
         case LmFileType.LogoEx2:
         case LmFileType.LogoEx3: ret = CreateVecEx  (fileInfo, workingDir);               break;
         case LmFileType.Header :
-        case LmFileType.Unknown: ret = CreateDefault(fileInfo, workingDir);               break;
+        case LmFileType.UnknownFile: ret = CreateDefault(fileInfo, workingDir);               break;
       }
       // The device-side number, size and date are copied onto the outer and inner info, whichever
       // exist.

@@ -66,9 +66,9 @@ namespace LmCore.Utility
 			// All extended VEC versions share one path that needs both the file and its inner
 			// intermediate file.
 			switch (resourceFile.FileType) {
-				case LmFileType.VEC:
+				case LmFileType.VecFile:
 					return GenerateVecThumbnail(resourceFile);
-				case LmFileType.FNT:
+				case LmFileType.FontFile:
 					return GenerateFontThumbnail(resourceFile);
 				case LmFileType.VEC_EXTEND:
 				case LmFileType.VEC_EXTEND_V3:

@@ -27,7 +27,7 @@ namespace LmCore.Utility
         public static IEnumerable<string> FindUnfixedVecFileNames(IEnumerable<ResourceFile> resourceFiles, Func<bool> isCancelFunc = null)
         {
             // A null collection is treated as empty. Only files of type Vec are scanned.
-            IEnumerable<ResourceFile> files = resourceFiles?.Where(f => LmFileType.Vec == f.FileType)
+            IEnumerable<ResourceFile> files = resourceFiles?.Where(f => LmFileType.VecFile == f.FileType)
                                                         ?? Enumerable.Empty<ResourceFile>();
 
             var cancelled = false;

@@ -761,7 +761,7 @@ namespace LmCore.Utility
                 try
                 {
                     string fileNameNoExt = Path.GetFileNameWithoutExtension(path);
-                    string fileExt = LmFileTypeExtention.GetFileExtension(LmFileType.Font, true);
+                    string fileExt = LmFileTypeExtention.GetFileExtension(LmFileType.FontFile, true);
                     // The output name keeps the source file name and swaps in the font extension.
                     string newFileName = fileNameNoExt + fileExt;
                     result = FontConverter.ConvertFonToFonx(path,
