@@ -826,7 +826,7 @@ namespace LmCore.Utility
 			cnvParam.OffsetX = 0;
 			cnvParam.OffsetY = 0;
 			cnvParam.OffsetAngle = 0;
-			cnvParam.Origin = BasePosition.LeftBottom;
+			cnvParam.Origin = BasePosition.BottomLeft;
 			cnvParam.AspectRatio = AspectRatioType.None;
 			cnvParam.Optimize = OptimumOrderType.None;
 			cnvParam.FillPitch = 1000;
