@@ -215,7 +215,7 @@ namespace LmCore.DrawingMedia
             MySweepDirection sweepDirection = MySweepDirection.Clockwise;
             // Inner text sweeps counter-clockwise and every other direction sweeps clockwise, so
             // swapping the two reverses the preview arcs.
-            if (TextCurveDirection.Inner == tracker.TextDirection)
+            if (TextCurveDirection.Inward == tracker.TextDirection)
             {
                 sweepDirection = MySweepDirection.Counterclockwise;
             }

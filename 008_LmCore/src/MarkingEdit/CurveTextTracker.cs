@@ -191,7 +191,7 @@ namespace LmCore.MarkingEdit
                 return false;
             }
             TextDirection = obj.Shape.ToDirection();
-            var sweepDir = TextDirection == TextCurveDirection.CounterClockwise;
+            var sweepDir = TextDirection == TextCurveDirection.Outward;
             _direction = sweepDir ? MySweepDirection.Counterclockwise : MySweepDirection.Clockwise;
 
             //中心座標をトラッカー座標に変換する
@@ -343,12 +343,12 @@ namespace LmCore.MarkingEdit
             // keeps the previous direction.
             if (diffY > 0)
             {
-                TextDirection = TextCurveDirection.CounterClockwise;
+                TextDirection = TextCurveDirection.Outward;
                 _direction = MySweepDirection.Counterclockwise;
             }
             else if (diffY < 0)
             {
-                TextDirection = TextCurveDirection.Clockwise;
+                TextDirection = TextCurveDirection.Inward;
                 _direction = MySweepDirection.Clockwise;
             }
             // 直線の左端を基準にした開始角、終了角の算出
@@ -356,7 +356,7 @@ namespace LmCore.MarkingEdit
             var endAngle = new TMathVector(CenterPoint, right).Angle;  // CenterPointに対する終了角(ラジアン)
             
             // Tcs方向の設定に合わせて角度の始点、終点を作め直す
-            if (TextDirection == TextCurveDirection.Clockwise)
+            if (TextDirection == TextCurveDirection.Inward)
             {
                 TrackStartAngle = startAngle;
                 TrackEndAngle = endAngle;
@@ -595,10 +595,10 @@ namespace LmCore.MarkingEdit
             var openAngle = 0d;
             switch (TextDirection)
             {
-                case TextCurveDirection.Clockwise:
+                case TextCurveDirection.Inward:
                     openAngle = endAngle - startAngle;
                     break;
-                case TextCurveDirection.CounterClockwise:
+                case TextCurveDirection.Outward:
                 default:
                     openAngle = startAngle - endAngle;
                     break;
@@ -864,7 +864,7 @@ namespace LmCore.MarkingEdit
                     var maxAngleRowIndex = FindMaxAngleRowIndex(_relatedObj.GetArcTextOpenAngleEachRow());
 
                     // hOrigin情報を元に角度を再計算
-                    int tRadius = radius + _relatedObj.LineInterval * (TextDirection == TextCurveDirection.Clockwise ? maxAngleRowIndex : -maxAngleRowIndex);
+                    int tRadius = radius + _relatedObj.LineInterval * (TextDirection == TextCurveDirection.Inward ? maxAngleRowIndex : -maxAngleRowIndex);
 
                     if (_relatedObj.Layout.IsProportional())
                     {
@@ -895,7 +895,7 @@ namespace LmCore.MarkingEdit
 
             // The reverse of the origin shift in TryCreateTrackerArea, turning the first
             // character's angle back into the HOrigin anchor.
-            if (TextDirection == TextCurveDirection.Clockwise)
+            if (TextDirection == TextCurveDirection.Inward)
             {
                 startAngle = startAngle + CalcOriginAngle(openAngle);
             }
@@ -913,10 +913,10 @@ namespace LmCore.MarkingEdit
             switch (type)
             {
                 case CharIntervalType.Distance:
-                    objClone.Shape = direction == TextCurveDirection.Clockwise ? TextShape.InOptional : TextShape.ExOptional;
+                    objClone.Shape = direction == TextCurveDirection.Inward ? TextShape.InOptional : TextShape.ExOptional;
                     break;
                 default:
-                    objClone.Shape = direction == TextCurveDirection.Clockwise ? TextShape.InFixed : TextShape.ExFixed;
+                    objClone.Shape = direction == TextCurveDirection.Inward ? TextShape.InFixed : TextShape.ExFixed;
 
                     break;
             }
@@ -958,7 +958,7 @@ namespace LmCore.MarkingEdit
             var distance = 0d;
 
             // Row angles are evaluated as a fixed shape with the new radius and line interval.
-            var direction = TextCurveDirection.Clockwise == newDirection ? TextShape.InFixed : TextShape.ExFixed;
+            var direction = TextCurveDirection.Inward == newDirection ? TextShape.InFixed : TextShape.ExFixed;
             var maxAngleRowIndex = FindMaxAngleRowIndex(_relatedObj.GetArcTextOpenAngleEachRow(direction, newRadius, newLineInterval));
 
             // 文字数
@@ -975,7 +975,7 @@ namespace LmCore.MarkingEdit
                 if (openAngleMan.Length != 0)
                 {
                     // オリジナルの表示半径から文字幅、文字間角度を使って基準線の距離を求める
-                    var r = _relatedObj.Radius + _relatedObj.LineInterval * (_relatedObj.Shape.ToDirection() == TextCurveDirection.Clockwise ? maxAngleRowIndex : -maxAngleRowIndex);
+                    var r = _relatedObj.Radius + _relatedObj.LineInterval * (_relatedObj.Shape.ToDirection() == TextCurveDirection.Inward ? maxAngleRowIndex : -maxAngleRowIndex);
                     width = r * MdegToRad(openAngleMan[maxAngleRowIndex]);  // 基準線の距離
                     distance = r * MdegToRad(_relatedObj.CharIntervalAngle) * (charCount - 1);
                 }
@@ -987,7 +987,7 @@ namespace LmCore.MarkingEdit
             }
 
             // 狙った newRadius, newLineInterval の配置で計算された基準線の距離を算出
-            var radiusL = newRadius + newLineInterval * (newDirection == TextCurveDirection.Clockwise ? maxAngleRowIndex : -maxAngleRowIndex);
+            var radiusL = newRadius + newLineInterval * (newDirection == TextCurveDirection.Inward ? maxAngleRowIndex : -maxAngleRowIndex);
             var newArcLenght = radiusL * openAngle;
 
             // 均等配置との差分にしか反映しないことになる（はず）なので文字間角度計算
@@ -1019,7 +1019,7 @@ namespace LmCore.MarkingEdit
             var width = 0d;
             var distance = 0d;
 
-            var direction = TextCurveDirection.Clockwise == newDirection ? TextShape.InFixed : TextShape.ExFixed;
+            var direction = TextCurveDirection.Inward == newDirection ? TextShape.InFixed : TextShape.ExFixed;
             var maxAngleRowIndex = FindMaxAngleRowIndex(_relatedObj.GetArcTextOpenAngleEachRow(direction, newRadius, newLineInterval));
 
             // 文字数
@@ -1037,7 +1037,7 @@ namespace LmCore.MarkingEdit
                 if (openAngleMan.Length != 0)
                 {
                     // オリジナルの表示半径から文字幅、文字間角度を使って基準線の距離を求める
-                    var r = _relatedObj.Radius + _relatedObj.LineInterval * (_relatedObj.Shape.ToDirection() == TextCurveDirection.Clockwise ? maxAngleRowIndex : -maxAngleRowIndex);
+                    var r = _relatedObj.Radius + _relatedObj.LineInterval * (_relatedObj.Shape.ToDirection() == TextCurveDirection.Inward ? maxAngleRowIndex : -maxAngleRowIndex);
                     width = r * MdegToRad(openAngleMan[maxAngleRowIndex]);  // 基準線の距離
                     distance = _relatedObj.CharInterval * (charCount - 1);
                 }
@@ -1049,7 +1049,7 @@ namespace LmCore.MarkingEdit
             }
 
             // 狙った newRadius, newLineInterval の配置で計算された基準線の距離を算出
-            var radiusL = newRadius + newLineInterval * (newDirection == TextCurveDirection.Clockwise ? maxAngleRowIndex : -maxAngleRowIndex);
+            var radiusL = newRadius + newLineInterval * (newDirection == TextCurveDirection.Inward ? maxAngleRowIndex : -maxAngleRowIndex);
             var newArcLenght = radiusL * openAngle;
 
             // 均等配置との差分にしか反映しないことになる（はず）なので文字間距離計算
@@ -1085,14 +1085,14 @@ namespace LmCore.MarkingEdit
             // Clockwise keeps the inner edge, giving a radius of the inner distance plus the new
             // height. Counterclockwise keeps the outer edge, giving the outer distance minus the
             // height.
-            if (TextCurveDirection.Clockwise == TextDirection)
+            if (TextCurveDirection.Inward == TextDirection)
             {
 
                 // 時計回りの場合はInnerHandleから中心点へ直線を引き、半径を求めて高さを加算
                 var newRadius = (int)Math.Round(Distance(InnerHandle.Position, CenterPoint));
                 objClone.Radius = newRadius + objClone.CharHeight;
             }
-            else if (TextDirection == TextCurveDirection.CounterClockwise)
+            else if (TextDirection == TextCurveDirection.Outward)
             {
                 // 反時計回りの場合はOuterHandleから中心点へ直線を引いて、半径を求めて高さを減算
                 var newRadius = (int)Math.Round(Distance(OuterHandle.Position, CenterPoint));
@@ -1138,9 +1138,9 @@ namespace LmCore.MarkingEdit
             var baseAngle = TrackStartAngle;
             switch (TextDirection)
             {
-                case TextCurveDirection.Clockwise:
+                case TextCurveDirection.Inward:
                     return baseAngle += startAngle;
-                case TextCurveDirection.CounterClockwise:
+                case TextCurveDirection.Outward:
                 default:
                     return baseAngle -= startAngle;
             }
@@ -1156,9 +1156,9 @@ namespace LmCore.MarkingEdit
             var baseAngle = TrackEndAngle;
             switch (TextDirection)
             {
-                case TextCurveDirection.Clockwise:
+                case TextCurveDirection.Inward:
                     return baseAngle -= endAngle;
-                case TextCurveDirection.CounterClockwise:
+                case TextCurveDirection.Outward:
                 default:
                     return baseAngle += endAngle;
             }
@@ -1174,10 +1174,10 @@ namespace LmCore.MarkingEdit
             var direction = TextDirection;
             switch (direction)
             {
-                case TextCurveDirection.Clockwise:
+                case TextCurveDirection.Inward:
                     openAngle = endAngle - startAngle;
                     break;
-                case TextCurveDirection.CounterClockwise:
+                case TextCurveDirection.Outward:
                 default:
                     openAngle = startAngle - endAngle;
                     break;
@@ -1244,7 +1244,7 @@ namespace LmCore.MarkingEdit
         /// </summary>
         private double CalcTrackerRadius(double textRadius, double trackerHeight, TextCurveDirection dir)
         {
-            if (dir == TextCurveDirection.CounterClockwise)
+            if (dir == TextCurveDirection.Outward)
             {
                 return textRadius + _relatedObj.CharHeight - trackerHeight / 2;
             }
@@ -1257,7 +1257,7 @@ namespace LmCore.MarkingEdit
         /// </summary>
         private double CalcTextRadius(double trackerRadius, double trackerHeight, TextCurveDirection dir)
         {
-            if (dir == TextCurveDirection.CounterClockwise)
+            if (dir == TextCurveDirection.Outward)
             {
                 return trackerRadius + trackerHeight / 2 - _relatedObj.CharHeight;
             }
@@ -1277,7 +1277,7 @@ namespace LmCore.MarkingEdit
         /// <returns></returns>
         private Point CalcHandlePosition(double angle, double radius, int width, Point pointC, TextCurveDirection dir, int charInvAngle, bool isStart)
         {
-            var counterClockWise = dir == TextCurveDirection.CounterClockwise;
+            var counterClockWise = dir == TextCurveDirection.Outward;
             // fix is the angle that half a character width covers at this radius. Width 1000 at
             // radius 10000 gives atan(0.05), about 0.05 rad. Its sign flips for a negative open
             // angle and again for the end handle, so start and end are shifted in opposite senses.
@@ -1312,18 +1312,18 @@ namespace LmCore.MarkingEdit
             if (d > 0)
             {
                 // 現在の回転向きと異なる回転向きの場合は変更する
-                if (TextDirection != TextCurveDirection.CounterClockwise)
+                if (TextDirection != TextCurveDirection.Outward)
                 {
-                    TextDirection = TextCurveDirection.CounterClockwise;
+                    TextDirection = TextCurveDirection.Outward;
                     _direction = MySweepDirection.Counterclockwise;
                 }
             }
             else if (d < 0)
             {
                 // 現在の回転向きと異なる回転向きの場合は変更する
-                if (TextDirection == TextCurveDirection.CounterClockwise)
+                if (TextDirection == TextCurveDirection.Outward)
                 {
-                    TextDirection = TextCurveDirection.Clockwise;
+                    TextDirection = TextCurveDirection.Inward;
                     _direction = MySweepDirection.Clockwise;
                 }
             }
@@ -1378,7 +1378,7 @@ namespace LmCore.MarkingEdit
             var start = new TMathVector(CenterPoint, StartHandle.Position).Angle;
             var end = new TMathVector(CenterPoint, EndHandle.Position).Angle;
 
-            if (TextDirection == TextCurveDirection.Clockwise)
+            if (TextDirection == TextCurveDirection.Inward)
             {
                 if (start > end)
                 {

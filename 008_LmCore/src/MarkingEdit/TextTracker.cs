@@ -305,11 +305,11 @@ namespace LmCore.MarkingEdit
             var charIntervalType = _relatedObj.IntervalType;
             if (charIntervalType == CharIntervalType.Extended)
             {
-                CurrentShape = CurveTracker.TextDirection == TextCurveDirection.Positive ? TextShape.ArcCcwExtended : TextShape.ArcCwExtended;
+                CurrentShape = CurveTracker.TextDirection == TextCurveDirection.Outward ? TextShape.ArcCcwExtended : TextShape.ArcCwExtended;
             }
             else
             {
-                CurrentShape = CurveTracker.TextDirection == TextCurveDirection.Positive ? TextShape.ArcCcw : TextShape.ArcCw;
+                CurrentShape = CurveTracker.TextDirection == TextCurveDirection.Outward ? TextShape.ArcCcw : TextShape.ArcCw;
             }
 
             // The shape is set before the handle list is swapped, so GetInnerTracker already
