@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using LmConv.MarkFile;
@@ -8,30 +9,39 @@ using Xunit;
 namespace LmConv.Tests
 {
     /// <summary>
-    /// A marking file written by MarkFileWriter reads back through MarkFileReader.
+    /// The program's infrastructure (its shared editing services), set up as it is at start.
     /// </summary>
-    public class MarkFileTests
+    public sealed class InfrastructureFixture : IDisposable
     {
-        /// <summary>
-        /// The host registers the editing context with the current machine, as LmUtil and the GUI do
-        /// at start; groups and the machine-info element read it.
-        /// </summary>
-        private sealed class EditingContextProvider : ISharedEditingContextProvider
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "lmconv-" + Guid.NewGuid().ToString("N"));
+
+        public InfrastructureFixture()
         {
-            private readonly SharedEditingContext _context = new SharedEditingContext();
-
-            internal EditingContextProvider()
-            {
-                _context.CurrentMachineModelName = MachineParameterProvider.GetInstance().GetSupportedMachines().First().ModelName;
-            }
-
-            public SharedEditingContext GetContext() => _context;
+            Directory.CreateDirectory(_dir);
+            SystemDirectory.SetWorkingDirectoryPath(_dir);
+            AppInfrastructure.Initialize(null);
         }
 
-        public MarkFileTests()
+        public void Dispose()
         {
-            ServiceLocator.Instance.Release<ISharedEditingContextProvider>();
-            ServiceLocator.Instance.Register<ISharedEditingContextProvider>(new EditingContextProvider());
+            AppInfrastructure.Abandon();
+            Directory.Delete(_dir, true);
+        }
+    }
+
+    /// <summary>
+    /// A marking file written by MarkFileWriter reads back through MarkFileReader.
+    /// </summary>
+    public class MarkFileTests : IClassFixture<InfrastructureFixture>
+    {
+        private static T UnderMachine<T>(Func<T> job)
+        {
+            // As the program edits a file: under the target machine's parameters, which groups and
+            // the machine-info element read.
+            using (new MachineParameterContext(MachineParameterProvider.GetInstance().GetSupportedMachines().First()))
+            {
+                return job();
+            }
         }
 
         private static MarkingFile CreateFile()
@@ -41,8 +51,8 @@ namespace LmConv.Tests
             file.AddDirect(new FunctionCounterSetting(file) { ID = 1, InitialValue = 5, EndValue = 999, StepValue = 2 });
 
             var group = new ObjectGroup { ID = 3, Name = "G3", PositionX = 1000, PositionY = -2000, OverWritingNumOfTimes = 2 };
-            group.AddDirect(new TextObject { ID = 1, Name = "T1", Data = "LOT-A", CharHeight = 2500, PositionX = 300 });
-            group.AddDirect(new QRCodeObject(BarcodeKind.QR) { ID = 2, Name = "Q2", Data = "https://example.invalid/42", PositionY = 700 });
+            group.AddDirect(new TextObject { ID = 1, Name = "T1", Data = "LOT-A", CharHeight = 2500, PositionX = 300, Layout = TextLayout.Proportional2 });
+            group.AddDirect(new QRCodeObject(BarcodeKind.QR) { ID = 2, Name = "Q2", Data = "https://example.invalid/42", PositionY = 700, QRMode = QRMode.Auto });
             file.AddDirect(group);
             return file;
         }
@@ -59,7 +69,7 @@ namespace LmConv.Tests
         [Fact]
         public void WrittenFileReadsBackWithSettingsGroupAndObjects()
         {
-            var read = new MarkFileReader().Read(new MemoryStream(Write(CreateFile())));
+            var read = UnderMachine(() => new MarkFileReader().Read(new MemoryStream(Write(CreateFile()))));
 
             Assert.Equal(MarkFileSpec.FILE_VERSION.ToString(), read.Version);
             Assert.Equal(new[] { 120, -40, 15 }, new[] { read.General.XOffset, read.General.YOffset, read.General.RotateOffset });
@@ -69,24 +79,24 @@ namespace LmConv.Tests
             var group = read.ObjectGroups.Single();
             Assert.Equal(new object[] { 3, "G3", 1000, -2000, 2 }, new object[] { group.ID, group.Name, group.PositionX, group.PositionY, group.OverWritingNumOfTimes });
             var text = Assert.IsType<TextObject>(group.MarkingObjects[0]);
-            Assert.Equal(new object[] { 1, "T1", "LOT-A", 2500, 300 }, new object[] { text.ID, text.Name, text.Data, text.CharHeight, text.PositionX });
+            Assert.Equal(new object[] { 1, "T1", "LOT-A", 2500, 300, TextLayout.Proportional2 }, new object[] { text.ID, text.Name, text.Data, text.CharHeight, text.PositionX, text.Layout });
             var qr = Assert.IsType<QRCodeObject>(group.MarkingObjects[1]);
-            Assert.Equal(new object[] { 2, "Q2", "https://example.invalid/42", BarcodeKind.QR, 700 }, new object[] { qr.ID, qr.Name, qr.Data, qr.Kind, qr.PositionY });
+            Assert.Equal(new object[] { 2, "Q2", "https://example.invalid/42", BarcodeKind.QR, 700, QRMode.Auto }, new object[] { qr.ID, qr.Name, qr.Data, qr.Kind, qr.PositionY, qr.QRMode });
         }
 
         [Fact]
         public void TruncatedFileGivesEndOfStream()
         {
-            var bytes = Write(CreateFile());
+            var bytes = UnderMachine(() => Write(CreateFile()));
             var truncated = bytes.Take(bytes.Length - 16).ToArray();
 
-            Assert.Throws<EndOfStreamException>(() => new MarkFileReader().Read(new MemoryStream(truncated)));
+            Assert.Throws<EndOfStreamException>(() => UnderMachine(() => new MarkFileReader().Read(new MemoryStream(truncated))));
         }
 
         [Fact]
         public void OtherFileTypeReadsAsNull()
         {
-            var bytes = Write(CreateFile());
+            var bytes = UnderMachine(() => Write(CreateFile()));
             bytes[4] = 0x01; // file type: common settings, not a marking file
 
             Assert.Null(new MarkFileReader().Read(new MemoryStream(bytes)));

@@ -3,10 +3,8 @@ using System.Windows;
 using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
-using LmCore.Comm;
-using LmCore.Property;
 using LmCore.Utility;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 
 using Navi.Messaging;
 

@@ -6,13 +6,11 @@ using System.Windows;
 using Livet.Messaging;
 using LmData.Properties;
 using LmCore;
-using LmCore.CommonFeatures;
 using LmCore.Conversion;
 using LmCore.ExternalCooperation;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Utility;
-using LmCore.Utility.FileDialog;
 using LmVect;
 using LmVect.LogoConv;
 using Navi.Commands;
@@ -22,6 +20,8 @@ using Navi.ViewModels;
 
 namespace Navi.Process
 {
+    // Inside the namespace, so the CommonFeatures.MarkingDataManager property wins over the type of that name.
+    using static LmCore.CommonFeatures;
     /// <summary>
     /// ロゴファイルのインポートを行います
     /// </summary>
@@ -50,7 +50,7 @@ namespace Navi.Process
             LmFileType fileType = selectedFilePath.GetFileType();
 
             // 従来のロゴファイル追加
-            if (LmFileType.VEC == fileType)
+            if (LmFileType.VecFile == fileType)
             {
                 AddNewVecFile(selectedFilePath);
                 return;
@@ -62,7 +62,7 @@ namespace Navi.Process
                 // Both the converter screen and the upgrade check run inside this try, so the temp
                 // copies exist while they are used. The directory is deleted on every exit,
                 // including the early return after an error.
-                string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.PASTE_LOGO_FILE);
+                string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Logo);
                 try
                 {
                     var spec = LogoFileRegistrationSpec.GetInstance();
@@ -73,7 +73,7 @@ namespace Navi.Process
                         string errorMessage = string.Empty;
                         // The file is checked for upgradability before the converter opens. If it
                         // fails, the error is shown and the screen is not shown.
-                        if (!spec.CanUpgradeVecExFile(cnvParam, ref errorMessage))
+                        if (!spec.CanUpgradeVecExFile(cnvParam, out errorMessage))
                         {
                             ShowError(errorMessage);
                             return;
@@ -110,7 +110,7 @@ namespace Navi.Process
             }
 
             // VECの場合のみ、編集ソフトのインストールされているかチェック
-            if (LmFileType.VEC == targetResource.FileType &&
+            if (LmFileType.VecFile == targetResource.FileType &&
                 !LogoEditorManager.CheckInstall())
             {
                 return false;
@@ -128,7 +128,7 @@ namespace Navi.Process
             if (null == origResource) throw new ArgumentNullException("origResource");
 
             LmFileType fileType = origResource.FileType;
-            if (LmFileType.VEC == fileType)
+            if (LmFileType.VecFile == fileType)
             {
                 EditVecFile(origResource);
             }
@@ -164,7 +164,7 @@ namespace Navi.Process
             }
 
             var spec = LogoFileRegistrationSpec.GetInstance();
-            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.PASTE_LOGO_FILE);
+            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Logo);
             try
             {
                 string orgFilePath = spec.CopyFileTo(origResourcePath, tmpDir);
@@ -208,7 +208,7 @@ namespace Navi.Process
             }
 
             var spec = LogoFileRegistrationSpec.GetInstance();
-            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.PASTE_LOGO_FILE);
+            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Logo);
             try
             {
                 string orgFilePath = spec.CopyFileTo(origResourcePath, tmpDir);
@@ -217,7 +217,7 @@ namespace Navi.Process
                 // Whether the intermediate data size is limited depends on the current function
                 // limits.
                 var hasIntermediateDataSizeLimit = VecConvertParameter.GetHasIntermediateDataSizeLimit(FunctionLimitChecker.Current);
-                if (!spec.UpgradeVecExFile(orgFilePath, innerFilePath, ref errorMessage, hasIntermediateDataSizeLimit))
+                if (!spec.UpgradeVecExFile(orgFilePath, innerFilePath, out errorMessage, hasIntermediateDataSizeLimit))
                 {
                     ShowError(errorMessage);
                     return false;
@@ -355,7 +355,7 @@ namespace Navi.Process
                 Filter = LmFileTypeExtention.GetFileDialogFilter(supportedTypes, true),
                 Title = string.Empty,
                 MultiSelect = false,
-                DefaultExt = LmFileType.VEC.GetFileExtension(false),
+                DefaultExt = LmFileType.VecFile.GetFileExtension(false),
             };
 
             // Either a null response or an empty selection means the dialog was cancelled.
@@ -385,7 +385,7 @@ namespace Navi.Process
 
         private bool AddNewVecFile(string inputFilePath)
         {
-            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.PASTE_LOGO_FILE);
+            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Logo);
             try
             {
                 // VEC型式のみ許容するように変更となりました。
@@ -536,7 +536,7 @@ namespace Navi.Process
             string renamedFileName;
             // The limit check and the file name below use the name after any rename, not the
             // generated one.
-            if (!RenameIfNeeded(LmFileType.VEC, fileName, out renamedFileName))
+            if (!RenameIfNeeded(LmFileType.VecFile, fileName, out renamedFileName))
             {
                 return null;
             }
@@ -565,7 +565,7 @@ namespace Navi.Process
             var intermediateDataPath = spec.EnsureFilePath(
                 cnvParam.ConvertedFilePath,
                 fileNameWithoutExtension,
-                LmFileType.VEC.GetFileExtension(false), // VEC型式の拡張子
+                LmFileType.VecFile.GetFileExtension(false), // VEC型式の拡張子
                 DateTime.Now);
 
             var newResource = spec.CreateNewResource(
@@ -837,7 +837,7 @@ namespace Navi.Process
             string originalLogoFileName = inputFileName + originalLogoExtension;
             string intermediateDataFileName = inputFileName + intermediateDataExtension;
 
-            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.PASTE_LOGO_FILE);
+            string tmpDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Resource_Logo);
             try
             {
                 var spec = LogoFileRegistrationSpec.GetInstance();

@@ -43,7 +43,7 @@ namespace Navi.Process
             // マーカーが選択済みであること
             var connectionType = ObservableHostStatus.BuildConnectionType(host);
             // A host must be selected and connected.
-            if (connectionType == HostConnectionType.None)
+            if (connectionType == HostConnectionType.Disconnected)
             {
                 return false;
             }
@@ -108,7 +108,7 @@ namespace Navi.Process
                     // 正しいファイル名の検査
                     string refMsg = string.Empty;
                     // An invalid name is rejected and rolled back to the old name.
-                    if (!StringHelper.CheckValidMarkingFileName(result.InputText, ref refMsg))
+                    if (!StringHelper.CheckValidMarkingFileName(result.InputText, out refMsg))
                     {
                         result.ErrorMessage = refMsg;
                         result.IsRollback = true;

@@ -1,17 +1,13 @@
 using System.Windows;
 
-using LmCore.Process;
-using LmCore.Messaging;
 using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 
 using Navi.Messaging;
-using LmCore.Log;
 using LmCore.Exceptions;
-using LmCore.Property;
 
 namespace Navi.Process
 {

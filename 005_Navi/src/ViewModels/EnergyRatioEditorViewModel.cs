@@ -1,4 +1,3 @@
-using LmData.ExceptionHandling;
 using LmData.Properties;
 using Livet.Commands;
 using Livet.EventListeners.WeakEvents;

@@ -5,7 +5,6 @@ using LmCore;
 using LmCore.Exceptions;
 using LmCore.MarkingData;
 using LmCore.Utility;
-using LmCore.Utility.NCDE;
 using Livet.Commands;
 using Navi.Commands;
 using Navi.Process;
@@ -212,15 +211,15 @@ namespace Navi.ViewModels
             //  ・アラームリセットを使用するとき かつ
             //  ・アラームリセットを実行するとき
 
-            if ((((CloseReason.User == closeReason) ? true : false)) && (this.IsAlarmReset) && (this.needsAlarmReset))
+            if ((((CloseReason.FromRequest == closeReason) ? true : false)) && (this.IsAlarmReset) && (this.needsAlarmReset))
             {
                 // アラーム解除を行うコマンドを取得する
                 var command = MarkerOperationCommands.GetInstance().GetCommand<AlarmResetCommand>();
                 // If the command cannot execute at this moment, the window closes without any
                 // reset.
-                if (command.CanExecute(null)) // アラーム解除する
+                if (((System.Windows.Input.ICommand)command).CanExecute(null)) // アラーム解除する
                 {
-                    command.Execute(null);
+                    ((System.Windows.Input.ICommand)command).Execute(null);
                 }
             }
         }

@@ -6,7 +6,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
-using Livet.DispatcherHelper;
+using static Livet.DispatcherHelper;
 
 using LmCore;
 using LmCore.MarkingData;
@@ -109,7 +109,7 @@ namespace Navi.ViewModels
                     var tmp = _finderRawImage;
                     _finderRawImage = null;
                     tmp.Cleanup();
-                }, dispose: true);
+                });
             }
         }
 
@@ -126,7 +126,7 @@ namespace Navi.ViewModels
                     var tmp = _correctedDisplayImage;
                     _correctedDisplayImage = null;
                     tmp.Cleanup();
-                }, dispose: true);
+                });
             }
         }
 
@@ -491,7 +491,7 @@ namespace Navi.ViewModels
             if (!_isCalibrated) { return false; }
 
             var cmd = MarkerOperationCommands.GetInstance().GetCommand<ApplyFinderCameraCalibrationSettingCommand>();
-            return cmd.CanExecute(null);
+            return ((System.Windows.Input.ICommand)cmd).CanExecute(null);
         }
 
         private void ApplyFinderCameraCalibrationSetting()
@@ -500,7 +500,7 @@ namespace Navi.ViewModels
             if (param == null || !CanApplyFinderCameraCalibrationSetting()) { return; }
 
             var cmd = MarkerOperationCommands.GetInstance().GetCommand<ApplyFinderCameraCalibrationSettingCommand>();
-            cmd.Execute(param);
+            ((System.Windows.Input.ICommand)cmd).Execute(param);
             CameraHelper.GetInstance().CameraManager?.UpdateCalibrationParameter();
 
             UpdateSystemReserveSetting();

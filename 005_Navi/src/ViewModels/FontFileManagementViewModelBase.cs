@@ -5,7 +5,7 @@ using System.Linq;
 using LmCore.MarkingData;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.Utility.Services;
+using Navi.Utilities;
 
 namespace Navi.ViewModels
 {

@@ -1,6 +1,5 @@
 using LmCore.MarkingData;
 using LmCore.Session;
-using LmCore.SettingData;
 using LmCore.Utility;
 using LmData.Properties;
 using Livet.Commands;
@@ -180,7 +179,7 @@ namespace Navi.ViewModels
 
 			RefreshManufactureParameters(setting);
 
-			IsJackDownMode = setting.HasInfoOptionFlag(InfoOptionFlags.JackDownMode);
+			IsJackDownMode = setting.HasInfoOptionFlag(InfoOptionFlags.jackdown_mode);
 
 			ManufactureSystemReserveInfo jackUpInfo = !IsJackDownMode ? CurrentManufactureParameters : null;
 			RefreshJackUpConfig(jackUpInfo);

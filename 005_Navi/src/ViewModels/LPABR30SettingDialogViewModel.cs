@@ -10,7 +10,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Livet;
 using Livet.Messaging;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 using LmCore.MarkingData;
 using LmCore.Session;
 using LmCore.Utility;
@@ -232,7 +232,7 @@ namespace Navi.ViewModels
         public ObservableRect BrightnessRegion
         {
             get => this.GetChildren<ObservableRect>();
-            private set => this.SetChildren(value, retainOld: true);
+            private set => this.SetChildren(value, disposePrevious: false);
         }
 
         /// <summary>
@@ -1202,7 +1202,7 @@ namespace Navi.ViewModels
             // For 2D codes the smaller of the horizontal and vertical pitch is used.
             var markingFile = MarkingDataManager.GetCurrentFile();
             var generalSetting = markingFile?.General;
-            if (generalSetting != null && generalSetting.ImageInspectionType == ImageInspectionType.BarcodeObject)
+            if (generalSetting != null && generalSetting.ImageInspectionType == ImageInspectionType.CodeRead)
             {
                 var objID = generalSetting.TargetObjectNo;
                 foreach (var barcodeObject in markingFile.FindObjects<BarcodeObject>(
@@ -1259,7 +1259,7 @@ namespace Navi.ViewModels
         {
             get => this._selectedExternalDeviceSettingNodes;
             private set => this.SetPropertyValue(value, ref this._selectedExternalDeviceSettingNodes,
-                () => this._selectedExternalDeviceSettingNodes.Abandon(() => this._selectedExternalDeviceSettingNodes = null, shouldDispose: false));
+                () => this._selectedExternalDeviceSettingNodes.Abandon(() => this._selectedExternalDeviceSettingNodes = null, doDisposeItems: false));
         }
         public Func<IEnumerable, bool> CanSelectNodesFunc => this._canSelectNodesFunc ??
                                                              (this._canSelectNodesFunc = this.CanSelectNodes);
@@ -1291,7 +1291,7 @@ namespace Navi.ViewModels
         public ViewModelBase SelectedObjectInfo
         {
             get => this.GetChildren<ViewModelBase>();
-            private set => this.SetChildren(value, retainOld: true);
+            private set => this.SetChildren(value, disposePrevious: false);
         }
         private void RefreshSelectedTableInfo()
         {

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
-using LmCore.MarkingEdit.EditProcessing;
-using LmCore.View;
 using Livet.Messaging;
 
 namespace Navi.ViewModels
@@ -20,7 +18,7 @@ namespace Navi.ViewModels
         /// Lists the settings in the Drawing editable range.
         /// </summary>
         public LimitedDataEditorViewModel()
-            : base(EditableRangeType.Drawing)
+            : base(EditableRangeType.ForEdit)
         {
         }
 

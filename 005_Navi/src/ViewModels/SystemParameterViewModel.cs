@@ -6,9 +6,9 @@ using Livet.Messaging;
 using VeltaLor;
 using LmCore;
 using LmCore.MarkingData;
+using LmCore.Utility;
 using Navi.Process;
 using Navi.Utilities;
-using Navi.ViewModels.Utility;
 
 namespace Navi.ViewModels
 {
@@ -238,7 +238,7 @@ namespace Navi.ViewModels
       this.RemoveTaggedDisposable(tag);
 
       var settingPropertyChangedListener = EventListenerFactory.CreatePropertyChangedEventListener(
-        setting, this.OnSystemReserveSettingPropertyChanged, initiallyComplete: false);
+        setting, this.OnSystemReserveSettingPropertyChanged, throwIfMarkingData: false);
       if (settingPropertyChangedListener is not null)
       {
         this.AddTaggedDisposable(tag, settingPropertyChangedListener);

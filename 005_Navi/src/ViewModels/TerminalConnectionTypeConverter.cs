@@ -3,11 +3,9 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 
-using LmCore.Communication;
 using LmCore.MarkerUnitInfo;
 using LmCore.Utility;
 
-using Navi.Extensibility;
 
 namespace Navi.ViewModels
 {

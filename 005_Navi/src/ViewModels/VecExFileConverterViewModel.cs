@@ -277,7 +277,7 @@ namespace Navi.ViewModels
                 {
                     var logoMgr = LogoFileRegistrationSpec.GetInstance();
                     string message = string.Empty;
-                    if (!logoMgr.CanUpgradeVecExFile(cnvParam, ref message))
+                    if (!logoMgr.CanUpgradeVecExFile(cnvParam, out message))
                     {
                         ShowError(message);
                         try
@@ -331,6 +331,10 @@ namespace Navi.ViewModels
             if (oldValue != tmpValue && !this.isPenddingRefreshThumbnail)
                 RefreshThumbnail(tmpValue, false);
         }
+
+        /// <summary>VECファイルを選択時に変換するか否かを示す値を取得します。</summary>
+        /// <returns>編集中のパラメータの値 (パラメータがない場合は false)</returns>
+        private bool GetIsSaveAsVecFile() => this.EditingParameter?.IsSaveAsVecFile ?? false;
 
         /// <summary>VECファイルを選択時に変換するか否かを示す値を設定します。</summary>
         /// <param name="newValue">新しく設定する値</param>
@@ -441,6 +445,9 @@ namespace Navi.ViewModels
             this.WindowCloseRequest?.Invoke(sender, e);
         }
 
+        /// <summary>表示中のタブのサムネイルを更新します。</summary>
+        private void RefreshThumbnail() => RefreshThumbnail(this.isOriginalThumbnail, false);
+
         /// <summary>サムネイルを更新します。</summary>
         /// <param name="isOriginal">原本のサムネイルならtrue、変換後のサムネイルならfalse。</param>
         /// <param name="isUpdateCheckedStatus">チェック状態も更新したなら true</param>
@@ -521,8 +528,8 @@ namespace Navi.ViewModels
                 }
 
                 // OutOfRange still gives a usable thumbnail and counts as finished.
-                var isFinished = ThumbnailGenStatus.Generated == dmyOrg.Status ||
-                    ThumbnailGenStatus.OutOfRange == dmyOrg.Status;
+                var isFinished = ThumbnailGenStatus.Succeeded == dmyOrg.Status ||
+                    ThumbnailGenStatus.Warning == dmyOrg.Status;
                 if (isFinished)
                     this.UnconvertedThumbnail = dmyOrg.Thumbnail;
             }
@@ -586,8 +593,8 @@ namespace Navi.ViewModels
             if (!String.IsNullOrEmpty(dmyCnv.ErrorMessage))
                 ShowError(dmyCnv.ErrorMessage);
 
-            var result = ThumbnailGenStatus.Generated == dmyCnv.Status ||
-                ThumbnailGenStatus.OutOfRange == dmyCnv.Status;
+            var result = ThumbnailGenStatus.Succeeded == dmyCnv.Status ||
+                ThumbnailGenStatus.Warning == dmyCnv.Status;
             // On failure the converted thumbnail is set to null, so the previous image is released
             // and never shown stale.
             this.ConvertedThumbnail = result ? dmyCnv.Thumbnail : null;
