@@ -2419,7 +2419,7 @@ namespace LmCore
             }
 
             // When the machine has no time zone support, the call does nothing and does not throw.
-            if (funcLimChecker.IsSupported(FunctionLimitKeys.ES_MachineTimeZone))
+            if (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_TIMEZONE))
             {
                 if (!mgr.WriteTimeZoneSetting(timeZone))
                 {

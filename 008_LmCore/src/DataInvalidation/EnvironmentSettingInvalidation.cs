@@ -214,7 +214,7 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.WorkDetect))
+                FunctionLimitKeys.FLK_WORKDETECT_ENABLE))
             {
                 this.InvalidateWorkSensorIn(target);
             }
@@ -417,19 +417,19 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.PrescanOptimizationLevel))
+                FunctionLimitKeys.FLK_PRESCAN_OPTIMIZATION))
             {
                 this.InvalidatePrescanOptimization(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.AdjustCharacterWidth))
+                FunctionLimitKeys.FLK_ADJUST_CHAR_WIDTH))
             {
                 this.InvalidateAdjustCharacterWidth(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.UnspecifiedLogoFileWarning))
+                FunctionLimitKeys.FLK_LOGO_UNSPECIFIED))
             {
                 this.InvalidateUnspecifiedLogoFileWarning(target);
             }
@@ -757,13 +757,13 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.MszRemoteCommandCompatible))
+                FunctionLimitKeys.FLK_MSZ_COMPATIBILITY))
             {
                 this.InvalidateMSZCompatibility(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.TimeHoldControlType))
+                FunctionLimitKeys.FLK_TIMEHOLD_CONTROL))
             {
                 this.InvalidateTimeHoldControl(target);
             }

@@ -58,7 +58,7 @@ namespace LmCore.DataInvalidation
             messages.AddRange(filteringForModel.FilterLaserSetting(file, parameters));
 
             // On-the-fly settings are only fitted when the model supports on-the-fly marking.
-            if (_funcLimChecker.IsSupported(FunctionLimitKeys.OnTheFlyMarking))
+            if (_funcLimChecker.IsSupported(FunctionLimitKeys.FLK_FLYING))
             {
                 messages.AddRange(filteringForModel.FilterFlyingSetting(file, parameters));
             }

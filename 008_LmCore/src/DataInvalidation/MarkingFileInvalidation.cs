@@ -83,9 +83,9 @@ namespace LmCore.DataInvalidation
             // This runs before the ImageInspectionSettings block further down. It sets PosCorDo
             // and IsEnabledImageInspection to DO_NOT, so if both keys are limited, the later
             // timeout and inspection checks see DO_NOT and change nothing.
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.CodeReadImageProcessor))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_CODEREADER))
                 InvalidateImageProcessor(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.TriggerDelayTimeSetting))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_TRIGGERDELAY))
                 InvalidateTriggerDelay(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FreeRunLotting))
                 InvalidateTriggerMode(target);
@@ -100,7 +100,7 @@ namespace LmCore.DataInvalidation
                 InvalidatePosCorResponseTimeOut(target);
                 InvalidateImageInspection(target);
             }
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FunctionFor3D))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_3DMARKING))
                 Invalidate3DMode(target);
             // The AutoFocus calls add up. A value kept by one call can still be reset by a later
             // call. When several of these keys are limited, only a type listed in every applicable
@@ -109,9 +109,9 @@ namespace LmCore.DataInvalidation
                 InvalidateAutoFocus(target, LmCore.MarkingData.AutoFocusType.Unused, LmCore.MarkingData.AutoFocusType.ContrastAutoAllJobs);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.AutoFocusEachMark))
                 InvalidateAutoFocus(target, LmCore.MarkingData.AutoFocusType.Unused, LmCore.MarkingData.AutoFocusType.ContrastAutoEachMarkingData);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.Abr30))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_LPABR30))
                 InvalidateAbr30(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.PosCorImageProcessor))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_IMAGEPROCESSOR))
                 InvalidatePosCorImageProsessor(target);
 
             return;
@@ -377,13 +377,13 @@ namespace LmCore.DataInvalidation
         {
             if (target is null) return;
 
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.PointDetailBarcode))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_POINTDETAIL))
                 InvalidatePointDetail(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.SeamlessLoop))
                 InvalidateSeamlessLoop(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.DotAlignmentAdjustment))
                 InvalidateDotAlignment(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FunctionFor3D))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_3DMARKING))
                 InvalidateSpotAveMode(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.MarkingEnergyMeasureEnable))
                 InvalidateMarkingEnergyMeasure(target);
@@ -484,7 +484,7 @@ namespace LmCore.DataInvalidation
                 InvalidateFocalOffset(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.PositionOffsetUsage))
                 InvalidateExternalOffsetUsage(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.ExternalOffsetInput))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_EXTERNALOFFSET))
                 InvalidateSerialData(target);
         }
 
@@ -556,7 +556,7 @@ namespace LmCore.DataInvalidation
         private void InvalidateRankSetting(LmCore.MarkingData.FunctionRankSetting target)
         {
             if (target is null) return;
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.RankText))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_RANK))
                 InvalidateRankText(target);
         }
 
@@ -722,7 +722,7 @@ namespace LmCore.DataInvalidation
                 InvalidateFocalOffset(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.LotUnitFormat))
                 InvalidateCountStartPosition(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FunctionFor3D))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_3DMARKING))
             {
                 InvalidateRelatedThreeDimensionalShapeId(target);
                 InvalidateWorkDefocus(target);
@@ -829,10 +829,10 @@ namespace LmCore.DataInvalidation
             // All limits are read once, before any group is scanned, so every group is checked
             // against the same answers.
             bool barcode    =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.BarcodeNumberAutoCount);
-            bool truetype   =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.TrueTypeObject);
-            bool dxf        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.DxfObject);
+            bool truetype   =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_TRUETYPE);
+            bool dxf        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_DIRECTDXF);
             bool pdf417     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_PDF417);
-            bool gs1        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.GS1Databars);
+            bool gs1        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_GS1DATABAR_1);
             bool radiation  =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FreeRunLotting);
             bool lookup     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.LotUnitFormat);
             bool code93     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.DefaultBarcode);
@@ -1274,7 +1274,7 @@ namespace LmCore.DataInvalidation
 
             // Every 3D shape is removed only when FunctionFor3D is limited. Otherwise the file's
             // shapes are left untouched.
-            if (!IsLimited(LmCore.MarkingData.FunctionLimitKeys.FunctionFor3D))
+            if (!IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_3DMARKING))
                 return; // Do nothing.
 
             // Remove prohibited data.

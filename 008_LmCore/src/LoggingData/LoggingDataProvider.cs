@@ -115,7 +115,7 @@ namespace LmCore.LoggingData
         {
             // True when Monitoring is not supported; that path reads the legacy error log, which
             // is built even when it holds no entries.
-            var hasMonitoring = FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.Monitoring);
+            var hasMonitoring = FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_MONITORING_LOG);
 
             if (hasMonitoring)
             {

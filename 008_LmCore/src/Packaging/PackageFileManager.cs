@@ -748,7 +748,7 @@ namespace LmCore.Packaging
             // システム設定を復旧
             var newSysIpr = new SystemConfigInterpreter(newSysConfig);
             // 2023.10.16 システム管理シリーズのFSYSから読み込みの際に、考慮ができていないためフラグチェックを追加
-            if (funcLimChecker.IsSupported(FunctionLimitKeys.FlyingCommonSetting))
+            if (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_FLYING))
             {
                 newSysIpr.SetFlyingSetting(cmnFlyingSetting);
             }

@@ -644,7 +644,7 @@ namespace LmCore.Session
 				}
 
 				// [R5対応]：デフォルトフォントの 欧文フォント
-				if (!context.IsLimited(FunctionLimitKeys.TextFontSetting)) {
+				if (!context.IsLimited(FunctionLimitKeys.FLK_TEXTFONT)) {
 					// Text font and human-readable font go in two consecutive words from
 					// SYST_TEXT_FONT.
 					uint[] array = new[] { (uint)compatibilitySetting.DefaultTextFont, (uint)compatibilitySetting.DefaultHumanReadableFont };
@@ -676,7 +676,7 @@ namespace LmCore.Session
 					}
 				}
 				// [r.3.5対応] : ソルX前置最適化レベル
-				if (!context.IsLimited(FunctionLimitKeys.PrescanOptimizationLevel)) {
+				if (!context.IsLimited(FunctionLimitKeys.FLK_PRESCAN_OPTIMIZATION)) {
 					int setData = (int)compatibilitySetting.PrescanOptimizationLevel;
 					var response = _commands.SudoConfigData(ConfigAddr.runx_config_optimization_level, setData);
 					if (Response.COMMAND_ACCEPTED != response)
@@ -2070,7 +2070,7 @@ namespace LmCore.Session
 				var auth = _authFileManager.ReadAuthFile(funcLimChecker);
 				environment.SetAuthFile(auth);
 
-				if (funcLimChecker.IsSupported(FunctionLimitKeys.LaserOscilatorInfomation)) {
+				if (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_OSCILLATOR_INFO)) {
 					ReadOscillatorInfo(environment.OscillatorInfo, environment.OscillatorAlarmInfo);
 				}
 
@@ -4025,7 +4025,7 @@ namespace LmCore.Session
 		/// </summary>
 		private void WriteConsoleSetting(ConsoleSetting setting, WriteContext context)
 		{
-			if (setting != null && !context.IsLimited(FunctionLimitKeys.ConsoleSetting))
+			if (setting != null && !context.IsLimited(FunctionLimitKeys.FLK_CONSOLE))
 			{
 				// r5対応
 				if (context.IsRestore || setting.Overrided)

@@ -1345,7 +1345,7 @@ namespace LmCore.Utility
         {
             var result =
                 _isDataInvalidated ||
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_PRESCAN_OPTIMIZATION_V2);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_PRESCAN_OPTIMIZATION);
 
             return result;
         }
@@ -1363,7 +1363,7 @@ namespace LmCore.Utility
                     return false;
                 }
 
-                if (_funcLimChecker.IsNotSupported(FunctionLimitKeys.SUP_EXTERNAL_AUTOFOCUS_V2))
+                if (_funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_EXTERNAL_AUTOFOCUS))
                 {
                     return false;
                 }

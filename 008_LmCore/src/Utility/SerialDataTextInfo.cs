@@ -9,7 +9,7 @@ namespace LmCore.Utility
     /// <summary>
     /// パラメタシートのシリアルデータ文字列のパラメータ
     /// </summary>
-    [TargetFunctionLimits(FunctionLimitKeys.SerialPrinting)] // 上記機能制限が有効でなければ付加文字列種別からは除外する
+    [TargetFunctionLimits(FunctionLimitKeys.FLK_SERIALDATA)] // 上記機能制限が有効でなければ付加文字列種別からは除外する
     [TypeConverter(typeof(SortedPropertyConverter))]
     public class SerialDataTextInfo : ObservableObject
     {

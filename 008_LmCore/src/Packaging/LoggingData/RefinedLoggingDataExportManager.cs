@@ -101,7 +101,7 @@ namespace LmCore.Packaging.LoggingData
                     {
                         MaintLogRecords = provider.GetRefinedMaintenanceLog(),
                         PeriodicMaintRecords = provider.GetRefinedPeriodicMaintenance(),
-                        AllowNotice = FunctionLimitChecker.Current.IsSupported(LmCore.MarkingData.FunctionLimitKeys.PeriodicMaintenance),
+                        AllowNotice = FunctionLimitChecker.Current.IsSupported(LmCore.MarkingData.FunctionLimitKeys.FLK_MAINTENANCE_NOTIFICATION),
                     };
                     return input005.HasData() ? (object)input005 : null;
                 // These types have no text export here and always yield null.
