@@ -214,7 +214,7 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.FLK_WORKDETECT_ENABLE))
+                FunctionLimitKeys.WorkDetect))
             {
                 this.InvalidateWorkSensorIn(target);
             }
