@@ -6,11 +6,8 @@ using VeltaLor;
 using LmConv.MarkFile;
 using LmConv.RootFile;
 using LmCore.Backup;
-using LmCore.Backup.FileProviders;
 using LmCore.Conversion;
-using LmCore.Conversion.EnvironmentSettingManages;
 using LmCore.Exceptions;
-using LmCore.Exceptions.ConvertSettings;
 using LmCore.MarkerUnitInfo;
 using LmCore.MarkingData;
 using LmCore.Session;
@@ -18,8 +15,6 @@ using LmCore.Utility;
 using System.Security.Cryptography;
 using System.ComponentModel;
 using System.Threading;
-using LmCore.Conversion.Serialization;
-using LmCore.Fayb;
 using LmCore.LoggingData;
 using LmData.Properties;
 
@@ -40,12 +35,12 @@ namespace LmCore
             // The managers are taken as they are at call time. The data provider is null when
             // there is no session.
             return new FullBackupService(
-                fOperator: FOperator
+                fileOperator: FOperator
               , fileManager: FileManager
-              , environmentManager: EnvironmentManager
-              , dataProvider: CreateLoggingDataProvider()
-              , functionLimitChecker: FunctionLimitChecker.Current
-              , refResourceInfo: GetReferenceResourceList()
+              , envManager: EnvironmentManager
+              , loggingDataProvider: CreateLoggingDataProvider()
+              , funcLimChecker: FunctionLimitChecker.Current
+              , refResourceList: GetReferenceResourceList()
             );
         }
 
@@ -68,12 +63,12 @@ namespace LmCore
             }
             return new FullRestoreService(
                 fileManager: FileManager
-              , environmentManager: EnvironmentManager
+              , envManager: EnvironmentManager
               , commands: _commands
-              , operationManager: OperationManager
-              , workingDir: GetCommunicateTempDirPath()
-              , updateEnvAction: updateEnvAction
-              , updateResourceAction: updateResourceAction
+              , opeManager: OperationManager
+              , commDir: GetCommunicateTempDirPath()
+              , onEnvSettingRestored: updateEnvAction
+              , onRefResourceListResolved: updateResourceAction
             );
         }
 
@@ -1005,7 +1000,7 @@ namespace LmCore
                             {
                                 // The common file is named by the numeric CommonSetting value.
                                 // ConvertToLmRootFile and ConvertToRootFile use the same name.
-                                commonFileName = Path.Combine(workingDir, ((int)MarkingFileType.CommonSetting).ToString());
+                                commonFileName = Path.Combine(workingDir, (LmFileSpec.COMMONSETTING_FILENO).ToString());
                                 if (!string.IsNullOrEmpty(commonFileName))
                                 {
                                     var writer = new CommonFileWriter();
@@ -1013,8 +1008,8 @@ namespace LmCore
                                     writer.Write(rootFile, commonFileName);
 
                                     var fileInfo = new LmFileInfo(
-                                         (int)MarkingFileType.CommonSetting
-                                       , LmFileType.TYPE_ASC_MARKING_COMMON_SETTING
+                                         LmFileSpec.COMMONSETTING_FILENO
+                                       , LmFileType.CommonFile
                                        , LmFileSpec.COMMONSETTING_FILENAME
                                        , rootFile.FileInfo.DateModified
                                        , rootFile.FileInfo.Fileno);
@@ -1024,7 +1019,7 @@ namespace LmCore
                                     // commit.
                                     lmRoot.Settings = fileInfo;
                                     FileManager.UpdateRootFile(lmRoot);
-                                    FileManager.SendFile(commonFileName, LmFileSpec.COMMONSETTING_FILENAME, (int)MarkingFileType.CommonSetting, LmFileType.TYPE_ASC_MARKING_COMMON_SETTING, null);
+                                    FileManager.SendFile(commonFileName, LmFileSpec.COMMONSETTING_FILENAME, LmFileSpec.COMMONSETTING_FILENO, LmFileType.CommonFile, null);
                                 }
                             }
                         }
@@ -1095,7 +1090,7 @@ namespace LmCore
                         // A failed write throws; status and info are not touched.
                         if (!this.EnvironmentManager.WriteAltpFile(fileName, flc))
                         {
-                            throw new LaserMarkerException(ErrorCode.Ee2203, LaserMarkerException.ErrorType.F_FOPERATE_READ_ERROR);
+                            throw new LaserMarkerException("E2203", LaserMarkerException.ErrorType.Error);
                         }
 
                         if (_statusPolling != null)
@@ -1213,7 +1208,7 @@ namespace LmCore
                 if (!OperationManager.SelectFile(fileNo))
                 {
                     // A rejected selection throws, with the file number as the message argument.
-                    throw new LaserMarkerException(ErrorCode.Ee1000, LaserMarkerException.ErrorType.F_APPLICATION_FILE_ERROR, fileNo.ToString());
+                    throw new LaserMarkerException("E1000", LaserMarkerException.ErrorType.Error, fileNo.ToString());
                 }
             }
         }
@@ -1264,7 +1259,7 @@ namespace LmCore
                 }
                 else
                 {
-                    var fileInfo = GetFileInfo((int)MarkingFileType.CommonSetting);
+                    var fileInfo = GetFileInfo(LmFileSpec.COMMONSETTING_FILENO);
                     if (!FileManager.RetrieveFile(fileName, fileInfo))
                     {
                         return null;
@@ -1583,7 +1578,7 @@ namespace LmCore
                 }
 
                 // The stored error is cleared only after the device accepted the alarm reset.
-                DetectedErrorType = LaserMarkerException.ErrorType.F_NONE;
+                DetectedErrorType = LaserMarkerException.ErrorType.None;
                 DetectedErrorValue = 0;
             }
         }
@@ -1619,7 +1614,7 @@ namespace LmCore
             switch (compared)
             {
                 case VersionCompareResult.Equal:
-                case VersionCompareResult.Greater:
+                case VersionCompareResult.New:
                     if (OperationManager != null)
                     {
                         if (!OperationManager.RemoteSurpless(pressed))
@@ -1629,7 +1624,7 @@ namespace LmCore
                     }
                     break;
                 default:
-                    throw new LaserMarkerException("E606", LaserMarkerException.ErrorType.F_NOTRESPONDING_WARNING);
+                    throw new LaserMarkerException("E606", LaserMarkerException.ErrorType.Warning);
             }
         }
 
@@ -2424,7 +2419,7 @@ namespace LmCore
             }
 
             // When the machine has no time zone support, the call does nothing and does not throw.
-            if (funcLimChecker.IsSupported(FunctionLimitKeys.ES_MachineTimeZone))
+            if (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_TIMEZONE))
             {
                 if (!mgr.WriteTimeZoneSetting(timeZone))
                 {
@@ -2456,7 +2451,7 @@ namespace LmCore
         public IList<EnvironmentSettingFailedMessage> RefreshEnvironmentSetting()
         {
             return EnvironmentManager?.RefreshEnvironmentSetting(FunctionLimitChecker.Current
-                                                               , replaceSysresAsChecker: true);
+                                                               , replaceCheckerSysReserve: true);
         }
 
         public EnvironmentSetting CreateEditingEnvironmentSetting()
@@ -2741,7 +2736,7 @@ namespace LmCore
                 FileManager.ResetCounterList();
                 // Unlike AddFile, this keeps current counter values and includes the common
                 // counters.
-                FileManager.UpdateCounterSetting(file, updateCounterCurrentValue: true, updateCommon: true);
+                FileManager.UpdateCounterSetting(file, updateCounterCurrentValue: true);
             }
         }
                 
@@ -2992,8 +2987,8 @@ namespace LmCore
             if (root == null || FileManager == null)
             {
                 // Thrown when there is no environment manager or no file manager.
-                throw new LaserMarkerException(ErrorCode.Ee1100
-                                             , LaserMarkerException.ErrorType.F_FOLDER_CREATE_ERROR
+                throw new LaserMarkerException("E1100"
+                                             , LaserMarkerException.ErrorType.Error
                                              , isCore: true);
             }
             
@@ -3237,7 +3232,7 @@ namespace LmCore
             var workingPath = Path.Combine(workingDir, fileName);
 
             // The cached copy is overwritten so it matches what was just sent.
-            WinFileSystemHelper.Copy(path, workingPath, isOverwrite: true);
+            WinFileSystemHelper.Copy(path, workingPath, overwrite: true);
         }
 
         private void DeleteCache(LmFileInfo[] fileInfos)
@@ -3347,11 +3342,11 @@ namespace LmCore
             ((IReportableInsideAsyncOperation)this).ReportProgress(10, null);
 
             // The common file uses the numeric CommonSetting name, the same as AddFile.
-            var tmpCommon = Path.Combine(SyncDirPath, ((int)MarkingFileType.CommonSetting).ToString());
+            var tmpCommon = Path.Combine(SyncDirPath, (LmFileSpec.COMMONSETTING_FILENO).ToString());
             var commonWriter = new CommonFileWriter();
             commonWriter.Write(rootFile, tmpCommon);
-            var settingsInfo = new LmFileInfo((int)MarkingFileType.CommonSetting
-                                            , LmFileType.TYPE_ASC_MARKING_COMMON_SETTING
+            var settingsInfo = new LmFileInfo(LmFileSpec.COMMONSETTING_FILENO
+                                            , LmFileType.CommonFile
                                             , LmFileSpec.COMMONSETTING_FILENAME
                                             , rootFile.FileInfo.DateModified
                                             , rootFile.FileInfo.Fileno);
@@ -3386,10 +3381,10 @@ namespace LmCore
             // Common settings are read first so the resources added below attach to a filled root.
             foreach (var file in fileInfos)
             {
-                if (file.FileType == LmFileType.TYPE_ASC_MARKING_COMMON_SETTING)
+                if (file.FileType == LmFileType.CommonFile)
                 {
                     // This relies on SyncDirPath set by an earlier call on this instance.
-                    ConvertCommonFile(rootFile, file, Path.Combine(this.SyncDirPath, ((int)MarkingFileType.CommonSetting).ToString()));
+                    ConvertCommonFile(rootFile, file, Path.Combine(this.SyncDirPath, (LmFileSpec.COMMONSETTING_FILENO).ToString()));
                 }
             }
             
@@ -3414,7 +3409,7 @@ namespace LmCore
         /// </summary>
         private void HostErrorCheck(LaserMarkerException.ErrorType errType, int errValue)
         {
-            if (errType == LaserMarkerException.ErrorType.F_NONE)
+            if (errType == LaserMarkerException.ErrorType.None)
             {
                 return;
             }
@@ -3436,7 +3431,7 @@ namespace LmCore
                 // stored, an event fires only when the new main value is lower than the stored one
                 // (BiggerRiskError). An equal or higher value updates the stored error without
                 // notifying anyone.
-                if (LaserMarkerException.ErrorType.F_NONE == DetectedErrorType)
+                if (LaserMarkerException.ErrorType.None == DetectedErrorType)
                 {
                     errorEvent = ErrorEvent.NewError;
                 }
@@ -3566,8 +3561,8 @@ namespace LmCore
         private void ThrowNotRespondingWarning()
         {
             throw new LaserMarkerException(
-                ErrorCode.Ee1100 /* コマンド実行異常エラー */,
-                LaserMarkerException.ErrorType.F_NOTRESPONDING_WARNING);
+                "E1100" /* コマンド実行異常エラー */,
+                LaserMarkerException.ErrorType.Warning);
         }
     }
 }

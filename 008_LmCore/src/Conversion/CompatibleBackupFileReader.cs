@@ -392,9 +392,9 @@ namespace LmCore.Conversion
             environment.MarkerActionSetting.PlatformCompatibleMode = this._compatibleMode;
 
 			CompatibilitySetting compatible = environment.Compatibility;
-			compatible.ASCIICode5COption = ASCIICode5C.UseBackslash;	// 5C ”\”
+			compatible.ASCIICode5COption = ASCIICode5C.ReverseSolidus;	// 5C ”\”
 			compatible.ASCIICode60Option = ASCIICode60.UseAtmark;		// 60 ”@”
-			compatible.ASCIICode7EOption = ASCIICode7E.UseOverline;		// 7E ”~”
+			compatible.ASCIICode7EOption = ASCIICode7E.Overline;		// 7E ”~”
 			compatible.PrescanOptimizationLevel = PrescanOptimization.ByObject;			// オブジェクトごと
 
             compatible.AdjustCharacterWidth = false;
@@ -503,7 +503,7 @@ namespace LmCore.Conversion
 			// Only files directly inside BACKUP are examined, not subfolders. Files are sorted
 			// into VEC and VEC-EX by extension.
 			string[] globalFiles = Directory.GetFiles(bkupDirPath);
-			string[] logoFiles = globalFiles.Where(p => LmCore.LmFileTypeExtention.IsValidExtension(LmFileType.LOGO_Vec, Path.GetExtension(p))).ToArray();
+			string[] logoFiles = globalFiles.Where(p => LmCore.LmFileTypeExtention.IsValidExtension(LmFileType.VecFile, Path.GetExtension(p))).ToArray();
 			string[] logoVecExFiles = globalFiles.Where(p => LmCore.LmFileTypeExtention.IsValidExtension(LmFileType.LOGO_VECTOR_EXTENDED, Path.GetExtension(p))).ToArray();
 
 			// 共用データ
@@ -529,7 +529,7 @@ namespace LmCore.Conversion
 					// 機種と異なるマーキングスケールで書かれたファイルであればマーキングスケールを調整したファイルを作成
 					bool isConverted = false;
 					VecFile logovec = null;
-					if (validator.IsValidVecFile(logoTargetPath, ref logovec))
+					if (validator.IsValidVecFile(logoTargetPath, out logovec))
 					{
 						string newFilePath = Path.Combine(workingDir, fileName);
 						// The scale comes from the source model. The rescaled copy keeps the same

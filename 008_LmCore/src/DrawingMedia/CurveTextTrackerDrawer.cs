@@ -10,7 +10,6 @@ using System.Windows.Media;
 using LmCore.MarkingData;
 using LmCore.MarkingEdit;
 using LmCore.Utility;
-using LmCore.DrawingMedia.Pens;
 
 using DPt = System.Drawing.Point;
 using WpfPt = System.Windows.Point;
@@ -216,9 +215,9 @@ namespace LmCore.DrawingMedia
             MySweepDirection sweepDirection = MySweepDirection.Clockwise;
             // Inner text sweeps counter-clockwise and every other direction sweeps clockwise, so
             // swapping the two reverses the preview arcs.
-            if (TextCurveDirection.Inner == tracker.TextDirection)
+            if (TextCurveDirection.Inward == tracker.TextDirection)
             {
-                sweepDirection = MySweepDirection.Counter;
+                sweepDirection = MySweepDirection.Counterclockwise;
             }
 
             // 원호 그림

@@ -115,7 +115,7 @@ namespace LmCore.LoggingData
         {
             // True when Monitoring is not supported; that path reads the legacy error log, which
             // is built even when it holds no entries.
-            var hasMonitoring = FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.Monitoring);
+            var hasMonitoring = FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_MONITORING_LOG);
 
             if (hasMonitoring)
             {
@@ -203,7 +203,7 @@ namespace LmCore.LoggingData
         /// コントローラから取得した "レーザパワー実測ログ" を返す。
         /// </summary>
         /// <returns></returns>
-        public (LaserPowerCheckLog Log, int Power) GetLaserPowerMeasureLog()
+        public (LaserPowerCheckLog log, int watt) GetLaserPowerMeasureLog()
         {
             var type = LaserPowerCheckLogType.MeasureLog;
 
@@ -365,7 +365,7 @@ namespace LmCore.LoggingData
         {
             // The controller's answer is split into numbered sectors; an empty set of sectors is
             // reported as no log.
-            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.MonitoringLog))
+            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_MONITORING_LOG))
                 return null;   // レベル４以下は監視ログが無い。
 
             IEnumerable<(int Key, uint[] Value)> sectors;
@@ -488,7 +488,7 @@ namespace LmCore.LoggingData
         /// <returns></returns>
         public ShutterLog GetShutterLog(ShutterLogType type)
         {
-            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.ShutterLog))
+            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_SHUTTER_LOG))
             {
                 return null;   // レベル４以下はシャッターログの取得が未実装。
             }
@@ -537,7 +537,7 @@ namespace LmCore.LoggingData
                 // a controller that did not answer.
                 if (_envSettingMgr?.GetOscillatorInfoBlob(out blob) ?? false)
                 {
-                    laserInfo = new OscillatorInfo();
+                    laserInfo = new OscillatorInfo(null);
                     var inrp = new OscillatorInfoInterpreter();
                     inrp.TakeLaserInfo(blob, laserInfo);
                 }
@@ -569,7 +569,7 @@ namespace LmCore.LoggingData
         public UnitCombinationLog GetUnitCombinationLog()
         {
             // ソフトウェア の組み合わせ は、本体ソフトの古い機種では未対応。
-            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.UnitCombinationLog))
+            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_UNITCOMBINATION_LOG))
             {
                 return null;   // レベル４以下は不整合が残る。
             }

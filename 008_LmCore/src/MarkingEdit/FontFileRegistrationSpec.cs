@@ -3,7 +3,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.IO;
 using System.Collections.Generic;
-using LmCommon;
 using LmData.Properties;
 using LmCore.Utility;
 using LmCore.MarkingData;
@@ -144,7 +143,7 @@ namespace LmCore.MarkingEdit
         {
             // リソースファイル名チェック
             string message;
-            if (!ResourceFileNameValidator.GetInstance().Validate(fileName, out message, LmFileType.FONT))
+            if (!ResourceFileNameValidator.GetInstance().Validate(fileName, out message, LmFileType.FontFile))
             {
                 // The validator's message is passed through unchanged.
                 errorMessage = message;

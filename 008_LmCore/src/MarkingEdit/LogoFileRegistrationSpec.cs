@@ -65,7 +65,7 @@ namespace LmCore.MarkingEdit
 
             if(withTtd && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.PlotResEncryptionOption))
             {
-                supportedTypes.Add(LmFileType.LogoTtd);
+                supportedTypes.Add(LmFileType.TtdFile);
             }
 
             return supportedTypes.ToArray();
@@ -126,7 +126,7 @@ namespace LmCore.MarkingEdit
         public string CopyFileTo(
             string path,
             string parentDir,
-            bool hidden)
+            bool hidden = false)
         {
             // The extension comes from the file type and the hidden flag, not from the source
             // name, so the copy may get a different extension than path.

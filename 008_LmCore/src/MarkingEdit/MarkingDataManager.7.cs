@@ -1,4 +1,5 @@
 using System;
+using ErrorType = LmCore.Exceptions.LaserMarkerException.ErrorType;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
@@ -217,7 +218,7 @@ namespace LmCore.MarkingEdit
                 #region パーツ連番の補正値を適用する
 
                 // Any refreshed parts serial data forces a redraw.
-                if (newStatus.RefreshedSerialData != PartsSerialDataDefine.PartsSerialData.None)
+                if (newStatus.RefreshedSerialData != 0)
                 {
                     somethingChanged = true;
                 }
@@ -274,7 +275,7 @@ namespace LmCore.MarkingEdit
             var status = MyMarker?.Status;
             // Tracking settings are taken from the status only while it says the marker cannot be
             // controlled from Navi, with acknowledgement not counted.
-            if (status != null && !status.CanControlByNavi(allowAcknowledge: false))
+            if (status != null && !status.CanControlByNavi(allowIdle: false))
             {
                 MarkerUnitInfo.FlyingSettingChangeNotice flyingSetting = newStatus.FlyingSettingChangeNotice;
 
@@ -505,7 +506,7 @@ namespace LmCore.MarkingEdit
                     if (related.Length != 0)
                     {
                         // One context covers the whole batch rather than one per object.
-                        using (new MakeVectorContext(publisher: this))
+                        using (new MakeVectorContext(eventPublisher: this))
                         {
                             foreach (var item in related)
                             {
@@ -572,11 +573,11 @@ namespace LmCore.MarkingEdit
             // Any other edit mode throws NotSupportedException.
             switch (Mode)
             {
-                case EditMode.EditInMarker:
+                case EditMode.Online:
                     refreshResults = this.MyMarker.RefreshEnvironmentSetting();
                     break;
 
-                case EditMode.EditAsArchivedFile:
+                case EditMode.BackupEdit:
                     // 環境設定を更新する前に、現在の環境設定のイベントを解除しておく
                     var currentEnv = this._archivedFileEditingContext.GetEnvironmentSetting();
                     this.UnsubscribeCurrentEnvRelatedEvents(currentEnv);
@@ -614,8 +615,8 @@ namespace LmCore.MarkingEdit
             EnvironmentSetting result;
             switch (this.Mode)
             {
-                case EditMode.EditInMarker:
-                case EditMode.EditAsArchivedFile:
+                case EditMode.Online:
+                case EditMode.BackupEdit:
                     result = Host.CreateEditingEnvironmentSetting();
                     break;
 
@@ -944,7 +945,7 @@ namespace LmCore.MarkingEdit
                 {
                     var tInfo = item.FileInfo;
                     // Only marking files are tracked. Other transferred file types are ignored.
-                    if (LmFileType.MARKINGFILE == tInfo.FileType)
+                    if (LmFileType.MarkingFile == tInfo.FileType)
                     {
                         var fileNo = tInfo.Fileno;
                         if (pendingDeleteItems.ContainsKey(fileNo))

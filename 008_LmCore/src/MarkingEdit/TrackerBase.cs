@@ -378,7 +378,7 @@ namespace LmCore.MarkingEdit
                 switch (markObject.ObjectType)
                 {
                     // ロゴ
-                    case MarkingObjectType.Logo:
+                    case MarkingObjectType.LOGO:
                         if (markObject is LogoObject markLogo)
                         {
                             return new LogoTracker(markLogo);
@@ -387,7 +387,7 @@ namespace LmCore.MarkingEdit
                         break;
 
                     // 図形
-                    case MarkingObjectType.Figure:
+                    case MarkingObjectType.FIGURE:
                         if (markObject is Figure markFigure)
                         {
                             return CreateNewFigureTracker(markFigure);
@@ -396,7 +396,7 @@ namespace LmCore.MarkingEdit
                         break;
 
                     // ベクトルテキスト、シェイプテキスト
-                    case MarkingObjectType.VectorText:
+                    case MarkingObjectType.TEXT:
                     case MarkingObjectType.ShapeText:
                         if (markObject is ItemBase itemBase)
                         {
@@ -420,7 +420,7 @@ namespace LmCore.MarkingEdit
                         return null;
 
                     // TrueTypeText
-                    case MarkingObjectType.TrueTypeText:
+                    case MarkingObjectType.TRUETYPE:
                         if (markObject is TrueTypeObject trueTypeObj)
                         {
                             return new TrueTypeTracker(trueTypeObj);
@@ -428,7 +428,7 @@ namespace LmCore.MarkingEdit
 
                         break;
                     // ポイント照射
-                    case MarkingObjectType.PointRadiation:
+                    case MarkingObjectType.POINTRAD:
                         if (markObject is PointRadiationObject pointObj)
                         {
                             return new PointRadTracker(pointObj);
@@ -437,7 +437,7 @@ namespace LmCore.MarkingEdit
                         break;
 
                     // 変形シェイプテキスト
-                    case MarkingObjectType.CustomShapeText:
+                    case MarkingObjectType.CUSTOM_SHAPE:
                         if (markObject is CustomShapeObject customShapeObj)
                         {
                             return new CustomShapeTracker(customShapeObj);
@@ -1241,7 +1241,7 @@ namespace LmCore.MarkingEdit
         {
             switch (figure.FigureObjectType)
             {
-                case FigureType.StraightLine:
+                case FigureType.STRAIGHT_LINE:
                     // The as-casts yield null for a mismatched class. The tracker then has no
                     // data, and CreateTrackerArea does nothing.
                     return new StraightLineTracker(figure as StraightLineFigure);

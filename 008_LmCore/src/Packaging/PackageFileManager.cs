@@ -4,21 +4,13 @@ using System.IO;
 using System.Linq;
 using VeltaLor;
 using LmCore.Conversion;
-using LmCore.Files.Ini;
 using LmCore.LoggingData;
 using LmCore.MarkingData;
-using LmCore.MarkingData.Autonumber;
-using LmCore.MarkingData.MarkingObject;
-using LmCore.MarkingData.MarkingObject.LinearCodeImpl;
-using LmCore.MarkingData.MarkingObject.TwoDimensionsCodeImpl;
 using LmCore.MarkingEdit;
 using LmCore.Session;
 using LmCore.Utility;
-using LmData.LmFile;
 using LmConv;
 using LmConv.Common;
-using LmData.Counter.Bcnt;
-using LmData.Logo;
 
 namespace LmCore.Packaging
 {
@@ -756,7 +748,7 @@ namespace LmCore.Packaging
             // システム設定を復旧
             var newSysIpr = new SystemConfigInterpreter(newSysConfig);
             // 2023.10.16 システム管理シリーズのFSYSから読み込みの際に、考慮ができていないためフラグチェックを追加
-            if (funcLimChecker.IsSupported(FunctionLimitKeys.FlyingCommonSetting))
+            if (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_FLYING))
             {
                 newSysIpr.SetFlyingSetting(cmnFlyingSetting);
             }
@@ -863,7 +855,7 @@ namespace LmCore.Packaging
             }
 
             AnybusSetup? eipEnvSetting = currExtraEnv.EipSetup;
-            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.EtherNetIp))
+            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_ETHERNETIP))
             {
                 changed |= eipEnvSetting.HasValue;
                 eipEnvSetting = null;
@@ -878,7 +870,7 @@ namespace LmCore.Packaging
                 var ipAddressSetting = envSetting.EtherNetIp;
                 if (ipAddressSetting != null)
                 {
-                    int dhcp = (ipAddressSetting.IsUseDhcpServer == SettingEnableType.True) ? 1 : 0;
+                    int dhcp = (ipAddressSetting.IsUseDhcpServer == SettingEnableType.Enable) ? 1 : 0;
                     // A missing address from the environment setting becomes four zero bytes, so
                     // it can be compared with and written over the stored setup.
                     var ip = ipAddressSetting.RawIpAddress ?? new byte[4];
@@ -905,7 +897,7 @@ namespace LmCore.Packaging
             }
 
             byte[] oscInfo = currExtraEnv.OscInfo;
-            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.OscillatorInfo))
+            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_OSCILLATOR_INFO))
             {
                 // Dropping oscillator info marks a change only when the current file had some.
                 changed |= oscInfo != null;
@@ -930,7 +922,7 @@ namespace LmCore.Packaging
             var result = MakeAuthFileCore();
             if (null == result)
             {
-                result = AuthFile.CreateDefaultFile();
+                result = AuthFile.CreateDefaultFile(null);
             }
             return result;
         }
@@ -1112,7 +1104,8 @@ namespace LmCore.Packaging
                 LmFileType.AuthUsers,
                 LmFileSpec.AUTH_USERS_FILENAME,
                 dateModified,
-                null);
+                null,
+                -1);
             AddLmFileInfoFile(fileInfo, workingDir);
             _refPathList.AddOrUpdate(path);
         }
@@ -1142,7 +1135,8 @@ namespace LmCore.Packaging
                 LmFileType.AuthSettings,
                 LmFileSpec.AUTH_SETTINGS_FILENAME,
                 dateModified,
-                null);
+                null,
+                -1);
             AddLmFileInfoFile(fileInfo, workingDir);
             _refPathList.AddOrUpdate(path);
         }
@@ -1274,10 +1268,11 @@ namespace LmCore.Packaging
                     newInfo = new LmFileInfo(
                         fileNo,
                         (uint)rootFileStream.Length,
-                        LmFileType.Root,
+                        LmFileType.RootFile,
                         LmFileSpec.ROOT_FILENAME,
                         DateTime.Now,
-                        md5.ComputeHash(rootFileStream));
+                        md5.ComputeHash(rootFileStream),
+                        -1);
                 }
             }
             AddLmFileInfoFile(newInfo, workingDir);
@@ -1360,7 +1355,7 @@ namespace LmCore.Packaging
                     commonFileInfo = new LmFileInfo(
                         fileNo,
                         (uint)fileStream.Length,
-                        LmFileType.MarkingCommon,
+                        LmFileType.CommonFile,
                         LmFileSpec.COMMONSETTING_FILENAME,
                         srcRootFile.FileInfo.DateModified,
                         md5.ComputeHash(fileStream),
@@ -1393,7 +1388,7 @@ namespace LmCore.Packaging
                     ResourceFile resourceFile = null;
                     switch (fileInfo.FileType)
                     {
-                        case LmFileType.Font:
+                        case LmFileType.FontFile:
                             // フォント
                             resourceFile = MakeFontFile(fileInfo, lmRootFile);
                             break;
@@ -1532,7 +1527,7 @@ namespace LmCore.Packaging
                     var resourceFileConverter = ServiceLocator.Instance.GetService<IResourceFileConverter>();
                     // When no IResourceFileConverter is registered, extraction does not run, so
                     // nothing is written at newPath2 after the delete above.
-                    resourceFileConverter?.ExtractOriginalFile(newPath1, newPath2, dateModified);
+                    resourceFileConverter?.ExtractOriginalFile(newPath1, newPath2, dateModified, false);
 
                     result = spec.CreateNewResource(newPath2, string.Empty, newPath1);
                     UpdateLocalFileInfo(fileInfo, result);

@@ -7,11 +7,9 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using LmCore.Kenshutsu;
 using LmCore.MarkingData;
 using LmVect;
 using LmVect.LogoConv;
-using LmCore.Utility.SoftVer;
 
 namespace LmCore.Utility
 {
@@ -68,9 +66,9 @@ namespace LmCore.Utility
 			// All extended VEC versions share one path that needs both the file and its inner
 			// intermediate file.
 			switch (resourceFile.FileType) {
-				case LmFileType.VEC:
+				case LmFileType.VecFile:
 					return GenerateVecThumbnail(resourceFile);
-				case LmFileType.FNT:
+				case LmFileType.FontFile:
 					return GenerateFontThumbnail(resourceFile);
 				case LmFileType.VEC_EXTEND:
 				case LmFileType.VEC_EXTEND_V3:
@@ -752,11 +750,11 @@ namespace LmCore.Utility
 			// Bounds come from the vector already built. The longer side is fixed to 100000 and
 			// AspectRatio names that side; for example, 300000 by 150000 takes the Width branch.
 			if (height < width) {
-				thumbObj.AspectRatio = AspectRatioType.Width;
+				thumbObj.AspectRatio = AspectRatioType.WIDTH;
 				thumbObj.Width = 100000;
 			}
 			else if (width < height) {
-				thumbObj.AspectRatio = AspectRatioType.Height;
+				thumbObj.AspectRatio = AspectRatioType.HEIGHT;
 				thumbObj.Height = 100000;
 			}
 			else if (Math.Abs(width - height) < 0.1) {
@@ -828,9 +826,9 @@ namespace LmCore.Utility
 			cnvParam.OffsetX = 0;
 			cnvParam.OffsetY = 0;
 			cnvParam.OffsetAngle = 0;
-			cnvParam.Origin = BasePosition.LeftBottom;
+			cnvParam.Origin = BasePosition.BottomLeft;
 			cnvParam.AspectRatio = AspectRatioType.None;
-			cnvParam.Optimize = OptimumOrderType.DoNotUse;
+			cnvParam.Optimize = OptimumOrderType.None;
 			cnvParam.FillPitch = 1000;
 			cnvParam.FillDirection = FillDirectionType.OneWay;
 			cnvParam.DxfLayers.Clear();
