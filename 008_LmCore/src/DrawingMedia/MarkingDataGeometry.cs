@@ -51,7 +51,7 @@ namespace LmCore.DrawingMedia
         ///   Transform 2. 個別のオブジェクトの回転や部分印字対象オブジェクトの座標による変形
         ///   Transform 3. マーキングデータの座標系の位置 [このオブジェクトの描画フレーム内での基準座標]
         /// </summary>
-        public void PrepareTransform(MarkingFile markingFile, ObjectGroup group, Transform outerTransform)
+        public void PrepareTransform(MarkingFile markingFile, ObjectGroup group, Transform outerTransform = null)
         {
             _outerTransform = outerTransform;
 
