@@ -132,6 +132,15 @@ namespace VeltaLor
         BR38400 = 5,
         BR57600 = 6,
         BR115200 = 7,
+        /// <summary>
+        /// 230400 bps. The members from here on are named as the code calls them; no device or file code is
+        /// given for them here, so their values simply follow the highest one in use.
+        /// </summary>
+        Rate230400 = 8,
+        /// <summary>460800 bps.</summary>
+        Rate460800 = 9,
+        /// <summary>921600 bps.</summary>
+        Rate921600 = 10,
     };
 
     public enum Extn232Parity : int
@@ -158,12 +167,24 @@ namespace VeltaLor
     {
         OFF = 0,
         ON = 1,
+        /// <summary>
+        /// Binary D5 checksum. The members from here on are named as the code calls them; no device or file
+        /// code is given for them here, so their values simply follow the highest one in use.
+        /// </summary>
+        BinaryD5 = 2,
     };
 
     public enum Extn232Delimiter : int
     {
         CR = 0,
         LFCR = 1,
+        /// <summary>
+        /// LF. The members from here on are named as the code calls them; no device or file code is given
+        /// for them here, so their values simply follow the highest one in use.
+        /// </summary>
+        Lf = 2,
+        /// <summary>No delimiter.</summary>
+        NONE = 3,
     };
 
     #endregion

@@ -148,6 +148,34 @@ namespace LmCore.Exceptions
             /// <summary>情報</summary>
             [LocalizedEnumDisplayName("InformationName")]
             Information,
+            /// <summary>System error.</summary>
+            System,
+            /// <summary>Environment error.</summary>
+            Environment,
+            /// <summary>Application error.</summary>
+            Application,
+            /// <summary>Data error.</summary>
+            Data,
+            /// <summary>Drawing error.</summary>
+            Drawing,
+            /// <summary>File input/output error.</summary>
+            FileIO,
+            /// <summary>Fayb unit message.</summary>
+            FaybMSG,
+            /// <summary>Alignment error.</summary>
+            AlignmentError,
+            /// <summary>Alignment file error.</summary>
+            AlignmentFileError,
+            /// <summary>Control error.</summary>
+            ControlError,
+            /// <summary>Emergency stop error.</summary>
+            EmergencyStopError,
+            /// <summary>Laser controller error.</summary>
+            LaserControllerError,
+            /// <summary>Repetition rate period error limit.</summary>
+            RepetitionRatePeriodErrorLimit,
+            /// <summary>Pump driver error.</summary>
+            PumpDriverError,
         }
         #endregion
 

@@ -24,5 +24,11 @@ namespace LmCore.MarkingData
         [FixedEnumDisplayName("Latin-1", false)]
         [TargetFunctionLimits(FunctionLimitKeys.FLK_LATIN1)]
         LATIN1 = 0x02,
+
+        /// <summary>JIS.</summary>
+        UseJIS = 0x3,
+
+        /// <summary>Unicode (UTF).</summary>
+        UTF = 0x4,
     }
 }

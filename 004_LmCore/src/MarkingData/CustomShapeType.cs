@@ -22,5 +22,8 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("RES_ArcElementName")]
         Arc = 2,
+
+        /// <summary>Polyline.</summary>
+        PolyLine = 3,
     }
 }

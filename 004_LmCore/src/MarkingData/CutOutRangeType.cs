@@ -19,5 +19,8 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("NoSETName")]
         NONE = 0x01,
+
+        /// <summary>By object; offset and length are both 0.</summary>
+        ByObject = 0x2,
     }
 }

@@ -23,5 +23,11 @@ namespace LmCore.MarkingData
 
        [LocalizedEnumDisplayName("RES_DefaultUserRestrictedUserName", 2)]
        RestrictedUser = 2,
+
+       /// <summary>Factory worker.</summary>
+       FactoryWorker = 3,
+
+       /// <summary>Production site.</summary>
+       ProductionSite = 4,
     }
 }

@@ -20,5 +20,11 @@ namespace LmCore.MarkingData
 
         [FixedEnumDisplayName("CR+LF", false)]
         CRLF = 0x01,
+
+        /// <summary>LF.</summary>
+        Lf = 0x2,
+
+        /// <summary>No delimiter.</summary>
+        None = 0x3,
     }
 }

@@ -16,5 +16,8 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("CheckSumDisableName")]
         Disable = 1,
+
+        /// <summary>BCH checksum.</summary>
+        BCH = 2,
     }
 }

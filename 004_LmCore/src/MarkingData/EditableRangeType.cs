@@ -66,6 +66,12 @@ namespace LmCore.MarkingData
         /// </summary>
         [LocalizedEnumDisplayName("RES_LookupList")]
         LookupList,
+
+        /// <summary>Resource data.</summary>
+        ResData,
+
+        /// <summary>Login user data.</summary>
+        LoginUserData,
     }
 
     /// <summary>

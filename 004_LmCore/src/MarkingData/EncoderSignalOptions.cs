@@ -22,5 +22,23 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("EncoderSignalAuto")]
         AUTO = 0x02,
+
+        /// <summary>No detection (marker code 0).</summary>
+        NoDetection = 0x3,
+
+        /// <summary>Detection of the mono signal (marker code 1).</summary>
+        DetectionOfTheMonoSignal = 0x4,
+
+        /// <summary>Differential signal detection (marker code 2).</summary>
+        DifferentialSignalDetection = 0x5,
+
+        /// <summary>Encoder disabled.</summary>
+        Disable = 0x6,
+
+        /// <summary>One encoder signal.</summary>
+        One = 0x7,
+
+        /// <summary>Two encoder signals.</summary>
+        Two = 0x8,
     }
 }

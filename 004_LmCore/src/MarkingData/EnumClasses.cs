@@ -23,6 +23,9 @@ namespace LmCore.MarkingData
         /// </summary>
         [LocalizedEnumDisplayName("RES_YenSignName")]
         YenSign, // 00A5
+
+        /// <summary>Not supported.</summary>
+        Non_Surpporting,
     }
 
     /// <summary>
@@ -40,6 +43,12 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("RES_LeftSingleQuotationMarkName")]
         LeftSingleQuatationMark, // 2018
+
+        /// <summary>Not supported.</summary>
+        Non_Surpporting,
+
+        /// <summary>At mark.</summary>
+        UseAtmark,
     }
 
     /// <summary>
@@ -57,6 +66,9 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("RES_OverlineName")]
         Overline, // 203E
+
+        /// <summary>Not supported.</summary>
+        Non_Surpporting,
     }
 
     /// <summary>
@@ -81,7 +93,25 @@ namespace LmCore.MarkingData
         /// Default takes the implicit value 3, after FREE 0, WIDTH 1 and HEIGHT 2.
         /// </summary>
         [LocalizedEnumDisplayName("AspectRatioDefalutName")]
-        Default
+        Default,
+
+        /// <summary>X and Y given.</summary>
+        XY,
+
+        /// <summary>RL.</summary>
+        RL,
+
+        /// <summary>Width and height given.</summary>
+        WidthHeight,
+
+        /// <summary>As the original size.</summary>
+        AsOriginalSize,
+
+        /// <summary>Both.</summary>
+        Both,
+
+        /// <summary>None.</summary>
+        None,
     };
 
     /// <summary>
@@ -118,6 +148,24 @@ namespace LmCore.MarkingData
         [LocalizedEnumDisplayName("RES_ExternalSensor")]
         [TargetFunctionLimits(FunctionLimitKeys.FLK_EXTERNAL_AUTOFOCUS)]
         ExternalSensor,
+
+        /// <summary>Tool focus.</summary>
+        ToolFocus,
+
+        /// <summary>Focus adjusting.</summary>
+        FocusAdjusting,
+
+        /// <summary>Power ratio.</summary>
+        PowerRatio,
+
+        /// <summary>Contrast auto focus for all jobs.</summary>
+        ContrastAutoAllJobs,
+
+        /// <summary>Contrast auto focus for each marking data.</summary>
+        ContrastAutoEachMarkingData,
+
+        /// <summary>Location, used to get the displacement.</summary>
+        Location,
     }
 
     /// <summary>
@@ -141,6 +189,51 @@ namespace LmCore.MarkingData
         /// <summary>右回り90°</summary>
         [LocalizedEnumDisplayName("AxisTransformDegreem90")]
         Degree_m90,
+
+        /// <summary>X axis transform.</summary>
+        X,
+
+        /// <summary>X and Y axis transform.</summary>
+        XY,
+
+        /// <summary>Y axis transform.</summary>
+        Y,
+
+        /// <summary>X negative, Y negative.</summary>
+        XnYn,
+
+        /// <summary>X positive, Y negative.</summary>
+        XpYn,
+
+        /// <summary>X positive, Y positive.</summary>
+        XpYp,
+
+        /// <summary>Coordinate transform in the X and Y directions.</summary>
+        XYDirectionCoordinateTransform,
+
+        /// <summary>Coordinate transform in the Z direction.</summary>
+        ZDirectionCoordinateTransform,
+
+        /// <summary>Rotation transform.</summary>
+        RotationTransform,
+
+        /// <summary>X axis reversed.</summary>
+        XAxisReversed,
+
+        /// <summary>Y axis reversed.</summary>
+        YAxisReversed,
+
+        /// <summary>X and Y axes reversed.</summary>
+        XAxisAndYAxisReversed,
+
+        /// <summary>Crosswise (axes swapped).</summary>
+        Crosswise,
+
+        /// <summary>Flipped along Y.</summary>
+        FlipY,
+
+        /// <summary>Flipped along X and Y.</summary>
+        FlipXY,
     }
 
     /// <summary>
@@ -281,6 +374,9 @@ namespace LmCore.MarkingData
         /// <summary>初期値</summary>
         [LocalizedEnumDisplayName("BasePosDefName")]
         Default = 0x05,
+
+        /// <summary>As the original.</summary>
+        AsOriginal = 0x6,
     }
 
     /// <summary>
@@ -319,7 +415,16 @@ namespace LmCore.MarkingData
 
         /// <summary>115200[Bps]</summary>
         [FixedEnumDisplayName("115200", false)]
-        Rate115200
+        Rate115200,
+
+        /// <summary>230400 bps.</summary>
+        Rate230400,
+
+        /// <summary>460800 bps.</summary>
+        Rate460800,
+
+        /// <summary>921600 bps.</summary>
+        Rate921600,
     }
 
     /// <summary>
@@ -346,7 +451,13 @@ namespace LmCore.MarkingData
         Angle,
 
         /// <summary>移動距離</summary>
-        Length
+        Length,
+
+        /// <summary>Character step.</summary>
+        CharStep,
+
+        /// <summary>Extended.</summary>
+        Extended,
     }
 #pragma warning restore 1591
 }

@@ -41,5 +41,14 @@ namespace LmCore.MarkingData
         [LocalizedEnumDisplayName("RES_PowerCorrectName")]
         [TargetFunctionLimits(FunctionLimitKeys.FLK_POWERMONITOR)]
         PowerCorrect,
+
+        /// <summary>Applying a file.</summary>
+        CanExecuteApplyFile,
+
+        /// <summary>The rotate angle function.</summary>
+        CanExecuteRotateAngleFunction,
+
+        /// <summary>No operation applies.</summary>
+        NonOperationApplicable,
     }
 }

@@ -131,6 +131,21 @@ namespace LmCore.MarkingData
 		/// most 256 members.
 		/// </summary>
 		ExternalDisplacementSensorSetting,      // 外部変位センサ設定
+
+		/// <summary>Stock count setting.</summary>
+		StockCount,
+
+		/// <summary>Function operator setting.</summary>
+		FunctionOperator,
+
+		/// <summary>Counter total setting.</summary>
+		CounterTotal,
+
+		/// <summary>First Anybus matrix setting.</summary>
+		AnybusMatrix1,
+
+		/// <summary>Second Anybus matrix setting.</summary>
+		AnybusMatrix2,
 	}
 
 	[TypeConverter(typeof(EnumDisplayNameConverter))]
@@ -247,6 +262,8 @@ namespace LmCore.MarkingData
 		LeftBottom = 3,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.SRAnchorRightBottomName))]
 		RightBottom = 4,
+		/// <summary>Disabled.</summary>
+		Disabled = 5,
 	}
 
 	/// <summary>
@@ -283,6 +300,10 @@ namespace LmCore.MarkingData
 		Single = 0,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_TriggerModeContinuousTriggerName))]
 		Continuous = 1,
+		/// <summary>Free run lotting.</summary>
+		FREE_RUN_LOTTING = 2,
+		/// <summary>Step.</summary>
+		Step = 3,
 	}
 
 	/// <summary>
@@ -769,6 +790,8 @@ namespace LmCore.MarkingData
 		Once = 0,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.UseName))]
 		EachAction = 1,
+		/// <summary>Used.</summary>
+		Use = 2,
 	}
 
 	/// <summary>
@@ -855,6 +878,10 @@ namespace LmCore.MarkingData
 		Center = 1,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.TextOriginRightName))]
 		Right = 2,
+		/// <summary>First, short.</summary>
+		FirstShort = 3,
+		/// <summary>Last, short.</summary>
+		LastShort = 4,
 	}
 
 	/// <summary>
@@ -883,6 +910,28 @@ namespace LmCore.MarkingData
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_TextShapeArcInwardByLengthName))]
 		[TargetFunctionLimits(FunctionLimitKeys.FLK_FEATURE_V2000_1)]
 		ArcInwardByLength = 5,
+		/// <summary>Arc.</summary>
+		Arc = 6,
+		/// <summary>Reversed arc.</summary>
+		ArcRev = 7,
+		/// <summary>Clockwise arc.</summary>
+		ArcCw = 8,
+		/// <summary>Counterclockwise arc.</summary>
+		ArcCcw = 9,
+		/// <summary>Clockwise arc, extended.</summary>
+		ArcCwExtended = 10,
+		/// <summary>Counterclockwise arc, extended.</summary>
+		ArcCcwExtended = 11,
+		/// <summary>Inner arc, fixed.</summary>
+		InFixed = 12,
+		/// <summary>Outer arc, fixed.</summary>
+		ExFixed = 13,
+		/// <summary>Inner arc, optional.</summary>
+		InOptional = 14,
+		/// <summary>Outer arc, optional.</summary>
+		ExOptional = 15,
+		/// <summary>Text stuck to the inner side.</summary>
+		StickToInner = 16,
 	}
 
 	/// <summary>
@@ -917,6 +966,18 @@ namespace LmCore.MarkingData
 		VerticalCone = 3,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_Sphere))]
 		Sphere = 4,
+		/// <summary>Square.</summary>
+		Square = 5,
+		/// <summary>Circle.</summary>
+		Circle = 6,
+		/// <summary>Elliptic.</summary>
+		Elliptic = 7,
+		/// <summary>Reversed cone.</summary>
+		ReversedCone = 8,
+		/// <summary>Dome.</summary>
+		Dome = 9,
+		/// <summary>Constant focal point.</summary>
+		FocalPointConstant = 10,
 	}
 
 	/// <summary>
@@ -929,6 +990,16 @@ namespace LmCore.MarkingData
 		Default = 0,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_TimeHoldControlType_TimeSpecified))]
 		TimeSpecified = 1,
+		/// <summary>No time limit (marker time 0).</summary>
+		Unlimit = 2,
+		/// <summary>Time limit given by the end time.</summary>
+		Limit = 3,
+		/// <summary>Off, written as 0.</summary>
+		Off = 4,
+		/// <summary>On, written as the end time.</summary>
+		On = 5,
+		/// <summary>End time.</summary>
+		EndTime = 6,
 	}
 
 	/// <summary>
@@ -1088,6 +1159,8 @@ namespace LmCore.MarkingData
 		Pattern2 = 3,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_TwoDimCodeQuietZoneFillPattern3Name))]
 		Pattern3 = 4,
+		/// <summary>Black image.</summary>
+		BLACK_IMAGE = 5,
 	}
 
 	/// <summary>
@@ -1130,6 +1203,10 @@ namespace LmCore.MarkingData
 		Type1280x1024 = 0,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_VgaResolution1440x900Name), 1)]
 		Type1440x900 = 1,
+		/// <summary>XGA.</summary>
+		Xga = 2,
+		/// <summary>VGA.</summary>
+		Vga = 3,
 	}
 
 	/// <summary>

@@ -28,5 +28,14 @@ namespace LmCore.MarkingData
         POINT = 0x05,
 
         REGULAR_POLYGON = 0x06,
+
+        /// <summary>Point irradiation.</summary>
+        PointIrradiation = 0x7,
+
+        /// <summary>Plating mask ring.</summary>
+        PlatingMaskRing = 0x8,
+
+        /// <summary>Bit mask.</summary>
+        BitMask = 0x9,
     }
 }

@@ -19,5 +19,11 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("FillDirVertName")]
         Vertical = 1,
+
+        /// <summary>One way.</summary>
+        OneWay = 2,
+
+        /// <summary>All clear.</summary>
+        AllClear = 3,
     }
 }

@@ -19,5 +19,11 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("FirstThuWeekName")]
         FIRST_THU_WEEK = 1,
+
+        /// <summary>Week starting on Monday.</summary>
+        Monday = 2,
+
+        /// <summary>Week starting on Sunday.</summary>
+        Sunday = 3,
     }
 }

@@ -26,5 +26,23 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("FlyingDirectionToPlusYName")]
         TO_PLUS_Y,
+
+        /// <summary>Sensor in 2 (marker code 3).</summary>
+        SensorIn2,
+
+        /// <summary>Backward (marker code 0).</summary>
+        Backward,
+
+        /// <summary>Forward.</summary>
+        Forward,
+
+        /// <summary>Direction first received.</summary>
+        FirstReceived,
+
+        /// <summary>No direction.</summary>
+        None,
+
+        /// <summary>Direction not set.</summary>
+        NotSet,
     }
 }

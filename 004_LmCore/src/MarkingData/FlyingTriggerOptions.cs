@@ -22,5 +22,11 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("FlyingTriggerQueuingName")]
         QUEUING,
+
+        /// <summary>Output timing (marker code 2).</summary>
+        OutputTiming,
+
+        /// <summary>Free (marker code 0).</summary>
+        Free,
     }
 }

@@ -173,6 +173,9 @@ namespace LmCore.MarkingData {
             [IsCompositeCode(true)]
             [TargetFunctionLimits(FunctionLimitKeys.FLK_GS1DATABAR_2)]
             ExpandedStackedCCACCB = 21,
+
+            /// <summary>Composite expanded stacked, 5.88 mil.</summary>
+            CompositeExpandedStacked_5_88mil = 22,
         }
 
         /// <summary>

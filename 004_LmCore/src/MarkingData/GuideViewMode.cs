@@ -23,6 +23,24 @@ namespace LmCore.MarkingData
         AREA_VIEW,
 
         [LocalizedEnumDisplayName("WorkImageViewName")]
-        WORK_VIEW
+        WORK_VIEW,
+
+        /// <summary>Always shown.</summary>
+        Always,
+
+        /// <summary>External.</summary>
+        External,
+
+        /// <summary>One drawing.</summary>
+        OneDarw,
+
+        /// <summary>One guide drawing.</summary>
+        GuideOneDarw,
+
+        /// <summary>Origin spot piece guide.</summary>
+        OriginSpotPieceGuide,
+
+        /// <summary>Spot piece guide with the laser off.</summary>
+        LaserOffSpotPieceGuide,
 	}
 }

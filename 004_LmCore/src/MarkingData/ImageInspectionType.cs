@@ -18,5 +18,11 @@ namespace LmCore.MarkingData
         [LocalizedEnumDisplayName("RES_CaptureAndInspect")]
         [TargetFunctionLimits(FunctionLimitKeys.FLK_FEATURE_V1500_1)]
         CaptureAndInspect,
+
+        /// <summary>Verification.</summary>
+        Verification,
+
+        /// <summary>Comparison with a model.</summary>
+        CompareModel,
     }
 }

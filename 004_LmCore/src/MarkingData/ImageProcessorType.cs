@@ -21,6 +21,45 @@ namespace LmCore.MarkingData
         [FixedEnumDisplayName("LP-ABR30", false)]
         [TargetFunctionLimits(FunctionLimitKeys.FLK_LPABR30)]
         ABR30,
+
+        /// <summary>No image processor.</summary>
+        None,
+
+        /// <summary>ABR code reader.</summary>
+        ABR,
+
+        /// <summary>ABR code reader, stand-alone.</summary>
+        ABRStandAlone,
+
+        /// <summary>ABR1200 code reader.</summary>
+        ABR1200,
+
+        /// <summary>ABX code reader.</summary>
+        ABX,
+
+        /// <summary>DataMan code reader on its AUX port.</summary>
+        DataManAUX,
+
+        /// <summary>DC cast image processor.</summary>
+        DCCast,
+
+        /// <summary>Vision sensor.</summary>
+        VisionSensor,
+
+        /// <summary>LP-ABR code reader.</summary>
+        LPABR,
+
+        /// <summary>LP-AB device found by the external device search.</summary>
+        LPAB,
+
+        /// <summary>LP-ATT3 tap device.</summary>
+        LPATT3_Tap,
+
+        /// <summary>PV200 image processor.</summary>
+        PV200,
+
+        /// <summary>Digital 2 image processor.</summary>
+        Digital2,
     }
 
     /// <summary>認識ユニットの用途</summary>

@@ -24,5 +24,20 @@ namespace LmCore.MarkingData
         /// <summary>密ディザ</summary>
         [LocalizedEnumDisplayName("InputModeDiffusionName")]
         Diffusion,
+
+        /// <summary>Rectangle outline.</summary>
+        RectOutline,
+
+        /// <summary>Outline given by a file.</summary>
+        RectFile,
+
+        /// <summary>Outline of the inscribed ellipse.</summary>
+        EllipseInscribed,
+
+        /// <summary>Outline of the centred ellipse.</summary>
+        EllipseCenter,
+
+        /// <summary>256 levels.</summary>
+        B256,
     }
 }

@@ -25,6 +25,18 @@ namespace LmCore.MarkingData
 		TTD,
 
 		/// <summary>Unknown file type</summary>
-		UNKNOWN
+		UNKNOWN,
+
+		/// <summary>Shaded bitmap logo.</summary>
+		BMP_SHADE,
+
+		/// <summary>Binary logo.</summary>
+		Binary,
+
+		/// <summary>CSV logo.</summary>
+		CSV,
+
+		/// <summary>System logo.</summary>
+		System,
 	}
 }

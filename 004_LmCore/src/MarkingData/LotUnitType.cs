@@ -47,5 +47,14 @@ namespace LmCore.MarkingData
         [TargetFunctionLimits(FunctionLimitKeys.FLK_FEATURE_V1301_1)]
         [LocalizedEnumDisplayName("RES_WeekBasedYear", 1)]
         WEEK_BASED_YEAR,
+
+        /// <summary>No unit.</summary>
+        None,
+
+        /// <summary>Second digit of the year.</summary>
+        SecondDigitYear,
+
+        /// <summary>Year, month and day.</summary>
+        YMD,
     }
 }

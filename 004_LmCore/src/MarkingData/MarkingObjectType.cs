@@ -41,5 +41,14 @@ namespace LmCore.MarkingData
 
 		/// <summary>QR code, which has no 3D preview vector</summary>
 		QR_CODE = 13,
+
+		/// <summary>Shape text.</summary>
+		ShapeText = 14,
+
+		/// <summary>Dot code.</summary>
+		DotCode = 15,
+
+		/// <summary>Bitmap.</summary>
+		Bitmap = 16,
     }
 }

@@ -20,5 +20,11 @@ namespace LmCore.MarkingData
         /// </summary>
         [LocalizedEnumDisplayName("RES_MonitorDisplayModeTypeEnlarge", 1)]
         Enlarge,
+
+        /// <summary>Extended display.</summary>
+        Extend,
+
+        /// <summary>Dual screen.</summary>
+        DualScreen,
     }
 }

@@ -16,5 +16,9 @@ namespace LmCore.MarkingData
         Manual,
         [LocalizedEnumDisplayName("RES_MonitorRefreshTypeAutoName", 1)]
         Auto,
+        /// <summary>Vertical.</summary>
+        Vertical,
+        /// <summary>Horizontal.</summary>
+        Horizontal,
     }
 }

@@ -22,5 +22,9 @@ namespace LmCore.MarkingData
         Profinet = 0x04,
         [LocalizedEnumDisplayName("RES_NtwkOpEtherNetIp")]
         EtherNetIP = 0x05,
+        /// <summary>No network option.</summary>
+        None = 0x6,
+        /// <summary>Network option not connected.</summary>
+        NotConnected = 0x7,
     }
 }

@@ -12,6 +12,8 @@ namespace LmCore.MarkingData
         [LocalizedEnumDisplayName( "Parallel8Name")]
         EIGHT_BITS,
         [LocalizedEnumDisplayName("Parallel4Name")]
-        FOUR_BITS
+        FOUR_BITS,
+        /// <summary>All inputs.</summary>
+        AllInput,
     }
 }

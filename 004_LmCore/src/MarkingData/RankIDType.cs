@@ -32,5 +32,11 @@ namespace LmCore.MarkingData
         /// </summary>
         [LocalizedEnumDisplayName("Three")]
         FOURTH,
+
+        /// <summary>No rank.</summary>
+        None,
+
+        /// <summary>Specified rank.</summary>
+        SpecifiedRank,
     };
 }

@@ -13,5 +13,15 @@ namespace LmCore.MarkingData
         MONDAY,
         [LocalizedEnumDisplayName("RefreshSunName")]
         SUNDAY,
+        /// <summary>Refresh at start-up only (marker code 0).</summary>
+        StartUp,
+        /// <summary>Refresh during operation too (marker code 1).</summary>
+        Execute,
+        /// <summary>Refresh on RTC read, written as 0.</summary>
+        RTCRead,
+        /// <summary>Refresh on calendar feed, written as 1.</summary>
+        CalFeed,
+        /// <summary>Timing type 1, written as 0.</summary>
+        TimingType1,
     }
 }

@@ -22,6 +22,28 @@ namespace LmCore.Utility
         ExternalCooperation,
         LmUtil,
         MarkingPrepare,
+        /// <summary>Archived file editing.</summary>
+        ArchivedFile,
+        /// <summary>Saving an archived file.</summary>
+        SaveFile,
+        /// <summary>File export.</summary>
+        FileExport,
+        /// <summary>Export of mold logging data.</summary>
+        MoldLoggingExport,
+        /// <summary>Making vector thumbnails.</summary>
+        VecThumbnailMake,
+        /// <summary>Making font thumbnails.</summary>
+        FontThumbnailMake,
+        /// <summary>Default output folder of font conversion.</summary>
+        CreateDefaultOutFonFolderPath,
+        /// <summary>Replacing VecEx files with upgraded ones.</summary>
+        ReplaceVecExToUpgraded,
+        /// <summary>Environment settings of a full restore.</summary>
+        FullRestore_EnvSetting,
+        /// <summary>Verifying a marking file in LmUtil.</summary>
+        MarkFile,
+        /// <summary>Working space of LmUtil.</summary>
+        SD_WORKSPACE,
     }
 
     public enum SaveFailureReason
@@ -36,5 +58,19 @@ namespace LmCore.Utility
         TempCopyFailed = 4,
         NotEnoughFreeSpace = 5,
         InvalidWritePermission = 6,
+        /// <summary>File input/output error.</summary>
+        FileIOError = 7,
+        /// <summary>Serialization error.</summary>
+        SerializeError = 8,
+        /// <summary>Write error.</summary>
+        Write = 9,
+        /// <summary>File processing error.</summary>
+        FileProcessing = 10,
+        /// <summary>Failed to save.</summary>
+        FailedToSave = 11,
+        /// <summary>Failed to check the drive.</summary>
+        FailedToCheckDrive = 12,
+        /// <summary>External SAF error.</summary>
+        ExternalSaf = 13,
     }
 }

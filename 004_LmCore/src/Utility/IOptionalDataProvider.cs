@@ -150,6 +150,18 @@ namespace LmCore.Utility
         /// ベクトル化拡張符号ファイルのみを開きます。
         /// </summary>
         VecOnly = 2,
+
+        /// <summary>Converts to a VEC file.</summary>
+        ConvertToVEC = 3,
+
+        /// <summary>Converts to a VecEx file.</summary>
+        VecEx = 4,
+
+        /// <summary>Checks the symmetry kind.</summary>
+        CheckSymmetryKind = 5,
+
+        /// <summary>No conversion.</summary>
+        None = 6,
     }
 
     public interface IResourceFileProvider

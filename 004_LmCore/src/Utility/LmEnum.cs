@@ -8,7 +8,9 @@ namespace LmCore.Utility
 	{
 		ADMIN = 0,
 		OPERATOR,
-		UNKNOWN
+		UNKNOWN,
+		/// <summary>External.</summary>
+		External,
 	};
 
 	public enum DeserializationUsage
@@ -41,5 +43,7 @@ namespace LmCore.Utility
 		/// </summary>
 		[TargetFunctionLimits(MarkingData.FunctionLimitKeys.FLK_FEATURE_V1301_1)]	
 		[LocalizedEnumDisplayName( nameof( Properties.Resources.RES_WeekBasedYear ), 1 )]		WeekBasedYear,		// ISO8601の週番号ベースの年
+		/// <summary>End of month.</summary>
+		EndOfMonth,
 	}
 }
