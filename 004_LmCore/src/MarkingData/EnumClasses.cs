@@ -455,9 +455,6 @@ namespace LmCore.MarkingData
 
         /// <summary>Character step.</summary>
         CharStep,
-
-        /// <summary>Extended.</summary>
-        Extended,
     }
 #pragma warning restore 1591
 }

@@ -910,28 +910,12 @@ namespace LmCore.MarkingData
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_TextShapeArcInwardByLengthName))]
 		[TargetFunctionLimits(FunctionLimitKeys.FLK_FEATURE_V2000_1)]
 		ArcInwardByLength = 5,
-		/// <summary>Arc.</summary>
+		/// <summary>Arc whose spacing MarkingFileInvalidation turns into CharStep.</summary>
 		Arc = 6,
-		/// <summary>Reversed arc.</summary>
+		/// <summary>Reversed arc, handled like Arc.</summary>
 		ArcRev = 7,
-		/// <summary>Clockwise arc.</summary>
-		ArcCw = 8,
-		/// <summary>Counterclockwise arc.</summary>
-		ArcCcw = 9,
-		/// <summary>Clockwise arc, extended.</summary>
-		ArcCwExtended = 10,
-		/// <summary>Counterclockwise arc, extended.</summary>
-		ArcCcwExtended = 11,
-		/// <summary>Inner arc, fixed.</summary>
-		InFixed = 12,
-		/// <summary>Outer arc, fixed.</summary>
-		ExFixed = 13,
-		/// <summary>Inner arc, optional.</summary>
-		InOptional = 14,
-		/// <summary>Outer arc, optional.</summary>
-		ExOptional = 15,
-		/// <summary>Text stuck to the inner side.</summary>
-		StickToInner = 16,
+		/// <summary>Text stuck to the inner side; grouped with the fixed (by angle) shapes.</summary>
+		StickToInner = 8,
 	}
 
 	/// <summary>
