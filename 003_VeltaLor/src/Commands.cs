@@ -7,7 +7,7 @@ namespace VeltaLor
     /// <summary>
     /// One unit found on USB, as ListUsbDevices reports it without keeping the link open.
     /// </summary>
-    public struct USB_DEVICE
+    public class USB_DEVICE
     {
         public bool valid;
         public uint location;

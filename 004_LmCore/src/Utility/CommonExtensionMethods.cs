@@ -52,6 +52,15 @@ namespace LmCore.Utility
         }
 
         /// <summary>
+        /// Returns the arc direction of a text shape: Inward for the two inward arcs (by angle and
+        /// by length), Outward for every other shape.
+        /// </summary>
+        public static TextCurveDirection ToDirection(this TextShape shape)
+        {
+            return (shape == TextShape.ArcInward || shape == TextShape.ArcInwardByLength) ? TextCurveDirection.Inward : TextCurveDirection.Outward;
+        }
+
+        /// <summary>
         /// プロポーショナルの文字配置かどうかを返します。
         /// </summary>
         public static bool IsProportional(this TextLayout layout)

@@ -67,7 +67,7 @@ namespace LmCore.Utility
         /// <param name="scale"></param>
         /// <param name="offset"></param>
         /// <returns></returns>
-        public static System.Drawing.Point ConvertUmToDispPx(System.Drawing.Point p, double scale, System.Drawing.Point offset)
+        public static System.Drawing.Point ConvertUmToDispPx(this System.Drawing.Point p, double scale, System.Drawing.Point offset)
         {
             return CoordinateConverter.ConvertUmToDispPx(p.X, p.Y, scale, offset);
         }
@@ -79,7 +79,7 @@ namespace LmCore.Utility
         /// <param name="scale">表示拡大率</param>
         /// <param name="offset">ディスプレイ座標系オフセット</param>
         /// <returns>ディスプレイ座標系座標[px]</returns>
-        public static Point ConvertUmToDispPx(Point p, double scale, Point offset)
+        public static Point ConvertUmToDispPx(this Point p, double scale, Point offset)
         {
             // The int casts drop fractional micrometres toward zero. Because offset is a
             // System.Windows.Point, the double overload is chosen, so the pixel result is not
@@ -90,7 +90,7 @@ namespace LmCore.Utility
         /// <summary>
         /// Length only: no Y flip and no offset.
         /// </summary>
-        public static int ConvertUmToDispPx(int x, double scale)
+        public static int ConvertUmToDispPx(this int x, double scale)
         {
             double A = CoordinateConverter.PxPerUm * scale;
             return (int)Math.Round(x * A);

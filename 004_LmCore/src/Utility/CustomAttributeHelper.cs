@@ -106,7 +106,7 @@ namespace LmCore.Utility
         /// <typeparam name="TResult"></typeparam>
         /// <param name="enumValue"></param>
         /// <returns></returns>
-        public static TResult GetAttributeFrom<TResult>(Enum enumValue) where TResult : Attribute
+        public static TResult GetAttributeFrom<TResult>(this Enum enumValue) where TResult : Attribute
         {
             if (null != enumValue)
             {

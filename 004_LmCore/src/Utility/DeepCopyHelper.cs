@@ -4,7 +4,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 namespace LmCore.Utility
 {
-    public class DeepCopyHelper
+    public static class DeepCopyHelper
     {
         /// <summary>
         /// Copies only the Serialized Attribute.
@@ -12,7 +12,7 @@ namespace LmCore.Utility
         /// <typeparam name="T">Object type you need</typeparam>
         /// <param name="target">Copy Source Target</param>
         /// <returns>>Copied object</returns>
-        public static T DeepCopy<T>(T target)
+        public static T DeepCopy<T>(this T target)
         {
             T result;
             BinaryFormatter b = new BinaryFormatter();

@@ -96,6 +96,20 @@ namespace LmCore.Utility
         }
 
         /// <summary>
+        /// Takes each layer's use flag from the array, in list order; layers past the end of the
+        /// array, or all of them when it is null, keep their flag.
+        /// </summary>
+        public static List<DxfLayer> MergeLayers(this List<DxfLayer> layers, bool[] isUsed)
+        {
+            for (int i = 0; i < layers.Count && i < (isUsed?.Length ?? 0); i++)
+            {
+                layers[i].IsUsed = isUsed[i];
+            }
+
+            return layers;
+        }
+
+        /// <summary>
         /// すべてのレイヤの使用有無を設定します。
         /// </summary>
         public static List<DxfLayer> ToggleAll(this List<DxfLayer> layers, bool isUsed)

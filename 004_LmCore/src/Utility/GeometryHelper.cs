@@ -106,7 +106,7 @@ namespace LmCore.Utility
         /// </summary>
         /// <param name="mdeg">1/1000°で表された角度</param>
         /// <returns>ラジアンで表された角度</returns>
-        public static double MdegToRad(int mdeg)
+        public static double MdegToRad(this int mdeg)
         {
             // One unit is 1/1000°, so 90000 gives π/2.
             return mdeg * (Math.PI / 180000.0);
@@ -139,7 +139,7 @@ namespace LmCore.Utility
         /// </summary>
         /// <param name="rad">ラジアンで表された角度</param>
         /// <returns>GDIの話す角度（反時計回り）で表された角度</returns>
-        public static double RadToGDIAngle(double rad)
+        public static double RadToGDIAngle(this double rad)
         {
             // The sign is flipped because GDI angles grow clockwise. With a
             // counterclockwise-positive input, π/2 gives -90.
@@ -151,7 +151,7 @@ namespace LmCore.Utility
         /// </summary>
         /// <param name="mdeg">1/1000°の角度の値</param>
         /// <returns>GDIの話す角度（反時計回り）で表された角度</returns>
-        public static double MdegToGDIAngle(int mdeg)
+        public static double MdegToGDIAngle(this int mdeg)
         {
             // 90000 (90° in 1/1000° units) gives -90 in GDI degrees.
             return (-mdeg * 0.001);
@@ -227,7 +227,7 @@ namespace LmCore.Utility
         /// <param name="x">移動量x座標</param>
         /// <param name="y">移動量y座標</param>
         /// <returns>移動後の座標</returns>
-        public static Point MovePoint(Point point, int x, int y)
+        public static Point MovePoint(this Point point, int x, int y)
         {
             return new Point(point.X + x, point.Y + y);
         }
@@ -239,7 +239,7 @@ namespace LmCore.Utility
         /// <param name="x">移動量x座標</param>
         /// <param name="y">移動量y座標</param>
         /// <returns>移動後の座標</returns>
-        public static System.Windows.Point MovePoint(System.Windows.Point point, int x, int y)
+        public static System.Windows.Point MovePoint(this System.Windows.Point point, int x, int y)
         {
             return new System.Windows.Point(point.X + x, point.Y + y);
         }
@@ -255,7 +255,7 @@ namespace LmCore.Utility
         /// <param name="center">回転中心の座標</param>
         /// <param name="angle">反時計回りの回転角度 [rad]</param>
         /// <returns>回転後の座標</returns>
-        static internal Point RotatePoint(Point point, Point center, double angle)
+        static internal Point RotatePoint(this Point point, Point center, double angle)
         {
             // The angle is passed through unchanged here, while the System.Windows.Point overload
             // negates it. The same angle therefore turns the two point types in opposite numeric
@@ -273,7 +273,7 @@ namespace LmCore.Utility
         /// <param name="center">回転中心の座標</param>
         /// <param name="angle">反時計回りの回転角度 [rad]</param>
         /// <returns>回転後の座標</returns>
-        static internal System.Windows.Point RotatePoint(System.Windows.Point point, System.Windows.Point center, double angle)
+        static internal System.Windows.Point RotatePoint(this System.Windows.Point point, System.Windows.Point center, double angle)
         {
             TMathVector vector = new TMathVector(center, point);
             // The angle is negated before rotating, unlike the System.Drawing.Point overload.
@@ -288,7 +288,7 @@ namespace LmCore.Utility
         /// <param name="point">回転対象点の座標</param>
         /// <param name="angle">反時計回りの回転角度 [rad]</param>
         /// <returns>回転後の座標</returns>
-        public static Point RotatePoint(Point point, double angle)
+        public static Point RotatePoint(this Point point, double angle)
         {
             // new Point() is the origin, so this rotates about (0,0).
             return RotatePoint(point, new Point(), angle);
@@ -300,7 +300,7 @@ namespace LmCore.Utility
         /// <param name="point">回転対象点の座標</param>
         /// <param name="angle">反時計回りの回転角度 [rad]</param>
         /// <returns>回転後の座標</returns>
-        public static System.Windows.Point RotatePoint(System.Windows.Point point, double angle)
+        public static System.Windows.Point RotatePoint(this System.Windows.Point point, double angle)
         {
             return RotatePoint(point, new System.Windows.Point(0, 0), angle);
         }

@@ -80,7 +80,7 @@ namespace LmCore.Utility
         /// 標準ロガーに対し、ログを書き込みます。
         /// </summary>
         /// <param name="eType">エラーのレベルを表します。</param>
-        internal static void Write(TraceEventType eType)
+        internal static void Write(TraceEventType eType = TraceEventType.Information)
         {
             var logger = Find<StandardLogger>();
             logger?.Write(eType);

@@ -133,7 +133,7 @@ namespace LmCore.Utility {
         /// Returns every id from GetAllShapeIds(false) that no shape uses, plus ownId when a shape
         /// holds it, so a shape being edited can keep its own id. A null file yields an empty list.
         /// </summary>
-        public static IEnumerable<int> GetRegistrableThreeDimensionalShapeIds(this MarkingFile markFile, int? ownId) {
+        public static IEnumerable<int> GetRegistrableThreeDimensionalShapeIds(this MarkingFile markFile, int? ownId = null) {
             var registrableIdList = new List<int>();
 
             if (markFile != null) {

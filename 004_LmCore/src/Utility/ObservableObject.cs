@@ -44,18 +44,22 @@ namespace LmCore.Utility
         [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
-        protected void SetPropertyValue<T>(T value, ref T field, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        /// <summary>
+        /// Sets the field and raises PropertyChanged; returns whether the value changed.
+        /// </summary>
+        protected bool SetPropertyValue<T>(T value, ref T field, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             // Uses the type's default equality, so assigning an equal value raises nothing.
             // Reference types that do not override Equals are compared by reference.
             if (EqualityComparer<T>.Default.Equals(value, field))
             {
                 // 同じ値なので何もしない
-                return;
+                return false;
             }
 
             field = value;
             RaisePropertyChanged(propertyName);
+            return true;
         }
 
         protected void RaisePropertyChanged(string propertyName)

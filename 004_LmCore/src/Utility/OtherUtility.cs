@@ -585,7 +585,7 @@ namespace LmCore.Utility
         /// indices 0 to 15 are written. Element i receives bit i as 0 or 1, least significant
         /// first, so 0x0005 gives 1, 0, 1, then thirteen zeros.
         /// </summary>
-        public static void UShortToArray(UInt16 value, UInt32[] array)
+        public static void UShortToArray(this UInt16 value, UInt32[] array)
         {
             UInt16 mask = 0x01;
 
@@ -600,7 +600,7 @@ namespace LmCore.Utility
         /// Any non-zero element counts as a set bit, so {1, 0, 7, 0, ...} gives 0x0005. The array
         /// needs at least 16 elements, and anything past index 15 is ignored.
         /// </summary>
-        public static UInt16 ArrayToUShort(UInt32[] array)
+        public static UInt16 ArrayToUShort(this UInt32[] array)
         {
             UInt16 value = 0;
 
@@ -657,7 +657,7 @@ namespace LmCore.Utility
             return frequency * 10;
         }
 
-        public static UInt32 SecondsToHours(UInt32 second)
+        public static UInt32 SecondsToHours(this UInt32 second)
         {
             // Integer division truncates partial hours, so 7199 seconds gives 1. The double
             // overload keeps the fraction, with 5400 giving 1.5.

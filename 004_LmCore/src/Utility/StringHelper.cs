@@ -171,7 +171,7 @@ namespace LmCore.Utility
 
 
 		// エラーコード(E1000)からリソースを検索してエラーメッセージを作成する
-		public static string GetErrorMessage(string key, params string[] args)
+		public static string GetErrorMessage(this string key, params string[] args)
 		{
 			string resultMessage = string.Empty;
 
