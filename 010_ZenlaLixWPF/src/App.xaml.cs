@@ -89,10 +89,10 @@ namespace ZenlaLix.WPF
             {
                 MessengerProxy messengerProxy = vm.CreateMessengerProxy();
 
-                messengerProxy.Register(IllegalDisconnectionProcessToken.DestroyConfirmation, "MK_ShowMessage");
-                messengerProxy.Register(SaveProcessToken.SurefyBeingExecuted, "MK_ShowMessage");
-                messengerProxy.Register(WinFileSaveProcessToken.PromptToOverwrite, "MK_ShowMessage");
-                messengerProxy.Register(WinFileSaveProcessToken.GetFileName, "MK_ShowSaveFileDialog");
+                messengerProxy.Register(IllegalDisconnectionProcessToken.Confirm, "MK_ShowMessage");
+                messengerProxy.Register(SaveProcessToken.Confirm, "MK_ShowMessage");
+                messengerProxy.Register(WinFileSaveProcessToken.Confirm, "MK_ShowMessage");
+                messengerProxy.Register(WinFileSaveProcessToken.SaveFile, "MK_ShowSaveFileDialog");
 
                 proc = new IllegalDisconnectionProcess(messengerProxy);
             }

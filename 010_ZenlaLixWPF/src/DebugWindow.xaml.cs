@@ -30,8 +30,8 @@ namespace ZenlaLix.WPF
 
             if (host != null)
             {
-                // Checked only when the host reports IsRemote. A null Status leaves it unchecked.
-                this.remoteIn.IsChecked = host?.Status?.RemoteStatus == RemoteStatus.IsRemote;
+                // Checked only when the host reports RemoteControl. A null Status leaves it unchecked.
+                this.remoteIn.IsChecked = host?.Status?.RemoteStatus == RemoteStatus.RemoteControl;
             }
 
             this.sapceCbx.IsChecked = debugInfo.ForceNotEnoughFreeSpace;

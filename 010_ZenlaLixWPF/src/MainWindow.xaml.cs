@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using ControlzEx.Behaviors;
 using Fluent;
 using Microsoft.Xaml.Behaviors;
-using ZenlaLix.WPF.Controls;
 using ZenlaLix.WPF.Properties;
 using ZenlaLix.WPF.UserControls;
 using ZenlaLix.WPF.Utilities;

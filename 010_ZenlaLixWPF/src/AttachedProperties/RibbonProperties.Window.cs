@@ -30,5 +30,24 @@ namespace ZenlaLix.WPF.AttachedProperties
             // The bool is stored boxed in the object-typed property.
             o.SetValue(NavigationParameterProperty, value);
         }
+
+        /// <summary>
+        /// The width the window commands' items had at the last resize of their dialog.
+        /// </summary>
+        public static readonly DependencyProperty LastVisibleWidthProperty = DependencyProperty.RegisterAttached(
+            "LastVisibleWidth",
+            typeof(double),
+            typeof(RibbonProperties),
+            new UIPropertyMetadata(0d));
+
+        public static double GetLastVisibleWidth(DependencyObject o)
+        {
+            return (double)o.GetValue(LastVisibleWidthProperty);
+        }
+
+        public static void SetLastVisibleWidth(DependencyObject o, double value)
+        {
+            o.SetValue(LastVisibleWidthProperty, value);
+        }
     }
 }

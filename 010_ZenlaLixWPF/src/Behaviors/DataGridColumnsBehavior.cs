@@ -168,7 +168,7 @@ namespace ZenlaLix.WPF.Behaviors
                 column.SortMemberPath = string.IsNullOrEmpty(setting.SortMemberPath) ? setting.ValueMemberPath : setting.SortMemberPath;
                 column.CanUserSort = true;
             }
-            if (setting.AutoGenerateCellTemplate == DataGridAutoGenerateCellTemplateMode.OneTime)
+            if (setting.AutoGenerateCellTemplate == DataGridAutoGenerateCellTemplateMode.Disable)
             {
                 // A selector wins over CellTemplate when both are set.
                 if (setting.CellTemplateSelector != null)

@@ -12,6 +12,7 @@ using LmVect;
 using Navi.MeshElements;
 using Navi.Utilities;
 using Navi.Media3D;
+using UnitConverter = Navi.Media3D.UnitConverter;
 
 namespace ZenlaLix.WPF.Behaviors
 {
@@ -580,14 +581,14 @@ namespace ZenlaLix.WPF.Behaviors
             {
                 switch (shape.ShapeType)
                 {
-                    case ThreeDimensionalShapeType.Square:
+                    case ThreeDimensionalShapeType.Plane:
                         workShape = new SquareElement3D()
                         {
                             Width = UnitConverter.MicroToMilli(shape.Width),
                             Length = UnitConverter.MicroToMilli(shape.Length),
                         };
                         break;
-                    case ThreeDimensionalShapeType.Circle:
+                    case ThreeDimensionalShapeType.Cylinder:
                         switch (shape.ConcaveConvexType)
                         {
                             case ConcaveConvexType.Concave:
@@ -617,7 +618,7 @@ namespace ZenlaLix.WPF.Behaviors
                                 break;
                         }
                         break;
-                    case ThreeDimensionalShapeType.Elliptic:
+                    case ThreeDimensionalShapeType.HorizontalCone:
                         switch (shape.ConcaveConvexType)
                         {
                             case ConcaveConvexType.Concave:
@@ -642,7 +643,7 @@ namespace ZenlaLix.WPF.Behaviors
                                 break;
                         }
                         break;
-                    case ThreeDimensionalShapeType.ReversedCone:
+                    case ThreeDimensionalShapeType.VerticalCone:
                         switch (shape.ConcaveConvexType)
                         {
                             case ConcaveConvexType.Concave:

@@ -1,6 +1,5 @@
 using Livet;
 using Livet.EventListeners.WeakEvents;
-using LmCore.MVVM;
 using Navi.Utilities;
 using Navi.ViewModels;
 using ZenlaLix.WPF.UserControls;

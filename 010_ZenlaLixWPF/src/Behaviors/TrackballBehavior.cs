@@ -184,8 +184,8 @@ namespace ZenlaLix.WPF.Behaviors
 
             // 操作開始
             info.CurrentOperation = info.IsRotationEnabled ?
-                Navi.Media3D.TrackballOperationType.Rotation :
-                Navi.Media3D.TrackballOperationType.Pan;
+                Navi.Media3D.TrackballOperationType.Rotate :
+                Navi.Media3D.TrackballOperationType.Translate;
 
             // 操作開始時の情報を記憶しておく
             this.dragStartPoint = e.MouseDevice.GetPosition(element);
@@ -206,8 +206,8 @@ namespace ZenlaLix.WPF.Behaviors
                 return;
             }
             var info = OperationInfo;
-            if ((info.CurrentOperation != Navi.Media3D.TrackballOperationType.Rotation) &&
-                (info.CurrentOperation != Navi.Media3D.TrackballOperationType.Pan))
+            if ((info.CurrentOperation != Navi.Media3D.TrackballOperationType.Rotate) &&
+                (info.CurrentOperation != Navi.Media3D.TrackballOperationType.Translate))
             {
                 return;
             }
@@ -223,7 +223,7 @@ namespace ZenlaLix.WPF.Behaviors
             // Start minus current, so dragging right gives a negative X.
             var diff = dragStartPoint.Value - currentPoint;
 
-            if (info.CurrentOperation == Navi.Media3D.TrackballOperationType.Rotation)
+            if (info.CurrentOperation == Navi.Media3D.TrackballOperationType.Rotate)
             {
                 if (!(dragStartedRotation.HasValue))
                 {
@@ -252,7 +252,7 @@ namespace ZenlaLix.WPF.Behaviors
                 info.CurrentRotation =
                     (draggedRotationDelta * dragStartedRotation.Value);
             }
-            else if (info.CurrentOperation == Navi.Media3D.TrackballOperationType.Pan)
+            else if (info.CurrentOperation == Navi.Media3D.TrackballOperationType.Translate)
             {
                 if (!(dragStartedOffset.HasValue))
                 {
@@ -298,7 +298,7 @@ namespace ZenlaLix.WPF.Behaviors
             var info = OperationInfo;
 
             // 操作完了
-            info.CurrentOperation = Navi.Media3D.TrackballOperationType.NoOperation;
+            info.CurrentOperation = Navi.Media3D.TrackballOperationType.None;
 
             // キャプチャ解除
             element.ReleaseMouseCapture();

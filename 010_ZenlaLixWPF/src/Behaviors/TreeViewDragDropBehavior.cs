@@ -634,7 +634,7 @@ namespace ZenlaLix.WPF.Behaviors
             public DragData(IEnumerable items)
             {
                 // The items are copied into a list once, so Items and Count always agree.
-                var itemList = items.ToList<object>();
+                var itemList = items.Cast<object>().ToList();
                 this.Items = itemList;
                 this.Count = itemList.Count;
             }
@@ -803,7 +803,7 @@ namespace ZenlaLix.WPF.Behaviors
                                 if (c < topThreshold)
                                 {
                                     this.InsertIndex = index;
-                                    this.DropDestination = DropDestination.Before;
+                                    this.DropDestination = DropDestination.DropBefore;
                                 }
                                 else
                                 {
@@ -814,7 +814,7 @@ namespace ZenlaLix.WPF.Behaviors
                                     if (bottomThreshold < c)
                                     {
                                         this.InsertIndex = 0;
-                                        this.DropDestination = DropDestination.Next;
+                                        this.DropDestination = DropDestination.DropAfter;
                                         var firstItem = hitItem.ItemContainerGenerator.ContainerFromIndex(0) as global::System.Windows.Controls.TreeViewItem;
                                         this.VisualTargetItem = firstItem;
                                         this.TargetItem = (null != firstItem) ? hitItem.ItemContainerGenerator.ItemFromContainer(firstItem) : null;
@@ -822,7 +822,7 @@ namespace ZenlaLix.WPF.Behaviors
                                     else
                                     {
                                         this.InsertIndex = index;
-                                        this.DropDestination = DropDestination.InTarget;
+                                        this.DropDestination = DropDestination.DropOnto;
                                     }
                                 }
                             }
@@ -832,7 +832,7 @@ namespace ZenlaLix.WPF.Behaviors
                                 {
                                     var index = targetItmes.ItemContainerGenerator.IndexFromContainer(hitItem);
                                     this.InsertIndex = index;
-                                    this.DropDestination = DropDestination.Before;
+                                    this.DropDestination = DropDestination.DropBefore;
                                 }
                                 else
                                 {
@@ -843,13 +843,13 @@ namespace ZenlaLix.WPF.Behaviors
                                         // after it in the same parent. An item at index 2 gives
                                         // InsertIndex 3.
                                         this.InsertIndex = (1 + index);
-                                        this.DropDestination = DropDestination.Next;
+                                        this.DropDestination = DropDestination.DropAfter;
                                     }
                                     else
                                     {
                                         var index = targetItmes.ItemContainerGenerator.IndexFromContainer(hitItem);
                                         this.InsertIndex = index;
-                                        this.DropDestination = DropDestination.InTarget;
+                                        this.DropDestination = DropDestination.DropOnto;
                                     }
                                 }
                             }
@@ -870,7 +870,7 @@ namespace ZenlaLix.WPF.Behaviors
                                 if (this.DropPosition.Y <= topThreshold)
                                 {
                                     this.InsertIndex = 0;
-                                    this.DropDestination = DropDestination.Before;
+                                    this.DropDestination = DropDestination.DropBefore;
                                     // A null container, for example one not yet generated, leaves
                                     // TargetItem null too.
                                     var firstItem = this.VisualTarget.ItemContainerGenerator.ContainerFromIndex(0) as global::System.Windows.Controls.TreeViewItem;
@@ -882,7 +882,7 @@ namespace ZenlaLix.WPF.Behaviors
 
                             var lastIndex = (items.Count - 1);
                             this.InsertIndex = (1 + lastIndex);
-                            this.DropDestination = DropDestination.Next;
+                            this.DropDestination = DropDestination.DropAfter;
                             var lastItem = this.VisualTarget.ItemContainerGenerator.ContainerFromIndex(lastIndex) as global::System.Windows.Controls.TreeViewItem;
                             this.VisualTargetItem = lastItem;
                             this.TargetItem = (null != lastItem) ? this.VisualTarget.ItemContainerGenerator.ItemFromContainer(lastItem) : null;
@@ -1737,7 +1737,7 @@ namespace ZenlaLix.WPF.Behaviors
 
             // Dropping an item into itself is refused. Before or Next relative to itself is still
             // passed on to the handler.
-            if ((DropDestination.InTarget == dropInfo.DropDestination)
+            if ((DropDestination.DropOnto == dropInfo.DropDestination)
                 && (dragInfo.VisualSourceItem == dropInfo.VisualTargetItem))
             {
                 // ドラッグ元とドロップ先が同じ TreeViewItem 要素上 かつ parent か移動か否か
@@ -1768,11 +1768,11 @@ namespace ZenlaLix.WPF.Behaviors
         {
             // This runs only after CanDrop succeeded. When the drop is refused the type stays
             // null, and RefreshDropTargetAdorner removes the marker.
-            if ((DropDestination.InTarget == dropInfo.DropDestination))
+            if ((DropDestination.DropOnto == dropInfo.DropDestination))
             {
                 dropInfo.DropTargetAdornerType = typeof(DropTargetRectAdorner);
             }
-            else if ((DropDestination.Before == dropInfo.DropDestination) || (DropDestination.Next == dropInfo.DropDestination))
+            else if ((DropDestination.DropBefore == dropInfo.DropDestination) || (DropDestination.DropAfter == dropInfo.DropDestination))
             {
                 dropInfo.DropTargetAdornerType = typeof(DropTargetLineAdorner);
             }

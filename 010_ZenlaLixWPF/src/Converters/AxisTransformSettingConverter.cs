@@ -33,16 +33,16 @@ namespace ZenlaLix.WPF.Converters
                 {
                     switch (type)
                     {
-                        case AxisTransformType.Normal:
+                        case AxisTransformType.Degree_0:
                             uri = "pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/254a.png";
                             break;
-                        case AxisTransformType.FlipY:
+                        case AxisTransformType.Degree_90:
                             uri = "pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/254b.png";
                             break;
-                        case AxisTransformType.Crosswise:
+                        case AxisTransformType.Degree_180:
                             uri = "pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/254c.png";
                             break;
-                        case AxisTransformType.FlipXY:
+                        case AxisTransformType.Degree_m90:
                             uri = "pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/254d.png";
                             break;
                     }
@@ -51,16 +51,16 @@ namespace ZenlaLix.WPF.Converters
                 {
                     switch (type)
                     {
-                        case AxisTransformType.Normal:
+                        case AxisTransformType.Degree_0:
                             uri = "pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/255a.png";
                             break;
-                        case AxisTransformType.FlipY:
+                        case AxisTransformType.Degree_90:
                             uri = "pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/255b.png";
                             break;
-                        case AxisTransformType.Crosswise:
+                        case AxisTransformType.Degree_180:
                             uri = "pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/255c.png";
                             break;
-                        case AxisTransformType.FlipXY:
+                        case AxisTransformType.Degree_m90:
                             uri = "pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/255d.png";
                             break;
                     }    

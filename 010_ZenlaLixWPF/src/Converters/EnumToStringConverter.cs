@@ -1,6 +1,7 @@
 using LmCore.Utility;
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Data;
 using System.Windows.Markup;
 

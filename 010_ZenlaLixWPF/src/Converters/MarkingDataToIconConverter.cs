@@ -7,10 +7,11 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using LmCore.Utility;
 using Navi.Utilities;
-using LmData = LmCore.MarkingData;
 
 namespace ZenlaLix.WPF.Converters
 {
+	using LmData = LmCore.MarkingData;
+
 	/// <summary>
 	/// マーキング構成要素に対応するアイコンへ変換するコンバータ
 	/// </summary>

@@ -323,12 +323,12 @@ namespace ZenlaLix.WPF.Converters
 				// Parsing ignores case, so "dash" and "DASH" both match Dash.
 				if (Enum.TryParse(s, true, out style)) {
 					switch (style) {
-						case LmCore.Utility.VisualEffectsSettings.LineStyles.Dash:
+						case LmCore.Utility.VisualEffectsSettings.LineStyles.Dashed:
 							// StrokeDashArray entries are multiples of the stroke thickness. 4 on
 							// and 3 off with a thickness of 2 draws 8-unit dashes with 6-unit
 							// gaps.
 							return new System.Windows.Media.DoubleCollection(new double[] { 4.0, 3.0 });
-						case LmCore.Utility.VisualEffectsSettings.LineStyles.Dots:
+						case LmCore.Utility.VisualEffectsSettings.LineStyles.Dotted:
 							return new System.Windows.Media.DoubleCollection(new double[] { 1.0, 1.0 });
 						case LmCore.Utility.VisualEffectsSettings.LineStyles.Solid:
 						// An empty collection draws a solid line. Parsed values other than Dash
@@ -981,8 +981,8 @@ namespace ZenlaLix.WPF.Converters
 			dict.Add(typeof(LmCore.MarkingData.ObjectGroup), new Uri("pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/objectgroup_19x19.png", UriKind.Absolute));
 			dict.Add(LmCore.MarkingData.ThreeDimensionalShapeType.Plane, new Uri("pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/plane_32x32.png", UriKind.Absolute));
 			dict.Add(LmCore.MarkingData.ThreeDimensionalShapeType.Cylinder, new Uri("pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/cylinder_32x32.png", UriKind.Absolute));
-			dict.Add(LmCore.MarkingData.ThreeDimensionalShapeType.HorzCone, new Uri("pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/horizontal_cone_32x32.png", UriKind.Absolute));
-			dict.Add(LmCore.MarkingData.ThreeDimensionalShapeType.VertCone, new Uri("pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/vertical_cone_32x32.png", UriKind.Absolute));
+			dict.Add(LmCore.MarkingData.ThreeDimensionalShapeType.HorizontalCone, new Uri("pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/horizontal_cone_32x32.png", UriKind.Absolute));
+			dict.Add(LmCore.MarkingData.ThreeDimensionalShapeType.VerticalCone, new Uri("pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/vertical_cone_32x32.png", UriKind.Absolute));
 			dict.Add(LmCore.MarkingData.ThreeDimensionalShapeType.Sphere, new Uri("pack://application:,,,/LaserMarkerNAVIsmart;component/Assets/Images/sphere_32x32.png", UriKind.Absolute));
 			UriList = dict;
 		}

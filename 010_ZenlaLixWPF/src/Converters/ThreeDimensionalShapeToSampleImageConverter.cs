@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Windows;
 using System.Windows.Data;
 using System.Windows.Markup;
 using System.Windows.Media;
@@ -133,7 +134,7 @@ namespace ZenlaLix.WPF.Converters
 							return SampleImageKey.VerticalCone_Concave;
 					}
 					break;
-				case LmEnum.ThreeDimensionalShapeType.Dome:
+				case LmEnum.ThreeDimensionalShapeType.Sphere:
 					switch (ccType)
 					{
 						case LmEnum.ConcaveConvexType.Convex:

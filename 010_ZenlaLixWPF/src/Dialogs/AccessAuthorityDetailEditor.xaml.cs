@@ -1,8 +1,5 @@
 using System.Windows.Controls;
 using LmCore.Utility;
-using Navi.Configurations;
-using ZenlaLix.WPF.Configurations;
-using ZenlaLix.WPF.Models;
 using ZenlaLix.WPF.Utilities;
 
 using Xceed.Wpf.Toolkit.PropertyGrid;

@@ -1,7 +1,6 @@
 using LmCore.Utility;
 using System.Windows.Controls;
 
-using ZenlaLix.WPF.Configurations;
 
 namespace ZenlaLix.WPF.Dialogs
 {

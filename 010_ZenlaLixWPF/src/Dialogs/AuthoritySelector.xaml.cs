@@ -1,7 +1,5 @@
 namespace ZenlaLix.WPF.Dialogs
 {
-	using Navi.Common.Errors;
-	using ZenlaLix.WPF.Configurations;
 	using System.Windows;
 	using System.Windows.Controls;
 

@@ -1,7 +1,6 @@
 namespace ZenlaLix.WPF.Dialogs
 {
 	using LmCore.Utility;
-	using ZenlaLix.WPF.Configurations;
 	using System.Windows.Controls;
 
 	/// <summary>

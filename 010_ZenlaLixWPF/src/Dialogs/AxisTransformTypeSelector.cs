@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using ZenlaLix.Properties;
+using ZenlaLix.WPF.Properties;
 using LmCore.Utility;
 
 namespace ZenlaLix.WPF.Dialogs

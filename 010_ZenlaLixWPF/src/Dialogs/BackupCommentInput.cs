@@ -1,6 +1,5 @@
-using ZenlaLix.Properties;
+using ZenlaLix.WPF.Properties;
 using ZenlaLix.WPF.Messaging;
-using ZenlaLix.WPF.ViewModels;
 using LmCore.Utility;
 using System.Windows;
 

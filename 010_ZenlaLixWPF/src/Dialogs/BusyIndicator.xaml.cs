@@ -4,7 +4,7 @@ using System.Windows;
 using LmCore.UserControls;
 using LmCore.Utility;
 
-using ZenlaLix.Properties;
+using ZenlaLix.WPF.Properties;
 using Navi.Messaging;
 
 namespace ZenlaLix.WPF.Dialogs

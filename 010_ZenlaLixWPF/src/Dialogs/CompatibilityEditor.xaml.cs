@@ -1,6 +1,4 @@
-using ZenlaLix.Properties;
-using ZenlaLix.Settings;
-using ZenlaLix.Settings.Compatibility;
+using ZenlaLix.WPF.Properties;
 using LmCore.Utility;
 using System.Windows;
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using LmData.Systems;
 using LmData;
 using System.Security.Cryptography;
 

@@ -11,9 +11,7 @@ using ZenlaLix.WPF.AttachedProperties;
 using ZenlaLix.WPF.Utilities;
 using Fluent;
 using System.Runtime.CompilerServices;
-using LmCore.Message;
-using LmCore.Controller;
-using ZenlaLix.Navi.Utilities;
+using Navi.Utilities;
 using System.Windows.Threading;
 using System.Windows.Media;
 

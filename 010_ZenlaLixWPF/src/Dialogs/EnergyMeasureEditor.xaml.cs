@@ -1,9 +1,6 @@
 using Xceed.Wpf.Toolkit.PropertyGrid;
 using Fluent;
-using ZenlaLix.Navi.DrawCommands;
-using ZenlaLix.Navi.Utilities;
 using ZenlaLix.WPF.AttachedProperties;
-using LmCore.Message;
 using System.Windows;
 
 namespace ZenlaLix.WPF.Dialogs

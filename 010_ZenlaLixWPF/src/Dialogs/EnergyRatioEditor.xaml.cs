@@ -1,8 +1,5 @@
 using Fluent;
-using ZenlaLix.Navi.DrawCommands;
-using ZenlaLix.Navi.Utilities;
 using ZenlaLix.WPF.AttachedProperties;
-using LmCore.Message;
 using System.Windows;
 using ZenlaLix.WPF.UserControls;
 

@@ -1,15 +1,7 @@
 using Fluent;
-using ZenlaLix.Navi.DrawCommands;
-using ZenlaLix.Navi.Utilities;
 using ZenlaLix.WPF.AttachedProperties;
-using LmCore.Message;
 using System.Windows;
-using LmCore.CustomException;
-using LmCore.DeviceDevelop;
-using LmCore.Controller;
-using LmCore.Log;
 using ZenlaLix.WPF.Utilities;
-using LmCore.Util;
 
 namespace ZenlaLix.WPF.Dialogs
 {

@@ -1,11 +1,6 @@
 using Fluent;
-using LmCore.DeviceDevelop;
-using LmCore.Controller;
-using LmCore.Message;
 using System.Windows;
-using LmCore.Log;
 using ZenlaLix.WPF.Utilities;
-using LmCore.Util;
 
 namespace ZenlaLix.WPF.Dialogs
 {

@@ -1,10 +1,5 @@
-using ZenlaLix.Navi.DrawCommands;
-using ZenlaLix.Navi.Utilities;
 using ZenlaLix.WPF.AttachedProperties;
-using LmCore.Message;
 using System.Windows;
-using LmCore.DeviceDevelop;
-using LmCore.Controller;
 
 namespace ZenlaLix.WPF.Dialogs
 {

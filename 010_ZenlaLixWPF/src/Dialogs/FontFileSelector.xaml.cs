@@ -1,24 +1,6 @@
-using ZenlaLix.Navi.Clipboard;
-using ZenlaLix.Navi.Opengl;
-using ZenlaLix.Navi.Services;
-using ZenlaLix.Navi.Utilities;
 using ZenlaLix.WPF.Utilities;
-using LmCore.Controller;
-using LmCore.Message;
-using LmData.ExportController;
-using LmData.FileImport;
-using LmData.ImageCaptureData;
-using LmData.ImageDataMap.Entities;
-using LmCore.Database;
 using System.Windows;
 using System.Windows.Controls;
-using LmData.Database.Dao;
-using LmData.Database.Entities;
-using ZenlaLix.Navi.Models.DrawShapes;
-using ZenlaLix.Navi.Models.DrawShapes.Integrands.Command;
-using ZenlaLix.Navi.Models.DrawShapes.Integrands;
-using LmData.LotDataClasses;
-using LmData.Utility;
 
 namespace ZenlaLix.WPF.Dialogs
 {

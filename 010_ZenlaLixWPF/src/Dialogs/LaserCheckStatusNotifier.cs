@@ -1,4 +1,3 @@
-using ZenlaLix.Laser;
 using ZenlaLix.WPF.UserControls;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,12 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Livet.Messaging.Windows;
 using ZenlaLix;
-using ZenlaLix.LmViGUI;
-using ZenlaLix.LmViMarkers;
-using ZenlaLix.WPF.Fields;
-using ZenlaLix.WPF.MarkerFinder;
 using ZenlaLix.WPF.UserControls;
-using static ZenlaLix.WPF.MyExtensions;
 
 namespace ZenlaLix.WPF.Dialogs;
 

@@ -1,7 +1,4 @@
 using System.Windows;
-using ZenlaLix.LmViGUI;
-using ZenlaLix.LmViMarkers;
-using ZenlaLix.Serializers;
 using ZenlaLix.WPF.UserControls;
 
 namespace ZenlaLix.WPF.Dialogs;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using ZenlaLix.LmViGUI;
 using ZenlaLix.WPF.UserControls;
 
 namespace ZenlaLix.WPF.Dialogs;

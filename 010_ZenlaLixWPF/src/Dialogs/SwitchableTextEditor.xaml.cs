@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Livet.Messaging.Windows;
-using ZenlaLix.LmViMarkers;
-using ZenlaLix.LmViMarkers.Data;
-using ZenlaLix.WPF.MyMarkers;
 using ZenlaLix.WPF.UserControls;
 
 namespace ZenlaLix.WPF.Dialogs

@@ -26,7 +26,7 @@ namespace ZenlaLix.WPF.Messaging {
 		private void ForceCloseDialog(string tag)
 		{
 			// The close reason is always Command, whoever sent the message.
-			WatchedDialogContainer.GetInstance().CloseDialogAsync(tag, CloseReason.Command);
+			WatchedDialogContainer.GetInstance().CloseDialogAsync(tag, CloseReason.FromRequest);
 		}
 	}
 }

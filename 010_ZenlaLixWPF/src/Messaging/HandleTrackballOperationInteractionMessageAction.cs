@@ -63,18 +63,18 @@ namespace ZenlaLix.WPF.Messaging
             {
                 case TrackballOperationType.ZoomIn: to.ZoomIn(info); break;
                 case TrackballOperationType.ZoomOut: to.ZoomOut(info); break;
-                case TrackballOperationType.ZoomToFitXYPlane:
-                case TrackballOperationType.ZoomToFitXZPlane:
-                case TrackballOperationType.ZoomToFitYZPlane:
+                case TrackballOperationType.FitToAll:
+                case TrackballOperationType.FitToWorks:
+                case TrackballOperationType.FitToWork:
                     // Fitting uses the associated element as the target. The target is null when
                     // the element does not implement ITrackballOperationTarget.
                     var target = AssociatedObject as ITrackballOperationTarget;
                     to.ZoomToFit(info, type, target);
                     break;
                 // Rotations need only the camera info and the requested view type.
-                case TrackballOperationType.RotateToIsometricView:
-                case TrackballOperationType.RotateToFrontView:
-                case TrackballOperationType.RotateToLeftView:
+                case TrackballOperationType.RotateToXyPlane:
+                case TrackballOperationType.RotateToYzPlane:
+                case TrackballOperationType.RotateToXzPlane:
                     to.RotateTo(info, type);
                     break;
 

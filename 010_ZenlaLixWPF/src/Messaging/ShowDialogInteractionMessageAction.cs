@@ -238,7 +238,7 @@ namespace ZenlaLix.WPF.Messaging
 			if (IsModal == false)
 			{
 				if (IsReplaceModeless)
-					WatchedDialogContainer.GetInstance().CloseDialogAsync(Tag, CloseReason.OK);
+					WatchedDialogContainer.GetInstance().CloseDialogAsync(Tag, CloseReason.OpenNew);
 				else if (WatchedDialogContainer.GetInstance().Contains(Tag))
 					return;
 			}

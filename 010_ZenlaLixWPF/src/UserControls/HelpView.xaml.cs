@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using LmCore.Data;
 using LmCore.UserControls;
-using LmData.Data;
-using LmData.User;
 
 namespace ZenlaLix.WPF.UserControls
 {

@@ -1,13 +1,9 @@
-using LmCore.Data;
 using LmCore.UserControls;
 using LmCore.Utility;
-using LmData.Data;
-using LmData.User;
 using Microsoft.Win32;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using LmCore.Connector.USB;
 
 using static LmData.Communication.IHostConnector;
 

@@ -1,12 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using LmCore.Data;
-using LmCore.Dialogs;
+using LmCore.UserControls;
 using LmCore.Utility;
 using Livet.Messaging;
 using Livet.Messaging.Windows;
-using DataPC = LmData.Communication.IPClient.IPClientData;
 using NetworkSetting = LmData.Communication.IPClient.NetworkSettingView;
 using static LmData.Communication.IHostConnector;
 

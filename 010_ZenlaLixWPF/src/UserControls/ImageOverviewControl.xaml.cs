@@ -171,7 +171,7 @@ namespace ZenlaLix.WPF.UserControls
         /// <param name="direction"></param>
         private void ChangeDirection(FlyingModeOptions mode, FlyingDirectionOptions direction)
         {
-            if (mode == FlyingModeOptions.Flying)
+            if (mode == FlyingModeOptions.FLYING)
             {
                 // Nine arrows in one line across the marking area.
                 int arrowCount = 9;
@@ -180,7 +180,7 @@ namespace ZenlaLix.WPF.UserControls
                 double angle = 0;
                 switch (direction)
                 {
-                    case FlyingDirectionOptions.X:
+                    case FlyingDirectionOptions.TO_PLUS_X:
                         // With Rows 0 the UniformGrid works out rows from the child count; 9
                         // children in 9 columns give one row. The Y cases mirror this as one
                         // column.
@@ -188,19 +188,19 @@ namespace ZenlaLix.WPF.UserControls
                         columns = arrowCount;
                         angle = 0;
                         break;
-                    case FlyingDirectionOptions.minusX:
+                    case FlyingDirectionOptions.TO_MINUS_X:
                         rows = 0;
                         columns = arrowCount;
                         angle = 180;
                         break;
-                    case FlyingDirectionOptions.Y:
+                    case FlyingDirectionOptions.TO_PLUS_Y:
                         rows = arrowCount;
                         columns = 0;
                         // WPF rotates clockwise; every angle is measured from the arrowStyle shape
                         // as drawn for X.
                         angle = 270;
                         break;
-                    case FlyingDirectionOptions.minusY:
+                    case FlyingDirectionOptions.TO_MINUS_Y:
                         rows = arrowCount;
                         columns = 0;
                         angle = 90;

@@ -2,7 +2,6 @@ using Navi;
 using Navi.MeshElements;
 using Navi.Media3D;
 using Navi.ViewModels;
-using NaviUtil;
 using ZenlaLix.WPF.Dialogs;
 using ZenlaLix.WPF.Utilities;
 using System;
@@ -41,16 +40,16 @@ namespace ZenlaLix.WPF.UserControls
 
             switch (type)
             {
-                case TrackballOperationType.ZoomToFitAtAllWork:
+                case TrackballOperationType.FitToAll:
                     // Axis and flying elements are left out so they do not enlarge the fitted
                     // area.
                     retval = Tuple.Create<Visual3D, Predicate<Visual3D>>(allModels, v => { return axisElements != v && flyingElements != v; });
                     break;
-                case TrackballOperationType.ZoomToFitAtLayerContents:
+                case TrackballOperationType.FitToWorks:
                     // Vector elements inside the layers do not count when fitting layer contents.
                     retval = Tuple.Create<Visual3D, Predicate<Visual3D>>(layerContainer, v => !(v is VectorElement3D));
                     break;
-                case TrackballOperationType.ZoomToFitAtWork:
+                case TrackballOperationType.FitToWork:
                     // A null info or a null filter yields null. A null predicate in the result
                     // means the whole found element is fitted.
                     var filter = info?.FitToWorkFilter;

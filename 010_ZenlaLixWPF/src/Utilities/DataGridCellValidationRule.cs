@@ -41,7 +41,7 @@ namespace ZenlaLix.WPF.Utilities
                     var errmsg = string.Empty;
                     // The handler decides. errmsg starts empty and becomes the error shown in the
                     // cell.
-                    if (!handler.Validate(propertyName, value, ref errmsg))
+                    if (!handler.Validate(propertyName, value, out errmsg))
                     {
                         result = new ValidationResult(false, errmsg);
                     }

@@ -65,9 +65,9 @@ namespace ZenlaLix.WPF.Utilities
 
             switch (type)
             {
-                case TrackballOperationType.ZoomToFitByZ:
-                case TrackballOperationType.ZoomToFitByY:
-                case TrackballOperationType.ZoomToFitByX:
+                case TrackballOperationType.FitToAll:
+                case TrackballOperationType.FitToWorks:
+                case TrackballOperationType.FitToWork:
                     break;
 
                 default:
@@ -208,13 +208,13 @@ namespace ZenlaLix.WPF.Utilities
                 Quaternion? rotation = null;
                 switch (type)
                 {
-                    case TrackballOperationType.XyPlaneRotation:
+                    case TrackballOperationType.RotateToXyPlane:
                         rotation = GetXyPlaneRotation();
                         break;
-                    case TrackballOperationType.YzPlaneRotation:
+                    case TrackballOperationType.RotateToYzPlane:
                         rotation = GetYzPlaneRotation();
                         break;
-                    case TrackballOperationType.XzPlaneRotation:
+                    case TrackballOperationType.RotateToXzPlane:
                         rotation = GetXzPlaneRotation();
                         break;
                 }

@@ -3,6 +3,7 @@ namespace ZenlaLix.WPF.Utilities
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;
+	using System.Linq;
 	using System.Windows;
 
 	using Livet;
@@ -11,7 +12,6 @@ namespace ZenlaLix.WPF.Utilities
 
 	using LmCore.Utility;
 
-	using Navi.Logging;
 	using Navi.Utilities;
 	using Navi.ViewModels;
 
@@ -172,7 +172,7 @@ namespace ZenlaLix.WPF.Utilities
 				// Reversed so the newest dialogs close before the older ones that may own them.
 				targetDialogs.Reverse();
 
-				var closeReason = (isForce ? CloseReason.ForceClose : CloseReason.PageNavigated);
+				var closeReason = (isForce ? CloseReason.Force : CloseReason.PageNavigated);
 				foreach (var i in targetDialogs)
 				{
 					this.CloseWithOwnedWindows(i?.Target, closeReason);
@@ -272,7 +272,7 @@ namespace ZenlaLix.WPF.Utilities
 				// 念のためここで null 参照の分を削除する
 				this.dialogs.RemoveAll(i => i.Target is null);
 
-				// The reason is Normal unless CloseWithOwnedWindows set it before closing the
+				// The reason is None unless CloseWithOwnedWindows set it before closing the
 				// window.
 				if (dialog.DataContext is IWindowClosedHandler window)
 				{
@@ -300,7 +300,7 @@ namespace ZenlaLix.WPF.Utilities
 				{
 					var item = this.dialogs.Find(i => i.Target.DataContext == requester);
 					{
-						this.CloseWithOwnedWindows(item?.Target, CloseReason.ManualClosed);
+						this.CloseWithOwnedWindows(item?.Target, CloseReason.User);
 					}
 				}
 			}
@@ -340,7 +340,7 @@ namespace ZenlaLix.WPF.Utilities
 			}
 
 			// このダイアログから表示されているダイアログがあれば先に閉じる
-			var ownedWindows = owner.OwnedWindows.ToList();
+			var ownedWindows = owner.OwnedWindows.Cast<Window>().ToList();
 			if (0 < ownedWindows.Count)
 			{
 				// LMSV1-1840 あらかじめクローズすべきウィンドウ参照がnullの項目を削除して index ズレを回避
@@ -403,7 +403,7 @@ namespace ZenlaLix.WPF.Utilities
 				this.DisposablesForWindow = new LivetCompositeDisposable();
 				this.DisposablesForContext = new LivetCompositeDisposable();
 				this.IsDisposeDataContext = isDispose;
-				this.CloseReason = CloseReason.Normal;
+				this.CloseReason = CloseReason.None;
 			}
 
 

@@ -1,6 +1,7 @@
 using Navi.Utilities;
 using ZenlaLix.WPF.Converters;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -152,6 +153,25 @@ namespace ZenlaLix.WPF.ValueEditors
         }
 
         protected abstract void RegisterValueUpdateHandlers();
+
+        /// <summary>
+        /// Reports a finished edit of the held property to the parent grid through CompleteEdit.
+        /// The value goes through the property's converter unless useConverter is false; an edit
+        /// that is not applied puts the editor back to the source value.
+        /// </summary>
+        protected void NotifyCompleteEdit(object? newValue)
+        {
+            var propertyGrid = ParentPropertyGrid;
+            var pd = Holder?.PropertyDescriptor;
+            if (propertyGrid is null || pd is null)
+            {
+                return;
+            }
+
+            var newValues = new List<Tuple<PropertyDescriptor, object>> { Tuple.Create(pd, newValue) };
+            var args = new PropertyEditEventArgs(BindingSource, newValues, EditingControl.UpdateTarget, useConverter, enableRefresh: true, undoable: true);
+            propertyGrid.RaiseCompleteEdit(args);
+        }
 
         protected void NotifyTemplateApplied()
         {
