@@ -40,6 +40,7 @@ namespace ZenlaLix.WPF
             base.OnStartup(e);
 
             MainWindow mainWindow = new MainWindow();
+            mainWindow.DataContext = new MainWindowViewModel();
 
             // Showing and maximizing are queued on the dispatcher, so they run after startup
             // completes. The window is shown first and maximized afterwards.

@@ -123,6 +123,16 @@ namespace Fluent
     /// </summary>
     public class Button : System.Windows.Controls.Button
     {
+        /// <summary>Header dependency property.</summary>
+        public static readonly DependencyProperty HeaderProperty =
+            DependencyProperty.Register("Header", typeof(object), typeof(Button), new PropertyMetadata(null));
+
+        /// <summary>The caption shown on the button.</summary>
+        public object Header
+        {
+            get { return GetValue(HeaderProperty); }
+            set { SetValue(HeaderProperty, value); }
+        }
     }
 
     /// <summary>

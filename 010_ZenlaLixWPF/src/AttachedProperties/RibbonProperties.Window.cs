@@ -17,17 +17,16 @@ namespace ZenlaLix.WPF.AttachedProperties
 
         // ナビパラメータが設定されている場合に有効になるか
         [AttachedPropertyBrowsableForType(typeof(RibbonTabItem))]
-        public static bool GetNavigationParameter(DependencyObject o)
+        public static object GetNavigationParameter(DependencyObject o)
         {
-            // The stored value is unboxed as bool.
-            return (bool)o.GetValue(NavigationParameterProperty);
+            // The page type the tab navigates to (read as a Type by NavigateRibbonTabItemBehavior).
+            return o.GetValue(NavigationParameterProperty);
         }
 
         // ナビパラメータが設定されている場合に有効になるか
         [AttachedPropertyBrowsableForType(typeof(RibbonTabItem))]
-        public static void SetNavigationParameter(DependencyObject o, bool value)
+        public static void SetNavigationParameter(DependencyObject o, object value)
         {
-            // The bool is stored boxed in the object-typed property.
             o.SetValue(NavigationParameterProperty, value);
         }
 
