@@ -619,28 +619,28 @@ namespace LmCore.MarkingData
         {
             if (this.CharWidth == 0)
             {
-                this.CharWidth = BarcodeObject.CalcCharWidth(this.ModulePitchH);
+                this.CharWidth = this.CalcCharWidth(this.ModulePitchH);
             }
 
             if (this.CharHeight == 0)
             {
-                this.CharHeight = BarcodeObject.CalcCharHeight(this.ModulePitchH);
+                this.CharHeight = this.CalcCharHeight(this.ModulePitchH);
             }
 
             if (this.CharInterval == 0)
             {
-                this.CharInterval = BarcodeObject.CalcCharInterval(this.ModulePitchH);
+                this.CharInterval = this.CalcCharInterval(this.ModulePitchH);
             }
             if (this.LineInterval == 0)
             {
-                this.LineInterval = BarcodeObject.CalcLineInterval(this.ModulePitchH);
+                this.LineInterval = this.CalcLineInterval(this.ModulePitchH);
             }
             // The X offset is always recalculated from the text, while the Y offset is kept when
             // only centering is requested.
-            this.TextOffsetX = BarcodeObject.CalcTextOffsetXFromHumanReadable(humanReadable);
+            this.TextOffsetX = this.CalcTextOffsetXFromHumanReadable(humanReadable);
             if (!centeringOnly)
             {
-                this.TextOffsetY = BarcodeObject.CalcTextOffsetY(this.WholeHeight);
+                this.TextOffsetY = this.CalcTextOffsetY(this.WholeHeight);
             }
         }
 
@@ -728,7 +728,7 @@ namespace LmCore.MarkingData
         /// </summary>
         private void InitializeOptionalFields()
         {
-            this.quietZoneFillType = (int)TwoDimCodeQuietZoneFill.Dot;
+            this.quietZoneFillType = (int)TwoDimCodeQuietZoneFill.LightModule;
             this.quietZoneFillLaserPowerOffset = 1000;
             this.quietZoneFillScanSpeedOffset = 1000;
             this.quietZoneFillPulseCycleOffset = 1000;
@@ -758,11 +758,11 @@ namespace LmCore.MarkingData
         private void OnDeserialized(StreamingContext context)
         {
             // An integer that matches no enum member, for example from a newer or damaged stream,
-            // is replaced with Dot.
+            // is replaced with LightModule.
             if (!Enum.IsDefined(typeof(TwoDimCodeQuietZoneFill), quietZoneFillType))
             {
                 // 値不正時は"ドットで塗りつぶし"に補正
-                quietZoneFillType = (int)TwoDimCodeQuietZoneFill.Dot;
+                quietZoneFillType = (int)TwoDimCodeQuietZoneFill.LightModule;
             }
         }
 

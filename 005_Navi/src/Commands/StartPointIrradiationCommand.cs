@@ -2,13 +2,11 @@ using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 
 using Navi.Utilities;
 using Navi.Process;
-using Navi.Movement;
 using Navi.Messaging;
-using Navi.ControlValue;
 
 
 namespace Navi.Commands
@@ -35,7 +33,7 @@ namespace Navi.Commands
 		{
 			// Also asks the marking data manager whether point irradiation is allowed for the
 			// current data.
-			return MarkingDataManager.CanOperate(ExecutableOperationId.PointIrradiation);
+			return MarkingDataManager.CanOperate(ExecutableOperationId.PointIrradiate);
 		}
 
 		/// <summary>

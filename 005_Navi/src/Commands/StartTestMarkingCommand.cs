@@ -4,16 +4,13 @@ using LmCore.MarkingData;
 using LmCore.MarkerUnitInfo;
 using LmCore.Session;
 using LmCore.Utility;
-using LmCore.CommonFeatures;
+using static LmCore.CommonFeatures;
 
 using Navi.Utilities;
 using Navi.Process;
-using Navi.Movement;
 using Navi.Messaging;
-using Navi.File;
 using LmCore.Exceptions;
 using System.Windows;
-using Navi.ControlValue;
 
 namespace Navi.Commands
 {
@@ -91,8 +88,8 @@ namespace Navi.Commands
 			}
 
 			// フライングモードの設定値を取得
-			FlyingModeOptions flyingMode = FlyingModeOptions.Off;
-			FlyingDirectionOptions flyingDirection = FlyingDirectionOptions.Left_to_Right;
+			FlyingModeOptions flyingMode = FlyingModeOptions.STILL;
+			FlyingDirectionOptions flyingDirection = FlyingDirectionOptions.TO_PLUS_X;
 			int flyingDelayDistance = 0;
 			RootFile rootFile = MarkingDataManager.MyRoot;
 
@@ -111,11 +108,11 @@ namespace Navi.Commands
 			if (displacement == true)
 			{
 				// ワーク変位測定値取得
-				AutoFocusType type = file?.General?.GetAutoFocus() ?? AutoFocusType.Off;
+				AutoFocusType type = file?.General?.GetAutoFocus() ?? AutoFocusType.Unused;
 				int work_position = 0;
 				var hdl = hostStatus.ControlHost;
 				// With a null host the result is false, and the read counts as failed.
-				bool ret = hdl?.TryGetDisplacement(type, ref work_position) ?? false;
+				bool ret = hdl?.TryGetDisplacement(type, out work_position) ?? false;
 				if (!ret)
 				{
 					FetchDisplacementAction?.Invoke(null);

@@ -17,6 +17,7 @@ using Navi.Commands;
 using Navi.Messaging;
 using Navi.Process;
 using Navi.Utilities;
+using SM = Navi.Utilities.InteractionMessageType;
 
 namespace Navi.ViewModels
 {
@@ -159,7 +160,7 @@ namespace Navi.ViewModels
 		private bool ShowErrorIfInvalidFileContents(string fullpath, string hostSerialNumber)
 		{
 			var validationResult = AIFileChecker.IsValidFile(fullpath, hostSerialNumber);
-			if(validationResult != AIFileChecker.AIValidationResult.Success)
+			if(validationResult != AIFileChecker.AIValidationResult.Valid)
 			{
 				var errorCode = EnumHelper.GetErrorCode(validationResult);
 

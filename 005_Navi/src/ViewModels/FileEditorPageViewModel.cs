@@ -225,7 +225,7 @@ namespace Navi.ViewModels
 	    private bool CanShowMarkFileSelector()
 	    {
 		    return (SelectedHostHolder.IsOnline || SelectedHostHolder.IsBackupEdit)
-			    && CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.ChangeFile);
+			    && CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.SelectFile);
 	    }
 
 	    /// <summary>
@@ -698,10 +698,10 @@ namespace Navi.ViewModels
 		    var config = new SaveConfirmOption()
 		    {
 			    CanKeep = canCancel && SaveProcessUtil.GetCanKeepWithSelectedHost(),
-			    RoutedAction = (canCancel ? SaveConfirmRoutedAction.LeaveCurrentPage : SaveConfirmRoutedAction.Overwrite),
+			    RoutedAction = SaveConfirmRoutedAction.PageTransition,
 		    };
             var proc = this.CreateSaveProcess();
-		    return (SaveProcessResult.FinishProcess == proc?.SaveWithConfirm(config));
+		    return (SaveProcessResult.Completed == proc?.SaveWithConfirm(config));
 	    }
 
 	    // ページ内容を初期化する。
@@ -1638,7 +1638,7 @@ namespace Navi.ViewModels
 			    throw new InvalidOperationException("UIスレッドであるべき");
 		    }
 
-		    if(e.Status == CameraConnectionStatus.Lost)
+		    if(e.Status == CameraConnectionStatus.UnexpectedDiscconnect)
 		    {
 			    // ContextIdle defers the lost-connection message until the dispatcher is idle. It
 			    // does not interrupt the processing of the status change.
@@ -1790,8 +1790,8 @@ namespace Navi.ViewModels
 		    switch(e.Action)
 		    {
 		    // エリアデータ追加または削除
-		    case ActionState.Add:
-		    case ActionState.Remove:
+		    case ActionState.ADD:
+		    case ActionState.REMOVE:
 			    {
 				    // Adding or removing a 3D shape changes the set of layers, so the filter is
 				    // rebuilt rather than refreshed.
@@ -2191,7 +2191,7 @@ namespace Navi.ViewModels
 	    private bool CanImportWithLmsFile()
 	    {
 		    return (SelectedHostHolder.IsOnline || SelectedHostHolder.IsBackupEdit)
-			    && CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.ChangeFile);
+			    && CommonFeatures.MarkingDataManager.CanOperate(ExecutableOperationId.SelectFile);
 	    }
 
 	    /// <summary>
@@ -2457,7 +2457,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand<EANCodeObject.CompositeCodeType>(ref this._addGs1128ObjectCommand,
-				    p => this.AddGS1128Object(p), p => { return this.CanAddBarcodeObject(BarcodeKind.CODE128); });
+				    p => this.AddGS1128Object(p), p => { return this.CanAddBarcodeObject(BarcodeKind.Code128); });
 		    }
 	    }
 
@@ -2514,7 +2514,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand(ref this._addPlaneShapeCommand,
-				    p => this.AddShape3D(ThreeDimensionalShapeType.PlaneShape), p => { return this.CanAddShape3D(); });
+				    p => this.AddShape3D(ThreeDimensionalShapeType.Plane), p => { return this.CanAddShape3D(); });
 		    }
 	    }
 
@@ -2524,7 +2524,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand(ref this._addCylinderShapeCommand,
-				    p => this.AddShape3D(ThreeDimensionalShapeType.CylindricalShape), p => { return this.CanAddShape3D(); });
+				    p => this.AddShape3D(ThreeDimensionalShapeType.Cylinder), p => { return this.CanAddShape3D(); });
 		    }
 	    }
 
@@ -2534,7 +2534,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand(ref this._addHorizontalConeShapeCommand,
-				    p => this.AddShape3D(ThreeDimensionalShapeType.HorizontalConeShape), p => { return this.CanAddShape3D(); });
+				    p => this.AddShape3D(ThreeDimensionalShapeType.HorizontalCone), p => { return this.CanAddShape3D(); });
 		    }
 	    }
 
@@ -2544,7 +2544,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand(ref this._addVerticalConeShapeCommand,
-				    p => this.AddShape3D(ThreeDimensionalShapeType.VerticalConeShape), p => { return this.CanAddShape3D(); });
+				    p => this.AddShape3D(ThreeDimensionalShapeType.VerticalCone), p => { return this.CanAddShape3D(); });
 		    }
 	    }
 
@@ -2554,7 +2554,7 @@ namespace Navi.ViewModels
 		    get
 		    {
 			    return this.CreateRelayCommand(ref this._addSphereShapeCommand,
-				    p => this.AddShape3D(ThreeDimensionalShapeType.SphereShape), p => { return this.CanAddShape3D(); });
+				    p => this.AddShape3D(ThreeDimensionalShapeType.Sphere), p => { return this.CanAddShape3D(); });
 		    }
 	    }
 
@@ -2600,7 +2600,7 @@ namespace Navi.ViewModels
 
 		    var mgr = CommonFeatures.MarkingDataManager;
 		    var parentFile = mgr.GetCurrentFile();
-		    var sourceTmp = mgr.CreateNewObject(MarkingObjectType.Text, null) as TextObject;
+		    var sourceTmp = mgr.CreateNewObject(MarkingObjectType.TEXT, null) as TextObject;
 		    var source = sourceTmp;
 
 		    // The new object stays outside the file until the editor commits. CheckPrecondition
@@ -2721,12 +2721,12 @@ namespace Navi.ViewModels
 		    {
 			    return false;
 		    }
-		    if(BarcodeKind.Code128aimUccEan == kind
+		    if(BarcodeKind.GS1128 == kind
 			    && FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.Barcode_Use_CODE128aim))
 		    {
 			    return false;
 		    }
-		    if(BarcodeKind.CODE128 == kind
+		    if(BarcodeKind.Code128 == kind
 			    && FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.NaviSmart_CompositeCode_Use))
 		    {
 			    return false;
@@ -2743,7 +2743,7 @@ namespace Navi.ViewModels
 		    // 複合化データを作成できる機能であることと、実際に作成されているのはJAN(EAN)であったり
 		    // UPC(GS1-128)であるのかは無関係なので、機能フラグを見ず直結。
 		    if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.NaviSmart_CompositeCode_Use)
-			    && (type != EANCodeObject.CompositeCodeType.NonComposite))
+			    && (type != EANCodeObject.CompositeCodeType.None))
 		    {
 			    return false;
 		    }
@@ -2790,7 +2790,7 @@ namespace Navi.ViewModels
 			    return;
 		    }
 
-		    this.AddBarcodeObjectCore(BarcodeKind.GS1DataBarType, type);
+		    this.AddBarcodeObjectCore(BarcodeKind.GS1DataBar, type);
 	    }
 
 	    /// <summary>
@@ -2798,12 +2798,12 @@ namespace Navi.ViewModels
 	    /// </summary>
 	    private void AddGS1128Object(EANCodeObject.CompositeCodeType type)
 	    {
-		    if(!this.CanAddBarcodeObject(BarcodeKind.CODE128))
+		    if(!this.CanAddBarcodeObject(BarcodeKind.Code128))
 		    {
 			    return;
 		    }
 
-		    this.AddBarcodeObjectCore(BarcodeKind.CODE128, type);
+		    this.AddBarcodeObjectCore(BarcodeKind.Code128, type);
 	    }
 
 	    private void AddJanUpcObject(EANCodeObject.CompositeCodeType type)
@@ -2813,7 +2813,7 @@ namespace Navi.ViewModels
 			    return;
 		    }
 
-		    this.AddBarcodeObjectCore(BarcodeKind.JAN, type);
+		    this.AddBarcodeObjectCore(BarcodeKind.Jan, type);
 	    }
 
 	    private void AddBarcodeObjectCore(BarcodeKind kind, object type)
@@ -2866,7 +2866,7 @@ namespace Navi.ViewModels
 
 		    var mgr = CommonFeatures.MarkingDataManager;
 		    var parentFile = mgr.GetCurrentFile();
-		    var sourceTmp = mgr.CreateNewObject(MarkingObjectType.TrueType, null) as TrueTypeObject;
+		    var sourceTmp = mgr.CreateNewObject(MarkingObjectType.TRUETYPE, null) as TrueTypeObject;
 		    var source = sourceTmp;
 
 		    using(var vm = new TrueTypeTextEditorViewModel())
@@ -4328,7 +4328,7 @@ namespace Navi.ViewModels
 			{
 				if(item is TextObject text)
 				{
-					if((text.Shape == TextShape.Line) || (text.Shape == TextShape.ArcUp))
+					if((text.Shape == TextShape.Straight) || (text.Shape == TextShape.ArcOutward))
 					{
 						return false;
 					}
@@ -4338,7 +4338,7 @@ namespace Navi.ViewModels
 
 				if(item is LookupTextObject lookupText)
 				{
-					if((lookupText.Shape == TextShape.Line) || (lookupText.Shape == TextShape.ArcUp))
+					if((lookupText.Shape == TextShape.Straight) || (lookupText.Shape == TextShape.ArcOutward))
 					{
 						return false;
 					}
@@ -4499,7 +4499,7 @@ namespace Navi.ViewModels
 			    vm.ValidateText = (result) =>
 			    {
 				    var errorMessage = string.Empty;
-				    if(!StringHelper.CheckValidObjectName(result.InputText, ref errorMessage))
+				    if(!StringHelper.CheckValidObjectName(result.InputText, out errorMessage))
 				    {
 					    result.ErrorMessage = errorMessage;
 					    // An invalid name rolls the text back to the name the editor opened with.

@@ -1,4 +1,3 @@
-using LmCore.Data;
 using LmCore.MarkingData;
 using LmCore.Session;
 using LmCore.Utility;
@@ -48,7 +47,7 @@ namespace Navi.ViewModels
 
 		internal override void UpdateLimitations()
 		{
-			FunctionLimitChecker checker = FunctionLimitChecker.Current;
+			var checker = FunctionLimitChecker.Current;
 			AllowCounterEnd = checker.IsSupported(FunctionLimitKeys.CounterEndOutput);
 		}
 

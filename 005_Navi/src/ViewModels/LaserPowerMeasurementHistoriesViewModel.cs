@@ -15,7 +15,6 @@ using LmCore;
 using LmCore.LoggingData;
 using LmCore.Packaging.LoggingData;
 using LmCore.Session;
-using LmCore.UI.ValidationRules;
 using LmCore.Utility;
 
 using LmData.Properties;
@@ -40,7 +39,7 @@ namespace Navi.ViewModels
             // Completion listeners are kept under a fixed tag, so each list has at most one
             // pending listener. Reset empties that list.
             this._refreshMeasAction = new RefreshAction(
-                action: () =>
+                refreshAction: () =>
                 {
                     RefreshMeasCore(SelectedHostHolder.SelectedHost);
                 },
@@ -59,7 +58,7 @@ namespace Navi.ViewModels
             );
 
             this._refreshCorrAction = new RefreshAction(
-                action: () =>
+                refreshAction: () =>
                 {
                     RefreshCorrCore(SelectedHostHolder.SelectedHost);
                 },
@@ -409,7 +408,7 @@ namespace Navi.ViewModels
 
             // The list reloads only on the transition out of power measurement, when a new record
             // may exist. It does not reload on every status refresh.
-            if (e.OldStatus.MarkingStatus == MarkingStatus.ProcessingMeasuringLaserPower && e.NewStatus.MarkingStatus != MarkingStatus.ProcessingMeasuringLaserPower)
+            if (e.OldStatus.MarkingStatus == MarkingStatus.MeasureLaserPower && e.NewStatus.MarkingStatus != MarkingStatus.MeasureLaserPower)
             {
                 this.RefreshIfVisible(this.IsShowMeasHistories);
             }

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
-using Conet.Serialization;
 using LmCore;
 using LmCore.Backup;
 using LmCore.DataInvalidation;
@@ -19,10 +18,8 @@ using LmCore.Utility;
 using LmData.Properties;
 using Livet.Messaging;
 using Navi.Messaging;
-using Navi.Messaging.Inputs;
 using Navi.Process;
 using Navi.Utilities;
-using Navi.Utilities.Extensions;
 
 namespace Navi.ViewModels;
 
@@ -549,8 +546,8 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
             {
                 switch (action)
                 {
-                    case FileActionType.Create:
-                    case FileActionType.Update:
+                    case FileActionType.ADD:
+                    case FileActionType.UPDATE:
                     case FileActionType.Export:
                         {
                             var targetFile = this.GetCachedFileInfo(newFileInfo, host);
@@ -576,7 +573,7 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
                         }
 
                         break;
-                    case FileActionType.Remove:
+                    case FileActionType.REMOVE:
                         // Removing an already empty row is skipped.
                         if (!match.IsEmpty)
                         {
@@ -641,9 +638,9 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
         // as they are.
         switch (action)
         {
-            case FileActionType.Create:
-            case FileActionType.Remove:
-            case FileActionType.Update:
+            case FileActionType.ADD:
+            case FileActionType.REMOVE:
+            case FileActionType.UPDATE:
                 break;
             default:
                 return;
@@ -1225,7 +1222,7 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
         }
 
         var dirPath = TempDirectoryHelper.CreateTempDirectoryPath(
-            TempDirectoryID.IUIMarkingFileMove);
+            TempDirectoryID.SendFile);
         int? currentFileNo = null; // 例外発生時のファイル番号表示用
         try
         {

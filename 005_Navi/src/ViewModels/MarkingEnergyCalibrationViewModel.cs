@@ -121,7 +121,7 @@ namespace Navi.ViewModels
                 return;
             }
 
-            MarkerUnitInfo.RawMarkingEnergyResult rawtestMarkingResult;
+            LmCore.MarkerUnitInfo.RawMarkingEnergyResult rawtestMarkingResult;
             // If the host has no result, the previous factor is kept.
             if (host.GetRawTestMarkingResult(out rawtestMarkingResult))
             {
@@ -129,7 +129,7 @@ namespace Navi.ViewModels
             }
         }
 
-        private void CalculateEnergyFactor( MarkerUnitInfo.RawMarkingEnergyResult rawTestMarkingResult )
+        private void CalculateEnergyFactor( LmCore.MarkerUnitInfo.RawMarkingEnergyResult rawTestMarkingResult )
         {
             try
             {
@@ -195,7 +195,7 @@ namespace Navi.ViewModels
             }
             // The key is the enum member's name. The uint is stored as int, so factors above
             // int.MaxValue wrap to negative.
-            setting.Dict[Enum.GetName( typeof( ConfigAddr ), ConfigAddr.test_marking_energy_factor )] = (int)this.EnergyFactor;
+            setting.Dict[Enum.GetName( typeof( ConfigAddr ), ConfigAddr.pmonxx_config_energy_factor )] = (int)this.EnergyFactor;
         }
     }
 }

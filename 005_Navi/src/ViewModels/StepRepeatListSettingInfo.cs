@@ -10,13 +10,10 @@ using Livet.Messaging;
 
 
 using LmCore;
-using LmCore.Commands;
-using LmCore.Logging;
 using LmCore.MarkingEdit;
 using LmCore.MarkingData;
 using LmCore.Utility;
 
-using Navi.UpperTools;
 using Navi.Utilities;
 
 namespace Navi.ViewModels
@@ -129,7 +126,7 @@ namespace Navi.ViewModels
 
             // After an add, the rows are rebuilt and the rows bound to the new adjustments are
             // selected.
-            if (e.Action == ActionState.Add)
+            if (e.Action == ActionState.ADD)
             {
                 this.RefreshRows(this.SelectedObject);
                 var selectedItems = new List<StepRepeatListSettingRowInfo>();
@@ -148,7 +145,7 @@ namespace Navi.ViewModels
                         new GenericInteractionMessage<ICollection>(selectedItems);
                 this.RaiseMessage("MK_SelectSettings", callbackMessage);
             }
-            else if (e.Action == ActionState.Delete)
+            else if (e.Action == ActionState.REMOVE)
             {
                 // 選択されていた情報の位置を確認する
                 int index = 0;
