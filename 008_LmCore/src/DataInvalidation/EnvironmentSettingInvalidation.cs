@@ -130,7 +130,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -178,7 +178,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -201,7 +201,7 @@ namespace LmCore.DataInvalidation
             if (counterEnd != null)
             {
                 if (this.IsLimited(
-                    FunctionLimitKeys.CounterEnd))
+                    FunctionLimitKeys.FLK_COUNTEREND))
                 {
                     this.InvalidateCounterEnd(counterEnd);
                 }
@@ -246,7 +246,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -297,7 +297,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -324,7 +324,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -360,9 +360,9 @@ namespace LmCore.DataInvalidation
                 nameof(target));
 
             // Under the ZAxisGraSetting limit the only allowed transform is None.
-            if (target.AxisTransformType != AxisTransformType.None)
+            if (target.AxisTransformType != AxisTransformType.Degree_0)
             {
-                target.AxisTransformType = AxisTransformType.None;
+                target.AxisTransformType = AxisTransformType.Degree_0;
                 string category = PropertyNameHelper.ToDisplayName(
                     target.GetType());
                 string name = PropertyNameHelper.GetDisplayName(
@@ -372,7 +372,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -417,19 +417,19 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.PrescanOptimizationLevel))
+                FunctionLimitKeys.FLK_PRESCAN_OPTIMIZATION))
             {
                 this.InvalidatePrescanOptimization(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.AdjustCharacterWidth))
+                FunctionLimitKeys.FLK_ADJUST_CHAR_WIDTH))
             {
                 this.InvalidateAdjustCharacterWidth(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.UnspecifiedLogoFileWarning))
+                FunctionLimitKeys.FLK_LOGO_UNSPECIFIED))
             {
                 this.InvalidateUnspecifiedLogoFileWarning(target);
             }
@@ -464,7 +464,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -503,7 +503,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
             defaultValue = machineParams.BarcodeFontSlotNumberInitial;
             if (defaultValue != target.DefaultHumanReadableFont)
@@ -518,7 +518,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -548,7 +548,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -577,7 +577,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (ASCIICode60.Non_Surpporting != target.ASCIICode60Option)
             {
@@ -591,7 +591,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
             if (ASCIICode7E.Non_Surpporting != target.ASCIICode7EOption)
             {
@@ -605,7 +605,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -631,7 +631,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -659,7 +659,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -688,7 +688,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -713,7 +713,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -757,13 +757,13 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.MszRemoteCommandCompatible))
+                FunctionLimitKeys.FLK_MSZ_COMPATIBILITY))
             {
                 this.InvalidateMSZCompatibility(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.TimeHoldControlType))
+                FunctionLimitKeys.FLK_TIMEHOLD_CONTROL))
             {
                 this.InvalidateTimeHoldControl(target);
             }
@@ -791,7 +791,7 @@ namespace LmCore.DataInvalidation
                     category);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -809,10 +809,10 @@ namespace LmCore.DataInvalidation
 
             // Any mode other than Off is reset here, OrgTypeC included.
             if (target.PlatformCompatibleMode !=
-                PlatformCompatibleMode.Off)
+                PlatformCompatibleMode.NotUsed)
             {
                 target.PlatformCompatibleMode =
-                    PlatformCompatibleMode.Off;
+                    PlatformCompatibleMode.NotUsed;
                 string category = PropertyNameHelper.GetCategoryName(
                     () => target.PlatformCompatibleMode);
                 string name = PropertyNameHelper.GetDisplayName(
@@ -822,7 +822,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -852,7 +852,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -882,7 +882,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -902,7 +902,7 @@ namespace LmCore.DataInvalidation
                 target.PlatformCompatibleMode)
             {
                 target.PlatformCompatibleMode =
-                    PlatformCompatibleMode.Off;
+                    PlatformCompatibleMode.NotUsed;
                 string category = PropertyNameHelper.GetCategoryName(
                     () => target.PlatformCompatibleMode);
                 string name = PropertyNameHelper.GetDisplayName(
@@ -912,7 +912,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -940,7 +940,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -997,7 +997,7 @@ namespace LmCore.DataInvalidation
                     category);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1050,10 +1050,10 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
 
                 if (target.CutOutRangeType ==
-                    CutOutRangeType.NotUsed)
+                    CutOutRangeType.NONE)
                 {
                     if (target.ReadStartDigit !=
                         Constants.Default.CodeReaderMinDigit)
@@ -1067,7 +1067,7 @@ namespace LmCore.DataInvalidation
                             name);
                         this.Add(
                             fullName,
-                            FileConversionMessage.FileConversionKind.Change);
+                            FileConversionMessage.FileConversionKind.CHANGE);
                     }
                     if (Constants.Default.FileNameMax !=
                         target.ReadDigitLength)
@@ -1082,7 +1082,7 @@ namespace LmCore.DataInvalidation
                             name);
                         this.Add(
                             fullName,
-                            FileConversionMessage.FileConversionKind.Change);
+                            FileConversionMessage.FileConversionKind.CHANGE);
                     }
                 }
             }
@@ -1102,7 +1102,7 @@ namespace LmCore.DataInvalidation
                 // give exactly 10 and are kept.
                 if (maxDigit < (max - 1) &&
                     target.CutOutRangeType ==
-                    CutOutRangeType.NotUsed)
+                    CutOutRangeType.NONE)
                 {
                     // Start and length are logged separately. A range whose start is already
                     // CodeReaderMinDigit logs only the length.
@@ -1117,7 +1117,7 @@ namespace LmCore.DataInvalidation
                             name);
                         this.Add(
                             fullName,
-                            FileConversionMessage.FileConversionKind.Change);
+                            FileConversionMessage.FileConversionKind.CHANGE);
                     }
                     if (target.ReadDigitLength != maxDigit)
                     {
@@ -1129,7 +1129,7 @@ namespace LmCore.DataInvalidation
                             name);
                         this.Add(
                             fullName,
-                            FileConversionMessage.FileConversionKind.Change);
+                            FileConversionMessage.FileConversionKind.CHANGE);
                     }
                 }
             }
@@ -1190,7 +1190,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1220,7 +1220,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1236,7 +1236,7 @@ namespace LmCore.DataInvalidation
                 nameof(target));
 
             const CommandEncodingOptions latin1 =
-                CommandEncodingOptions.Latin1;
+                CommandEncodingOptions.LATIN1;
             // Only Latin1 is replaced with UTF under this limit; any other encoding is kept.
             if (latin1 == target.Encoding)
             {
@@ -1252,7 +1252,7 @@ namespace LmCore.DataInvalidation
                     name);
                 this.Add(
                     fullName,
-                    FileConversionMessage.FileConversionKind.Change);
+                    FileConversionMessage.FileConversionKind.CHANGE);
             }
         }
 
@@ -1365,7 +1365,7 @@ namespace LmCore.DataInvalidation
                 fullName,
                 FileConversionMessage
                     .FileConversionKind
-                    .Change);
+                    .CHANGE);
             if (isPort)
             {
                 name =
@@ -1383,7 +1383,7 @@ namespace LmCore.DataInvalidation
                     fullName,
                     FileConversionMessage
                         .FileConversionKind
-                        .Change);
+                        .CHANGE);
             }
         }
 

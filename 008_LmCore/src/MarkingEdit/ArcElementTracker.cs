@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using LmCore.MarkingData;
 using LmData.Properties;
-using LmCore.MarkingEdit.Extensions;
 using LmCore.Utility;
 
 namespace LmCore.MarkingEdit
@@ -87,12 +86,12 @@ namespace LmCore.MarkingEdit
             // The Max/Min open-angle flag is passed together with the radius and direction to
             // CalcArcCenter when finding the center, so the computed center belongs to the arc as
             // stored.
-            bool isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Max;
+            bool isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Over180deg;
 
             // 開始座標、終了座標が半径以内に入る位置の円中央座標を割り出す
             Point centerPoint = new Point();
             // If no center can be found, no handles are created and the tracker area is not built.
-            if (MathArc.CalcArcCenter(startPoint, endPoint, ref centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == false)
+            if (MathArc.CalcArcCenter(startPoint, endPoint, out centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == false)
             {
                 return false;
             }
@@ -154,11 +153,11 @@ namespace LmCore.MarkingEdit
 
             Point endPoint = this.EcsToTrackerCoord(element.EndPoint);
 
-            bool isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Max;
+            bool isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Over180deg;
 
             // 開始座標、終了座標が半径以内に入る位置の円中央座標を割り出す
             Point centerPoint = new Point();
-            if (MathArc.CalcArcCenter(startPoint, endPoint, ref centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == false)
+            if (MathArc.CalcArcCenter(startPoint, endPoint, out centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == false)
             {
                 // If the center cannot be computed, the cursor never counts as a hit.
                 return false;
@@ -240,12 +239,12 @@ namespace LmCore.MarkingEdit
 
                 endPoint = this.EcsToTrackerCoord(element.EndPoint);
 
-                isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Max;
+                isMaxOpenAngle = element.OpenAngle == OpenAngleKind.Over180deg;
 
                 // 開始座標、終了座標が半径以内に入る位置の円中央座標を割り出す
                 Point centerPoint = new Point();
                 // When no center can be computed, the handle stays where it was.
-                if (MathArc.CalcArcCenter(startPoint, endPoint, ref centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == true)
+                if (MathArc.CalcArcCenter(startPoint, endPoint, out centerPoint, element.Radius, element.Direction, isMaxOpenAngle) == true)
                 {
                     //中心頂点～マウス位置の直線が半径と交差する座標を割り出し、配置する
                     this.SelectedElementHandle.Position = GeometryHelper.GetExtentionLinePoint(centerPoint, tcsMouse, element.Radius);
@@ -392,7 +391,7 @@ namespace LmCore.MarkingEdit
                 if (updatingData != null)
                 {
                     // The same rule as isMaxAngle: an open angle above π is stored as Max.
-                    updatingData.OpenAngle = (openAngle > Math.PI) ? OpenAngleKind.Max : OpenAngleKind.Min;
+                    updatingData.OpenAngle = (openAngle > Math.PI) ? OpenAngleKind.Over180deg : OpenAngleKind.Under180deg;
                 }
             }
         }
@@ -472,7 +471,7 @@ namespace LmCore.MarkingEdit
                 double startAngle = (new TMathVector(center.Position, start.Position)).Angle;
                 double endAngle = (new TMathVector(center.Position, end.Position)).Angle;
                 double openAngle = MathArc.CalcOpenAngle(updatingData.Direction, ref startAngle, ref endAngle);
-                updatingData.OpenAngle = (openAngle > Math.PI) ? OpenAngleKind.Max : OpenAngleKind.Min;
+                updatingData.OpenAngle = (openAngle > Math.PI) ? OpenAngleKind.Over180deg : OpenAngleKind.Under180deg;
             }
 
             return updatingData;

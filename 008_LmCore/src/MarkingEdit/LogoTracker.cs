@@ -140,9 +140,9 @@ namespace LmCore.MarkingEdit
 			var aspectRatio = _logo.AspectRatio;
 			// Bitmaps ignore AspectRatio while dragging, so only the lockAspectRatio flag chooses
 			// between locked and free scaling.
-			if (_logo.FileType == LogoFileType.Bitmap)
+			if (_logo.FileType == LogoFileType.BMP)
 			{
-				aspectRatio = AspectRatioType.Free;
+				aspectRatio = AspectRatioType.FREE;
 			}
 
 			// アスペクト比に従うか （AspectRatio：　変倍モード名で表現）
@@ -160,7 +160,7 @@ namespace LmCore.MarkingEdit
 
 					// 自由
 					default:
-						var rate = lockAspectRatio ? Rate.LockXYRate : Rate.Free;
+						var rate = lockAspectRatio ? Rate.LockXYRate : Rate.LockNone;
 						ExtendObject(WcsToTrackerCoord(wcsMouse), _logoSize, rate);
 						break;
 			}
@@ -197,7 +197,7 @@ namespace LmCore.MarkingEdit
 				// PositionX above is the tracker position scaled about the base-point handle, then
 				// made local. Example: base X 100, tracker X 300 and ScaleX 1.5 give 100 + 1.5 ×
 				// 200 = 400. A scale near zero leaves that axis's position and size as cloned.
-				if (_logo.FileType == LogoFileType.Bitmap)
+				if (_logo.FileType == LogoFileType.BMP)
 				{
 					//ビットマップの場合
 					// X方向スケールを設定
@@ -211,7 +211,7 @@ namespace LmCore.MarkingEdit
 					switch (_logo.AspectRatio)
 					{
 						//-は縦または横のみの場合
-						case AspectRatioType.Free:
+						case AspectRatioType.FREE:
 						case AspectRatioType.LockVert:
 							// 横のみ可能な場合
 							logo.Width = (int)(logo.Width * ScaleX);
@@ -228,7 +228,7 @@ namespace LmCore.MarkingEdit
 
 				// The cast truncates toward zero: a ScaleY of 100 times 1.25 becomes 125, but 3
 				// times 0.5 becomes 1. The same applies to ScaleX above.
-				if (_logo.FileType == LogoFileType.Bitmap)
+				if (_logo.FileType == LogoFileType.BMP)
 				{
 					//ビットマップの場合
 					// Y方向スケールを設定
@@ -241,7 +241,7 @@ namespace LmCore.MarkingEdit
 					switch (_logo.AspectRatio)
 					{
 						//-は縦または横のみの場合
-						case AspectRatioType.Free:
+						case AspectRatioType.FREE:
 						case AspectRatioType.LockHorz:
 							// 横のみ可能な場合
 							logo.Height = (int)(logo.Height * ScaleY);
@@ -266,7 +266,7 @@ namespace LmCore.MarkingEdit
 					// corners.
 					case LogoFileType.Binary:
 					case LogoFileType.CSV:
-					case LogoFileType.Dxf:
+					case LogoFileType.DXF:
 						Handles[LEFT, TOP].Type = HandleType.Outline;
 						Handles[CENTER, TOP].Type = HandleType.Outline;
 						Handles[RIGHT, TOP].Type = HandleType.Outline;
@@ -277,7 +277,7 @@ namespace LmCore.MarkingEdit
 						Handles[RIGHT, BOTTOM].Type = HandleType.Outline;
 						break;
 
-					case LogoFileType.Vector:
+					case LogoFileType.VEC:
 						// For Vector logos, Expand grabs appear only with variable parameters.
 						// With fixed parameters, or an unlisted ratio, all eight stay Outline.
 						if (_logo.UseVariableParameters)
@@ -286,7 +286,7 @@ namespace LmCore.MarkingEdit
 							switch (_logo.AspectRatio)
 							{
 									// 自由
-									case AspectRatioType.Free:
+									case AspectRatioType.FREE:
 										Handles[LEFT, TOP].Type = HandleType.Expand;
 										Handles[CENTER, TOP].Type = HandleType.Expand;
 										Handles[RIGHT, TOP].Type = HandleType.Expand;

@@ -1,7 +1,6 @@
 using LmConv;
 using LmConv.MarkFile;
 using LmCore.MarkingData;
-using LmCore.Plt;
 using LmCore.Session;
 using LmCore.Utility;
 using LmData;
@@ -126,7 +125,7 @@ namespace LmCore.MarkingEdit
 
             this.SetTargetRootFile(null, null, null);
 
-            this.Mode = EditMode.Unknown;
+            this.Mode = EditMode.None;
 
             if (this.MyMarker != null)
             {
@@ -337,12 +336,12 @@ namespace LmCore.MarkingEdit
             }
 
             // マーキングファイルをリネームする
-            if (LmFileType.MarkingData != targetFileType) { return; }
+            if (LmFileType.MarkingFile != targetFileType) { return; }
 
             switch (this.Mode)
             {
                 case EditMode.Online:
-                case EditMode.ReadOnly:
+                case EditMode.None:
 
                     var changed = host.RenameMarkingFile(fileNo, newName);
                     
@@ -354,7 +353,7 @@ namespace LmCore.MarkingEdit
                     break;
 
                 // FileLoaded falls through to the default case and throws.
-                case EditMode.FileLoaded:
+                case EditMode.OfflineEdit:
 
                 default:
 
@@ -639,8 +638,8 @@ namespace LmCore.MarkingEdit
                 case EditMode.Online:
                     return this.MyMarker?.SystemBackup(path);
 
-                case EditMode.ReadOnly:
-                case EditMode.FileLoaded:
+                case EditMode.None:
+                case EditMode.OfflineEdit:
                     // ReadOnly and FileLoaded back up from the archived context instead of the
                     // marker.
                     return _archivedFileEditingContext?.SystemBackup(path);
@@ -694,8 +693,8 @@ namespace LmCore.MarkingEdit
                     break;
 
                 // Offline modes write the time zone to the inner clock of the archived context.
-                case EditMode.ReadOnly:
-                case EditMode.FileLoaded:
+                case EditMode.None:
+                case EditMode.OfflineEdit:
                     _archivedFileEditingContext.SetInnerClock(timeZone, funcLimChecker);
                     break;
 
@@ -720,7 +719,7 @@ namespace LmCore.MarkingEdit
             this.ExecuteAddObj(args, true, isMove, needSave, isRaiseNumberChangedEvent, true);
         }
 
-        internal void AddShape3D(ThreeDimensionalShape addingShape, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> updatingGroups, bool isDirty, bool isUndo, bool isRedo)
+        internal void AddShape3D(ThreeDimensionalShape addingShape, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> updatingGroups, bool isDirty, bool isUndo = false, bool isRedo = false)
         {
             if (addingShape == null || parentFile == null) { return; }
 
@@ -860,7 +859,7 @@ namespace LmCore.MarkingEdit
             this.ExecuteUpdate(args, true, needSave, true);
         }
 
-        internal void UpdateShapeId(Dictionary<MarkingDataBase, MarkingDataBase> updatingShapes, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> updatingGroups, bool isDirty, bool isUndo, bool isRedo)
+        internal void UpdateShapeId(Dictionary<MarkingDataBase, MarkingDataBase> updatingShapes, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> updatingGroups, bool isDirty, bool isUndo = false, bool isRedo = false)
         {
             // A null or empty dictionary returns before any process start, so no start/end events
             // are raised.
@@ -914,7 +913,7 @@ namespace LmCore.MarkingEdit
         }
         
 
-        internal void Update3dMode(Dictionary<MarkingDataBase, MarkingDataBase> updatingGenerals, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> addingGroups, Dictionary<MarkingDataBase, MarkingDataBase> addingShapes, bool isDirty, bool isUndo, bool isRedo)
+        internal void Update3dMode(Dictionary<MarkingDataBase, MarkingDataBase> updatingGenerals, MarkingFile parentFile, Dictionary<MarkingDataBase, MarkingDataBase> addingGroups, Dictionary<MarkingDataBase, MarkingDataBase> addingShapes, bool isDirty, bool isUndo = false, bool isRedo = false)
         {
             // Nothing runs, and no events are raised, unless there is at least one general object
             // and a parent file.

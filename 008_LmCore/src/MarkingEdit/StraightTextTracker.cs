@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using LmCore.EventArguments;
 using LmCore.MarkingData;
 using LmCore.Utility;
 
@@ -114,7 +113,7 @@ namespace LmCore.MarkingEdit
 
             if (SelectedHandle == CenterHandle)
             {
-                var sweep = MySweepDirection.MySweepDirection_CW;
+                var sweep = MySweepDirection.Clockwise;
                 var sweepAngle = 0D;
                 var arcCenter = new Point();
                 // BendArc works with the mouse and the left and right middle handles.
@@ -139,7 +138,7 @@ namespace LmCore.MarkingEdit
             {
                 // Other handles resize the text around the base point, keeping the aspect ratio
                 // only when requested.
-                var rate = lockAspectRatio ? Rate.Lock : Rate.UnLock;
+                var rate = lockAspectRatio ? Rate.LockXYRate : Rate.LockNone;
                 ExtendObject(mouse, TrackerSize, rate);
             }
         }

@@ -65,7 +65,7 @@ namespace LmCore.Packaging
 
                     if (authFile == null)
                     {
-                        authFile = AuthFile.CreateDefaultFile();
+                        authFile = AuthFile.CreateDefaultFile(null);
                     }
 
                     environment.SetAuthFile(authFile);
@@ -149,7 +149,7 @@ namespace LmCore.Packaging
         {
             ThrowIf.FileNotFound(path, nameof(path));
 
-            using (var stream = CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (var stream = WinFileSystemHelper.CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 return DeserializeAccessAuthorities(stream);
             }
@@ -161,7 +161,7 @@ namespace LmCore.Packaging
 
             var bf = new BinaryFormatter
             {
-                Context = new StreamingContext(StreamingContextStates.All, new DeserializationContext(DeserializationUsage.EnvironmentFile))
+                Context = new StreamingContext(StreamingContextStates.All, new DeserializationContext(DeserializationUsage.LocalData))
             };
 
             try
@@ -186,7 +186,7 @@ namespace LmCore.Packaging
             ThrowIf.Null(graph, nameof(graph));
             ThrowIf.NullOrEmpty(path, nameof(path));
 
-            using (var stream = CreateFileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
+            using (var stream = WinFileSystemHelper.CreateFileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
             {
                 Serialize(graph, stream);
             }
@@ -199,7 +199,7 @@ namespace LmCore.Packaging
 
             var bf = new BinaryFormatter
             {
-                Context = new StreamingContext(StreamingContextStates.All, new SerializationContext(SerializationUsage.EnvironmentFile))
+                Context = new StreamingContext(StreamingContextStates.All, new SerializationContext(SerializationUsage.LocalData))
             };
 
             bf.Serialize(serializationStream, graph);
@@ -209,10 +209,10 @@ namespace LmCore.Packaging
         {
             ThrowIf.FileNotFound(path, nameof(path));
 
-            using (var stream = CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (var stream = WinFileSystemHelper.CreateFileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 var versionSerializationBinder = new VersionSerializationBinder();
-                var ctx = new DeserializationContext(DeserializationUsage.EnvironmentFile);
+                var ctx = new DeserializationContext(DeserializationUsage.LocalData);
                 var sctx = new StreamingContext(StreamingContextStates.All, ctx);
                 var bf = new BinaryFormatter
                 {
@@ -230,7 +230,7 @@ namespace LmCore.Packaging
                 }
                 catch (SerializationException ex)
                 {
-                    throw new LaserMarkerException("E1006", LaserMarkerException.ErrorType.Warn, ex, PathHelper.GetFileNameWithoutExtension(path));
+                    throw new LaserMarkerException("E1006", LaserMarkerException.ErrorType.Warning, ex, PathHelper.GetFileNameWithoutExtension(path));
                 }
             }
         }

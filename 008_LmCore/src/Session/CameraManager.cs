@@ -8,7 +8,7 @@ namespace LmCore.Session
 {
     using OpenCvSharp;
     using MarkingData;
-    using CommonFeatures;
+    using static LmCore.CommonFeatures;
     using Point = System.Windows.Point;
 
     /// <summary>
@@ -294,7 +294,7 @@ namespace LmCore.Session
 
             if (isConnectionChanged) {
                 // 未接続のイベントを発行
-                var status = isExpected ? CameraConnectionStatus.Disconnected : CameraConnectionStatus.Lost;
+                var status = isExpected ? CameraConnectionStatus.Disconnected : CameraConnectionStatus.UnexpectedDiscconnect;
                 RaiseCameraConnectionStatusChanged(status);
             }
         }
@@ -314,7 +314,7 @@ namespace LmCore.Session
         /// </summary>
         internal void StartShootingCameraImage(CameraImageProcessType processType)
         {
-            if (processType == CameraImageProcessType.NoProcessing) {
+            if (processType == CameraImageProcessType.None) {
                 return;
             }
             // The worker must exist and be idle. A second start while running is ignored, and
@@ -391,7 +391,7 @@ namespace LmCore.Session
                     // ※ 自動露出のオン・オフにかかわらず設定を反映（仕様）
                     var gain = 0;
                     var exposure = 0;
-                    if (setting.AutoExposure == AutoExposureOptions.Disabled) {
+                    if (setting.AutoExposure == AutoExposureOptions.AutoExposureOff) {
                         gain = setting.Gain;
                         exposure = setting.Exposure;
                     }
@@ -499,7 +499,7 @@ namespace LmCore.Session
             }
             var processType = argument.ProcessType;
             var cameraImageSize = argument.ImageSize;
-            if (processType == CameraImageProcessType.NoProcessing || cameraImageSize == 0) {
+            if (processType == CameraImageProcessType.None || cameraImageSize == 0) {
                 return;
             }
             if (!(sender is BackgroundWorker worker)) {
@@ -571,9 +571,9 @@ namespace LmCore.Session
                                 if (processType.HasFlag(CameraImageProcessType.RawImage)) {
                                     isWarpTransformRequested = _isWarpTransformRequested;
                                     undistortMaps2.CameraMat =
-                                        CameraCalibrationUtil.GetCameraMatrix(_cameraCalibrator, isSaved: true);
+                                        CameraCalibrationUtil.GetCameraMatrix(_cameraCalibrator, doClone: true);
                                     undistortMaps2.Coeff =
-                                        CameraCalibrationUtil.GetCoefficient(_cameraCalibrator, isSaved: true);
+                                        CameraCalibrationUtil.GetCoefficient(_cameraCalibrator, doClone: true);
                                     if (isWarpTransformRequested) {
                                         trapezoidSourcePoints = (Point[])_trapezoidSourcePoints?.Clone();
                                     }
@@ -1288,8 +1288,8 @@ namespace LmCore.Session
         public Tuple<double[,], double[]> GetCalibrationParameter()
         {
             using (_memberLock.Lock()) {
-                var cameraMat = CameraCalibrationUtil.GetCameraMatrix(_cameraCalibrator, isSaved: false);
-                var coeff = CameraCalibrationUtil.GetCoefficient(_cameraCalibrator, isSaved: false);
+                var cameraMat = CameraCalibrationUtil.GetCameraMatrix(_cameraCalibrator, doClone: false);
+                var coeff = CameraCalibrationUtil.GetCoefficient(_cameraCalibrator, doClone: false);
                 return Tuple.Create(cameraMat, coeff);
             }
         }

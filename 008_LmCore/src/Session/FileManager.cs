@@ -9,9 +9,6 @@ using System.Security.Cryptography;
 using LmConv.RootFile;
 using LmCore.Exceptions;
 using LmCore.MarkingData;
-using LmCore.Models.Table;
-using LmCore.Models.Table.TableEndPoints;
-using LmCore.Properties;
 using LmCore.Utility;
 using IO = System.IO;
 
@@ -340,8 +337,8 @@ namespace LmCore.Session
             // 判定対象のカウンタ情報をリストアップ
             RootFile rootFile = file.GetParent<RootFile>();
             // Counters that the device table does not contain are skipped, not counted as changed.
-            IEnumerable<FunctionCounterSetting> counters = file.FindCounters(recursiveParent: false)
-                                                               .Union(rootFile.FindCounters(recursiveParent: false));
+            IEnumerable<FunctionCounterSetting> counters = file.FindCounters(useCache: false)
+                                                               .Union(rootFile.FindCounters(useCache: false));
 
             foreach (FunctionCounterSetting item in counters)
             {
@@ -385,7 +382,7 @@ namespace LmCore.Session
         /// </remarks>
         internal void SendFile(string path, string newFilename, int fileno, LmFileType fileType, DateTime? dateModified)
         {
-            if (fileType == LmFileType.Unknown || fileType == LmFileType.LmExe)
+            if (fileType == LmFileType.UnknownFile || fileType == LmFileType.LmExe)
                 throw new ArgumentException();
 
             switch (fileType)
@@ -404,7 +401,7 @@ namespace LmCore.Session
                     if (string.IsNullOrEmpty(newFilename))
                         newFilename = LmData.Properties.Constants.Default.DefaultFileName;
                     break;
-                case LmFileType.Font:
+                case LmFileType.FontFile:
                 case LmFileType.Image:
                 case LmFileType.DxfDescription:
                 case LmFileType.ImageDescription:
@@ -415,7 +412,7 @@ namespace LmCore.Session
                     _needUpdateRootFile = true;
                     goto default;
                 // 共通設定の場合、入出力固定
-                case LmFileType.CommonSetting:
+                case LmFileType.CommonFile:
                     if (_rootFile.Files.HasFile(fileno))
                         DeleteFile(fileno);
 
@@ -471,7 +468,7 @@ namespace LmCore.Session
                         newFilename,
                         ms,
                         md5Crypt.ComputeHash(strm),
-                        LmFileSpec.RootFileNo1);
+                        LmFileSpec.PRIMARY_ROOT_FILENO);
                 }
             }
             // The file only joins the index and the send queue here. Nothing is transferred until
@@ -582,8 +579,8 @@ namespace LmCore.Session
                         result = $@"[{fileno:0000}] {filename}";
                         break;
                     case LmFileType.Image:
-                    case LmFileType.Font:
-                    case LmFileType.Dxf:
+                    case LmFileType.FontFile:
+                    case LmFileType.DxfFile:
                     case LmFileType.DxfData:
                     case LmFileType.ImageData:
                     case LmFileType.NotSend:
@@ -805,12 +802,12 @@ namespace LmCore.Session
             _fOperator.RefreshTable();
 
             // rootファイルの復元
-            GetRootFile(LmFileSpec.RootFileNo1);
+            GetRootFile(LmFileSpec.PRIMARY_ROOT_FILENO);
             if (_rootFile == null)
             {
                 // The backup is read only when the primary is missing or unparsable. On success,
                 // only the primary is rewritten from it.
-                GetRootFile(LmFileSpec.RootFileNo2);
+                GetRootFile(LmFileSpec.SECONDARY_ROOT_FILENO);
 
                 // RootFile2が読めた場合は、RootFile1を復元してあげる。
                 if (_rootFile != null)
@@ -839,7 +836,7 @@ namespace LmCore.Session
             // RootFileの詳細情報を取得(!)
             // 他のファイル情報取得でルートファイルフラグに依存する場合があるため、
             // ルートファイル情報を取得するのは、Rootファイルのinfoでは、後ろの方。
-            _rootFileInfo = GetFileInfo(LmFileSpec.RootFileNo1);
+            _rootFileInfo = GetFileInfo(LmFileSpec.PRIMARY_ROOT_FILENO);
 
             // ルートファイルにファイル情報をコピーする
             for (int i = _rootFile.Files.Count - 1; i >= 0; i--)
@@ -849,7 +846,7 @@ namespace LmCore.Session
                     return;
 
                 if ((_rootFile.Files[i].FileType != LmFileType.LmMrk) &&
-                    (_rootFile.Files[i].FileType != LmFileType.CommonSetting))
+                    (_rootFile.Files[i].FileType != LmFileType.CommonFile))
                 {
                     // 実ファイルからファイル情報を取得
                     LmFileInfo fileInfo = GetFileInfo(_rootFile.Files[i].Fileno);
@@ -978,9 +975,9 @@ namespace LmCore.Session
             // The backup slot goes first in the list, so the primary is written last. The capacity
             // check is made against whichever slot is written first.
             if (saveSecondary)
-                rootFileNoList.Add(LmFileSpec.RootFileNo2);
+                rootFileNoList.Add(LmFileSpec.SECONDARY_ROOT_FILENO);
 
-            rootFileNoList.Add(LmFileSpec.RootFileNo1);
+            rootFileNoList.Add(LmFileSpec.PRIMARY_ROOT_FILENO);
 
             using (var ms = new MemoryStream())
             {
@@ -989,7 +986,7 @@ namespace LmCore.Session
 
                 // ファイルサイズ取得
                 uint uiFileSize = (uint)ms.Length;
-                int targetFileNo = saveSecondary ? LmFileSpec.RootFileNo2 : LmFileSpec.RootFileNo1;
+                int targetFileNo = saveSecondary ? LmFileSpec.SECONDARY_ROOT_FILENO : LmFileSpec.PRIMARY_ROOT_FILENO;
                 ThrowIfCapacityShortage(uiFileSize, targetFileNo);
 
                 ms.Position = 0;
@@ -1007,7 +1004,7 @@ namespace LmCore.Session
                     var fileInfo = new LmFileInfo(
                         no,
                         uiFileSize,
-                        LmFileType.Unknown,
+                        LmFileType.UnknownFile,
                         LmFileSpec.ROOT_FILENAME,
                         ms1,
                         md5,
@@ -1168,7 +1165,7 @@ namespace LmCore.Session
                 // ルートファイルに保持しているマーキングファイルNoと共通設定ファイルNoとは不整合を起こすため、
                 // 一旦、保存されてるマーキングファイルと共通設定ファイルを全削除する
                 copiedFile.Files.RemoveAll(f => LmFileType.LmMrk == f.FileType ||
-                                                LmFileType.CommonSetting == f.FileType);
+                                                LmFileType.CommonFile == f.FileType);
 
                 return copiedFile;
             }

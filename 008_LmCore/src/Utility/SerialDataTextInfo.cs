@@ -2,14 +2,14 @@ using LmCore.Conversion;
 using LmCore.MarkingData;
 using LmData.Properties;
 using System.ComponentModel;
-using static LmCore.Conversion.FuncCharConverter;
+using static LmCore.Utility.FuncCharConverter;
 
 namespace LmCore.Utility
 {
     /// <summary>
     /// パラメタシートのシリアルデータ文字列のパラメータ
     /// </summary>
-    [TargetFunctionLimits(FunctionLimitKeys.SerialPrinting)] // 上記機能制限が有効でなければ付加文字列種別からは除外する
+    [TargetFunctionLimits(FunctionLimitKeys.FLK_SERIALDATA)] // 上記機能制限が有効でなければ付加文字列種別からは除外する
     [TypeConverter(typeof(SortedPropertyConverter))]
     public class SerialDataTextInfo : ObservableObject
     {

@@ -27,7 +27,7 @@ namespace LmCore.Utility
         public static IEnumerable<string> FindUnfixedVecFileNames(IEnumerable<ResourceFile> resourceFiles, Func<bool> isCancelFunc = null)
         {
             // A null collection is treated as empty. Only files of type Vec are scanned.
-            IEnumerable<ResourceFile> files = resourceFiles?.Where(f => LmFileType.Vec == f.FileType)
+            IEnumerable<ResourceFile> files = resourceFiles?.Where(f => LmFileType.VecFile == f.FileType)
                                                         ?? Enumerable.Empty<ResourceFile>();
 
             var cancelled = false;
@@ -47,7 +47,7 @@ namespace LmCore.Utility
                 // aborts the whole scan even when vector scale is enabled.
                 if (!VecFileHelper.ValidateVecFile(file.Filepath, out var vecScale))
                 {
-                    throw new LaserMarkerException("E653", LaserMarkerException.ErrorType.SystemAbort);
+                    throw new LaserMarkerException("E653", LaserMarkerException.ErrorType.Critical);
                 }
 
                 // When the machine's vector scale is enabled, no file is reported.

@@ -11,7 +11,6 @@ using LmVect;
 using LmData.Properties;
 using LmConv;
 using OpenCvSharp.Dnn;
-using BarcodeInfoList = LmCore.Utility.StaticValueCollection.BarcodeInfoList;
 
 namespace LmCore.Utility
 {
@@ -762,7 +761,7 @@ namespace LmCore.Utility
                 try
                 {
                     string fileNameNoExt = Path.GetFileNameWithoutExtension(path);
-                    string fileExt = LmFileTypeExtention.GetFileExtension(LmFileType.Font, true);
+                    string fileExt = LmFileTypeExtention.GetFileExtension(LmFileType.FontFile, true);
                     // The output name keeps the source file name and swaps in the font extension.
                     string newFileName = fileNameNoExt + fileExt;
                     result = FontConverter.ConvertFonToFonx(path,
