@@ -40,6 +40,7 @@ namespace ZenlaLix.WPF
             base.OnStartup(e);
 
             MainWindow mainWindow = new MainWindow();
+            mainWindow.DataContext = new MainWindowViewModel();
 
             // Showing and maximizing are queued on the dispatcher, so they run after startup
             // completes. The window is shown first and maximized afterwards.
@@ -89,10 +90,10 @@ namespace ZenlaLix.WPF
             {
                 MessengerProxy messengerProxy = vm.CreateMessengerProxy();
 
-                messengerProxy.Register(IllegalDisconnectionProcessToken.DestroyConfirmation, "MK_ShowMessage");
-                messengerProxy.Register(SaveProcessToken.SurefyBeingExecuted, "MK_ShowMessage");
-                messengerProxy.Register(WinFileSaveProcessToken.PromptToOverwrite, "MK_ShowMessage");
-                messengerProxy.Register(WinFileSaveProcessToken.GetFileName, "MK_ShowSaveFileDialog");
+                messengerProxy.Register(IllegalDisconnectionProcessToken.Confirm, "MK_ShowMessage");
+                messengerProxy.Register(SaveProcessToken.Confirm, "MK_ShowMessage");
+                messengerProxy.Register(WinFileSaveProcessToken.Confirm, "MK_ShowMessage");
+                messengerProxy.Register(WinFileSaveProcessToken.SaveFile, "MK_ShowSaveFileDialog");
 
                 proc = new IllegalDisconnectionProcess(messengerProxy);
             }
