@@ -17,18 +17,36 @@ namespace ZenlaLix.WPF.AttachedProperties
 
         // ナビパラメータが設定されている場合に有効になるか
         [AttachedPropertyBrowsableForType(typeof(RibbonTabItem))]
-        public static bool GetNavigationParameter(DependencyObject o)
+        public static object GetNavigationParameter(DependencyObject o)
         {
-            // The stored value is unboxed as bool.
-            return (bool)o.GetValue(NavigationParameterProperty);
+            // The page type the tab navigates to (read as a Type by NavigateRibbonTabItemBehavior).
+            return o.GetValue(NavigationParameterProperty);
         }
 
         // ナビパラメータが設定されている場合に有効になるか
         [AttachedPropertyBrowsableForType(typeof(RibbonTabItem))]
-        public static void SetNavigationParameter(DependencyObject o, bool value)
+        public static void SetNavigationParameter(DependencyObject o, object value)
         {
-            // The bool is stored boxed in the object-typed property.
             o.SetValue(NavigationParameterProperty, value);
+        }
+
+        /// <summary>
+        /// The width the window commands' items had at the last resize of their dialog.
+        /// </summary>
+        public static readonly DependencyProperty LastVisibleWidthProperty = DependencyProperty.RegisterAttached(
+            "LastVisibleWidth",
+            typeof(double),
+            typeof(RibbonProperties),
+            new UIPropertyMetadata(0d));
+
+        public static double GetLastVisibleWidth(DependencyObject o)
+        {
+            return (double)o.GetValue(LastVisibleWidthProperty);
+        }
+
+        public static void SetLastVisibleWidth(DependencyObject o, double value)
+        {
+            o.SetValue(LastVisibleWidthProperty, value);
         }
     }
 }
