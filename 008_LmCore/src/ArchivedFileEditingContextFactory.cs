@@ -53,7 +53,7 @@ namespace LmCore
             // Package file and folder types get ArchivedMarkingFileEditingContext.
             switch (type)
             {
-                case NaviFileType.MarkingFile:
+                case NaviFileType.MarkerFile:
                 case NaviFileType.MarkingCompatibleFile:
                 case NaviFileType.BackupFile:
                 case NaviFileType.BackupCompatibleFile:

@@ -964,7 +964,7 @@ namespace LmCore
                 return info;
             }
 
-            var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.WorkingDirForSetting);
+            var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.SendFile);
             var fileName = string.Empty;
             var commonFileName = string.Empty;
             try
@@ -1068,7 +1068,7 @@ namespace LmCore
                 return info;
             }
 
-            var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.WorkingDirForSetting);
+            var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.SendFile);
             var fileName = Path.Combine(workingDir, sourceItem.InnerFileInfo.Filename);
             try
             {
@@ -1242,7 +1242,7 @@ namespace LmCore
             }
 
             var common = new RootFile(DateTime.Now, string.Empty);
-            var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.WorkingDirForGetting);
+            var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.ReadFile);
             var fileName = string.Empty;
             try
             {
@@ -1308,7 +1308,7 @@ namespace LmCore
             }
 
             MarkingFile file = null;
-            var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.WorkingDirForGetting);
+            var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.ReadFile);
             var tempPath = string.Empty;
             try
             {
@@ -1394,7 +1394,7 @@ namespace LmCore
 
         private bool EnableAutoFocus(MarkingFile file)
         {
-            var result = (file != null) && (AutoFocusType.DontCare != file.General.GetAutoFocus());
+            var result = (file != null) && (AutoFocusType.Unused != file.General.GetAutoFocus());
             return result;
         }
 
@@ -2692,7 +2692,7 @@ namespace LmCore
             {
                 ScriptHelper.UpdateScript(file);
 
-                var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.WorkingDirForSetting);
+                var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.SendFile);
                 var fileName = string.Empty;
                 try
                 {
@@ -2744,7 +2744,7 @@ namespace LmCore
         {
             if (root != null)
             {
-                var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.WorkingDirForSetting);
+                var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.SendFile);
                 var fileName = string.Empty;
 
                 try
@@ -2828,7 +2828,7 @@ namespace LmCore
             result = 0;
 
             // DontCare returns false without asking the device.
-            if (type == AutoFocusType.DontCare)
+            if (type == AutoFocusType.Unused)
             {
                 return false;
             }
@@ -2989,7 +2989,7 @@ namespace LmCore
                 // Thrown when there is no environment manager or no file manager.
                 throw new LaserMarkerException("E1100"
                                              , LaserMarkerException.ErrorType.Error
-                                             , isCore: true);
+                                             , forceDisconnect: true);
             }
             
             SynChronizer = new WorkgroupSynchronizer(FileManager);
@@ -3104,7 +3104,7 @@ namespace LmCore
                 return file;
             }
 
-            var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.WorkingDirForGetting);
+            var workingDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.ReadFile);
             var fileName = string.Empty;
             try
             {

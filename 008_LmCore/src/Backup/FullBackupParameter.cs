@@ -20,7 +20,7 @@ namespace LmCore.Backup
         /// </summary>
         public static readonly IEnumerable<NaviFileType> SupportedTypes = new[]
         {
-            NaviFileType.Backup,
+            NaviFileType.BackupFile,
         };
 
         public FullBackupParameter(String destFilePath, String comment)
@@ -58,7 +58,7 @@ namespace LmCore.Backup
         public static String BuildDefaultFileName(String modelName, String serialNumber)
         {
             var date = DateTime.Now.ToString("yyyyMMdd");
-            return $"{modelName ?? String.Empty}_{serialNumber ?? String.Empty}_{date}{NaviFileType.Backup.GetFileExtension()}";
+            return $"{modelName ?? String.Empty}_{serialNumber ?? String.Empty}_{date}{NaviFileType.BackupFile.GetFileExtension()}";
         }
     }
 }

@@ -241,7 +241,7 @@ namespace LmCore.Conversion
 				packaging.AddFsysResourceFiles(logos, workingDir, packageFileManager);
 
                 // [BACKUP/NL1_ALL.ZLB] , [BACKUP/NL2_ALL.ZLB] 
-                string unpackedDataDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.MarkingFileConversion);
+                string unpackedDataDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.OldFileConversion);
                 // The temporary unpack folder is deleted in every case, including when a marking
                 // file fails to convert.
                 try
@@ -453,11 +453,11 @@ namespace LmCore.Conversion
 				switch (laserTypeName)
 				{
 					case "LP-Z130":
-						environment.MarkerActionSetting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.MSZ130;
+						environment.MarkerActionSetting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.LpZ130Compat;
 						break;
 					case "LP-Z250":
 					case "LP-Z256":
-						environment.MarkerActionSetting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.MSZ250_256;
+						environment.MarkerActionSetting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.LpZ250Compat;
 						break;
 					default:
 						environment.MarkerActionSetting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.NONE;

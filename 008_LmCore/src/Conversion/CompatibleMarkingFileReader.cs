@@ -186,7 +186,7 @@ namespace LmCore.Conversion
 
             // The backup info always records type Zlm with current versions, whichever of Lmj or
             // Rld was read. The model name is the target's, not the source's.
-            var backupInfo = new BackupInfo(NaviFileType.Zlm, modelName, NaviVersion.Current, SpecVersion.Current);
+            var backupInfo = new BackupInfo(NaviFileType.ZlmFile, modelName, NaviVersion.Current, SpecVersion.Current);
             var rootFile = packUtil.CreateDefaultRootFile(DateTime.Now, currParams);
             var env = packUtil.CreateDefaultEnvironmentSetting(currParams, false);
             var infoList = new LmFileInfoList();

@@ -540,7 +540,7 @@ namespace LmCore.DataInvalidation
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
             // Only the ExtAdjust232Input usage is reset here. If PositionOffsetUsage is also
             // limited, Usage is already Disabled by this point and this does nothing.
-            if (LmCore.MarkingData.ExternalOffsetUsage.ExtAdjust232Input == target.Usage)
+            if (LmCore.MarkingData.ExternalOffsetUsage.SERIAL_DATA == target.Usage)
             {
                 target.Usage = LmCore.MarkingData.ExternalOffsetUsage.NO_USED;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),

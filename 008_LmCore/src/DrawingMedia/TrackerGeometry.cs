@@ -126,7 +126,7 @@ namespace LmCore.DrawingMedia
                     return false;
 
                 // フォントロードに失敗している場合は描画しない
-                if (markObj.IsFontLoadFailed())
+                if (VectorHelper.IsFontLoadFailed(markObj))
                     return false;
             }
 

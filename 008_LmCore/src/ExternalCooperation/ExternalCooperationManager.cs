@@ -129,7 +129,7 @@ namespace LmCore.ExternalCooperation
 
             if (!string.IsNullOrEmpty(receivedFilePath) && File.Exists(receivedFilePath))
             {
-                var tempDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.LogoEditorException);
+                var tempDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.ExternalCooperation);
                 try
                 {
                     var fileName = PathHelper.GetFileName(receivedFilePath);

@@ -198,7 +198,7 @@ namespace LmCore.MarkingEdit
                     oldSepHeight *= 3;
                     if (dataBar.IsExpandedStacked)
                     {
-                        var rowCount = dataBar.GetExpandedStackedRowCount();
+                        var rowCount = VectorHelper.GetExpandedStackedRowCount(dataBar);
                         if (3 <= rowCount)
                         {
                             oldSepHeight *= rowCount - 1;

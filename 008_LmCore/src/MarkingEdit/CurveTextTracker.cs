@@ -198,13 +198,13 @@ namespace LmCore.MarkingEdit
             CenterPoint = LcsToTrackerCoord(new Point(obj.PositionX, obj.PositionY));
             BaseCenterPoint = CenterPoint;
             // 文字の開き角度を算出する
-            var openAngleRadian = MdegToRad(obj.TextOpenAngle);
+            var openAngleRadian = GeometryHelper.MdegToRad(obj.TextOpenAngle);
             // The origin offset moves BaseAngle, which marks the HOrigin anchor, back to the first
             // character's angle. MakeUpdateDataWithRadiusOrWidthChanged applies the opposite shift
             // before it writes BaseAngle.
             var originAngle = CalcOriginAngle(openAngleRadian);
             // スタート角、エンド角共に、開始位置のみを考慮した角度を算出
-            var startAngle = MdegToRad(obj.BaseAngle) + (sweepDir ? originAngle : -originAngle);
+            var startAngle = GeometryHelper.MdegToRad(obj.BaseAngle) + (sweepDir ? originAngle : -originAngle);
             // The end angle lies one open angle beyond the start in the text direction: subtracted
             // for counterclockwise, added for clockwise.
             var endAngle = startAngle + (sweepDir ? -openAngleRadian : openAngleRadian);
@@ -331,8 +331,8 @@ namespace LmCore.MarkingEdit
 
             // 直線オブジェクトの角度を求め、-その角度分回転し水平な直線とする
             var angle = new TMathVector(startStraightPos, endStraightPos).Angle;
-            var rightRotatedPos = RotatePoint(endStraightPos, startStraightPos, -angle);
-            var rotatedPosCenter = RotatePoint(center, startStraightPos, -angle);
+            var rightRotatedPos = endStraightPos.RotatePoint(startStraightPos, -angle);
+            var rotatedPosCenter = center.RotatePoint(startStraightPos, -angle);
 
             // 水平な線のX軸の中間点（左端と右端の中点）
             var rotatedPosMid = new Point((startStraightPos.X + rightRotatedPos.X) / 2, startStraightPos.Y);
@@ -530,9 +530,9 @@ namespace LmCore.MarkingEdit
             {
                 // 元の中心点を回転する
                 var point = BaseCenterPoint;
-                point = point.RotatePoint(obj.ObjectGroupPos, MdegToRad(obj.ObjectGroupAngle));
+                point = point.RotatePoint(obj.ObjectGroupPos, GeometryHelper.MdegToRad(obj.ObjectGroupAngle));
                 point = point.MovePoint(wcsDiffX, wcsDiffY);
-                point = point.RotatePoint(obj.ObjectGroupPos, MdegToRad(-obj.ObjectGroupAngle));
+                point = point.RotatePoint(obj.ObjectGroupPos, GeometryHelper.MdegToRad(-obj.ObjectGroupAngle));
                 // 回転してからドラッグ分を足す
                 CenterPoint = point;
             }
@@ -823,7 +823,7 @@ namespace LmCore.MarkingEdit
         {
             // StickToInner is grouped with the fixed shapes here, so a curve drag on it recomputes
             // the interval angle rather than the interval distance.
-            bool isInnerFixed = _relatedObj.Shape == TextShape.InFixed || _relatedObj.Shape == TextShape.ExFixed || _relatedObj.Shape == TextShape.StickToInner;
+            bool isInnerFixed = _relatedObj.Shape == TextShape.ArcInward || _relatedObj.Shape == TextShape.ArcOutward || _relatedObj.Shape == TextShape.StickToInner;
 
             // クローンの座標にTracker算出結果における文字円弧中心点を設定（描点更新で形状が作成ができる）
             var center = TcsToLocalCoord(CenterPoint);
@@ -912,11 +912,11 @@ namespace LmCore.MarkingEdit
             // StickToInner becomes InFixed.
             switch (type)
             {
-                case CharIntervalType.Distance:
-                    objClone.Shape = direction == TextCurveDirection.Inward ? TextShape.InOptional : TextShape.ExOptional;
+                case CharIntervalType.Length:
+                    objClone.Shape = direction == TextCurveDirection.Inward ? TextShape.ArcInwardByLength : TextShape.ArcOutwardByLength;
                     break;
                 default:
-                    objClone.Shape = direction == TextCurveDirection.Inward ? TextShape.InFixed : TextShape.ExFixed;
+                    objClone.Shape = direction == TextCurveDirection.Inward ? TextShape.ArcInward : TextShape.ArcOutward;
 
                     break;
             }
@@ -958,7 +958,7 @@ namespace LmCore.MarkingEdit
             var distance = 0d;
 
             // Row angles are evaluated as a fixed shape with the new radius and line interval.
-            var direction = TextCurveDirection.Inward == newDirection ? TextShape.InFixed : TextShape.ExFixed;
+            var direction = TextCurveDirection.Inward == newDirection ? TextShape.ArcInward : TextShape.ArcOutward;
             var maxAngleRowIndex = FindMaxAngleRowIndex(_relatedObj.GetArcTextOpenAngleEachRow(direction, newRadius, newLineInterval));
 
             // 文字数
@@ -976,8 +976,8 @@ namespace LmCore.MarkingEdit
                 {
                     // オリジナルの表示半径から文字幅、文字間角度を使って基準線の距離を求める
                     var r = _relatedObj.Radius + _relatedObj.LineInterval * (_relatedObj.Shape.ToDirection() == TextCurveDirection.Inward ? maxAngleRowIndex : -maxAngleRowIndex);
-                    width = r * MdegToRad(openAngleMan[maxAngleRowIndex]);  // 基準線の距離
-                    distance = r * MdegToRad(_relatedObj.CharIntervalAngle) * (charCount - 1);
+                    width = r * GeometryHelper.MdegToRad(openAngleMan[maxAngleRowIndex]);  // 基準線の距離
+                    distance = r * GeometryHelper.MdegToRad(_relatedObj.CharIntervalAngle) * (charCount - 1);
                 }
             }
             else
@@ -1019,7 +1019,7 @@ namespace LmCore.MarkingEdit
             var width = 0d;
             var distance = 0d;
 
-            var direction = TextCurveDirection.Inward == newDirection ? TextShape.InFixed : TextShape.ExFixed;
+            var direction = TextCurveDirection.Inward == newDirection ? TextShape.ArcInward : TextShape.ArcOutward;
             var maxAngleRowIndex = FindMaxAngleRowIndex(_relatedObj.GetArcTextOpenAngleEachRow(direction, newRadius, newLineInterval));
 
             // 文字数
@@ -1038,7 +1038,7 @@ namespace LmCore.MarkingEdit
                 {
                     // オリジナルの表示半径から文字幅、文字間角度を使って基準線の距離を求める
                     var r = _relatedObj.Radius + _relatedObj.LineInterval * (_relatedObj.Shape.ToDirection() == TextCurveDirection.Inward ? maxAngleRowIndex : -maxAngleRowIndex);
-                    width = r * MdegToRad(openAngleMan[maxAngleRowIndex]);  // 基準線の距離
+                    width = r * GeometryHelper.MdegToRad(openAngleMan[maxAngleRowIndex]);  // 基準線の距離
                     distance = _relatedObj.CharInterval * (charCount - 1);
                 }
             }
@@ -1114,7 +1114,7 @@ namespace LmCore.MarkingEdit
             var textCount = _relatedObj.CalcMaxLength();
 
             // Only InFixed and ExFixed get a new angle; every other shape gets a new distance.
-            if (_relatedObj.Shape == TextShape.InFixed || _relatedObj.Shape == TextShape.ExFixed)
+            if (_relatedObj.Shape == TextShape.ArcInward || _relatedObj.Shape == TextShape.ArcOutward)
             {
                 objClone.CharIntervalAngle = CalcNewCharIntervalAngle(TextDirection, objClone.Radius, objClone.LineInterval, oOA, textCount, isProportional);
             }

@@ -149,12 +149,12 @@ namespace LmCore.MarkingEdit
 			switch (aspectRatio)
 			{
 					// 縦のみ
-					case AspectRatioType.LockVert:
+					case AspectRatioType.HEIGHT:
 						ExtendObject(WcsToTrackerCoord(wcsMouse), _logoSize, Rate.LockYRate);
 						break;
 
 					// 横のみ
-					case AspectRatioType.LockHorz:
+					case AspectRatioType.WIDTH:
 						ExtendObject(WcsToTrackerCoord(wcsMouse), _logoSize, Rate.LockXRate);
 						break;
 
@@ -212,7 +212,7 @@ namespace LmCore.MarkingEdit
 					{
 						//-は縦または横のみの場合
 						case AspectRatioType.FREE:
-						case AspectRatioType.LockVert:
+						case AspectRatioType.HEIGHT:
 							// 横のみ可能な場合
 							logo.Width = (int)(logo.Width * ScaleX);
 							break;
@@ -242,7 +242,7 @@ namespace LmCore.MarkingEdit
 					{
 						//-は縦または横のみの場合
 						case AspectRatioType.FREE:
-						case AspectRatioType.LockHorz:
+						case AspectRatioType.WIDTH:
 							// 横のみ可能な場合
 							logo.Height = (int)(logo.Height * ScaleY);
 							break;
@@ -298,7 +298,7 @@ namespace LmCore.MarkingEdit
 										break;
 
 									// 縦のみ
-									case AspectRatioType.LockVert:
+									case AspectRatioType.HEIGHT:
 										Handles[LEFT, TOP].Type = HandleType.Outline;
 										Handles[CENTER, TOP].Type = HandleType.Outline;
 										Handles[RIGHT, TOP].Type = HandleType.Outline;
@@ -310,7 +310,7 @@ namespace LmCore.MarkingEdit
 										break;
 
 									// 横のみ
-									case AspectRatioType.LockHorz:
+									case AspectRatioType.WIDTH:
 										Handles[LEFT, TOP].Type = HandleType.Outline;
 										Handles[CENTER, TOP].Type = HandleType.Expand;
 										Handles[RIGHT, TOP].Type = HandleType.Outline;

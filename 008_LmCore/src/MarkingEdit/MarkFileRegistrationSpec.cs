@@ -216,7 +216,7 @@ namespace LmCore.MarkingEdit
                     // repeats for every entry.
                     reader.SyncCounterCurrentValues(
                         CounterCurrentValueSyncMode.None, null, null, false);
-                    markingFile.UpdateScript();
+                    ScriptHelper.UpdateScript(markingFile);
                 }
 
                 checker.ReflectMarkingFileSizeChange(

@@ -281,7 +281,7 @@ namespace LmCore.MarkingEdit
                     relateObj.PositionX = (int)(position.X - originX * Math.Cos(Angle));
                     // Fixed-width layouts scale TextWidth. Other layouts scale the character width
                     // and spacing, so CharWidth 500 at ScaleX 1.2 becomes 600.
-                    if (TextLayout.StretchSpecifiedWidth == _relatedObj.Layout)
+                    if (TextLayout.Justified == _relatedObj.Layout)
                         relateObj.TextWidth = (int)Math.Round(relateObj.TextWidth * ScaleX);
                     else
                     {

@@ -303,13 +303,13 @@ namespace LmCore.MarkingEdit
             // IntervalTypeの設定によって、作成する文字オブジェクトのShapeにセットする値が変わる
             // (中央ハンドル、左ハンドル、右ハンドルの位置関係がCreateTrackerFromStraightメソッド内で反時計回りに変換される為)
             var charIntervalType = _relatedObj.IntervalType;
-            if (charIntervalType == CharIntervalType.Extended)
+            if (charIntervalType == CharIntervalType.Length)
             {
-                CurrentShape = CurveTracker.TextDirection == TextCurveDirection.Outward ? TextShape.ArcCcwExtended : TextShape.ArcCwExtended;
+                CurrentShape = CurveTracker.TextDirection == TextCurveDirection.Outward ? TextShape.ArcOutwardByLength : TextShape.ArcInwardByLength;
             }
             else
             {
-                CurrentShape = CurveTracker.TextDirection == TextCurveDirection.Outward ? TextShape.ArcCcw : TextShape.ArcCw;
+                CurrentShape = CurveTracker.TextDirection == TextCurveDirection.Outward ? TextShape.ArcOutward : TextShape.ArcInward;
             }
 
             // The shape is set before the handle list is swapped, so GetInnerTracker already

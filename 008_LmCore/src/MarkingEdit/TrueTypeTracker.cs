@@ -215,7 +215,7 @@ namespace LmCore.MarkingEdit
                 expandedObject.PositionX = (int)(expandedPoint.X - originX * Math.Cos(Angle));
                 // Fitting layout scales the overall text width. Other layouts scale the
                 // per-character width and spacing.
-                if (_truetype.Layout == TrueTypeLayout.Fitting)
+                if (_truetype.Layout == TrueTypeLayout.Justified)
                 {
                     expandedObject.TextWidth = (int)Math.Round(expandedObject.TextWidth * ScaleX);
                 }

@@ -50,15 +50,15 @@ namespace LmCore.Packaging
         public NaviFileType ConvertToFileType(string path)
         {
             // A null or empty path, or an extension matching none of the types, gives Unknown.
-            NaviFileType fileType = NaviFileType.Unknown;
+            NaviFileType fileType = NaviFileType.UnknownFile;
 
             if (!string.IsNullOrEmpty(path))
             {
                 // 判定順は、設計書の通り。
                 NaviFileType[] validTypes =
                 {
-                    NaviFileType.Markingdata,
-                    NaviFileType.Backup,
+                    NaviFileType.MarkerFile,
+                    NaviFileType.BackupFile,
                     NaviFileType.Package,
                     NaviFileType.CommentPackage
                 };
@@ -105,7 +105,7 @@ namespace LmCore.Packaging
 
             var type = ConvertToFileType(openedFilePath);
 
-            if (type == NaviFileType.Package || type == NaviFileType.Markingdata)
+            if (type == NaviFileType.Package || type == NaviFileType.MarkerFile)
             {
                 return false;
             }
@@ -123,7 +123,7 @@ namespace LmCore.Packaging
             // Only Backup files take snippet data; every other type, including Unknown, returns
             // false.
             var type = ConvertToFileType(path);
-            if (type == NaviFileType.Backup)
+            if (type == NaviFileType.BackupFile)
             {
                 return true;
             }
@@ -139,7 +139,7 @@ namespace LmCore.Packaging
         public bool CanReadSnippetData(string path)
         {
             var type = ConvertToFileType(path);
-            if (type == NaviFileType.Backup)
+            if (type == NaviFileType.BackupFile)
             {
                 return true;
             }

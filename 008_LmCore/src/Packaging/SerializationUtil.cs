@@ -38,7 +38,7 @@ namespace LmCore.Packaging
             ThrowIf.Null(backupRoot, nameof(backupRoot));
             ThrowIf.NullOrEmpty(path, nameof(path));
 
-            Serialize(DeepCopy(backupRoot), path);
+            Serialize(DeepCopyHelper.DeepCopy(backupRoot), path);
         }
 
         internal LocalArchiver.BackupRoot DeserializeBackupRoot(string path, out IEnumerable<IDelayInitializeItem> delayInitializeItems)
@@ -84,7 +84,7 @@ namespace LmCore.Packaging
             ThrowIf.Null(rootFile, nameof(rootFile));
             ThrowIf.NullOrEmpty(path, nameof(path));
 
-            Serialize(DeepCopy(rootFile), path);
+            Serialize(DeepCopyHelper.DeepCopy(rootFile), path);
         }
 
         internal RootFile DeserializeRootFile(string path, out IEnumerable<IDelayInitializeItem> delayInitializeItems)
@@ -142,7 +142,7 @@ namespace LmCore.Packaging
             ThrowIf.Null(auth, nameof(auth));
             ThrowIf.Null(serializationStream, nameof(serializationStream));
 
-            Serialize(DeepCopy(auth), serializationStream);
+            Serialize(DeepCopyHelper.DeepCopy(auth), serializationStream);
         }
 
         internal AccessAuthorities DeserializeAccessAuthorities(string path)

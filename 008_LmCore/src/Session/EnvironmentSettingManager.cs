@@ -1322,7 +1322,7 @@ namespace LmCore.Session
 				uint readStartDigit = 0;
 				uint readDigitLength = 0;
 				// 桁切り出しの場合のみ
-				if (codeReader.CutOutRangeType == CutOutRangeType.DigitCutOut)
+				if (codeReader.CutOutRangeType == CutOutRangeType.SET)
 				{
 					// The setting counts digits from 1, but the marker counts from 0, so start
 					// digit 3 is sent as 2. Both words are 0 unless DigitCutOut is used, and then
@@ -2624,7 +2624,7 @@ namespace LmCore.Session
 						? LmData.Properties.Constants.Default.CodeReaderOldMaxDigit
 						: LmData.Properties.Constants.Default.FileNameMax;
 					var codeDigit = codeReader.ReadStartDigit + codeReader.ReadDigitLength - 1;
-					if (oldMaxCodeDigit < codeDigit && codeReader.CutOutRangeType == CutOutRangeType.DigitCutOut)
+					if (oldMaxCodeDigit < codeDigit && codeReader.CutOutRangeType == CutOutRangeType.SET)
 					{
 						var cns = codeReader.GetType();
 						var cns2 = new EnvironmentSettingFailedMessage(Utility.PropertyNameHelper.ToDisplayName(cns), SettingType.CodeReaderConnection);

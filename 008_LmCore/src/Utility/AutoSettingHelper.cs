@@ -82,11 +82,6 @@ namespace LmCore.Utility
                     tmpObj.SeparationPatternHeight = 10;
                     tmpObj.RightGuard = 30;
                     break;
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarTruncated: // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeTruncated:
-                    tmpObj.HeightRatio = 1000;
-                    tmpObj.RightGuard = 60;
-                    break;
                 case GS1DataBarObject.GS1DataBarType.Limited: // fallthrough
                 case GS1DataBarObject.GS1DataBarType.LimitedCCACCB:
                     tmpObj.HeightRatio = 3400;
@@ -195,10 +190,8 @@ namespace LmCore.Utility
             switch (type)
             {
                 case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncated:                   // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarTruncated:              // fallthrough
                 case GS1DataBarObject.GS1DataBarType.Limited:                // fallthrough
                 case GS1DataBarObject.GS1DataBarType.OmnidirectionalAndTruncatedCCACCB:          // fallthrough
-                case GS1DataBarObject.GS1DataBarType.GS1_DataBarCompositeTruncated:     // fallthrough
                 case GS1DataBarObject.GS1DataBarType.LimitedCCACCB:
                     this.Append(sb, this.CreateAutoSettingSentenceColumn<PropertyValueType>(gs1BarInfo, () => tmpGS1DataBar.HeightRatio));
                     break;

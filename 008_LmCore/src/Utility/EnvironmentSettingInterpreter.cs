@@ -233,11 +233,11 @@ namespace LmCore.Utility
                 case BaudRateType.Rate115200:
                     extn232Baudrate = Extn232Baudrate.BR115200;
                     break;
-                case BaudRateType.B230400:
-                    extn232Baudrate = Extn232Baudrate.Baudrate230400;
+                case BaudRateType.Rate230400:
+                    extn232Baudrate = Extn232Baudrate.Rate230400;
                     break;
-                case BaudRateType.B460800:
-                    extn232Baudrate = Extn232Baudrate.Baudrate460800;
+                case BaudRateType.Rate460800:
+                    extn232Baudrate = Extn232Baudrate.Rate460800;
                     break;
                 default:
                     break;

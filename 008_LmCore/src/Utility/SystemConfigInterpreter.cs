@@ -145,7 +145,7 @@ namespace LmCore.Utility
 			switch (usePurpose)
 			{
 				case 0:
-					setting.UsePurpose = RS232CPortUsePurpsoe.Command;
+					setting.UsePurpose = RS232CPortUsePurpsoe.FOR_COMMAND_CONTROL;
 					break;
 				default:
 					setting.UsePurpose = RS232CPortUsePurpsoe.CheckSum;
@@ -421,7 +421,7 @@ namespace LmCore.Utility
 					setting.Encoding = CommandEncodingOptions.UseJIS;
 					break;
 				case 2:
-					setting.Encoding = CommandEncodingOptions.UseUnicode;
+					setting.Encoding = CommandEncodingOptions.UTF;
 					break;
 				case 0:
 				default:
@@ -910,10 +910,10 @@ namespace LmCore.Utility
 			switch (control)
 			{
 				case 1:
-					setting.ControlContentType = ControlContentType.FileName;
+					setting.ControlContentType = ControlContentType.FileSelect;
 					break;
 				case 2:
-					setting.ControlContentType = ControlContentType.FileNo;
+					setting.ControlContentType = ControlContentType.FileSelectBySpecifyFileNo;
 					break;
 				default:
 					setting.ControlContentType = ControlContentType.ObjNum;
@@ -928,17 +928,17 @@ namespace LmCore.Utility
 			{
 				// ファイル名指定で「n桁全部を指定」の場合
 				var digit = LmData.Properties.Constants.Default.FileNameMax;
-				if (ControlContentType.FileNo == setting.ControlContentType)
+				if (ControlContentType.FileSelectBySpecifyFileNo == setting.ControlContentType)
 				{
 					digit = LmData.Properties.Constants.Default.FileNoDigit;
 				}
-				setting.CutOutRangeType = CutOutRangeType.AllDigits;
+				setting.CutOutRangeType = CutOutRangeType.NONE;
 				setting.ReadStartDigit = LmData.Properties.Constants.Default.CodeReaderMinDigit;
 				setting.ReadDigitLength = digit;
 			}
 			else
 			{
-				setting.CutOutRangeType = CutOutRangeType.Position;
+				setting.CutOutRangeType = CutOutRangeType.SET;
 				// CR_CutPos is 0-based and ReadStartDigit is 1-based. For example, a position of 0
 				// with length 5 gives start 1 and length 5.
 				setting.ReadStartDigit = cutPosition + 1;
@@ -1485,7 +1485,7 @@ namespace LmCore.Utility
 			switch (mdlTriggerMode)
 			{
 				case 1:
-					setting.Trigger = FlyingTriggerOptions.PeriodicSignal;
+					setting.Trigger = FlyingTriggerOptions.EQUAL_INTERVAL;
 					break;
 				case 2:
 					setting.Trigger = FlyingTriggerOptions.OutputTiming;
@@ -1560,7 +1560,7 @@ namespace LmCore.Utility
 				case FlyingTriggerOptions.Free:
 					mdlTriggerMode = 0u;
 					break;
-				case FlyingTriggerOptions.PeriodicSignal:
+				case FlyingTriggerOptions.EQUAL_INTERVAL:
 					mdlTriggerMode = 1u;
 					break;
 				case FlyingTriggerOptions.OutputTiming:
@@ -1697,11 +1697,11 @@ namespace LmCore.Utility
 			switch (refrashType)
 			{
 				case 0:
-					setting.MonitorRefreshType = MonitorRefreshType.Vertical;
+					setting.MonitorRefreshType = MarkingData.MonitorRefreshType.Vertical;
 					break;
 				case 1:
 				default:
-					setting.MonitorRefreshType = MonitorRefreshType.Horizontal;
+					setting.MonitorRefreshType = MarkingData.MonitorRefreshType.Horizontal;
 					break;
 			}
 			setting.RefreshFrequency = (int)Interpret(ConfigAddr.console_config_monitor_update_time);
