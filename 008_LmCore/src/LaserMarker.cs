@@ -1027,7 +1027,7 @@ namespace LmCore
 
                     if (!string.IsNullOrEmpty(fileName))
                     {
-                        FileManager.SendFile(fileName, sourceItem.FileInfo.Filename, sourceItem.FileInfo.Fileno, LmFileType.TYPE_ASC_MARKING_CONTROLL_DATA, sourceItem.DateModified);
+                        FileManager.SendFile(fileName, sourceItem.FileInfo.Filename, sourceItem.FileInfo.Fileno, LmFileType.MarkingFile, sourceItem.DateModified);
                         // One commit covers the common file and the marking file.
                         FileManager.Commit();
 

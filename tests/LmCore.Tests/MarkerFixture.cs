@@ -37,6 +37,8 @@ namespace LmCore.Tests
             var marker = new LaserMarker(null, null) { ConnectionMethod = new EthConnectionMethod("127.0.0.1", StandIn.Port) };
             Assert.True(marker.TryTakeMarkerInfo());
             HostConnectionController.GetInstance().Connect(marker, null, null);
+            // The marking file loads in the background; a disconnect during it pumps the GUI's message loop.
+            Assert.True(SpinWait.SpinUntil(() => !CommonFeatures.MarkingDataManager.IsBusy, TimeSpan.FromMinutes(1)));
             return marker;
         }
 

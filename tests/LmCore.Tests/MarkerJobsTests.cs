@@ -29,14 +29,29 @@ namespace LmCore.Tests
             {
                 Assert.Same(marker, SelectedHostHolder.SelectedHost);
                 Assert.Equal("LP-RH300S", marker.ModelName);
-                // The first connection to an empty marker writes its root file.
-                Assert.NotEmpty(marker.GetFileList());
+                // A file saved to the marker the way an imported file is.
+                var file = CommonFeatures.MarkingDataManager.CreateNewFile();
+                file.FileInfo.Fileno = 5;
+                file.FileInfo.Filename = "LISTED";
+                CommonFeatures.MarkingDataManager.AddFile(file);
             }
             finally
             {
                 HostConnectionController.GetInstance().Disconnect();
             }
             Assert.Null(SelectedHostHolder.SelectedHost);
+
+            // A new connection lists it from the marker's file table.
+            marker = fixture.Connect();
+            try
+            {
+                var listed = Assert.Single(marker.GetFileList(), f => f.Fileno == 5);
+                Assert.Equal("LISTED", listed.Filename);
+            }
+            finally
+            {
+                HostConnectionController.GetInstance().Disconnect();
+            }
         }
 
         [Fact]

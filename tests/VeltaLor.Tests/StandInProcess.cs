@@ -23,7 +23,7 @@ namespace VeltaLor.Tests
             Port = (ushort)((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MarkerStandIn.exe");
+            string exe = Path.Combine(Path.GetDirectoryName(typeof(StandInProcess).Assembly.Location), "MarkerStandIn.exe");
             bool mono = Type.GetType("Mono.Runtime") != null;
             ProcessStartInfo psi = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + Port)
             {

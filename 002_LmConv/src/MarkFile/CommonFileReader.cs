@@ -26,6 +26,10 @@ namespace LmConv.MarkFile {
 
         private unsafe void Read(LmCore.MarkingData.RootFile rootFile, byte[] data) {
             uint size = (uint)data.Length;
+            // No data at all (a marker holding no current common settings sends none) is no common file.
+            if (size == 0) {
+                return;
+            }
             if (size < sizeof(TRootEntry)) {
                 throw new EndOfStreamException(Resources.MarkFileTruncated);
             }

@@ -46,6 +46,10 @@ namespace LmConv.MarkFile {
 
         private unsafe MarkingFile Read(byte[] data) {
             uint size = (uint)data.Length;
+            // No data at all (a marker holding no current marking data sends none) is no marking file.
+            if (size == 0) {
+                return null;
+            }
             if (size < sizeof(TRootEntry)) {
                 throw new EndOfStreamException(Resources.MarkFileTruncated);
             }

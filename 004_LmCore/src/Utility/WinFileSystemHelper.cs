@@ -599,6 +599,11 @@ namespace LmCore.Utility
       {
         return _fileSystem.HasWriteFilePermission(path);
       }
+      catch (PlatformNotSupportedException)
+      {
+        // No Windows ACLs to read (Mono): the file system itself refuses a write that is not allowed.
+        return true;
+      }
       catch
       {
         return false;
@@ -615,6 +620,10 @@ namespace LmCore.Utility
       try
       {
         return _fileSystem.HasWriteDirectoryPermission(path);
+      }
+      catch (PlatformNotSupportedException)
+      {
+        return true;
       }
       catch
       {

@@ -393,7 +393,7 @@ namespace LmCore.MarkingEdit
                 // BackgroundWorker clears IsBusy only after its completion callback has run on the
                 // UI thread, so the message loop must be pumped here or this wait would never end.
                 // WorkerLoad_RunWorkerCompleted therefore runs re-entrantly inside this loop.
-                Application.DoEvents();
+                GuiMessagePump.DoEvents();
                 Thread.Sleep(100);
             }
         }
@@ -820,7 +820,7 @@ namespace LmCore.MarkingEdit
             WorkerFileUpdate.CancelAsync();
             while (WorkerFileUpdate.IsBusy)
             {
-                Application.DoEvents();
+                GuiMessagePump.DoEvents();
                 Thread.Sleep(100);
             }
         }

@@ -150,7 +150,7 @@ namespace LmCore.Packaging
             }
 
             // コントロールホスト由来データ判定
-            if (info.GetFileType() == NaviFileType.BackupDataFileSingleComponent)
+            if (info.GetFileType() == NaviFileType.BackupFile)
             {
                 string mainVersion = info.GetShortMainVersion();
                 bool isFromControlHost = PackagingUtil.GetInstance().IsCreatedFromControlHost(mainVersion);

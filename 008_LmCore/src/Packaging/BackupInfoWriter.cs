@@ -50,8 +50,8 @@ namespace LmCore.Packaging
             WriteRow(BackupFileSpec.BackupInfoCreationTimeKey , creationTimeStr);
 
             NaviFileType fileType = backupInfo.GetFileType();
-            // The file type row exists only for HDX and LZX and is left out for any other type.
-            if (NaviFileType.HDX == fileType || NaviFileType.LZX == fileType)
+            // The file type row exists only for backup and marker files and is left out for any other type.
+            if (NaviFileType.BackupFile == fileType || NaviFileType.MarkerFile == fileType)
             {
                 WriteRow(BackupFileSpec.BackupInfoFileTypeKey , fileType.GetFileExtension());
             }

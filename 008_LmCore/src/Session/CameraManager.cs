@@ -359,7 +359,7 @@ namespace LmCore.Session
                     // posted to the UI thread. Sleeping without pumping messages would wait
                     // forever. Pumping also delivers queued ProgressChanged calls, so frame events
                     // can fire while this method is still waiting.
-                    System.Windows.Forms.Application.DoEvents();
+                    GuiMessagePump.DoEvents();
                     System.Threading.Thread.Sleep(100);
                 }
                 return true;

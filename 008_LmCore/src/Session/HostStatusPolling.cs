@@ -112,7 +112,7 @@ namespace LmCore.Session
                 // hence DoEvents rather than a plain wait.
                 while (this._worker?.IsBusy ?? false)
                 {
-                    Application.DoEvents();
+                    GuiMessagePump.DoEvents();
                     Thread.Sleep(100);
                 }
 
