@@ -656,9 +656,11 @@ namespace LmVect
         #endregion
 
         #region メソッド(内部:ベクタ計算)
-        internal unsafe static VecReturnCode Obj2Vec2D(VectorMemory vmem, TVObject objStruct, out uint vnum)
+        internal unsafe static VecReturnCode Obj2Vec2D(VectorMemory vmem, in TVObject objStructArg, out uint vnum)
         {
             LmCore.Utility.ThrowIf.Null(vmem, nameof(vmem));
+            // Taken by reference (Mono passes no value argument this large) and copied here.
+            TVObject objStruct = objStructArg;
             var vmemBuff = vmem.Mem;
             var vmemSize = vmem.Size;
             // objStruct is a by-value parameter, so the library works on this method's own copy.

@@ -1,16 +1,44 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using LmCore.MarkingData;
+using LmCore.Utility;
 using Xunit;
 
 namespace LmVect.Tests
 {
     /// <summary>
+    /// The program's infrastructure (its shared editing services), set up as it is at start.
+    /// </summary>
+    public sealed class InfrastructureFixture : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "lmvect-" + Guid.NewGuid().ToString("N"));
+
+        public InfrastructureFixture()
+        {
+            Directory.CreateDirectory(_dir);
+            SystemDirectory.SetWorkingDirectoryPath(_dir);
+            AppInfrastructure.Initialize(null);
+            // As the program edits: under a machine's parameters, which text and barcodes read.
+            _machine = new MachineParameterContext(MachineParameterProvider.GetInstance().GetSupportedMachines().First());
+        }
+
+        private readonly IDisposable _machine;
+
+        public void Dispose()
+        {
+            _machine.Dispose();
+            AppInfrastructure.Abandon();
+            Directory.Delete(_dir, true);
+        }
+    }
+
+    /// <summary>
     /// Vectors made through VectorMaker2D, as VectorHelper.MakeVector(target, fontBytes) makes them,
     /// reaching the VecLib stand-in.
     /// </summary>
-    public class VectorMakerTests
+    public class VectorMakerTests : IClassFixture<InfrastructureFixture>
     {
         /// <summary>A font in the format of LmVect.LogoConv.FonFile holding the given characters.</summary>
         private static byte[] Font(params char[] chars)

@@ -23,7 +23,8 @@ namespace VeltaLor.Tests
             Port = (ushort)((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            string exe = Path.Combine(Path.GetDirectoryName(typeof(StandInProcess).Assembly.Location), "MarkerStandIn.exe");
+            // In the test assembly's build folder (its code base), also when the tests run from a shadow copy.
+            string exe = Path.Combine(Path.GetDirectoryName(new Uri(typeof(StandInProcess).Assembly.CodeBase).LocalPath), "MarkerStandIn.exe");
             bool mono = Type.GetType("Mono.Runtime") != null;
             ProcessStartInfo psi = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + Port)
             {
