@@ -92,6 +92,34 @@ namespace Navi.Process
         }
 
         /// <summary>
+        /// Imports a VEC logo that the external logo editor sent back: the name is checked from
+        /// the received path, the contents come from the copy moved to the temp folder.
+        /// </summary>
+        public bool ImportLogoFile(string receivedFilePath, string sourceFilePath)
+        {
+            var spec = LogoFileRegistrationSpec.GetInstance();
+            string errorMessage;
+            if (!spec.IsRegistrableFileName(PathHelper.GetFileName(receivedFilePath), out errorMessage, spec.GetSupportedTypes(false)))
+            {
+                ShowError(errorMessage);
+                return false;
+            }
+
+            if (string.IsNullOrEmpty(sourceFilePath) || !File.Exists(sourceFilePath))
+                return false;
+
+            try
+            {
+                BeginAddFileFromEditor();
+                return AddNewVecFile(sourceFilePath);
+            }
+            finally
+            {
+                EndAddFileFromEditor();
+            }
+        }
+
+        /// <summary>
         /// ロゴファイルが編集可能な状態であるかどうかを判定します。
         /// </summary>
         /// <param name="targetResource">リソース情報</param>
@@ -300,7 +328,7 @@ namespace Navi.Process
                         ResourceFile resource = selector.GetRegisteredFile(registeredFileName);
                         if (resource != null)
                         {
-                            result.IsFailed = true;
+                            result.IsValid = false;
                             result.ErrorMessage = LmCore.Utility.StringHelper.GetErrorMessage("E2033", registeredFileName);
                             return;
                         }
@@ -795,7 +823,7 @@ namespace Navi.Process
                         ResourceFile resource = selector.GetRegisteredFile(registeredFileName);
                         if (resource != null)
                         {
-                            result.IsFailed = true;
+                            result.IsValid = false;
                             result.ErrorMessage = LmCore.Utility.StringHelper.GetErrorMessage("E2033", registeredFileName);
                             return;
                         }

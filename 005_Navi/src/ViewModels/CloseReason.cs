@@ -27,5 +27,11 @@ namespace Navi.ViewModels
         /// ソフトの強制終了など
         /// </summary>
         Force,
+
+        /// <summary>
+        /// The user asked the window to close (its view model raised the close request): the
+        /// same reason as <see cref="FromRequest"/>.
+        /// </summary>
+        User = FromRequest,
     }
 }

@@ -254,7 +254,7 @@ namespace Navi.ViewModels
             {
                 target.Clear();
                 target.Add(selectedRows.First());
-            }, raiseChanged: false);
+            }, doDisposeItems: false);
         }
         #endregion // コピー実装
 

@@ -439,7 +439,7 @@ namespace Navi.ViewModels
                 // raises a change.
                 target.ClearWithDispose();
                 target.AddRange(calculatedRows);
-            }, raiseChanged: true);
+            }, doDisposeItems: true);
         }
 
         /// <summary>

@@ -859,7 +859,7 @@ namespace Navi.ViewModels
 			Rect rect = _markingArea;
 			Rect rect2 = _markingAreaBackground;
 			Rect newMarkingArea = (Rect)MarkingAreaRect.Create(commonFlyingSetting, flyingSetting, Is3DMode(CurrentFile), false);
-			Rect newMarkingAreaBackground = (Rect)MarkingAreaRect.Create(specifyZAxisHeight: false);
+			Rect newMarkingAreaBackground = (Rect)MarkingAreaRect.Create(invertY: false);
 			RefreshImageTarget refreshImageTarget = RefreshImageTarget.None;
 			// A changed marking area invalidates the background, the axis and the rulers. A
 			// changed background rect invalidates only the background.
@@ -1974,7 +1974,7 @@ namespace Navi.ViewModels
 			// clone, so a cancelled editor leaves the data untouched.
 			TextObject cloned = source.CreateClone<TextObject>();
 			using FunctionTextEditorViewModel functionTextEditorViewModel = new FunctionTextEditorViewModel();
-			functionTextEditorViewModel.Initialize(cloned, isInitializeCenterDisplay: false, markingFile);
+			functionTextEditorViewModel.Initialize(cloned, isCreateNew: false, markingFile);
 			functionTextEditorViewModel.CheckPrecondition = () => !MarkingDataCondition.GetInstance().IsEditing;
 			functionTextEditorViewModel.CommitAction = delegate
 			{
@@ -1993,7 +1993,7 @@ namespace Navi.ViewModels
 			MarkingFile markingFile = source.GetParent<MarkingFile>();
 			BarcodeObject cloned = source.CreateClone<BarcodeObject>();
 			using BarcodeTextEditorViewModel barcodeTextEditorViewModel = new BarcodeTextEditorViewModel();
-			barcodeTextEditorViewModel.Initialize(cloned, isInitializeCenterDisplay: false, markingFile);
+			barcodeTextEditorViewModel.Initialize(cloned, isCreateNew: false, markingFile);
 			barcodeTextEditorViewModel.AllowInputEditingText = true;
 			barcodeTextEditorViewModel.AllowInputEditingTextFor2d = true;
 			barcodeTextEditorViewModel.IsFocusTo2dSide = false;
@@ -2017,7 +2017,7 @@ namespace Navi.ViewModels
 			MarkingFile markingFile = source.GetParent<MarkingFile>();
 			TrueTypeObject cloned = source.CreateClone<TrueTypeObject>();
 			using TrueTypeTextEditorViewModel trueTypeTextEditorViewModel = new TrueTypeTextEditorViewModel();
-			trueTypeTextEditorViewModel.Initialize(cloned, isFocusTo2dSide: false, markingFile);
+			trueTypeTextEditorViewModel.Initialize(cloned, isCreateNew: false, markingFile);
 			trueTypeTextEditorViewModel.CheckPrecondition = () => !MarkingDataCondition.GetInstance().IsEditing;
 			trueTypeTextEditorViewModel.CommitAction = delegate
 			{

@@ -43,15 +43,15 @@ namespace Navi.ViewModels
                 {
                     RefreshMeasCore(SelectedHostHolder.SelectedHost);
                 },
-                reset: () =>
+                clearAction: () =>
                 {
                     this.MeasHistories?.ClearWithDispose();
                 },
-                addListener: (lsnr) =>
+                addListenerAction: (lsnr) =>
                 {
                     this.AddTaggedDisposable(Tag_RefreshMeasHistories_Completed, lsnr);
                 },
-                removeListener: () =>
+                remListenerAction: () =>
                 {
                     this.RemoveTaggedDisposable(Tag_RefreshMeasHistories_Completed);
                 }
@@ -62,15 +62,15 @@ namespace Navi.ViewModels
                 {
                     RefreshCorrCore(SelectedHostHolder.SelectedHost);
                 },
-                reset: () =>
+                clearAction: () =>
                 {
                     this.CorrHistories?.ClearWithDispose();
                 },
-                addListener: (lsnr) =>
+                addListenerAction: (lsnr) =>
                 {
                     this.AddTaggedDisposable(Tag_RefreshCorrHistories_Completed, lsnr);
                 },
-                removeListener: () =>
+                remListenerAction: () =>
                 {
                     this.RemoveTaggedDisposable(Tag_RefreshCorrHistories_Completed);
                 }

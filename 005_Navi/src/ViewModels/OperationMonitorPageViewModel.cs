@@ -239,7 +239,7 @@ namespace Navi.ViewModels
         /// <remarks>
         /// ホスト非接続状態のとき、すべての子のVMを破棄してnullを設定する
         /// </remarks>
-        private void CreateChildren(in IControlHost ctrlHost)
+        private void CreateChildren(IControlHost ctrlHost)
         {
             if (ctrlHost is not null)
             {

@@ -14,13 +14,14 @@ namespace Navi.ViewModels
     internal class SimpleTextValidationResult
     {
         /// <summary>
-        /// A result starts invalid, so a validator that never sets IsValid rejects the text.
+        /// A result starts valid, so a validator that finds nothing wrong (or does nothing) lets
+        /// the text through.
         /// </summary>
         internal SimpleTextValidationResult(string inputText)
         {
             InputText = inputText;
             RollbackText = string.Empty;
-            IsValid = false;
+            IsValid = true;
             IsCancel = false;
             IsRollback = false;
             ErrorMessage = string.Empty;
