@@ -175,10 +175,7 @@ namespace Navi.ViewModels
             };
 
             CommonFeatures.UpdateMarkingData(
-                targetInfo:targetInfo,
-                isDifferenceMode: false,
-                checkCurrentData: true,
-                selectAllObject: false);
+                targets: targetInfo);
 
             // 今の画面を終了。
             this.RaiseWindowCloseRequest(this, new CancelEventArgs(false));

@@ -3049,7 +3049,7 @@ namespace Navi.ViewModels
 			    return false;
 		    }
 
-		    registrableIds = markFile.GetRegistrableThreeDimensionalShapeIds();
+		    registrableIds = markFile.GetRegistrableThreeDimensionalShapeIds(null);
 		    if(registrableIds.IsNullOrEmpty())
 		    {
 				return false;

@@ -281,7 +281,7 @@ namespace Navi.ViewModels
 				{
 					continue;
 				}
-				geom.PrepareTransform(CurrentFile, objectGroup);
+				geom.PrepareTransform(CurrentFile, objectGroup, null);
 				geom.RenderObject(renderTarget, visual, markingObjectBase, current, isSelected, IsShowFinderViewer, _wcsDispRegion);
 			}
 		}

@@ -1007,7 +1007,7 @@ namespace Navi.ViewModels
         /// </summary>
         private bool CanShowAuthoritySelector()
         {
-            return CommonFeatures.CanEditMarkerData(executeAction: false);
+            return CommonFeatures.CanEditMarkerData(true);
         }
 
         /// <summary>

@@ -156,7 +156,7 @@ namespace Navi.ViewModels
         private bool CanApplyTimeZone(TimeZoneSetting timeZone)
         {
             return timeZone != null
-                && CommonFeatures.CanSave(isBackupEditing: true)
+                && CommonFeatures.CanSave(true)
                 && !timeZone.HasError;
         }
 

@@ -212,7 +212,7 @@ namespace Navi.ViewModels
         private void OnHostStatusRefreshed(object? sender, HostStatusRefreshedEventArgs e)
         {
             // No message is placed on failure, because this runs on every status refresh.
-            CanEditObject = CommonFeatures.CanEditMarkerData(placingMessageIfFailed: false);
+            CanEditObject = CommonFeatures.CanEditMarkerData(false);
         }
 
         private void OnDataManagerCurrentFileChanged(object? sender, FileChangedEventArgs e)

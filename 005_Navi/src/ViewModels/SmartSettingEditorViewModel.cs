@@ -578,7 +578,7 @@ namespace Navi.ViewModels
         {
             return (this.CurrentInfo != null)
                 && (this.GetTargetMarkingFile() != null)
-                && CommonFeatures.CanSave(isCheckGuide: true, isCheckFunctionLimit: false)
+                && CommonFeatures.CanSave(true, false)
                 && !(MarkingDataCondition.GetInstance().IsEditing);
         }
 

@@ -159,7 +159,7 @@ namespace Navi.ViewModels
             }
             if (0 <= updated.Count)
             {
-                CommonFeatures.UpdateMarkingData(updated, useHistory: true, isAppliedPageNavigation: true, isRelayUploadContent: true);
+                CommonFeatures.UpdateMarkingData(updated, true, true);
             }
         }
 
