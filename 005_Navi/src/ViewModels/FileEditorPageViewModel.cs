@@ -3049,7 +3049,7 @@ namespace Navi.ViewModels
 			    return false;
 		    }
 
-		    registrableIds = markFile.GetRegistrableThreeDimensionalShapeIds(null);
+		    registrableIds = markFile.GetRegistrableThreeDimensionalShapeIds();
 		    if(registrableIds.IsNullOrEmpty())
 		    {
 				return false;

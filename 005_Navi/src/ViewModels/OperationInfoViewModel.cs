@@ -722,7 +722,7 @@ namespace Navi.ViewModels
             using (var editor = new MaintenanceIntervalEditorViewModel(
                 metricType, minimumValue, stepValue, maximumValue,allow3dMarking))
             {
-                editor.Initialize(UnitConverter.SecondsToHours(target.Interval));
+                editor.Initialize(target.Interval.SecondsToHours());
                 // Set only when the editor reports a completed apply. Closing without applying
                 // leaves the lists as they are.
                 editor.ApplyCompletedAction = () => { isNeedsRefresh = true; };

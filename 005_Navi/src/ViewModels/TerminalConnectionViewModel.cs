@@ -115,7 +115,7 @@ namespace Navi.ViewModels
         {
             // A function limit makes the terminal read-only whatever its key. A key without
             // TargetFunctionLimitsAttribute counts as not limited.
-            var isLimited = CustomAttributeHelper.GetAttributeFrom<TargetFunctionLimitsAttribute>(key)?.IsLimited(FunctionLimitChecker.Current) ?? false;
+            var isLimited = key.GetAttributeFrom<TargetFunctionLimitsAttribute>()?.IsLimited(FunctionLimitChecker.Current) ?? false;
             if (isLimited)
             {
                 return isLimited;
