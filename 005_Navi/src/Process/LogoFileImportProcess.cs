@@ -641,7 +641,7 @@ namespace Navi.Process
             // VECEX-only conversion uses the current machine's VEC scale, and its result is not
             // checked. The other behaviours accept ignorable errors and show the first error
             // otherwise.
-            if (cnvParam.CnvBehavior == VecConvertBehavior.ConvertToVECEX_ONLY)
+            if (cnvParam.CnvBehavior == VecConvertBehavior.VecOnly)
             {
                 var machineProvider = ServiceLocator.Instance.GetService<ISharedEditingContextProvider>();
                 MachineParameters machineParam = machineProvider.GetCurrentMachineParameters();

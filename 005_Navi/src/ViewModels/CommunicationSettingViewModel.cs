@@ -176,9 +176,9 @@ namespace Navi.ViewModels
         /// </summary>
         internal override void UpdateLimitations()
         {
-            AllowEthernet = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.LimitEthernetSettingTray);
-            AllowProfinet = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.LimitProfinetSetting);
-            AllowEtherNetIp = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.LimitEtherNetIpSetting);
+            AllowEthernet = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_ETHERNET);
+            AllowProfinet = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_PROFINET);
+            AllowEtherNetIp = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_ETHERNETIP);
 
             // If there is no checker or no SysReserve, Bluetooth counts as not enabled, so the
             // flag is false.

@@ -591,12 +591,12 @@ namespace Navi.ViewModels
                     this.RefreshChildContentsCore(contents, editTarget);
 
                     bool isDevelopmentMode = ServiceLocator.Instance.GetService<ISystemReservedPasswordProvider>()?.IsDevelopmentMode == true;
-                    this.AllowFaybUnitCalib = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.F2Calib);
+                    this.AllowFaybUnitCalib = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_FAYB_CALIB);
                     // Any nonzero altc_config_enable enables the coordinate-correction editor; 0
                     // disables it.
                     this.AllowCoordinateCorrection = editTarget.SystemReserveSetting.altc_config_enable != 0;
-                    this.AllowPositionCorrection = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.SendSysPosCal);
-                    this.AllowExportServiceInfo = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.OutputSystemInfo);
+                    this.AllowPositionCorrection = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_POSITIONCORRECTION);
+                    this.AllowExportServiceInfo = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_EXPORT_SERVICE_INFO);
                     this.AllowAutoFocusCalibrator = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.OutputAltcTimgInspection);
                     // Reset only works against a control host. Full values also need development
                     // mode; a missing password provider counts as not development mode.

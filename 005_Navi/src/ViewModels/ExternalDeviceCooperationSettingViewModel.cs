@@ -106,7 +106,7 @@ namespace Navi.ViewModels
         {
             // 機能制限
             this.AllowImageProcessor = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.ImageProcessMarking);
-            this.AllowCodeReader = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.CodeReader);
+            this.AllowCodeReader = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_CODEREADER);
             // The displacement sensor is offered only when both limit keys are supported.
             this.AllowDisplacementSensor = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.ExternalDisplacementSensor) &&
                                            FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.DisplacementSensorType); // ボード搭載の利用可否を示す拡張項目

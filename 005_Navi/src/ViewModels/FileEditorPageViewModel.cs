@@ -1982,7 +1982,7 @@ namespace Navi.ViewModels
 		    var value = false;
 		    if(host != null)
 		    {
-			    value = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FlyingMarking_Use);
+			    value = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_FLYING);
 		    }
 
 		    this.AllowEditFlyingSettings = value;
@@ -2717,7 +2717,7 @@ namespace Navi.ViewModels
 	    /// </summary>
 	    private bool CanAddBarcodeObject(BarcodeKind kind)
 	    {
-		    if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.Barcode_Use))
+		    if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_BARCODE))
 		    {
 			    return false;
 		    }
@@ -2849,7 +2849,7 @@ namespace Navi.ViewModels
 
 		private bool CanAddTrueTypeObject()
 		{
-			if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.Font_UseTrueType))
+			if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_TRUETYPE))
 		    {
 			    return false;
 		    }

@@ -554,7 +554,7 @@ namespace Navi.ViewModels
         {
             // Thumbnails are shown only when a host is connected and the thumbnail viewer function
             // is supported.
-            this.AllowDispThumbnail = (newHost != null && FunctionLimitChecker.Current.IsSupported(LmCore.MarkingData.FunctionLimitKeys.ThumbnailViewer));
+            this.AllowDispThumbnail = (newHost != null && FunctionLimitChecker.Current.IsSupported(LmCore.MarkingData.FunctionLimitKeys.FLK_THUMBNAIL));
         }
 
         protected virtual void CleanupSelectedHostRelatedContents()

@@ -74,7 +74,7 @@ namespace Navi.ViewModels
 
                         // ランク設定設定が使用可能な場合
                         if (FunctionLimitChecker.Current.IsSupported(
-                                FunctionLimitKeys.Rank))
+                                FunctionLimitKeys.FLK_RANK))
                         {
                             // ファンクションランク対象を探し、条件ノードを構築する。
                             FunctionRankSetting rankSetting = settings.OfType<FunctionRankSetting>().FirstOrDefault();
@@ -92,7 +92,7 @@ namespace Navi.ViewModels
                         displayOrder++;
                         //外部オフセット設定が使用可能な場合
                         if (FunctionLimitChecker.Current.IsSupported(
-                                FunctionLimitKeys.ExternalOffset))
+                                FunctionLimitKeys.FLK_EXTERNALOFFSET))
                         {
                             ExternalOffsetSetting offsetSetting = settings.OfType<ExternalOffsetSetting>().FirstOrDefault();
                             FunctionSettingTreeNode offsetNode = BuildNode(offsetSetting, displayOrder);

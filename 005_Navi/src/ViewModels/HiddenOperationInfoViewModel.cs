@@ -128,7 +128,7 @@ namespace Navi.ViewModels
 
 		internal override void UpdateLimitations()
 		{
-			AllowOscillatorInfo = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.OscillatorInfo);
+			AllowOscillatorInfo = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_OSCILLATOR_INFO);
 			// The error signal needs both oscillator-info support and an online host.
 			// RefreshOscillatorAlarmInfo reads AllowOscillatorInfo, so these limits must be
 			// current before contents are refreshed.

@@ -95,7 +95,7 @@ namespace Navi.ViewModels
         internal override void UpdateLimitations()
         {
             var limitation = FunctionLimitChecker.Current;
-            this.AllowOscillatorInfo = limitation.IsSupported(FunctionLimitKeys.OscillatorInfo);
+            this.AllowOscillatorInfo = limitation.IsSupported(FunctionLimitKeys.FLK_OSCILLATOR_INFO);
         }
 
         /// <summary>

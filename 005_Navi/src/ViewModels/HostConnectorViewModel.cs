@@ -313,7 +313,7 @@ namespace Navi.ViewModels
                         this.OpenFileWithFileDialog(
                             new NaviFileType[]
                             {
-                                NaviFileType.CompatibleBackupFile,
+                                NaviFileType.BackupCompatibleFile,
                                 NaviFileType.CompatibleBackupFileWithLDR
                             });
                     },

@@ -3454,7 +3454,7 @@ namespace Navi.ViewModels
 		private void UpdateHeadDirectionVisibility(IDestinationHost host, MarkingFile markFile)
 		{
 			bool flag = false;
-			if (host != null && (SelectedHostHolder.IsBackupEdit || SelectedHostHolder.IsOnline) && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.AxisTransform) && !Is3DMode(markFile))
+			if (host != null && (SelectedHostHolder.IsBackupEdit || SelectedHostHolder.IsOnline) && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_AXISTRANSFORM) && !Is3DMode(markFile))
 			{
 				flag = true;
 			}

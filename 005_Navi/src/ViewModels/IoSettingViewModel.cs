@@ -48,7 +48,7 @@ namespace Navi.ViewModels
 		internal override void UpdateLimitations()
 		{
 			var checker = FunctionLimitChecker.Current;
-			AllowCounterEnd = checker.IsSupported(FunctionLimitKeys.CounterEndOutput);
+			AllowCounterEnd = checker.IsSupported(FunctionLimitKeys.FLK_COUNTEREND);
 		}
 
 		#endregion

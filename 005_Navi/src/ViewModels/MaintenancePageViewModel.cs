@@ -137,7 +137,7 @@ namespace Navi.ViewModels
                             target.Add(vm);
                         }
                     }
-                    if (FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.LaserPowerMeasurement))
+                    if (FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_LASERPOWERMEASUREMENT))
                     {
                         var vm = CreateLaserPowerMeasurementHistoriesVM();
                         if (vm != null)
@@ -348,7 +348,7 @@ namespace Navi.ViewModels
             {
                 AllowTerminalSimulator = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.ConvenientFunctionInMaintenance);
                 AllowPointIrradiation = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.PointIrradiation);
-                AllowLaserPowerMeasurement = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.LaserPowerMeasurement);
+                AllowLaserPowerMeasurement = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_LASERPOWERMEASUREMENT);
             }
             else
             {

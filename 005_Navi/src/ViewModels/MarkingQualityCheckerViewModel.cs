@@ -920,8 +920,8 @@ namespace Navi.ViewModels
 
         private void UpdateVisibilities()
         {
-            this.AllowGuideLaser = FunctionLimitChecker.Current.IsSupported(LmCore.MarkingData.FunctionLimitKeys.EmergencyGuideLaser);
-            this.AllowGuidePoninter = FunctionLimitChecker.Current.IsSupported(LmCore.MarkingData.FunctionLimitKeys.EmergencyGuideMirror);
+            this.AllowGuideLaser = FunctionLimitChecker.Current.IsSupported(LmCore.MarkingData.FunctionLimitKeys.FLK_GUIDELASER);
+            this.AllowGuidePoninter = FunctionLimitChecker.Current.IsSupported(LmCore.MarkingData.FunctionLimitKeys.FLK_GUIDEPOINTER);
         }
 
         private void SubscribeCommandParameterPropertyChangedEvent(MarkingOperationCommandParameter parameter)

@@ -338,7 +338,7 @@ namespace Navi.ViewModels
             // A mode change can alter function limits and the online state, so both permissions
             // are read again here instead of only at activation.
             this.AllowMaintenanceNotification =
-                FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.MaintenanceNotification);
+                FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_MAINTENANCE_NOTIFICATION);
 
             // Periodic items are editable only while the selected host is online.
             this.AllowEditPeriodicMaintenanceItems = SelectedHostHolder.IsOnline;
@@ -352,7 +352,7 @@ namespace Navi.ViewModels
         private void Activate()
         {
             this.AllowMaintenanceNotification =
-                FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.MaintenanceNotification);
+                FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_MAINTENANCE_NOTIFICATION);
 
             this.AllowEditPeriodicMaintenanceItems = SelectedHostHolder.IsOnline;
 
@@ -596,7 +596,7 @@ namespace Navi.ViewModels
             if (sender is CompleteMaintenanceCommand)
             {
                 var resetType = (MetricTypeEx)e.Parameter;
-                var allow3dMarking = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys._3DMarking);
+                var allow3dMarking = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_3DMARKING);
                 var message = BuildMaintenanceCompletionMessage(resetType, allow3dMarking);
 
                 if (!string.IsNullOrEmpty(message))
@@ -718,7 +718,7 @@ namespace Navi.ViewModels
             var maximumValue = 10000u;
             var minimumValue = 300u;
             var stepValue = 1u;
-            var allow3dMarking = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys._3DMarking);
+            var allow3dMarking = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_3DMARKING);
             using (var editor = new MaintenanceIntervalEditorViewModel(
                 metricType, minimumValue, stepValue, maximumValue,allow3dMarking))
             {

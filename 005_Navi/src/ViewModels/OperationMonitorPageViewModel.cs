@@ -799,7 +799,7 @@ namespace Navi.ViewModels
             {
                 // The I/O monitor is allowed only when a control host is present and the marker
                 // supports MonitorIoStatus.
-                allow = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.MonitorIoStatus);
+                allow = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_IOCHECKMONITOR);
             }
             AllowIoCheckMonitor = allow;
         }

@@ -143,7 +143,7 @@ namespace Navi.ViewModels
             // && binds tighter than ||, so being online is enough on its own. In backup edit, the
             // clock is allowed only when SysClock_Edit is supported.
             AllowInternalClock = SelectedHostHolder.IsOnline || SelectedHostHolder.IsBackupEdit && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.SysClock_Edit);
-            AllowMarkerName = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.MarkerName_Edit);
+            AllowMarkerName = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_MARKERNAME);
             var compatibilities = new[] {
                 FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.CompatibilityLaserRotationReverse_Set),
                 FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.CompatibilityToneCutPosition_Set),
@@ -152,7 +152,7 @@ namespace Navi.ViewModels
             // The array holds IsNotSupported results, so any false entry means that option is
             // supported. The section shows if at least one of the three is supported.
             AllowCompatibility = compatibilities.Any(f => !f);//いずれかが有効ならば表示する
-            AllowConsole = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.Console_Edit);
+            AllowConsole = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_CONSOLE);
         }
 
         /// <summary>

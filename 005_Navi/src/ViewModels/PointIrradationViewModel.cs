@@ -395,7 +395,7 @@ namespace Navi.ViewModels
 
         private void UpdateVisibilities()
         {
-            bool checkDualPointFunction = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.LimitLaserGuideDisplay);
+            bool checkDualPointFunction = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_DUALPOINT);
             bool checkSightMarkFunction = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.LimitSightMarkDisplay);
             bool checkApplyRecommendedParameterFunction = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.ApplyRecommendedParameter);
             // The two-point buttons need both the laser guide display and the sight mark display

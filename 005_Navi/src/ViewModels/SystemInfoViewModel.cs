@@ -291,7 +291,7 @@ namespace Navi.ViewModels
 			}
 
 			// ネットワークオプション  制限あり、オプション未接続の場合は非表示
-			if (!IsLimited(FunctionLimitKeys.NetworkOption)
+			if (!IsLimited(FunctionLimitKeys.FLK_OPTIONAL_NETWORK)
 				&& (systemInfo.NetworkOption != NetworkOptionState.None)
 				&& (systemInfo.NetworkOption != NetworkOptionState.NotConnected))
 			{
@@ -303,7 +303,7 @@ namespace Navi.ViewModels
 			}
 
 			// 拡張コントローラボード  制限ありの場合は非表示
-			if (!IsLimited(FunctionLimitKeys.ConsoleOption))
+			if (!IsLimited(FunctionLimitKeys.FLK_CONSOLE))
 			{
 				yield return new UnitSystemOptionInfo
 				{

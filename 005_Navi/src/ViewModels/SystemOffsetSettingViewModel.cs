@@ -135,8 +135,8 @@ namespace Navi.ViewModels
 		{
 			// The refresh methods read these flags, so a section only gets data if its flag was
 			// already true when contents were refreshed.
-			this.AllowPowerCorrection = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.PowerCorrectionFunction);
-			this.AllowAxisTransform = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.AxisTransformFunction);
+			this.AllowPowerCorrection = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_POWERCORRECTION);
+			this.AllowAxisTransform = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_AXISTRANSFORM);
 			this.AllowLaserFineAdjustment = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.LaserFineAdjustment);
 		}
 

@@ -400,10 +400,10 @@ namespace Navi.ViewModels
         {
             // Read from the current FunctionLimitChecker on every refresh, so a licence change
             // shows on the next refresh.
-            this.AllowFinder = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.Finder);
-            this.AllowInnerAutoFocus = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.InnerAutoFocus);
-            this.AllowLighting = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.Lighting);
-            this.AllowPowerMonitor = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.PowerMonitor);
+            this.AllowFinder = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_FINDER_CAMERA_VIEW);
+            this.AllowInnerAutoFocus = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_INTERNAL_AUTOFOCUS);
+            this.AllowLighting = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_FINDER_LIGHTING_CONTROL);
+            this.AllowPowerMonitor = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_POWERMONITOR);
         }
         #endregion
 

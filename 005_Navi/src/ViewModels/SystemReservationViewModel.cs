@@ -170,7 +170,7 @@ namespace Navi.ViewModels
     {
       // AllowPowerCorrection also gates CanShowPowerCorrectionEditor.
       this.AllowPowerCorrection = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.PostProcessParameter);
-      this.AllowAxisTransform = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.AxisTransform);
+      this.AllowAxisTransform = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_AXISTRANSFORM);
       this.AllowCalibratePowerMonitor = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.NaviBsCalibratePowerMonitor);
     }
     /// <summary>

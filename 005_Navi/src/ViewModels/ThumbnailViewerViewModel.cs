@@ -250,7 +250,7 @@ namespace Navi.ViewModels
 
             // Returning without a result makes GenerateCompleted clear the viewer.
             if (target is null || target is AltpFileRowInfo || target.IsEmpty
-                || FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.ThumbnailViewer))
+                || FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_THUMBNAIL))
             {
                 return;
             }
