@@ -15,5 +15,11 @@ namespace LmCore
         RESET = 3,
         /// <summary>名前変更。</summary>
         RENAME = 4,
+        /// <summary>Export (the file's own information only changed its name).</summary>
+        Export = 5,
+        /// <summary>No change.</summary>
+        NoChange = 6,
+        /// <summary>Read from the device.</summary>
+        Read = 7,
     }
 }

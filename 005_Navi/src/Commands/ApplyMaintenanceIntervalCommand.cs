@@ -32,8 +32,8 @@ namespace Navi.Commands
             // Only the two oscillator marking-time metrics may have their interval changed.
             switch (itemType)
             {
-                case MetricTypeEx.OscillatorTotalMarkingTime:
-                case MetricTypeEx.OscillatorScannMarkingTime:
+                case MetricTypeEx.AirFilter:
+                case MetricTypeEx.EmissionPortCleaning:
                     return true;
                 default:
                     return false;

@@ -23,8 +23,8 @@ namespace Navi.Commands
             // leaves the command disabled.
             switch (itemType)
             {
-            case MetricTypeEx.OpticalDevice:
-            case MetricTypeEx.MotionDevice:
+            case MetricTypeEx.EmissionPortCleaning:
+            case MetricTypeEx.AirFilter:
                 return true;
             }
 

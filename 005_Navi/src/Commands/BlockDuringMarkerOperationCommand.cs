@@ -32,7 +32,7 @@ namespace Navi.Commands
             _canExecute = canExecute;
             AllowableStatus = AllowableStatusType.All;
             // Allowed only while the marking status is undetermined or unmarked.
-            AllowableMarkingStatus = new[] { MarkingStatus.Undetermined, MarkingStatus.Unmarked };
+            AllowableMarkingStatus = new[] { MarkingStatus.Unknown, MarkingStatus.Standby };
             ToAcceptAllErrorTypes();
         }
         protected override bool CanExecute(object parameter)

@@ -53,7 +53,7 @@ namespace Navi.Commands
 		{
 			// Toggle: the argument is true only when the pump status is InStdby; any other pump
 			// status passes false.
-			bool inStdby = (LaserPumpType.InStdby == hostStatus.LaserPumpStatus);
+			bool inStdby = (LaserPumpType.None == hostStatus.LaserPumpStatus);
 			hostStatus.ControlHost?.LaserPump(inStdby);
 		}
 

@@ -41,7 +41,7 @@ namespace Navi.Commands
 			AllowableStatus = AllowableStatusType.All;
 			AllowableMarkingStatus = new MarkingStatus[]
 			{
-				MarkingStatus.None,
+				MarkingStatus.Standby,
 				MarkingStatus.Setting,
 			};
 			ToAcceptAllErrorTypes();

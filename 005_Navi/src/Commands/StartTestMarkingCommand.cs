@@ -82,7 +82,7 @@ namespace Navi.Commands
 
 			// No test is sent unless the pump status is InMode. This is checked only here, not in
 			// CanOperate.
-			if (hostStatus.LaserPumpStatus != LaserPumpType.InMode)
+			if (hostStatus.LaserPumpStatus != LaserPumpType.Pumped)
 			{
 				return;
 			}

@@ -93,7 +93,7 @@ namespace Navi.Process
       // so it must be synchronized to the counter information
       // of the current file synchronization property.
       mgr.SyncCounterCurrentValues(
-          CounterCurrentValueSyncMode.FileToFile,
+          CounterCurrentValueSyncMode.MarkFileOnly,
           (RootFile)null,
           markFile,
           false);

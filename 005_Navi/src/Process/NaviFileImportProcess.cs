@@ -400,14 +400,14 @@ namespace Navi.Process
             // dropped silently.
             switch(code)
             {
-                case MarkFileImportErrorCode.FunctionLimitOverflow:
-                case MarkFileImportErrorCode.MarkingFileIdReferenceChanged:
-                case MarkFileImportErrorCode.MarkingFileIdReferenceNotFound:
-                case MarkFileImportErrorCode.MarkingFileIdNotFound:
+                case MarkFileImportErrorCode.InvalidMarkingDataCount:
+                case MarkFileImportErrorCode.InvalidCounterCount:
+                case MarkFileImportErrorCode.InvalidResourceFileCount:
+                case MarkFileImportErrorCode.OverCapacity:
                     showError();
                     break;
-                case MarkFileImportErrorCode.Unknown:
-                case MarkFileImportErrorCode.Unexpected:
+                case MarkFileImportErrorCode.None:
+                case MarkFileImportErrorCode.FileSendFailed:
                 default:
                     break;
             }

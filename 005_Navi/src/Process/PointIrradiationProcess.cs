@@ -39,7 +39,7 @@ namespace Navi.Process
         {
             // Any pump state other than On, including NoDetection, shows the error and stops here
             // without asking for confirmation.
-            if (LaserPumpType.On != pumpStatus)
+            if (LaserPumpType.Pumped != pumpStatus)
             {
                 this.OnLaserNotPumped();
                 return false;

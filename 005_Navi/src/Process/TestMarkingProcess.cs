@@ -51,7 +51,7 @@ namespace Navi.Process
             }
 
             //LDが搭載されていない場合
-            if (LaserPumpType.LaserDiode != status.LaserPumpStatus)
+            if (LaserPumpType.Pumped != status.LaserPumpStatus)
             {
                 this.ShowLaserPumpTypeIsNone();
                 return false;

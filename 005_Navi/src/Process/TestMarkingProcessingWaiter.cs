@@ -97,7 +97,7 @@ namespace Navi.Process
                     {
                         // ドロップしていなければ、nullは無い
                         if (SelectedHostHolder.SelectedControlHost != null &&
-                            status.MarkingStatus != MarkingStatus.None)
+                            status.MarkingStatus != MarkingStatus.Unknown)
                         {
                             this.UpdateStatus(TestMarkingStatus.Completed);
                         }

@@ -205,7 +205,7 @@ namespace Navi.ViewModels
 
             string decodedText = string.Empty;
             string errorMessageID = string.Empty;
-            FunctionCharDecodeOption flags = FunctionCharDecodeOption.BasicCodeSet;
+            FunctionCharDecodeOption flags = FunctionCharDecodeOption.Barcode;
             bool isDecodeSucceeded = this.TryDecodeFunctionCharacter(newText, flags, out decodedText, out errorMessageID);
 
             // 入力文字列を検証する必要があるか検査する

@@ -449,7 +449,7 @@ namespace Navi.ViewModels
                     // not from the Histories collection, using the current hex setting.
                     IRefinedLoggingDataProvider loggingDataProvider = LoggingDataServiceInvoker.GetProvider(SelectedHostHolder.SelectedHost);
                     var manager = new RefinedLoggingDataExportManager(loggingDataProvider);
-                    manager.Export(LoggingDataType.IncludedInRefinedLog, tmpPath, option);
+                    manager.Export(LoggingDataType.CommunicationLog, tmpPath, option);
 
                 }, path);
             }, dialog);

@@ -1404,7 +1404,7 @@ namespace Navi.ViewModels
             // With no control host or no status, the state is Unknown and the view may open. Only
             // Operating blocks it.
             var markingStatus = SelectedHostHolder.SelectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.Unknown;
-            return MarkingStatus.Operating != markingStatus;
+            return MarkingStatus.Marking != markingStatus;
         }
 
         /// <summary>
@@ -1438,7 +1438,7 @@ namespace Navi.ViewModels
             // Same rule as the camera calibration: only an Operating marking state blocks the
             // view.
             var markingStatus = SelectedHostHolder.SelectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.Unknown;
-            return MarkingStatus.Operating != markingStatus;
+            return MarkingStatus.Marking != markingStatus;
         }
 
         /// <summary>

@@ -162,7 +162,7 @@ namespace Navi.ViewModels
                 {
                     // Only a selection of the image processor type is applied. Any other processor
                     // type leaves the setting unchanged.
-                    if (processorType.Equals(ImageProcessorTargetType.ImageProcessor.GetDisplayName()))
+                    if (processorType.Equals(ImageProcessorTargetType.CodeReader.GetDisplayName()))
                     {
                         // The chosen device's model, address and command port are written directly
                         // into ImageProcessor.CodeReader. No commit message is built for them.

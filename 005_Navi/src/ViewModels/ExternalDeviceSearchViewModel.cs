@@ -110,7 +110,7 @@ namespace Navi.ViewModels
                     }
                     else
                     {
-                        var name = EnumHelper.GetDisplayName(ImageProcessorTargetType.BrIpr4);
+                        var name = EnumHelper.GetDisplayName(ImageProcessorTargetType.CodeReader);
                         target.Add(name);
                         SelectedTarget = name;
                     }

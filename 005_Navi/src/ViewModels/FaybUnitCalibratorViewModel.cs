@@ -217,7 +217,7 @@ namespace Navi.ViewModels {
 			var currentMp = ServiceLocator.Instance.GetService<ISharedEditingContextProvider>().GetCurrentMachineParameters();
 
 			// FAYB42の場合は、オーバードライブ状態ではマーカーユニット調整値を適用不可と判定
-			if (1 == currentMp.LaserType && LaserPumpType.Over == hostStatus.LaserPumpStatus)
+			if (1 == currentMp.LaserType && LaserPumpType.Pumped == hostStatus.LaserPumpStatus)
 			{
 				return false;
 			}

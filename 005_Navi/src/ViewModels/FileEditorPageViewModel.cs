@@ -1804,7 +1804,7 @@ namespace Navi.ViewModels
 			    break;
 
 		    // General設定編集
-		    case ActionState.EditSetting:
+		    case ActionState.UPDATE:
 			    {
 				    var general = targets.OfType<GeneralSetting>().FirstOrDefault();
 				    if(general != null)
@@ -1836,7 +1836,7 @@ namespace Navi.ViewModels
 			    break;
 
 		    // アクセスモード変更（開く、上書きなど）
-		    case ActionState.ChangeAccessMode:
+		    case ActionState.LOAD:
 			    {
 				    this.ShowMarkFileSelectorIfNeeded(this.IsActivated);
 			    }
@@ -2114,10 +2114,10 @@ namespace Navi.ViewModels
 		    var cameraHelper = CameraHelper.GetInstance();
 		    if(cameraHelper.IsConnectedCamera)
 		    {
-				cameraHelper.StartShootingCameraImage(CameraImageProcessType.FinderSetting);
+				cameraHelper.StartShootingCameraImage(CameraImageProcessType.CorrectImage);
 		    }
 
-		    var vm = new FinderSettingViewModel(CameraImageProcessType.FinderSetting, true);
+		    var vm = new FinderSettingViewModel(CameraImageProcessType.CorrectImage, true);
 		    try
 		    {
 			    vm.Initialize(commonSetting, finderSetting, true);

@@ -536,7 +536,7 @@ namespace Navi.ViewModels
 
             switch (e.Action)
             {
-                case FileActionType.Import:
+                case FileActionType.ADD:
                 case FileActionType.Export:
                 case FileActionType.REMOVE:
                 case FileActionType.RENAME:

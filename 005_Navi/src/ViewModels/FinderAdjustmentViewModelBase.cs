@@ -44,7 +44,7 @@ namespace Navi.ViewModels
             {
                 return;
             }
-            var vm = new FinderSettingViewModel(CameraImageProcessType.FinderSet, false);
+            var vm = new FinderSettingViewModel(CameraImageProcessType.RawImage, false);
             try
             {
                 vm.Initialize( commonFinderSetting, finderSetting, false );
@@ -78,7 +78,7 @@ namespace Navi.ViewModels
             proxy.Register( CameraConnectionProcessToken.Confirm, "MK_ShowMessageOnFinderCorrectionView" );
 
             var process = new CameraConnectionProcess( proxy );
-            bool res = process.Connect( CameraImageProcessType.FinderSet, true, false );
+            bool res = process.Connect( CameraImageProcessType.RawImage, true, false );
             if ( res )
             {
                 // The subclass hook runs only after a successful connection.

@@ -315,7 +315,7 @@ namespace Navi.ViewModels
 		/// </summary>
 		void OnHostStatusRefreshed(object sender, LmCore.Session.HostStatusRefreshedEventArgs e)
 		{
-			if (e.OldStatus.RemoteStatus == LmCore.Session.RemoteStatus.UnknownToEngrave && e.NewStatus.RemoteStatus == LmCore.Session.RemoteStatus.EngravingFinished)
+			if (e.OldStatus.RemoteStatus == LmCore.Session.RemoteStatus.RemoteControl && e.NewStatus.RemoteStatus == LmCore.Session.RemoteStatus.LocalControl)
 			{
 				// 刻印中から機外になった場合は、マーカーが更新される
 				// 可能性がある。なので、再取得できるようにフラグを落とす。
@@ -353,7 +353,7 @@ namespace Navi.ViewModels
 
 			// After a rollback the marker settings may have reverted. The view is asked to
 			// refresh, and file-setting visibility is re-evaluated from the mode.
-			if (ActionState.Rollback == action)
+			if (ActionState.LOAD == action)
 			{
 				if (e.Targets != null)
 				{

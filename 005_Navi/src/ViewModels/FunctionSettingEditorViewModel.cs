@@ -270,8 +270,8 @@ namespace Navi.ViewModels
             RefreshEditable(host);
 
             // オンラインを解除した
-            if (RemoteStatus.Online == e.OldStatus.RemoteStatus &&
-                RemoteStatus.Offline == e.NewStatus.RemoteStatus)
+            if (RemoteStatus.LocalControl == e.OldStatus.RemoteStatus &&
+                RemoteStatus.RemoteControl == e.NewStatus.RemoteStatus)
             {
                 this.isSelectedInfoRefreshed = false;
                 this.isTreeNodesRefreshed = false;
@@ -392,7 +392,7 @@ namespace Navi.ViewModels
             FunctionSettingTreeNodeUpdater updater =
                 FunctionSettingTreeNodeUpdater.GetInstance();
 
-            if (ActionState.Return == e.Action)
+            if (ActionState.REMOVE == e.Action)
             {
                 // IDを戻した
 
@@ -404,7 +404,7 @@ namespace Navi.ViewModels
                         this.CommonSettingNodes, e.Targets
                     );
             }
-            else if (ActionState.Finish == e.Action)
+            else if (ActionState.ADD == e.Action)
             {
                 // IDを新たに設定した
 

@@ -95,7 +95,7 @@ namespace Navi.ViewModels
             newText = newText ?? string.Empty;
             newText = TextEditHelper.LinefeedUnify(newText);
 
-            FunctionCharDecodeOption decodeOption = FunctionCharDecodeOption.None;
+            FunctionCharDecodeOption decodeOption = FunctionCharDecodeOption.Text;
             string decodedText = string.Empty;
             string errorCode = string.Empty;
             // The returned flag is not used afterwards; only errorCode decides acceptance and the

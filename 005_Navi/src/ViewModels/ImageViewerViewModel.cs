@@ -281,7 +281,7 @@ namespace Navi.ViewModels
 				{
 					continue;
 				}
-				geom.PrepareTransform(CurrentFile, objectGroup, null);
+				geom.PrepareTransform(CurrentFile, objectGroup);
 				geom.RenderObject(renderTarget, visual, markingObjectBase, current, isSelected, IsShowFinderViewer, _wcsDispRegion);
 			}
 		}
@@ -2897,7 +2897,7 @@ namespace Navi.ViewModels
 			MessengerProxy msgr = new MessengerProxy(MessengerHelper.RootMessenger);
 			msgr.Register(CameraConnectionProcessToken.Confirm, "MK_ShowMessage");
 			CameraConnectionProcess cameraConnectionProcess = new CameraConnectionProcess(msgr);
-			return cameraConnectionProcess.Connect(CameraImageProcessType.GetCameraImage, showError, useSysOffset: true);
+			return cameraConnectionProcess.Connect(CameraImageProcessType.CorrectImage, showError, turnOnLight: true);
 		}
 
 		private void HandleCameraConnected()
@@ -3004,7 +3004,7 @@ namespace Navi.ViewModels
 					return;
 				}
 				IsPauseFinderViewer = false;
-				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.GetCameraImage);
+				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.CorrectImage);
 			}
 		}
 
@@ -3205,11 +3205,11 @@ namespace Navi.ViewModels
 
 		private void MyDataManager_StartProcess(object sender, StartProcessEventArgs e)
 		{
-			if (e.Action == ActionState.SelectionChanging)
+			if (e.Action == ActionState.UNLOAD)
 			{
 				_trackerManager?.ClearSelect();
 			}
-			else if (ActionState.SettingFile == e.Action)
+			else if (ActionState.LOAD == e.Action)
 			{
 				CanVisibleOverviewRelatedView = false;
 			}
@@ -3233,7 +3233,7 @@ namespace Navi.ViewModels
 			bool flag4 = false;
 			bool flag5 = false;
 			bool flag6 = false;
-			if (e.Action == ActionState.SettingFile && e.Targets.Any((MarkingDataBase t) => t is RootFile))
+			if (e.Action == ActionState.LOAD && e.Targets.Any((MarkingDataBase t) => t is RootFile))
 			{
 				// flag updates the estimate, flag2 reloads the marking area and scroll bars, flag3
 				// updates overview permission, flag4 head direction, flag5 marking layout
@@ -3312,7 +3312,7 @@ namespace Navi.ViewModels
 			ActionState action = e.Action;
 			if ((uint)action <= 2u && !IsPauseFinderViewer)
 			{
-				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.GetCameraImage);
+				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.CorrectImage);
 			}
 		}
 
@@ -3546,7 +3546,7 @@ namespace Navi.ViewModels
 			case CameraConnectionStatus.Connected:
 				HandleCameraConnected();
 				break;
-			case CameraConnectionStatus.Disconnecting:
+			case CameraConnectionStatus.UnexpectedDiscconnect:
 				HideFinderImage(turnOffLight: false, keepDispStatus: null, ignoreException: false, doRefresh: true);
 				break;
 			case CameraConnectionStatus.Disconnected:
@@ -3589,7 +3589,7 @@ namespace Navi.ViewModels
 			// cleared.
 			if (e.IsActive && IsPauseFinderViewer)
 			{
-				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.GetCameraImage);
+				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.CorrectImage);
 				IsPauseFinderViewer = false;
 			}
 		}

@@ -164,11 +164,11 @@ namespace Navi.ViewModels
 			var inputTerminals = new DispatcherCollectionEx<TerminalViewModel>();
 			inputTerminals.Update(target =>
 			{
-				TerminalKey external3TiggerIn = TerminalKey.NONE;
+				TerminalKey external3TiggerIn = TerminalKey.NC;
 				TerminalKey timingResetIn = TerminalKey.IN3_TIMING_RESET_IN;
 				TerminalKey timingPresetIn = TerminalKey.IN3_TIMING_PO_PRESET_IN;
-				TerminalKey external3TrOut = TerminalKey.NONE;
-				TerminalKey instructionIn = TerminalKey.NONE;
+				TerminalKey external3TrOut = TerminalKey.NC;
+				TerminalKey instructionIn = TerminalKey.NC;
 				TerminalKey externalEntranceLightIn = TerminalKey.Reserved;
 				if (!isLpGs)
 				{
@@ -268,8 +268,8 @@ namespace Navi.ViewModels
 				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.E_IO1_RE_START));             //E_IO1_RE_START
 				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.E_IO1_EMERGENCY_STOP));       //E_IO1_EMERGENCY_STOP
 				// These two NONE rows take numbers 25 and 26, so IO board outputs start at 27.
-				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.NONE));
-				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.NONE));
+				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.NC));
+				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.NC));
 			});
 
 			//IOボード_出力

@@ -180,7 +180,7 @@ namespace Navi.ViewModels
                 {
                     // When not remote, only StatusC asks for confirmation. Every other marking
                     // status leaves cancel true, so the command is refused.
-                    if (MarkingStatus.StatusC == e.HostStatus.MarkingStatus)
+                    if (MarkingStatus.Marking == e.HostStatus.MarkingStatus)
                     {
                         var mesasgeForChecking = new ConfirmationMessage2(
                             LmData.Properties.Resources.RES_ConfirmExexuteKadoOFF,
@@ -256,7 +256,7 @@ namespace Navi.ViewModels
                 // Only StatusA can lead to continuing. Every other status cancels.
                 switch (e.HostStatus.MarkingStatus)
                 {
-                    case MarkingStatus.StatusA:
+                    case MarkingStatus.Standby:
                         {
                             var isSaveCanceled = (SaveProcessResult.Cancel == this.SaveWithConfirm());
                             if (!isSaveCanceled)

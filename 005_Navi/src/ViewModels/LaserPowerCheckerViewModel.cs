@@ -254,7 +254,7 @@ namespace Navi.ViewModels
 			}
 			// Any pump type other than Exist shows error E2211 and cancels the operation before
 			// any confirmation.
-			if (ctrlHost.Status.LaserPumpStatus.LaserPumpType != LaserPumpType.Exist)
+			if (ctrlHost.Status.LaserPumpStatus.LaserPumpType != LaserPumpType.Pumped)
 			{
 				OnLaserPumpTypeIsNone();
 				e.Cancel = true;
@@ -450,7 +450,7 @@ namespace Navi.ViewModels
 					host?.StartAutoPowerCorrection();
 					break;
 				
-				case PowerCorrectionMode.Fixed:
+				case PowerCorrectionMode.Manual:
 					host?.StartPowerCorrection(input.CorrectionRatio);
 					break;
 			}

@@ -916,7 +916,7 @@ namespace Navi.ViewModels
                 var caption = Resources.RES_Warning;
                 // Any pump state other than OFF gets the OFF confirmation with an Information
                 // caption. OFF gets the ON confirmation with a Warning caption.
-                if (e.HostStatus.LaserPumpStatus != LaserPumpType.OFF)
+                if (e.HostStatus.LaserPumpStatus != LaserPumpType.None)
                 {
                     mes = Resources.RES_ConfirmExexuteLaserPumpOFF;
                     key = "ConfirmExexuteLaserPumpOFF";

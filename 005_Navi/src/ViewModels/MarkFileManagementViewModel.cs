@@ -837,7 +837,7 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
             // 単独で行うためにカウンタのみ同期処理の実行を
             // ここで行う必要がある
             manager.SyncCounterCurrentValues(
-                CounterCurrentValueSyncMode.AddToRootElement,
+                CounterCurrentValueSyncMode.MarkFileOnly,
                 null, targetFile, false);
 
             var filter = new MarkingDataFilter(FunctionLimitChecker.Current);
@@ -1137,7 +1137,7 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
             {
                 // カウンタの現在値を同期する
                 manager.SyncCounterCurrentValues(
-                    CounterCurrentValueSyncMode.AddToRootElement,
+                    CounterCurrentValueSyncMode.MarkFileOnly,
                     null, markFileInfo, false);
             }
 

@@ -71,7 +71,7 @@ namespace Navi.ViewModels
             }
 
             //When the host switches to remote mode, close the laser check status message box
-            if (e.OldStatus.RemoteStatus == RemoteStatus.LASER_CHECK && e.NewStatus.RemoteStatus == RemoteStatus.RemoteControl)
+            if (e.OldStatus.RemoteStatus == RemoteStatus.LocalControl && e.NewStatus.RemoteStatus == RemoteStatus.RemoteControl)
             {
                 // Closing runs before the show check below, so a notifier opened by this same
                 // event is not closed straight away.

@@ -271,8 +271,8 @@ namespace Navi.ViewModels
 			RefreshEditable(SelectedHostHolder.SelectedHost);
 
 			// 接続開始時のため、最新情報で更新する。
-			if ((e.OldStatus.RemoteStatus == RemoteStatus.CheckFileData)
-				&& (e.NewStatus.RemoteStatus == RemoteStatus.Online))
+			if ((e.OldStatus.RemoteStatus == RemoteStatus.RemoteControl)
+				&& (e.NewStatus.RemoteStatus == RemoteStatus.LocalControl))
 			{
 				// 更新済みの判定をリセットする。
 				_isSelectedObjectRefreshed = false;

@@ -155,8 +155,8 @@ namespace Navi.ViewModels
         {
             // Only a change from RemoteOperable to Operable forces a content refresh. Editability
             // is then read from the currently selected host rather than from the sender.
-            if(e.OldStatus.RemoteStatus == RemoteStatus.RemoteOperable &&
-                e.NewStatus.RemoteStatus == RemoteStatus.Operable)
+            if(e.OldStatus.RemoteStatus == RemoteStatus.RemoteControl &&
+                e.NewStatus.RemoteStatus == RemoteStatus.LocalControl)
             {
                 ForceRefreshObject();
             }
@@ -192,7 +192,7 @@ namespace Navi.ViewModels
                     refreshObject = true;
                     targetTypes = EndProcessTargetTypes;
                     break;
-                case ActionState.UndoRedo:
+                case ActionState.UPDATE:
                     // For UndoRedo, a refresh happens only when the args flag it as undo/redo.
                     refreshObject = e.IsUndoRedo;
                     targetTypes = EndUndoRedoTargetTypes;

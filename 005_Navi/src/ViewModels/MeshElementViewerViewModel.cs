@@ -655,7 +655,7 @@ namespace Navi.ViewModels
 
 			// MarkingDataManager-EndProcess通知内のOKアクション中でのRootFile-FlyingModeプロパティ
 			// 変更への対応。
-			if (e.Action == ActionState.Revert)
+			if (e.Action == ActionState.UPDATE)
 			{
 				if (e.Targets.Any(t => t is RootFile))
 				{

@@ -505,14 +505,14 @@ namespace Navi.ViewModels
         {
             switch (resetType)
             {
-                case MetricTypeEx.ShutterSwitchCount:
+                case MetricTypeEx.HeadShutterCount:
                     return LmData.Properties.Resources.RES_ConfirmShutterSwitchCountReset;
-                case MetricTypeEx.CoolingLaserFanUsageTime:
-                case MetricTypeEx.DataProcessBoardFanUsageTime:
+                case MetricTypeEx.HeadFanTime:
+                case MetricTypeEx.MainFanTime:
                     return LmData.Properties.Resources.RES_ConfirmFanReset;
                 // Models whose name starts with the LP-GS series name use different wording for
                 // the interlock count. Other models get the contactor wording.
-                case MetricTypeEx.ContactorLimitSwitchInCount:
+                case MetricTypeEx.Intercnt:
                     // [LP-GS]はリソース文字列が異なるので分岐
                     if(modelName.StartsWith(LmData.Properties.Constants.Default.SeriesNameLpGs))
                     {
@@ -532,7 +532,7 @@ namespace Navi.ViewModels
             {
                 case MetricTypeEx.AirFilter:
                     return LmData.Properties.Resources.RES_ConfirmResetAirFiltersReplacement;
-                case MetricTypeEx.ReminderAlarmSinceEmissionPortCleaning:
+                case MetricTypeEx.EmissionPortCleaning:
                     // The 3D marking function changes which part the cleaning prompt names.
                     return allow3dMarking ?
                         LmData.Properties.Resources.RES_ConfirmResetEmissionPortProtectionGlassCleaning :
@@ -781,7 +781,7 @@ namespace Navi.ViewModels
                     // from the one that filled the lists.
                     var provider = LoggingDataServiceInvoker.GetProvider(SelectedHostHolder.SelectedHost);
                     var mgr = new RefinedLoggingDataExportManager(provider);
-                    mgr.Export(LoggingDataType.RefinedLoggingData, tmpPath, null);
+                    mgr.Export(LoggingDataType.MaintenanceLog, tmpPath, null);
                 }, path);
             }, dialogParam);
         }

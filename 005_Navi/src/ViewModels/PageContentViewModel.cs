@@ -40,7 +40,7 @@ namespace Navi.ViewModels
                 var hostStatus = HostStatusMonitor.GetInstance().HostStatus.MarkingStatus;
                 switch (hostStatus)
                 {
-                    case LmCore.Session.MarkingStatus.NotDefined:
+                    case LmCore.Session.MarkingStatus.Standby:
                     case LmCore.Session.MarkingStatus.Ready:
                         break;
                     default:

@@ -69,7 +69,7 @@ namespace Navi.ViewModels
 			// null.
 			newText = newText ?? string.Empty;
 
-			FunctionCharDecodeOption dhiffereceOptions = FunctionCharDecodeOption.None;
+			FunctionCharDecodeOption dhiffereceOptions = FunctionCharDecodeOption.Text;
 			string actualText = string.Empty;
 			string resourceKey = string.Empty;
 

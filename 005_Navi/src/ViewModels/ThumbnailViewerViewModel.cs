@@ -427,7 +427,7 @@ namespace Navi.ViewModels
                     markingFile = mdm.ConvertToMarkingFile(fileInfo, true);
                     if (markingFile != null)
                     {
-                        mdm.SyncCounterCurrentValues(CounterCurrentValueSyncMode.GeneratedToCurrent, null, markingFile, false);
+                        mdm.SyncCounterCurrentValues(CounterCurrentValueSyncMode.MarkFileOnly, null, markingFile, false);
 
                         //機能制限のフィルタリング。ベクタデータ作成のエラーにならないように。
                         var filter = new LmCore.DataInvalidation.MarkingDataFilter(FunctionLimitChecker.Current);

@@ -24,5 +24,10 @@ namespace LmCore.MarkerUnitInfo {
         /// </summary>
         [LocalizedEnumDisplayName(nameof(ResourceKeys.PumpedName))]
         Pumped,
+
+        /// <summary>
+        /// The pump follows a control signal (MOPA).
+        /// </summary>
+        ControlSignal,
     }
 }

@@ -90,5 +90,25 @@ namespace LmCore.Session
         /// Measuring laser power
         /// </summary>
         MeasureLaserPower,
+
+        /// <summary>
+        /// The interlock is open. Navi's setting commands accept it beside Standby.
+        /// </summary>
+        InterlockOpen,
+
+        /// <summary>
+        /// A setting is being applied. Navi's apply commands accept it beside Standby.
+        /// </summary>
+        Setting,
+
+        /// <summary>
+        /// Marking is stopping. Navi does not connect the camera meanwhile.
+        /// </summary>
+        Stopping,
+
+        /// <summary>
+        /// The finder camera is in use. Navi does not set up external devices meanwhile.
+        /// </summary>
+        FinderCamera,
     }
 }

@@ -15,5 +15,10 @@ namespace LmCore.Utility
         /// </summary>
         [LocalizedEnumDisplayName("ImageProcessorCodeReaderName")]
         CodeReader,
+
+        /// <summary>
+        /// Every processor (the search's default target).
+        /// </summary>
+        All,
     }
 }

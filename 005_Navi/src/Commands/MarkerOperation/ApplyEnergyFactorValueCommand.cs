@@ -23,7 +23,7 @@ namespace Navi.Commands.MarkerOperation
 
 			AllowableMarkingStatus = new MarkingStatus[]
 			{
-				MarkingStatus.None,
+				MarkingStatus.Standby,
 				MarkingStatus.Setting
 			};
 

@@ -21,7 +21,7 @@ namespace Navi.Commands.MarkerOperation
 
 			AllowableMarkingStatus = new MarkingStatus[]
 			{
-				MarkingStatus.None,
+				MarkingStatus.Standby,
 				MarkingStatus.Setting,
 			};
 			ToAcceptAllErrorTypes();

@@ -22,7 +22,7 @@ namespace Navi.Commands.MarkerOperation
 
 			AllowableMarkingStatus = new MarkingStatus[] 
 			{ 
-				MarkingStatus.None,
+				MarkingStatus.Standby,
 				MarkingStatus.Setting,
 			};
 			ToAcceptAllErrorTypes();

@@ -21,7 +21,7 @@ namespace Navi.Commands.MarkerOperation
 			// sensor settings can be applied while errors are pending.
 			AllowableMarkingStatus = new MarkingStatus[]
 			{
-				MarkingStatus.None,
+				MarkingStatus.Standby,
 				MarkingStatus.Setting,
 			};
 			ToAcceptAllErrorTypes();
