@@ -29,7 +29,7 @@ namespace Navi.Commands
 
             MetricTypeEx itemType = parameter.ItemType;
 
-            // Only the two oscillator marking-time metrics may have their interval changed.
+            // Only the air filter and emission port cleaning metrics may have their interval changed.
             switch (itemType)
             {
                 case MetricTypeEx.AirFilter:

@@ -19,7 +19,7 @@ namespace Navi.Commands
                 return false;
 
             var itemType = parameter.ItemType;
-            // Only OpticalDevice and MotionDevice notices can be toggled. Every other item type
+            // Only EmissionPortCleaning and AirFilter notices can be toggled. Every other item type
             // leaves the command disabled.
             switch (itemType)
             {

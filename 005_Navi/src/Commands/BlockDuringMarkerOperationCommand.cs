@@ -31,7 +31,7 @@ namespace Navi.Commands
             _execute = execute;
             _canExecute = canExecute;
             AllowableStatus = AllowableStatusType.All;
-            // Allowed only while the marking status is undetermined or unmarked.
+            // Allowed only while the marking status is Unknown or Standby.
             AllowableMarkingStatus = new[] { MarkingStatus.Unknown, MarkingStatus.Standby };
             ToAcceptAllErrorTypes();
         }

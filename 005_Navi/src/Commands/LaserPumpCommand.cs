@@ -51,7 +51,7 @@ namespace Navi.Commands
 		/// <param name="hostStatus">ホストステータス</param>
 		protected override void Operate(ObservableHostStatus hostStatus)
 		{
-			// Toggle: the argument is true only when the pump status is InStdby; any other pump
+			// Toggle: the argument is true only when the pump status is None; any other pump
 			// status passes false.
 			bool inStdby = (LaserPumpType.None == hostStatus.LaserPumpStatus);
 			hostStatus.ControlHost?.LaserPump(inStdby);

@@ -36,7 +36,7 @@ namespace Navi.Commands
 			: base(false, execute, canExecute)
 		{
 			// Accepts every operating status and all error types, so the dialog can be closed
-			// whatever state the marker ended in. None and Setting are the listed marking
+			// whatever state the marker ended in. Standby and Setting are the listed marking
 			// statuses.
 			AllowableStatus = AllowableStatusType.All;
 			AllowableMarkingStatus = new MarkingStatus[]

@@ -54,7 +54,7 @@ namespace Navi.Process
                 return true;
             }
 
-            // A missing status is treated as NoTask. Only the Stopping state blocks the
+            // A missing status is treated as Standby. Only the Stopping state blocks the
             // connection.
             var markingStatus = selectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.Standby;
             if (MarkingStatus.Stopping == markingStatus)

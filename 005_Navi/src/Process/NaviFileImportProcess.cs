@@ -396,7 +396,7 @@ namespace Navi.Process
 
         public void HandleError(MarkFileImportErrorCode code, string message)
         {
-            // Only these four codes show a message; Unknown, Unexpected and any other code are
+            // Only these four codes show a message; None, FileSendFailed and any other code are
             // dropped silently.
             switch(code)
             {

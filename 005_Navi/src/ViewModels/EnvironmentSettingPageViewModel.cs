@@ -1402,7 +1402,7 @@ namespace Navi.ViewModels
         private bool CanShowFinderCameraCalibrationView()
         {
             // With no control host or no status, the state is Unknown and the view may open. Only
-            // Operating blocks it.
+            // Marking blocks it.
             var markingStatus = SelectedHostHolder.SelectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.Unknown;
             return MarkingStatus.Marking != markingStatus;
         }

@@ -151,7 +151,7 @@ namespace Navi.ViewModels
 		}
 
 		/// <summary>
-		/// Rows are positional. The LP-GS series keeps the base keys and uses NONE or RESERVED for
+		/// Rows are positional. The LP-GS series keeps the base keys and uses NC or RESERVED for
 		/// rows it lacks, while every other series swaps in the _GS variants. A row is added either
 		/// way, so row numbers stay the same across series.
 		/// </summary>
@@ -180,7 +180,7 @@ namespace Navi.ViewModels
 					externalEntranceLightIn = TerminalKey.ENTRANCE_PE_SENSOR_GS;
 				}
 
-				// Every row takes a number, NONE and RESERVED rows included. The 20 input rows are
+				// Every row takes a number, NC and RESERVED rows included. The 20 input rows are
 				// numbered 1 to 20.
 				int noCount = 1;//全で行のナンバリングを行う為、インクリメント
 
@@ -267,7 +267,7 @@ namespace Navi.ViewModels
 				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.E_IO1_ALARM_CLEAR));          //E_IO1_ALARM_CLEAR
 				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.E_IO1_RE_START));             //E_IO1_RE_START
 				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.E_IO1_EMERGENCY_STOP));       //E_IO1_EMERGENCY_STOP
-				// These two NONE rows take numbers 25 and 26, so IO board outputs start at 27.
+				// These two NC rows take numbers 25 and 26, so IO board outputs start at 27.
 				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.NC));
 				target.Add(new TerminalViewModel(ioNoCount++, TerminalKey.NC));
 			});

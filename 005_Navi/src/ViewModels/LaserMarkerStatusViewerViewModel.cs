@@ -178,7 +178,7 @@ namespace Navi.ViewModels
                 }
                 else
                 {
-                    // When not remote, only StatusC asks for confirmation. Every other marking
+                    // When not remote, only Marking asks for confirmation. Every other marking
                     // status leaves cancel true, so the command is refused.
                     if (MarkingStatus.Marking == e.HostStatus.MarkingStatus)
                     {
@@ -253,7 +253,7 @@ namespace Navi.ViewModels
             var cancel = true;
             if (sender is MarkingCommand)
             {
-                // Only StatusA can lead to continuing. Every other status cancels.
+                // Only Standby can lead to continuing. Every other status cancels.
                 switch (e.HostStatus.MarkingStatus)
                 {
                     case MarkingStatus.Standby:

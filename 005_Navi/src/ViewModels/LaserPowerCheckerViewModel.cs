@@ -252,7 +252,7 @@ namespace Navi.ViewModels
 				e.Cancel = true;
 				return;
 			}
-			// Any pump type other than Exist shows error E2211 and cancels the operation before
+			// Any pump type other than Pumped shows error E2211 and cancels the operation before
 			// any confirmation.
 			if (ctrlHost.Status.LaserPumpStatus.LaserPumpType != LaserPumpType.Pumped)
 			{

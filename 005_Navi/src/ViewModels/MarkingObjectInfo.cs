@@ -153,7 +153,7 @@ namespace Navi.ViewModels
 
         private void OnHostStatusRefreshed(object sender, HostStatusRefreshedEventArgs e)
         {
-            // Only a change from RemoteOperable to Operable forces a content refresh. Editability
+            // Only a change from RemoteControl to LocalControl forces a content refresh. Editability
             // is then read from the currently selected host rather than from the sender.
             if(e.OldStatus.RemoteStatus == RemoteStatus.RemoteControl &&
                 e.NewStatus.RemoteStatus == RemoteStatus.LocalControl)
@@ -184,7 +184,7 @@ namespace Navi.ViewModels
 
             var refreshObject = false;
             var targetTypes = Type.EmptyTypes;
-            // Actions other than New and UndoRedo leave refreshObject false, so they never
+            // Actions other than ADD and UPDATE leave refreshObject false, so they never
             // refresh.
             switch(e.Action)
             {
@@ -193,7 +193,7 @@ namespace Navi.ViewModels
                     targetTypes = EndProcessTargetTypes;
                     break;
                 case ActionState.UPDATE:
-                    // For UndoRedo, a refresh happens only when the args flag it as undo/redo.
+                    // For UPDATE, a refresh happens only when the args flag it as undo/redo.
                     refreshObject = e.IsUndoRedo;
                     targetTypes = EndUndoRedoTargetTypes;
                     break;

@@ -26,7 +26,7 @@ namespace Navi.ViewModels
         {
             // While online and cancellable, leaving returns true without SaveOnBeforeLeaving if a
             // marker operation is running or awaiting host status, or if marking status is
-            // anything but NotDefined or Ready. Offline or non-cancellable leaves always go to the
+            // anything but Standby or Ready. Offline or non-cancellable leaves always go to the
             // save step.
             if (canCancel && SelectedHostHolder.IsOnline)
             {
