@@ -29,11 +29,11 @@ namespace Navi.Commands
 
             MetricTypeEx itemType = parameter.ItemType;
 
-            // Only the two oscillator marking-time metrics may have their interval changed.
+            // Only the air filter and emission port cleaning metrics may have their interval changed.
             switch (itemType)
             {
-                case MetricTypeEx.OscillatorTotalMarkingTime:
-                case MetricTypeEx.OscillatorScannMarkingTime:
+                case MetricTypeEx.AirFilter:
+                case MetricTypeEx.EmissionPortCleaning:
                     return true;
                 default:
                     return false;

@@ -591,12 +591,12 @@ namespace Navi.ViewModels
                     this.RefreshChildContentsCore(contents, editTarget);
 
                     bool isDevelopmentMode = ServiceLocator.Instance.GetService<ISystemReservedPasswordProvider>()?.IsDevelopmentMode == true;
-                    this.AllowFaybUnitCalib = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.F2Calib);
+                    this.AllowFaybUnitCalib = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_FAYB_CALIB);
                     // Any nonzero altc_config_enable enables the coordinate-correction editor; 0
                     // disables it.
                     this.AllowCoordinateCorrection = editTarget.SystemReserveSetting.altc_config_enable != 0;
-                    this.AllowPositionCorrection = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.SendSysPosCal);
-                    this.AllowExportServiceInfo = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.OutputSystemInfo);
+                    this.AllowPositionCorrection = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_POSITIONCORRECTION);
+                    this.AllowExportServiceInfo = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_EXPORT_SERVICE_INFO);
                     this.AllowAutoFocusCalibrator = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.OutputAltcTimgInspection);
                     // Reset only works against a control host. Full values also need development
                     // mode; a missing password provider counts as not development mode.
@@ -1402,9 +1402,9 @@ namespace Navi.ViewModels
         private bool CanShowFinderCameraCalibrationView()
         {
             // With no control host or no status, the state is Unknown and the view may open. Only
-            // Operating blocks it.
+            // Marking blocks it.
             var markingStatus = SelectedHostHolder.SelectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.Unknown;
-            return MarkingStatus.Operating != markingStatus;
+            return MarkingStatus.Marking != markingStatus;
         }
 
         /// <summary>
@@ -1438,7 +1438,7 @@ namespace Navi.ViewModels
             // Same rule as the camera calibration: only an Operating marking state blocks the
             // view.
             var markingStatus = SelectedHostHolder.SelectedControlHost?.Status?.MarkingStatus ?? MarkingStatus.Unknown;
-            return MarkingStatus.Operating != markingStatus;
+            return MarkingStatus.Marking != markingStatus;
         }
 
         /// <summary>

@@ -1804,7 +1804,7 @@ namespace Navi.ViewModels
 			    break;
 
 		    // General設定編集
-		    case ActionState.EditSetting:
+		    case ActionState.UPDATE:
 			    {
 				    var general = targets.OfType<GeneralSetting>().FirstOrDefault();
 				    if(general != null)
@@ -1836,7 +1836,7 @@ namespace Navi.ViewModels
 			    break;
 
 		    // アクセスモード変更（開く、上書きなど）
-		    case ActionState.ChangeAccessMode:
+		    case ActionState.LOAD:
 			    {
 				    this.ShowMarkFileSelectorIfNeeded(this.IsActivated);
 			    }
@@ -1982,7 +1982,7 @@ namespace Navi.ViewModels
 		    var value = false;
 		    if(host != null)
 		    {
-			    value = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FlyingMarking_Use);
+			    value = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_FLYING);
 		    }
 
 		    this.AllowEditFlyingSettings = value;
@@ -2114,10 +2114,10 @@ namespace Navi.ViewModels
 		    var cameraHelper = CameraHelper.GetInstance();
 		    if(cameraHelper.IsConnectedCamera)
 		    {
-				cameraHelper.StartShootingCameraImage(CameraImageProcessType.FinderSetting);
+				cameraHelper.StartShootingCameraImage(CameraImageProcessType.CorrectImage);
 		    }
 
-		    var vm = new FinderSettingViewModel(CameraImageProcessType.FinderSetting, true);
+		    var vm = new FinderSettingViewModel(CameraImageProcessType.CorrectImage, true);
 		    try
 		    {
 			    vm.Initialize(commonSetting, finderSetting, true);
@@ -2717,7 +2717,7 @@ namespace Navi.ViewModels
 	    /// </summary>
 	    private bool CanAddBarcodeObject(BarcodeKind kind)
 	    {
-		    if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.Barcode_Use))
+		    if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_BARCODE))
 		    {
 			    return false;
 		    }
@@ -2849,7 +2849,7 @@ namespace Navi.ViewModels
 
 		private bool CanAddTrueTypeObject()
 		{
-			if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.Font_UseTrueType))
+			if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_TRUETYPE))
 		    {
 			    return false;
 		    }

@@ -153,10 +153,10 @@ namespace Navi.ViewModels
 
         private void OnHostStatusRefreshed(object sender, HostStatusRefreshedEventArgs e)
         {
-            // Only a change from RemoteOperable to Operable forces a content refresh. Editability
+            // Only a change from RemoteControl to LocalControl forces a content refresh. Editability
             // is then read from the currently selected host rather than from the sender.
-            if(e.OldStatus.RemoteStatus == RemoteStatus.RemoteOperable &&
-                e.NewStatus.RemoteStatus == RemoteStatus.Operable)
+            if(e.OldStatus.RemoteStatus == RemoteStatus.RemoteControl &&
+                e.NewStatus.RemoteStatus == RemoteStatus.LocalControl)
             {
                 ForceRefreshObject();
             }
@@ -184,7 +184,7 @@ namespace Navi.ViewModels
 
             var refreshObject = false;
             var targetTypes = Type.EmptyTypes;
-            // Actions other than New and UndoRedo leave refreshObject false, so they never
+            // Actions other than ADD and UPDATE leave refreshObject false, so they never
             // refresh.
             switch(e.Action)
             {
@@ -192,8 +192,8 @@ namespace Navi.ViewModels
                     refreshObject = true;
                     targetTypes = EndProcessTargetTypes;
                     break;
-                case ActionState.UndoRedo:
-                    // For UndoRedo, a refresh happens only when the args flag it as undo/redo.
+                case ActionState.UPDATE:
+                    // For UPDATE, a refresh happens only when the args flag it as undo/redo.
                     refreshObject = e.IsUndoRedo;
                     targetTypes = EndUndoRedoTargetTypes;
                     break;

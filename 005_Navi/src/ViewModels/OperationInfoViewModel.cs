@@ -338,7 +338,7 @@ namespace Navi.ViewModels
             // A mode change can alter function limits and the online state, so both permissions
             // are read again here instead of only at activation.
             this.AllowMaintenanceNotification =
-                FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.MaintenanceNotification);
+                FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_MAINTENANCE_NOTIFICATION);
 
             // Periodic items are editable only while the selected host is online.
             this.AllowEditPeriodicMaintenanceItems = SelectedHostHolder.IsOnline;
@@ -352,7 +352,7 @@ namespace Navi.ViewModels
         private void Activate()
         {
             this.AllowMaintenanceNotification =
-                FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.MaintenanceNotification);
+                FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_MAINTENANCE_NOTIFICATION);
 
             this.AllowEditPeriodicMaintenanceItems = SelectedHostHolder.IsOnline;
 
@@ -505,14 +505,14 @@ namespace Navi.ViewModels
         {
             switch (resetType)
             {
-                case MetricTypeEx.ShutterSwitchCount:
+                case MetricTypeEx.HeadShutterCount:
                     return LmData.Properties.Resources.RES_ConfirmShutterSwitchCountReset;
-                case MetricTypeEx.CoolingLaserFanUsageTime:
-                case MetricTypeEx.DataProcessBoardFanUsageTime:
+                case MetricTypeEx.HeadFanTime:
+                case MetricTypeEx.MainFanTime:
                     return LmData.Properties.Resources.RES_ConfirmFanReset;
                 // Models whose name starts with the LP-GS series name use different wording for
                 // the interlock count. Other models get the contactor wording.
-                case MetricTypeEx.ContactorLimitSwitchInCount:
+                case MetricTypeEx.Intercnt:
                     // [LP-GS]はリソース文字列が異なるので分岐
                     if(modelName.StartsWith(LmData.Properties.Constants.Default.SeriesNameLpGs))
                     {
@@ -532,7 +532,7 @@ namespace Navi.ViewModels
             {
                 case MetricTypeEx.AirFilter:
                     return LmData.Properties.Resources.RES_ConfirmResetAirFiltersReplacement;
-                case MetricTypeEx.ReminderAlarmSinceEmissionPortCleaning:
+                case MetricTypeEx.EmissionPortCleaning:
                     // The 3D marking function changes which part the cleaning prompt names.
                     return allow3dMarking ?
                         LmData.Properties.Resources.RES_ConfirmResetEmissionPortProtectionGlassCleaning :
@@ -596,7 +596,7 @@ namespace Navi.ViewModels
             if (sender is CompleteMaintenanceCommand)
             {
                 var resetType = (MetricTypeEx)e.Parameter;
-                var allow3dMarking = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys._3DMarking);
+                var allow3dMarking = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_3DMARKING);
                 var message = BuildMaintenanceCompletionMessage(resetType, allow3dMarking);
 
                 if (!string.IsNullOrEmpty(message))
@@ -718,7 +718,7 @@ namespace Navi.ViewModels
             var maximumValue = 10000u;
             var minimumValue = 300u;
             var stepValue = 1u;
-            var allow3dMarking = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys._3DMarking);
+            var allow3dMarking = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_3DMARKING);
             using (var editor = new MaintenanceIntervalEditorViewModel(
                 metricType, minimumValue, stepValue, maximumValue,allow3dMarking))
             {
@@ -781,7 +781,7 @@ namespace Navi.ViewModels
                     // from the one that filled the lists.
                     var provider = LoggingDataServiceInvoker.GetProvider(SelectedHostHolder.SelectedHost);
                     var mgr = new RefinedLoggingDataExportManager(provider);
-                    mgr.Export(LoggingDataType.RefinedLoggingData, tmpPath, null);
+                    mgr.Export(LoggingDataType.MaintenanceLog, tmpPath, null);
                 }, path);
             }, dialogParam);
         }

@@ -239,7 +239,7 @@ namespace Navi.ViewModels
         /// <remarks>
         /// ホスト非接続状態のとき、すべての子のVMを破棄してnullを設定する
         /// </remarks>
-        private void CreateChildren(in IControlHost ctrlHost)
+        private void CreateChildren(IControlHost ctrlHost)
         {
             if (ctrlHost is not null)
             {
@@ -799,7 +799,7 @@ namespace Navi.ViewModels
             {
                 // The I/O monitor is allowed only when a control host is present and the marker
                 // supports MonitorIoStatus.
-                allow = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.MonitorIoStatus);
+                allow = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_IOCHECKMONITOR);
             }
             AllowIoCheckMonitor = allow;
         }

@@ -250,7 +250,7 @@ namespace Navi.ViewModels
 
             // Returning without a result makes GenerateCompleted clear the viewer.
             if (target is null || target is AltpFileRowInfo || target.IsEmpty
-                || FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.ThumbnailViewer))
+                || FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_THUMBNAIL))
             {
                 return;
             }
@@ -427,7 +427,7 @@ namespace Navi.ViewModels
                     markingFile = mdm.ConvertToMarkingFile(fileInfo, true);
                     if (markingFile != null)
                     {
-                        mdm.SyncCounterCurrentValues(CounterCurrentValueSyncMode.GeneratedToCurrent, null, markingFile, false);
+                        mdm.SyncCounterCurrentValues(CounterCurrentValueSyncMode.MarkFileOnly, null, markingFile, false);
 
                         //機能制限のフィルタリング。ベクタデータ作成のエラーにならないように。
                         var filter = new LmCore.DataInvalidation.MarkingDataFilter(FunctionLimitChecker.Current);
