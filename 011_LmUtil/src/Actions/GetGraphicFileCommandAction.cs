@@ -82,7 +82,7 @@ namespace LmUtil.Actions {
                     File.Copy( tempFilePath, exportingPath, true);
                 } else 
                 {
-                    VecExFile vecExFile = VecExFile.GetDecomposer();
+                    VecExFileDecomposer vecExFile = VecExFile.GetDecomposer();
                     
                     vecExFile.ExtractOriginalFile( 
                         tempFilePath, exportingPath, fileInfo.DateModified, false);

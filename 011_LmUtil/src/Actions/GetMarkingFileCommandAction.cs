@@ -69,7 +69,7 @@ namespace LmUtil.Actions {
                     // FileType was fixed in InterpretArgs. In directory mode the name is built
                     // from it and the file number.
                     string exportingPath = interpretedArgs.GetResolvedFilePath();
-                    if( NaviFileType.XML == interpretedArgs.FileType)
+                    if( NaviFileType.XmlFile == interpretedArgs.FileType)
                     {
                         CommonFlyingSetting flyingSetting 
                             = actionParameter.TargetMarker.FlyingSetting;
@@ -122,7 +122,7 @@ namespace LmUtil.Actions {
             /// None until ResolveFileType runs in InterpretArgs.
             /// </summary>
             public NaviFileType FileType { get; private set; }
-                = NaviFileType.None;
+                = NaviFileType.UnknownFile;
 
             public string ExportingPath { private get; set; }
             public int SpecifiedFileNo { get; set; }
@@ -165,19 +165,19 @@ namespace LmUtil.Actions {
             public static NaviFileType DetermineFileType( string path)
             {
                 NaviFileType fileType = PackagingUtil.GetInstance().ConvertToFileType( path);
-                if( NaviFileType.LZS == fileType)
+                if( NaviFileType.MarkerFile3 == fileType)
                 {
-                    return NaviFileType.LZS;
+                    return NaviFileType.MarkerFile3;
                 }
 
-                string xmlFileExt = NaviFileTypeExtensions.GetFileExtension( NaviFileType.XML);
+                string xmlFileExt = NaviFileTypeExtensions.GetFileExtension( NaviFileType.XmlFile);
                 if( !string.IsNullOrEmpty( path)
                     && StringHelper.CompareOrdinalIgnoreCase( xmlFileExt, PathHelper.GetExtension( path)))
                 {
-                    return NaviFileType.XML;
+                    return NaviFileType.XmlFile;
                 }
 
-                return NaviFileType.None;
+                return NaviFileType.UnknownFile;
             }
 
             public void ResolveFileType( string path, bool isDirectory)
@@ -189,7 +189,7 @@ namespace LmUtil.Actions {
                     bool isXmlFormat 
                         = StringHelper.CompareOrdinalIgnoreCase( Format_XML, FormatString ?? Format_LZS);
 
-                    FileType = isXmlFormat ? NaviFileType.XML : NaviFileType.LZS;
+                    FileType = isXmlFormat ? NaviFileType.XmlFile : NaviFileType.MarkerFile3;
                     return;
                 }
 
@@ -219,7 +219,7 @@ namespace LmUtil.Actions {
             /// </summary>
             public string BuildFileName( NaviFileType fileType, int fileNo)
             {
-                string format = NaviFileType.XML == fileType ? Format_XML : Format_LZS;
+                string format = NaviFileType.XmlFile == fileType ? Format_XML : Format_LZS;
 
                 return $"{format}{fileNo:0000}{NaviFileTypeExtensions.GetFileExtension( fileType)}";
             }
@@ -248,7 +248,7 @@ namespace LmUtil.Actions {
 
             // An LZS-style name is passed to the validator even when Format=XML follows, because
             // options are not read yet.
-            string specifiedNoFileName = interpretedArgs.BuildFileName( NaviFileType.LZS, fileNo);
+            string specifiedNoFileName = interpretedArgs.BuildFileName( NaviFileType.MarkerFile3, fileNo);
 
             // 第2引数
             ResultCode exportingParamResult 
@@ -277,7 +277,7 @@ namespace LmUtil.Actions {
             if ( !isDirectory) 
             {
                 NaviFileType path = InterpretedArgs.DetermineFileType( exportingPath);
-                if( NaviFileType.None == path) {
+                if( NaviFileType.UnknownFile == path) {
                     return ResultCode.FileNameError;
                 }
                 if( interpretedArgs.FileType != path) {
@@ -358,7 +358,7 @@ namespace LmUtil.Actions {
 
         private void SyncCounterCurrentValues( MarkingFile markFile, LmUtilFileManager fileManager) 
         {
-            var syncroniser = new CounterCurrentValueSynchronizer( markFile.FindCounters());
+            var syncroniser = new CounterCurrentValueSynchronizer( markFile.FindCounters(false));
             // Counters are updated only when the file has counter targets and the machine returns
             // a table. Otherwise the converted values are kept.
             if( !syncroniser.HasTargets()) {
@@ -372,7 +372,7 @@ namespace LmUtil.Actions {
                 return;
             }
 
-            syncroniser.Synchronize( currentValues);
+            syncroniser.Synchronize( currentValues, false);
         }
         
         #endregion
@@ -394,7 +394,7 @@ namespace LmUtil.Actions {
             // the export throws.
             try
             {
-                FileExportUtil.GetInstance().ExportMarkFile( NaviFileType.LZS, 
+                FileExportUtil.GetInstance().ExportMarkFile( NaviFileType.MarkerFile3, 
                     markingFile, refRootFile, dstFilePath, dstModelName, workingDir);
 
             } finally
@@ -417,7 +417,7 @@ namespace LmUtil.Actions {
                         FlyingTriggerMode = flyingSetting.Trigger,
                         PlatformCompatibleMode
                             = envSettingProvider.GetPlatformCompatibleMode()
-                                ?? LmCore.MarkingData.PlatformCompatibleMode.NG,
+                                ?? LmCore.MarkingData.PlatformCompatibleMode.NotUsed,
                         FuncLimChecker = FunctionLimitChecker.Current};
 
                     XMarkFileWriter writer = new XMarkFileWriter();

@@ -22,7 +22,7 @@ namespace LmUtil.Actions {
         protected override IEnumerable<LmFileType> GetSupportedTypes()
         {
             // Only DXF original files are accepted as input.
-            yield return LmFileType.DxfOriginalFile;
+            yield return LmFileType.DxfFile;
         }
 
         protected override ResultCode SetOptions( string[] args, InterpretedArgs interpretedArgs) {

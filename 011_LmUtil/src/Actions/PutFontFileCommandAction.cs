@@ -28,7 +28,7 @@ internal class PutFontFileCommandAction : ICommandAction
         var fileName = PathHelper.GetFileName(importingFilePath);
         // Registered entries are looked up by name with the converted font extension, so the check
         // matches a registered font whatever the import file's extension.
-        var searchFileName = Path.ChangeExtension(fileName, LmFileType.Font.GetFileExtension(true));
+        var searchFileName = Path.ChangeExtension(fileName, LmFileType.FontFile.GetFileExtension(true));
 
         // 読込対象のデータ種で登録済みファイルを取得
         LmUtilFileManager fileManager = actionParameter.TargetMarker.GetFileManager();
@@ -108,7 +108,7 @@ internal class PutFontFileCommandAction : ICommandAction
 
         var fileName = PathHelper.GetFileName(filePath);
         if (!ResourceFileNameValidator.GetInstance()
-                .Validate(fileName, out _, LmFileType.Font))
+                .Validate(fileName, out _, LmFileType.FontFile))
         {
             return ResultCode.FileNameError;
         }

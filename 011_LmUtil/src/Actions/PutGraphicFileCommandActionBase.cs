@@ -99,7 +99,7 @@ internal abstract class PutGraphicFileCommandActionBase : ICommandAction
         var fileName = PathHelper.GetFileName(resolved);
         var supportedTypes = GetSupportedTypes().ToArray();
         if (!ResourceFileNameValidator.GetInstance()
-                .Validate(fileName, out _, types: supportedTypes))
+                .Validate(fileName, out _, ResourceType.Logo, supportedTypes))
         {
             return ResultCode.FileNameError;
         }

@@ -370,13 +370,13 @@ namespace LmUtil.Actions
                 // SetToConvParam and its helpers rely on that, and would throw
                 // InvalidOperationException if it were skipped.
                 ConvertToVec = ConvertToVec ?? false;
-                SizeSpec = SizeSpec ?? AspectRatioType.RL;
+                SizeSpec = SizeSpec ?? AspectRatioType.Default;
                 Height = Height ?? LmData.Properties.Constants.Default.LogoHeightInit;
                 Width = Width ?? LmData.Properties.Constants.Default.LogoHeightInit;
                 Origin = Origin ?? BasePosition.Center;
-                Rendering = Rendering ?? InputModeType.RectOutline;
+                Rendering = Rendering ?? InputModeType.Fill;
                 Smoothing = Smoothing ?? true;
-                HatchingDir = HatchingDir ?? FillDirectionType.AllClear;
+                HatchingDir = HatchingDir ?? FillDirectionType.Horizontal;
                 HatchingPitch = HatchingPitch ?? machineParams.LineWidthDefault;
                 Invert = Invert ?? false;
                 Dpi = Dpi ?? 96;
@@ -415,22 +415,22 @@ namespace LmUtil.Actions
             }
             private void SetSizeSpecRelated(VecConvertParameter cnvParam, bool setAll)
             {
-                // With setAll the XY branch is forced, so Height and Width are both copied
-                // whatever the aspect ratio. Otherwise RL copies neither size, FixWidth copies
-                // only Width and FixHeight copies only Height.
-                switch (setAll ? AspectRatioType.XY : cnvParam.AspectRatio)
+                // With setAll the FREE branch is forced, so Height and Width are both copied
+                // whatever the aspect ratio. Otherwise Default copies neither size, WIDTH copies
+                // only Width and HEIGHT copies only Height.
+                switch (setAll ? AspectRatioType.FREE : cnvParam.AspectRatio)
                 {
-                    case AspectRatioType.XY:
+                    case AspectRatioType.FREE:
                         cnvParam.Height = Height.Value;
                         cnvParam.Width = Width.Value;
                         break;
-                    case AspectRatioType.FixWidth:
+                    case AspectRatioType.WIDTH:
                         cnvParam.Width = Width.Value;
                         break;
-                    case AspectRatioType.FixHeight:
+                    case AspectRatioType.HEIGHT:
                         cnvParam.Height = Height.Value;
                         break;
-                    case AspectRatioType.RL:
+                    case AspectRatioType.Default:
                     default:
                         break;
                 }
@@ -439,8 +439,8 @@ namespace LmUtil.Actions
             {
                 // With setAll every rendering field is copied and the method returns. Otherwise
                 // only the fields that the input mode uses are copied. For example, Smoothing
-                // reaches the parameter only for RectFile, and Threshold only for RectOutline and
-                // RectFile.
+                // reaches the parameter only for Outline, and Threshold only for Fill and
+                // Outline.
                 if (setAll)
                 {
                     cnvParam.FillDirection = HatchingDir.Value;
@@ -452,24 +452,24 @@ namespace LmUtil.Actions
                 }
                 switch (cnvParam.InputMode)
                 {
-                    case InputModeType.RectOutline: // 外形4角
+                    case InputModeType.Fill: // 外形4角
                         cnvParam.FillDirection = HatchingDir.Value;
                         cnvParam.FillPitch = HatchingPitch.Value;
                         cnvParam.Invert = Invert.Value;
                         cnvParam.Threshold = Threshold.Value;
                         break;
-                    case InputModeType.RectFile: // ファイル指定
+                    case InputModeType.Outline: // ファイル指定
                         cnvParam.Antialias = Smoothing.Value;
                         cnvParam.Threshold = Threshold.Value;
                         break;
                     // The ellipse modes take the fill settings and Invert, but neither Threshold
                     // nor Smoothing.
-                    case InputModeType.EllipseInscribed: // 外形(内接楕円)
+                    case InputModeType.Dithering: // 外形(内接楕円)
                         cnvParam.FillDirection = HatchingDir.Value;
                         cnvParam.FillPitch = HatchingPitch.Value;
                         cnvParam.Invert = Invert.Value;
                         break;
-                    case InputModeType.EllipseCenter: // 外形(中心楕円)
+                    case InputModeType.Diffusion: // 外形(中心楕円)
                         cnvParam.FillDirection = HatchingDir.Value;
                         cnvParam.FillPitch = HatchingPitch.Value;
                         cnvParam.Invert = Invert.Value;
@@ -539,8 +539,8 @@ namespace LmUtil.Actions
         protected override IEnumerable<LmFileType> GetSupportedTypes()
         {
             // Only bitmap and JPEG files are handled by this action.
-            yield return LmFileType.bmp;
-            yield return LmFileType.jpg;
+            yield return LmFileType.BmpFile;
+            yield return LmFileType.JpegFile;
         }
 
         /// <summary>
@@ -642,11 +642,11 @@ namespace LmUtil.Actions
                 // value, is treated as unreachable and throws.
                 switch (cnvParam.CnvBehavior)
                 {
-                    case VecConvertBehavior.Vec:
+                    case VecConvertBehavior.VecOnly:
                         return CreateConvertedVecLogo(cnvParam, out resourceFile);
-                    case VecConvertBehavior.VecEx:
+                    case VecConvertBehavior.Fixed:
                         return CreateConvertedVecExLogo(cnvParam, out resourceFile);
-                    case VecConvertBehavior.None:
+                    case VecConvertBehavior.Default:
                     default:
                         throw new UnreachableException("VecConvertBehaviorの指定が間違っています。");
                 }
@@ -670,7 +670,7 @@ namespace LmUtil.Actions
 
             // ファイルパス決定
             var baseName = PathHelper.GetFileNameWithoutExtension(cnvParam.BuildConvertedVecFileName(cnvParam.OriginalFilePath));
-            var extension = LmFileType.Vector.GetFileExtension(false);
+            var extension = LmFileType.VecFile.GetFileExtension(false);
             var registrationSpec = LogoFileRegistrationSpec.GetInstance();
             // The current time is passed to EnsureFilePath along with the converted path, base
             // name and extension.

@@ -75,7 +75,7 @@ namespace LmUtil.Actions
                 // The type is taken from the path on each call, so ImportingFilePath must already
                 // be set. It stays null until InterpretArgs has succeeded.
                 var fileType = NaviFileTypeExtensions.GetFileType(ImportingFilePath);
-                return NaviFileType.Xml == fileType;
+                return NaviFileType.XmlFile == fileType;
             }
         }
 
@@ -129,7 +129,7 @@ namespace LmUtil.Actions
             {
                 return resultCode;
             }
-            var exptectedFileTypes = new[] { NaviFileType.Lmfd, NaviFileType.Lmssd, NaviFileType.Xml, };
+            var exptectedFileTypes = new[] { NaviFileType.MarkerFile, NaviFileType.MarkerFile3, NaviFileType.XmlFile, };
             resultCode = CommandArgsGenericValidator.ValidateReadingMarkFilePath(args[1], exptectedFileTypes, out string importingFilePath);
             if (ResultCode.OK != resultCode)
             {
@@ -180,7 +180,7 @@ namespace LmUtil.Actions
                 FlyingTriggerMode = flyingSetting.Trigger
             };
             // If the provider returns null, Xmf is used.
-            readContext.PlatformCompatibleMode = settingProvider.GetPlatformCompatibleMode() ?? PlatformCompatibleMode.Xmf;
+            readContext.PlatformCompatibleMode = settingProvider.GetPlatformCompatibleMode() ?? PlatformCompatibleMode.NotUsed;
 
             var file = new XMarkFileReader().Read(interpretedArgs.ImportingFilePath, readContext);
 
@@ -196,7 +196,11 @@ namespace LmUtil.Actions
 
             // ReadingSpecVersion is filled by Read, so it is taken only after the read.
             var specVersion = readContext.ReadingSpecVersion;
-            return new FileImportResult { MarkingFile = file, DataFilterResults = dataFilterResults, SpecVersion = specVersion };
+            var importResult = new FileImportResult();
+            importResult.SetMarkFile(file);
+            importResult.SetFilterResults(dataFilterResults);
+            importResult.SetSpecVersion(specVersion);
+            return importResult;
         }
     }
 }

@@ -24,19 +24,19 @@ namespace LmUtil.Actions
         {
             switch (lastErrorCode)
             {
-                case MarkFileImportErrorCode.FunctionLimitError:
+                case MarkFileImportErrorCode.LimitedData:
                     return ResultCode.FunctionLimitError;
-                case MarkFileImportErrorCode.CounterNumError:
+                case MarkFileImportErrorCode.InvalidCounterCount:
                     return ResultCode.ExceedNumOfCounter;
-                case MarkFileImportErrorCode.SettingMarkFileError:
+                case MarkFileImportErrorCode.InvalidMarkingDataCount:
                     return ResultCode.ExceedMarkingFileSetting;
-                case MarkFileImportErrorCode.RefResouceError:
+                case MarkFileImportErrorCode.InvalidResourceFileCount:
                     return ResultCode.FailedAddingRefResources;
-                case MarkFileImportErrorCode.VecFileError:
+                case MarkFileImportErrorCode.InvalidVecFileFormat:
                     return ResultCode.VecFileFormatError;
-                case MarkFileImportErrorCode.ClusterCapacityError:
+                case MarkFileImportErrorCode.OverCapacity:
                     return ResultCode.ExceedClusterCapacity;
-                case MarkFileImportErrorCode.FileClusterError:
+                case MarkFileImportErrorCode.FileSendFailed:
                     return ResultCode.FailedSendingFile;
                 default:
                     return ResultCode.OK;
@@ -73,7 +73,7 @@ namespace LmUtil.Actions
             out string additionalLog)
         {
             additionalLog = string.Empty;
-            var decompressedDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.GeneralUse);
+            var decompressedDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Unclassified);
             try
             {
                 var impResult = getImportResult.Invoke(decompressedDir, FunctionLimitChecker.Current);

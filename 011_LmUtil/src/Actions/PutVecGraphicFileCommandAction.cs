@@ -74,7 +74,7 @@ namespace LmUtil.Actions
 
         protected override IEnumerable<LmFileType> GetSupportedTypes()
         {
-            yield return LmFileType.Vec;
+            yield return LmFileType.VecFile;
         }
 
         protected override ResultCode SetOptions(string[] args, PutGraphicFileCommandActionBase.InterpretedArgs interpretedArgs)

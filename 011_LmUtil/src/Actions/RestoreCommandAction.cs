@@ -153,10 +153,10 @@ namespace LmUtil.Actions
             // is accepted.
             var parseRules = new List<(OmittableCommandArgMatcher matcher, OmittableCommandArgSetter setter)>
             {
-                (p => OmittableCommandArgsInterpreter.IsMatch(p, "+IP", false), _ => interpretedArgs.SetOption(FullRestoreOptionType.Network)),
-                (p => OmittableCommandArgsInterpreter.IsMatch(p, "+Name", false), _ => interpretedArgs.SetOption(FullRestoreOptionType.Name)),
-                (p => OmittableCommandArgsInterpreter.IsMatch(p, "+EIP", false), _ => interpretedArgs.SetOption(FullRestoreOptionType.EIP)),
-                (p => OmittableCommandArgsInterpreter.IsMatch(p, "+Camera", false), _ => interpretedArgs.SetOption(FullRestoreOptionType.Camera))
+                (p => OmittableCommandArgsInterpreter.IsMatch(p, "+IP", false), _ => interpretedArgs.SetOption(FullRestoreOptionType.IpAdress)),
+                (p => OmittableCommandArgsInterpreter.IsMatch(p, "+Name", false), _ => interpretedArgs.SetOption(FullRestoreOptionType.MarkerName)),
+                (p => OmittableCommandArgsInterpreter.IsMatch(p, "+EIP", false), _ => interpretedArgs.SetOption(FullRestoreOptionType.EtherNetIp)),
+                (p => OmittableCommandArgsInterpreter.IsMatch(p, "+Camera", false), _ => interpretedArgs.SetOption(FullRestoreOptionType.FinderSetting))
             };
             
             return OmittableCommandArgsInterpreter.InterpretArgs(args, parseRules);
@@ -172,8 +172,8 @@ namespace LmUtil.Actions
             // Two separate temporary directories are used: one for reading the backup and one for
             // the device restore service. The finally block deletes both on every path, including
             // early returns.
-            var tempDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.FullRestore_EnvSetting);
-            var deviceTempDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.FullRestore_Restore);
+            var tempDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Restore);
+            var deviceTempDir = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.Restore);
 
             PrepareRestorationResult readResults = null;
             FullRestoreResult restoreResult = null;

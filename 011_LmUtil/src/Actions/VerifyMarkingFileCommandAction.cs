@@ -51,7 +51,7 @@ namespace LmUtil.Actions
                 return resultCode;
             }
 
-            var supportedFileTypes = new[] { NaviFileType.MarkCode, NaviFileType.MarkProject };
+            var supportedFileTypes = new[] { NaviFileType.MarkerFile, NaviFileType.MarkerFile3 };
 
             resultCode = CommandArgsGenericValidator.ValidateReadingMarkFilePath(args[1], supportedFileTypes, out var wholePath);
             if (resultCode != ResultCode.OK)

@@ -32,7 +32,7 @@ namespace LmUtil.Actions {
         /// </summary>
         protected static ResultCode Verify(Func<string, IFunctionLimitChecker, FileImportResult> getImportResult, LmUtilLaserMarker marker, int fileNo, out string outputText) {
             outputText = string.Empty;
-            string tempDirPath = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.MarkFile);
+            string tempDirPath = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.ReadFile);
             try {
                 FileImportResult imptResult = getImportResult(tempDirPath, FunctionLimitChecker.Current);
                 ResultCode code = LmUtilMarkFileUtil.ValidateReadData(imptResult);

@@ -18,7 +18,7 @@ namespace LmUtil.Core
             {
                 // ProductEditable only while the marker reports that it is connecting. A null
                 // marker yields TemplateEditable.
-                return (this._marker?.IsConnecting ?? false) ? EditMode.ProductEditable : EditMode.TemplateEditable;
+                return (this._marker?.IsConnecting ?? false) ? EditMode.Online : EditMode.OfflineEdit;
             }
         }
     }

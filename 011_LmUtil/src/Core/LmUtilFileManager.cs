@@ -187,7 +187,7 @@ namespace LmUtil.Core
                 return false;
             }
 
-            if (resourceFile.Type != ResourceType.FSYS)
+            if (resourceFile.Type != ResourceType.Font)
             {
                 return false;
             }

@@ -89,7 +89,7 @@ namespace LmUtil.Core
         {
             // The temp path is also registered with SystemDirectory so the core library works in
             // the same directory.
-            var workingDirPath = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.SD_WORKSPACE);
+            var workingDirPath = TempDirectoryHelper.CreateTempDirectoryPath(TempDirectoryID.LmUtil);
 
             SystemDirectory.SetWorkingDirectoryPath(workingDirPath);
             WorkingDirPath = workingDirPath;

@@ -439,7 +439,7 @@ namespace LmUtil.Core
                 var env = _envManager.UserEnvironment;
                 if (env == null)
                 {
-                    throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.ERROR);
+                    throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Error);
                 }
 
                 // Strips from the environment the settings the function limits do not allow.
@@ -456,7 +456,7 @@ namespace LmUtil.Core
                 _flyingSetting = new CommonFlyingSetting(null);
 
                 // Check function limitation.
-                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FYD_COMMON))
+                if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_FLYING))
                 {
                     return;
                 }
@@ -471,7 +471,7 @@ namespace LmUtil.Core
                 // with E1100.
                 if (!reader.Read(ref _flyingSetting))
                 {
-                    throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.ERROR);
+                    throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Error);
                 }
             }
         }

@@ -27,7 +27,7 @@ namespace LmUtil.Core
             if (settings.FunctionLimit == 0)
             {
                 // In case of error, break following addition.
-                _result?.SetErrorCode(MarkFileImportErrorCode.ImportStopped_CanceledByUser);
+                _result?.SetErrorCode(MarkFileImportErrorCode.LimitedData);
                 return false;
             }
 
@@ -53,7 +53,7 @@ namespace LmUtil.Core
                 // as a missing font.
                 if (!LmUtilResourceFileUtil.ValidateVecFileContents(path))
                 {
-                    _result?.SetErrorCode(MarkFileImportErrorCode.RcvConvertError_VectorFontNotFound);
+                    _result?.SetErrorCode(MarkFileImportErrorCode.InvalidVecFileFormat);
                     return false;
                 }
             }

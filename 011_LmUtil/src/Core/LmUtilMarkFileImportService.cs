@@ -69,7 +69,7 @@ namespace LmUtil.Core
             catch
             {
                 if (_result != null)
-                    _result.SetErrorCode(MarkFileImportErrorCode.FailedSendingFile);
+                    _result.SetErrorCode(MarkFileImportErrorCode.FileSendFailed);
 
                 return false;
             }
@@ -95,7 +95,7 @@ namespace LmUtil.Core
                     filepath, 
                     markingFile.FileInfo.Filename, 
                     markingFile.FileInfo.Fileno, 
-                    LmFileType.MarkFile, 
+                    LmFileType.MarkingFile, 
                     markingFile.DateModified);
                 return true;
             }
@@ -104,7 +104,7 @@ namespace LmUtil.Core
                 // Any failure in writing or sending is reported as FailedSendingFile. When no
                 // result object was given, only false is returned.
                 if (_result != null)
-                    _result.SetErrorCode(MarkFileImportErrorCode.FailedSendingFile);
+                    _result.SetErrorCode(MarkFileImportErrorCode.FileSendFailed);
 
                 return false;
             }

@@ -28,17 +28,17 @@ namespace LmUtil.Core
         }
 
         /// <summary>
-        /// Keys are matched ordinally, ignoring case, so "height" gives HeightDepend. Any name not
+        /// Keys are matched ordinally, ignoring case, so "height" gives HEIGHT. Any name not
         /// listed fails.
         /// </summary>
         private static IDictionary<string, AspectRatioType> CreateSizeSpecMap()
         {
             return new Dictionary<string, AspectRatioType>(System.StringComparer.OrdinalIgnoreCase)
             {
-                { "WidthHeight", AspectRatioType.WidthHeight },
-                { "Height", AspectRatioType.HeightDepend },
-                { "Width", AspectRatioType.WidthDepend },
-                { "AsOriginal", AspectRatioType.AsOriginalSize },
+                { "WidthHeight", AspectRatioType.FREE },
+                { "Height", AspectRatioType.HEIGHT },
+                { "Width", AspectRatioType.WIDTH },
+                { "AsOriginal", AspectRatioType.Default },
             };
         }
 
@@ -50,12 +50,12 @@ namespace LmUtil.Core
         {
             return new Dictionary<string, BasePosition>(System.StringComparer.OrdinalIgnoreCase)
             {
-                { "Center", BasePosition.CenterPosition },
-                { "BottomLeft", BasePosition.LeftUnder },
-                { "BottomRight", BasePosition.RightUnder },
-                { "TopLeft", BasePosition.LeftTop },
-                { "TopRight", BasePosition.RightTop },
-                { "AsOriginal", BasePosition.AsOriginal },
+                { "Center", BasePosition.Center },
+                { "BottomLeft", BasePosition.BottomLeft },
+                { "BottomRight", BasePosition.BottomRight },
+                { "TopLeft", BasePosition.TopLeft },
+                { "TopRight", BasePosition.TopRight },
+                { "AsOriginal", BasePosition.Default },
             };
         }
 
@@ -63,10 +63,10 @@ namespace LmUtil.Core
         {
             return new Dictionary<string, InputModeType>(System.StringComparer.OrdinalIgnoreCase)
             {
-                { "Fill", InputModeType.FillIn },
+                { "Fill", InputModeType.Fill },
                 { "Outline", InputModeType.Outline },
-                { "Dither", InputModeType.TryingDitherProcess },
-                { "ErrorDiffusion", InputModeType.TryingErrorDiffusion },
+                { "Dither", InputModeType.Dithering },
+                { "ErrorDiffusion", InputModeType.Diffusion },
             };
         }
 
