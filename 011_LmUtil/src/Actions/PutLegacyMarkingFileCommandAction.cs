@@ -97,7 +97,7 @@ namespace LmUtil.Actions
             {
                 return resultCode;
             }
-            var exptectedFileTypes = new[] { NaviFileType.LaserfsAfter141, NaviFileType.LaserssdAfter141, };
+            var exptectedFileTypes = new[] { NaviFileType.Lmj, NaviFileType.Rld, };
             resultCode = CommandArgsGenericValidator.ValidateReadingMarkFilePath(args[1], exptectedFileTypes, out string importingFilePath);
             if (ResultCode.OK != resultCode)
             {

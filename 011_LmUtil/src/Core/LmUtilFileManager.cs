@@ -39,7 +39,7 @@ namespace LmUtil.Core
         /// </summary>
         internal IEnumerable<LmFileInfo> GetMarkingFileInfos()
         {
-            var list = _fileManager?.CopyFiles()?.Where(i => i.FileType == LmFileType.TYPE_LMK)?.ToList();
+            var list = _fileManager?.CopyFiles()?.Where(i => i.FileType == LmFileType.MarkingFile)?.ToList();
             return list ?? Enumerable.Empty<LmFileInfo>();
         }
 
@@ -135,7 +135,7 @@ namespace LmUtil.Core
             foreach (var info in list)
             {
                 _fileManager.DeleteFile(info.Fileno);
-                if (LmFileType.TYPE_LMK == info.FileType)
+                if (LmFileType.MarkingFile == info.FileType)
                 {
                     _fileManager.RemoveCounterList(info.Fileno);
                     _counterManager.DisableAll(info.Fileno);

@@ -29,14 +29,14 @@ namespace LmUtil.Core
         }
 
         /// <summary>
-        /// Yields only the paths of LogoVecDetail entries. The input is walked only when the result
+        /// Yields only the paths of VecFile entries. The input is walked only when the result
         /// is enumerated.
         /// </summary>
         internal static IEnumerable<string> TakeVecFilePath(IEnumerable<ResourceFile> resourceFiles)
         {
             foreach (ResourceFile file in resourceFiles)
             {
-                if (LmFileType.LogoVecDetail == file.FileType)
+                if (LmFileType.VecFile == file.FileType)
                 {
                     yield return file.Filepath;
                 }
