@@ -881,6 +881,7 @@ namespace MarkerStandIn
             cfg[Word((uint)ConfigAddr.guide_config_speed)] = 1000;
             cfg[Word((uint)ConfigAddr.guide_config_height)] = 0;
             cfg[Word((uint)ConfigAddr.DF_DEVICE_VERSION)] = (FPGA_VERSION << 16) | BUILD;
+            cfg[Word((uint)ConfigAddr.info_version_main)] = (FPGA_VERSION << 16) | BUILD;
         }
 
         private void Load()

@@ -599,6 +599,11 @@ namespace LmCore.Utility
       {
         return _fileSystem.HasWriteFilePermission(path);
       }
+      catch (PlatformNotSupportedException)
+      {
+        // Mono has no Windows ACLs to read; the write itself reports a denied path.
+        return true;
+      }
       catch
       {
         return false;
@@ -615,6 +620,11 @@ namespace LmCore.Utility
       try
       {
         return _fileSystem.HasWriteDirectoryPermission(path);
+      }
+      catch (PlatformNotSupportedException)
+      {
+        // Mono has no Windows ACLs to read; the write itself reports a denied path.
+        return true;
       }
       catch
       {

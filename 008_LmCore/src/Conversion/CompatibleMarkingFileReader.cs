@@ -50,7 +50,7 @@ namespace LmCore.Conversion
                 default:
                 case NaviFileType.Export:
                     throw new NotSupportedException("対応していないファイルです。: " + path);
-                case NaviFileType.Lmj:
+                case NaviFileType.NlmFile:
                     {
                         // Each file type pairs its own machine parameter family with its own
                         // converter: Lmj uses Lmdau with Nlm, and Rld uses Lmu with Zlm. The
@@ -59,7 +59,7 @@ namespace LmCore.Conversion
                         var fileConverter = NlmFileConverter.GetInstance();
                         return new CompatibleMarkingFileReader(machineInfoList, fileConverter);
                     }
-                case NaviFileType.Rld:
+                case NaviFileType.ZlmFile:
                     {
                         var machineInfoList = LmuMachineParameters.GetInstance();
                         var fileConverter = ZlmFileConverter.GetInstance();
@@ -95,9 +95,9 @@ namespace LmCore.Conversion
             NaviFileType fileType = ConversionUtil.GetInstance().ConvertToFileType(path);
             switch (fileType)
             {
-                case NaviFileType.Lmj:
+                case NaviFileType.NlmFile:
                     return NlmModelSectionConverter.GetNameFromFile(path) ?? string.Empty;
-                case NaviFileType.Rld:
+                case NaviFileType.ZlmFile:
                     return ZlmModelSectionConverter.GetNameFromFile(path) ?? string.Empty;
                 default:
                     throw new NotSupportedException("対応していないファイルタイプです。: " + fileType);

@@ -39,8 +39,8 @@ namespace LmCore.Conversion
                 {
                     var daryDirs = new[]
                     {
-                        NaviFileType.Lmd,
-                        NaviFileType.Lmf
+                        NaviFileType.SolsaviaBkupDirectory,
+                        NaviFileType.SolsaviaBackupDirectory
                     };
 
                     var dirInfo = new System.IO.DirectoryInfo(path);
@@ -63,8 +63,8 @@ namespace LmCore.Conversion
                 {
                     var daryFiles = new[]
                     {
-                        NaviFileType.Lmj,
-                        NaviFileType.Rld
+                        NaviFileType.NlmFile,
+                        NaviFileType.ZlmFile
                     };
 
                     var ext = PathHelper.GetExtension(path);
@@ -91,12 +91,12 @@ namespace LmCore.Conversion
             var backupName = string.Empty;
             switch (ConvertToFileType(path))
             {
-                case NaviFileType.Lmj:
-                case NaviFileType.Rld:
+                case NaviFileType.NlmFile:
+                case NaviFileType.ZlmFile:
                     backupName = CompatibleMarkingFileReader.GetBackupName(path);
                     break;
-                case NaviFileType.Lmf:
-                case NaviFileType.Lmd:
+                case NaviFileType.SolsaviaBackupDirectory:
+                case NaviFileType.SolsaviaBkupDirectory:
                     backupName = CompatibleBackupFileReader.GetBackupName(path);
                     break;
             }
@@ -106,8 +106,8 @@ namespace LmCore.Conversion
 
         public IEnumerable<string> GetAllModelNames()
         {
-            var nlmModelNames = GetModelNames(NaviFileType.Lmj);
-            var zlmModelNames = GetModelNames(NaviFileType.Rld);
+            var nlmModelNames = GetModelNames(NaviFileType.NlmFile);
+            var zlmModelNames = GetModelNames(NaviFileType.ZlmFile);
             // Lmj names come first, and duplicates are removed ignoring case.
             return nlmModelNames.Concat(zlmModelNames).Distinct(StringComparer.OrdinalIgnoreCase);
         }
@@ -121,12 +121,12 @@ namespace LmCore.Conversion
             CompatibleMachineParameters machineInfoList = null;
             switch (fileType)
             {
-                case NaviFileType.Lmj:
-                case NaviFileType.Lmd:
+                case NaviFileType.NlmFile:
+                case NaviFileType.SolsaviaBkupDirectory:
                     machineInfoList = Nlm.LmdauMachineParameters.GetInstance();
                     break;
-                case NaviFileType.Rld:
-                case NaviFileType.Lmf:
+                case NaviFileType.ZlmFile:
+                case NaviFileType.SolsaviaBackupDirectory:
                     machineInfoList = Zlm.LmuMachineParameters.GetInstance();
                     break;
             }
@@ -137,7 +137,7 @@ namespace LmCore.Conversion
         public IEnumerable<MachineParameters> GetCompatibleTargetModels(IEnumerable<string> srcModelNames)
         {
             var selectableParams = MachineParameterProvider.GetInstance().GetSelectableMachines();
-            var zlmModelNames = GetModelNames(NaviFileType.Rld);
+            var zlmModelNames = GetModelNames(NaviFileType.ZlmFile);
 
             // The restriction applies only when the sources include the first Lmu model name,
             // matched case-sensitively, not any Lmu name. All selectable models are then narrowed
@@ -157,14 +157,14 @@ namespace LmCore.Conversion
 
             // A name found in both lists takes the Lmu value, since that lookup runs second.
             // Matching here is case-sensitive.
-            var nlmModelNames = GetModelNames(NaviFileType.Lmj);
+            var nlmModelNames = GetModelNames(NaviFileType.NlmFile);
             if (nlmModelNames.Contains(modelName))
             {
                 var lmdauMachineParameters = Nlm.LmdauMachineParameters.GetInstance();
                 vecX = lmdauMachineParameters.GetCompatibleVecScale(modelName);
             }
 
-            var zlmModelNames = GetModelNames(NaviFileType.Rld);
+            var zlmModelNames = GetModelNames(NaviFileType.ZlmFile);
             if (zlmModelNames.Contains(modelName))
             {
                 var lmuMachineParameters = Zlm.LmuMachineParameters.GetInstance();
@@ -184,12 +184,12 @@ namespace LmCore.Conversion
             var modelName = string.Empty;
             switch (ConvertToFileType(path))
             {
-                case NaviFileType.Lmj:
-                case NaviFileType.Rld:
+                case NaviFileType.NlmFile:
+                case NaviFileType.ZlmFile:
                     modelName = CompatibleMarkingFileReader.GetModelName(path);
                     break;
-                case NaviFileType.Lmf:
-                case NaviFileType.Lmd:
+                case NaviFileType.SolsaviaBackupDirectory:
+                case NaviFileType.SolsaviaBkupDirectory:
                     modelName = CompatibleBackupFileReader.GetModelName(path);
                     break;
             }
@@ -206,14 +206,14 @@ namespace LmCore.Conversion
             var serialNo = string.Empty;
             switch (ConvertToFileType(path))
             {
-                case NaviFileType.Lmf:
-                case NaviFileType.Lmd:
+                case NaviFileType.SolsaviaBackupDirectory:
+                case NaviFileType.SolsaviaBkupDirectory:
                     serialNo = CompatibleBackupFileReader.GetSerialNumber(path);
                     break;
                 case NaviFileType.Export:
-                case NaviFileType.Lmj:
+                case NaviFileType.NlmFile:
                 case NaviFileType.Lmp:
-                case NaviFileType.Rld:
+                case NaviFileType.ZlmFile:
                 case NaviFileType.LmTarget:
                     break;
             }
@@ -229,8 +229,8 @@ namespace LmCore.Conversion
             var result = true;
             switch (ConvertToFileType(path))
             {
-                case NaviFileType.Lmf:
-                case NaviFileType.Lmd:
+                case NaviFileType.SolsaviaBackupDirectory:
+                case NaviFileType.SolsaviaBkupDirectory:
                     result = CompatibleBackupFileReader.IsValidFileComposition(path);
                     break;
             }

@@ -89,7 +89,7 @@ namespace LmCore.DataInvalidation
                 InvalidateTriggerDelay(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FreeRunLotting))
                 InvalidateTriggerMode(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.LotUnitFormat))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1300_1))
                 InvalidateFormerOffsetSpec(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.SeamlessLoop))
                 InvalidateEastAsianFont(target);
@@ -626,7 +626,7 @@ namespace LmCore.DataInvalidation
         private void InvalidateLookupListSetting(LmCore.MarkingData.LookupListSetting target)
         {
             if (target is null) return;
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.LotUnitFormat))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1300_1))
                 InvalidateLookupListText(target);
         }
 
@@ -684,7 +684,7 @@ namespace LmCore.DataInvalidation
         {
             LmCore.Utility.ThrowIf.Null(markFile, nameof(markFile));
 
-            bool removeJulianDateGroup = IsLimited(LmCore.MarkingData.FunctionLimitKeys.LotUnitFormat);
+            bool removeJulianDateGroup = IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1300_1);
             bool limitSequenceNumberRange = IsLimited(LmCore.MarkingData.FunctionLimitKeys.SequenceNumberRange);
             // Groups are collected during the scan and removed afterwards. This keeps FindGroups
             // from being changed while it is being enumerated.
@@ -720,7 +720,7 @@ namespace LmCore.DataInvalidation
                 InvalidateStepAndRepeat(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.GeneralFileSetting))
                 InvalidateFocalOffset(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.LotUnitFormat))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1300_1))
                 InvalidateCountStartPosition(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_3DMARKING))
             {
@@ -834,7 +834,7 @@ namespace LmCore.DataInvalidation
             bool pdf417     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_PDF417);
             bool gs1        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_GS1DATABAR_1);
             bool radiation  =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FreeRunLotting);
-            bool lookup     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.LotUnitFormat);
+            bool lookup     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1300_1);
             bool code93     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.DefaultBarcode);
             bool custom     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.IsPN9380Command);
             bool gs1db      =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.GS1DatabarCompositeCode);
@@ -906,7 +906,7 @@ namespace LmCore.DataInvalidation
             }
             // One object can match several of these blocks, and each block applies its own resets
             // in turn.
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.LotUnitFormat))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1300_1))
             {
                 if (target is LmCore.MarkingData.TextObject text)
                     InvalidateTextLength(text);

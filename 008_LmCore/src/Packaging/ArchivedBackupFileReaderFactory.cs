@@ -42,7 +42,7 @@ namespace LmCore.Packaging
             var type = util.ConvertToFileType(path);
 
             // Lmp files are told apart by content: a zip archive gets V2 and any other Lmp gets
-            // V1. Lmc always gets V3, and every other type throws NotSupportedException.
+            // V1. BackupFile always gets V3, and every other type throws NotSupportedException.
             switch (type)
             {
                 case NaviFileType.Lmp:
@@ -54,7 +54,7 @@ namespace LmCore.Packaging
                     {
                         return new ArchivedBackupFileReaderV1();
                     }
-                case NaviFileType.Lmc:
+                case NaviFileType.BackupFile:
                     return new ArchivedBackupFileReaderV3();
                 default:
                     throw new NotSupportedException("対応していないファイルです。: " + path);

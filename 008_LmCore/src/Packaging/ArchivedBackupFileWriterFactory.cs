@@ -15,14 +15,14 @@ namespace LmCore.Packaging {
         }
 
         /// <summary>
-        /// V2 maps to a writer whose every write throws, so only V2_1 can produce a file. Any other
+        /// V2 maps to a writer whose every write throws, so only BackupFile can produce a file. Any other
         /// type throws NotSupportedException.
         /// </summary>
         internal ArchivedBackupFileWriter Create(NaviFileType type) {
             switch (type) {
                 case NaviFileType.V2:
                     return new ArchivedBackupFileWriterV2();
-                case NaviFileType.V2_1:
+                case NaviFileType.BackupFile:
                     return new ArchivedBackupFileWriterV3();
                 default:
                     throw new NotSupportedException("対応していないファイルタイプです。: " + type);

@@ -20,7 +20,7 @@ namespace LmCore.Packaging
 
     /// <summary>
     /// The reader follows the type PackagingUtil derives from path. Undefined gets the
-    /// first-version reader and Version3 the V3 reader. Any other type throws
+    /// first-version reader and MarkerFile the V3 reader. Any other type throws
     /// NotSupportedException.
     /// </summary>
     internal ArchivedMarkingFileReader Create(string path)
@@ -30,7 +30,7 @@ namespace LmCore.Packaging
       {
         case NaviFileType.Undefined:
           return new ArchivedMarkingFileReaderV1();
-        case NaviFileType.Version3:
+        case NaviFileType.MarkerFile:
           return new ArchivedMarkingFileReaderV3();
         default:
           throw new NotSupportedException($"対応していないファイルです。: {path}");

@@ -160,8 +160,8 @@ namespace LmCore.Packaging
                     case LmFileType.Logo5:
                         continue;
 
-                    case LmFileType.LmSpecific:
-                        // An LmSpecific entry with file number 0 keeps its marking file. Any other
+                    case LmFileType.MarkingFile:
+                        // A marking file entry with file number 0 keeps its marking file. Any other
                         // number has its marking file removed.
                         if (info.Fileno == 0) continue;
 

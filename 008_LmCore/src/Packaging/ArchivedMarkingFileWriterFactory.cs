@@ -19,7 +19,7 @@ namespace LmCore.Packaging
     }
 
     /// <summary>
-    /// Mirrors the reader factory. Undefined gets the first-version writer and Version3 the V3
+    /// Mirrors the reader factory. Undefined gets the first-version writer and MarkerFile the V3
     /// writer. Any other type throws NotSupportedException.
     /// </summary>
     internal ArchivedMarkingFileWriter Create(NaviFileType type)
@@ -28,7 +28,7 @@ namespace LmCore.Packaging
       {
         case NaviFileType.Undefined:
           return new ArchivedMarkingFileWriterV1();
-        case NaviFileType.Version3:
+        case NaviFileType.MarkerFile:
           return new ArchivedMarkingFileWriterV3();
         default:
           throw new NotSupportedException($@"対応していないファイルタイプです。: {type}");

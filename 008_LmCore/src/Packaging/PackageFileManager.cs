@@ -1787,7 +1787,7 @@ namespace LmCore.Packaging
                     newInfo = new LmFileInfo(
                         fno,
                         (uint)markStream.Length,
-                        LmFileType.MarkingOrigin,
+                        LmFileType.MarkingFile,
                         markFile.FileInfo.Filename,
                         markFile.DateModified,
                         md5.ComputeHash(markStream),

@@ -105,7 +105,7 @@ namespace LmCore.Session
                 var minVersionResult = ComponentVersionComparer.Compare(currentVersion, this.MinVersion);
                 // Terminate is sent before throwing. The catch below then also calls Close, so
                 // both run on this path.
-                if (VersionCompareResult.New == minVersionResult)
+                if (VersionCompareResult.Old == minVersionResult)
                 {
                     this._commands.Terminate();
 
@@ -123,7 +123,7 @@ namespace LmCore.Session
                 var recVersionResult = ComponentVersionComparer.Compare(currentVersion, this.RecVersion);
                 // ignoreRecVersion lets a caller that has already shown this warning connect
                 // anyway. The minimum check above always applies.
-                if (!ignoreRecVersion && VersionCompareResult.New == recVersionResult)
+                if (!ignoreRecVersion && VersionCompareResult.Old == recVersionResult)
                 {
                     this._commands.Terminate();
 

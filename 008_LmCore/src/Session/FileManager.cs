@@ -388,7 +388,7 @@ namespace LmCore.Session
             switch (fileType)
             {
                 // マーキングファイルはFileNo.が指定されていれば上書き、なければ0を使う
-                case LmFileType.LmMrk:
+                case LmFileType.MarkingFile:
                     // ファイル番号が指定されていなければ、空いているもの検索
                     if (fileno == -1)
                         fileno = _fOperator.FindFreeFileno(LmFileSpec.FirstMarkingFileNo, LmFileSpec.LastMarkingFileNo);
@@ -534,7 +534,7 @@ namespace LmCore.Session
 
             // 指定されたファイル番号のマーキングファイルを取得
             LmFileInfo markingFile = _rootFile.Files.FindByFileNo(
-                LmFileType.LmMrk,
+                LmFileType.MarkingFile,
                 targetFileNo);
 
             // ファイル情報更新
@@ -571,7 +571,7 @@ namespace LmCore.Session
             {
                 switch (fileInfo.FileType)
                 {
-                    case LmFileType.LmMrk:
+                    case LmFileType.MarkingFile:
                         int fileno = fileInfo.Fileno;
                         string filename = fileInfo.Filename ?? string.Empty;
                         // Marking files show a four-digit number. For example, file 12 named A
@@ -845,7 +845,7 @@ namespace LmCore.Session
                 if (checkIsCancelled != null && checkIsCancelled())
                     return;
 
-                if ((_rootFile.Files[i].FileType != LmFileType.LmMrk) &&
+                if ((_rootFile.Files[i].FileType != LmFileType.MarkingFile) &&
                     (_rootFile.Files[i].FileType != LmFileType.CommonFile))
                 {
                     // 実ファイルからファイル情報を取得
@@ -1164,7 +1164,7 @@ namespace LmCore.Session
 
                 // ルートファイルに保持しているマーキングファイルNoと共通設定ファイルNoとは不整合を起こすため、
                 // 一旦、保存されてるマーキングファイルと共通設定ファイルを全削除する
-                copiedFile.Files.RemoveAll(f => LmFileType.LmMrk == f.FileType ||
+                copiedFile.Files.RemoveAll(f => LmFileType.MarkingFile == f.FileType ||
                                                 LmFileType.CommonFile == f.FileType);
 
                 return copiedFile;

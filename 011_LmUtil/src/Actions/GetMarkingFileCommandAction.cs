@@ -165,9 +165,9 @@ namespace LmUtil.Actions {
             public static NaviFileType DetermineFileType( string path)
             {
                 NaviFileType fileType = PackagingUtil.GetInstance().ConvertToFileType( path);
-                if( NaviFileType.MarkerFile3 == fileType)
+                if( NaviFileType.MarkerFile == fileType)
                 {
-                    return NaviFileType.MarkerFile3;
+                    return NaviFileType.MarkerFile;
                 }
 
                 string xmlFileExt = NaviFileTypeExtensions.GetFileExtension( NaviFileType.XmlFile);
@@ -189,7 +189,7 @@ namespace LmUtil.Actions {
                     bool isXmlFormat 
                         = StringHelper.CompareOrdinalIgnoreCase( Format_XML, FormatString ?? Format_LZS);
 
-                    FileType = isXmlFormat ? NaviFileType.XmlFile : NaviFileType.MarkerFile3;
+                    FileType = isXmlFormat ? NaviFileType.XmlFile : NaviFileType.MarkerFile;
                     return;
                 }
 
@@ -248,7 +248,7 @@ namespace LmUtil.Actions {
 
             // An LZS-style name is passed to the validator even when Format=XML follows, because
             // options are not read yet.
-            string specifiedNoFileName = interpretedArgs.BuildFileName( NaviFileType.MarkerFile3, fileNo);
+            string specifiedNoFileName = interpretedArgs.BuildFileName( NaviFileType.MarkerFile, fileNo);
 
             // 第2引数
             ResultCode exportingParamResult 
@@ -394,7 +394,7 @@ namespace LmUtil.Actions {
             // the export throws.
             try
             {
-                FileExportUtil.GetInstance().ExportMarkFile( NaviFileType.MarkerFile3, 
+                FileExportUtil.GetInstance().ExportMarkFile( NaviFileType.MarkerFile, 
                     markingFile, refRootFile, dstFilePath, dstModelName, workingDir);
 
             } finally

@@ -97,7 +97,7 @@ namespace LmUtil.Actions
             {
                 return resultCode;
             }
-            var exptectedFileTypes = new[] { NaviFileType.Lmj, NaviFileType.Rld, };
+            var exptectedFileTypes = new[] { NaviFileType.NlmFile, NaviFileType.ZlmFile, };
             resultCode = CommandArgsGenericValidator.ValidateReadingMarkFilePath(args[1], exptectedFileTypes, out string importingFilePath);
             if (ResultCode.OK != resultCode)
             {

@@ -129,7 +129,7 @@ namespace LmUtil.Actions
             {
                 return resultCode;
             }
-            var exptectedFileTypes = new[] { NaviFileType.MarkerFile, NaviFileType.MarkerFile3, NaviFileType.XmlFile, };
+            var exptectedFileTypes = new[] { NaviFileType.MarkerFile, NaviFileType.XmlFile, };
             resultCode = CommandArgsGenericValidator.ValidateReadingMarkFilePath(args[1], exptectedFileTypes, out string importingFilePath);
             if (ResultCode.OK != resultCode)
             {

@@ -78,7 +78,7 @@ namespace LmUtil.Actions
                 return resultCode;
             }
 
-            var supportedFileTypes = new[] { NaviFileType.Lmj, NaviFileType.Rld };
+            var supportedFileTypes = new[] { NaviFileType.NlmFile, NaviFileType.ZlmFile };
 
             resultCode = CommandArgsGenericValidator.ValidateReadingMarkFilePath(args[1], supportedFileTypes, out var wholePath);
             if (resultCode != ResultCode.OK)

@@ -51,7 +51,7 @@ namespace LmUtil.Actions
                 return resultCode;
             }
 
-            var supportedFileTypes = new[] { NaviFileType.MarkerFile, NaviFileType.MarkerFile3 };
+            var supportedFileTypes = new[] { NaviFileType.MarkerFile };
 
             resultCode = CommandArgsGenericValidator.ValidateReadingMarkFilePath(args[1], supportedFileTypes, out var wholePath);
             if (resultCode != ResultCode.OK)
