@@ -18,8 +18,15 @@ namespace LmUtil.Tests
         private readonly StandInProcess _marker = new StandInProcess();
         private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "lmutil-" + Guid.NewGuid().ToString("N"))).FullName;
 
+        /// <summary>
+        /// The stand-in runs firmware 1.1, whose limits strip a converted file's 3D settings, so
+        /// puts go on without them (FUNCTIONLIMIT 1) unless a test sets otherwise.
+        /// </summary>
+        public CommandTests() => Run("/C", "FUNCTIONLIMIT", "1");
+
         public void Dispose()
         {
+            Run("/C", "FUNCTIONLIMIT", "0");
             _marker.Dispose();
             Directory.Delete(_dir, true);
         }
@@ -55,11 +62,15 @@ namespace LmUtil.Tests
 
         private static bool Lists(string output, string start) => output.Split('\n').Any(l => l.StartsWith(start));
 
+        /// <summary>
+        /// Writes a file into the test folder and returns its name. Files and folders are given to
+        /// LmUtil relative to that folder, its working directory: a Linux path begins with '/',
+        /// which LmUtil reads as an option.
+        /// </summary>
         private string Write(string name, byte[] bytes)
         {
-            string path = Path.Combine(_dir, name);
-            File.WriteAllBytes(path, bytes);
-            return path;
+            File.WriteAllBytes(Path.Combine(_dir, name), bytes);
+            return name;
         }
 
         private string Write(string name, string text) => Write(name, Encoding.ASCII.GetBytes(text.Replace("\n", "\r\n")));
@@ -71,11 +82,11 @@ namespace LmUtil.Tests
             return ms.ToArray();
         }
 
-        private string Folder(string name) => Directory.CreateDirectory(Path.Combine(_dir, name)).FullName;
+        private string Folder(string name) => Directory.CreateDirectory(Path.Combine(_dir, name)).Name;
 
         /// <summary>A hand-made legacy (NLM) marking file, for a source model that converts to any marker.</summary>
         private string LegacyFile() =>
-            Write("SAMPLE.lmj", "[Model]\nName=LP-430\n[Set]\nComment=NLMFILE\n[String]\n0=XYZ\n[M0]\nSt=0\nE=0\n[BAR0]\nM=0\nL0=654321\n");
+            Write("SAMPLE.nlm", "[Model]\nName=LP-430\n[Set]\nComment=NLMFILE\n[String]\n0=XYZ\n[M0]\nSt=0\nE=0\n[BAR0]\nM=0\nL0=654321\n");
 
         [Fact]
         public void Target_ShowsTheMarker_AndListsItsMarkingGraphicAndFontFiles()
@@ -87,9 +98,14 @@ namespace LmUtil.Tests
         }
 
         [Fact]
-        public void LegacyFile_IsConvertedSentAndVerified()
+        public void LegacyFile_IsConvertedSentAndVerified_OrStoppedWhereLimitsWouldStripIt()
         {
             string legacy = LegacyFile();
+            Run("/C", "FUNCTIONLIMIT", "0");
+            Assert.EndsWith("NG(0401)", Run("/T", "127.0.0.1:" + _marker.Port, "/PL", "1", legacy).Output);
+            Assert.False(Lists(Ok("/LM"), "0001 "));
+
+            Run("/C", "FUNCTIONLIMIT", "1");
             Ok("/PL", "1", legacy);
 
             Assert.True(Lists(Ok("/LM"), "0001 "));
@@ -100,10 +116,11 @@ namespace LmUtil.Tests
         public void MarkingFile_IsFetchedInBothFormats_PutBack_VerifiedAndDeleted()
         {
             Ok("/PL", "1", LegacyFile());
-            Ok("/GM", "1", _dir, "Format=XML");
-            Ok("/GM", "1", _dir);
+            Ok("/GM", "1", ".", "Format=XML");
+            Ok("/GM", "1", ".");
 
-            string xml = Directory.GetFiles(_dir, "XML0001.*").Single(), lzs = Directory.GetFiles(_dir, "LZS0001.*").Single();
+            string xml = Path.GetFileName(Directory.GetFiles(_dir, "XML0001.*").Single());
+            string lzs = Path.GetFileName(Directory.GetFiles(_dir, "LZS0001.*").Single());
 
             Ok("/PM", "2", xml);
             Ok("/PM", "3", lzs);
@@ -139,7 +156,7 @@ namespace LmUtil.Tests
             string logo = names.Single(n => n.StartsWith("LOGO"));
             string outDir = Folder("out");
             Ok("/GG", logo, outDir);
-            Assert.True(File.Exists(Path.Combine(outDir, logo)));
+            Assert.True(File.Exists(Path.Combine(_dir, outDir, logo)));
 
             Ok("/DG", "LOGO*");
             Assert.DoesNotContain("LOGO", Ok("/LG"));
@@ -154,7 +171,7 @@ namespace LmUtil.Tests
 
             string outDir = Folder("out");
             Ok("/GF", "1", outDir);
-            Assert.NotEmpty(Directory.GetFiles(outDir, "*.fon"));
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(_dir, outDir), "*.fon"));
 
             Ok("/DF", "1");
             Assert.DoesNotContain("FONTA", Ok("/LF"));
@@ -176,7 +193,7 @@ namespace LmUtil.Tests
             Ok("/PL", "1", LegacyFile());
             string backupDir = Folder("backup");
             Ok("/BK", backupDir, "Comment=nightly");
-            string backup = Directory.GetFiles(backupDir).Single();
+            string backup = Path.Combine(backupDir, Path.GetFileName(Directory.GetFiles(Path.Combine(_dir, backupDir)).Single()));
             Ok("/DM", "1");
 
             Assert.Contains("restart the laser marker", Ok("/RS", backup));

@@ -15,7 +15,7 @@ namespace LmCore.Backup
         /// </summary>
         public static readonly IEnumerable<NaviFileType> SupportedTypes = new[]
         {
-            NaviFileType.UsbBackup,
+            NaviFileType.BackupFile,
             NaviFileType.Letra,
         };
 

@@ -1392,12 +1392,12 @@ namespace LmCore.Packaging
                             // フォント
                             resourceFile = MakeFontFile(fileInfo, lmRootFile);
                             break;
-                        case LmFileType.Logo1d:
-                        case LmFileType.Logo1dSeparate:
-                        case LmFileType.Logo2dSeparate:
-                        case LmFileType.LogoSeparate:
-                        case LmFileType.Logo2d:
-                        case LmFileType.LogoRewritableGimmickData:
+                        case LmFileType.VecFile:
+                        case LmFileType.DxfFile:
+                        case LmFileType.HpglFile:
+                        case LmFileType.BmpFile:
+                        case LmFileType.JpegFile:
+                        case LmFileType.TtdFile:
                             // ロゴ
                             resourceFile = MakeLogoFile(fileInfo);
                             break;
@@ -1479,18 +1479,18 @@ namespace LmCore.Packaging
         {
             ThrowIf.Null(fileInfo, nameof(fileInfo));
 
-            // Only the separate and 2D logo types keep an original file next to the table file;
+            // Only the DXF, HPGL, BMP and JPEG logos keep an original file next to the table file;
             // any other type throws.
             bool originalContainable = false;
             switch (fileInfo.FileType)
             {
-                case LmFileType.Logo1d:
-                case LmFileType.LogoRewritableGimmickData:
+                case LmFileType.VecFile:
+                case LmFileType.TtdFile:
                     break;
-                case LmFileType.Logo1dSeparate:
-                case LmFileType.Logo2dSeparate:
-                case LmFileType.LogoSeparate:
-                case LmFileType.Logo2d:
+                case LmFileType.DxfFile:
+                case LmFileType.HpglFile:
+                case LmFileType.BmpFile:
+                case LmFileType.JpegFile:
                     originalContainable = true;
                     break;
                 default:

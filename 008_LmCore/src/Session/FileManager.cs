@@ -402,12 +402,12 @@ namespace LmCore.Session
                         newFilename = LmData.Properties.Constants.Default.DefaultFileName;
                     break;
                 case LmFileType.FontFile:
-                case LmFileType.Image:
-                case LmFileType.DxfDescription:
-                case LmFileType.ImageDescription:
-                case LmFileType.Circle:
-                case LmFileType.Cylinder:
-                case LmFileType.MesInit:
+                case LmFileType.BmpFile:
+                case LmFileType.DxfFile:
+                case LmFileType.JpegFile:
+                case LmFileType.VecFile:
+                case LmFileType.HpglFile:
+                case LmFileType.AlSettingFile:
                     // These resource types change the root file, then share the default handling.
                     _needUpdateRootFile = true;
                     goto default;

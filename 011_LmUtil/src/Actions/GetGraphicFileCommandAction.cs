@@ -75,9 +75,10 @@ namespace LmUtil.Actions {
             try
             {
                 LmFileType fileType = fileInfo.FileType;
-                // DXF files are copied unchanged. Every other type is passed through VecExFile,
+                // Plain VEC files are copied unchanged. Every other type is stored as a VEC extended
+                // file and its original is taken out through VecExFile,
                 // which receives the machine's modified date.
-                if( LmFileType.DxfFile == fileType)
+                if( LmFileType.VecFile == fileType)
                 {
                     File.Copy( tempFilePath, exportingPath, true);
                 } else 

@@ -982,7 +982,7 @@ public sealed partial class Constants : global::System.Configuration.Application
     
     [global::System.Configuration.ApplicationScopedSettingAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Configuration.DefaultSettingValueAttribute("8")]
+    [global::System.Configuration.DefaultSettingValueAttribute("16")]
     public int CounterCountMax {
         get {
             return ((int)(this["CounterCountMax"]));
