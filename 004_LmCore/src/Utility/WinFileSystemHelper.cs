@@ -601,7 +601,7 @@ namespace LmCore.Utility
       }
       catch (PlatformNotSupportedException)
       {
-        // Mono has no Windows ACLs to read; the write itself reports a denied path.
+        // No Windows ACLs to read (Mono): the file system itself refuses a write that is not allowed.
         return true;
       }
       catch
@@ -623,7 +623,6 @@ namespace LmCore.Utility
       }
       catch (PlatformNotSupportedException)
       {
-        // Mono has no Windows ACLs to read; the write itself reports a denied path.
         return true;
       }
       catch

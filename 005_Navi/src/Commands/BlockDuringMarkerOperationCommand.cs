@@ -31,8 +31,8 @@ namespace Navi.Commands
             _execute = execute;
             _canExecute = canExecute;
             AllowableStatus = AllowableStatusType.All;
-            // Allowed only while the marking status is undetermined or unmarked.
-            AllowableMarkingStatus = new[] { MarkingStatus.Undetermined, MarkingStatus.Unmarked };
+            // Allowed only while the marking status is Unknown or Standby.
+            AllowableMarkingStatus = new[] { MarkingStatus.Unknown, MarkingStatus.Standby };
             ToAcceptAllErrorTypes();
         }
         protected override bool CanExecute(object parameter)

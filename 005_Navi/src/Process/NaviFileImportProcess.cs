@@ -396,18 +396,18 @@ namespace Navi.Process
 
         public void HandleError(MarkFileImportErrorCode code, string message)
         {
-            // Only these four codes show a message; Unknown, Unexpected and any other code are
+            // Only these four codes show a message; None, FileSendFailed and any other code are
             // dropped silently.
             switch(code)
             {
-                case MarkFileImportErrorCode.FunctionLimitOverflow:
-                case MarkFileImportErrorCode.MarkingFileIdReferenceChanged:
-                case MarkFileImportErrorCode.MarkingFileIdReferenceNotFound:
-                case MarkFileImportErrorCode.MarkingFileIdNotFound:
+                case MarkFileImportErrorCode.InvalidMarkingDataCount:
+                case MarkFileImportErrorCode.InvalidCounterCount:
+                case MarkFileImportErrorCode.InvalidResourceFileCount:
+                case MarkFileImportErrorCode.OverCapacity:
                     showError();
                     break;
-                case MarkFileImportErrorCode.Unknown:
-                case MarkFileImportErrorCode.Unexpected:
+                case MarkFileImportErrorCode.None:
+                case MarkFileImportErrorCode.FileSendFailed:
                 default:
                     break;
             }

@@ -859,7 +859,7 @@ namespace Navi.ViewModels
 			Rect rect = _markingArea;
 			Rect rect2 = _markingAreaBackground;
 			Rect newMarkingArea = (Rect)MarkingAreaRect.Create(commonFlyingSetting, flyingSetting, Is3DMode(CurrentFile), false);
-			Rect newMarkingAreaBackground = (Rect)MarkingAreaRect.Create(specifyZAxisHeight: false);
+			Rect newMarkingAreaBackground = (Rect)MarkingAreaRect.Create(invertY: false);
 			RefreshImageTarget refreshImageTarget = RefreshImageTarget.None;
 			// A changed marking area invalidates the background, the axis and the rulers. A
 			// changed background rect invalidates only the background.
@@ -1974,7 +1974,7 @@ namespace Navi.ViewModels
 			// clone, so a cancelled editor leaves the data untouched.
 			TextObject cloned = source.CreateClone<TextObject>();
 			using FunctionTextEditorViewModel functionTextEditorViewModel = new FunctionTextEditorViewModel();
-			functionTextEditorViewModel.Initialize(cloned, isInitializeCenterDisplay: false, markingFile);
+			functionTextEditorViewModel.Initialize(cloned, isCreateNew: false, markingFile);
 			functionTextEditorViewModel.CheckPrecondition = () => !MarkingDataCondition.GetInstance().IsEditing;
 			functionTextEditorViewModel.CommitAction = delegate
 			{
@@ -1993,7 +1993,7 @@ namespace Navi.ViewModels
 			MarkingFile markingFile = source.GetParent<MarkingFile>();
 			BarcodeObject cloned = source.CreateClone<BarcodeObject>();
 			using BarcodeTextEditorViewModel barcodeTextEditorViewModel = new BarcodeTextEditorViewModel();
-			barcodeTextEditorViewModel.Initialize(cloned, isInitializeCenterDisplay: false, markingFile);
+			barcodeTextEditorViewModel.Initialize(cloned, isCreateNew: false, markingFile);
 			barcodeTextEditorViewModel.AllowInputEditingText = true;
 			barcodeTextEditorViewModel.AllowInputEditingTextFor2d = true;
 			barcodeTextEditorViewModel.IsFocusTo2dSide = false;
@@ -2017,7 +2017,7 @@ namespace Navi.ViewModels
 			MarkingFile markingFile = source.GetParent<MarkingFile>();
 			TrueTypeObject cloned = source.CreateClone<TrueTypeObject>();
 			using TrueTypeTextEditorViewModel trueTypeTextEditorViewModel = new TrueTypeTextEditorViewModel();
-			trueTypeTextEditorViewModel.Initialize(cloned, isFocusTo2dSide: false, markingFile);
+			trueTypeTextEditorViewModel.Initialize(cloned, isCreateNew: false, markingFile);
 			trueTypeTextEditorViewModel.CheckPrecondition = () => !MarkingDataCondition.GetInstance().IsEditing;
 			trueTypeTextEditorViewModel.CommitAction = delegate
 			{
@@ -2897,7 +2897,7 @@ namespace Navi.ViewModels
 			MessengerProxy msgr = new MessengerProxy(MessengerHelper.RootMessenger);
 			msgr.Register(CameraConnectionProcessToken.Confirm, "MK_ShowMessage");
 			CameraConnectionProcess cameraConnectionProcess = new CameraConnectionProcess(msgr);
-			return cameraConnectionProcess.Connect(CameraImageProcessType.GetCameraImage, showError, useSysOffset: true);
+			return cameraConnectionProcess.Connect(CameraImageProcessType.CorrectImage, showError, turnOnLight: true);
 		}
 
 		private void HandleCameraConnected()
@@ -3004,7 +3004,7 @@ namespace Navi.ViewModels
 					return;
 				}
 				IsPauseFinderViewer = false;
-				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.GetCameraImage);
+				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.CorrectImage);
 			}
 		}
 
@@ -3205,11 +3205,11 @@ namespace Navi.ViewModels
 
 		private void MyDataManager_StartProcess(object sender, StartProcessEventArgs e)
 		{
-			if (e.Action == ActionState.SelectionChanging)
+			if (e.Action == ActionState.UNLOAD)
 			{
 				_trackerManager?.ClearSelect();
 			}
-			else if (ActionState.SettingFile == e.Action)
+			else if (ActionState.LOAD == e.Action)
 			{
 				CanVisibleOverviewRelatedView = false;
 			}
@@ -3233,7 +3233,7 @@ namespace Navi.ViewModels
 			bool flag4 = false;
 			bool flag5 = false;
 			bool flag6 = false;
-			if (e.Action == ActionState.SettingFile && e.Targets.Any((MarkingDataBase t) => t is RootFile))
+			if (e.Action == ActionState.LOAD && e.Targets.Any((MarkingDataBase t) => t is RootFile))
 			{
 				// flag updates the estimate, flag2 reloads the marking area and scroll bars, flag3
 				// updates overview permission, flag4 head direction, flag5 marking layout
@@ -3312,7 +3312,7 @@ namespace Navi.ViewModels
 			ActionState action = e.Action;
 			if ((uint)action <= 2u && !IsPauseFinderViewer)
 			{
-				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.GetCameraImage);
+				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.CorrectImage);
 			}
 		}
 
@@ -3454,7 +3454,7 @@ namespace Navi.ViewModels
 		private void UpdateHeadDirectionVisibility(IDestinationHost host, MarkingFile markFile)
 		{
 			bool flag = false;
-			if (host != null && (SelectedHostHolder.IsBackupEdit || SelectedHostHolder.IsOnline) && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.AxisTransform) && !Is3DMode(markFile))
+			if (host != null && (SelectedHostHolder.IsBackupEdit || SelectedHostHolder.IsOnline) && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_AXISTRANSFORM) && !Is3DMode(markFile))
 			{
 				flag = true;
 			}
@@ -3546,7 +3546,7 @@ namespace Navi.ViewModels
 			case CameraConnectionStatus.Connected:
 				HandleCameraConnected();
 				break;
-			case CameraConnectionStatus.Disconnecting:
+			case CameraConnectionStatus.UnexpectedDiscconnect:
 				HideFinderImage(turnOffLight: false, keepDispStatus: null, ignoreException: false, doRefresh: true);
 				break;
 			case CameraConnectionStatus.Disconnected:
@@ -3589,7 +3589,7 @@ namespace Navi.ViewModels
 			// cleared.
 			if (e.IsActive && IsPauseFinderViewer)
 			{
-				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.GetCameraImage);
+				CameraHelper.GetInstance().StartShootingCameraImage(CameraImageProcessType.CorrectImage);
 				IsPauseFinderViewer = false;
 			}
 		}

@@ -178,9 +178,9 @@ namespace Navi.ViewModels
                 }
                 else
                 {
-                    // When not remote, only StatusC asks for confirmation. Every other marking
+                    // When not remote, only Marking asks for confirmation. Every other marking
                     // status leaves cancel true, so the command is refused.
-                    if (MarkingStatus.StatusC == e.HostStatus.MarkingStatus)
+                    if (MarkingStatus.Marking == e.HostStatus.MarkingStatus)
                     {
                         var mesasgeForChecking = new ConfirmationMessage2(
                             LmData.Properties.Resources.RES_ConfirmExexuteKadoOFF,
@@ -253,10 +253,10 @@ namespace Navi.ViewModels
             var cancel = true;
             if (sender is MarkingCommand)
             {
-                // Only StatusA can lead to continuing. Every other status cancels.
+                // Only Standby can lead to continuing. Every other status cancels.
                 switch (e.HostStatus.MarkingStatus)
                 {
-                    case MarkingStatus.StatusA:
+                    case MarkingStatus.Standby:
                         {
                             var isSaveCanceled = (SaveProcessResult.Cancel == this.SaveWithConfirm());
                             if (!isSaveCanceled)
