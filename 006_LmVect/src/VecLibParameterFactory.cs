@@ -176,7 +176,7 @@ namespace LmVect
 
             // When the option is unsupported the plain ASCII glyphs are forced. Otherwise unset
             // settings fall back to Yen, Archen and YenSign.
-            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_ASCII_CODE_OPTION))
+            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_LATIN1))
             {
                 param.ASCIICode5COption = ASCIICode5C.ReverseSolidus;
                 param.ASCIICode60Option = ASCIICode60.GraveAccent;
@@ -189,7 +189,7 @@ namespace LmVect
                 param.ASCIICode7EOption = envSettingProvider.GetASCIICode7EOption() ?? ASCIICode7E.Overline;
             }
             // Without on/off support width adjustment is always on. An unset value also means on.
-            param.AdjustCharacterWidth = funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_ADJUST_CHAR_WIDTH) ? true : envSettingProvider.GetAdjustCharacterWidth() ?? true;
+            param.AdjustCharacterWidth = funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_JUSTIFIED_TEXT_OPTION) ? true : envSettingProvider.GetAdjustCharacterWidth() ?? true;
             // The warning setting is inverted: warning on means an unspecified logo is not
             // allowed. Unsupported or unset gives false.
             param.AllowLogoUnspecified = funcLimChecker.IsSupported(FunctionLimitKeys.FLK_LOGO_UNSPECIFIED) ? !envSettingProvider.GetUnspecifiedLogoFileWarning() ?? false : false;

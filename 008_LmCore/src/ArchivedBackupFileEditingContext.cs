@@ -662,7 +662,7 @@ namespace LmCore
         /// </summary>
         internal override void SetInnerClock(TimeZoneSetting timeZone, IFunctionLimitChecker funcLimChecker)
         {
-            var isSupportTimeZone = funcLimChecker.IsSupported(FunctionLimitKeys.ClockAdjustmentInMinute);
+            var isSupportTimeZone = funcLimChecker.IsSupported(FunctionLimitKeys.FLK_TIMEZONE);
             var offsetTime = isSupportTimeZone ? timeZone?.UtcOffset : null;
             InnerClock.UtcOffset = offsetTime;
         }

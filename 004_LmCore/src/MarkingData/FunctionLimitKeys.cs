@@ -802,33 +802,17 @@ namespace LmCore.MarkingData
 		[XmlEnum("FLK_COMPOSITE_CCB")]
 		FLK_COMPOSITE_CCB = 136,
 
-		/// <summary>Glyph options for ASCII codes 5C, 60 and 7E</summary>
-		[XmlEnum("FLK_ASCII_CODE_OPTION")]
-		FLK_ASCII_CODE_OPTION = 137,
-
-		/// <summary>Character width adjustment ON/OFF</summary>
-		[XmlEnum("FLK_ADJUST_CHAR_WIDTH")]
-		FLK_ADJUST_CHAR_WIDTH = 138,
-
 		/// <summary>Reports logo data marked outside its preset in registration mode</summary>
 		[XmlEnum("FLK_REF_PRINT_OUTSIDED_DATA")]
 		FLK_REF_PRINT_OUTSIDED_DATA = 139,
 
 		/// <summary>
-		/// Code reader ABR20 settings in a marking file (MarkingFileInvalidation clears them when limited).
+		/// Importing AL interface files into the external software monitor.
 		/// The members from here on are named as the code calls them; no device or file code is given for
 		/// them here, so their values simply follow the highest one in use.
 		/// </summary>
-		[XmlEnum("Abr20")]
-		Abr20 = 140,
-
-		/// <summary>Importing AL interface files into the external software monitor.</summary>
 		[XmlEnum("AlInterfaceImportFile")]
 		AlInterfaceImportFile = 141,
-
-		/// <summary>The coordinate table calibration I/O setting in the environment settings page.</summary>
-		[XmlEnum("AltCTableCalIOUp")]
-		AltCTableCalIOUp = 142,
 
 		/// <summary>Packaging of Altp (position correction) files with a marking package.</summary>
 		[XmlEnum("AltpFile")]
@@ -837,10 +821,6 @@ namespace LmCore.MarkingData
 		/// <summary>Applying recommended parameters in the point irradiation view.</summary>
 		[XmlEnum("ApplyRecommendedParameter")]
 		ApplyRecommendedParameter = 144,
-
-		/// <summary>The ASCII code print options of environment settings format V005.</summary>
-		[XmlEnum("AsciiCodePrintOptionOfV005")]
-		AsciiCodePrintOptionOfV005 = 145,
 
 		/// <summary>The authentication file of the marker (AuthFileManager).</summary>
 		[XmlEnum("AuthFile")]
@@ -854,33 +834,9 @@ namespace LmCore.MarkingData
 		[XmlEnum("AutoFocusEachMark")]
 		AutoFocusEachMark = 148,
 
-		/// <summary>Showing the marker name in the backup information viewer.</summary>
-		[XmlEnum("BackupMarkerName")]
-		BackupMarkerName = 149,
-
 		/// <summary>Exporting backup templates from an archived backup file.</summary>
 		[XmlEnum("BackupTpl")]
 		BackupTpl = 150,
-
-		/// <summary>Automatic counting of barcode numbers.</summary>
-		[XmlEnum("BarcodeNumberAutoCount")]
-		BarcodeNumberAutoCount = 151,
-
-		/// <summary>Code 93 character code selection in the file editor.</summary>
-		[XmlEnum("Barcode_GetCode93CharCode")]
-		Barcode_GetCode93CharCode = 152,
-
-		/// <summary>Industry standard barcodes (GS1 and the like) in the file editor.</summary>
-		[XmlEnum("Barcode_UseIndustryStandard")]
-		Barcode_UseIndustryStandard = 153,
-
-		/// <summary>CODE128 AIM barcodes in the file editor.</summary>
-		[XmlEnum("Barcode_Use_CODE128aim")]
-		Barcode_Use_CODE128aim = 154,
-
-		/// <summary>The basic finder settings of the environment settings.</summary>
-		[XmlEnum("BasicFinderSetting")]
-		BasicFinderSetting = 155,
 
 		/// <summary>The block information shown on the operation monitor page.</summary>
 		[XmlEnum("BlockInfo")]
@@ -894,33 +850,9 @@ namespace LmCore.MarkingData
 		[XmlEnum("Camera_Use")]
 		Camera_Use = 158,
 
-		/// <summary>The centering extension hardware, restored with the IP address option of a full restore.</summary>
-		[XmlEnum("CenteringExtensionHardware")]
-		CenteringExtensionHardware = 159,
-
 		/// <summary>The chromatic confocal displacement sensor settings.</summary>
 		[XmlEnum("ChromaticConfocalDisplacementSensor")]
 		ChromaticConfocalDisplacementSensor = 160,
-
-		/// <summary>Clock adjustment in minutes, used to tell whether a backup holds a time zone.</summary>
-		[XmlEnum("ClockAdjustmentInMinute")]
-		ClockAdjustmentInMinute = 161,
-
-		/// <summary>Closing the boundary of filled logos (environment setting).</summary>
-		[XmlEnum("CloseFilledLogoBoundary")]
-		CloseFilledLogoBoundary = 162,
-
-		/// <summary>The code read information settings.</summary>
-		[XmlEnum("CodeReadInfoSetting")]
-		CodeReadInfoSetting = 163,
-
-		/// <summary>The code read information settings of the ABR30 code reader.</summary>
-		[XmlEnum("CodeReadInfoSettingOfAbr30")]
-		CodeReadInfoSettingOfAbr30 = 164,
-
-		/// <summary>The COM channel setting of the code reader.</summary>
-		[XmlEnum("CodeReaderCOMCH")]
-		CodeReaderCOMCH = 165,
 
 		/// <summary>The expanded digit count of code reader data.</summary>
 		[XmlEnum("CodeReaderDigitExpansion")]
@@ -962,37 +894,9 @@ namespace LmCore.MarkingData
 		[XmlEnum("CorrectionSoft_MachineInfo")]
 		CorrectionSoft_MachineInfo = 175,
 
-		/// <summary>Custom shape objects in the file editor.</summary>
-		[XmlEnum("CustomShape_Use")]
-		CustomShape_Use = 176,
-
-		/// <summary>Data input through the Anybus matrix setup web server (left Anybus in a full backup).</summary>
-		[XmlEnum("DataInputWithMtrxSetupWebServer")]
-		DataInputWithMtrxSetupWebServer = 177,
-
-		/// <summary>The default barcode (Code 93) limits of a marking file.</summary>
-		[XmlEnum("DefaultBarcode")]
-		DefaultBarcode = 178,
-
-		/// <summary>The default East Asian font setting.</summary>
-		[XmlEnum("DefaultEastAsianFontSetting")]
-		DefaultEastAsianFontSetting = 179,
-
-		/// <summary>The default platform compatibility setting.</summary>
-		[XmlEnum("DefaultPlatformCompatibility")]
-		DefaultPlatformCompatibility = 180,
-
 		/// <summary>The board-mounted displacement sensor type in external device cooperation.</summary>
 		[XmlEnum("DisplacementSensorType")]
 		DisplacementSensorType = 181,
-
-		/// <summary>Dot alignment adjustment in a marking file.</summary>
-		[XmlEnum("DotAlignmentAdjustment")]
-		DotAlignmentAdjustment = 182,
-
-		/// <summary>The interlock direction of a dual laser unit.</summary>
-		[XmlEnum("DualLaserInterlockDirection")]
-		DualLaserInterlockDirection = 183,
 
 		/// <summary>Auto focus calibration for the optical sensor.</summary>
 		[XmlEnum("E_AutoFocusCalibrationForOpticalSensor")]
@@ -1009,14 +913,6 @@ namespace LmCore.MarkingData
 		/// <summary>An irradiation offset power that can be changed.</summary>
 		[XmlEnum("E_IrradiationChangeableOffsetPower")]
 		E_IrradiationChangeableOffsetPower = 187,
-
-		/// <summary>EAN composite codes in a marking file.</summary>
-		[XmlEnum("EanCompositeCode")]
-		EanCompositeCode = 188,
-
-		/// <summary>The East Asian font setting of environment settings format V005.</summary>
-		[XmlEnum("EastAsianFontSettingOfV005")]
-		EastAsianFontSettingOfV005 = 189,
 
 		/// <summary>The 3D view mode of the file editor.</summary>
 		[XmlEnum("EditFunction_3DViewMode")]
@@ -1046,49 +942,13 @@ namespace LmCore.MarkingData
 		[XmlEnum("ExternalDisplacementSensor")]
 		ExternalDisplacementSensor = 196,
 
-		/// <summary>The common FYD functions that LmUtil checks before using them.</summary>
-		[XmlEnum("FYD_COMMON")]
-		FYD_COMMON = 197,
-
-		/// <summary>The floating marking area specification of a marking file.</summary>
-		[XmlEnum("FloatingAreaSpec")]
-		FloatingAreaSpec = 198,
-
-		/// <summary>Flying delay adjustment in a root file.</summary>
-		[XmlEnum("FlyingDelayAdj")]
-		FlyingDelayAdj = 199,
-
-		/// <summary>Flying movement settings of a marking file.</summary>
-		[XmlEnum("FlyingMove")]
-		FlyingMove = 200,
-
-		/// <summary>The font setting of environment settings format V005.</summary>
-		[XmlEnum("FontSettingOfV005")]
-		FontSettingOfV005 = 201,
-
 		/// <summary>Formatting of authentication projects in the environment settings page.</summary>
 		[XmlEnum("FormatAuthProject")]
 		FormatAuthProject = 202,
 
-		/// <summary>Free run lotting trigger mode of a marking file.</summary>
-		[XmlEnum("FreeRunLotting")]
-		FreeRunLotting = 203,
-
-		/// <summary>GS1 DataBar composite codes in a marking file.</summary>
-		[XmlEnum("GS1DatabarCompositeCode")]
-		GS1DatabarCompositeCode = 204,
-
 		/// <summary>External character (gaiji) font resources in a root file.</summary>
 		[XmlEnum("GaijiFont")]
 		GaijiFont = 205,
-
-		/// <summary>The general file settings of a marking file.</summary>
-		[XmlEnum("GeneralFileSetting")]
-		GeneralFileSetting = 206,
-
-		/// <summary>The guide terminal (TerminalKey target limit).</summary>
-		[XmlEnum("GuideIsUsed")]
-		GuideIsUsed = 207,
 
 		/// <summary>The guide view in the smart setting editor.</summary>
 		[XmlEnum("GuideView")]
@@ -1098,69 +958,9 @@ namespace LmCore.MarkingData
 		[XmlEnum("HasLaserPowerCheckLog")]
 		HasLaserPowerCheckLog = 209,
 
-		/// <summary>The image inspection settings of a marking file.</summary>
-		[XmlEnum("ImageInspectionSettings")]
-		ImageInspectionSettings = 210,
-
-		/// <summary>Marking with an image processor in external device cooperation.</summary>
-		[XmlEnum("ImageProcessMarking")]
-		ImageProcessMarking = 211,
-
-		/// <summary>The impact of the environment offset setting.</summary>
-		[XmlEnum("ImpactOfEnvironmentOffset")]
-		ImpactOfEnvironmentOffset = 212,
-
 		/// <summary>Importing marking area files.</summary>
 		[XmlEnum("ImportAreaFile")]
 		ImportAreaFile = 213,
-
-		/// <summary>The initial value of the graphic cache setting.</summary>
-		[XmlEnum("InitialValueOfGraphicCache")]
-		InitialValueOfGraphicCache = 214,
-
-		/// <summary>The interlock activation mode setting.</summary>
-		[XmlEnum("InterlockActivationMode")]
-		InterlockActivationMode = 215,
-
-		/// <summary>Interlock activation under remote operation.</summary>
-		[XmlEnum("InterlockActivationUnderRemote")]
-		InterlockActivationUnderRemote = 216,
-
-		/// <summary>The interlock input terminal (TerminalKey target limit).</summary>
-		[XmlEnum("InterlockInputIsUsed")]
-		InterlockInputIsUsed = 217,
-
-		/// <summary>The guide pointer in the smart setting editor.</summary>
-		[XmlEnum("IsEnableGuideView")]
-		IsEnableGuideView = 218,
-
-		/// <summary>PN9380 commands in custom barcode settings.</summary>
-		[XmlEnum("IsPN9380Command")]
-		IsPN9380Command = 219,
-
-		/// <summary>A changeable quiet zone colour of 2D codes.</summary>
-		[XmlEnum("IsQuietZoneColorChangeable")]
-		IsQuietZoneColorChangeable = 220,
-
-		/// <summary>Julian date (week based year) settings of a marking file.</summary>
-		[XmlEnum("JulianDateSetting")]
-		JulianDateSetting = 221,
-
-		/// <summary>Level 3 jump extension settings in a full backup.</summary>
-		[XmlEnum("JumpExtLevel3")]
-		JumpExtLevel3 = 222,
-
-		/// <summary>The control characters option of LP commands.</summary>
-		[XmlEnum("LPCommandCtrlCharsOption")]
-		LPCommandCtrlCharsOption = 223,
-
-		/// <summary>The name encoding option of LP commands.</summary>
-		[XmlEnum("LPCommandNameEncoding")]
-		LPCommandNameEncoding = 224,
-
-		/// <summary>Turning the marker guide on from the communication settings where the laser tray has no support of its own.</summary>
-		[XmlEnum("LacerNonSupportTrayMarkerGuideOn")]
-		LacerNonSupportTrayMarkerGuideOn = 225,
 
 		/// <summary>Laser fine adjustment in the system offset settings.</summary>
 		[XmlEnum("LaserFineAdjustment")]
@@ -1177,22 +977,6 @@ namespace LmCore.MarkingData
 		/// <summary>The sight mark display in the point irradiation view.</summary>
 		[XmlEnum("LimitSightMarkDisplay")]
 		LimitSightMarkDisplay = 229,
-
-		/// <summary>Lookup lists in limited custom print.</summary>
-		[XmlEnum("LimitedCustomPrint_UseLookup")]
-		LimitedCustomPrint_UseLookup = 230,
-
-		/// <summary>Lookup lists.</summary>
-		[XmlEnum("LookupList")]
-		LookupList = 231,
-
-		/// <summary>Lot units (week units) in a root file.</summary>
-		[XmlEnum("LotUnit")]
-		LotUnit = 232,
-
-		/// <summary>Lot unit formats of a marking file.</summary>
-		[XmlEnum("LotUnitFormat")]
-		LotUnitFormat = 233,
 
 		/// <summary>The connection target destination of the marker.</summary>
 		[XmlEnum("M_ConnectionTargetDestination")]
@@ -1214,25 +998,13 @@ namespace LmCore.MarkingData
 		[XmlEnum("MaintenanceOutIsUsed")]
 		MaintenanceOutIsUsed = 238,
 
-		/// <summary>Changeable maintenance times in the maintenance log.</summary>
-		[XmlEnum("MaintenanceTimeChangeable")]
-		MaintenanceTimeChangeable = 239,
-
 		/// <summary>The key move direction of the marking position in a root file.</summary>
 		[XmlEnum("MarkPosKeyMoveDir")]
 		MarkPosKeyMoveDir = 240,
 
-		/// <summary>Marker guide power on/off (TerminalConnectionTypeKey target limit).</summary>
-		[XmlEnum("MarkerGuidePowerOnOff")]
-		MarkerGuidePowerOnOff = 241,
-
 		/// <summary>Marking energy in the test marking result.</summary>
 		[XmlEnum("MarkingEnergy")]
 		MarkingEnergy = 242,
-
-		/// <summary>Marking energy measurement of a marking file.</summary>
-		[XmlEnum("MarkingEnergyMeasureEnable")]
-		MarkingEnergyMeasureEnable = 243,
 
 		/// <summary>The marking quality check in the environment settings page.</summary>
 		[XmlEnum("MarkingQualityCheck")]
@@ -1242,17 +1014,9 @@ namespace LmCore.MarkingData
 		[XmlEnum("MeasureEnergyDensityConfig")]
 		MeasureEnergyDensityConfig = 245,
 
-		/// <summary>COM2 of the Anybus matrix setup web server (right Anybus in a full backup).</summary>
-		[XmlEnum("MtrxSetupWebServerCom2")]
-		MtrxSetupWebServerCom2 = 246,
-
 		/// <summary>Power monitor calibration in the system reservation view.</summary>
 		[XmlEnum("NaviBsCalibratePowerMonitor")]
 		NaviBsCalibratePowerMonitor = 247,
-
-		/// <summary>Composite codes in the file editor.</summary>
-		[XmlEnum("NaviSmart_CompositeCode_Use")]
-		NaviSmart_CompositeCode_Use = 248,
 
 		/// <summary>GS1 composite codes in the file editor.</summary>
 		[XmlEnum("NaviSmart_CompositeCode_UseGS1")]
@@ -1278,29 +1042,13 @@ namespace LmCore.MarkingData
 		[XmlEnum("NoSupported_AutoFocus")]
 		NoSupported_AutoFocus = 254,
 
-		/// <summary>Flying power measurement; limited when the marker lacks it.</summary>
-		[XmlEnum("NoSupported_Fly")]
-		NoSupported_Fly = 255,
-
 		/// <summary>Marking energy monitoring; limited when the marker lacks it.</summary>
 		[XmlEnum("NoSupported_MarkEnerge")]
 		NoSupported_MarkEnerge = 256,
 
-		/// <summary>The pulse width of power measurement; limited when the marker lacks it.</summary>
-		[XmlEnum("NoSupported_PowerMeasurePulseWidth")]
-		NoSupported_PowerMeasurePulseWidth = 257,
-
-		/// <summary>Logging data of a marker with no capture device.</summary>
-		[XmlEnum("NotExistsCaptureDevice")]
-		NotExistsCaptureDevice = 258,
-
 		/// <summary>The oscillator serial value in the system information.</summary>
 		[XmlEnum("OscillatorSerial")]
 		OscillatorSerial = 259,
-
-		/// <summary>Exporting other parameters from the system information.</summary>
-		[XmlEnum("OtherParameterExporterFunction")]
-		OtherParameterExporterFunction = 260,
 
 		/// <summary>The auto focus calibrator in the environment settings page.</summary>
 		[XmlEnum("OutputAltcTimgInspection")]
@@ -1318,14 +1066,6 @@ namespace LmCore.MarkingData
 		[XmlEnum("ParameterImportFunction")]
 		ParameterImportFunction = 264,
 
-		/// <summary>The platform compatible mode of the POT display.</summary>
-		[XmlEnum("PlatformCompatibleModeOfPotDisplay")]
-		PlatformCompatibleModeOfPotDisplay = 265,
-
-		/// <summary>The platform compatible mode of remote commands.</summary>
-		[XmlEnum("PlatformCompatibleModeOfRemoteCommand")]
-		PlatformCompatibleModeOfRemoteCommand = 266,
-
 		/// <summary>The encryption option of plot resources when registering logo files.</summary>
 		[XmlEnum("PlotResEncryptionOption")]
 		PlotResEncryptionOption = 267,
@@ -1334,37 +1074,9 @@ namespace LmCore.MarkingData
 		[XmlEnum("PointIrradiation")]
 		PointIrradiation = 268,
 
-		/// <summary>Point radiation objects in the file editor.</summary>
-		[XmlEnum("PointRadiation7D47_Use")]
-		PointRadiation7D47_Use = 269,
-
 		/// <summary>Position offset usage of a marking file.</summary>
 		[XmlEnum("PositionOffsetUsage")]
 		PositionOffsetUsage = 270,
-
-		/// <summary>Post-process parameters (power correction) in the system reservation view.</summary>
-		[XmlEnum("PostProcessParameter")]
-		PostProcessParameter = 271,
-
-		/// <summary>The POT settings.</summary>
-		[XmlEnum("PotSetting")]
-		PotSetting = 272,
-
-		/// <summary>The power drop detection level setting.</summary>
-		[XmlEnum("PowerDropDetectionLevelSetting")]
-		PowerDropDetectionLevelSetting = 273,
-
-		/// <summary>PROFINET or PROLINK settings in a package.</summary>
-		[XmlEnum("ProfinetOrProlink")]
-		ProfinetOrProlink = 274,
-
-		/// <summary>QR code objects of a marking file.</summary>
-		[XmlEnum("QRCode")]
-		QRCode = 275,
-
-		/// <summary>RFID serial number check, restored with the marker name option of a full restore.</summary>
-		[XmlEnum("RFIDSerialNumberCheck")]
-		RFIDSerialNumberCheck = 276,
 
 		/// <summary>The MSZ system definitions added from revision 91.</summary>
 		[XmlEnum("RISystemDefMSZr91Over")]
@@ -1382,26 +1094,6 @@ namespace LmCore.MarkingData
 		[XmlEnum("RiMarkSettingMarkingr61Over")]
 		RiMarkSettingMarkingr61Over = 280,
 
-		/// <summary>Support of the CID setting.</summary>
-		[XmlEnum("SUP_CID")]
-		SUP_CID = 281,
-
-		/// <summary>Support of control codes.</summary>
-		[XmlEnum("SUP_CONTROL_CODES")]
-		SUP_CONTROL_CODES = 282,
-
-		/// <summary>Support of the default font setting.</summary>
-		[XmlEnum("SUP_DEFAULT_FONT")]
-		SUP_DEFAULT_FONT = 283,
-
-		/// <summary>Support of the interlock activation condition.</summary>
-		[XmlEnum("SUP_INTERLOCK_ACTIVATION_CONDITION")]
-		SUP_INTERLOCK_ACTIVATION_CONDITION = 284,
-
-		/// <summary>Support of light hold time control.</summary>
-		[XmlEnum("SUP_LIGHT_HOLD_TIME_CONTROL")]
-		SUP_LIGHT_HOLD_TIME_CONTROL = 285,
-
 		/// <summary>Support of the optional platform compatibility.</summary>
 		[XmlEnum("SUP_OPTION_PLATFORM_COMPATIBLE")]
 		SUP_OPTION_PLATFORM_COMPATIBLE = 286,
@@ -1410,37 +1102,13 @@ namespace LmCore.MarkingData
 		[XmlEnum("SUP_PCCOMPATI")]
 		SUP_PCCOMPATI = 287,
 
-		/// <summary>Support of platform compatibility.</summary>
-		[XmlEnum("SUP_PLATFORM_COMPATIBLE")]
-		SUP_PLATFORM_COMPATIBLE = 288,
-
-		/// <summary>Support of POT marking.</summary>
-		[XmlEnum("SUP_POT_MARKING")]
-		SUP_POT_MARKING = 289,
-
-		/// <summary>Support of serial error 5.</summary>
-		[XmlEnum("SUP_SERROR5")]
-		SUP_SERROR5 = 290,
-
 		/// <summary>Support of Z focus.</summary>
 		[XmlEnum("SUP_Z_FOCUS")]
 		SUP_Z_FOCUS = 291,
 
-		/// <summary>Seamless loop marking of a marking file.</summary>
-		[XmlEnum("SeamlessLoop")]
-		SeamlessLoop = 292,
-
-		/// <summary>The sequence number range of serial groups.</summary>
-		[XmlEnum("SequenceNumberRange")]
-		SequenceNumberRange = 293,
-
 		/// <summary>The single axis function on the operation monitor page.</summary>
 		[XmlEnum("SingleAxisFunction")]
 		SingleAxisFunction = 294,
-
-		/// <summary>Executing smart settings in the laser setting editor.</summary>
-		[XmlEnum("SmartSettingExecute")]
-		SmartSettingExecute = 295,
 
 		/// <summary>Editing the internal clock in the operation settings.</summary>
 		[XmlEnum("SysClock_Edit")]
@@ -1449,10 +1117,6 @@ namespace LmCore.MarkingData
 		/// <summary>JIS2004 text in font file management.</summary>
 		[XmlEnum("TextJis2004")]
 		TextJis2004 = 297,
-
-		/// <summary>The second time zone function of the marker clock.</summary>
-		[XmlEnum("TimeZoneV2")]
-		TimeZoneV2 = 298,
 
 		/// <summary>Selecting user files in the Fayb unit calibrator.</summary>
 		[XmlEnum("UserFileOperate")]
@@ -1465,17 +1129,5 @@ namespace LmCore.MarkingData
 		/// <summary>Work distance by ruler in the Fayb unit calibration.</summary>
 		[XmlEnum("WD_BY_RULER")]
 		WD_BY_RULER = 301,
-
-		/// <summary>Web alarm notification, restored with the finder setting option of a full restore.</summary>
-		[XmlEnum("WebAlarmNotification")]
-		WebAlarmNotification = 302,
-
-		/// <summary>Work detection in the environment settings.</summary>
-		[XmlEnum("WorkDetect")]
-		WorkDetect = 303,
-
-		/// <summary>The Z axis graphic setting.</summary>
-		[XmlEnum("ZAxisGraSetting")]
-		ZAxisGraSetting = 304,
 	}
 }

@@ -133,7 +133,7 @@ namespace Navi.ViewModels
 
             BackupInfo = backupInfo;
             // The marker name is displayed only when the function limits support it.
-            AllowMarkerName = markLim.IsSupported(FunctionLimitKeys.BackupMarkerName);
+            AllowMarkerName = markLim.IsSupported(FunctionLimitKeys.FLK_MARKERNAME);
         }
         #endregion
 

@@ -489,7 +489,7 @@ namespace Navi.ViewModels
                 bool r3 = env.MarkerActionSetting.Shutter_Sel;
                 bool r4 = env.MarkerActionSetting.Guide_Sel;
                 // ガイドイン未サポートの場合は制限しない
-                if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.LacerNonSupportTrayMarkerGuideOn))
+                if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_GUIDELASER))
                 {
                     r4 = true;
                 }

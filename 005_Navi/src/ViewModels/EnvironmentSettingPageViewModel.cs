@@ -893,7 +893,7 @@ namespace Navi.ViewModels
                 if (viewModel.CoordinateCorrectionPasswordProvided)
                 {
                     this.AllowCoordinateCorrection
-                        = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.AltCTableCalIOUp);
+                        = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_COORDINATE_CORRECTION);
                 }
             }
         }

@@ -105,7 +105,7 @@ namespace Navi.ViewModels
         internal override void UpdateLimitations()
         {
             // 機能制限
-            this.AllowImageProcessor = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.ImageProcessMarking);
+            this.AllowImageProcessor = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_IMAGEPROCESSOR);
             this.AllowCodeReader = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_CODEREADER);
             // The displacement sensor is offered only when both limit keys are supported.
             this.AllowDisplacementSensor = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.ExternalDisplacementSensor) &&

@@ -1994,7 +1994,7 @@ namespace Navi.ViewModels
 
 		    if(host != null)
 		    {
-			    value = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.Barcode_GetCode93CharCode);
+			    value = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_FEATURE_V1450_1);
 		    }
 
 		    this.AllowCode93 = value;
@@ -2625,7 +2625,7 @@ namespace Navi.ViewModels
 
 	    private bool CanAddLookupTextObject()
 	    {
-			if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.LimitedCustomPrint_UseLookup))
+			if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_FEATURE_V1300_1))
 			{
 			    return false;
 			}
@@ -2722,12 +2722,12 @@ namespace Navi.ViewModels
 			    return false;
 		    }
 		    if(BarcodeKind.GS1128 == kind
-			    && FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.Barcode_Use_CODE128aim))
+			    && FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_CODE128_GS1128))
 		    {
 			    return false;
 		    }
 		    if(BarcodeKind.Code128 == kind
-			    && FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.NaviSmart_CompositeCode_Use))
+			    && FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_CODE128_GS1128))
 		    {
 			    return false;
 		    }
@@ -2742,7 +2742,7 @@ namespace Navi.ViewModels
 	    {
 		    // 複合化データを作成できる機能であることと、実際に作成されているのはJAN(EAN)であったり
 		    // UPC(GS1-128)であるのかは無関係なので、機能フラグを見ず直結。
-		    if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.NaviSmart_CompositeCode_Use)
+		    if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_CODE128_GS1128)
 			    && (type != EANCodeObject.CompositeCodeType.None))
 		    {
 			    return false;
@@ -2757,7 +2757,7 @@ namespace Navi.ViewModels
 	    /// </summary>
 	    private bool CanAddGS1DataBarObject(GS1DataBarObject.GS1DataBarType type)
 	    {
-		    if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.Barcode_UseIndustryStandard))
+		    if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_GS1DATABAR_1))
 		    {
 			    return false;
 		    }
@@ -2899,7 +2899,7 @@ namespace Navi.ViewModels
 
 	    private bool CanAddPointRad()
 	    {
-			if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.PointRadiation7D47_Use))
+			if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_FEATURE_V1250_1))
 			{
 				return false;
 			}
@@ -2945,7 +2945,7 @@ namespace Navi.ViewModels
 
 	    private bool CanAddCustomShape()
 	    {
-			if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.CustomShape_Use))
+			if(FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_FEATURE_V2000_1))
 			{
 				return false;
 			}

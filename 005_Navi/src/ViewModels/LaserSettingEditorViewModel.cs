@@ -63,7 +63,7 @@ namespace Navi.ViewModels
             if (obj != null)
             {
                 SelectedObject = obj;
-                this.AllowSmartSetting = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.SmartSettingExecute);
+                this.AllowSmartSetting = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_SMARTLASERSETTING);
                 var hostStatus = HostStatusMonitor.GetInstance().HostStatus;
                 // AllowEnergyMeasurement is reassigned only while online. When offline with a
                 // setting present, it keeps its previous value.

@@ -107,7 +107,7 @@ namespace Navi.ViewModels
         }
 
         /// <summary>
-        /// The lists are only built when the LookupList function is supported; otherwise both stay
+        /// The lists are only built when the FLK_FEATURE_V1300_1 function is supported; otherwise both stay
         /// null and both Allow flags end up false.
         /// </summary>
         internal void Initialize(IDestinationHost host, MarkingFile targetFile)
@@ -115,7 +115,7 @@ namespace Navi.ViewModels
             LookupListSettingInfo indLookupList = null;
             LookupListSettingInfo cmnLookupList = null;
 
-            if (FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.LookupList))
+            if (FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_FEATURE_V1300_1))
             {
                 var holder = LookupListViewSettingsHolder.GetInstance();
                 var fileOptions = isOperator ? LookupListTargetFileOptions.FileToMark : LookupListTargetFileOptions.EditingFile;

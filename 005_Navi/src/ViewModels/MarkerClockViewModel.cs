@@ -252,8 +252,8 @@ namespace Navi.ViewModels
             if (timeZone != null)
             {
                 // The time zone is editable only when online or in backup editing, and only if
-                // TimeZoneV2 is supported. A null timeZone leaves it disabled and TimeZone unset.
-                allowTimeZone = (SelectedHostHolder.IsOnline || SelectedHostHolder.IsBackupEdit) && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.TimeZoneV2);
+                // FLK_TIMEZONE is supported. A null timeZone leaves it disabled and TimeZone unset.
+                allowTimeZone = (SelectedHostHolder.IsOnline || SelectedHostHolder.IsBackupEdit) && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_TIMEZONE);
                 if (allowTimeZone)
                 {
                     // Edits go to a clone, so the caller's object changes only through the

@@ -870,7 +870,7 @@ namespace Navi.ViewModels
             bool isAllowedMode = ((HostConnectionType.Online == HostStatusMonitor.GetInstance().HostStatus.ConnectionType));
             this.IsAllowedMarkerOperations = isAllowedMode;
             this.IsAllowedGuideView = isAllowedMode && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.GuideView);
-            this.IsAllowedGuidePointer = isAllowedMode && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.IsEnableGuideView);
+            this.IsAllowedGuidePointer = isAllowedMode && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_GUIDEPOINTER);
 
             var manager = CommonFeatures.MarkingDataManager;
             this.EstimatedMarkingTime = this.CreateEstimatedMarkingTimeVM();

@@ -178,7 +178,7 @@ namespace Navi.ViewModels
 			}
 			set
 			{
-				if (!IsLimited(FunctionLimitKeys.OtherParameterExporterFunction) || !IsLimited(FunctionLimitKeys.ParameterImportFunction))
+				if (!IsLimited(FunctionLimitKeys.FLK_MFPARAM_USER_OUTPUT) || !IsLimited(FunctionLimitKeys.ParameterImportFunction))
 				{
 					this._ShowHiddenUserFunctions = System.Windows.Visibility.Visible;
 					this.PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs("ShowHiddenUserFunctions"));
@@ -198,7 +198,7 @@ namespace Navi.ViewModels
 				return;
 			}
 
-			MFParamEnabled = !IsLimited(FunctionLimitKeys.OtherParameterExporterFunction);
+			MFParamEnabled = !IsLimited(FunctionLimitKeys.FLK_MFPARAM_USER_OUTPUT);
 			MFParamOutput_SystemReservedSetting = s;
 			// The date is written as year, month and day in eight digits with no separators.
 			MFParamOutput_Date = DateTime.Now.ToString("yyyyMMdd");

@@ -169,7 +169,7 @@ namespace Navi.ViewModels
     internal override void UpdateLimitations()
     {
       // AllowPowerCorrection also gates CanShowPowerCorrectionEditor.
-      this.AllowPowerCorrection = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.PostProcessParameter);
+      this.AllowPowerCorrection = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_POWERCORRECTION);
       this.AllowAxisTransform = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_AXISTRANSFORM);
       this.AllowCalibratePowerMonitor = FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.NaviBsCalibratePowerMonitor);
     }
@@ -314,7 +314,7 @@ namespace Navi.ViewModels
     private bool CanShowPowerCorrectionEditor()
     {
       // The editor needs the editing target, its SystemReserveSetting, its PowerCorrection and the
-      // PostProcessParameter function to be available.
+      // FLK_POWERCORRECTION function to be available.
       return this.EditingTarget is not null && this.EditingTarget.SystemReserveSetting != null &&
               this.EditingTarget.PowerCorrection is not null && this.AllowPowerCorrection;
     }

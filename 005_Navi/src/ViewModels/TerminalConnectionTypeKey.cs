@@ -31,10 +31,10 @@ namespace Navi.ViewModels
         [FixedEnumDisplayName("SELECT 0 - 2 IN", false)]                         SelectIn            ,                 
         [FixedEnumDisplayName("TerminalNameTimeHoldIn", true             )]                         TimeHold            ,                 
         /// <summary>
-        /// Only Guide carries a TargetFunctionLimits attribute, tied to the MarkerGuidePowerOnOff
+        /// Only Guide carries a TargetFunctionLimits attribute, tied to the FLK_GUIDELASER
         /// key.
         /// </summary>
-        [TargetFunctionLimits(FunctionLimitKeys.MarkerGuidePowerOnOff)]
+        [TargetFunctionLimits(FunctionLimitKeys.FLK_GUIDELASER)]
         [FixedEnumDisplayName("TerminalNameGuideIn", true                )]                         Guide               ,        
         [FixedEnumDisplayName("TerminalNameTimingIn", true               )]                         TimingIn            ,      
     }

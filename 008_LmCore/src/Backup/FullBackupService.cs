@@ -526,16 +526,16 @@ namespace LmCore.Backup
 
             // Each Anybus setting is read only when its function is supported, and is null
             // otherwise.
-            var mtrxLeftAnybus = (funcLimChecker.IsSupported(FunctionLimitKeys.DataInputWithMtrxSetupWebServer)) ?
+            var mtrxLeftAnybus = (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_PROFINET)) ?
                 envManager.GetMtrxAnybus(SettingType.AnybusMatrix1, errorContents) : null;
 
-            var mtrxRightAnybus = (funcLimChecker.IsSupported(FunctionLimitKeys.MtrxSetupWebServerCom2)) ?
+            var mtrxRightAnybus = (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_ETHERNETIP)) ?
                 envManager.GetMtrxAnybus(SettingType.AnybusMatrix2, errorContents) : null;
 
             Byte[] bufIntegrityCheck = null;
-            // When JumpExtLevel3 is supported, the blob is required. A failed read throws an
+            // When FLK_OSCILLATOR_INFO is supported, the blob is required. A failed read throws an
             // unrecoverable error and aborts the whole backup.
-            if (funcLimChecker.IsSupported(FunctionLimitKeys.JumpExtLevel3) &&
+            if (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_OSCILLATOR_INFO) &&
                     envManager.GetOscillatorInfoBlob(out bufIntegrityCheck) == false)
             {
                 throw new LmCore.Exceptions.LaserMarkerException(

@@ -43,10 +43,10 @@ namespace LmCore.Backup
         {
             var map = new (FullRestoreOptionType type, FunctionLimitKeys limitKey)[]
             {
-                (FullRestoreOptionType.IpAdress, FunctionLimitKeys.CenteringExtensionHardware),
-                (FullRestoreOptionType.MarkerName, FunctionLimitKeys.RFIDSerialNumberCheck),
-                (FullRestoreOptionType.EtherNetIp, FunctionLimitKeys.MtrxSetupWebServerCom2),
-                (FullRestoreOptionType.FinderSetting, FunctionLimitKeys.WebAlarmNotification),
+                (FullRestoreOptionType.IpAdress, FunctionLimitKeys.FLK_ETHERNET),
+                (FullRestoreOptionType.MarkerName, FunctionLimitKeys.FLK_MARKERNAME),
+                (FullRestoreOptionType.EtherNetIp, FunctionLimitKeys.FLK_ETHERNETIP),
+                (FullRestoreOptionType.FinderSetting, FunctionLimitKeys.FLK_FINDER_CAMERA_VIEW),
             };
 
             foreach (var e in map)

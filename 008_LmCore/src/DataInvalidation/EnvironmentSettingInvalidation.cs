@@ -99,7 +99,7 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.ImpactOfEnvironmentOffset))
+                FunctionLimitKeys.FLK_FOCALOFFSET))
             {
                 this.InvalidateFocalOffset(target);
             }
@@ -147,7 +147,7 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.CodeReaderCOMCH))
+                FunctionLimitKeys.FLK_CODEREADER))
             {
                 this.InvalidateCodeReaderPort(target);
             }
@@ -208,13 +208,13 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.DualLaserInterlockDirection))
+                FunctionLimitKeys.FLK_DUALLASERSTOP1))
             {
                 this.InvalidateDualLaser(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.WorkDetect))
+                FunctionLimitKeys.FLK_DETECTWORKSENSORIN))
             {
                 this.InvalidateWorkSensorIn(target);
             }
@@ -342,7 +342,7 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.ZAxisGraSetting))
+                FunctionLimitKeys.FLK_AXISTRANSFORM))
             {
                 this.InvalidateAxisTransformType(target);
             }
@@ -359,7 +359,7 @@ namespace LmCore.DataInvalidation
                 target,
                 nameof(target));
 
-            // Under the ZAxisGraSetting limit the only allowed transform is None.
+            // Under the FLK_AXISTRANSFORM limit the only allowed transform is None.
             if (target.AxisTransformType != AxisTransformType.Degree_0)
             {
                 target.AxisTransformType = AxisTransformType.Degree_0;
@@ -393,25 +393,25 @@ namespace LmCore.DataInvalidation
             // check are forced on instead. Each option is keyed by its own limit and logged on its
             // own.
             if (this.IsLimited(
-                FunctionLimitKeys.InitialValueOfGraphicCache))
+                FunctionLimitKeys.FLK_COMPATIBILITY))
             {
                 this.InvalidateGraphicCache(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.FontSettingOfV005))
+                FunctionLimitKeys.FLK_FEATURE_V1301_1))
             {
                 this.InvalidateDefaultFont(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.EastAsianFontSettingOfV005))
+                FunctionLimitKeys.FLK_FEATURE_V1400_1))
             {
                 this.InvalidateDefaultEastAsianFont(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.AsciiCodePrintOptionOfV005))
+                FunctionLimitKeys.FLK_LATIN1))
             {
                 this.InvalidateASCIICodeOption(target);
             }
@@ -423,7 +423,7 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.FLK_ADJUST_CHAR_WIDTH))
+                FunctionLimitKeys.FLK_JUSTIFIED_TEXT_OPTION))
             {
                 this.InvalidateAdjustCharacterWidth(target);
             }
@@ -435,7 +435,7 @@ namespace LmCore.DataInvalidation
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.CloseFilledLogoBoundary))
+                FunctionLimitKeys.FLK_DXF_HATCH_PATH_CHECK))
             {
                 this.InvalidateCloseFilledLogoBoundary(target);
             }
@@ -699,7 +699,7 @@ namespace LmCore.DataInvalidation
         private void InvalidateCloseFilledLogoBoundary(
             CompatibilitySetting target)
         {
-            // This is keyed on CloseFilledLogoBoundary but acts on IsEnableDXFPathCheck. The check
+            // This is keyed on FLK_DXF_HATCH_PATH_CHECK and acts on IsEnableDXFPathCheck. The check
             // is forced back on, so only a disabled check is changed.
             if (!target.IsEnableDXFPathCheck)
             {
@@ -733,25 +733,25 @@ namespace LmCore.DataInvalidation
             // apply, the first one already sets any mode to Off. The MSZ check then finds nothing
             // to change, so the same property is not logged twice.
             if (this.IsLimited(
-                FunctionLimitKeys.PotSetting))
+                FunctionLimitKeys.FLK_FRONT_DISPLAY))
             {
                 this.InvalidatePotSettings(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.PlatformCompatibleModeOfRemoteCommand))
+                FunctionLimitKeys.FLK_FEATURE_V1300_1))
             {
                 this.InvalidatePlatformCompatibleMode(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.PlatformCompatibleModeOfPotDisplay))
+                FunctionLimitKeys.FLK_FRONT_DISPLAY_LANG))
             {
                 this.InvalidatePotLanguage(target);
             }
 
             if (this.IsLimited(
-                FunctionLimitKeys.InterlockActivationUnderRemote))
+                FunctionLimitKeys.FLK_FEATURE_V2000_1))
             {
                 this.InvalidateRemoteInterlock(target);
             }
@@ -962,7 +962,7 @@ namespace LmCore.DataInvalidation
             if (authSetting != null)
             {
                 if (this.IsLimited(
-                    FunctionLimitKeys.PlatformCompatibleModeOfRemoteCommand))
+                    FunctionLimitKeys.FLK_FEATURE_V1300_1))
                 {
                     this.InvalidateLookupListEditableRange(authSetting);
                 }
@@ -1013,9 +1013,9 @@ namespace LmCore.DataInvalidation
                 return;
             }
 
-            // The code reader content check shares the EastAsianFontSettingOfV005 limit with the
+            // The code reader content check shares the FLK_FEATURE_V1400_1 limit with the
             // East Asian font and the LP command encoding.
-            if (this.IsLimited(FunctionLimitKeys.EastAsianFontSettingOfV005))
+            if (this.IsLimited(FunctionLimitKeys.FLK_FEATURE_V1400_1))
             {
                 this.InvalidateCodeReaderControlContent(target);
             }
@@ -1151,13 +1151,13 @@ namespace LmCore.DataInvalidation
             // apply, the encoding is already UTF by then, so the Latin1 check finds nothing and
             // the encoding is logged once.
             if (this.IsLimited(
-                FunctionLimitKeys.EastAsianFontSettingOfV005))
+                FunctionLimitKeys.FLK_FEATURE_V1400_1))
             {
                 this.InvalidateLpCommandEncoding(target);
                 this.InvalidateCtrlCharsInputOptions(target);
             }
             if (this.IsLimited(
-                FunctionLimitKeys.AsciiCodePrintOptionOfV005))
+                FunctionLimitKeys.FLK_LATIN1))
             {
                 this.InvalidateLatin1Encoding(target);
             }
@@ -1276,12 +1276,12 @@ namespace LmCore.DataInvalidation
             if (codeReader != null)
             {
                 if (this.IsLimited(
-                    FunctionLimitKeys.CodeReadInfoSetting))
+                    FunctionLimitKeys.FLK_LPABR10))
                 {
                     this.InvalidateAbr10(codeReader);
                 }
                 if (this.IsLimited(
-                    FunctionLimitKeys.CodeReadInfoSettingOfAbr30))
+                    FunctionLimitKeys.FLK_LPABR30))
                 {
                     this.InvalidateAbr30(codeReader);
                 }

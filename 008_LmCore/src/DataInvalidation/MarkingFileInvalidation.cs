@@ -74,28 +74,28 @@ namespace LmCore.DataInvalidation
             if (target is null) return;
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_MIRRORTRANSFORM))
                 InvalidateMirrorTransform(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.GeneralFileSetting))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FOCALOFFSET))
             {
                 InvalidateFocalOffset(target);
-                // Under GeneralFileSetting, Disabled is the only accepted auto-focus type.
+                // Under FLK_FOCALOFFSET, Disabled is the only accepted auto-focus type.
                 InvalidateAutoFocus(target, LmCore.MarkingData.AutoFocusType.Unused);
             }
-            // This runs before the ImageInspectionSettings block further down. It sets PosCorDo
+            // This runs before the FLK_FEATURE_V1500_1 block further down. It sets PosCorDo
             // and IsEnabledImageInspection to DO_NOT, so if both keys are limited, the later
             // timeout and inspection checks see DO_NOT and change nothing.
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_CODEREADER))
                 InvalidateImageProcessor(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_TRIGGERDELAY))
                 InvalidateTriggerDelay(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FreeRunLotting))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1250_1))
                 InvalidateTriggerMode(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1300_1))
                 InvalidateFormerOffsetSpec(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.SeamlessLoop))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1400_1))
                 InvalidateEastAsianFont(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.Abr20))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_LPABR10))
                 InvalidateAbr10(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.ImageInspectionSettings))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1500_1))
             {
                 InvalidatePosCorResponseTimeOut(target);
                 InvalidateImageInspection(target);
@@ -379,13 +379,13 @@ namespace LmCore.DataInvalidation
 
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_POINTDETAIL))
                 InvalidatePointDetail(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.SeamlessLoop))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1400_1))
                 InvalidateSeamlessLoop(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.DotAlignmentAdjustment))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_STARTPOINT_DOT_CONTROL))
                 InvalidateDotAlignment(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_3DMARKING))
                 InvalidateSpotAveMode(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.MarkingEnergyMeasureEnable))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_POWERMONITOR))
                 InvalidateMarkingEnergyMeasure(target);
         }
 
@@ -479,8 +479,8 @@ namespace LmCore.DataInvalidation
             if (target is null) return;
 
             // The external offsets' Z values are cleared if either key is limited, not only
-            // GeneralFileSetting.
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.GeneralFileSetting) || IsLimited(LmCore.MarkingData.FunctionLimitKeys.FloatingAreaSpec))
+            // FLK_FOCALOFFSET.
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FOCALOFFSET) || IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_EXTERNAL_Z_OFFSET))
                 InvalidateFocalOffset(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.PositionOffsetUsage))
                 InvalidateExternalOffsetUsage(target);
@@ -596,7 +596,7 @@ namespace LmCore.DataInvalidation
         private void InvalidateFlyingSetting(LmCore.MarkingData.FlyingSetting target)
         {
             if (target is null) return;
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FlyingMove))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FLYING))
                 InvalidateFlyingMode(target);
         }
 
@@ -653,7 +653,7 @@ namespace LmCore.DataInvalidation
         {
             // The limit is read once before the loop. Each lot setting is then checked against
             // that same answer.
-            bool weekBasedYear = IsLimited(LmCore.MarkingData.FunctionLimitKeys.JulianDateSetting);
+            bool weekBasedYear = IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1301_1);
             // A null sequence counts as empty. OfType at the call site already drops null entries,
             // so the null check inside never fires from this path.
             foreach (var target in targets ?? Enumerable.Empty<LmCore.MarkingData.FunctionLotSetting>())
@@ -685,7 +685,7 @@ namespace LmCore.DataInvalidation
             LmCore.Utility.ThrowIf.Null(markFile, nameof(markFile));
 
             bool removeJulianDateGroup = IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1300_1);
-            bool limitSequenceNumberRange = IsLimited(LmCore.MarkingData.FunctionLimitKeys.SequenceNumberRange);
+            bool limitSequenceNumberRange = IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_MSZ_COMPATIBILITY);
             // Groups are collected during the scan and removed afterwards. This keeps FindGroups
             // from being changed while it is being enumerated.
             var remGroups = new List<LmCore.MarkingData.ObjectGroup>();
@@ -718,7 +718,7 @@ namespace LmCore.DataInvalidation
             if (target is null) return;
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_STEPANDREPEAT))
                 InvalidateStepAndRepeat(target);
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.GeneralFileSetting))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FOCALOFFSET))
                 InvalidateFocalOffset(target);
             if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1300_1))
                 InvalidateCountStartPosition(target);
@@ -828,17 +828,17 @@ namespace LmCore.DataInvalidation
             LmCore.Utility.ThrowIf.Null(markFile, nameof(markFile));
             // All limits are read once, before any group is scanned, so every group is checked
             // against the same answers.
-            bool barcode    =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.BarcodeNumberAutoCount);
+            bool barcode    =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_BARCODE);
             bool truetype   =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_TRUETYPE);
             bool dxf        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_DIRECTDXF);
             bool pdf417     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_PDF417);
             bool gs1        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_GS1DATABAR_1);
-            bool radiation  =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FreeRunLotting);
+            bool radiation  =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1250_1);
             bool lookup     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1300_1);
-            bool code93     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.DefaultBarcode);
-            bool custom     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.IsPN9380Command);
-            bool gs1db      =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.GS1DatabarCompositeCode);
-            bool ean        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.EanCompositeCode);
+            bool code93     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1450_1);
+            bool custom     =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V2000_1);
+            bool gs1db      =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_GS1DATABAR_2);
+            bool ean        =  IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_CODE128_GS1128);
 
             // Remove prohibited data.  
             foreach (var group in markFile.FindGroups())
@@ -873,7 +873,7 @@ namespace LmCore.DataInvalidation
                         // The limit keys come from an attribute on the data bar type's enum
                         // member. A type with no attribute gives null, and "== true" treats that
                         // as not composite, so the object is kept.
-                        if (LmCore.Utility.CustomAttributeHelper.GetAttributeFrom<LmCore.Utility.TargetFunctionLimitsAttribute>(gs1Code.Type)?.Keys.Contains(LmCore.MarkingData.FunctionLimitKeys.GS1DatabarCompositeCode) == true)
+                        if (LmCore.Utility.CustomAttributeHelper.GetAttributeFrom<LmCore.Utility.TargetFunctionLimitsAttribute>(gs1Code.Type)?.Keys.Contains(LmCore.MarkingData.FunctionLimitKeys.FLK_GS1DATABAR_2) == true)
                             removes.Add(mark);
                     }
                     else if (ean && mark is LmCore.MarkingData.EANCodeObject eanCode &&
@@ -898,7 +898,7 @@ namespace LmCore.DataInvalidation
             // A null object is skipped without a message.
             if (null == target) return;
 
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.IsQuietZoneColorChangeable))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_TWODIM_QUIETZONE))
             {
                 // Only two-dimensional codes have a quiet zone fill to reset.
                 if (target is LmCore.MarkingData.TwoDimBarcodeObject twoDimCode)
@@ -917,7 +917,7 @@ namespace LmCore.DataInvalidation
                     InvalidateInsertLineFeeds(barcode);
                 }
             }
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.QRCode))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V1350_1))
             {
                 if (target is LmCore.MarkingData.QRCodeObject qrCode)
                 {
@@ -925,7 +925,7 @@ namespace LmCore.DataInvalidation
                     InvalidateQrMode(qrCode);
                 }
             }
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.IsPN9380Command))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_FEATURE_V2000_1))
             {
                 if (target is LmCore.MarkingData.TextObject text)
                 {
@@ -950,7 +950,7 @@ namespace LmCore.DataInvalidation
                         InvalidateRepeatPrintCount(dataMatrix);
                 }
             }
-            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.GS1DatabarCompositeCode))
+            if (IsLimited(LmCore.MarkingData.FunctionLimitKeys.FLK_GS1DATABAR_2))
             {
                 if (target is LmCore.MarkingData.GS1DataBarObject compositeCode)
                     InvalidateGS1DataBarCompositeRows(compositeCode);

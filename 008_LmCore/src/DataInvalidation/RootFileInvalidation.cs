@@ -52,7 +52,7 @@ namespace LmCore.DataInvalidation
                 InvalidateFlyingMode(target);
             }
 
-            if (IsLimited(FunctionLimitKeys.FlyingDelayAdj)) {
+            if (IsLimited(FunctionLimitKeys.FLK_NEGATIVE_TRIGGER_DISTANCE)) {
                 InvalidateNegativeDelayDistance(target);
             }
         }
@@ -113,7 +113,7 @@ namespace LmCore.DataInvalidation
             if (target == null)
                 return;
 
-            if (IsLimited(FunctionLimitKeys.LookupList)) {
+            if (IsLimited(FunctionLimitKeys.FLK_FEATURE_V1300_1)) {
                 InvalidateLookupListText(target);
             }
         }
@@ -146,7 +146,7 @@ namespace LmCore.DataInvalidation
         /// </summary>
         private void InvalidateLotSettings(IEnumerable<FunctionLotSetting> targets)
         {
-            var existsWeekUnit = IsLimited(FunctionLimitKeys.LotUnit);
+            var existsWeekUnit = IsLimited(FunctionLimitKeys.FLK_FEATURE_V1301_1);
             // A null settings collection is treated as empty.
             foreach (var t in targets ?? Enumerable.Empty<FunctionLotSetting>()) {
                 if (existsWeekUnit) {

@@ -395,9 +395,9 @@ namespace LmCore.LoggingData
                 return null;
 
             var log = new MaintenanceLog(mode, count, values);
-            // Notice settings are attached only when NotExistsCaptureDevice is supported; a failed
+            // Notice settings are attached only when FLK_MAINTENANCE_NOTIFICATION is supported; a failed
             // read of them throws even though the counters have already arrived.
-            if (FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.NotExistsCaptureDevice))
+            if (FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_MAINTENANCE_NOTIFICATION))
             {
                 PickedSystemConfig cfg;
                 if (!_envSettingMgr.GetMaintenanceNotificationInfo1(out cfg))
@@ -435,7 +435,7 @@ namespace LmCore.LoggingData
         {
             // Models without this function yield null, which is still handed to the builder by
             // GetRefinedPeriodicMaintenance.
-            if (FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.NotExistsCaptureDevice))
+            if (FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_MAINTENANCE_NOTIFICATION))
             {
                 PickedSystemConfig cfg;
                 if (!_envSettingMgr.GetMaintenanceNotificationInfo2(out cfg))
@@ -465,8 +465,8 @@ namespace LmCore.LoggingData
         /// <returns></returns>
         public NoticeLog GetNoticeLog()
         {
-            // Models without NotExistsCaptureDevice support get null without a controller request.
-            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.NotExistsCaptureDevice))
+            // Models without FLK_MAINTENANCE_NOTIFICATION support get null without a controller request.
+            if (FunctionLimitChecker.Current.IsNotSupported(FunctionLimitKeys.FLK_MAINTENANCE_NOTIFICATION))
             {
                 return null;   // レベル４以下は不整合が残る。
             }

@@ -24,8 +24,8 @@ namespace LmCore.LoggingData
         internal MaintenanceLogInterpreter(IFunctionLimitChecker funcLimChecker)
         {
             // Decided once when the instance is built; words 7 to 9 are read only when
-            // MaintenanceTimeChangeable is supported.
-            _laterV3000 = funcLimChecker.IsSupported(FunctionLimitKeys.MaintenanceTimeChangeable);
+            // FLK_FEATURE_V3000_1 is supported.
+            _laterV3000 = funcLimChecker.IsSupported(FunctionLimitKeys.FLK_FEATURE_V3000_1);
         }
 
         #endregion Constructor

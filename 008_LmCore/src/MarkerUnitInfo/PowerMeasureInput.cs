@@ -105,7 +105,7 @@ namespace LmCore.MarkerUnitInfo
         [TypeConverter(typeof(FixedPointConverter))]
         [FixedPoint(shiftPointToLeft: 3)]
         [PropertyOrder((int)DisplayOrder.PulseWidth)]
-        [TargetFunctionLimits(FunctionLimitKeys.NoSupported_Fly, FunctionLimitKeys.NoSupported_PowerMeasurePulseWidth)]
+        [TargetFunctionLimits(FunctionLimitKeys.FLK_PULSECYCLE, FunctionLimitKeys.FLK_PULSEWIDTH)]
         [LocalizedDisplayName("RES_PulseWidthName")]
         [LocalizedDescription("")]
         public int PulseWidth
@@ -129,7 +129,7 @@ namespace LmCore.MarkerUnitInfo
         [PropertyOrder((int)DisplayOrder.PulseCycle)]
         [LocalizedDisplayName("PulseCycleName")]
         [LocalizedDescription("")]
-        [TargetFunctionLimits(FunctionLimitKeys.NoSupported_Fly)]       
+        [TargetFunctionLimits(FunctionLimitKeys.FLK_PULSECYCLE)]       
         public int PulseCycle
         {
             get { return _pulseCycle; }

@@ -75,7 +75,7 @@ namespace LmCore.MarkerUnitInfo {
         /// One of three terminals tagged with a function limit key. The others are Guide and
         /// MaintenanceOut.
         /// </summary>
-        [TargetFunctionLimits(FunctionLimitKeys.InterlockInputIsUsed)]
+        [TargetFunctionLimits(FunctionLimitKeys.FLK_REMOTE_INTERLOCK)]
         [FixedEnumDisplayName("REMOTE INTERLOCK IN")]
         Remote_InterLockIn,
 
@@ -101,7 +101,7 @@ namespace LmCore.MarkerUnitInfo {
         [FixedEnumDisplayName(nameof(ResourceKeys.TerminalNameTimeHoldIn), true)]
         TimeHold,
 
-        [TargetFunctionLimits(FunctionLimitKeys.GuideIsUsed)]
+        [TargetFunctionLimits(FunctionLimitKeys.FLK_GUIDELASER)]
         [FixedEnumDisplayName(nameof(ResourceKeys.TerminalNameGuideIn), true)]
         Guide,
 

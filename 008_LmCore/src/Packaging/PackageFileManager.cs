@@ -846,7 +846,7 @@ namespace LmCore.Packaging
             uint commVersion = currExtraEnv.CommVersion;
 
             AnybusSetup? pfnEnvSetting = currExtraEnv.PfnSetup;
-            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.ProfinetOrProlink))
+            if (funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_PROFINET))
             {
                 // The file counts as changed only if it actually held a setup that now has to be
                 // dropped.

@@ -656,7 +656,7 @@ namespace LmCore.Session
 					}
 				}
 				// [R5対応]：デフォルトフォントの 日本語対応フォント（東アジア言語）
-				if (!context.IsLimited(FunctionLimitKeys.DefaultEastAsianFontSetting)) {
+				if (!context.IsLimited(FunctionLimitKeys.FLK_FEATURE_V1400_1)) {
 					int setData = Convert.ToInt32(compatibilitySetting.DefaultEastAsianFont);
 					var response = _commands.SudoConfigData(ConfigAddr.full_string_method, setData);
 					if (Response.COMMAND_ACCEPTED != response)
@@ -666,7 +666,7 @@ namespace LmCore.Session
 					}
 				}
 				// [r.0.9対応]：電力検知レベル
-				if (!context.IsLimited(FunctionLimitKeys.PowerDropDetectionLevelSetting)) {
+				if (!context.IsLimited(FunctionLimitKeys.FLK_POWERMONITOR)) {
 					var setData = compatibilitySetting.PowerDropDetectionLevel;
 					var response = _commands.SudoConfigData(ConfigAddr.power_drop_detection_level, setData);
 					if (Response.COMMAND_ACCEPTED != response)
@@ -713,7 +713,7 @@ namespace LmCore.Session
 				result = response == Response.COMMAND_ACCEPTED;
 
 				// [r.1対応]
-				if(!context.IsLimited(FunctionLimitKeys.InterlockActivationMode)) {
+				if(!context.IsLimited(FunctionLimitKeys.FLK_FEATURE_V2000_1)) {
 					response = _commands.SudoConfigData(ConfigAddr.interlock_activation_mode, markerActionSetting.InterlockActivationMode);
 					result = response == Response.COMMAND_ACCEPTED;
 				}
@@ -787,7 +787,7 @@ namespace LmCore.Session
 
 			// Written when the marker supports platform compatibility, except in New mode on a
 			// marker without the r61 marking feature.
-			if (!context.IsLimited(FunctionLimitKeys.DefaultPlatformCompatibility))
+			if (!context.IsLimited(FunctionLimitKeys.FLK_FEATURE_V1300_1))
 			{
 				//新プラットフォーム 以外 
 				//なら、対象設定有り。
@@ -963,7 +963,7 @@ namespace LmCore.Session
 				}
 
 				// [r.1対応]
-				if(!context.IsLimited(FunctionLimitKeys.LPCommandNameEncoding)) {
+				if(!context.IsLimited(FunctionLimitKeys.FLK_FEATURE_V1400_1)) {
 					Response response = _commands.SudoConfigData(ConfigAddr.encoding_config_interpret, (int)lpCommand.Encoding);
 					if(response != Response.COMMAND_ACCEPTED) {
 						result = false;
@@ -972,7 +972,7 @@ namespace LmCore.Session
 				}
 
 				// [r.1対応]
-				if(!context.IsLimited(FunctionLimitKeys.LPCommandCtrlCharsOption)) {
+				if(!context.IsLimited(FunctionLimitKeys.FLK_FEATURE_V1400_1)) {
 					// GUI_LP_COMMAND_REPLACE_FLAGS is read back first. The SetFlag calls combine
 					// the word so that only the bits in DefinedCtrlCharsInputOptions come from the
 					// setting. The marker's remaining bits are written back as they were read.
@@ -3583,7 +3583,7 @@ namespace LmCore.Session
 			// Results are ignored here, and the changed-property list is left as it is.
 			if (setting != null)
 			{
-				if (!context.IsLimited(FunctionLimitKeys.BasicFinderSetting))
+				if (!context.IsLimited(FunctionLimitKeys.FLK_FINDER_CAMERA_VIEW))
 				{
 					// マーカへの書き込み
 					SetFinderSetting(setting);

@@ -1190,7 +1190,7 @@ namespace LmCore.Utility
             // still written.
             var result =
                 _isDataInvalidated ||
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_POT_MARKING);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_FRONT_DISPLAY);
 
             return result;
         }
@@ -1201,7 +1201,7 @@ namespace LmCore.Utility
         {
             var result =
                 _isDataInvalidated ||
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_INTERLOCK_ACTIVATION_CONDITION);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_FEATURE_V2000_1);
 
             return result;
         }
@@ -1212,7 +1212,7 @@ namespace LmCore.Utility
         {
             var result =
                 _isDataInvalidated ||
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_LIGHT_HOLD_TIME_CONTROL);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_TIMEHOLD_CONTROL);
 
             return result;
         }
@@ -1223,7 +1223,7 @@ namespace LmCore.Utility
         {
             var result =
                 _isDataInvalidated ||
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_PLATFORM_COMPATIBLE);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_FEATURE_V1300_1);
 
             return result;
         }
@@ -1236,7 +1236,7 @@ namespace LmCore.Utility
             // reports unsupported, feature 2 is off, unless the data is invalidated.
             if (!_isDataInvalidated)
             {
-                if (_funcLimChecker.IsNotSupported(FunctionLimitKeys.SUP_PLATFORM_COMPATIBLE) ||
+                if (_funcLimChecker.IsNotSupported(FunctionLimitKeys.FLK_FEATURE_V1300_1) ||
                     _funcLimChecker.IsNotSupported(FunctionLimitKeys.SUP_OPTION_PLATFORM_COMPATIBLE))
                 {
                     return false;
@@ -1252,7 +1252,7 @@ namespace LmCore.Utility
         {
             var result =
                 _isDataInvalidated ||
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_CONTROL_CODES);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_FEATURE_V1400_1);
 
             return result;
         }
@@ -1265,7 +1265,7 @@ namespace LmCore.Utility
             // stays as it is.
             var result =
                 _isDataInvalidated ||
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_CID);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_LATIN1);
 
             return result;
         }
@@ -1311,7 +1311,7 @@ namespace LmCore.Utility
         {
             var result =
                 _isDataInvalidated ||
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_DEFAULT_FONT);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_FEATURE_V1301_1);
 
             return result;
         }
@@ -1322,7 +1322,7 @@ namespace LmCore.Utility
         {
             var result =
                 _isDataInvalidated ||
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_CONTROL_CODES);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_FEATURE_V1400_1);
 
             return result;
         }
@@ -1334,7 +1334,7 @@ namespace LmCore.Utility
             // Ignores _isDataInvalidated, so the power-drop level is written only when support is
             // reported.
             var result =
-                _funcLimChecker.IsSupported(FunctionLimitKeys.SUP_SERROR5);
+                _funcLimChecker.IsSupported(FunctionLimitKeys.FLK_POWERMONITOR);
 
             return result;
         }
