@@ -167,11 +167,6 @@ namespace VeltaLor
     {
         OFF = 0,
         ON = 1,
-        /// <summary>
-        /// Binary D5 checksum. The members from here on are named as the code calls them; no device or file
-        /// code is given for them here, so their values simply follow the highest one in use.
-        /// </summary>
-        BinaryD5 = 2,
     };
 
     public enum Extn232Delimiter : int

@@ -148,14 +148,6 @@ namespace LmCore.Exceptions
             /// <summary>情報</summary>
             [LocalizedEnumDisplayName("InformationName")]
             Information,
-            /// <summary>System error.</summary>
-            System,
-            /// <summary>Environment error.</summary>
-            Environment,
-            /// <summary>Application error.</summary>
-            Application,
-            /// <summary>Data error.</summary>
-            Data,
             /// <summary>Drawing error.</summary>
             Drawing,
             /// <summary>File input/output error.</summary>

@@ -20,8 +20,5 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("RES_InvalidTriggerWarningDisable")]
         NON_EXISTENCE = 1,
-
-        /// <summary>Always detection.</summary>
-        AlwaysDetection = 2,
     }
 }

@@ -16,8 +16,5 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("CheckSumDisableName")]
         Disable = 1,
-
-        /// <summary>BCH checksum.</summary>
-        BCH = 2,
     }
 }

@@ -23,9 +23,6 @@ namespace LmCore.MarkingData
         /// </summary>
         [LocalizedEnumDisplayName("RES_YenSignName")]
         YenSign, // 00A5
-
-        /// <summary>Not supported.</summary>
-        Non_Surpporting,
     }
 
     /// <summary>
@@ -43,9 +40,6 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("RES_LeftSingleQuotationMarkName")]
         LeftSingleQuatationMark, // 2018
-
-        /// <summary>Not supported.</summary>
-        Non_Surpporting,
 
         /// <summary>At mark.</summary>
         UseAtmark,
@@ -66,9 +60,6 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("RES_OverlineName")]
         Overline, // 203E
-
-        /// <summary>Not supported.</summary>
-        Non_Surpporting,
     }
 
     /// <summary>
@@ -94,21 +85,6 @@ namespace LmCore.MarkingData
         /// </summary>
         [LocalizedEnumDisplayName("AspectRatioDefalutName")]
         Default,
-
-        /// <summary>X and Y given.</summary>
-        XY,
-
-        /// <summary>RL.</summary>
-        RL,
-
-        /// <summary>Width and height given.</summary>
-        WidthHeight,
-
-        /// <summary>As the original size.</summary>
-        AsOriginalSize,
-
-        /// <summary>Both.</summary>
-        Both,
 
         /// <summary>None.</summary>
         None,
@@ -199,15 +175,6 @@ namespace LmCore.MarkingData
         /// <summary>Y axis transform.</summary>
         Y,
 
-        /// <summary>X negative, Y negative.</summary>
-        XnYn,
-
-        /// <summary>X positive, Y negative.</summary>
-        XpYn,
-
-        /// <summary>X positive, Y positive.</summary>
-        XpYp,
-
         /// <summary>Coordinate transform in the X and Y directions.</summary>
         XYDirectionCoordinateTransform,
 
@@ -225,15 +192,6 @@ namespace LmCore.MarkingData
 
         /// <summary>X and Y axes reversed.</summary>
         XAxisAndYAxisReversed,
-
-        /// <summary>Crosswise (axes swapped).</summary>
-        Crosswise,
-
-        /// <summary>Flipped along Y.</summary>
-        FlipY,
-
-        /// <summary>Flipped along X and Y.</summary>
-        FlipXY,
     }
 
     /// <summary>
@@ -374,9 +332,6 @@ namespace LmCore.MarkingData
         /// <summary>初期値</summary>
         [LocalizedEnumDisplayName("BasePosDefName")]
         Default = 0x05,
-
-        /// <summary>As the original.</summary>
-        AsOriginal = 0x6,
     }
 
     /// <summary>

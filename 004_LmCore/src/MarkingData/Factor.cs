@@ -140,12 +140,6 @@ namespace LmCore.MarkingData
 
 		/// <summary>Counter total setting.</summary>
 		CounterTotal,
-
-		/// <summary>First Anybus matrix setting.</summary>
-		AnybusMatrix1,
-
-		/// <summary>Second Anybus matrix setting.</summary>
-		AnybusMatrix2,
 	}
 
 	[TypeConverter(typeof(EnumDisplayNameConverter))]
@@ -262,8 +256,6 @@ namespace LmCore.MarkingData
 		LeftBottom = 3,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.SRAnchorRightBottomName))]
 		RightBottom = 4,
-		/// <summary>Disabled.</summary>
-		Disabled = 5,
 	}
 
 	/// <summary>
@@ -300,8 +292,6 @@ namespace LmCore.MarkingData
 		Single = 0,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_TriggerModeContinuousTriggerName))]
 		Continuous = 1,
-		/// <summary>Free run lotting.</summary>
-		FREE_RUN_LOTTING = 2,
 		/// <summary>Step.</summary>
 		Step = 3,
 	}
@@ -950,16 +940,6 @@ namespace LmCore.MarkingData
 		VerticalCone = 3,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_Sphere))]
 		Sphere = 4,
-		/// <summary>Square.</summary>
-		Square = 5,
-		/// <summary>Circle.</summary>
-		Circle = 6,
-		/// <summary>Elliptic.</summary>
-		Elliptic = 7,
-		/// <summary>Reversed cone.</summary>
-		ReversedCone = 8,
-		/// <summary>Dome.</summary>
-		Dome = 9,
 		/// <summary>Constant focal point.</summary>
 		FocalPointConstant = 10,
 	}
@@ -974,16 +954,6 @@ namespace LmCore.MarkingData
 		Default = 0,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_TimeHoldControlType_TimeSpecified))]
 		TimeSpecified = 1,
-		/// <summary>No time limit (marker time 0).</summary>
-		Unlimit = 2,
-		/// <summary>Time limit given by the end time.</summary>
-		Limit = 3,
-		/// <summary>Off, written as 0.</summary>
-		Off = 4,
-		/// <summary>On, written as the end time.</summary>
-		On = 5,
-		/// <summary>End time.</summary>
-		EndTime = 6,
 	}
 
 	/// <summary>

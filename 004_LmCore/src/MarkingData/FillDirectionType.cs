@@ -22,8 +22,5 @@ namespace LmCore.MarkingData
 
         /// <summary>One way.</summary>
         OneWay = 2,
-
-        /// <summary>All clear.</summary>
-        AllClear = 3,
     }
 }

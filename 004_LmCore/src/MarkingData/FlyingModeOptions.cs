@@ -20,17 +20,8 @@ namespace LmCore.MarkingData
         [LocalizedEnumDisplayName("FlyingModeFlyingName")]
         FLYING = 1,
 
-        /// <summary>Normal mode (marker code 0).</summary>
-        Normal = 2,
-
-        /// <summary>Planned marking (marker code 1).</summary>
-        PlannedMarking = 3,
-
         /// <summary>Face mode.</summary>
         Face = 4,
-
-        /// <summary>Flying disabled.</summary>
-        Disable = 5,
 
         /// <summary>No mode.</summary>
         None = 6,

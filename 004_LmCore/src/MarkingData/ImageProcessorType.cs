@@ -57,9 +57,6 @@ namespace LmCore.MarkingData
 
         /// <summary>PV200 image processor.</summary>
         PV200,
-
-        /// <summary>Digital 2 image processor.</summary>
-        Digital2,
     }
 
     /// <summary>認識ユニットの用途</summary>

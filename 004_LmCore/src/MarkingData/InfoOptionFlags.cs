@@ -32,10 +32,6 @@ namespace LmCore.MarkingData
         jackdown_mode = 0x00000400,
         /// <summary>中機対応</summary>
         intermach = 0x00000800,
-        /// <summary>Laser stop 2.</summary>
-        LaserStop2 = 0x00001000,
-        /// <summary>Dual laser.</summary>
-        DualLaser = 0x00002000,
         /// <summary>The main board is not the owner.</summary>
         MbIsNotOwner = 0x00004000,
     }

@@ -25,18 +25,6 @@ namespace LmCore.MarkingData
         [LocalizedEnumDisplayName("InputModeDiffusionName")]
         Diffusion,
 
-        /// <summary>Rectangle outline.</summary>
-        RectOutline,
-
-        /// <summary>Outline given by a file.</summary>
-        RectFile,
-
-        /// <summary>Outline of the inscribed ellipse.</summary>
-        EllipseInscribed,
-
-        /// <summary>Outline of the centred ellipse.</summary>
-        EllipseCenter,
-
         /// <summary>256 levels.</summary>
         B256,
     }

@@ -13,7 +13,5 @@ namespace LmCore.MarkingData
         /// <summary>シャッター開時のみ有効</summary>
         [LocalizedEnumDisplayName("RES_InterlockActivationDuringShutterOpenName")]
         DuringShutterOpen,
-        /// <summary>Off.</summary>
-        Off,
     }
 }

@@ -17,12 +17,6 @@ namespace LmCore.MarkingData
         /// </summary>
         [ LocalizedEnumDisplayName("LaserStop1") ]
         LASER_STOP1,
-        /// <summary>Termination.</summary>
-        Termination,
-        /// <summary>Interruption.</summary>
-        Interruption,
-        /// <summary>Half stop.</summary>
-        HalfStop,
     }
 
 }

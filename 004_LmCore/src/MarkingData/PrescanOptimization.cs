@@ -16,15 +16,7 @@ namespace LmCore.MarkingData
         Level1,
         [LocalizedEnumDisplayName( "RES_PrescanOptimizationLevel0", 0 )]
         Level0,
-        /// <summary>Normal (marker code 0).</summary>
-        Normal,
-        /// <summary>Safety (marker code 1).</summary>
-        Safety,
-        /// <summary>High speed (marker code 2).</summary>
-        HighSpeed,
         /// <summary>By object.</summary>
         ByObject,
-        /// <summary>Off.</summary>
-        Off,
 	}
 }

@@ -16,11 +16,5 @@ namespace LmCore.MarkingData
         /// <summary>GB/T 18284</summary>
         [FixedEnumDisplayName("GB/T 18284", false)]
         Gbt18284,
-
-        /// <summary>Micro QR.</summary>
-        MicroQR,
-
-        /// <summary>QR.</summary>
-        QR,
     }
 }

@@ -15,17 +15,5 @@ namespace LmCore.MarkingData
 
         [LocalizedEnumDisplayName("NotAttachCommand")]
         SKIP,
-
-        /// <summary>The command is transmitted with the response.</summary>
-        Transmit,
-
-        /// <summary>The command is passed through.</summary>
-        PassThrough,
-
-        /// <summary>Valid, written as 1.</summary>
-        Valid,
-
-        /// <summary>Invalid, written as 0.</summary>
-        Invalid,
     }
 }

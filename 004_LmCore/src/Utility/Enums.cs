@@ -31,12 +31,6 @@ namespace LmCore.Utility
         /// <summary> 右回転。 </summary>
         [LocalizedEnumDisplayName("RES_TurnRightName")]
         Clockwise = 1,
-
-        /// <summary>Positive; the sector starts at the start point.</summary>
-        Positive = 2,
-
-        /// <summary>Negative; the sector starts at the end point.</summary>
-        Negative = 3,
     }
 
     /// <summary>

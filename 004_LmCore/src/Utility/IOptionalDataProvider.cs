@@ -154,14 +154,8 @@ namespace LmCore.Utility
         /// <summary>Converts to a VEC file.</summary>
         ConvertToVEC = 3,
 
-        /// <summary>Converts to a VecEx file.</summary>
-        VecEx = 4,
-
         /// <summary>Checks the symmetry kind.</summary>
         CheckSymmetryKind = 5,
-
-        /// <summary>No conversion.</summary>
-        None = 6,
     }
 
     public interface IResourceFileProvider

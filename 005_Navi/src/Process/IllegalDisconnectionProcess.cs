@@ -203,17 +203,17 @@ namespace Navi.Process
     TraceEventType traceLevel = TraceEventType.Information;
     // Types not listed keep the Information level.
     switch (ex.Type) {
-    case LaserMarkerException.ErrorType.System:
-    case LaserMarkerException.ErrorType.Environment:
+    case LaserMarkerException.ErrorType.Fatal:
+    case LaserMarkerException.ErrorType.Critical:
       // Forced termination
       traceLevel = TraceEventType.Critical;
       break;
 
-    case LaserMarkerException.ErrorType.Application:
+    case LaserMarkerException.ErrorType.Error:
       traceLevel = TraceEventType.Error;
       break;
 
-    case LaserMarkerException.ErrorType.Data:
+    case LaserMarkerException.ErrorType.Warning:
       traceLevel = TraceEventType.Warning;
       break;
 

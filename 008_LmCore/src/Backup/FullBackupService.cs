@@ -527,10 +527,10 @@ namespace LmCore.Backup
             // Each Anybus setting is read only when its function is supported, and is null
             // otherwise.
             var mtrxLeftAnybus = (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_PROFINET)) ?
-                envManager.GetMtrxAnybus(SettingType.AnybusMatrix1, errorContents) : null;
+                envManager.GetMtrxAnybus(SettingType.ProfinetSetting, errorContents) : null;
 
             var mtrxRightAnybus = (funcLimChecker.IsSupported(FunctionLimitKeys.FLK_ETHERNETIP)) ?
-                envManager.GetMtrxAnybus(SettingType.AnybusMatrix2, errorContents) : null;
+                envManager.GetMtrxAnybus(SettingType.EtherNetIpSetting, errorContents) : null;
 
             Byte[] bufIntegrityCheck = null;
             // When FLK_OSCILLATOR_INFO is supported, the blob is required. A failed read throws an

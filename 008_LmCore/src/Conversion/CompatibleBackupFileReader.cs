@@ -28,7 +28,7 @@ namespace LmCore.Conversion
         private readonly CompatibleMarkingFileConverter _fileConverter = null;
         private readonly ClmFileConverter _clmFileConverter = null;
         private readonly SysIniFileConverter _sysIniFileConverter = null;
-        private readonly PlatformCompatibleMode _compatibleMode = PlatformCompatibleMode.NLM_Compatible;
+        private readonly PlatformCompatibleMode _compatibleMode = PlatformCompatibleMode.Lp400Compat;
 
         private CompatibleBackupFileReader(CompatibleMachineParameters machineInfoList, CompatibleMarkingFileConverter fileConverter, 
             ClmFileConverter clmFileConverter, SysIniFileConverter sysIniFileConverter, PlatformCompatibleMode compatibleMode)
@@ -58,7 +58,7 @@ namespace LmCore.Conversion
                     NlmFileConverter nlmFileConverter = NlmFileConverter.GetInstance();
                     LmdauClmFileConverter lmdauClmFileConverter = LmdauClmFileConverter.GetInstance();
                     LmdauSysIniFileConverter lmdauSysIniFileConverter = LmdauSysIniFileConverter.GetInstance();
-					PlatformCompatibleMode nlmCompatibleMode = PlatformCompatibleMode.NLM_Compatible;
+					PlatformCompatibleMode nlmCompatibleMode = PlatformCompatibleMode.Lp400Compat;
                     return new CompatibleBackupFileReader(nlmMachineInfoList, nlmFileConverter, lmdauClmFileConverter, lmdauSysIniFileConverter, nlmCompatibleMode);
 
                 case NaviFileType.LMK_LMU_BP:
@@ -66,7 +66,7 @@ namespace LmCore.Conversion
                     Zlm.ZlmFileConverter zlmFileConverter = Zlm.ZlmFileConverter.GetInstance();
                     Zlm.LmuClmFileConverter lmuClmFileConverter = Zlm.LmuClmFileConverter.GetInstance();
                     Zlm.LmuSysIniFileConverter lmuSysIniFileConverter = Zlm.LmuSysIniFileConverter.GetInstance();
-					PlatformCompatibleMode zlmCompatibleMode = PlatformCompatibleMode.ZLM_Compatible;
+					PlatformCompatibleMode zlmCompatibleMode = PlatformCompatibleMode.LpMSZCompat;
                     return new CompatibleBackupFileReader(zlmMachineInfoList, zlmFileConverter, lmuClmFileConverter, lmuSysIniFileConverter, zlmCompatibleMode);
 
                 default:
@@ -420,9 +420,9 @@ namespace LmCore.Conversion
 			environment.SystemInfoSetting.ModelType = targetModelName;
 			
 			SystemReserveSetting sysResv = environment.SystemReserveSetting;
-			if (sysResv.HasInfoOptionFlag(InfoOptionFlags.LaserStop2))
+			if (sysResv.HasInfoOptionFlag(InfoOptionFlags.dual_laser_stop1_forced_and_remote_interlock))
 			{
-				environment.IOSetting.LaserStop2ActionKind = LaserStop2ActionKind.HalfStop;
+				environment.IOSetting.LaserStop2ActionKind = LaserStop2ActionKind.LASER_STOP1;
 			}
 			// The twelve correction values are copied only when correction is enabled and
 			// info_model is 20. InitializeParameter runs only after all of them are set.
@@ -444,7 +444,7 @@ namespace LmCore.Conversion
 				edit.InitializeParameter();
             }
 
-			if (this._compatibleMode == PlatformCompatibleMode.ZLM_Compatible)
+			if (this._compatibleMode == PlatformCompatibleMode.LpMSZCompat)
 			{
 				string laserTypeName;
 				// If the key is missing, laserTypeName stays null, and the switch falls through to
@@ -460,7 +460,7 @@ namespace LmCore.Conversion
 						environment.MarkerActionSetting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.LpZ250Compat;
 						break;
 					default:
-						environment.MarkerActionSetting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.NONE;
+						environment.MarkerActionSetting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.LpMSCompat;
 						break;
 				}
 			}

@@ -166,9 +166,9 @@ namespace LmCore.DataInvalidation
 
             // Any purpose other than None is cleared here, not only a code reader purpose. A port
             // already at None is left alone and not logged.
-            if (target.UsePurpose != RS232CPortUsePurpsoe.None)
+            if (target.UsePurpose != RS232CPortUsePurpsoe.FOR_COMMAND_CONTROL)
             {
-                target.UsePurpose = RS232CPortUsePurpsoe.None;
+                target.UsePurpose = RS232CPortUsePurpsoe.FOR_COMMAND_CONTROL;
                 string category = PropertyNameHelper.ToDisplayName(
                     target.GetType());
                 string name = PropertyNameHelper.GetDisplayName(
@@ -261,14 +261,14 @@ namespace LmCore.DataInvalidation
                 target,
                 nameof(target));
 
-            // The flag is not simply cleared. It is forced to follow the machine's DualLaser info
+            // The flag is not simply cleared. It is forced to follow the machine's dual_laser_stop1_forced_and_remote_interlock info
             // option: off when the option is absent and on when it is present. Under this limit
             // the file's own value never survives, and only a value that already matches is left
             // unlogged.
             bool isChanged = false;
             SystemReserveSetting sysReserve = _funcLimChecker?.SysReserve;
             bool hasInfoOptionFlag = sysReserve.HasInfoOptionFlag(
-                InfoOptionFlags.DualLaser);
+                InfoOptionFlags.dual_laser_stop1_forced_and_remote_interlock);
             if (!hasInfoOptionFlag)
             {
                 if (target.IsDualLaserStop1Action)
@@ -533,9 +533,9 @@ namespace LmCore.DataInvalidation
                 target,
                 nameof(target));
 
-            // NotSelected is the only East Asian font allowed under this limit.
+            // Japanese is the only East Asian font allowed under this limit.
             const EastAsianFontOptions defaultValue =
-                EastAsianFontOptions.NotSelected;
+                EastAsianFontOptions.Japanese;
             if (defaultValue != target.DefaultEastAsianFont)
             {
                 target.DefaultEastAsianFont = defaultValue;
@@ -564,10 +564,10 @@ namespace LmCore.DataInvalidation
                 nameof(target));
 
             // The three ASCII options (5C, 60 and 7E) are independent. Each is set to
-            // Non_Surpporting and logged on its own.
-            if (ASCIICode5C.Non_Surpporting != target.ASCIICode5COption)
+            // its plain ASCII glyph and logged on its own.
+            if (ASCIICode5C.ReverseSolidus != target.ASCIICode5COption)
             {
-                target.ASCIICode5COption = ASCIICode5C.Non_Surpporting;
+                target.ASCIICode5COption = ASCIICode5C.ReverseSolidus;
                 string category = PropertyNameHelper.ToDisplayName(
                     target.GetType());
                 string name = PropertyNameHelper.GetDisplayName(
@@ -579,9 +579,9 @@ namespace LmCore.DataInvalidation
                     fullName,
                     FileConversionMessage.FileConversionKind.CHANGE);
             }
-            if (ASCIICode60.Non_Surpporting != target.ASCIICode60Option)
+            if (ASCIICode60.GraveAccent != target.ASCIICode60Option)
             {
-                target.ASCIICode60Option = ASCIICode60.Non_Surpporting;
+                target.ASCIICode60Option = ASCIICode60.GraveAccent;
                 string category = PropertyNameHelper.ToDisplayName(
                     target.GetType());
                 string name = PropertyNameHelper.GetDisplayName(
@@ -593,9 +593,9 @@ namespace LmCore.DataInvalidation
                     fullName,
                     FileConversionMessage.FileConversionKind.CHANGE);
             }
-            if (ASCIICode7E.Non_Surpporting != target.ASCIICode7EOption)
+            if (ASCIICode7E.Tilde != target.ASCIICode7EOption)
             {
-                target.ASCIICode7EOption = ASCIICode7E.Non_Surpporting;
+                target.ASCIICode7EOption = ASCIICode7E.Tilde;
                 string category = PropertyNameHelper.ToDisplayName(
                     target.GetType());
                 string name = PropertyNameHelper.GetDisplayName(
@@ -616,9 +616,9 @@ namespace LmCore.DataInvalidation
         private void InvalidatePrescanOptimization(
             CompatibilitySetting target)
         {
-            // Off is the only prescan level allowed under this limit; any other level is replaced.
+            // Level2 is the only prescan level allowed under this limit; any other level is replaced.
             const PrescanOptimization defaultValue =
-                PrescanOptimization.Off;
+                PrescanOptimization.Level2;
             if (defaultValue != target.PrescanOptimizationLevel)
             {
                 target.PrescanOptimizationLevel = defaultValue;
@@ -807,7 +807,7 @@ namespace LmCore.DataInvalidation
                 target,
                 nameof(target));
 
-            // Any mode other than Off is reset here, OrgTypeC included.
+            // Any mode other than NotUsed is reset here, LpMSZCompat included.
             if (target.PlatformCompatibleMode !=
                 PlatformCompatibleMode.NotUsed)
             {
@@ -867,12 +867,12 @@ namespace LmCore.DataInvalidation
                 target,
                 nameof(target));
 
-            // Off is the only allowed value under this limit.
+            // Always is the only allowed value under this limit.
             if (target.InterlockActivationUnderRemote !=
-                InterlockActivationUnderRemote.Off)
+                InterlockActivationUnderRemote.Always)
             {
                 target.InterlockActivationUnderRemote =
-                    InterlockActivationUnderRemote.Off;
+                    InterlockActivationUnderRemote.Always;
                 string category = PropertyNameHelper.GetCategoryName(
                     () => target.InterlockActivationUnderRemote);
                 string name = PropertyNameHelper.GetDisplayName(
@@ -897,8 +897,8 @@ namespace LmCore.DataInvalidation
                 target,
                 nameof(target));
 
-            // Only OrgTypeC is removed here; every other platform mode is kept under this limit.
-            if (PlatformCompatibleMode.OrgTypeC ==
+            // Only LpMSZCompat is removed here; every other platform mode is kept under this limit.
+            if (PlatformCompatibleMode.LpMSZCompat ==
                 target.PlatformCompatibleMode)
             {
                 target.PlatformCompatibleMode =
@@ -927,10 +927,10 @@ namespace LmCore.DataInvalidation
                 target,
                 nameof(target));
 
-            // Off is the only allowed hold-control type under this limit.
-            if (target.TimeHoldControlType != TimeHoldControlType.Off)
+            // Default is the only allowed hold-control type under this limit.
+            if (target.TimeHoldControlType != TimeHoldControlType.Default)
             {
-                target.TimeHoldControlType = TimeHoldControlType.Off;
+                target.TimeHoldControlType = TimeHoldControlType.Default;
                 string category = PropertyNameHelper.GetCategoryName(
                     () => target.TimeHoldControlType);
                 string name = PropertyNameHelper.GetDisplayName(

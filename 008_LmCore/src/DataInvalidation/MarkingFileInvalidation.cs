@@ -201,7 +201,7 @@ namespace LmCore.DataInvalidation
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
             // Only the free-run lotting mode is reset. The message includes the category as well
             // as the property name.
-            if (LmCore.MarkingData.TriggerModeOptions.FREE_RUN_LOTTING == target.TriggerMode)
+            if (LmCore.MarkingData.TriggerModeOptions.Continuous == target.TriggerMode)
             {
                 target.InitializeTriggerModeValues(true);
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
@@ -227,8 +227,8 @@ namespace LmCore.DataInvalidation
         private void InvalidateEastAsianFont(LmCore.MarkingData.GeneralSetting target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            // Any font option other than TRUE_TYPE is reinitialised.
-            if (target.EastAsianFont != LmCore.MarkingData.EastAsianFontOptions.TRUE_TYPE)
+            // Any font option other than Japanese is reinitialised.
+            if (target.EastAsianFont != LmCore.MarkingData.EastAsianFontOptions.Japanese)
             {
                 target.InitializeEastAsianFont(true, false);
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
@@ -239,8 +239,8 @@ namespace LmCore.DataInvalidation
         private void InvalidateAbr10(LmCore.MarkingData.GeneralSetting target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            // Only the Digital2 processor type is reset to None. Other types stay.
-            if (LmCore.MarkingData.ImageProcessorType.Digital2 == target.CodeReadImageProcessorType)
+            // Only the ABR10 processor type is reset to None. Other types stay.
+            if (LmCore.MarkingData.ImageProcessorType.ABR10 == target.CodeReadImageProcessorType)
             {
                 target.CodeReadImageProcessorType = LmCore.MarkingData.ImageProcessorType.None;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
@@ -610,9 +610,9 @@ namespace LmCore.DataInvalidation
             // Mode is reset only when the Mode override flag is set. Without the flag, the stored
             // Mode is left unchanged.
             bool overrideMode = target.OverrideFlags.HasFlag(LmCore.MarkingData.FlyingOverrideFlagOptions.Mode);
-            if (overrideMode && target.Mode != LmCore.MarkingData.FlyingModeOptions.Disable)
+            if (overrideMode && target.Mode != LmCore.MarkingData.FlyingModeOptions.STILL)
             {
-                target.Mode = LmCore.MarkingData.FlyingModeOptions.Disable;
+                target.Mode = LmCore.MarkingData.FlyingModeOptions.STILL;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
                               LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Mode)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
@@ -695,9 +695,9 @@ namespace LmCore.DataInvalidation
                 var type = group.Type;
                 // The else-if chain adds each group at most once, so Remove and its message never
                 // run twice for the same group.
-                if (removeJulianDateGroup && LmCore.MarkingData.ObjectGroupType.Julian == type)
+                if (removeJulianDateGroup && LmCore.MarkingData.ObjectGroupType.Compatible_1 == type)
                     remGroups.Add(group);
-                else if (limitSequenceNumberRange && LmCore.MarkingData.ObjectGroupType.Serial == type)
+                else if (limitSequenceNumberRange && LmCore.MarkingData.ObjectGroupType.Compatible_2 == type)
                     remGroups.Add(group);
             }
             foreach (var group in remGroups)
@@ -782,10 +782,10 @@ namespace LmCore.DataInvalidation
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
 
-            // Any anchor other than Disabled is reset.
-            if (target.CountStartPosition != LmCore.MarkingData.StepRepeatCountAnchorOption.Disabled)
+            // Any anchor other than BasePosition is reset.
+            if (target.CountStartPosition != LmCore.MarkingData.StepRepeatCountAnchorOption.BasePosition)
             {
-                target.CountStartPosition = LmCore.MarkingData.StepRepeatCountAnchorOption.Disabled;
+                target.CountStartPosition = LmCore.MarkingData.StepRepeatCountAnchorOption.BasePosition;
                 Add(JoinNames(AppendID(target),
                               LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CountStartPosition)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }
@@ -1076,10 +1076,10 @@ namespace LmCore.DataInvalidation
         private void InvalidateQrStandard(LmCore.MarkingData.QRCodeObject target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            // Micro QR is changed to standard QR. Other standards are kept.
-            if (LmCore.MarkingData.QRStandard.MicroQR == target.Standard)
+            // GB/T 18284 is changed to ISO/IEC 18004.
+            if (LmCore.MarkingData.QRStandard.Gbt18284 == target.Standard)
             {
-                target.Standard = LmCore.MarkingData.QRStandard.QR;
+                target.Standard = LmCore.MarkingData.QRStandard.IsoIec18004;
                 Add(JoinNames(AppendID(target),
                               LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.Standard)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
             }

@@ -63,11 +63,11 @@ namespace LmCore.DataInvalidation
         /// <param name="target">飛越オプション</param>
         private void InvalidateFlyingMode(CommonFlyingSetting target)
         {
-            // A mode that is already Normal needs no change and records no message.
-            if (target == null || target.Mode == FlyingModeOptions.Normal)
+            // A mode that is already STILL needs no change and records no message.
+            if (target == null || target.Mode == FlyingModeOptions.STILL)
                 return;
 
-            target.Mode = FlyingModeOptions.Normal;
+            target.Mode = FlyingModeOptions.STILL;
 
             var settingName = target.GetType().ToDisplayName();
             var propName = PropertyNameHelper.GetDisplayName(() => target.Mode);

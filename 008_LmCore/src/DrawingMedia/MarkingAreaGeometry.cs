@@ -379,13 +379,13 @@ namespace LmCore.DrawingMedia
             // Any value not listed here gets no rotation.
             switch (axisTransform)
             {
-                case AxisTransformType.XnYn:
+                case AxisTransformType.Degree_90:
                     rotate = -90;
                     break;
-                case AxisTransformType.XpYn:
+                case AxisTransformType.Degree_180:
                     rotate = 180;
                     break;
-                case AxisTransformType.XpYp:
+                case AxisTransformType.Degree_m90:
                     rotate = 90;
                     break;
             }

@@ -176,14 +176,14 @@ namespace LmCore.MarkingEdit
             {
                 // 描画方向から扇型弧の開始角度を決める
                 double arcStratAngle;
-                // The sector is always measured forward from arcStratAngle. Positive starts at the
-                // start point; Negative and any other value start at the end point.
+                // The sector is always measured forward from arcStratAngle. Counterclockwise starts at the
+                // start point; Clockwise and any other value start at the end point.
                 switch (element.Direction)
                 {
-                    case MySweepDirection.Positive:
+                    case MySweepDirection.Counterclockwise:
                         arcStratAngle = startAngle;
                         break;
-                    case MySweepDirection.Negative:
+                    case MySweepDirection.Clockwise:
                         arcStratAngle = endAngle;
                         break;
                     default:
@@ -325,7 +325,7 @@ namespace LmCore.MarkingEdit
                 if (MathArc.BendArc(this.MidPointArcHandle.Position, this.StartPointHandle.Position, this.EndPointHandle.Position, ref newSweep, ref newRadius, ref newCenter) == true)
                 {
                     // 描画方向
-                    string strDrawDirection = newSweep == MySweepDirection.Negative ? Constants.Default.ClockWise : Constants.Default.CounterClockWise;
+                    string strDrawDirection = newSweep == MySweepDirection.Clockwise ? Constants.Default.ClockWise : Constants.Default.CounterClockWise;
 
                     // 扇型の角度
                     double tmpStartAngle = (new TMathVector(this.CenterPointHandle.Position, this.StartPointHandle.Position)).Angle;

@@ -177,18 +177,18 @@ namespace LmCore.Packaging
                 MachineParameterProvider.GetInstance().GetOrFailByModelName(modelName);
 
             var env = ServiceLocator.Instance.GetService<IEnvironmentSettingProvider>();
-            // A missing compatible mode counts as Default; only RtcVariable and SpcCapture change
-            // the group type, every other mode keeps Default.
-            var compatMode = env.GetPlatformCompatibleMode() ?? PlatformCompatibleMode.Default;
+            // A missing compatible mode counts as NotUsed; only Lp400Compat and LpMSZCompat change
+            // the group type, every other mode keeps Basic.
+            var compatMode = env.GetPlatformCompatibleMode() ?? PlatformCompatibleMode.NotUsed;
             var groupType = ObjectGroupType.Basic;
             switch (compatMode)
             {
-                case PlatformCompatibleMode.RtcVariable:
-                    groupType = ObjectGroupType.RtcVariable;
+                case PlatformCompatibleMode.Lp400Compat:
+                    groupType = ObjectGroupType.Compatible_1;
                     break;
 
-                case PlatformCompatibleMode.SpcCapture:
-                    groupType = ObjectGroupType.SpcCapture;
+                case PlatformCompatibleMode.LpMSZCompat:
+                    groupType = ObjectGroupType.Compatible_2;
                     break;
 
                 default:

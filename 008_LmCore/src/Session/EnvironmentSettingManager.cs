@@ -218,8 +218,8 @@ namespace LmCore.Session
 
 			CommandExecuter.Execute(() =>
 			{
-				// Linking is sent as 0, and every other purpose as 2.
-				int selend = setting.UsePurpose == RS232CPortUsePurpsoe.Linking ? 0 : 2;
+				// FOR_COMMAND_CONTROL is sent as 0, and every other purpose as 2.
+				int selend = setting.UsePurpose == RS232CPortUsePurpsoe.FOR_COMMAND_CONTROL ? 0 : 2;
 				Response response = _commands.SudoConfigData(ConfigAddr.rs232c_config_mode, selend);
 				// Add 150914
 				setting.UsePurposeForCompair = setting.UsePurpose;
@@ -733,14 +733,14 @@ namespace LmCore.Session
 			if(!context.IsLimited(FunctionLimitKeys.FLK_TIMEHOLD_CONTROL)) {
 				CommandExecuter.Execute(() =>
 				{
-					// Off and any unlisted type are sent as 0. EndTime sends TimeHoldEndTime.
+					// Default and any unlisted type are sent as 0. TimeSpecified sends TimeHoldEndTime.
 					int setData = 0;
 					switch (setting.TimeHoldControlType)
 					{
-						case TimeHoldControlType.Off:
+						case TimeHoldControlType.Default:
 							setData = 0;
 							break;
-						case TimeHoldControlType.EndTime:
+						case TimeHoldControlType.TimeSpecified:
 							setData = setting.TimeHoldEndTime;
 							break;
 					}
@@ -945,10 +945,10 @@ namespace LmCore.Session
 			{
 				{
 					// Five consecutive words from RHC_STARTCODE_FLAG. No start code is sent as 0,
-					// otherwise 1, and PassThrough is sent as 1.
+					// otherwise 1, and SKIP is sent as 1.
 					uint[] array = new uint[] {
 					(uint)((lpCommand.StartCodeExistence == StartCodeExistence.NON_EXISTENCE) ? 0 : 1),
-					(uint)((lpCommand.ResponseCommandSkipType == ResponseCommandSkipType.PassThrough) ? 1 : 0),
+					(uint)((lpCommand.ResponseCommandSkipType == ResponseCommandSkipType.SKIP) ? 1 : 0),
 					(uint)lpCommand.NormalResponse,
 					(uint)lpCommand.AbnormalResponse,
 					(uint)lpCommand.ReadingResponse,
@@ -1023,7 +1023,7 @@ namespace LmCore.Session
 
 				// [r2対応]
 				if(result) {
-					int setData = ioSetting.DetectedTriggerWarningType == DetectedTriggerWarningType.AlwaysDetection ? 1 : 0;
+					int setData = ioSetting.DetectedTriggerWarningType == DetectedTriggerWarningType.EXISTENCE ? 1 : 0;
 					response = _commands.SudoConfigData(ConfigAddr.detection_warning, setData);
 				}
 				result = response == Response.COMMAND_ACCEPTED;

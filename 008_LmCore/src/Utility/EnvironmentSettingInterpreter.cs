@@ -199,13 +199,13 @@ namespace LmCore.Utility
             }
 
             uint rs232C_Sel = 0;
-            // An unlisted purpose is stored as 0, the same code as LP.
+            // An unlisted purpose is stored as 0, the same code as FOR_COMMAND_CONTROL.
             switch (setting.UsePurpose)
             {
-                case RS232CPortUsePurpsoe.LP:
+                case RS232CPortUsePurpsoe.FOR_COMMAND_CONTROL:
                     rs232C_Sel = 0u;
                     break;
-                case RS232CPortUsePurpsoe.PC_SERVER:
+                case RS232CPortUsePurpsoe.FOR_CODE_READER:
                     rs232C_Sel = 2u;
                     break;
                 default:
@@ -275,8 +275,8 @@ namespace LmCore.Utility
             Extn232CheckSum extn232CheckSum = Extn232CheckSum.OFF;
             switch (setting.DisplayedCheckSum)
             {
-                case DisplayedCheckSum.BCH:
-                    extn232CheckSum = Extn232CheckSum.BinaryD5;
+                case DisplayedCheckSum.Enable:
+                    extn232CheckSum = Extn232CheckSum.ON;
                     break;
                 case DisplayedCheckSum.Disable:
                     extn232CheckSum = Extn232CheckSum.OFF;
@@ -400,13 +400,13 @@ namespace LmCore.Utility
             // 動作モード - 時間保持制御
             if (IsEnableTimeHoldControl())
             {
-                // Any unknown hold type is treated as Off and stored as 0.
+                // Any unknown hold type is treated as Default and stored as 0.
                 switch (setting.TimeHoldControlType)
                 {
-                    case TimeHoldControlType.Off:
+                    case TimeHoldControlType.Default:
                         SetData(ConfigAddr.timehold_config_auto_timehold, 0u);
                         break;
-                    case TimeHoldControlType.On:
+                    case TimeHoldControlType.TimeSpecified:
                         SetData(ConfigAddr.timehold_config_auto_timehold, (uint)setting.TimeHoldEndTime);
                         break;
                     default:
@@ -448,10 +448,10 @@ namespace LmCore.Utility
                 uint platformCompatibleSetting = 0u;
                 switch (setting.PlatformCompatibleMode)
                 {
-                    case PlatformCompatibleMode.First:
+                    case PlatformCompatibleMode.Lp400Compat:
                         platformCompatibleSetting = 1u;
                         break;
-                    case PlatformCompatibleMode.Second:
+                    case PlatformCompatibleMode.LpMSZCompat:
                         // Second mode needs feature 2. When only feature 1 is available, the value
                         // stays 0 instead of falling back to 1.
                         if (isEnablePlatformCompatible2)
@@ -472,13 +472,13 @@ namespace LmCore.Utility
                     uint platformCompatibleSwitch = 0u;
                     switch (setting.PlatformCompatibleTargetMSZ)
                     {
-                        case PlatformCompatibleTargetMSZ.Invalid:
+                        case PlatformCompatibleTargetMSZ.LpMSCompat:
                             platformCompatibleSwitch = 0u;
                             break;
-                        case PlatformCompatibleTargetMSZ.Target1:
+                        case PlatformCompatibleTargetMSZ.LpZ130Compat:
                             platformCompatibleSwitch = 1u;
                             break;
-                        case PlatformCompatibleTargetMSZ.Target2:
+                        case PlatformCompatibleTargetMSZ.LpZ250Compat:
                             platformCompatibleSwitch = 2u;
                             break;
                         default:
@@ -519,10 +519,10 @@ namespace LmCore.Utility
             uint lp_res_type = 0u;
             switch (setting.ResponseCommandSkipType)
             {
-                case ResponseCommandSkipType.Valid:
+                case ResponseCommandSkipType.SKIP:
                     lp_res_type = 1u;
                     break;
-                case ResponseCommandSkipType.Invalid:
+                case ResponseCommandSkipType.ATTACH:
                     lp_res_type = 0u;
                     break;
                 default:
@@ -1091,14 +1091,14 @@ namespace LmCore.Utility
             // 東アジア言語
             if (IsEnableEastAsianFont())
             {
-                // An unknown option is stored as 0, the same code as Compatible.
+                // An unknown option is stored as 0, the same code as Japanese.
                 uint fullStringMethod = 0u;
                 switch (setting.DefaultEastAsianFont)
                 {
-                    case EastAsianFontOptions.Compatible:
+                    case EastAsianFontOptions.Japanese:
                         fullStringMethod = 0u;
                         break;
-                    case EastAsianFontOptions.Specified:
+                    case EastAsianFontOptions.SimplifiedChinese:
                         fullStringMethod = 1u;
                         break;
                     default:

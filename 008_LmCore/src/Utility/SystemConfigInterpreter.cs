@@ -140,7 +140,7 @@ namespace LmCore.Utility
 			{
 				return;
 			}
-			// Only 0 means command use, and any nonzero value means checksum use.
+			// Only 0 means command use, and any nonzero value means code reader use.
 			var usePurpose = Interpret(ConfigAddr.rs232c_config_mode);
 			switch (usePurpose)
 			{
@@ -148,7 +148,7 @@ namespace LmCore.Utility
 					setting.UsePurpose = RS232CPortUsePurpsoe.FOR_COMMAND_CONTROL;
 					break;
 				default:
-					setting.UsePurpose = RS232CPortUsePurpsoe.CheckSum;
+					setting.UsePurpose = RS232CPortUsePurpsoe.FOR_CODE_READER;
 					break;
 			}
 			// A baud-rate code not listed below leaves BaudRate unchanged. The same applies to
@@ -324,12 +324,12 @@ namespace LmCore.Utility
 			// any nonzero value is the end time itself.
 			if (time == 0)
 			{
-				setting.TimeHoldControlType = TimeHoldControlType.Unlimit;
+				setting.TimeHoldControlType = TimeHoldControlType.Default;
 				setting.TimeHoldEndTime = 3600;
 			}
 			else
 			{
-				setting.TimeHoldControlType = TimeHoldControlType.Limit;
+				setting.TimeHoldControlType = TimeHoldControlType.TimeSpecified;
 				setting.TimeHoldEndTime = (int)time;
 			}
 			setting.PotBacklightColor_Normal = (int)Interpret(ConfigAddr.display_color_config_normal);
@@ -337,7 +337,7 @@ namespace LmCore.Utility
 			setting.PotBacklightColor_Error = (int)Interpret(ConfigAddr.display_color_config_error);
 			var language = Interpret(ConfigAddr.display_color_config_lang);
 			// Code 0 and any unknown code both select Japanese. The compatibility codes below
-			// follow the same rule with Manual and Normal.
+			// follow the same rule with NotUsed and LpMSCompat.
 			switch (language)
 			{
 				case 1:
@@ -355,28 +355,28 @@ namespace LmCore.Utility
 			switch (compatible)
 			{
 				case 1:
-					setting.PlatformCompatibleMode = PlatformCompatibleMode.MarkingDataSelection;
+					setting.PlatformCompatibleMode = PlatformCompatibleMode.Lp400Compat;
 					break;
 				case 2:
-					setting.PlatformCompatibleMode = PlatformCompatibleMode.AutomaticDetection;
+					setting.PlatformCompatibleMode = PlatformCompatibleMode.LpMSZCompat;
 					break;
 				case 0:
 				default:
-					setting.PlatformCompatibleMode = PlatformCompatibleMode.Manual;
+					setting.PlatformCompatibleMode = PlatformCompatibleMode.NotUsed;
 					break;
 			}
 			var compatibleModel = Interpret(ConfigAddr.compat_msz_config_target_model);
 			switch (compatibleModel)
 			{
 				case 1:
-					setting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.Standard;
+					setting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.LpZ130Compat;
 					break;
 				case 2:
-					setting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.FiberType;
+					setting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.LpZ250Compat;
 					break;
 				case 0:
 				default:
-					setting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.Normal;
+					setting.PlatformCompatibleTargetMSZ = PlatformCompatibleTargetMSZ.LpMSCompat;
 					break;
 			}
 		}
@@ -408,7 +408,7 @@ namespace LmCore.Utility
 			}
 			else
 			{
-				setting.ResponseCommandSkipType = ResponseCommandSkipType.Transmit;
+				setting.ResponseCommandSkipType = ResponseCommandSkipType.ATTACH;
 			}
 			setting.NormalResponse = (int)Interpret(ConfigAddr.rs232c_config_response_ack);
 			setting.AbnormalResponse = (int)Interpret(ConfigAddr.rs232c_config_response_nak);
@@ -455,11 +455,11 @@ namespace LmCore.Utility
 			// Only bit 0 of EcnEndKind decides the action, and the other bits are ignored.
 			if ((kind & 1) == 0)
 			{
-				setting.LaserStop2ActionKind = LaserStop2ActionKind.Termination;
+				setting.LaserStop2ActionKind = LaserStop2ActionKind.LASER_STOP2;
 			}
 			else
 			{
-				setting.LaserStop2ActionKind = LaserStop2ActionKind.Interruption;
+				setting.LaserStop2ActionKind = LaserStop2ActionKind.LASER_STOP1;
 			}
 			setting.SensorIn_Sel = Interpret(ConfigAddr.sensor_in_mode) != 0;
 			// A missing counter output skips only the terminal bytes, because every other IO value
@@ -1199,15 +1199,15 @@ namespace LmCore.Utility
 			setting.DefaultTextFont = text;
 			setting.DefaultHumanReadableFont = barcode;
 			var isChina = (int)Interpret(ConfigAddr.full_string_method);
-			// Only 1 selects the serif gothic font, and 0 or any other code selects Basic.
+			// Only 1 selects Simplified Chinese, and 0 or any other code selects Japanese.
 			switch (isChina)
 			{
 				case 1:
-					setting.DefaultEastAsianFont = EastAsianFontOptions.SerifGothikType;
+					setting.DefaultEastAsianFont = EastAsianFontOptions.SimplifiedChinese;
 					break;
 				case 0:
 				default:
-					setting.DefaultEastAsianFont = EastAsianFontOptions.Basic;
+					setting.DefaultEastAsianFont = EastAsianFontOptions.Japanese;
 					break;
 			}
 			setting.PowerDropDetectionLevel = (int)Interpret(ConfigAddr.power_drop_detection_level);
@@ -1215,18 +1215,18 @@ namespace LmCore.Utility
 			// v3.2.0 での変更 #19204
 			// 互換設定に項目を追加し、2件目のマーキングから操作可能とする。
 			var optiLv = Interpret(ConfigAddr.runx_config_optimization_level);
-			// Code 0 and any unknown level select Normal.
+			// Code 0 and any unknown level select Level2.
 			switch (optiLv)
 			{
 				case 1:
-					setting.PrescanOptimizationLevel = PrescanOptimization.Safety;
+					setting.PrescanOptimizationLevel = PrescanOptimization.Level1;
 					break;
 				case 2:
-					setting.PrescanOptimizationLevel = PrescanOptimization.HighSpeed;
+					setting.PrescanOptimizationLevel = PrescanOptimization.Level0;
 					break;
 				case 0:
 				default:
-					setting.PrescanOptimizationLevel = PrescanOptimization.Normal;
+					setting.PrescanOptimizationLevel = PrescanOptimization.Level2;
 					break;
 			}
 		}
@@ -1442,11 +1442,11 @@ namespace LmCore.Utility
 			var mdlMode = (byte)Interpret(ConfigAddr.default_value_fly_mode);
 			if (1 == mdlMode)
 			{
-				setting.Mode = FlyingModeOptions.PlannedMarking;
+				setting.Mode = FlyingModeOptions.FLYING;
 			}
 			else
 			{
-				setting.Mode = FlyingModeOptions.Normal;
+				setting.Mode = FlyingModeOptions.STILL;
 			}
 			var mdlDirection = (byte)Interpret(ConfigAddr.default_value_fly_direction);
 			// Code 0 and any unknown code read as Backward, which matches the 0 that
@@ -1514,14 +1514,14 @@ namespace LmCore.Utility
 				return;
 			}
 			// Each code below mirrors the mapping in TakeFlyingSetting. An enum value not listed
-			// writes 0, which reads back as Normal, Backward, NoDetection or Free.
+			// writes 0, which reads back as STILL, Backward, NoDetection or Free.
 			var mdlMode = 0u;
 			switch (setting.Mode)
 			{
-				case FlyingModeOptions.Normal:
+				case FlyingModeOptions.STILL:
 					mdlMode = 0u;
 					break;
-				case FlyingModeOptions.PlannedMarking:
+				case FlyingModeOptions.FLYING:
 					mdlMode = 1u;
 					break;
 			}

@@ -758,7 +758,7 @@ namespace LmCore.Utility
 				thumbObj.Height = 100000;
 			}
 			else if (Math.Abs(width - height) < 0.1) {
-				thumbObj.AspectRatio = AspectRatioType.Both;
+				thumbObj.AspectRatio = AspectRatioType.FREE;
 				thumbObj.Width = 100000;
 				thumbObj.Height = 100000;
 			}
