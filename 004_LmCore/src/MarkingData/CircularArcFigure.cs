@@ -607,9 +607,16 @@ namespace LmCore.MarkingData
         // ***************************************************
         internal void UpDateWithOtherData()
         {
-            // Values without a case leave the geometry untouched.
+            // Values without a case, USER included, leave the geometry untouched.
             switch (SettingType)
             {
+                // ---------------------------------------------------
+                // No data update required with user specification method
+                // because calculation was performed when setting user specified value
+                // ---------------------------------------------------
+                case OperationSettingType.USER:
+                    break;
+
                 case OperationSettingType.ON_CIRCLE:
                     UpDateOnCircle();
                     break;

@@ -940,6 +940,12 @@ namespace LmCore.MarkingData
 		VerticalCone = 3,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_Sphere))]
 		Sphere = 4,
+		/// <summary>Vertical cylinder; its two diameters are the upper and the lower one.</summary>
+		VerticalCylinder = 5,
+		/// <summary>Vertical rotary cylinder; its two diameters are the upper and the lower one.</summary>
+		VerticalRotaryCylinder = 6,
+		/// <summary>Vertical rotary cone.</summary>
+		VerticalRotaryCone = 7,
 		/// <summary>Constant focal point.</summary>
 		FocalPointConstant = 10,
 	}
@@ -1092,6 +1098,8 @@ namespace LmCore.MarkingData
 		RasterHorizontal = 5,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.TwoDimCodePatternTypeRasterVerticalName))]
 		RasterVertical = 6,
+		/// <summary>Modules with rounded corners.</summary>
+		RoundCorner = 7,
 	}
 
 	/// <summary>

@@ -192,8 +192,8 @@ namespace LmCore.MarkingData
         return;
 
       // For external data, mirror unit2 into the legacy unit field so older readers still see a
-      // unit; WEEK_BASED_YEAR, which they do not know, is written as 0.
-      this.unit = (LotUnitType)(byte)(this.unit2 == (int)LotUnitType.WEEK_BASED_YEAR ? 0 : (byte)this.unit2.Value);
+      // unit; UNDEFINED is written as 0.
+      this.unit = (LotUnitType)(byte)(this.unit2 == (int)LotUnitType.None ? 0 : (byte)this.unit2.Value);
     }
 
     [OnDeserialized]

@@ -42,5 +42,8 @@ namespace LmCore.MarkingData
 
         /// <summary>Spot piece guide with the laser off.</summary>
         LaserOffSpotPieceGuide,
+
+        /// <summary>No mode chosen.</summary>
+        NONE,
 	}
 }

@@ -22,9 +22,6 @@ namespace LmCore.MarkingData
         [TargetFunctionLimits(FunctionLimitKeys.FLK_LPABR30)]
         ABR30,
 
-        /// <summary>No image processor.</summary>
-        None,
-
         /// <summary>ABR code reader.</summary>
         ABR,
 

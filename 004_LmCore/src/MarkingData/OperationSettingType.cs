@@ -16,5 +16,7 @@ namespace LmCore.MarkingData
         THREE_POINT,
         CENTER_POINT,
         TANGENT,
+        /// <summary>User-specified values; the figure is computed when the values are set.</summary>
+        USER,
     }
 }

@@ -1085,7 +1085,8 @@ namespace LmCore.Utility
             {
                 TwoDimCodePatternType.Font or
                 TwoDimCodePatternType.Circle or
-                TwoDimCodePatternType.Dots => true,
+                TwoDimCodePatternType.Dots or
+                TwoDimCodePatternType.RoundCorner => true,
                 _ => false,
             };
         }

@@ -881,7 +881,9 @@ namespace LmCore.Utility
          GuideViewCommandParameter model = value as GuideViewCommandParameter;
          if (model != null)
          {
+            // NONE counts as area view, the same as AREA_VIEW.
             bool guideViewModeIsAreaView =
+            model.GuideViewMode == GuideViewMode.NONE ||
             model.GuideViewMode == GuideViewMode.AREA_VIEW;
 
             if (item.Name == GuideViewCommandParameter.pnGuideScanSpeed)

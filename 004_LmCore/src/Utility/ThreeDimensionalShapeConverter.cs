@@ -30,10 +30,13 @@ namespace LmCore.Utility
             {
                 switch (data.ShapeType)
                 {
-                    case ThreeDimensionalShapeType.VerticalCone:
-                        // For the vertical cone, Diameter is labelled as the upper diameter and
-                        // Diameter2 as the lower one. Other shapes keep the default labels.
+                    case ThreeDimensionalShapeType.VerticalCylinder:
+                    case ThreeDimensionalShapeType.VerticalRotaryCylinder:
+                        // For both vertical cylinder types, Diameter is labelled as the upper
+                        // diameter and Diameter2 as the lower one. Cones keep the default labels.
                         return new DynamicDisplayDescriptor(descriptor, Resources.RES_UpperDiameter);
+                    case ThreeDimensionalShapeType.VerticalCone:
+                    case ThreeDimensionalShapeType.VerticalRotaryCone:
                     default:
                         break;
                 }
@@ -42,8 +45,11 @@ namespace LmCore.Utility
             {
                 switch (data.ShapeType)
                 {
-                    case ThreeDimensionalShapeType.VerticalCone:
+                    case ThreeDimensionalShapeType.VerticalCylinder:
+                    case ThreeDimensionalShapeType.VerticalRotaryCylinder:
                         return new DynamicDisplayDescriptor(descriptor, Resources.RES_LowerDiameter);
+                    case ThreeDimensionalShapeType.VerticalCone:
+                    case ThreeDimensionalShapeType.VerticalRotaryCone:
                     default:
                         break;
                 }
@@ -53,9 +59,12 @@ namespace LmCore.Utility
                 switch (data.ShapeType)
                 {
                     case ThreeDimensionalShapeType.VerticalCone:
-                        // Length is labelled as height only for the vertical cone.
+                        // Length is labelled as height only for the non-rotary vertical cone.
                         // Every other shape keeps the default label.
                         return new DynamicDisplayDescriptor(descriptor, Resources.RES_Height);
+                    case ThreeDimensionalShapeType.VerticalCylinder:
+                    case ThreeDimensionalShapeType.VerticalRotaryCylinder:
+                    case ThreeDimensionalShapeType.VerticalRotaryCone:
                     default:
                         break;
                 }

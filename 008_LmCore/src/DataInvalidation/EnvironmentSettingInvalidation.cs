@@ -1271,7 +1271,7 @@ namespace LmCore.DataInvalidation
             // Code reader
             ImageProcessorCombinationSetting codeReader = target.CodeReader;
             // ABR10 and ABR30 are limited by separate keys, and each helper acts only when the
-            // code reader uses its own processor type. Both reset the type to None, so when both
+            // code reader uses its own processor type. Both reset the type to PV230, so when both
             // limits apply, at most one of them changes anything.
             if (codeReader != null)
             {
@@ -1339,9 +1339,9 @@ namespace LmCore.DataInvalidation
                        int.Parse(
                            Resources.PV200CommandPort);
             // This is reached only after a match on ABR10 or ABR30, so the type always differs
-            // from None here, and the change is logged without a further check.
+            // from PV230 here, and the change is logged without a further check.
             target.ImageProcessorType =
-                ImageProcessorType.None;
+                ImageProcessorType.PV230;
             string category =
                 PropertyNameHelper.ToDisplayName(
                     typeof(ImageProcessorSetting));

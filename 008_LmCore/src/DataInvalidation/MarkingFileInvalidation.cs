@@ -239,10 +239,10 @@ namespace LmCore.DataInvalidation
         private void InvalidateAbr10(LmCore.MarkingData.GeneralSetting target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            // Only the ABR10 processor type is reset to None. Other types stay.
+            // Only the ABR10 processor type is reset to PV230. Other types stay.
             if (LmCore.MarkingData.ImageProcessorType.ABR10 == target.CodeReadImageProcessorType)
             {
-                target.CodeReadImageProcessorType = LmCore.MarkingData.ImageProcessorType.None;
+                target.CodeReadImageProcessorType = LmCore.MarkingData.ImageProcessorType.PV230;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
                               LmCore.Utility.PropertyNameHelper.GetCategoryName(() => target.CodeReadImageProcessorType),
                               LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CodeReadImageProcessorType)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
@@ -252,10 +252,10 @@ namespace LmCore.DataInvalidation
         private void InvalidateAbr30(LmCore.MarkingData.GeneralSetting target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            // Only the NovaXp2_ABR30 type is reset to None. Other types stay.
+            // Only the ABR30 type is reset to PV230. Other types stay.
             if (LmCore.MarkingData.ImageProcessorType.ABR30 == target.CodeReadImageProcessorType)
             {
-                target.CodeReadImageProcessorType = LmCore.MarkingData.ImageProcessorType.None;
+                target.CodeReadImageProcessorType = LmCore.MarkingData.ImageProcessorType.PV230;
                 Add(JoinNames(LmCore.Utility.PropertyNameHelper.ToDisplayName(target.GetType()),
                               LmCore.Utility.PropertyNameHelper.GetCategoryName(() => target.CodeReadImageProcessorType),
                               LmCore.Utility.PropertyNameHelper.GetDisplayName(() => target.CodeReadImageProcessorType)), LmCore.Utility.FileConversionMessage.FileConversionKind.CHANGE);
