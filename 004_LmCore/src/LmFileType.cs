@@ -87,26 +87,11 @@ namespace LmCore
         UnknownFile = UInt16.MaxValue,
 
         /// <summary>
-        /// Marking data file held on the marker. The members from here on are named as the code calls them;
-        /// no device or file code is given for them here, so their values simply follow the highest one in
-        /// use.
+        /// Marker executable file, never sent or shown as data. The members from here on are named as
+        /// the code calls them; no device or file code is given for them here, so their values simply
+        /// follow the highest one in use.
         /// </summary>
-        LmMrk = 0x8015,
-
-        /// <summary>Marker executable file, never sent or shown as data.</summary>
         LmExe = 0x8016,
-
-        /// <summary>System file inside an archived marking file.</summary>
-        LmSystem = 0x8017,
-
-        /// <summary>Marker specific file inside an archived marking file.</summary>
-        LmSpecific = 0x8018,
-
-        /// <summary>Information file inside an archived marking file.</summary>
-        LmInfo = 0x8019,
-
-        /// <summary>LMK marking file listed by LmUtil.</summary>
-        TYPE_LMK = 0x801a,
 
         /// <summary>Authentication file that AuthFileManager sends to the marker.</summary>
         AUTH = 0x801b,
@@ -114,251 +99,14 @@ namespace LmCore
         /// <summary>Header file converted by LmFileConverter.</summary>
         Header = 0x801c,
 
-        /// <summary>Image file.</summary>
-        Image = 0x801d,
-
-        /// <summary>Image data file.</summary>
-        ImageData = 0x801e,
-
-        /// <summary>Description file of an image.</summary>
-        ImageDescription = 0x801f,
-
-        /// <summary>DXF data file.</summary>
-        DxfData = 0x8020,
-
-        /// <summary>Description file of a DXF graphic.</summary>
-        DxfDescription = 0x8021,
-
-        /// <summary>File that is never sent to the marker.</summary>
-        NotSend = 0x8022,
-
-        /// <summary>Circle (3D) data file.</summary>
-        Circle = 0x8023,
-
-        /// <summary>Cylinder (3D) data file.</summary>
-        Cylinder = 0x8024,
-
-        /// <summary>MES initial setting file.</summary>
-        MesInit = 0x8025,
-
-        /// <summary>3D data file inside an archived marking file.</summary>
-        File3d = 0x8026,
-
-        /// <summary>Marking origin file of a package.</summary>
-        MarkingOrigin = 0x8027,
-
-        /// <summary>Logo file.</summary>
-        Logo = 0x8028,
-
-        /// <summary>First logo file inside an archived marking file.</summary>
-        Logo1 = 0x8029,
-
-        /// <summary>Second logo file inside an archived marking file.</summary>
-        Logo2 = 0x802a,
-
-        /// <summary>Third logo file inside an archived marking file.</summary>
-        Logo3 = 0x802b,
-
-        /// <summary>Fourth logo file inside an archived marking file.</summary>
-        Logo4 = 0x802c,
-
-        /// <summary>Fifth logo file inside an archived marking file.</summary>
-        Logo5 = 0x802d,
-
-        /// <summary>One-dimensional code logo file.</summary>
-        Logo1d = 0x802e,
-
-        /// <summary>One-dimensional code logo file kept separate.</summary>
-        Logo1dSeparate = 0x802f,
-
-        /// <summary>Two-dimensional code logo file.</summary>
-        Logo2d = 0x8030,
-
-        /// <summary>Two-dimensional code logo file kept separate.</summary>
-        Logo2dSeparate = 0x8031,
-
-        /// <summary>Logo file kept separate.</summary>
-        LogoSeparate = 0x8032,
-
-        /// <summary>Rewritable gimmick data of a logo.</summary>
-        LogoRewritableGimmickData = 0x8033,
-
-        /// <summary>Extended (VecEx) logo file.</summary>
-        LogoEx = 0x8034,
-
-        /// <summary>First extended (VecEx) logo file.</summary>
-        LogoEx1 = 0x8035,
-
-        /// <summary>Second extended (VecEx) logo file.</summary>
-        LogoEx2 = 0x8036,
-
-        /// <summary>Third extended (VecEx) logo file.</summary>
-        LogoEx3 = 0x8037,
-
-        /// <summary>Plot logo file.</summary>
-        LogoPlt = 0x8038,
-
-        /// <summary>Extended plot logo file.</summary>
-        LogoPltEx = 0x8039,
-
-        /// <summary>Extended plot logo file with no limitation.</summary>
-        LogoPltExWithNoLimitation = 0x803a,
-
-        /// <summary>Encrypted extended plot logo file.</summary>
-        LogoPltExEncrypted = 0x803b,
-
-        /// <summary>Encrypted extended plot logo file with no limitation.</summary>
-        LogoPltExWithNoLimitationEncrypted = 0x803c,
-
-        /// <summary>Detail file of a vector logo.</summary>
-        LogoVecDetail = 0x803d,
-
         /// <summary>Vector extended logo file of a compatible backup.</summary>
         LOGO_VECTOR_EXTENDED = 0x803e,
-
-        /// <summary>Logo mark file exported by FileExportUtil.</summary>
-        Logomark = 0x803f,
-
-        /// <summary>KS logo mark file.</summary>
-        LogomarkKs = 0x8040,
-
-        /// <summary>KS logo mark file, dithered.</summary>
-        LogomarkKsDither = 0x8041,
-
-        /// <summary>KS logo mark file, halftone.</summary>
-        LogomarkKsHalftone = 0x8042,
-
-        /// <summary>KS logo mark file, averaged.</summary>
-        LogomarkKsAve = 0x8043,
-
-        /// <summary>Label mark file.</summary>
-        Labelmark = 0x8044,
 
         /// <summary>Logo held inside the marker.</summary>
         INTERNAL_LOGO = 0x8045,
 
-        /// <summary>User font file.</summary>
-        UserFont = 0x8046,
-
-        /// <summary>Font table file.</summary>
-        FontTable = 0x8047,
-
-        /// <summary>Extended font file.</summary>
-        ExtendedFont = 0x8048,
-
-        /// <summary>Extended kanji font file.</summary>
-        ExtendedFontKanji = 0x8049,
-
-        /// <summary>Proportional font file.</summary>
-        ProportionalFont = 0x804a,
-
-        /// <summary>Proportional kanji font file.</summary>
-        ProportionalFontKanji = 0x804b,
-
-        /// <summary>Kanji font file for time drawing.</summary>
-        TimeDrawingFontKanji = 0x804c,
-
-        /// <summary>External character (gaiji) font file.</summary>
-        GaijiFont = 0x804d,
-
-        /// <summary>First of the extended correction tables (5, half width).</summary>
-        ExCorrectionTable5Harf = 0x804e,
-
-        /// <summary>Last of the extended correction tables (12, kanji).</summary>
-        ExCorrectionTable12Kanji = 0x804f,
-
-        /// <summary>Second user initial setting table.</summary>
-        UserInitialSettingTable2 = 0x8050,
-
-        /// <summary>Alignment table data file.</summary>
-        AlignmentTableData = 0x8051,
-
-        /// <summary>Flying setting file.</summary>
-        FlyingSetting = 0x8052,
-
-        /// <summary>EVEC data file.</summary>
-        EvecData = 0x8053,
-
-        /// <summary>Project data file.</summary>
-        ProjectData = 0x8054,
-
-        /// <summary>Checkerboard picture data file.</summary>
-        CheckboardPictureData = 0x8055,
-
-        /// <summary>Clipboard data file.</summary>
-        TecClipboardData = 0x8056,
-
         /// <summary>Secret data file.</summary>
         SecretData = 0x8057,
-
-        /// <summary>Original J-plot file.</summary>
-        JplotOriginal = 0x8058,
-
-        /// <summary>JPEG file of a package.</summary>
-        Jpeg10 = 0x8059,
-
-        /// <summary>PDF file of a package.</summary>
-        Pdf = 0x805a,
-
-        /// <summary>Extended cue file of a package.</summary>
-        CueEx = 0x805b,
-
-        /// <summary>Extended vector file.</summary>
-        VEC_EXTEND = 0x805c,
-
-        /// <summary>Extended vector file, version 3.</summary>
-        VEC_EXTEND_V3 = 0x805d,
-
-        /// <summary>Extended vector file, version 4.</summary>
-        VEC_EXTEND_V4 = 0x805e,
-
-        /// <summary>Extended vector file, version 5.</summary>
-        VEC_EXTEND_V5 = 0x805f,
-
-        /// <summary>Word message file of a workgroup.</summary>
-        WordMessage = 0x8060,
-
-        /// <summary>Colour word message file of a workgroup.</summary>
-        ColorWordMessage = 0x8061,
-
-        /// <summary>Picture message file of a workgroup.</summary>
-        PictureMessage = 0x8062,
-
-        /// <summary>Flash message file of a workgroup.</summary>
-        FlashMessage = 0x8063,
-
-        /// <summary>Free message file of a workgroup.</summary>
-        FreeMessage = 0x8064,
-
-        /// <summary>LML message file of a workgroup.</summary>
-        LmlMessage = 0x8065,
-
-        /// <summary>Lyric message file of a workgroup.</summary>
-        LyricMessage = 0x8066,
-
-        /// <summary>Text message file of a workgroup.</summary>
-        TextMessage = 0x8067,
-
-        /// <summary>Ticker message file of a workgroup.</summary>
-        TickerMessage = 0x8068,
-
-        /// <summary>Time message file of a workgroup.</summary>
-        TimeMessage = 0x8069,
-
-        /// <summary>Clock display data file of a workgroup.</summary>
-        ClockDisplayDataFile = 0x806a,
-
-        /// <summary>Marquee message file of a workgroup.</summary>
-        MarqueeMessage = 0x806b,
-
-        /// <summary>Fixed recording reservation message file 32200 of a workgroup.</summary>
-        FixedRecordingReservationMessage32200 = 0x806c,
-
-        /// <summary>Fixed recording reservation message file 32202 of a workgroup.</summary>
-        FixedRecordingReservationMessage32202 = 0x806d,
-
-        /// <summary>Binary file of the alignment lights-on information.</summary>
-        TYPE_BIN_ALIGNMENT_LIGHTS_ON_INFO = 0x806e,
 
         /// <summary>Binary file of the finder parameters.</summary>
         TYPE_BIN_FINDER_PARAM = 0x806f,
@@ -375,20 +123,8 @@ namespace LmCore
         /// <summary>Binary file of the three-dimensional calibration setting.</summary>
         TYPE_BIN_THREE_DIMENSIONAL_CARIB_SETTING = 0x8073,
 
-        /// <summary>Text file of the marking control data.</summary>
-        TYPE_ASC_MARKING_CONTROLL_DATA = 0x8074,
-
-        /// <summary>Image captured by the finder camera.</summary>
-        CaptureImage = 0x8075,
-
         /// <summary>IPC file.</summary>
         Ipc = 0x8076,
-
-        /// <summary>MK2 data file.</summary>
-        Mk2Data = 0x8077,
-
-        /// <summary>Setting table file.</summary>
-        SetTable = 0x8078,
     }
 
     /// <summary>

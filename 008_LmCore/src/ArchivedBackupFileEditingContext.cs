@@ -146,13 +146,13 @@ namespace LmCore
             }
 
             var fileType = addedFile.FileInfo.FileType;
-            // Logo, user font and every type from ExCorrectionTable5Harf to
-            // ExCorrectionTable12Kanji are handled here. The range test depends on the enum order,
-            // so a value inserted between those two members is treated as a correction table.
+            // VEC, font and every type from DxfFile to TtdFile are handled here. The range test
+            // depends on the enum values, so a value inserted between those two members is treated
+            // as a graphic.
             // Other types, apart from the one rejected below, return null and leave the archive
             // unchanged.
-            if ((fileType == LmFileType.Logo) || (fileType == LmFileType.UserFont) ||
-                ((fileType >= LmFileType.ExCorrectionTable5Harf) && (fileType <= LmFileType.ExCorrectionTable12Kanji)))
+            if ((fileType == LmFileType.VecFile) || (fileType == LmFileType.FontFile) ||
+                ((fileType >= LmFileType.DxfFile) && (fileType <= LmFileType.TtdFile)))
             {
                 var fileManager = new PackageFileManager(fileList, infoList);
                 var orgFileName = addedFile.InnerFileInfo.Filename;
@@ -163,7 +163,7 @@ namespace LmCore
                 var workingDir = this.GetLocalDataWorkingDir();
                 addedInfo = fileManager.AddFsysResourceFile(addedFile, workingDir);
             }
-            else if (fileType == LmFileType.UserInitialSettingTable2)
+            else if (fileType == LmFileType.AlSettingFile)
             {
                 // Position correction tables cannot be added in offline editing.
                 throw new NotSupportedException("位置補正ファイルはオンライン編集でのみ追加できます。");
@@ -234,10 +234,10 @@ namespace LmCore
             foreach (var info in removingInfoList)
             {
                 var fileType = info.FileType;
-                // Types outside logo, user font and the correction-table range are skipped without
+                // Types outside VEC, font and the DxfFile to TtdFile range are skipped without
                 // error.
-                if ((fileType == LmFileType.Logo) || (fileType == LmFileType.UserFont) ||
-                    ((fileType >= LmFileType.ExCorrectionTable5Harf) && (fileType <= LmFileType.ExCorrectionTable12Kanji)))
+                if ((fileType == LmFileType.VecFile) || (fileType == LmFileType.FontFile) ||
+                    ((fileType >= LmFileType.DxfFile) && (fileType <= LmFileType.TtdFile)))
                 {
                     var resourceFileName = info.Filename;
                     var removedInfo = fileManager.RemoveFsysResourceFile(fileType, resourceFileName);
@@ -247,7 +247,7 @@ namespace LmCore
                     }
                     this.SetIsArchivedFileDirty(true);
                 }
-                else if (fileType == LmFileType.UserInitialSettingTable2)
+                else if (fileType == LmFileType.AlSettingFile)
                 {
                     // Throwing here leaves removals made earlier in this loop applied and the
                     // archive already marked dirty.
@@ -552,13 +552,13 @@ namespace LmCore
         }
 
         /// <summary>
-        /// Only Labelmark files can be exported. Counter current values are filled in only when the
+        /// Only marking files can be exported. Counter current values are filled in only when the
         /// marking file was built.
         /// </summary>
         public override System.Tuple<MarkingFile, RootFile> MakeExportingFileSet(LmFileInfo searchFileInfo)
         {
             ThrowIf.Null(searchFileInfo, nameof(searchFileInfo));
-            if (LmFileType.Labelmark != searchFileInfo.FileType)
+            if (LmFileType.MarkingFile != searchFileInfo.FileType)
             {
                 throw new NotSupportedException($"対応していないファイルタイプです。: {searchFileInfo.FileType}");
             }

@@ -765,7 +765,7 @@ namespace LmCore
                     return null;
                 }
 
-                var type = LmFileType.TYPE_BIN_ALIGNMENT_LIGHTS_ON_INFO.ToString();
+                var type = LmFileType.AlSettingFile.ToString();
                 
                 // The resource file has no parent root and uses the lights-on file type.
                 return new ResourceFile(altpFilePath, (RootFile)null, type, string.Empty);
@@ -880,7 +880,7 @@ namespace LmCore
 
             // Lights-on entries are deleted through the environment manager, not the file manager.
             // Marking status is reset to Idle afterwards.
-            bool exsist = removingInfoList.Any(i => (i.FileType == LmFileType.TYPE_BIN_ALIGNMENT_LIGHTS_ON_INFO));
+            bool exsist = removingInfoList.Any(i => (i.FileType == LmFileType.AlSettingFile));
             if (exsist && EnvironmentManager != null && EnvironmentManager != null)
             {
                 var funcLimChecker = FunctionLimitChecker.Current;

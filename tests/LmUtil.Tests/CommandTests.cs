@@ -82,6 +82,9 @@ namespace LmUtil.Tests
             return ms.ToArray();
         }
 
+        /// <summary>A DXF drawing of one line.</summary>
+        private const string Line = "0\nSECTION\n2\nENTITIES\n0\nLINE\n8\n0\n10\n0\n20\n0\n11\n10\n21\n5\n0\nENDSEC\n0\nEOF\n";
+
         private string Folder(string name) => Directory.CreateDirectory(Path.Combine(_dir, name)).Name;
 
         /// <summary>A hand-made legacy (NLM) marking file, for a source model that converts to any marker.</summary>
@@ -141,7 +144,7 @@ namespace LmUtil.Tests
                 w.Write((short)0); w.Write((short)0); w.Write((byte)1);
                 w.Write((short)1000); w.Write((short)1000); w.Write((byte)3);
             })));
-            Ok("/PD", Write("DRAW.dxf", "0\nSECTION\n2\nENTITIES\n0\nLINE\n8\n0\n10\n0\n20\n0\n11\n10\n21\n5\n0\nENDSEC\n0\nEOF\n"));
+            Ok("/PD", Write("DRAW.dxf", Line));
             // A 2 x 2, 24-bit bitmap: one white pixel.
             Ok("/PI", Write("PIC.bmp", Bytes(w =>
             {
@@ -188,16 +191,19 @@ namespace LmUtil.Tests
         }
 
         [Fact]
-        public void Backup_ThenRestore_BringsBackADeletedMarkingFile()
+        public void Backup_ThenRestore_BringsBackADeletedMarkingFileAndGraphic()
         {
             Ok("/PL", "1", LegacyFile());
+            Ok("/PD", Write("DRAW.dxf", Line));
             string backupDir = Folder("backup");
             Ok("/BK", backupDir, "Comment=nightly");
             string backup = Path.Combine(backupDir, Path.GetFileName(Directory.GetFiles(Path.Combine(_dir, backupDir)).Single()));
             Ok("/DM", "1");
+            Ok("/DG", "DRAW*");
 
             Assert.Contains("restart the laser marker", Ok("/RS", backup));
             Assert.True(Lists(Ok("/LM"), "0001 "));
+            Assert.Contains("DRAW", Ok("/LG"));
         }
 
         [Fact]

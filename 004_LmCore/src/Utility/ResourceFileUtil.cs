@@ -63,6 +63,7 @@ namespace LmCore.Utility
                 // a matching entry exists.
                 switch (fileType)
                 {
+                    case LmFileType.BmpFile:
                     case LmFileType.AlSettingFile:
                         result = resourceFiles.FirstOrDefault(r => r != null && fileType == r.FileType);
                         break;

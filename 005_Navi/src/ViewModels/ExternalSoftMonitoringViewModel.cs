@@ -116,7 +116,7 @@ namespace Navi.ViewModels
 		{
 			string message;
 
-			if(ResourceFileNameValidator.GetInstance().Validate(newFileName, out message, LmFileType.SetTable) == false)
+			if(ResourceFileNameValidator.GetInstance().Validate(newFileName, out message, LmFileType.AlSettingFile) == false)
 			{
 				var caption = Resources.RES_Error;
 				var icon = MessageIconHelper.GetMessgeIcon("ValidFileNameMessage");

@@ -646,7 +646,7 @@ namespace Navi.ViewModels
                 var proc = new WinFileSaveProcess(proxy2);
 
                 // 保存ファイル形式のタイプを作成、キャプチャ画像画像のファイル保存選択ウインドウの表示・各種設定
-                var type = LmFileType.CaptureImage;
+                var type = LmFileType.BmpFile;
                 var param = new SavingFileSelectionMessage2()
                 {
                     FileName = string.Empty,

@@ -3197,7 +3197,7 @@ namespace Navi.ViewModels
 		private void OnDataManagerFileDataChanged(object sender, FileDataChangedEventArgs e)
 		{
 			FileActionType action = e.Action;
-			if (action == FileActionType.Read && (e.Files?.Any((LmFileInfo i) => LmFileType.Mk2Data == i.FileType) ?? false))
+			if (action == FileActionType.Read && (e.Files?.Any((LmFileInfo i) => LmFileType.MarkingFile == i.FileType) ?? false))
 			{
 				ConfirmFileVersionDiff();
 			}

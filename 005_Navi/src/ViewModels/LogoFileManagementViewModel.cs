@@ -437,7 +437,7 @@ namespace Navi.ViewModels
             var selected = this.SelectedFiles;
             // A dedicated logo (type Logo) anywhere in the selection disables export, even if
             // other selected rows could be exported. A null selection also disables it.
-            if (selected == null || selected.Any(f => ((int)LmFileType.Logo) == ((int)f.FileInfo.FileType)))
+            if (selected == null || selected.Any(f => ((int)LmFileType.TtdFile) == ((int)f.FileInfo.FileType)))
             {
                 // 専用ロゴは除外する
                 return false;
@@ -783,7 +783,7 @@ namespace Navi.ViewModels
                         case LogoFileManagementViewFilterType.ExcludeTtdFile:
                             // The filter text is ignored. Every logo matches except those of type
                             // Logo, the dedicated ones; the types are compared as ints.
-                            match = !(((int)LmFileType.Logo) == ((int)resource.FileType));
+                            match = !(((int)LmFileType.TtdFile) == ((int)resource.FileType));
                             break;
 
                         default:

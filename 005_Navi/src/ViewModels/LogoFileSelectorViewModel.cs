@@ -26,7 +26,7 @@ namespace Navi.ViewModels
         private ICommand cancelCommand;
 
         /// <summary>
-        /// <see cref="ResourceFile.FileType"/>が<see cref="LmFileType.Logo"/>のファイル、
+        /// <see cref="ResourceFile.FileType"/>が<see cref="LmFileType.TtdFile"/>のファイル、
         /// すなわち専用ロゴを除いてフィルタリングを行うPredicate。
         /// </summary>
         private Predicate<object> ttdFileFilter;

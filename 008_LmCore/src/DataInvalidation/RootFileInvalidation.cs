@@ -207,7 +207,7 @@ namespace LmCore.DataInvalidation
             foreach (var resource in resources) {
                 var fileType = resource.FileType;
                 switch (fileType) {
-                    case LmFileType.GaijiFont:
+                    case LmFileType.FontFile:
                         // A gaiji font is removed only when its limit is set and FontSlot.IsGbFont
                         // accepts its key. Other gaiji fonts are kept.
                         if (!existsGaijiFont || !FontSlot.IsGbFont(resource.Key))
@@ -218,10 +218,10 @@ namespace LmCore.DataInvalidation
                             rootFile,
                             resource);
                         continue;
-                    case LmFileType.EvecData:
-                    case LmFileType.ProjectData:
-                    case LmFileType.CheckboardPictureData:
-                    case LmFileType.TecClipboardData:
+                    case LmFileType.DxfFile:
+                    case LmFileType.HpglFile:
+                    case LmFileType.BmpFile:
+                    case LmFileType.JpegFile:
                         // The comment-format limit wins. Once the file is removed, its
                         // intermediate data size is never checked.
                         if (existsCommentFormat) {

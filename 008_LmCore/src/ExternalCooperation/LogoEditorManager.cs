@@ -151,7 +151,7 @@ namespace LmCore.ExternalCooperation
                                                      .Distinct();
             var workDirs = modelNames.Select(m => SystemDirectory.GetLogoEditorWorkingDirectoryPath(m));
 
-            var filter = "*" + LmFileType.Logo.GetFileExtension(false);
+            var filter = "*" + LmFileType.VecFile.GetFileExtension(false);
 
             foreach (var workDir in workDirs)
             {

@@ -52,15 +52,15 @@ namespace LmCore.MarkingEdit
         {
             var supportedTypes = new List<LmFileType>
             {
-                LmFileType.LogoPlt,
+                LmFileType.VecFile,
             };
 
             if(FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.VecExFileOption))
             {
-                supportedTypes.Add(LmFileType.LogoPltEx);
-                supportedTypes.Add(LmFileType.LogoPltExWithNoLimitation);
-                supportedTypes.Add(LmFileType.LogoPltExEncrypted);
-                supportedTypes.Add(LmFileType.LogoPltExWithNoLimitationEncrypted);
+                supportedTypes.Add(LmFileType.DxfFile);
+                supportedTypes.Add(LmFileType.HpglFile);
+                supportedTypes.Add(LmFileType.BmpFile);
+                supportedTypes.Add(LmFileType.JpegFile);
             }
 
             if(withTtd && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.PlotResEncryptionOption))

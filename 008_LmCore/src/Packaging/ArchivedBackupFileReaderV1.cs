@@ -154,7 +154,7 @@ namespace LmCore.Packaging
                     util.AddFsysResourceFiles(resourceFiles, workingDir, packFileManager);
 
                     // ALTPファイル
-                    var fontFile = ResourceFileUtil.GetInstance().FindFirst(LmFileType.AlignmentTableData, resourceFiles);
+                    var fontFile = ResourceFileUtil.GetInstance().FindFirst(LmFileType.AlSettingFile, resourceFiles);
                     var altpFileEntity = packFileManager.AddAltpFileEntity(fontFile, workingDir);
                 
                     // メンテナンスログ

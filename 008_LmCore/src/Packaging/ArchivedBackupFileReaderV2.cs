@@ -151,7 +151,7 @@ namespace LmCore.Packaging
                 // フォントファイル(*.fnt)が欠損している場合はダミーファイルで補間する
                 packaging.MakeMissingFontFiles(sourceResFiles);
                 packaging.AddFsysResourceFiles(sourceResFiles, tmpDir, tmpOpener);
-                var flyingSetting = ResourceFileUtil.GetInstance().FindFirst(LmFileType.FlyingSetting, sourceResFiles);
+                var flyingSetting = ResourceFileUtil.GetInstance().FindFirst(LmFileType.AlSettingFile, sourceResFiles);
                 // Must run before AddEnvironmentSetting, which takes the altpInfo returned here.
                 LmAltpInfo altpInfo = tmpOpener.AddAltpFileEntity(flyingSetting, tmpDir);
                 var operationLog = root.Operations;

@@ -85,14 +85,14 @@ namespace LmCore.Packaging
             {
                 switch (r.FileType)
                 {
-                    // Only the 3D file and logos 1 to 5 are kept. Every other resource type is
+                    // Only the graphic (logo) files are kept. Every other resource type is
                     // removed.
-                    case LmFileType.File3d:
-                    case LmFileType.Logo1:
-                    case LmFileType.Logo2:
-                    case LmFileType.Logo3:
-                    case LmFileType.Logo4:
-                    case LmFileType.Logo5:
+                    case LmFileType.VecFile:
+                    case LmFileType.DxfFile:
+                    case LmFileType.HpglFile:
+                    case LmFileType.BmpFile:
+                    case LmFileType.JpegFile:
+                    case LmFileType.TtdFile:
                         break;
                     default:
                         rootFile.RemoveResource(r, false);

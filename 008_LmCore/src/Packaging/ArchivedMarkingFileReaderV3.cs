@@ -150,14 +150,14 @@ namespace LmCore.Packaging
             {
                 switch (info.FileType)
                 {
-                    // System, 3D and logo entries keep their files.
-                    case LmFileType.LmSystem:
-                    case LmFileType.File3d:
-                    case LmFileType.Logo1:
-                    case LmFileType.Logo2:
-                    case LmFileType.Logo3:
-                    case LmFileType.Logo4:
-                    case LmFileType.Logo5:
+                    // Font and graphic (logo) entries keep their files.
+                    case LmFileType.FontFile:
+                    case LmFileType.VecFile:
+                    case LmFileType.DxfFile:
+                    case LmFileType.HpglFile:
+                    case LmFileType.BmpFile:
+                    case LmFileType.JpegFile:
+                    case LmFileType.TtdFile:
                         continue;
 
                     case LmFileType.MarkingFile:
@@ -168,12 +168,12 @@ namespace LmCore.Packaging
                         packFileManager.RemoveMarkingFile(info.Fileno);
                         continue;
 
-                    case LmFileType.LmInfo:
+                    case LmFileType.RootFile:
                     default:
                         break;
                 }
 
-                // Only LmInfo and types not listed above reach this point, and they lose their lm
+                // Only RootFile and types not listed above reach this point, and they lose their lm
                 // file.
                 packFileManager.RemoveLmFile(info.Fileno);
             }

@@ -156,11 +156,11 @@ namespace LmCore.Packaging
               ExportFontFile(exportingFile, tmpPath);
           };
           break;
-        case LmFileType.Logomark:
-        case LmFileType.LogomarkKs:
-        case LmFileType.LogomarkKsDither:
-        case LmFileType.LogomarkKsHalftone:
-        case LmFileType.LogomarkKsAve:
+        case LmFileType.VecFile:
+        case LmFileType.DxfFile:
+        case LmFileType.HpglFile:
+        case LmFileType.BmpFile:
+        case LmFileType.JpegFile:
           // FSYS ロゴ保存。
           action = (tmpPath) => {
             var exportingFile = Utility.ResourceFileUtil.GetInstance().FindFirst(searchFileInfo, searchFiles);
@@ -204,7 +204,7 @@ namespace LmCore.Packaging
     }
 
     /// <summary>
-    /// A plain logomark is copied as is. Other logo types are extracted to their original form by
+    /// A VEC logo is copied as is. Other logo types are extracted to their original form by
     /// the registered converter, which receives DateModified. With no converter registered, only
     /// the delete of the destination happens.
     /// </summary>
@@ -216,7 +216,7 @@ namespace LmCore.Packaging
       var srcFilePath = resourceFile.InnerFilepath;
       ThrowIfExportingFileNotFound(srcFilePath);
       Utility.WinFileSystemHelper.DeleteFile(dstFilePath);
-      if (LmFileType.Logomark == resourceFile.FileType)
+      if (LmFileType.VecFile == resourceFile.FileType)
       {
         Utility.WinFileSystemHelper.Copy(srcFilePath, dstFilePath, true); // コピーの日時は維持しない。
         Utility.WinFileSystemHelper.RemoveReadOnlyAndHiddenAttributes(dstFilePath);

@@ -1401,7 +1401,7 @@ namespace LmCore.Packaging
                             // ロゴ
                             resourceFile = MakeLogoFile(fileInfo);
                             break;
-                        case LmFileType.JplotOriginal:
+                        case LmFileType.AlSettingFile:
                             break;
                     }
                     if (resourceFile != null)
@@ -1578,7 +1578,7 @@ namespace LmCore.Packaging
                     WinFileSystemHelper.SetLastWriteTime(innerFilePath, dateModified);
 
                     // かならずリソースファイルの種類にするためにここで生成する。
-                    string fileType = LmFileType.JplotOriginal.ToString();
+                    string fileType = LmFileType.AlSettingFile.ToString();
                     result = new ResourceFile(innerFilePath, null, fileType, string.Empty);
                     UpdateLocalFileInfo(altpInfo, result);
                 }

@@ -583,8 +583,8 @@ namespace LmCore.Packaging
                 {
                     var origFileName = nameSelector(item) ?? string.Empty;
                     // The name is checked with the standard extension for its file type in place
-                    // of its own. Example: a Pdf file named "a.xyz" is checked as "a" plus the
-                    // extension that GetFileExtension(false) gives for Pdf.
+                    // of its own. Example: a TtdFile named "a.xyz" is checked as "a" plus the
+                    // extension that GetFileExtension(false) gives for TtdFile.
                     var stdFileName = ToStandardFileExtension(origFileName, fileType);
 
                     string errorMes;
@@ -600,9 +600,9 @@ namespace LmCore.Packaging
 
         private static bool IsValidatableResourceFileName(LmFileType fileType)
         {
-            if (fileType == LmFileType.Jpeg10 || fileType == LmFileType.JpegFile |
-                fileType == LmFileType.Pdf ||
-                fileType == LmFileType.CueEx ||
+            if (fileType == LmFileType.VecFile || fileType == LmFileType.JpegFile |
+                fileType == LmFileType.TtdFile ||
+                fileType == LmFileType.AlSettingFile ||
                 fileType.IsFontFileType())
             {
                 return true;

@@ -578,18 +578,15 @@ namespace LmCore.Session
                         // shows as "[0012] A".
                         result = $@"[{fileno:0000}] {filename}";
                         break;
-                    case LmFileType.Image:
+                    case LmFileType.BmpFile:
                     case LmFileType.FontFile:
                     case LmFileType.DxfFile:
-                    case LmFileType.DxfData:
-                    case LmFileType.ImageData:
-                    case LmFileType.NotSend:
+                    case LmFileType.TtdFile:
                     case LmFileType.LmExe:
-                    case LmFileType.DxfDescription:
-                    case LmFileType.ImageDescription:
-                    case LmFileType.Circle:
-                    case LmFileType.MesInit:
-                    case LmFileType.Cylinder:
+                    case LmFileType.JpegFile:
+                    case LmFileType.VecFile:
+                    case LmFileType.AlSettingFile:
+                    case LmFileType.HpglFile:
                         string title = fileInfo.Filename ?? string.Empty;
                         result = title;
 

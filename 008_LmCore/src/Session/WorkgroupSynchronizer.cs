@@ -206,8 +206,8 @@ namespace LmCore.Session
         }
 
         /// <summary>
-        /// A PictureMessage keeps its Filename; a TextMessage with Fileno 12 becomes "12". Any type
-        /// outside the first three, including unlisted ones, uses the number.
+        /// A font, TTD or graphic file keeps its Filename; a MarkingFile with Fileno 12 becomes "12".
+        /// Any other type, including unlisted ones, uses the number.
         /// </summary>
         internal static string GetWinFileName(LmFileInfo lmFileInfo)
         {
@@ -215,22 +215,26 @@ namespace LmCore.Session
 
             switch (lmFileInfo.FileType)
             {
-                case LmFileType.WordMessage :
-                case LmFileType.ColorWordMessage :
-                case LmFileType.PictureMessage:
+                case LmFileType.FontFile :
+                case LmFileType.TtdFile :
+                case LmFileType.VecFile:
+                case LmFileType.DxfFile:
+                case LmFileType.HpglFile:
+                case LmFileType.BmpFile:
+                case LmFileType.JpegFile:
                     return lmFileInfo.Filename;
 
-                case LmFileType.FlashMessage:
-                case LmFileType.FreeMessage:
-                case LmFileType.LmlMessage:
-                case LmFileType.LyricMessage:
-                case LmFileType.TextMessage:
-                case LmFileType.TickerMessage:
-                case LmFileType.TimeMessage:
-                case LmFileType.ClockDisplayDataFile:
-                case LmFileType.MarqueeMessage:
-                case LmFileType.FixedRecordingReservationMessage32200:
-                case LmFileType.FixedRecordingReservationMessage32202:
+                case LmFileType.RootFile:
+                case LmFileType.CommonFile:
+                case LmFileType.MarkingFile:
+                case LmFileType.ScriptFile:
+                case LmFileType.EnvironmentFile:
+                case LmFileType.BackgroundImage:
+                case LmFileType.AuthUsers:
+                case LmFileType.AuthSettings:
+                case LmFileType.SystemBackupFile:
+                case LmFileType.AlSettingFile:
+                case LmFileType.UnknownFile:
                 default:
                     return lmFileInfo.Fileno.ToString();
             }

@@ -138,8 +138,8 @@ namespace LmCore.Utility
             uint renewalFileClusterSize = 0;
             uint existingFileClusterSize = 0;
 
-            // The result is a list because it is enumerated twice below. Only image, font-table
-            // and font files pass the filter.
+            // The result is a list because it is enumerated twice below. Only graphic and font
+            // files pass the filter.
             resourceFiles = this.FilterResourceFiles(resourceFiles);
             foreach (var rscFile in resourceFiles)
             {
@@ -269,14 +269,14 @@ namespace LmCore.Utility
                 var fileType = rscFile?.FileType ?? (LmFileType)ushort.MaxValue;
                 switch (fileType)
                 {
-                    case LmFileType.Image:
-                    case LmFileType.FontTable:
+                    case LmFileType.BmpFile:
+                    case LmFileType.FontFile:
 
-                    case LmFileType.ExtendedFont:
-                    case LmFileType.ExtendedFontKanji:
-                    case LmFileType.ProportionalFont:
-                    case LmFileType.ProportionalFontKanji:
-                    case LmFileType.TimeDrawingFontKanji:
+                    case LmFileType.VecFile:
+                    case LmFileType.DxfFile:
+                    case LmFileType.HpglFile:
+                    case LmFileType.JpegFile:
+                    case LmFileType.TtdFile:
                         filtedFiles.Add(rscFile);
                         continue;
 
@@ -431,8 +431,8 @@ namespace LmCore.Utility
         }
 
         /// <summary>
-        /// Images and fonts are matched by file name within the same type. Font tables are matched
-        /// by slot key. Other types and null give no entries.
+        /// Graphics (logos) are matched by file name within the same type. Fonts are matched by
+        /// slot key. Other types and null give no entries.
         /// </summary>
         private IEnumerable<LmFileInfo> FindAllFileInfo(LmRootFile lmRootFile, ResourceFile resourceFile)
         {
@@ -440,17 +440,17 @@ namespace LmCore.Utility
             {
                 switch (resourceFile.FileType)
                 {
-                    case LmFileType.Image:
+                    case LmFileType.BmpFile:
                         return this.FindAllFileInfoByFileName(lmRootFile, resourceFile.FileType, Path.GetFileName(resourceFile.InnerFilepath));
 
-                    case LmFileType.ExtendedFont:
-                    case LmFileType.ExtendedFontKanji:
-                    case LmFileType.ProportionalFont:
-                    case LmFileType.ProportionalFontKanji:
-                    case LmFileType.TimeDrawingFontKanji:
+                    case LmFileType.VecFile:
+                    case LmFileType.DxfFile:
+                    case LmFileType.HpglFile:
+                    case LmFileType.JpegFile:
+                    case LmFileType.TtdFile:
                         return this.FindAllFileInfoByFileName(lmRootFile, resourceFile.FileType, Path.GetFileName(resourceFile.InnerFilepath));
 
-                    case LmFileType.FontTable:
+                    case LmFileType.FontFile:
                         return this.FindAllFileInfoBySlotKey(lmRootFile, resourceFile.Key);
 
                     default:

@@ -67,13 +67,13 @@ namespace LmCore.Utility
       // Types not listed here leave the result null.
       switch (fileInfo.FileType)
       {
-        case LmFileType.Logo   : ret = CreateVec    (fileInfo, workingDir);               break;
+        case LmFileType.VecFile   : ret = CreateVec    (fileInfo, workingDir);               break;
         case LmFileType.TtdFile: ret = CreateTtd(fileInfo, workingDir);               break;
         case LmFileType.FontFile   : ret = CreateFont   (fileInfo, workingDir, lmRootFile);   break;
-        case LmFileType.LogoEx :
-        case LmFileType.LogoEx1:
-        case LmFileType.LogoEx2:
-        case LmFileType.LogoEx3: ret = CreateVecEx  (fileInfo, workingDir);               break;
+        case LmFileType.DxfFile :
+        case LmFileType.HpglFile:
+        case LmFileType.BmpFile:
+        case LmFileType.JpegFile: ret = CreateVecEx  (fileInfo, workingDir);               break;
         case LmFileType.Header :
         case LmFileType.UnknownFile: ret = CreateDefault(fileInfo, workingDir);               break;
       }

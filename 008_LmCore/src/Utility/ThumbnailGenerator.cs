@@ -70,10 +70,10 @@ namespace LmCore.Utility
 					return GenerateVecThumbnail(resourceFile);
 				case LmFileType.FontFile:
 					return GenerateFontThumbnail(resourceFile);
-				case LmFileType.VEC_EXTEND:
-				case LmFileType.VEC_EXTEND_V3:
-				case LmFileType.VEC_EXTEND_V4:
-				case LmFileType.VEC_EXTEND_V5:
+				case LmFileType.DxfFile:
+				case LmFileType.HpglFile:
+				case LmFileType.BmpFile:
+				case LmFileType.JpegFile:
 					return GenerateVecExThumbnail(resourceFile, targetParent);
 				//現HPSやPNDは、空のサムネールを返す
 				default:
