@@ -185,20 +185,11 @@ namespace LmCore
         /// </summary>
         Undefined = 0x102,
 
-        /// <summary>Archived marking file, version 3.</summary>
-        Version3 = 0x103,
-
         /// <summary>Archived backup file, version 2.</summary>
         V2 = 0x104,
 
-        /// <summary>Archived backup file, version 2.1.</summary>
-        V2_1 = 0x105,
-
         /// <summary>LMP archived backup file.</summary>
         Lmp = 0x106,
-
-        /// <summary>LMC archived backup file.</summary>
-        Lmc = 0x107,
 
         /// <summary>Backup data read by the version 2 archived backup reader.</summary>
         Data = 0x108,
@@ -209,23 +200,8 @@ namespace LmCore
         /// <summary>Package file with a comment.</summary>
         CommentPackage = 0x10A,
 
-        /// <summary>Package file opened for editing.</summary>
-        PackageFile = 0x10B,
-
-        /// <summary>Compatible package file opened for editing.</summary>
-        PackageCompatibleFile = 0x10C,
-
         /// <summary>Package folder opened for editing.</summary>
         PackageFolder = 0x10D,
-
-        /// <summary>Compatible package folder opened for editing.</summary>
-        PackageCompatibleFolder = 0x10E,
-
-        /// <summary>Compatible marking file opened for editing.</summary>
-        MarkingCompatibleFile = 0x10F,
-
-        /// <summary>Compatible backup file.</summary>
-        BackupCompatibleFile = 0x110,
 
         /// <summary>Backup file with LDR data.</summary>
         BackupFileWithLDR = 0x111,
@@ -233,50 +209,14 @@ namespace LmCore
         /// <summary>Compatible backup file with LDR data.</summary>
         CompatibleBackupFileWithLDR = 0x112,
 
-        /// <summary>Backup data file of a single component.</summary>
-        BackupDataFileSingleComponent = 0x113,
-
-        /// <summary>Backup on USB memory for a full restore.</summary>
-        UsbBackup = 0x114,
-
         /// <summary>Letra backup for a full restore.</summary>
         Letra = 0x115,
 
         /// <summary>Backup of the Windows LMK software.</summary>
         BACKUP_WINLMK = 0x116,
 
-        /// <summary>LMK LMDAU SP backup.</summary>
-        LMK_LMDAU_SP = 0x117,
-
-        /// <summary>LMK LMU BP backup.</summary>
-        LMK_LMU_BP = 0x118,
-
-        /// <summary>Environment setting file of a backup.</summary>
-        EnvironmentSetting = 0x119,
-
         /// <summary>Obsolete label mark backup file.</summary>
         LabelmarkObsoleteBk = 0x11A,
-
-        /// <summary>HDX backup information file.</summary>
-        HDX = 0x11B,
-
-        /// <summary>LZX backup information file.</summary>
-        LZX = 0x11C,
-
-        /// <summary>Exported marking file of a conversion.</summary>
-        Export = 0x11D,
-
-        /// <summary>LMD marking file for conversion.</summary>
-        Lmd = 0x11E,
-
-        /// <summary>LMF marking file for conversion.</summary>
-        Lmf = 0x11F,
-
-        /// <summary>LMJ marking file for conversion.</summary>
-        Lmj = 0x120,
-
-        /// <summary>RLD marking file for conversion.</summary>
-        Rld = 0x121,
 
         /// <summary>Conversion target marking file.</summary>
         LmTarget = 0x122,
@@ -287,61 +227,7 @@ namespace LmCore
         /// <summary>Image file.</summary>
         Image = 0x124,
 
-        /// <summary>Archived marking file for import.</summary>
-        ARCHIVED_MARKING = 0x125,
-
         /// <summary>Marking file for import.</summary>
         MARKING = 0x126,
-
-        /// <summary>Compatible marking file for import.</summary>
-        COMPATIBLE_MARKING = 0x127,
-
-        /// <summary>Compatible marking file for import, ND type.</summary>
-        COMPATIBLE_MARKING_ND = 0x128,
-
-        /// <summary>CSV file.</summary>
-        Csv = 0x129,
-
-        /// <summary>Log file.</summary>
-        Log = 0x12A,
-
-        /// <summary>Error log file.</summary>
-        ErrorLog = 0x12B,
-
-        /// <summary>File with the data of all laser power logs.</summary>
-        DataOfAllLaserPowerLog = 0x12C,
-
-        /// <summary>LGXZ database file of legacy conversion.</summary>
-        DB_TYPE_LGXZ = 0x12D,
-
-        /// <summary>LZS marking file.</summary>
-        LZS = 0x12E,
-
-        /// <summary>LMFD marking file.</summary>
-        Lmfd = 0x12F,
-
-        /// <summary>LMSSD marking file.</summary>
-        Lmssd = 0x130,
-
-        /// <summary>Legacy laser FS marking file, version 1.41 and later.</summary>
-        LaserfsAfter141 = 0x131,
-
-        /// <summary>Legacy laser SSD marking file, version 1.41 and later.</summary>
-        LaserssdAfter141 = 0x132,
-
-        /// <summary>Mark code file.</summary>
-        MarkCode = 0x133,
-
-        /// <summary>Mark project file.</summary>
-        MarkProject = 0x134,
-
-        /// <summary>Legacy file with navigation and parameter data.</summary>
-        NaviAndParamData = 0x135,
-
-        /// <summary>Legacy compressed navigation file.</summary>
-        NaviCompressed = 0x136,
-
-        /// <summary>No file type.</summary>
-        None = 0x137,
     }
 }

@@ -401,7 +401,7 @@ namespace LmCore
                 return string.Empty;
             }
 
-            var extension = NaviFileType.EnvironmentSetting.GetFileExtension();
+            var extension = NaviFileType.BackupFile.GetFileExtension();
             var fileName = modelName + extension;
             var filePath = System.IO.Path.Combine(defaultDir, fileName);
 

@@ -48,21 +48,20 @@ namespace LmCore
         /// <exception cref="NotSupportedException">対応していない型</exception>
         internal ArchivedFileEditingContext Create(NaviFileType type)
         {
-            // Each call returns a new context that the caller must dispose. Marking and backup
-            // file types, including their compatible forms, get ArchivedBackupFileEditingContext.
-            // Package file and folder types get ArchivedMarkingFileEditingContext.
+            // Each call returns a new context that the caller must dispose. Backup files and the
+            // compatible backup folders get ArchivedBackupFileEditingContext. Marking files and the
+            // compatible (NLM, ZLM) marking files get ArchivedMarkingFileEditingContext.
             switch (type)
             {
-                case NaviFileType.MarkerFile:
-                case NaviFileType.MarkingCompatibleFile:
+                case NaviFileType.SolsaviaBkupDirectory:
                 case NaviFileType.BackupFile:
-                case NaviFileType.BackupCompatibleFile:
+                case NaviFileType.SolsaviaBackupDirectory:
                     return new ArchivedBackupFileEditingContext();
 
-                case NaviFileType.PackageFile:
-                case NaviFileType.PackageCompatibleFile:
+                case NaviFileType.MarkerFile:
+                case NaviFileType.NlmFile:
                 case NaviFileType.PackageFolder:
-                case NaviFileType.PackageCompatibleFolder:
+                case NaviFileType.ZlmFile:
                     return new ArchivedMarkingFileEditingContext();
 
                 default:

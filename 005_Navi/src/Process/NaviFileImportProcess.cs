@@ -120,15 +120,15 @@ namespace Navi.Process
             // a host exists and its model name starts with the series constant.
             IEnumerable<NaviFileType> ExtGen()
             {
-                yield return NaviFileType.ARCHIVED_MARKING;
+                yield return NaviFileType.MarkerFile;
                 yield return NaviFileType.MARKING;
                 if (includeConv)
                 {
-                    yield return NaviFileType.COMPATIBLE_MARKING;
+                    yield return NaviFileType.NlmFile;
                     string? modelName = MarkingDataManager.Host?.ModelName;
                     if (!string.IsNullOrEmpty(modelName) && modelName.StartsWith(LmData.Properties.Constants.Default.SeriesNameLpZv))
                     {
-                        yield return NaviFileType.COMPATIBLE_MARKING_ND;
+                        yield return NaviFileType.ZlmFile;
                     }
                 }
             }

@@ -418,7 +418,7 @@ namespace Navi.ViewModels
                 return;
             }
 
-            const NaviFileType FileType = NaviFileType.Csv;
+            const NaviFileType FileType = NaviFileType.TsvFile;
             string defaultExt = FileType.GetFileExtension();
             var dialog = new SavingFileSelectionMessage2
             {

@@ -456,7 +456,7 @@ namespace Navi.ViewModels
                 return;
             }
 
-            var fileType = NaviFileType.ErrorLog;
+            var fileType = NaviFileType.TsvFile;
             var extension = fileType.GetFileExtension();
             var message = new SavingFileSelectionMessage2
             {

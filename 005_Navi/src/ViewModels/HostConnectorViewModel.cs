@@ -313,7 +313,7 @@ namespace Navi.ViewModels
                         this.OpenFileWithFileDialog(
                             new NaviFileType[]
                             {
-                                NaviFileType.BackupCompatibleFile,
+                                NaviFileType.SolsaviaBackupDirectory,
                                 NaviFileType.CompatibleBackupFileWithLDR
                             });
                     },

@@ -457,7 +457,7 @@ namespace Navi.ViewModels
                 return;
             }
 
-            var targetFileType = NaviFileType.DataOfAllLaserPowerLog;
+            var targetFileType = NaviFileType.TsvFile;
 
             var initSaveInfo = new SavingFileSelectionMessage2()
             {

@@ -265,8 +265,8 @@ namespace Navi.ViewModels
         {
             TargetDirectoryNames = new List<string>()
             {
-                NaviFileType.BackupFile.GetDirectoryName(),
-                NaviFileType.Log.GetDirectoryName()
+                NaviFileType.SolsaviaBkupDirectory.GetDirectoryName(),
+                NaviFileType.SolsaviaBackupDirectory.GetDirectoryName()
             };
         }
 

@@ -53,7 +53,7 @@ namespace LmCore.Conversion
 
             switch (fileType)
             {
-                case NaviFileType.LMK_LMDAU_SP:
+                case NaviFileType.SolsaviaBkupDirectory:
                     LmdauMachineParameters nlmMachineInfoList = LmdauMachineParameters.GetInstance();
                     NlmFileConverter nlmFileConverter = NlmFileConverter.GetInstance();
                     LmdauClmFileConverter lmdauClmFileConverter = LmdauClmFileConverter.GetInstance();
@@ -61,7 +61,7 @@ namespace LmCore.Conversion
 					PlatformCompatibleMode nlmCompatibleMode = PlatformCompatibleMode.NLM_Compatible;
                     return new CompatibleBackupFileReader(nlmMachineInfoList, nlmFileConverter, lmdauClmFileConverter, lmdauSysIniFileConverter, nlmCompatibleMode);
 
-                case NaviFileType.LMK_LMU_BP:
+                case NaviFileType.SolsaviaBackupDirectory:
                     Zlm.LmuMachineParameters zlmMachineInfoList = Zlm.LmuMachineParameters.GetInstance();
                     Zlm.ZlmFileConverter zlmFileConverter = Zlm.ZlmFileConverter.GetInstance();
                     Zlm.LmuClmFileConverter lmuClmFileConverter = Zlm.LmuClmFileConverter.GetInstance();

@@ -41,14 +41,14 @@ namespace LmCore.Conversion
         /// <returns>生成したファイル変換オブジェクトインスタンス。</returns>
         internal static CompatibleMarkingFileReader Create(string path)
         {
-            // Only Lmj and Rld files produce a reader. Export is also the result for unrecognised
+            // Only Lmj and Rld files produce a reader. UnknownFile is the result for unrecognised
             // or missing paths, and backup directories (Lmd, Lmf) fall to the default branch, so
             // all of these throw NotSupportedException.
             NaviFileType fileType = ConversionUtil.GetInstance().ConvertToFileType(path);
             switch (fileType)
             {
                 default:
-                case NaviFileType.Export:
+                case NaviFileType.UnknownFile:
                     throw new NotSupportedException("対応していないファイルです。: " + path);
                 case NaviFileType.NlmFile:
                     {

@@ -25,12 +25,12 @@ namespace LmCore.Conversion
         }
 
         /// <summary>
-        /// Export doubles as the "unrecognised" result: for a path whose kind can't be determined,
+        /// UnknownFile is the "unrecognised" result: for a path whose kind can't be determined,
         /// a directory whose parent name doesn't match, or a file with an unknown extension.
         /// </summary>
         public NaviFileType ConvertToFileType(string path)
         {
-            var resultType = NaviFileType.Export;
+            var resultType = NaviFileType.UnknownFile;
             var isDirectory = WinFileSystemHelper.PathIsDirectory(path);
             if (isDirectory != null)
             {
@@ -210,7 +210,7 @@ namespace LmCore.Conversion
                 case NaviFileType.SolsaviaBkupDirectory:
                     serialNo = CompatibleBackupFileReader.GetSerialNumber(path);
                     break;
-                case NaviFileType.Export:
+                case NaviFileType.UnknownFile:
                 case NaviFileType.NlmFile:
                 case NaviFileType.Lmp:
                 case NaviFileType.ZlmFile:
