@@ -1080,7 +1080,7 @@ namespace LmCore
                     WinFileSystemHelper.Copy(sourceItem.InnerFilepath, fileName, false);
                 }
 
-                if (sourceItem.Type == ResourceType.AltXypInfo)
+                if (sourceItem.Type == ResourceType.AlSetting)
                 {
                     if (this.EnvironmentManager != null)
                     {

@@ -27,9 +27,6 @@ namespace LmCore.MarkingData
 		/// <summary>Unknown file type</summary>
 		UNKNOWN,
 
-		/// <summary>Shaded bitmap logo.</summary>
-		BMP_SHADE,
-
 		/// <summary>Binary logo.</summary>
 		Binary,
 

@@ -20,22 +20,7 @@ namespace LmCore.MarkingData
 		/// <summary>Default resource.</summary>
 		Default,
 
-		/// <summary>Local resource.</summary>
-		Local,
-
-		/// <summary>Marking data resource.</summary>
-		MarkingData,
-
-		/// <summary>Alt XYP information resource.</summary>
-		AltXypInfo,
-
 		/// <summary>UPdvs4 resource.</summary>
 		UPdvs4,
-
-		/// <summary>FSYS resource.</summary>
-		FSYS,
-
-		/// <summary>Setting table resource.</summary>
-		SetTable,
 	}
 }

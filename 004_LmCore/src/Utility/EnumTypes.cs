@@ -38,12 +38,6 @@ namespace LmCore.Utility
         CreateDefaultOutFonFolderPath,
         /// <summary>Replacing VecEx files with upgraded ones.</summary>
         ReplaceVecExToUpgraded,
-        /// <summary>Environment settings of a full restore.</summary>
-        FullRestore_EnvSetting,
-        /// <summary>Verifying a marking file in LmUtil.</summary>
-        MarkFile,
-        /// <summary>Working space of LmUtil.</summary>
-        SD_WORKSPACE,
     }
 
     public enum SaveFailureReason

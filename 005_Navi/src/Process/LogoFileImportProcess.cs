@@ -131,7 +131,7 @@ namespace Navi.Process
                 return false;  
 
             // 保存先フォルダ外、またはアプリ内蔵の場合は編集不可。
-            if ((ResourceType.Local != targetResource.Type) ||
+            if ((ResourceType.Logo != targetResource.Type) ||
                 (LmFileType.INTERNAL_LOGO == targetResource.FileType))
             {
                 return false;
@@ -290,7 +290,7 @@ namespace Navi.Process
                 return false;
 
             // 保存先フォルダ外、またはアプリ内蔵の場合はコピー不可。
-            if ((ResourceType.Local != targetResource.Type) ||
+            if ((ResourceType.Logo != targetResource.Type) ||
                 (LmFileType.INTERNAL_LOGO == targetResource.FileType))
             {
                 return false;

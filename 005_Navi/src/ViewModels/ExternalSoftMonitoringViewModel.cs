@@ -74,7 +74,7 @@ namespace Navi.ViewModels
 					case ResourceType.Logo:
 						this.AddLogoFileFromEditor(e);
 						break;
-					case ResourceType.SetTable:
+					case ResourceType.AlSetting:
 						this.AddAltpFileFromEditor(e);
 						break;
 				}
@@ -82,7 +82,7 @@ namespace Navi.ViewModels
 			finally
 			{
 				// This runs whether the import succeeded, was declined or threw, and also for
-				// resource types other than Logo and SetTable. It deletes both the handed-over
+				// resource types other than Logo and AlSetting. It deletes both the handed-over
 				// source file and the whole directory that contains it.
 				if(!string.IsNullOrEmpty(e.SourceFilePath))
 				{

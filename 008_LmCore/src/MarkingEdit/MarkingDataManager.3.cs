@@ -501,7 +501,7 @@ namespace LmCore.MarkingEdit
         }
 
         /// <summary>
-        /// A marking-data resource refreshes every resourced object in the current file. A logo
+        /// A font resource refreshes every resourced object in the current file. A logo
         /// refreshes only the logo objects whose resource key matches, ignoring case. Other types
         /// refresh nothing. A null resource returns null; otherwise the list of refreshed objects
         /// is returned, which may be empty.
@@ -515,7 +515,7 @@ namespace LmCore.MarkingEdit
 
             var refreshTargetObjs = new List<MarkingDataBase>();
 
-            if (ResourceType.MarkingData == resource.Type)
+            if (ResourceType.Font == resource.Type)
             {
                 var current = this.GetCurrentFile();
 

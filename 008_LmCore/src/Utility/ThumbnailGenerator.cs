@@ -100,7 +100,7 @@ namespace LmCore.Utility
 				case LogoFileType.HPGL:
 					return GenerateHpglOriginalThumbnail(cnvParam);
 				case LogoFileType.BMP:
-				case LogoFileType.BMP_SHADE:
+				case LogoFileType.JPG:
 					return GenerateBmpOriginalThumbnail(cnvParam);
 				default:
 					return ThumbnailGenResult.NoResult;
@@ -120,7 +120,7 @@ namespace LmCore.Utility
 				case LogoFileType.DXF:
 				case LogoFileType.HPGL:
 				case LogoFileType.BMP:
-				case LogoFileType.BMP_SHADE:
+				case LogoFileType.JPG:
 					return GenerateVecExConvertedThumbnail(cnvParam);
 				default:
 					return ThumbnailGenResult.NoResult;
