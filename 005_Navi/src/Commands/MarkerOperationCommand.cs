@@ -109,7 +109,8 @@ namespace Navi.Commands
         private static readonly LmCore.Exceptions.LaserMarkerException.ErrorType[] RejectAllErrorTypes
             = System.Enum.GetValues(typeof(LmCore.Exceptions.LaserMarkerException.ErrorType))
                 .Cast<LmCore.Exceptions.LaserMarkerException.ErrorType>()
-                .Where(e => e != LmCore.Exceptions.LaserMarkerException.ErrorType.FaybMSG
+                .Where(e => e != LmCore.Exceptions.LaserMarkerException.ErrorType.None
+                    && e != LmCore.Exceptions.LaserMarkerException.ErrorType.FaybMSG
                     && e != LmCore.Exceptions.LaserMarkerException.ErrorType.FileIO)
                 .ToArray();
 
