@@ -4,7 +4,6 @@ using System.Threading;
 using LmCore;
 using LmCore.Utility;
 using LmUtil.Core;
-using LmUtil.Properties;
 
 namespace LmUtil
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using LmCore;
 using LmCore.Backup;
 using LmCore.Conversion;
-using LmCore.FilePaths;
 using LmCore.Packaging;
 using LmCore.Utility;
 using LmUtil.Core;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using LmCore;
 using LmCore.Backup;
-using LmCore.FilePaths;
 using LmCore.MarkingData;
 using LmCore.Packaging;
 using LmCore.Utility;

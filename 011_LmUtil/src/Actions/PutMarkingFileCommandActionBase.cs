@@ -3,7 +3,6 @@ using LmData;
 using LmCore.Packaging;
 using LmCore.Backup;
 using LmCore.Exceptions;
-using LmCore.FilePaths;
 using LmCore.Utility;
 using LmCore.Xml;
 using LmUtil.Core;

@@ -3,7 +3,6 @@ using System.Linq;
 using LmCore.Utility;
 using LmUtil.Actions;
 using LmUtil.Commands;
-using LmUtil.Properties;
 
 namespace LmUtil.Core
 {

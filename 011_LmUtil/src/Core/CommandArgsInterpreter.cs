@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using LmUtil.Commands;
-using LmUtil.Properties;
 
 namespace LmUtil.Core
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LmUtil.Commands;
-using LmUtil.Properties;
 
 namespace LmUtil.Core
 {

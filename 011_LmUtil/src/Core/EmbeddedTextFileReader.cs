@@ -1,7 +1,6 @@
 using System.IO;
 using System.Reflection;
 using LmCore.Utility;
-using LmUtil.Properties;
 
 namespace LmUtil.Core
 {

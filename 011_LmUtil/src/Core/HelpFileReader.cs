@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LmCore.Utility;
 using LmUtil.Commands;
-using LmUtil.Properties;
 
 namespace LmUtil.Core
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using LmConv.Utility;
 using LmCore;
-using LmCore.Param;
 using LmCore.Session;
 using LmCore.Utility;
 

@@ -1,5 +1,4 @@
 using LmCore;
-using LmCore.Param;
 using LmCore.Session;
 using LmCore.Utility;
 

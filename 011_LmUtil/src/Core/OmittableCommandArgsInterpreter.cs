@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LmCore;
-using LmCore.Param;
 using LmCore.Utility;
 using LmUtil.Commands;
 

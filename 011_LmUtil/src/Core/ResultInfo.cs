@@ -1,5 +1,4 @@
 using System;
-using LmCore.Param;
 
 namespace LmUtil.Core
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using LmUtil.Commands;
-using LmCore.Param;
 using LmCore.Utility;
 using LmCore;
 
