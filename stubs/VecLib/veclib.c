@@ -305,7 +305,6 @@ API int VecLib_SetCounterValue(int id, uint32_t v) { if (id < 0 || id >= MAX_IDS
 API int VecLib_SetLotString(int id, const wch *s) { if (id < 0 || id >= MAX_IDS) return VEC_ERR_OTHER; setw(&g_lot[id], s); return 0; }
 API int VecLib_SetRankString(int id, const wch *s) { if (id < 0 || id >= MAX_IDS) return VEC_ERR_OTHER; setw(&g_rank[id], s); return 0; }
 API int VecLib_SetSerialDataString(int id, const wch *s) { if (id < 0 || id >= MAX_IDS) return VEC_ERR_OTHER; setw(&g_serial[id], s); return 0; }
-API int VecLib_ClearLookupList(void) { for (int i = 0; i < 256; i++) setw(&g_lookup[i], NULL); return 0; }
 API int VecLib_SetLookupListString(int id, const wch *s) { if (id < 1 || id >= 256) return VEC_ERR_OTHER; setw(&g_lookup[id], s); return 0; }
 API int VecLib_SetLogoDirectoryPath(const wch *s) {
     to_utf8(s, g_logo_dir, sizeof g_logo_dir);
@@ -313,7 +312,7 @@ API int VecLib_SetLogoDirectoryPath(const wch *s) {
     return 0;
 }
 #define STORE(name, slot) API int name(int v) { g_misc[slot] = v; return 0; }
-STORE(VecLib_SetMaxScanSpeed, 1) STORE(VecLib_SetLogoScaleEnable, 2) STORE(VecLib_SetCode128ForceParentheses, 3)
+STORE(VecLib_SetLogoScaleEnable, 2) STORE(VecLib_SetCode128ForceParentheses, 3)
 STORE(VecLib_SetOverrideKerning, 4) STORE(VecLib_SetOverrideFillType, 5) STORE(VecLib_SetOverrideCellSkip, 6)
 STORE(VecLib_SetSeamlessLoop, 7) STORE(VecLib_SetSystemFontType, 8) STORE(VecLib_SetDMX_Macro_Enable, 9)
 STORE(VecLib_SetGS1SeparatorAllowGS, 10) STORE(VecLib_Use_Compat_Offset, 11) STORE(VecLib_SetEnableCompositeCCB, 12)
@@ -329,12 +328,9 @@ API int VecLib_SetStepRepeatAdjustTable(const TVStepAdjust *t, int count) {
     g_adjust_count = count < 0 ? 0 : (count > 1000 ? 1000 : count);
     memcpy(g_adjust, t, sizeof(TVStepAdjust) * (size_t)g_adjust_count); return 0;
 }
-static int g_offset[7], g_sys_offset[7];
+static int g_offset[7];
 API int VecLib_Set_Global_Offset(int theta, int x, int y, int z, int mx, int my) {
     int v[7] = { theta, x, y, z, mx, my, 0 }; memcpy(g_offset, v, sizeof v); return 0;
-}
-API int VecLib_Set_System_Offset(int theta, int x, int y, int z, int sx, int sy, int power) {
-    int v[7] = { theta, x, y, z, sx, sy, power }; memcpy(g_sys_offset, v, sizeof v); return 0;
 }
 static TSurface g_surfaces[32]; static int g_surface_offset;
 API int VecLib_Set_Surfaces(const TSurface *sf, int offset) { memcpy(g_surfaces, sf, sizeof g_surfaces); g_surface_offset = offset; return 0; }
@@ -482,12 +478,6 @@ static int barcode_vectors(const TVObject *o, Sink *k) {
 API int VecLib_GetBarcodeSize(TVObject *o, int *w, int *h, int *w2, int *h2) {
     if (o->type != OBJ_BARCODE) return VEC_ERR_UNEXPECTED_TYPE;
     bc_size(o, w, h, w2, h2); return 0;
-}
-API int VecLib_Get1DCodeSymbolSize(TVObject *o, float *size) {
-    static wch s[TXT]; bc_data(o, s); *size = (float)bc_modules(wlen(s)); return 0;
-}
-API int VecLib_Get2DCodeSymbolSize(TVObject *o, int *row, int *col) {
-    static wch s[TXT]; bc_data(o, s); bc_cells(&o->tsd.barcode, wlen(s), row, col); return 0;
 }
 /* The human-readable text is the decoded data; for the composite 2D part, what follows '|'. */
 API int VecLib_GetHumanReadable(TVObject *o, wch *dest, int cmp2d) {
