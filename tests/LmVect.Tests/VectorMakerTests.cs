@@ -91,6 +91,19 @@ namespace LmVect.Tests
         }
 
         [Fact]
+        public void ProportionalTrueTypeWidthFollowsTheGlyphs()
+        {
+            TrueTypeObject Text(string data) => new TrueTypeObject
+            {
+                Data = data, FontFamilyName = "DejaVu Sans", Layout = TrueTypeLayout.Proportional,
+                CharHeight = 2000, CharWidth = 2000, CharInterval = 0,
+            };
+
+            // Each glyph advances by its own width, so wide letters make wider text.
+            Assert.True(TrueTypeVecHelper.GetStraightTextWidth(Text("WW")) > TrueTypeVecHelper.GetStraightTextWidth(Text("ii")));
+        }
+
+        [Fact]
         public void BarcodeVectorsLieInsideTheSymbol()
         {
             var fonts = new IndexedFontBytes();
