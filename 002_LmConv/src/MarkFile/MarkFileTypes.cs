@@ -31,11 +31,8 @@ namespace LmConv.MarkFile
     /// </summary>
     internal static class ELEMENT_TYPE
     {
-        internal const ushort ELEMENT_TYPE_GROUP = (ushort)ElementType.Group;
-        internal const ushort ELEMENT_TYPE_OBJECT = (ushort)ElementType.Object;
         internal const ushort ELEMENT_TYPE_PARAM = (ushort)ElementType.Param;
         internal const ushort ELEMENT_TYPE_STRING = (ushort)ElementType.String;
-        internal const ushort ELEMENT_TYPE_DATA = (ushort)ElementType.Data;
     }
 
     /// <summary>

@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using LmCore.MarkingData;
+using LmCore.Utility;
 using LmCore.Xml.Definitions;
 using LmCore.Xml.Parsers.Core;
-using LmCore.Xml.Utilities;
 using XMark = LmCore.Xml.Definitions.XGraphicObjectDef;
 
 namespace LmCore.Xml.Parsers
@@ -120,26 +120,10 @@ namespace LmCore.Xml.Parsers
         /// </summary>
         private static object ParseIgnoreLayers(XElement element, LogoObject obj)
         {
-            var ignored = new HashSet<int>();
-            var text = element.Value;
-            if (!string.IsNullOrEmpty(text))
+            var ignored = new HashSet<int>(EditableRangeParser.Parse(element.Value, 0, DxfLayer.MaxLayerNum - 1, out var invalidText));
+            if (invalidText.Length != 0)
             {
-                foreach (var fragment in text.Split(','))
-                {
-                    var bounds = fragment.Split('-');
-                    if (bounds.Length > 2 ||
-                        !Int32Util.TryParse(bounds[0], out var start) ||
-                        !Int32Util.TryParse(bounds[bounds.Length - 1], out var end) ||
-                        start < 0 || end < start || DxfLayer.MaxLayerNum <= end)
-                    {
-                        throw element.CreateException(XMarkDataParseError.InconvertibleValue);
-                    }
-
-                    for (var i = start; i <= end; i++)
-                    {
-                        ignored.Add(i);
-                    }
-                }
+                throw element.CreateException(XMarkDataParseError.InconvertibleValue);
             }
 
             var layers = obj.DxfLayers.Select(l => new DxfLayer(l) { IsUsed = !ignored.Contains(l.Index) }).ToList();
