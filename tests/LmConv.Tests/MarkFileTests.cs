@@ -85,6 +85,32 @@ namespace LmConv.Tests
         }
 
         [Fact]
+        public void CommonFileReadsBackIntoTheRootFile()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "common-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var read = UnderMachine(() =>
+                {
+                    var root = new LmCore.MarkingData.RootFile(DateTime.Now, string.Empty);
+                    root.AddDirect(new FunctionCounterSetting(root) { ID = 9, InitialValue = 3, EndValue = 50, StepValue = 4 });
+                    new CommonFileWriter().Write(root, path);
+
+                    var target = new LmCore.MarkingData.RootFile(DateTime.Now, string.Empty);
+                    new CommonFileReader().Read(target, path);
+                    return target;
+                });
+
+                var counter = read.Settings.OfType<FunctionCounterSetting>().Single();
+                Assert.Equal(new[] { 9, 3, 50, 4 }, new[] { counter.ID, counter.InitialValue, counter.EndValue, counter.StepValue });
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void TruncatedFileGivesEndOfStream()
         {
             var bytes = UnderMachine(() => Write(CreateFile()));

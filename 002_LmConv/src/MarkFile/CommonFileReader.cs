@@ -1,9 +1,5 @@
 using System.IO;
 
-using LmConv.Common;
-using LmConv.MarkFile.ElementConverters;
-using LmConv.Properties;
-using LmCore.MarkingData;
 using LmCore.Utility;
 
 namespace LmConv.MarkFile {
@@ -21,55 +17,7 @@ namespace LmConv.MarkFile {
                 return;
             }
 
-            this.Read(rootFile, File.ReadAllBytes(path));
-        }
-
-        private unsafe void Read(LmCore.MarkingData.RootFile rootFile, byte[] data) {
-            uint size = (uint)data.Length;
-            // No data at all (a marker holding no current common settings sends none) is no common file.
-            if (size == 0) {
-                return;
-            }
-            if (size < sizeof(TRootEntry)) {
-                throw new EndOfStreamException(Resources.MarkFileTruncated);
-            }
-
-            fixed (byte* buffer = data) {
-                TRootEntry* root = (TRootEntry*)buffer;
-                if (root->signature != RootEntry.Signature || root->file_type != MarkFileSpec.COMMON_FILE_TYPE) {
-                    return;
-                }
-                if (root->prim_addr + ((uint)root->prim_ncnt * (uint)sizeof(TPrimEntry)) > size) {
-                    throw new EndOfStreamException(Resources.MarkFileTruncated);
-                }
-
-                TPrimEntry* prims = (TPrimEntry*)(buffer + root->prim_addr);
-                for (int i = 0; i < root->prim_ncnt; i++) {
-                    if (prims[i].prim_type != MarkFileSpec.PRIM_TYPE_DATA) {
-                        continue;
-                    }
-
-                    uint offset = prims[i].elem_addr;
-                    int count = 0;
-                    while (count < prims[i].elem_ncnt) {
-                        TElement* elem = (TElement*)(buffer + offset);
-                        if (offset > size || (size - offset) < sizeof(TElement) || elem->size < sizeof(TElement) || (size - offset) < elem->size) {
-                            throw new EndOfStreamException(Resources.MarkFileTruncated);
-                        }
-
-                        if (elem->type == (ushort)ElementType.Param) {
-                            var setting = ParamElementConverter.Read(buffer, ref offset, ref count, size, prims[i].elem_ncnt, rootFile, root->file_version);
-                            // Lot periods are applied to their lot; the reader returns a detached placeholder.
-                            if (setting != null && !(setting is FunctionLotPeriodSetting)) {
-                                rootFile.AddDirect(setting);
-                            }
-                        } else {
-                            offset += elem->size;
-                            count++;
-                        }
-                    }
-                }
-            }
+            MarkFileReader.ReadInto(rootFile, File.ReadAllBytes(path), MarkFileSpec.COMMON_FILE_TYPE);
         }
     }
 }

@@ -44,11 +44,22 @@ namespace LmConv.MarkFile {
             }
         }
 
-        private unsafe MarkingFile Read(byte[] data) {
+        private MarkingFile Read(byte[] data) {
+            var file = new MarkingFile();
+            return ReadInto(file, data, MarkFileSpec.FILE_TYPE) ? file : null;
+        }
+
+        /// <summary>
+        /// Reads the data section of a file of <paramref name="fileType"/> into <paramref name="target"/>:
+        /// a marking file, or the root file whose common settings file is read. Returns false where
+        /// there is no data, another file type or no data section.
+        /// </summary>
+        /// <exception cref="EndOfStreamException">ファイルが途中で切れている場合</exception>
+        internal static unsafe bool ReadInto(MarkingDataBase target, byte[] data, ushort fileType) {
             uint size = (uint)data.Length;
             // No data at all (a marker holding no current marking data sends none) is no marking file.
             if (size == 0) {
-                return null;
+                return false;
             }
             if (size < sizeof(TRootEntry)) {
                 throw new EndOfStreamException(Resources.MarkFileTruncated);
@@ -56,8 +67,8 @@ namespace LmConv.MarkFile {
 
             fixed (byte* buffer = data) {
                 TRootEntry* root = (TRootEntry*)buffer;
-                if (root->signature != RootEntry.Signature || root->file_type != MarkFileSpec.FILE_TYPE) {
-                    return null;
+                if (root->signature != RootEntry.Signature || root->file_type != fileType) {
+                    return false;
                 }
 
                 if (root->prim_addr + ((uint)root->prim_ncnt * (uint)sizeof(TPrimEntry)) > size) {
@@ -67,17 +78,18 @@ namespace LmConv.MarkFile {
                 TPrimEntry* prims = (TPrimEntry*)(buffer + root->prim_addr);
                 for (int i = 0; i < root->prim_ncnt; i++) {
                     if (prims[i].prim_type == MarkFileSpec.PRIM_TYPE_DATA) {
-                        var file = new MarkingFile();
-                        file.Version = root->file_version.ToString();
-                        ReadDataSection(file, buffer, prims[i].elem_addr, prims[i].elem_ncnt, size, root->file_version);
-                        return file;
+                        if (target is MarkingFile file) {
+                            file.Version = root->file_version.ToString();
+                        }
+                        ReadDataSection(target, buffer, prims[i].elem_addr, prims[i].elem_ncnt, size, root->file_version);
+                        return true;
                     }
                 }
-                return null;
+                return false;
             }
         }
 
-        private static unsafe void ReadDataSection(MarkingFile file, byte* buffer, uint offset, uint numOfElements, uint size, int version) {
+        private static unsafe void ReadDataSection(MarkingDataBase file, byte* buffer, uint offset, uint numOfElements, uint size, int version) {
             // Settings before the first group belong to the file, those after a group element to
             // that group.
             MarkingDataBase scope = file;
@@ -123,7 +135,9 @@ namespace LmConv.MarkFile {
                         break;
 
                     case ElementType.Data:
-                        ReadDataElement(file, (TDataElement*)elem);
+                        if (file is MarkingFile markingFile) {
+                            ReadDataElement(markingFile, (TDataElement*)elem);
+                        }
                         offset += elem->size;
                         count++;
                         break;
