@@ -330,7 +330,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                     break;
                 case 3:
                     ReadArcTextObjectSetting(context, section, textObject, id);
-                    textObject.Shape = TextShape.ArcOutward;
+                    textObject.Shape = TextShape.Arc;
                     textObject.Layout = TextLayout.Proportional1;
                     break;
                 case 4:

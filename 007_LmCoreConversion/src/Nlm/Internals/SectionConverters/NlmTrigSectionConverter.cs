@@ -73,7 +73,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                              notCoversionNames,
                              notCoversionPropNames,
                              markDir,
-                             FlyingDirectionOptions.TO_PLUS_X
+                             FlyingDirectionOptions.Forward
                              ));
                 }
 
@@ -180,8 +180,8 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         /// </summary>
         private static readonly Dictionary<int, Tuple<FlyingModeOptions, FlyingDirectionOptions>> dictDirectionOptions
            = new Dictionary<int, Tuple<FlyingModeOptions, FlyingDirectionOptions>>{
-                    {0,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_PLUS_X)},
-                    {1,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_PLUS_X)},
+                    {0,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.Forward)},
+                    {1,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.Forward)},
                     {2,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_MINUS_Y)},
                     {3,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_PLUS_Y)},
                     {4,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_MINUS_X)},

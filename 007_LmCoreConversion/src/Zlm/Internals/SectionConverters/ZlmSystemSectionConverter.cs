@@ -740,10 +740,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
         private static readonly Dictionary<int, Tuple<RefreshTimingType, FirstWeekType>> dictWeekMode =
             new Dictionary<int, Tuple<RefreshTimingType, FirstWeekType>>
             {
-                { 0, Tuple.Create(RefreshTimingType.MONDAY,       FirstWeekType.JAN_1ST_WEEK) },
-                { 1, Tuple.Create(RefreshTimingType.SUNDAY,     FirstWeekType.JAN_1ST_WEEK) },
-                { 2, Tuple.Create(RefreshTimingType.MONDAY,       FirstWeekType.FIRST_THU_WEEK) },
-                { 3, Tuple.Create(RefreshTimingType.SUNDAY,     FirstWeekType.FIRST_THU_WEEK) },
+                { 0, Tuple.Create(RefreshTimingType.MONDAY,       FirstWeekType.Sunday) },
+                { 1, Tuple.Create(RefreshTimingType.SUNDAY,     FirstWeekType.Sunday) },
+                { 2, Tuple.Create(RefreshTimingType.MONDAY,       FirstWeekType.Monday) },
+                { 3, Tuple.Create(RefreshTimingType.SUNDAY,     FirstWeekType.Monday) },
             };
     }
 }

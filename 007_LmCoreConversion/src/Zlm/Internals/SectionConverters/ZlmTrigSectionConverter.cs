@@ -16,10 +16,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 		// マーキング方向、フライング開始トリガー、エンコーダ信号、エンコーダパルス
 		private static readonly Dictionary<int, Tuple<FlyingModeOptions, FlyingDirectionOptions>> dictDirectionOptions = new Dictionary<int, Tuple<FlyingModeOptions, FlyingDirectionOptions>>()
 		{
-			{ 0x00, Tuple.Create(FlyingModeOptions.STILL, FlyingDirectionOptions.TO_MINUS_X) },
-			{ 0x01, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.TO_MINUS_X) },
-			{ 0x02, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.TO_PLUS_X) },
-			{ 0x03, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.TO_MINUS_X) },
+			{ 0x00, Tuple.Create(FlyingModeOptions.STILL, FlyingDirectionOptions.None) },
+			{ 0x01, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.None) },
+			{ 0x02, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.Forward) },
+			{ 0x03, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.Backward) },
 			{ 0x04, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.TO_PLUS_Y) },
 		};
 		/// <summary>

@@ -194,7 +194,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     {
                         var categories = new string[] { resource.ZLM_EnvironmentSettings, resource.ZLM_Communication_IOSettings, resource.ZLM_Rs232c, resource.ZLM_Delimit };
                         var contextParameters = new string[] { PropertyNameHelper.ToDisplayName(rs232c.GetType()), PropertyNameHelper.GetDisplayName(() => rs232c.Delimiter) };
-                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, categories, contextParameters, delimit, DelimiterType.CR));
+                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, categories, contextParameters, delimit, DelimiterType.None));
                     }
                 }
                 else
@@ -261,7 +261,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
         // DelimiterType
         private static readonly Dictionary<int, DelimiterType> dictDelimiterType = new Dictionary<int, DelimiterType>()
         {
-            { 0, DelimiterType.CR },
+            { 0, DelimiterType.None },
             { 1, DelimiterType.CRLF },
         };
 
