@@ -6,7 +6,7 @@ using LmVect;
 namespace LmCore.Conversion
 {
     /// <summary>
-    /// Each converter runs in three phases: Initialize, ConvertSection and FinalizeConv. Finalization has
+    /// Each converter runs in three phases: Initialize, Convert and FinalizeConv. Finalization has
     /// a null priority and a no-op hook unless overridden.
     /// </summary>
     internal abstract class SectionConverter

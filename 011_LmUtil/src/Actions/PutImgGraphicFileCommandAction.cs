@@ -415,9 +415,9 @@ namespace LmUtil.Actions
             }
             private void SetSizeSpecRelated(VecConvertParameter cnvParam, bool setAll)
             {
-                // With setAll the FREE branch is forced, so Height and Width are both copied
-                // whatever the aspect ratio. Otherwise Default copies neither size, WIDTH copies
-                // only Width and HEIGHT copies only Height.
+                // With setAll the XY branch is forced, so Height and Width are both copied
+                // whatever the aspect ratio. Otherwise RL copies neither size, FixWidth copies
+                // only Width and FixHeight copies only Height.
                 switch (setAll ? AspectRatioType.FREE : cnvParam.AspectRatio)
                 {
                     case AspectRatioType.FREE:
@@ -439,8 +439,8 @@ namespace LmUtil.Actions
             {
                 // With setAll every rendering field is copied and the method returns. Otherwise
                 // only the fields that the input mode uses are copied. For example, Smoothing
-                // reaches the parameter only for Outline, and Threshold only for Fill and
-                // Outline.
+                // reaches the parameter only for RectFile, and Threshold only for RectOutline and
+                // RectFile.
                 if (setAll)
                 {
                     cnvParam.FillDirection = HatchingDir.Value;

@@ -30,7 +30,7 @@ namespace LmUtil.Core
         }
 
         /// <summary>
-        /// An empty source gives UnknownSourceModel. A source listed for ZlmFile (the LMU models) converts only to a
+        /// An empty source gives UnknownSourceModel. A source listed for LGXZ converts only to a
         /// target in the LpZv series. Every other source is accepted.
         /// </summary>
         internal static ResultCode ValidateModelCombination(string sourceModelName, string targetModelName)

@@ -29,7 +29,7 @@ namespace LmUtil.Core
         }
 
         /// <summary>
-        /// Yields only the paths of VecFile entries. The input is walked only when the result
+        /// Yields only the paths of LogoVecDetail entries. The input is walked only when the result
         /// is enumerated.
         /// </summary>
         internal static IEnumerable<string> TakeVecFilePath(IEnumerable<ResourceFile> resourceFiles)

@@ -28,7 +28,7 @@ namespace LmUtil.Core
         }
 
         /// <summary>
-        /// Keys are matched ordinally, ignoring case, so "height" gives HEIGHT. Any name not
+        /// Keys are matched ordinally, ignoring case, so "height" gives HeightDepend. Any name not
         /// listed fails.
         /// </summary>
         private static IDictionary<string, AspectRatioType> CreateSizeSpecMap()

@@ -56,7 +56,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
 			if (context.UseExternalSensor)
 			{
-				// A context using the external sensor forces AutoFocus to the external sensor, whatever the file
+				// A context using the external sensor forces AutoFocus to Auto, whatever the file
 				// says.
 				targets.General.AutoFocus = (int)AutoFocusType.ExternalSensor;
 			}
