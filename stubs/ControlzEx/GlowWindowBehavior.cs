@@ -22,7 +22,7 @@ namespace ControlzEx.Controls.Internal
     /// <summary>
     /// A native window created on demand.
     /// </summary>
-    public abstract class HwndWrapper : IDisposable
+    public abstract class HwndWrapper
     {
         private IntPtr handle;
 
@@ -40,12 +40,6 @@ namespace ControlzEx.Controls.Internal
 
         /// <summary>Creates the native window and returns its handle.</summary>
         protected abstract IntPtr CreateWindowCore();
-
-        /// <inheritdoc/>
-        public void Dispose()
-        {
-            handle = IntPtr.Zero;
-        }
     }
 }
 

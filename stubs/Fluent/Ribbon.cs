@@ -33,13 +33,6 @@ namespace Fluent
     /// </summary>
     public class RibbonTitleBar : HeaderedItemsControl
     {
-        /// <summary>Measures and arranges the title bar again at once.</summary>
-        public void ForceMeasureArrange()
-        {
-            InvalidateMeasure();
-            InvalidateArrange();
-            UpdateLayout();
-        }
     }
 
     /// <summary>

@@ -107,28 +107,16 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
     }
 
     /// <summary>
-    /// The base of the editor definitions of a property grid.
+    /// An editor of a property grid, given as a data template.
     /// </summary>
-    public abstract class EditorDefinitionBase : DependencyObject
+    public class EditorTemplateDefinition : DependencyObject
     {
-    }
-
-    /// <summary>
-    /// An editor given as a data template, for the properties named or typed in TargetProperties.
-    /// </summary>
-    public class EditorTemplateDefinition : EditorDefinitionBase
-    {
-        /// <summary>The template of the editor.</summary>
-        public DataTemplate EditingTemplate { get; set; }
-
-        /// <summary>The property names or types the editor is for.</summary>
-        public IList TargetProperties { get; set; } = new List<object>();
     }
 
     /// <summary>
     /// The editor definitions of a property grid.
     /// </summary>
-    public class EditorDefinitionCollection : ObservableCollection<EditorDefinitionBase>
+    public class EditorDefinitionCollection : ObservableCollection<EditorTemplateDefinition>
     {
     }
 }
