@@ -320,7 +320,7 @@ namespace ZenlaLix.WPF.Converters
 			var s = value as string;
 			if (s != null) {
 				LmCore.Utility.VisualEffectsSettings.LineStyles style;
-				// Parsing ignores case, so "dash" and "DASH" both match Dash.
+				// Parsing ignores case, so "dashed" and "DASHED" both match Dashed.
 				if (Enum.TryParse(s, true, out style)) {
 					switch (style) {
 						case LmCore.Utility.VisualEffectsSettings.LineStyles.Dashed:
@@ -331,8 +331,8 @@ namespace ZenlaLix.WPF.Converters
 						case LmCore.Utility.VisualEffectsSettings.LineStyles.Dotted:
 							return new System.Windows.Media.DoubleCollection(new double[] { 1.0, 1.0 });
 						case LmCore.Utility.VisualEffectsSettings.LineStyles.Solid:
-						// An empty collection draws a solid line. Parsed values other than Dash
-						// and Dots are drawn solid too.
+						// An empty collection draws a solid line. Parsed values other than Dashed
+						// and Dotted are drawn solid too.
 						default:
 							return new System.Windows.Media.DoubleCollection();
 					}

@@ -25,7 +25,7 @@ namespace ZenlaLix.WPF.Messaging {
 
 		private void ForceCloseDialog(string tag)
 		{
-			// The close reason is always Command, whoever sent the message.
+			// The close reason is always FromRequest, whoever sent the message.
 			WatchedDialogContainer.GetInstance().CloseDialogAsync(tag, CloseReason.FromRequest);
 		}
 	}
