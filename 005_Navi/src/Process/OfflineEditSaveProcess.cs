@@ -65,7 +65,7 @@ namespace Navi.Process
             var confirmResult = MessageBoxResult.None;
             if (isOpLevelMC)
             {
-                confirmResult = proc.ConfirmCore(options.CanCancel, "E2104");
+                confirmResult = proc.ConfirmCore(canCancel:true, errorCode: "E2104");
             }
             switch (confirmResult)
             {

@@ -211,7 +211,7 @@ namespace Navi.ViewModels
             //  ・アラームリセットを使用するとき かつ
             //  ・アラームリセットを実行するとき
 
-            if ((((CloseReason.FromRequest == closeReason) ? true : false)) && (this.IsAlarmReset) && (this.needsAlarmReset))
+            if ((((CloseReason.User == closeReason) ? true : false)) && (this.IsAlarmReset) && (this.needsAlarmReset))
             {
                 // アラーム解除を行うコマンドを取得する
                 var command = MarkerOperationCommands.GetInstance().GetCommand<AlarmResetCommand>();

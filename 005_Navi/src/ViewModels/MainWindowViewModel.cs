@@ -1007,7 +1007,7 @@ namespace Navi.ViewModels
         /// </summary>
         private bool CanShowAuthoritySelector()
         {
-            return CommonFeatures.CanEditMarkerData(true);
+            return CommonFeatures.CanEditMarkerData(allowOffineEdit: false);
         }
 
         /// <summary>
