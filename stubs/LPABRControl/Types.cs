@@ -28,15 +28,11 @@ namespace LPABRControl
     }
 
     /// <summary>
-    /// The verification standard of an auto tuning.
+    /// The verification standard of an auto tuning (Navi names the type; its values come from
+    /// LmCore's own enumeration).
     /// </summary>
     public enum VerificationType
     {
-        None,
-        ISO_IEC_15415,
-        ISO_IEC_TR_29158,
-        ISO_IEC_15415_ALL,
-        ISO_IEC_TR_29158_ALL,
     }
 
     /// <summary>

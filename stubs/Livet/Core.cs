@@ -1,22 +1,13 @@
 // Stand-in for Livet (compile-only; WPF does not run here): the core helpers DispatcherHelper,
-// NotificationObject, ViewModel, LivetCompositeDisposable and AnonymousDisposable, and the XAML
-// namespace mapping.
+// ViewModel, LivetCompositeDisposable and AnonymousDisposable, and the XAML namespace mapping.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Windows.Markup;
 using System.Windows.Threading;
 using Livet.Messaging;
 
-[assembly: XmlnsDefinition("http://schemas.livet-mvvm.net/2011/wpf", "Livet")]
-[assembly: XmlnsDefinition("http://schemas.livet-mvvm.net/2011/wpf", "Livet.Messaging")]
-[assembly: XmlnsDefinition("http://schemas.livet-mvvm.net/2011/wpf", "Livet.Messaging.IO")]
-[assembly: XmlnsDefinition("http://schemas.livet-mvvm.net/2011/wpf", "Livet.Messaging.Windows")]
 [assembly: XmlnsDefinition("http://schemas.livet-mvvm.net/2011/wpf", "Livet.Behaviors.Messaging")]
-[assembly: XmlnsDefinition("http://schemas.livet-mvvm.net/2011/wpf", "Livet.Behaviors.Messaging.IO")]
-[assembly: XmlnsPrefix("http://schemas.livet-mvvm.net/2011/wpf", "l")]
 
 namespace Livet
 {
@@ -119,49 +110,14 @@ namespace Livet
     }
 
     /// <summary>
-    /// An object that raises PropertyChanged.
+    /// A view model with its messenger to the view.
     /// </summary>
-    public class NotificationObject : INotifyPropertyChanged
-    {
-        /// <inheritdoc/>
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        /// <summary>Raises PropertyChanged for the property.</summary>
-        protected virtual void RaisePropertyChanged([CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-    }
-
-    /// <summary>
-    /// A view model with its messenger to the view and the disposables it releases on Dispose.
-    /// </summary>
-    public abstract class ViewModel : NotificationObject, IDisposable
+    public abstract class ViewModel
     {
         private InteractionMessenger messenger;
-        private LivetCompositeDisposable compositeDisposable;
 
         /// <summary>The messenger the view's triggers listen to.</summary>
         public InteractionMessenger Messenger => messenger ?? (messenger = new InteractionMessenger());
-
-        /// <summary>The disposables released with this view model.</summary>
-        public LivetCompositeDisposable CompositeDisposable => compositeDisposable ?? (compositeDisposable = new LivetCompositeDisposable());
-
-        /// <inheritdoc/>
-        public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        /// <summary>Releases the composite disposable.</summary>
-        protected virtual void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                compositeDisposable?.Dispose();
-            }
-        }
     }
 }
 

@@ -85,19 +85,13 @@ namespace Livet.Messaging
             Value = value;
         }
 
-        /// <summary>Creates the message with its value and key.</summary>
-        public GenericInteractionMessage(T value, string messageKey) : base(messageKey)
-        {
-            Value = value;
-        }
-
         /// <summary>The value carried.</summary>
         public T Value { get; set; }
 
         /// <inheritdoc/>
         protected override Freezable CreateInstanceCore()
         {
-            return new GenericInteractionMessage<T>(Value, MessageKey);
+            return new GenericInteractionMessage<T>(Value) { MessageKey = MessageKey };
         }
     }
 
@@ -112,19 +106,13 @@ namespace Livet.Messaging
             Value = value;
         }
 
-        /// <summary>Creates the message with its value and key.</summary>
-        public GenericResponsiveInteractionMessage(TValue value, string messageKey) : base(messageKey)
-        {
-            Value = value;
-        }
-
         /// <summary>The value carried.</summary>
         public TValue Value { get; set; }
 
         /// <inheritdoc/>
         protected override Freezable CreateInstanceCore()
         {
-            return new GenericResponsiveInteractionMessage<TValue, TResponse>(Value, MessageKey);
+            return new GenericResponsiveInteractionMessage<TValue, TResponse>(Value) { MessageKey = MessageKey };
         }
     }
 
