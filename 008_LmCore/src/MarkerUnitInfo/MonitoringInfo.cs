@@ -158,7 +158,7 @@ namespace LmCore.MarkerUnitInfo
         /// オートフォーカスによる補正量 [pm]
         /// </summary>
         [ReadOnly(true)]
-        [TypeConverter(typeof(NullableFixedPointConverter))]
+        [TypeConverter(typeof(FixedPointConverter))]
         [FixedPoint(3)]
         [LocalizedCategoryName("LastMarkingName")]
         [PropertyOrder((int)DisplayOrder.Displacement)]

@@ -43,7 +43,7 @@ namespace LmCore.MarkerUnitInfo
         /// </summary>
         [ReadOnly(true)]
         [TypeConverter(typeof(FixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 3, numberOfDecimal: 1)]
+        [FixedPoint(shiftPointToLeft: 3, numberOfDecimal:1)]
         [PropertyOrder((int)DisplayOrder.DefaultPower)]
         [LocalizedDisplayName("RES_DefaultPower")]
         [LocalizedDescription("")]
@@ -54,7 +54,7 @@ namespace LmCore.MarkerUnitInfo
         /// </summary>
         [ReadOnly(true)]
         [TypeConverter(typeof(FixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 1)]
+        [FixedPoint(shiftPointToLeft:1)]
         [PropertyOrder((int)DisplayOrder.UsedLaserPower)]
         [LocalizedDisplayName("RES_UsedLaserPower")]
         [LocalizedDescription("")]
@@ -64,8 +64,8 @@ namespace LmCore.MarkerUnitInfo
         /// No correction power
         /// </summary>
         [ReadOnly(true)]
-        [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 3, numberOfDecimal: 1)]
+        [TypeConverter(typeof(FixedPointConverter))]
+        [FixedPoint(shiftPointToLeft:3, numberOfDecimal:1)]
         [PropertyOrder((int)DisplayOrder.NoCorrectionPower)]
         [LocalizedDisplayName("RES_MeasuredOutputPower")]
         [LocalizedDescription("")]
@@ -104,7 +104,7 @@ namespace LmCore.MarkerUnitInfo
         ErrorMessageResourceName = "E2018", ErrorMessageResourceType = typeof(LmData.Properties.Resources))]
         [PropertyOrder((int)DisplayOrder.CorrectionRatio)]
         [TypeConverter(typeof(FixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 1)]
+        [FixedPoint(shiftPointToLeft:1)]
         [LocalizedDisplayName("LaserPowerOffsetName")]
         public int CorrectionRatio
         {

@@ -40,8 +40,8 @@ namespace LmCore.MarkerUnitInfo
         /// Correction ratio
         /// </summary>
         [ReadOnly(true)]
-        [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 1)]
+        [TypeConverter(typeof(FixedPointConverter))]
+        [FixedPoint(shiftPointToLeft:1)]
         [PropertyOrder((int)DisplayOrder.CorrectionRatio)]
         [LocalizedDisplayName("LaserPowerOffsetName")]
         public int? CorrectionRatio
@@ -56,8 +56,8 @@ namespace LmCore.MarkerUnitInfo
         /// Correction Power
         /// </summary>
         [ReadOnly(true)]
-        [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 3, numberOfDecimal: 1)]
+        [TypeConverter(typeof(FixedPointConverter))]
+        [FixedPoint(shiftPointToLeft:3, numberOfDecimal:1)]
         [PropertyOrder((int)DisplayOrder.CorrectionPower)]
         [LocalizedDisplayName("RES_CorrectionPowerName")]
         [LocalizedDescription("")]

@@ -80,7 +80,7 @@ namespace LmCore.MarkerUnitInfo
         /// Laser power
         /// </summary>
         [TypeConverter(typeof(FixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 1)]
+        [FixedPoint(shiftPointToLeft:1)]
         [MachineSpecificRange("LaserPowerMin", "LaserPowerMax",
         ErrorMessageResourceName = "E2018", ErrorMessageResourceType = typeof(LmData.Properties.Resources))]
         [PropertyOrder((int)DisplayOrder.LaserPower)]
@@ -103,7 +103,7 @@ namespace LmCore.MarkerUnitInfo
         /// </summary>
         [ReadOnly(true)]
         [TypeConverter(typeof(FixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 3)]
+        [FixedPoint(shiftPointToLeft:3)]
         [PropertyOrder((int)DisplayOrder.PulseWidth)]
         [TargetFunctionLimits(FunctionLimitKeys.FLK_PULSECYCLE, FunctionLimitKeys.FLK_PULSEWIDTH)]
         [LocalizedDisplayName("RES_PulseWidthName")]
@@ -125,7 +125,7 @@ namespace LmCore.MarkerUnitInfo
         /// </summary>
         [ReadOnly(true)]
         [TypeConverter(typeof(FixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 3, numberOfDecimal: 1)]
+        [FixedPoint(shiftPointToLeft:3, numberOfDecimal:1)]
         [PropertyOrder((int)DisplayOrder.PulseCycle)]
         [LocalizedDisplayName("PulseCycleName")]
         [LocalizedDescription("")]

@@ -33,8 +33,8 @@ namespace LmCore.MarkerUnitInfo
         /// No correction power
         /// </summary>
         [ReadOnly(true)]
-        [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 3, numberOfDecimal: 1)]
+        [TypeConverter(typeof(FixedPointConverter))]
+        [FixedPoint(shiftPointToLeft:3, numberOfDecimal:1)]
         [LocalizedCategoryName("RES_PowerMeasureResultName")]
         [PropertyOrder((int)DisplayOrder.NoCorrection)]
         [LocalizedDisplayName("RES_NoCorrectionPowerName")]
@@ -52,8 +52,8 @@ namespace LmCore.MarkerUnitInfo
         /// Correction power
         /// </summary>
         [ReadOnly(true)]
-        [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 3, numberOfDecimal: 1)]
+        [TypeConverter(typeof(FixedPointConverter))]
+        [FixedPoint(shiftPointToLeft:3, numberOfDecimal:1)]
         [LocalizedCategoryName("RES_PowerMeasureResultName")]
         [PropertyOrder((int)DisplayOrder.Correction)]
         [LocalizedDisplayName("RES_CorrectionPowerName")]
@@ -71,8 +71,8 @@ namespace LmCore.MarkerUnitInfo
         /// Output power ratio[%] ( = Correction Power / NoCorrectionPower * 100)
         /// </summary>
         [ReadOnly(true)]
-        [TypeConverter(typeof(NullableFixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 1)]
+        [TypeConverter(typeof(FixedPointConverter))]
+        [FixedPoint(shiftPointToLeft:1)]
         [LocalizedCategoryName("RES_PowerMeasureResultName")]
         [PropertyOrder((int)DisplayOrder.PowerRatio)]
         [LocalizedDisplayName("RES_PowerRatioResultName")]
@@ -90,7 +90,7 @@ namespace LmCore.MarkerUnitInfo
         /// Power drop detection level
         /// </summary>
         [TypeConverter(typeof(FixedPointConverter))]
-        [FixedPoint(shiftPointToLeft: 1)]
+        [FixedPoint(shiftPointToLeft:1)]
         [LocalizedCategoryName("RES_PowerMeasureResultName")]
         [PropertyOrder((int)DisplayOrder.PowerDropDetectionLevel)]
         [LocalizedDisplayName("RES_PowerDropDetectionLevelName")]

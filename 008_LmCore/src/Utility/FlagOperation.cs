@@ -1,7 +1,8 @@
 namespace LmCore.Utility
 {
     /// <summary>
-    /// Bit flag operations on integer setting values.
+    /// Bit flag operations on integer setting values, in the static form the callers use; the
+    /// work is done by the int extensions of <see cref="CommonExtensionMethods"/>.
     /// </summary>
     public static class FlagOperation
     {
@@ -11,7 +12,7 @@ namespace LmCore.Utility
         /// </summary>
         public static int SetFlag(int value, int flag, bool isSet = true)
         {
-            return isSet ? (value | flag) : (value & ~flag);
+            return value.SetFlag(flag, isSet);
         }
 
         /// <summary>
@@ -19,7 +20,7 @@ namespace LmCore.Utility
         /// </summary>
         public static bool HasFlag(int value, int flag)
         {
-            return (value & flag) == flag;
+            return value.HasFlag(flag);
         }
     }
 }
