@@ -141,7 +141,7 @@ namespace LmCore.Backup
                     // Only graphic types, vector formats included, are ever added; other resource
                     // files in the parameter are ignored. The query is lazy, so each consumer
                     // enumerates it again.
-                    var graphicFiles = resourceFiles.Where(f => f.FileType.IsGraphicFileType());
+                    var graphicFiles = resourceFiles.Where(f => f.FileType.IsGraphicFileType(incTtd: true));
                     if (graphicFiles.Any())
                     {
                         // This is set before BeginAddResourceFromFile so the finally runs

@@ -1076,7 +1076,7 @@ namespace LmCore.DataInvalidation
         private void InvalidateQrStandard(LmCore.MarkingData.QRCodeObject target)
         {
             LmCore.Utility.ThrowIf.Null(target, nameof(target));
-            // GB/T 18284 is changed to ISO/IEC 18004.
+            // GB/T 18284 is changed to ISO/IEC 18004. Other standards are kept.
             if (LmCore.MarkingData.QRStandard.Gbt18284 == target.Standard)
             {
                 target.Standard = LmCore.MarkingData.QRStandard.IsoIec18004;

@@ -50,7 +50,7 @@ namespace LmCore.Packaging
             WriteRow(BackupFileSpec.BackupInfoCreationTimeKey , creationTimeStr);
 
             NaviFileType fileType = backupInfo.GetFileType();
-            // The file type row exists only for backup and marker files and is left out for any other type.
+            // The file type row exists only for BackupFile and MarkerFile and is left out for any other type.
             if (NaviFileType.BackupFile == fileType || NaviFileType.MarkerFile == fileType)
             {
                 WriteRow(BackupFileSpec.BackupInfoFileTypeKey , fileType.GetFileExtension());

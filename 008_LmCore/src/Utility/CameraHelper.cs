@@ -176,7 +176,7 @@ namespace LmCore.Utility
         /// </summary>
         public void StopGettingCameraImage()
         {
-            // Ends the session as an expected disconnect and does nothing when there is no
+            // Ends the session with isExpected set to true and does nothing when there is no
             // manager.
             this.CameraManager?.EndSession(isExpected: true);
         }
