@@ -581,7 +581,7 @@ namespace LmCore
 
         public override EditMode GetTargetEditMode()
         {
-            return EditMode.OfflineEdit;
+            return EditMode.BackupEdit;
         }
 
         /// <summary>

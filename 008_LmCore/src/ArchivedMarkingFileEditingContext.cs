@@ -46,6 +46,14 @@ namespace LmCore
             this.SetIsNewlyCreatedFile(false);
         }
 
+        /// <summary>
+        /// Marking files are edited offline; backup editing is for backup archives.
+        /// </summary>
+        public override EditMode GetTargetEditMode()
+        {
+            return EditMode.OfflineEdit;
+        }
+
         protected override void InternalSaveFile()
         {
             this.SavePackage(this.GetOpenedFileName());

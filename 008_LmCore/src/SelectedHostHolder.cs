@@ -1,4 +1,5 @@
 using LmCore.Session;
+using LmCore.Utility;
 
 namespace LmCore
 {
@@ -29,12 +30,12 @@ namespace LmCore
         /// <summary>
         /// Whether a backup archive is being edited.
         /// </summary>
-        public static bool IsBackupEdit => _selectedHost is ArchivedBackupFileEditingContext;
+        public static bool IsBackupEdit => (_selectedHost as ArchivedFileEditingContext)?.GetTargetEditMode() == EditMode.BackupEdit;
 
         /// <summary>
         /// Whether another archived file is being edited without a marker.
         /// </summary>
-        public static bool IsOfflineEdit => (_selectedHost is ArchivedFileEditingContext) && !IsBackupEdit;
+        public static bool IsOfflineEdit => (_selectedHost as ArchivedFileEditingContext)?.GetTargetEditMode() == EditMode.OfflineEdit;
 
         /// <summary>
         /// Whether the connected marker is in a state NAVI may control.

@@ -341,7 +341,7 @@ namespace LmCore.MarkingEdit
             switch (this.Mode)
             {
                 case EditMode.Online:
-                case EditMode.None:
+                case EditMode.BackupEdit:
 
                     var changed = host.RenameMarkingFile(fileNo, newName);
                     
@@ -638,7 +638,7 @@ namespace LmCore.MarkingEdit
                 case EditMode.Online:
                     return this.MyMarker?.SystemBackup(path);
 
-                case EditMode.None:
+                case EditMode.BackupEdit:
                 case EditMode.OfflineEdit:
                     // ReadOnly and FileLoaded back up from the archived context instead of the
                     // marker.
@@ -693,7 +693,7 @@ namespace LmCore.MarkingEdit
                     break;
 
                 // Offline modes write the time zone to the inner clock of the archived context.
-                case EditMode.None:
+                case EditMode.BackupEdit:
                 case EditMode.OfflineEdit:
                     _archivedFileEditingContext.SetInnerClock(timeZone, funcLimChecker);
                     break;
