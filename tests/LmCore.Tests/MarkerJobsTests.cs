@@ -70,6 +70,25 @@ namespace LmCore.Tests
         }
 
         [Fact]
+        public void OpenedBackupEditsItsEnvironment()
+        {
+            var path = fixture.Backup();
+            var manager = CommonFeatures.MarkingDataManager;
+            HostConnectionController.GetInstance().Connect(manager.OpenFileAsync(path).Result);
+            try
+            {
+                Assert.True(SelectedHostHolder.IsBackupEdit);
+                // The environment page's reads, as it builds its children for the opened backup.
+                manager.RefreshEnvironmentSetting();
+                Assert.Equal("LP-RH300S", manager.CreateEditingEnvironmentSetting().SystemInfoSetting.ModelType);
+            }
+            finally
+            {
+                HostConnectionController.GetInstance().Disconnect();
+            }
+        }
+
+        [Fact]
         public void ConsoleModeExportsServiceInfoOfBackup()
         {
             var backup = fixture.Backup();
