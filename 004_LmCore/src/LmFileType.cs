@@ -125,6 +125,27 @@ namespace LmCore
 
         /// <summary>IPC file.</summary>
         Ipc = 0x8076,
+
+        /// <summary>Serial number file, looked up among the resource files by its type.</summary>
+        SerialNoFile = 0x8077,
+
+        /// <summary>Shape file, looked up among the resource files by its type.</summary>
+        ShapeFile = 0x8078,
+
+        /// <summary>Database file, looked up among the resource files by its type.</summary>
+        DatabaseFile = 0x8079,
+
+        /// <summary>Serial number resource file, looked up among the resource files by its type.</summary>
+        SerialNoResourceFile = 0x807a,
+
+        /// <summary>
+        /// First of the twelve vector file types VecSmallTime to VecSmallTime11, whose resource keys
+        /// are removed under every vector extension, as for VecFile.
+        /// </summary>
+        VecSmallTime = 0x807b,
+
+        /// <summary>Last of the vector file types from VecSmallTime.</summary>
+        VecSmallTime11 = 0x8086,
     }
 
     /// <summary>

@@ -347,7 +347,7 @@ namespace LmCore.MarkingData
 
         /// <summary>
         /// In the update methods RIGHT maps to MySweepDirection.Clockwise and LEFT to
-        /// COUNTER_CLOKCWISE.
+        /// Counterclockwise.
         /// </summary>
         [RefreshProperties(RefreshProperties.All)]
         [LocalizedCategoryName("FigureDrawInfoCat")]

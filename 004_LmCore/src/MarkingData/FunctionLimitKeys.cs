@@ -773,7 +773,7 @@ namespace LmCore.MarkingData
 		FLK_LASER_POWER_AT_TEST_MARKING = 130,
 
 		/// <summary>
-		/// New keys take the next value after the highest, 139, and existing values must never
+		/// New keys take the next value after the highest, 132, and existing values must never
 		/// move.
 		/// </summary>
 		[XmlEnum("FLK_MFPARAM_USER_OUTPUT")]

@@ -1250,8 +1250,9 @@ namespace LmCore.MarkingData
         {
             List<string> keys = new List<string>();
 
-            // Only vector files carry extra keys under other extensions.
-            if (fileType == LmFileType.VecFile)
+            // && binds tighter than ||, so this matches VecFile or any type from VecSmallTime to
+            // VecSmallTime11. The range depends on the declaration order of LmFileType.
+            if (fileType == LmFileType.VecFile || fileType >= LmFileType.VecSmallTime && fileType <= LmFileType.VecSmallTime11)
             {
                 var exts = fileType.GetFileExtensions().Union(fileType.GetHiddenFileExtensions());
 

@@ -63,8 +63,12 @@ namespace LmCore.Utility
                 // a matching entry exists.
                 switch (fileType)
                 {
+                    case LmFileType.SerialNoFile:
                     case LmFileType.BmpFile:
+                    case LmFileType.ShapeFile:
                     case LmFileType.AlSettingFile:
+                    case LmFileType.DatabaseFile:
+                    case LmFileType.SerialNoResourceFile:
                         result = resourceFiles.FirstOrDefault(r => r != null && fileType == r.FileType);
                         break;
                     default:

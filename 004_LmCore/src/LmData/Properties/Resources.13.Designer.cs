@@ -151,18 +151,6 @@ namespace LmData.Properties {
             }
         }
         
-        public static string RES_FlyingModeOptionsInterval {
-            get {
-                return ResourceManager.GetString("RES_FlyingModeOptionsInterval", resourceCulture);
-            }
-        }
-        
-        public static string RES_FlyingModeOptionsVelocity {
-            get {
-                return ResourceManager.GetString("RES_FlyingModeOptionsVelocity", resourceCulture);
-            }
-        }
-        
         public static string RES_FlyingSignalOptionsEncoderSignal {
             get {
                 return ResourceManager.GetString("RES_FlyingSignalOptionsEncoderSignal", resourceCulture);
