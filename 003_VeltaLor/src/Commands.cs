@@ -10,7 +10,6 @@ namespace VeltaLor
     public class USB_DEVICE
     {
         public bool valid;
-        public uint location;
         public string lmpdname;
         public string markerName;
         public uint main_version;

@@ -22,7 +22,7 @@ namespace VeltaLor
             List<USB_DEVICE> list = new List<USB_DEVICE>();
             foreach (uint loc in ListFtd2xxId())
             {
-                USB_DEVICE dev = new USB_DEVICE { location = loc, lmpdname = "", markerName = "", status = new int[32] };
+                USB_DEVICE dev = new USB_DEVICE { lmpdname = "", markerName = "", status = new int[32] };
                 if (OpenFtd2xx(loc))
                 {
                     try

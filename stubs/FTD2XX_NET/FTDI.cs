@@ -19,7 +19,6 @@ namespace FTD2XX_NET
             FT_OK = 0,
             FT_INVALID_HANDLE,
             FT_DEVICE_NOT_FOUND,
-            FT_DEVICE_NOT_OPENED,
         }
 
         /// <summary>

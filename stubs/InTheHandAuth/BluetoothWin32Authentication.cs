@@ -30,9 +30,7 @@ namespace InTheHand.Net.Bluetooth
     public enum BluetoothAuthenticationMethod
     {
         Legacy,
-        OutOfBand,
         NumericComparison,
-        PasskeyNotification,
         Passkey,
     }
 

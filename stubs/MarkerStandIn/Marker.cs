@@ -1,6 +1,6 @@
 // Stand-in for the laser marker: the device state behind MarkerStandIn's listener. It answers each
 // request VeltaLor.Commands sends with the reply layout Commands reads, from what earlier requests
-// stored: files, config words, counters, logs, clock and operation state. It marks nothing.
+// stored: files, config words, counters and the area file. It marks nothing, so its logs are empty.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,15 +34,10 @@ namespace MarkerStandIn
         private uint[] cfgDefault;
         private readonly SortedDictionary<uint, byte[]> files = new SortedDictionary<uint, byte[]>();
         private readonly Dictionary<uint, byte[]> infos = new Dictionary<uint, byte[]>();
-        private readonly Dictionary<uint, DateTime> created = new Dictionary<uint, DateTime>();
         private readonly Dictionary<int, uint[]> countList = new Dictionary<int, uint[]>();
         private readonly Dictionary<int, uint[]> countEnlist = new Dictionary<int, uint[]>();
-        private readonly Dictionary<string, List<uint[]>> logs = new Dictionary<string, List<uint[]>>();
-        private readonly Dictionary<string, int> cursors = new Dictionary<string, int>();
-        private readonly Dictionary<uint, Queue<byte>> clients = new Dictionary<uint, Queue<byte>>();
         private readonly uint[] metrics = new uint[21];
         private readonly int[] monitor = new int[100];
-        private TimeSpan clock = TimeSpan.Zero;
         private ushort lastUid;
         private byte[] lastReply = new byte[0];
 
@@ -51,17 +46,11 @@ namespace MarkerStandIn
         private int readPos;
         private MemoryStream writing;
 
-        // areas written in blocks and then loaded or saved
-        private MemoryStream altpWrite = new MemoryStream(), virtWrite = new MemoryStream(), testWrite = new MemoryStream();
+        // the area file, written in blocks and then saved
+        private MemoryStream altpWrite = new MemoryStream();
         private byte[] altpFile;
-        private readonly byte[][] virtLoaded = new byte[2][], testLoaded = new byte[2][];
-        private byte[] virtSaved = new byte[0];
 
-        private long selected = -1;
-        private uint msnLocked, msnxLocked, guideForever, abortPressed, remoteSup, light, pointer, parallel, anybusStatus;
-        private int pmeaHosei, pmeaPower;
-        private uint[] spot = new uint[0];
-        private byte[] msn = new byte[8], msnx = new byte[8], anybus = new byte[328];
+        private byte[] anybus = new byte[328];
 
         public Marker(string folder)
         {
@@ -189,14 +178,7 @@ namespace MarkerStandIn
                     return Response.OK;
                 case Cmd.SeqName:
                     if (sub == Subcmd.None) PutString(res, 0, LMPD_NAME, Encoding.ASCII);
-                    else if (sub == Subcmd.Get) PutString(res, 0x80000000, GetString(ConfigAddr.info_nlen, 64, Encoding.Unicode), Encoding.Unicode);
-                    else
-                    {
-                        string name = SelectedName();
-                        byte[] b = Encoding.Unicode.GetBytes(name);
-                        Put(res, 0x40000000 | (uint)b.Length, (uint)Math.Max(0, selected));
-                        PutBytes(res, b, 0, b.Length);
-                    }
+                    else PutString(res, 0x80000000, GetString(ConfigAddr.info_nlen, 64, Encoding.Unicode), Encoding.Unicode);
                     return Response.OK;
                 case Cmd.SeqInfo:
                     byte[] s = Encoding.ASCII.GetBytes(LMPD_NAME);
@@ -233,34 +215,12 @@ namespace MarkerStandIn
                     if (sub == Subcmd.Get) { for (uint i = 0; i < a1; i++) res.SetArg(cfg[Word(a0) + i]); return Response.OK; }
                     if (sub == Subcmd.Set) { Array.Copy(Args(req, 2), 0, cfg, Word(a0), a1); SaveConfig(); return Response.OK; }
                     return Response.UNIMPL;
-                case Cmd.SudoConfigErase:
-                    cfg[Word(a0)] = 0;
-                    SaveConfig();
-                    return Response.OK;
                 case Cmd.SudoSettingApply:
                     return Response.OK;
-                case Cmd.SudoModelApply:
-                    var model = SystemSettingUtility.GetModelTypeOptions().FirstOrDefault(m => m.Type == GetString(ConfigAddr.model_type_setting_dlen, 7, Encoding.ASCII));
-                    if (model == null) return Response.NG;
-                    cfg[Word((uint)ConfigAddr.info_model)] = model.TypeNumber;
-                    SaveConfig();
-                    return Response.OK;
-                case Cmd.SudoPowerApply:
-                    var power = SystemSettingUtility.GetPowerTypeOptions().FirstOrDefault(p => p.Type == PowerTypeString());
-                    if (power == null) return Response.NG;
-                    cfg[Word((uint)ConfigAddr.info_power_type)] = power.TypeNumber;
-                    SaveConfig();
-                    return Response.OK;
-                case Cmd.SudoFormat:
-                    if (sub == Subcmd.Set && a0 != (uint)FormatType.head) { cfg = (uint[])cfgDefault.Clone(); SaveConfig(); }
-                    return Response.OK;
-                case Cmd.SudoMsn:
-                    return Msn(sub, req, res);
 
                 // communication, time and control
                 case Cmd.CommVersion:
-                    if (sub == Subcmd.ExGet) Put(res, (FPGA_VERSION << 16) | BUILD, 20240101, 0, 0);
-                    else Put(res, (FPGA_VERSION << 16) | BUILD);
+                    Put(res, (FPGA_VERSION << 16) | BUILD);
                     return Response.OK;
                 case Cmd.CommNavi:
                     Put(res, 1, 0, 0, 1, 0, 0, 1, 1);
@@ -270,35 +230,15 @@ namespace MarkerStandIn
                     for (uint i = 0; i < Math.Min(a0, (uint)monitor.Length); i++) res.SetArg((uint)monitor[i]);
                     return Response.OK;
                 case Cmd.TimeSystem:
-                    if (sub == Subcmd.Set)
-                    {
-                        clock = new DateTime((int)a0, (int)a1, (int)req.GetArg(2), (int)req.GetArg(3), (int)req.GetArg(4), (int)req.GetArg(5)) - DateTime.Now;
-                        return Response.OK;
-                    }
-                    DateTime t = DateTime.Now + clock;
+                    DateTime t = DateTime.Now;
                     Put(res, (uint)t.Year, (uint)t.Month, (uint)t.Day, (uint)t.Hour, (uint)t.Minute, (uint)t.Second);
                     return Response.OK;
-                case Cmd.TimeReset:
-                    clock = TimeSpan.Zero;
-                    return Response.OK;
                 case Cmd.CtrlAbort:
-                    if (sub == Subcmd.Get) Put(res, abortPressed); else abortPressed = a0;
-                    return Response.OK;
-                case Cmd.CtrlRemote:
-                    monitor[0] = (int)a0;
-                    return Response.OK;
-                case Cmd.CtrlReiki:
-                    return Response.OK;
-                case Cmd.CtrlAlarmReset:
-                    monitor[1] = monitor[2] = 0;
+                    Put(res, 0);                          // the abort switch is not pressed
                     return Response.OK;
 
                 // root and area file
                 case Cmd.RootUpdate:
-                    return Response.OK;
-                case Cmd.RootParallel:
-                    parallel = a0;
-                    monitor[29] = (int)a0;
                     return Response.OK;
                 case Cmd.RootSerialData:
                     Put(res, 0);
@@ -318,31 +258,22 @@ namespace MarkerStandIn
                     Put(res, 0, (uint)metrics.Length);
                     Put(res, metrics);
                     return Response.OK;
-                case Cmd.MtrxReset:
-                    if (sub == Subcmd.Set) metrics[a0] = 0;
-                    return Response.OK;
                 case Cmd.MtrxAutoReset:
-                    return Response.OK;
-                case Cmd.MtrxRemoteSup:
-                    remoteSup = a0;
                     return Response.OK;
                 case Cmd.MtrxAnybus:
                     if (sub == Subcmd.Set) { anybus = Data(req, 0, 328); return Response.OK; }
                     // stored layout: 8 words, ver 20, ip 4, subnet 4, mac1 8, mac2 8, name 240, gateway 4, mac 8
-                    if (sub == Subcmd.Status) { Put(res, 1, 1, 0, anybusStatus, 0); PutBytes(res, anybus, 52, 8); PutBytes(res, anybus, 316, 4); return Response.OK; }
+                    if (sub == Subcmd.Status) { Put(res, 1, 1, 0, 0, 0); PutBytes(res, anybus, 52, 8); PutBytes(res, anybus, 316, 4); return Response.OK; }
                     PutBytes(res, anybus, 0, anybus.Length);
                     return Response.OK;
 
                 // logs
-                case Cmd.LogErrorSnap: return Snap("err", res);
-                case Cmd.LogErrorPage:
-                case Cmd.LogErrorBlob: return Next("err", res, false);
-                case Cmd.LogErrorClear: return ClearLog("err");
-                case Cmd.LogTermSnap: return Snap("term", res);
-                case Cmd.LogTermPage: return Next("term", res, false);
-                case Cmd.LogTermClear: return ClearLog("term");
+                case Cmd.LogErrorSnap:
+                case Cmd.LogTermSnap:
+                    Put(res, 0);                          // no entries
+                    return Response.OK;
                 case Cmd.LogExpansion:
-                    return Expansion(sub, req, res);
+                    return Expansion(sub, res);
 
                 // counters
                 case Cmd.CountClear:
@@ -366,11 +297,6 @@ namespace MarkerStandIn
                     Put(res, (uint)files[a0].Length);
                     PutBytes(res, infos[a0], 0, infos[a0].Length);
                     return Response.OK;
-                case Cmd.LmfsAlter:
-                    if (!files.ContainsKey(a0)) return Response.FDESC;
-                    infos[a0] = Data(req, 1, 496);
-                    SaveFile(a0);
-                    return Response.OK;
                 case Cmd.LmfsTest:
                     return files.ContainsKey(a0) ? Response.OK : Response.FDESC;
                 case Cmd.LmfsRead:
@@ -388,103 +314,17 @@ namespace MarkerStandIn
                     Put(res, 1, (uint)((CAPACITY - used) / 4096), (uint)(CAPACITY / 4096), (uint)(FILE_MAX - files.Count), FILE_MAX, 3);
                     Put(res, readFno >= 0 ? 1u : 0u, writeFno >= 0 ? 1u : 0u, deleteFno >= 0 ? 1u : 0u);
                     return Response.OK;
-                case Cmd.FsysFormat:
-                    foreach (uint f in files.Keys.ToList()) Remove(f);
-                    countList.Clear();
-                    countEnlist.Clear();
-                    selected = -1;
-                    return Response.OK;
 
-                // operation
-                case Cmd.FileSelect:
-                    if (!files.ContainsKey(a0)) return Response.FDESC;
-                    selected = a0;
-                    return Response.OK;
+                // operation: the stand-in selects and loads no file for marking
                 case Cmd.FileInfo:
-                    bool valid = selected >= 0 && files.ContainsKey((uint)selected);
-                    uint stamp = valid ? (uint)(created[(uint)selected] - new DateTime(1970, 1, 1)).TotalSeconds : 0;
-                    Put(res, valid ? 1u : 0u, (uint)Math.Max(0, selected), stamp, stamp);
-                    if (sub == Subcmd.ExGet)
-                    {
-                        byte[] b = Encoding.Unicode.GetBytes(SelectedName());
-                        Put(res, 1, (uint)b.Length);
-                        PutBytes(res, b, 0, b.Length);
-                    }
-                    return Response.OK;
-                case Cmd.KadoStart: return State(selected >= 0 ? 2 : -1);
-                case Cmd.KadoStop: return State(0);
-                case Cmd.KadoTrig: return monitor[6] == 2 ? Response.OK : Response.DENIED;
-                case Cmd.GuideStart: return State(6);
-                case Cmd.GuideStop: return State(0);
-                case Cmd.GuidePointer:
-                    pointer = a0;
-                    return Response.OK;
-                case Cmd.GuideInfo:
-                    Put(res, cfg[Word((uint)ConfigAddr.guide_config_speed)], cfg[Word((uint)ConfigAddr.guide_config_height)]);
-                    return Response.OK;
-                case Cmd.TestStart: return State(1);
-                case Cmd.TestCancel: return State(0);
-                case Cmd.TestResult:
-                    Put(res, 0, 0, 0, 0, 0, 0, 0, 0);    // nothing was marked, so no result is valid
-                    return Response.OK;
-                case Cmd.TestFileWrite:
-                    return WriteBlock(testWrite, req);
-                case Cmd.TestFileLoad:
-                    testLoaded[Math.Min(a0, 1)] = testWrite.ToArray();
-                    testWrite = new MemoryStream();
-                    return Response.OK;
-                case Cmd.SpotParam:
-                    if (sub == Subcmd.Set) { spot = Args(req, 1); return Response.OK; }
-                    for (uint i = 0; i < a1; i++) res.SetArg(i < spot.Length ? spot[i] : 0);
-                    return Response.OK;
-                case Cmd.SpotStart: return State(9);
-                case Cmd.SpotStop: return State(0);
-                case Cmd.CheckStart: return State(7);
-                case Cmd.CheckStop: return State(0);
-                case Cmd.CheckSimulStart: return State(11);
-                case Cmd.CheckSimulStop: return State(0);
-                case Cmd.CheckSimulOutput:
-                    monitor[16] = (int)a0;
-                    monitor[17] = (int)a1;
-                    return Response.OK;
-                case Cmd.PmeaParam:
-                    if (sub == Subcmd.Get) { Put(res, (uint)pmeaHosei); return Response.OK; }
-                    if (sub == Subcmd.New) pmeaPower = (int)a0;
-                    else if (sub == Subcmd.ExSet) { if (a0 != 0) pmeaHosei = (int)a1; }
-                    else pmeaHosei = (int)a0;
-                    return Response.OK;
-                case Cmd.PmeaStartStop: return State(sub == Subcmd.Stop ? 0 : 12);
-                case Cmd.PmeaResult:
-                    Put(res, 0);                          // nothing was measured
-                    Put(res, new uint[a0]);
-                    return Response.OK;
-                case Cmd.TmeaStart: return State(4);
-                case Cmd.TmeaCancel: return State(0);
-                case Cmd.TmeaResult:
-                    Put(res, 0, 0, 0, 0, 0, 0, 0, 0);
-                    return Response.OK;
-
-                // exec and virtual files
-                case Cmd.ExecLight:
-                    light = a0;
-                    return Response.OK;
-                case Cmd.ExecHeniSens:
-                    Put(res, 0, 0, 1);                    // no displacement sensor: invalid
-                    return Response.OK;
-                case Cmd.ExecClient:
-                    return Client(sub, req, res);
-                case Cmd.VirtFileWrite:
-                    return WriteBlock(virtWrite, req);
-                case Cmd.VirtFileLoad:
-                    virtLoaded[Math.Min(a0, 1)] = virtWrite.ToArray();
-                    virtWrite = new MemoryStream();
+                    Put(res, 0, 0, 0, 0);
+                    if (sub == Subcmd.ExGet) Put(res, 1, 0);
                     return Response.OK;
                 case Cmd.VirtFileSave:
-                    virtSaved = virtLoaded[Math.Min(a0, 1)] ?? new byte[0];
-                    Put(res, (uint)virtSaved.Length);
+                    Put(res, 0);
                     return Response.OK;
                 case Cmd.VirtFileRead:
-                    return ReadBlock(virtSaved, req, res);
+                    return Response.LAST;
 
                 default:
                     return Response.UNIMPL;
@@ -497,42 +337,13 @@ namespace MarkerStandIn
             return addr / 4;
         }
 
-        private Response State(int marking)
-        {
-            if (marking < 0) return Response.DENIED;
-            monitor[6] = marking;
-            return Response.OK;
-        }
-
         private void UpdateMonitor()
         {
             monitor[7] = 1;                                     // ready
-            monitor[9] = (int)Math.Max(0, selected);
             monitor[15] = 0;                                    // no format running
-            long secs = (long)(DateTime.UtcNow + clock - new DateTime(1970, 1, 1)).TotalSeconds;
+            long secs = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
             monitor[30] = (int)(secs & 0xFFFFFFFF);
             monitor[31] = (int)(secs >> 32);
-        }
-
-        private Response Msn(Subcmd sub, Datagram req, Datagram res)
-        {
-            switch (sub)
-            {
-                case Subcmd.Get: Put(res, msnLocked); PutBytes(res, msn, 0, 8); return Response.OK;
-                case Subcmd.ExGet: Put(res, msnxLocked); PutBytes(res, msnx, 0, 8); return Response.OK;
-                case Subcmd.Start: guideForever = req.GetArg(0); return Response.OK;
-                case Subcmd.Set:
-                case Subcmd.ExSet:
-                    byte[] d = Data(req, 0, 8);
-                    if (d.Length < 8 || Encoding.ASCII.GetString(d, 0, 4) != "SUNX") return Response.RANGE;
-                    ConfigAddr mac = sub == Subcmd.Set ? ConfigAddr.info_mac_0 : ConfigAddr.console_infox_mac_0;
-                    uint[] m = { 0x00, 0xC0, 0x8F, d[5], d[6], d[7] };
-                    Array.Copy(m, 0, cfg, Word((uint)mac), 6);
-                    if (sub == Subcmd.Set) { msn = d; msnLocked = 1; } else { msnx = d; msnxLocked = 1; }
-                    SaveConfig();
-                    return Response.OK;
-            }
-            return Response.UNIMPL;
         }
 
         private Response AltpFile(Subcmd sub, Datagram req)
@@ -557,7 +368,7 @@ namespace MarkerStandIn
         }
 
         /// <summary>
-        /// Writes size bytes at addr of an area that is loaded or saved later.
+        /// Writes size bytes at addr of an area that is saved later.
         /// </summary>
         private static Response WriteBlock(MemoryStream area, Datagram req)
         {
@@ -580,32 +391,6 @@ namespace MarkerStandIn
             return Response.OK;
         }
 
-        private Response Client(Subcmd sub, Datagram req, Datagram res)
-        {
-            uint client = req.GetArg(0);
-            switch (sub)
-            {
-                case Subcmd.Open: clients[client] = new Queue<byte>(); return Response.OK;
-                case Subcmd.Close: clients.Remove(client); return Response.OK;
-                case Subcmd.Set:
-                    if (!clients.ContainsKey(client)) return Response.FDESC;
-                    foreach (byte b in Data(req, 2, (int)req.GetArg(1))) clients[client].Enqueue(b);
-                    return Response.OK;
-                case Subcmd.Get:
-                    if (!clients.ContainsKey(client)) return Response.FDESC;
-                    Queue<byte> q = clients[client];
-                    byte[] d = new byte[Math.Min(q.Count, (int)req.GetArg(1))];
-                    for (int i = 0; i < d.Length; i++) d[i] = q.Dequeue();
-                    Put(res, (uint)d.Length);
-                    PutBytes(res, d, 0, d.Length);
-                    return Response.OK;
-                case Subcmd.BroadcastSend: return Response.OK;              // no other unit listens here
-                case Subcmd.BroadcastCount: Put(res, 0); return Response.OK;
-                case Subcmd.BroadcastData: return Response.RANGE;
-            }
-            return Response.UNIMPL;
-        }
-
         private Response Counter(Dictionary<int, uint[]> table, Subcmd sub, Datagram req, Datagram res)
         {
             int fileno = (int)req.GetArg(0);
@@ -620,96 +405,28 @@ namespace MarkerStandIn
 
         #region Logs
 
-        private List<uint[]> Log(string name)
-        {
-            if (!logs.ContainsKey(name)) logs[name] = new List<uint[]>();
-            return logs[name];
-        }
-
-        private Response Snap(string name, Datagram res)
-        {
-            cursors[name] = 0;
-            Put(res, (uint)Log(name).Count);
-            return Response.OK;
-        }
-
         /// <summary>
-        /// The next entry after the last snapshot: its index, for flash logs its record count, and
-        /// its words.
+        /// The stand-in marks nothing, so every log it is asked for is empty.
         /// </summary>
-        private Response Next(string name, Datagram res, bool records)
-        {
-            int i;
-            cursors.TryGetValue(name, out i);
-            if (i >= Log(name).Count) return Response.LAST;
-            cursors[name] = i + 1;
-            Put(res, (uint)i);
-            if (records) Put(res, 1);
-            Put(res, Log(name)[i]);
-            return Response.OK;
-        }
-
-        private Response ClearLog(string name)
-        {
-            Log(name).Clear();
-            cursors[name] = 0;
-            return Response.OK;
-        }
-
-        private Response Expansion(Subcmd sub, Datagram req, Datagram res)
+        private Response Expansion(Subcmd sub, Datagram res)
         {
             switch (sub)
             {
-                case Subcmd.LerlogSnap: return Snap("ler", res);
-                case Subcmd.LerlogBlob: return Next("ler", res, false);
-                case Subcmd.PmealogSnap: return Snap("pmea", res);
-                case Subcmd.PmealogClear: return ClearLog("pmea");
-                case Subcmd.PmealogPage: return Page("pmea", req, res);
-                case Subcmd.PcorlogSnap: return Snap("pcor", res);
-                case Subcmd.PcorlogClear: return ClearLog("pcor");
-                case Subcmd.PcorlogPage: return Page("pcor", req, res);
-                case Subcmd.FllogSnap: return Snap("fl", res);
-                case Subcmd.FllogClear: return ClearLog("fl");
-                case Subcmd.FllogBlob: return Next("fl", res, true);
-                case Subcmd.CmblogSnap: return Snap("cmb", res);
-                case Subcmd.CmblogClear: return ClearLog("cmb");
-                case Subcmd.CmblogBlob: return Next("cmb", res, false);
-                case Subcmd.ShutlogClear: ClearLog("shut1"); return ClearLog("shut2");
-                case Subcmd.Shut1logSnap: return Snap("shut1", res);
-                case Subcmd.Shut1logBlob: return Next("shut1", res, false);
-                case Subcmd.Shut2logSnap: return Snap("shut2", res);
-                case Subcmd.Shut2logBlob: return Next("shut2", res, false);
-                case Subcmd.SsumlogClear: ClearLog("ssum1"); return ClearLog("ssum2");
-                case Subcmd.Ssum1logSnap: return Snap("ssum1", res);
-                case Subcmd.Ssum1logBlob: return Next("ssum1", res, false);
-                case Subcmd.Ssum2logSnap: return Snap("ssum2", res);
-                case Subcmd.Ssum2logBlob: return Next("ssum2", res, false);
-                case Subcmd.MentlogSnap: return Snap("ment", res);
-                case Subcmd.MentlogClear: return ClearLog("ment");
-                case Subcmd.MentlogBlob: return Next("ment", res, false);
+                case Subcmd.LerlogSnap:
+                case Subcmd.PmealogSnap:
+                case Subcmd.PcorlogSnap:
+                case Subcmd.FllogSnap:
+                case Subcmd.CmblogSnap:
+                case Subcmd.Shut1logSnap:
+                case Subcmd.Shut2logSnap:
+                case Subcmd.Ssum1logSnap:
+                case Subcmd.Ssum2logSnap:
+                case Subcmd.MentlogSnap:
                 case Subcmd.LaslogBlob:
-                    Put(res, 0);                          // the laser unit has logged nothing
+                    Put(res, 0);
                     return Response.OK;
             }
             return Response.UNIMPL;
-        }
-
-        /// <summary>
-        /// Records index to index+count of a measurement log as bytes; LAST past the end.
-        /// </summary>
-        private Response Page(string name, Datagram req, Datagram res)
-        {
-            int index = (int)req.GetArg(0), count = (int)req.GetArg(1), max = (int)req.GetArg(2);
-            List<uint[]> log = Log(name);
-            List<byte> bytes = new List<byte>();
-            int n = 0;
-            for (int i = index; i < log.Count && n < count && bytes.Count + log[i].Length * 4 <= max; i++, n++)
-            {
-                foreach (uint w in log[i]) bytes.AddRange(BitConverter.GetBytes(w));
-            }
-            Put(res, (uint)n, (uint)bytes.Count);
-            PutBytes(res, bytes.ToArray(), 0, bytes.Count);
-            return index + n >= log.Count ? Response.LAST : Response.OK;
         }
 
         #endregion
@@ -778,7 +495,6 @@ namespace MarkerStandIn
                     Array.Copy(given, info, given.Length);
                     files[fno] = writing.ToArray();
                     infos[fno] = info;
-                    created[fno] = DateTime.UtcNow;
                     writeFno = -1;
                     writing = null;
                     SaveFile(fno);
@@ -810,22 +526,13 @@ namespace MarkerStandIn
         {
             files.Remove(fno);
             infos.Remove(fno);
-            created.Remove(fno);
             countList.Remove((int)fno);
             countEnlist.Remove((int)fno);
-            if (selected == fno) selected = -1;
             if (folder != null)
             {
                 File.Delete(Path.Combine(folder, fno + ".bin"));
                 File.Delete(Path.Combine(folder, fno + ".info"));
             }
-        }
-
-        private string SelectedName()
-        {
-            if (selected < 0 || !infos.ContainsKey((uint)selected)) return string.Empty;
-            byte[] info = infos[(uint)selected];
-            return Encoding.Unicode.GetString(info, 16, Math.Min((int)BitConverter.ToUInt16(info, 6), 256));
         }
 
         #endregion
@@ -846,13 +553,6 @@ namespace MarkerStandIn
             byte[] b = new byte[words * 4];
             Buffer.BlockCopy(cfg, (int)Word((uint)dlen) * 4 + 4, b, 0, b.Length);
             return enc.GetString(b, 0, (int)Math.Min(cfg[Word((uint)dlen)], (uint)b.Length));
-        }
-
-        private string PowerTypeString()
-        {
-            byte[] b = new byte[16];
-            Buffer.BlockCopy(cfg, (int)Word((uint)ConfigAddr.power_type_setting_data_0) * 4, b, 0, 16);
-            return Encoding.ASCII.GetString(b).TrimEnd('\0');
         }
 
         /// <summary>
@@ -896,7 +596,6 @@ namespace MarkerStandIn
                 files[fno] = File.ReadAllBytes(f);
                 string i = Path.ChangeExtension(f, ".info");
                 infos[fno] = File.Exists(i) ? File.ReadAllBytes(i) : new byte[496];
-                created[fno] = File.GetCreationTimeUtc(f);
             }
         }
 

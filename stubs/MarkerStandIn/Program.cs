@@ -1,7 +1,7 @@
 // Stand-in for the laser marker itself. It listens on 127.0.0.1 at the port given on its command
 // line and answers the Datalink protocol as VeltaLor writes it: SOH/EOT frames with DLE escapes,
-// the 8-byte header, checksum and unique ID. It keeps files, config, counters and logs in memory,
-// or in the folder given as the second argument. It marks nothing.
+// the 8-byte header, checksum and unique ID. It keeps files, config and counters in memory, or in
+// the folder given as the second argument. It marks nothing.
 //
 //   mono MarkerStandIn.exe <port> [folder]
 using System;

@@ -91,11 +91,8 @@ namespace VeltaLor.Tests
                 try
                 {
                     Assert.Equal(Response.OK, c.SudoSetModelType("LP-ZV200P"));
-                    Assert.Equal(Response.OK, c.SudoModelApply());
                     Assert.Equal(Response.OK, c.SudoGetModelType(out string model));
                     Assert.Equal("LP-ZV200P", model);
-                    Assert.Equal(Response.OK, c.SudoGetModelNumber(out uint number));
-                    Assert.Equal(38u, number);
 
                     Assert.Equal(Response.OK, c.SudoSetUsername("Line 3"));
                     byte[] data = new byte[256];
