@@ -88,15 +88,19 @@ namespace LmCore.Conversion.Tests
         }
 
         [Fact]
-        public void ZlmFile_ConvertsTextAndBarcode()
+        public void ZlmFile_ConvertsTextBarcodePointRadiationAndLaser()
         {
             var path = Write("SAMPLE.rld",
-                "[Model]\nName=LP-Z130\n[Set]\nComment=ZLMFILE\n[String]\n0=ABC\n[M0]\nSt=0\nE=0\n[BAR0]\nM=0\nL0=123456\n");
+                "[Model]\nName=LP-Z130\n[Set]\nComment=ZLMFILE\n[String]\n0=ABC\n[M0]\nSt=0\nE=0\n[BAR0]\nM=0\nL0=123456\n[PointRad0]\nL0=100,200,5000,10\n[Laser]\nSM_M=4\n");
             var model = ZlmModelSectionConverter.GetNameFromFile(path);
 
             var file = Convert(path, model, LmuMachineParameters.GetInstance(), ZlmFileConverter.GetInstance());
 
             AssertTextAndBarcode(file, "ZLMFILE", "ABC", "123456");
+            // ZLM times are microseconds; tap delay control (SM_M=4) is converted to None.
+            var element = file.FindObjects().OfType<PointRadiationObject>().Single().Elements.Single(e => e.IsEnabled);
+            Assert.Equal((RadiationTimeUnitOptions.Microseconds, 5000), (element.TimeUnit, element.RadiationTime));
+            Assert.Equal(SpotUniformityMode.None, file.LaserBaseSetting.SpotAveMode);
         }
 
         [Fact]

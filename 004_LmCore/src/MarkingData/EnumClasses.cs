@@ -300,7 +300,13 @@ namespace LmCore.MarkingData
         PDF417 = 0x70,
         /// <summary>GS1-128</summary>
         [LocalizedEnumDisplayName("RES_BarcodeKindGS1128")]
-        GS1128 = 0x07
+        GS1128 = 0x07,
+        /// <summary>ITF with check character (legacy NLM barcode model 1)</summary>
+        [LocalizedEnumDisplayName("BarcodeKindItfCheckName")]
+        ITFCheck = 0x08,
+        /// <summary>NW-7 with check character (legacy NLM barcode model 2)</summary>
+        [LocalizedEnumDisplayName("BarcodeKindNW7CheckName")]
+        NW7Check = 0x09
     }
 
     /// <summary>

@@ -378,7 +378,12 @@ namespace LmCore.MarkingData
 		/// 遠方領域
 		/// </summary>
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_FarArea))]
-		FarArea = 0x03
+		FarArea = 0x03,
+		/// <summary>
+		/// Tap delay control. A legacy ZLM file that selects it is converted with None instead.
+		/// </summary>
+		[LocalizedEnumDisplayName(nameof(Properties.Resources.RES_TapDelayControl))]
+		TapDelayControl = 0x04
 	}
 
 	/// <summary>
@@ -780,8 +785,6 @@ namespace LmCore.MarkingData
 		Once = 0,
 		[LocalizedEnumDisplayName(nameof(Properties.Resources.UseName))]
 		EachAction = 1,
-		/// <summary>Used.</summary>
-		Use = 2,
 	}
 
 	/// <summary>

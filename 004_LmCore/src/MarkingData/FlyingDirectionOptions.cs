@@ -44,5 +44,21 @@ namespace LmCore.MarkingData
 
         /// <summary>Direction not set.</summary>
         NotSet,
+
+        /// <summary>First: the direction of legacy NLM MarkDir 2, given with the Retour mode.</summary>
+        [LocalizedEnumDisplayName("FlyingDirectionFirstName")]
+        First,
+
+        /// <summary>Middle: the direction of legacy NLM MarkDir 3, given with the Retour mode.</summary>
+        [LocalizedEnumDisplayName("FlyingDirectionMiddleName")]
+        Middle,
+
+        /// <summary>Last: the direction of legacy NLM MarkDir 4, given with the Retour mode.</summary>
+        [LocalizedEnumDisplayName("FlyingDirectionLastName")]
+        Last,
+
+        /// <summary>Both directions: the flying direction of legacy ZLM direction code 4.</summary>
+        [LocalizedEnumDisplayName("FlyingDirectionBidirectionalName")]
+        Bidirectional,
     }
 }

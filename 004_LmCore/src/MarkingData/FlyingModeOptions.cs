@@ -31,5 +31,9 @@ namespace LmCore.MarkingData
 
         /// <summary>Mode set by the user file setting.</summary>
         User = 8,
+
+        /// <summary>Retour: the mode of legacy NLM MarkDir 1 to 4, where only the direction differs.</summary>
+        [LocalizedEnumDisplayName("FlyingModeRetourName")]
+        Retour = 9,
     }
 }

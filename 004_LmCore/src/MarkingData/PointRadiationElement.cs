@@ -187,7 +187,7 @@ namespace LmCore.MarkingData
 
             int msMaxLimit;
 
-            // Reached only for enabled elements. A unit outside the four cases throws rather than
+            // Reached only for enabled elements. A unit outside the five cases throws rather than
             // passing as valid.
             switch (unit)
             {
@@ -202,6 +202,10 @@ namespace LmCore.MarkingData
                     break;
                 case RadiationTimeUnitOptions.Hours:
                     msMaxLimit = 480;
+                    break;
+                case RadiationTimeUnitOptions.Microseconds:
+                    // 1,728,000,000,000 µs does not fit in int, so no stored time is above it.
+                    msMaxLimit = int.MaxValue;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("unit");

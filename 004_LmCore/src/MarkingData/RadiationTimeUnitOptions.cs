@@ -21,5 +21,10 @@ namespace LmCore.MarkingData
 		/// <summary>単位はh(時間)</summary>
 		[FixedEnumDisplayName("h",false)]
 		Hours,
+		/// <summary>
+		/// Unit is µs (microseconds), the unit of the times in legacy ZLM files.
+		/// </summary>
+		[FixedEnumDisplayName("µs", false)]
+		Microseconds,
 	}
 }

@@ -17,11 +17,11 @@ namespace LmCore.MarkingData
         StartUp,
         /// <summary>Refresh during operation too (marker code 1).</summary>
         Execute,
-        /// <summary>Refresh on RTC read, written as 0.</summary>
-        RTCRead,
-        /// <summary>Refresh on calendar feed, written as 1.</summary>
-        CalFeed,
-        /// <summary>Timing type 1, written as 0.</summary>
-        TimingType1,
+        /// <summary>Legacy NLM refresh timing: switch to the next week.</summary>
+        [LocalizedEnumDisplayName("RefreshChangeName")]
+        Change,
+        /// <summary>Legacy NLM refresh timing: at the start of the last processing.</summary>
+        [LocalizedEnumDisplayName("RefreshWorkName")]
+        Work,
     }
 }

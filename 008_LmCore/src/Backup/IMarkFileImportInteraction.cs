@@ -64,5 +64,10 @@ namespace LmCore.Backup
         OverCapacity,
         /// <summary>各種ファイル送信中にエラーが発生した。</summary>
         FileSendFailed,
+        /// <summary>
+        /// The import was stopped because the filtering by function limits was declined, as a
+        /// user cancel.
+        /// </summary>
+        ImportStopped_CanceledByUser,
     }
 }

@@ -1403,7 +1403,7 @@ namespace LmCore.Session
 				// TimingType1 is sent as 0, otherwise 1. A first week starting Sunday is sent as
 				// 0, otherwise 1.
 				uint[] data = new uint[2]{
-					(uint)(week.RefreshTiming == RefreshTimingType.TimingType1 ? 0 : 1),
+					(uint)(week.RefreshTiming == RefreshTimingType.StartUp ? 0 : 1),
 					(uint)(week.FirstWeek == FirstWeekType.Sunday ? 0 : 1)
 				};
 				Response response = _commands.SudoConfigArraySet( ConfigAddr.calendar_config_first_day, length, data );

@@ -948,10 +948,10 @@ namespace LmCore.Utility
             uint sys_week_kind = 0u;
             switch (setting.RefreshTiming)
             {
-                case RefreshTimingType.CalFeed:
+                case RefreshTimingType.Execute:
                     sys_week_kind = 1u;
                     break;
-                case RefreshTimingType.RTCRead:
+                case RefreshTimingType.StartUp:
                     sys_week_kind = 0u;
                     break;
                 default:

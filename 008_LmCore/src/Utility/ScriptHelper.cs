@@ -19,7 +19,7 @@ namespace LmCore.Utility {
 
 			if (setting.PosCorDo == DisplayedDoNot.Do) {
 				// 1 when bundled signal input timing is used, otherwise 0.
-				var adjustInput = Convert.ToInt32(setting.PosCorBundleControl == SignalInputTiming.Use);
+				var adjustInput = Convert.ToInt32(setting.PosCorBundleControl == SignalInputTiming.EachAction);
 				var adjustEachTimeout = Convert.ToInt32(Resources.TimingInTimeOutValue);
 				var adjustChangeTimeout = Convert.ToInt32(Resources.TimingInTimeOutValue);
 				var adjustBarcodeId = setting.PosCorImageProsessor;
@@ -33,7 +33,7 @@ namespace LmCore.Utility {
 			builder = string.Empty;
 			// Reset, so the end script cannot inherit the start script.
 			if (setting.IsEnabledImageInspection == DisplayedDoNot.Do) {
-				var readcodeInput = Convert.ToInt32(setting.CodeReadBundleControl == SignalInputTiming.Use);
+				var readcodeInput = Convert.ToInt32(setting.CodeReadBundleControl == SignalInputTiming.EachAction);
 				var readcodeEachTimeout = Convert.ToInt32(Resources.TimingInTimeOutValue);
 				var readcodeChangeTimeout = Convert.ToInt32(Resources.TimingInTimeOutValue);
 				var readcodeBarcodeId = setting.CodeReadImageProsessor;

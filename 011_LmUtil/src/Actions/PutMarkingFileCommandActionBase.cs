@@ -23,7 +23,7 @@ namespace LmUtil.Actions
         {
             switch (lastErrorCode)
             {
-                case MarkFileImportErrorCode.LimitedData:
+                case MarkFileImportErrorCode.ImportStopped_CanceledByUser:
                     return ResultCode.FunctionLimitError;
                 case MarkFileImportErrorCode.InvalidCounterCount:
                     return ResultCode.ExceedNumOfCounter;

@@ -27,7 +27,7 @@ namespace LmUtil.Core
             if (settings.FunctionLimit == 0)
             {
                 // In case of error, break following addition.
-                _result?.SetErrorCode(MarkFileImportErrorCode.LimitedData);
+                _result?.SetErrorCode(MarkFileImportErrorCode.ImportStopped_CanceledByUser);
                 return false;
             }
 

@@ -697,6 +697,12 @@ namespace LmData.Properties {
             }
         }
         
+        public static string RES_TapDelayControl {
+            get {
+                return ResourceManager.GetString("RES_TapDelayControl", resourceCulture);
+            }
+        }
+        
         public static string RES_TwoDimCodeQuietZoneSizeSpecifyName {
             get {
                 return ResourceManager.GetString("RES_TwoDimCodeQuietZoneSizeSpecifyName", resourceCulture);

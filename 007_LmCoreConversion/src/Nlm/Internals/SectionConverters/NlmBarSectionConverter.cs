@@ -3563,9 +3563,9 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             this.dictSupportedBarcodeModels = new Dictionary<int, MarkingData.BarcodeKind>
                                                 {
                                                     { 0, MarkingData.BarcodeKind.Itf },
-                                                    { 1, MarkingData.BarcodeKind.Itf },
+                                                    { 1, MarkingData.BarcodeKind.ITFCheck },
                                                     { 3, MarkingData.BarcodeKind.NW7 },
-                                                    { 2, MarkingData.BarcodeKind.NW7 },
+                                                    { 2, MarkingData.BarcodeKind.NW7Check },
 
                                                     { 52, MarkingData.BarcodeKind.GS1128 },
                                                     { 68, MarkingData.BarcodeKind.GS1128 },
@@ -3779,8 +3779,10 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             switch (kind)
             {
                 case MarkingData.BarcodeKind.Itf:
+                case MarkingData.BarcodeKind.ITFCheck:
                 case MarkingData.BarcodeKind.NW7:
                 case MarkingData.BarcodeKind.Jan:
+                case MarkingData.BarcodeKind.NW7Check:
                 case MarkingData.BarcodeKind.GS1128:
                 case MarkingData.BarcodeKind.QR:
                 case MarkingData.BarcodeKind.MicroQRCode:

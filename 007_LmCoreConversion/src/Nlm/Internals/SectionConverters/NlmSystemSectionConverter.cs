@@ -351,10 +351,10 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         /// </summary>
         private static readonly Dictionary<int, Tuple<RefreshTimingType, FirstWeekType>> dictWeekMode
           = new Dictionary<int, Tuple<RefreshTimingType, FirstWeekType>>{
-              {0, Tuple.Create(RefreshTimingType.MONDAY,FirstWeekType.JAN_1ST_WEEK)}, //次週へ切替（現在のカレンダー）
-              {1, Tuple.Create(RefreshTimingType.SUNDAY,FirstWeekType.JAN_1ST_WEEK)}, //最終加工開始（現在のカレンダー）
-              {2, Tuple.Create(RefreshTimingType.MONDAY,FirstWeekType.FIRST_THU_WEEK)},　//次週へ切替（次週のカレンダー）
-              {3, Tuple.Create(RefreshTimingType.SUNDAY,FirstWeekType.FIRST_THU_WEEK)} //最終加工開始（次週のカレンダー）
+              {0, Tuple.Create(RefreshTimingType.Change,FirstWeekType.JAN_1ST_WEEK)}, //次週へ切替（現在のカレンダー）
+              {1, Tuple.Create(RefreshTimingType.Work,FirstWeekType.JAN_1ST_WEEK)}, //最終加工開始（現在のカレンダー）
+              {2, Tuple.Create(RefreshTimingType.Change,FirstWeekType.FIRST_THU_WEEK)},　//次週へ切替（次週のカレンダー）
+              {3, Tuple.Create(RefreshTimingType.Work,FirstWeekType.FIRST_THU_WEEK)} //最終加工開始（次週のカレンダー）
           };
     }
 }

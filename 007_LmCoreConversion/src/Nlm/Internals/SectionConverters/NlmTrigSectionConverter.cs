@@ -181,10 +181,10 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         private static readonly Dictionary<int, Tuple<FlyingModeOptions, FlyingDirectionOptions>> dictDirectionOptions
            = new Dictionary<int, Tuple<FlyingModeOptions, FlyingDirectionOptions>>{
                     {0,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.Forward)},
-                    {1,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.Forward)},
-                    {2,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_MINUS_Y)},
-                    {3,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_PLUS_Y)},
-                    {4,  Tuple.Create(FlyingModeOptions.FLYING,FlyingDirectionOptions.TO_MINUS_X)},
+                    {1,  Tuple.Create(FlyingModeOptions.Retour,FlyingDirectionOptions.Forward)},
+                    {2,  Tuple.Create(FlyingModeOptions.Retour,FlyingDirectionOptions.First)},
+                    {3,  Tuple.Create(FlyingModeOptions.Retour,FlyingDirectionOptions.Middle)},
+                    {4,  Tuple.Create(FlyingModeOptions.Retour,FlyingDirectionOptions.Last)},
            };
 
         private static readonly Dictionary<int, FlyingTriggerOptions> dictTriggerOptions

@@ -251,8 +251,9 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 if (context.InputData.TryParse<byte>(kSectionLaser, "SM_M", out uniformSpotMode))
                 {
-                    // A mode that SpotUniformityMode does not define is replaced with None.
-                    if (!context.Validator.IsEnumDefined(typeof(SpotUniformityMode), uniformSpotMode))
+                    // TapDelayControl is a defined enum value but is still replaced with None, the
+                    // same as an undefined value.
+                    if (!context.Validator.IsEnumDefined(typeof(SpotUniformityMode), uniformSpotMode) || uniformSpotMode == (byte)SpotUniformityMode.TapDelayControl)
                     {
                         var categoryNames = new string[] { Resources.ZLM_LaserSetting, Resources.ZLM_UniformSpotMode, Resources.ZLM_UniformSportModeMode };
                         var displayNames = new string[] { PropertyNameHelper.GetCategoryName<SpotUniformityMode>(() => laser.SpotAveMode), PropertyNameHelper.GetDisplayName<SpotUniformityMode>(() => laser.SpotAveMode) };
@@ -273,7 +274,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 if (context.InputData.TryParse<byte>(kSectionLaser, "SM", out uniformSpotMode))
                 {
-                    if (!context.Validator.IsEnumDefined(typeof(SpotUniformityMode), uniformSpotMode))
+                    if (!context.Validator.IsEnumDefined(typeof(SpotUniformityMode), uniformSpotMode) || uniformSpotMode == (byte)SpotUniformityMode.TapDelayControl)
                     {
                         var categoryNames = new string[] { Resources.ZLM_LaserSetting, Resources.ZLM_UniformSpotMode, Resources.ZLM_UniformSportModeMode };
                         var displayNames = new string[] { PropertyNameHelper.GetCategoryName<SpotUniformityMode>(() => laser.SpotAveMode), PropertyNameHelper.GetDisplayName<SpotUniformityMode>(() => laser.SpotAveMode) };

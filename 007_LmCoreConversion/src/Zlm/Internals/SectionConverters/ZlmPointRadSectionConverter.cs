@@ -294,9 +294,9 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 else
                     return false;
                 // Times in the file are always microseconds, so the unit is forced to match.
-                if (element.TimeUnit != RadiationTimeUnitOptions.Milliseconds)
+                if (element.TimeUnit != RadiationTimeUnitOptions.Microseconds)
                 {
-                    element.TimeUnit = RadiationTimeUnitOptions.Milliseconds;
+                    element.TimeUnit = RadiationTimeUnitOptions.Microseconds;
                 }
 
                 ushort uint16Value;

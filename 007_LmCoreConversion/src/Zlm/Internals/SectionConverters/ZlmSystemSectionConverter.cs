@@ -740,10 +740,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
         private static readonly Dictionary<int, Tuple<RefreshTimingType, FirstWeekType>> dictWeekMode =
             new Dictionary<int, Tuple<RefreshTimingType, FirstWeekType>>
             {
-                { 0, Tuple.Create(RefreshTimingType.MONDAY,       FirstWeekType.Sunday) },
-                { 1, Tuple.Create(RefreshTimingType.SUNDAY,     FirstWeekType.Sunday) },
-                { 2, Tuple.Create(RefreshTimingType.MONDAY,       FirstWeekType.Monday) },
-                { 3, Tuple.Create(RefreshTimingType.SUNDAY,     FirstWeekType.Monday) },
+                { 0, Tuple.Create(RefreshTimingType.StartUp,       FirstWeekType.Sunday) },
+                { 1, Tuple.Create(RefreshTimingType.Execute,     FirstWeekType.Sunday) },
+                { 2, Tuple.Create(RefreshTimingType.StartUp,       FirstWeekType.Monday) },
+                { 3, Tuple.Create(RefreshTimingType.Execute,     FirstWeekType.Monday) },
             };
     }
 }

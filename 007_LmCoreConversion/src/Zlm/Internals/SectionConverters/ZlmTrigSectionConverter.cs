@@ -20,7 +20,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 			{ 0x01, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.None) },
 			{ 0x02, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.Forward) },
 			{ 0x03, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.Backward) },
-			{ 0x04, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.TO_PLUS_Y) },
+			{ 0x04, Tuple.Create(FlyingModeOptions.FLYING, FlyingDirectionOptions.Bidirectional) },
 		};
 		/// <summary>
 		/// Codes absent from these tables are logged as invalid values; they never abort the
