@@ -135,9 +135,9 @@ namespace Livet.Behaviors.Messaging
         public static readonly DependencyProperty WindowTypeProperty =
             DependencyProperty.Register("WindowType", typeof(Type), typeof(TransitionInteractionMessageAction), new PropertyMetadata(null));
 
-        /// <summary>IsModal dependency property.</summary>
-        public static readonly DependencyProperty IsModalProperty =
-            DependencyProperty.Register("IsModal", typeof(bool), typeof(TransitionInteractionMessageAction), new PropertyMetadata(true));
+        /// <summary>Mode dependency property.</summary>
+        public static readonly DependencyProperty ModeProperty =
+            DependencyProperty.Register("Mode", typeof(TransitionMode), typeof(TransitionInteractionMessageAction), new PropertyMetadata(TransitionMode.UnKnown));
 
         /// <summary>The type of window opened.</summary>
         public Type WindowType
@@ -146,11 +146,11 @@ namespace Livet.Behaviors.Messaging
             set { SetValue(WindowTypeProperty, value); }
         }
 
-        /// <summary>Whether the window is shown modally.</summary>
-        public bool IsModal
+        /// <summary>How the window is shown: modally for Modal, else modeless.</summary>
+        public TransitionMode Mode
         {
-            get { return (bool)GetValue(IsModalProperty); }
-            set { SetValue(IsModalProperty, value); }
+            get { return (TransitionMode)GetValue(ModeProperty); }
+            set { SetValue(ModeProperty, value); }
         }
 
         /// <inheritdoc/>
@@ -163,7 +163,7 @@ namespace Livet.Behaviors.Messaging
             var window = (Window)Activator.CreateInstance(WindowType);
             window.DataContext = transition.TransitionViewModel;
             window.Owner = OwnerWindow;
-            if (IsModal)
+            if (Mode == TransitionMode.Modal)
             {
                 window.ShowDialog();
             }

@@ -185,6 +185,21 @@ namespace Livet.Messaging
     }
 
     /// <summary>
+    /// How TransitionInteractionMessageAction shows its window.
+    /// </summary>
+    public enum TransitionMode
+    {
+        /// <summary>Not set.</summary>
+        UnKnown,
+        /// <summary>Modeless.</summary>
+        Normal,
+        /// <summary>Modal: the call returns when the window closes.</summary>
+        Modal,
+        /// <summary>A new window, or the open one activated.</summary>
+        NewOrActive
+    }
+
+    /// <summary>
     /// A message asking the view to open a window for the view model.
     /// </summary>
     public class TransitionMessage : InteractionMessage

@@ -10,8 +10,7 @@ namespace DeleteUserData.Properties
         /// </summary>
         public static string RES_PasswordInputDialogMessage {
             get {
-                // The text holds a literal <br /> tag, so any line break depends on how the caller
-                // renders it.
+                // The text breaks its line where the Japanese original has its <br /> tag.
                 return ResourceManager.GetString("RES_PasswordInputDialogMessage", resourceCulture);
             }
         }
