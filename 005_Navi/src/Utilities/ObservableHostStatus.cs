@@ -26,132 +26,158 @@ namespace Navi.Utilities
         /// <summary>
         /// ホストの変更中であるかどうかを取得または設定します。
         /// </summary>
-        public bool IsHostChanging { get; internal set; }
+        public bool IsHostChanging { get => this.isHostChanging; internal set => this.SetPropertyValue(value, ref this.isHostChanging); }
+        private bool isHostChanging;
 
         /// <summary>
         /// ホスト結線種別を取得します。
         /// </summary>
-        public HostConnectionType ConnectionType { get; private set; }
+        public HostConnectionType ConnectionType { get => this.connectionType; private set => this.SetPropertyValue(value, ref this.connectionType); }
+        private HostConnectionType connectionType;
 
         /// <summary>
         /// 機種名を取得します。
         /// </summary>
-        public string ModelName { get; private set; } = string.Empty;
+        public string ModelName { get => this.modelName; private set => this.SetPropertyValue(value, ref this.modelName); }
+        private string modelName = string.Empty;
 
         /// <summary>
         /// シリアル番号を取得します。
         /// </summary>
-        public string SerialNumber { get; private set; } = string.Empty;
+        public string SerialNumber { get => this.serialNumber; private set => this.SetPropertyValue(value, ref this.serialNumber); }
+        private string serialNumber = string.Empty;
 
         /// <summary>
         /// エイリアス名を取得します。
         /// </summary>
-        public string AliasName { get; private set; } = string.Empty;
+        public string AliasName { get => this.aliasName; private set => this.SetPropertyValue(value, ref this.aliasName); }
+        private string aliasName = string.Empty;
 
         /// <summary>
         /// バックアップ＆リストア実行中かどうかを取得します。
         /// </summary>
-        public bool IsDoingBackupRestore { get; private set; }
+        public bool IsDoingBackupRestore { get => this.isDoingBackupRestore; private set => this.SetPropertyValue(value, ref this.isDoingBackupRestore); }
+        private bool isDoingBackupRestore;
 
         /// <summary>
         /// リモートステータスがオンであるかどうかを取得します。
         /// </summary>
-        public bool IsRemote { get; private set; }
+        public bool IsRemote { get => this.isRemote; private set => this.SetPropertyValue(value, ref this.isRemote); }
+        private bool isRemote;
 
         /// <summary>
         /// リモートステータスが抑止されているかどうかを取得します。
         /// </summary>
-        public bool IsRemoteSuppressed { get; private set; }
+        public bool IsRemoteSuppressed { get => this.isRemoteSuppressed; private set => this.SetPropertyValue(value, ref this.isRemoteSuppressed); }
+        private bool isRemoteSuppressed;
 
         /// <summary>
         /// アラームステータスであるかどうかを取得します。
         /// </summary>
-        public bool IsAlarmStatus { get; private set; }
+        public bool IsAlarmStatus { get => this.isAlarmStatus; private set => this.SetPropertyValue(value, ref this.isAlarmStatus); }
+        private bool isAlarmStatus;
 
         /// <summary>
         /// アボートステータスであるかどうかを取得します。
         /// </summary>
-        public bool IsAbortStatus { get; private set; }
+        public bool IsAbortStatus { get => this.isAbortStatus; private set => this.SetPropertyValue(value, ref this.isAbortStatus); }
+        private bool isAbortStatus;
 
         /// <summary>
         /// 稼働ステータスであるかどうかを取得します。
         /// </summary>
-        public bool IsKadoStatus { get; private set; }
+        public bool IsKadoStatus { get => this.isKadoStatus; private set => this.SetPropertyValue(value, ref this.isKadoStatus); }
+        private bool isKadoStatus;
 
         /// <summary>
         /// レディステータスであるかどうかを取得します。
         /// </summary>
-        public bool IsReadyStatus { get; private set; }
+        public bool IsReadyStatus { get => this.isReadyStatus; private set => this.SetPropertyValue(value, ref this.isReadyStatus); }
+        private bool isReadyStatus;
 
         /// <summary>
         /// ガイド照射中であるかどうかを取得します。
         /// </summary>
-        public bool IsGuidePointing { get; private set; }
+        public bool IsGuidePointing { get => this.isGuidePointing; private set => this.SetPropertyValue(value, ref this.isGuidePointing); }
+        private bool isGuidePointing;
 
         /// <summary>
         /// マーキング状態を取得します。
         /// </summary>
-        public MarkingStatus MarkingStatus { get; private set; } = MarkingStatus.Standby;
+        public MarkingStatus MarkingStatus { get => this.markingStatus; private set => this.SetPropertyValue(value, ref this.markingStatus); }
+        private MarkingStatus markingStatus = MarkingStatus.Standby;
 
         /// <summary>
         /// エラー（アラームアボート）種別を取得します。
         /// </summary>
-        public LaserMarkerException.ErrorType ErrorType { get; private set; }
+        public LaserMarkerException.ErrorType ErrorType { get => this.errorType; private set => this.SetPropertyValue(value, ref this.errorType); }
+        private LaserMarkerException.ErrorType errorType;
 
         /// <summary>
         /// 表示用エラー（アラームアボート）種別を取得します。
         /// </summary>
-        public LaserMarkerException.ErrorType DisplayErrorType { get; private set; }
+        public LaserMarkerException.ErrorType DisplayErrorType { get => this.displayErrorType; private set => this.SetPropertyValue(value, ref this.displayErrorType); }
+        private LaserMarkerException.ErrorType displayErrorType;
 
         /// <summary>
         /// レーザーポンプのスイッチの状態を取得します。
         /// </summary>
-        public LaserPumpType LaserPumpStatus { get; private set; }
+        public LaserPumpType LaserPumpStatus { get => this.laserPumpStatus; private set => this.SetPropertyValue(value, ref this.laserPumpStatus); }
+        private LaserPumpType laserPumpStatus;
 
         /// <summary>
         /// 呼び出されたジョブ番号を取得します。
         /// </summary>
-        public long DockedNumber { get; private set; }
+        public long DockedNumber { get => this.dockedNumber; private set => this.SetPropertyValue(value, ref this.dockedNumber); }
+        private long dockedNumber;
 
         /// <summary>
         /// エラー（アラームアボート）コードを取得します。
         /// </summary>
-        public int ErrorCode { get; internal set; }
+        public int ErrorCode { get => this.errorCode; internal set => this.SetPropertyValue(value, ref this.errorCode); }
+        private int errorCode;
 
         /// <summary>
         /// 表示用エラー（アラームアボート）コードを取得します。
         /// </summary>
-        public string DisplayErrorCode { get; internal set; } = string.Empty;
+        public string DisplayErrorCode { get => this.displayErrorCode; internal set => this.SetPropertyValue(value, ref this.displayErrorCode); }
+        private string displayErrorCode = string.Empty;
 
         /// <summary>
         /// エラーがキャンセル不可かどうかを取得します。
         /// </summary>
-        public bool UncancellableError { get; internal set; }
+        public bool UncancellableError { get => this.uncancellableError; internal set => this.SetPropertyValue(value, ref this.uncancellableError); }
+        private bool uncancellableError;
 
         /// <summary>
         /// エラーメッセージを取得します。
         /// </summary>
-        public string ErrorMessage { get; internal set; } = string.Empty;
+        public string ErrorMessage { get => this.errorMessage; internal set => this.SetPropertyValue(value, ref this.errorMessage); }
+        private string errorMessage = string.Empty;
 
         /// <summary>
         /// 表示用エラーメッセージを取得します。
         /// </summary>
-        public string DisplayErrorMessage { get; internal set; } = string.Empty;
+        public string DisplayErrorMessage { get => this.displayErrorMessage; internal set => this.SetPropertyValue(value, ref this.displayErrorMessage); }
+        private string displayErrorMessage = string.Empty;
 
         /// <summary>
         /// 動作モードを取得します。
         /// </summary>
-        public OperationModeType OperationMode { get; internal set; }
+        public OperationModeType OperationMode { get => this.operationMode; internal set => this.SetPropertyValue(value, ref this.operationMode); }
+        private OperationModeType operationMode;
 
         /// <summary>
         /// オシレータ信号を取得します。
         /// </summary>
-        public int OscillatorSignals { get; internal set; }
+        public int OscillatorSignals { get => this.oscillatorSignals; internal set => this.SetPropertyValue(value, ref this.oscillatorSignals); }
+        private int oscillatorSignals;
 
         /// <summary>
         /// メンテナンスアウト状態かどうかを取得します。
         /// </summary>
-        public bool IsMaintenanceOut { get; internal set; }
+        public bool IsMaintenanceOut { get => this.isMaintenanceOut; internal set => this.SetPropertyValue(value, ref this.isMaintenanceOut); }
+        private bool isMaintenanceOut;
 
         #endregion プロパティ
 
