@@ -15,5 +15,16 @@ namespace ZenlaLix.WPF.Dialogs
 		{
 			InitializeComponent();
 		}
+
+		/// <summary>
+		/// A PasswordBox cannot be bound, so the typed password is handed to the view model here.
+		/// </summary>
+		private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+		{
+			if (this.DataContext is Navi.ViewModels.AuthoritySelectorViewModel vm && sender is PasswordBox box)
+			{
+				vm.InputPassword = box.Password;
+			}
+		}
 	}
 }
