@@ -14,7 +14,7 @@ namespace ZenlaLix.WPF.Dialogs
         /// </summary>
         public MarkerStatusController()
         {
-            // Builds the content from the paired XAML, which holds only an empty Grid.
+            // Builds the content from the paired XAML.
             InitializeComponent();
         }
 

@@ -12,7 +12,7 @@ namespace ZenlaLix.WPF.Dialogs
         /// </summary>
         public MarkingTimeMeasurementView()
         {
-            // Builds the empty Grid content and names the dialog itself RootControl.
+            // Builds the content and names the dialog itself RootControl.
             InitializeComponent();
         }
 
