@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Controls;
+
+using Navi.ViewModels;
 
 namespace ZenlaLix.WPF.Dialogs
 {
@@ -13,6 +16,28 @@ namespace ZenlaLix.WPF.Dialogs
 		public AdminPasswordEntryDialog()
 		{
 			InitializeComponent();
+		}
+
+		/// <summary>
+		/// Hands the typed password to the view model, since PasswordBox.Password cannot be bound.
+		/// </summary>
+		private void NewPassword_PasswordChanged(object sender, RoutedEventArgs e)
+		{
+			if (DataContext is AdminPasswordEntryDialogViewModel vm)
+			{
+				vm.NewPassword = pwbNewPassword.Password;
+			}
+		}
+
+		/// <summary>
+		/// Hands the re-entered password to the view model.
+		/// </summary>
+		private void ReEnterPassword_PasswordChanged(object sender, RoutedEventArgs e)
+		{
+			if (DataContext is AdminPasswordEntryDialogViewModel vm)
+			{
+				vm.ReEnterPassword = pwbReEnterPassword.Password;
+			}
 		}
 	}
 }
