@@ -252,6 +252,8 @@ namespace Navi.ViewModels
 							}
 						}
 					}
+
+					vm.CloseView(false);
 				};
 
 				var message = new GenericInteractionMessage<object>(vm);
