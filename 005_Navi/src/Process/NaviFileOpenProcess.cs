@@ -494,6 +494,7 @@ namespace Navi.Process
             var isCanceled = true;
             using (var viewModel = new OldBackupDirectorySelectorViewModel())
             {
+                viewModel.SelectLastSelectedOldBackupDirectory();
                 viewModel.CompleteCommand = new Commands.RelayCommand<string>(path =>
                 {
                     dirPath = path;
