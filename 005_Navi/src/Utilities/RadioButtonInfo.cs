@@ -21,7 +21,13 @@ namespace Navi.Utilities
         /// <summary>
         /// 選択状態かどうかを取得または設定します。
         /// </summary>
-        public bool IsSelected { get; set; }
+        public bool IsSelected
+        {
+            get { return this.isSelected; }
+            set { this.SetPropertyValue(value, ref this.isSelected); }
+        }
+
+        private bool isSelected;
 
         /// <summary>
         /// 指定可能であるかどうかを取得または設定します。

@@ -11,7 +11,13 @@ namespace Navi.Utilities
         /// <summary>
         /// 値を取得または設定します。
         /// </summary>
-        public T Value { get; set; }
+        public T Value
+        {
+            get { return this.sliderValue; }
+            set { this.SetPropertyValue(value, ref this.sliderValue); }
+        }
+
+        private T sliderValue;
 
         /// <summary>
         /// 最小値を取得または設定します。
