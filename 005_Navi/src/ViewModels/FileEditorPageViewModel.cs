@@ -690,8 +690,8 @@ namespace Navi.ViewModels
 	    }
 
 	    /// <summary>
-	    /// Keeping the file unsaved is offered only when leaving can be cancelled. Leaving goes
-	    /// ahead only on FinishProcess, and a null process counts as not finished.
+	    /// Keeping the file unsaved is offered only when leaving can be cancelled. True keeps the
+	    /// page: only a cancelled save stops leaving, and a null process lets the page go.
 	    /// </summary>
 	    protected override bool SaveOnBeforeLeaving(bool canCancel)
 	    {
@@ -701,7 +701,7 @@ namespace Navi.ViewModels
 			    RoutedAction = SaveConfirmRoutedAction.PageTransition,
 		    };
             var proc = this.CreateSaveProcess();
-		    return (SaveProcessResult.Completed == proc?.SaveWithConfirm(config));
+		    return (SaveProcessResult.Cancel == proc?.SaveWithConfirm(config));
 	    }
 
 	    // ページ内容を初期化する。
