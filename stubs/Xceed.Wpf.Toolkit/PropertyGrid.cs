@@ -38,6 +38,9 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
         /// <summary>Whether edited values are validated before they are written (written explicitly).</summary>
         public bool AllowValidates { get; set; }
 
+        /// <summary>Whether the shown values can't be edited.</summary>
+        public bool IsReadOnly { get; set; }
+
         /// <summary>Raised when SelectedObject changes.</summary>
         public event RoutedPropertyChangedEventHandler<object> SelectedObjectChanged
         {
