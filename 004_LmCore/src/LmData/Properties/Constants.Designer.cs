@@ -1513,7 +1513,7 @@ public sealed partial class Constants : global::System.Configuration.Application
     
     [global::System.Configuration.ApplicationScopedSettingAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Configuration.DefaultSettingValueAttribute("46")]
+    [global::System.Configuration.DefaultSettingValueAttribute("0")]
     public int FontSlotNo2D {
         get {
             return ((int)(this["FontSlotNo2D"]));
