@@ -16,6 +16,10 @@ namespace LmCore.MarkingData
         Compatible_1    = 1,
         [LocalizedEnumDisplayName("RES_CompatibleTypeMSZ")]
         Compatible_2    = 2,
+        /// <summary>Julian date group.</summary>
+        Julian = 3,
+        /// <summary>Serial number group.</summary>
+        Serial = 4,
         /// <summary>Multiple step and repeat group.</summary>
         MultipleStepRepeat = 5,
     }

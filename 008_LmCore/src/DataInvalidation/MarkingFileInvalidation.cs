@@ -695,9 +695,9 @@ namespace LmCore.DataInvalidation
                 var type = group.Type;
                 // The else-if chain adds each group at most once, so Remove and its message never
                 // run twice for the same group.
-                if (removeJulianDateGroup && LmCore.MarkingData.ObjectGroupType.Compatible_1 == type)
+                if (removeJulianDateGroup && LmCore.MarkingData.ObjectGroupType.Julian == type)
                     remGroups.Add(group);
-                else if (limitSequenceNumberRange && LmCore.MarkingData.ObjectGroupType.Compatible_2 == type)
+                else if (limitSequenceNumberRange && LmCore.MarkingData.ObjectGroupType.Serial == type)
                     remGroups.Add(group);
             }
             foreach (var group in remGroups)
