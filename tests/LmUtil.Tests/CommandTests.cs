@@ -91,6 +91,27 @@ namespace LmUtil.Tests
         private string LegacyFile() =>
             Write("SAMPLE.nlm", "[Model]\nName=LP-430\n[Set]\nComment=NLMFILE\n[String]\n0=XYZ\n[M0]\nSt=0\nE=0\n[BAR0]\nM=0\nL0=654321\n");
 
+        /// <summary>
+        /// An XML marking file whose one group holds a text and a QR code. The code prints no
+        /// text: fetched as XML from the stand-in's firmware, such text keeps its offsets but
+        /// not its auto positioning, and the file then reads back inconsistent.
+        /// </summary>
+        private string MarkingFile() =>
+            Write("MINE.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<LaserMarkerFile fileVer=\"3.5.4\">\n" +
+                "<FileHeader><FileInfo><FileName>MINE</FileName><TargetModel>LP-RH300S</TargetModel></FileInfo></FileHeader>\n" +
+                "<ObjectSettings><ObjectGroup id=\"0\" type=\"Normal\">\n" +
+                "<CharacterObject id=\"0\" type=\"Direct\"><CharacterFormat><Text>MINE-77</Text></CharacterFormat></CharacterObject>\n" +
+                "<BarcodeObject id=\"1\" type=\"QR Code\"><Code><CodeData>HELLO</CodeData></Code>" +
+                "<HumanReadableText><Enabled>OFF</Enabled></HumanReadableText></BarcodeObject>\n" +
+                "</ObjectGroup></ObjectSettings>\n</LaserMarkerFile>\n");
+
+        /// <summary>Fetches a marking file as XML and returns what it holds.</summary>
+        private string FetchXml(int no)
+        {
+            Ok("/GM", no.ToString(), ".", "Format=XML");
+            return File.ReadAllText(Path.Combine(_dir, $"XML{no:0000}.xml"));
+        }
+
         [Fact]
         public void Target_ShowsTheMarker_AndListsItsMarkingGraphicAndFontFiles()
         {
@@ -112,14 +133,16 @@ namespace LmUtil.Tests
             Ok("/PL", "1", legacy);
 
             Assert.True(Lists(Ok("/LM"), "0001 "));
+            // The firmware's limits drop the text; the barcode and its group arrive.
+            Assert.Contains("<CodeData>654321</CodeData>", FetchXml(1));
             Assert.Contains("MD5 hash of the file in LM", Ok("/VL", "1", legacy));
         }
 
         [Fact]
         public void MarkingFile_IsFetchedInBothFormats_PutBack_VerifiedAndDeleted()
         {
-            Ok("/PL", "1", LegacyFile());
-            Ok("/GM", "1", ".", "Format=XML");
+            Ok("/PM", "1", MarkingFile());
+            FetchXml(1);
             Ok("/GM", "1", ".");
 
             string xml = Path.GetFileName(Directory.GetFiles(_dir, "XML0001.*").Single());
@@ -128,6 +151,8 @@ namespace LmUtil.Tests
             Ok("/PM", "2", xml);
             Ok("/PM", "3", lzs);
             Assert.Contains("MD5 hash of the file in LM", Ok("/VM", "3", lzs));
+            string back = FetchXml(3);
+            Assert.True(back.Contains("<Text>MINE-77</Text>") && back.Contains("<CodeData>HELLO</CodeData>"), back);
             Ok("/DM", "2");
 
             string list = Ok("/LM");
@@ -193,7 +218,7 @@ namespace LmUtil.Tests
         [Fact]
         public void Backup_ThenRestore_BringsBackADeletedMarkingFileAndGraphic()
         {
-            Ok("/PL", "1", LegacyFile());
+            Ok("/PM", "1", MarkingFile());
             Ok("/PD", Write("DRAW.dxf", Line));
             string backupDir = Folder("backup");
             Ok("/BK", backupDir, "Comment=nightly");
@@ -202,7 +227,7 @@ namespace LmUtil.Tests
             Ok("/DG", "DRAW*");
 
             Assert.Contains("restart the laser marker", Ok("/RS", backup));
-            Assert.True(Lists(Ok("/LM"), "0001 "));
+            Assert.Contains("<Text>MINE-77</Text>", FetchXml(1));
             Assert.Contains("DRAW", Ok("/LG"));
         }
 
