@@ -20,17 +20,6 @@ namespace Microsoft.Xaml.Behaviors
         private EventInfo hookedEvent;
         private Delegate hookedHandler;
 
-        /// <summary>Creates a trigger for the Loaded event.</summary>
-        public EventTrigger()
-        {
-        }
-
-        /// <summary>Creates a trigger for the named event.</summary>
-        public EventTrigger(string eventName)
-        {
-            EventName = eventName;
-        }
-
         /// <summary>The name of the event that runs the actions.</summary>
         public string EventName
         {
