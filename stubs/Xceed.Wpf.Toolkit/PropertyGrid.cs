@@ -1,6 +1,7 @@
 // Stand-in for the Extended WPF Toolkit (Xceed.Wpf.Toolkit; compile-only, WPF does not run here):
 // PropertyGrid and its property items, in the extended form the program was built against
-// (CompleteEdit, RaiseCompleteEdit, RefreshProperties, AllowValidates, IUpdatablePropertyGrid).
+// (CompleteEdit, RaiseCompleteEdit, RefreshProperties, AllowValidates, IUpdatablePropertyGrid), and the
+// property and editor definitions (PropertyDefinition, EditorTemplateDefinition, TargetProperties).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -70,6 +71,12 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
 
         /// <summary>The editors used for properties, matched by type or name.</summary>
         public EditorDefinitionCollection EditorDefinitions { get; } = new EditorDefinitionCollection();
+
+        /// <summary>Whether a row is made for every property (true) or only for PropertyDefinitions.</summary>
+        public bool AutoGenerateProperties { get; set; } = true;
+
+        /// <summary>The properties shown when AutoGenerateProperties is false, matched by name.</summary>
+        public PropertyDefinitionCollection PropertyDefinitions { get; } = new PropertyDefinitionCollection();
     }
 
     /// <summary>
@@ -110,16 +117,48 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
     }
 
     /// <summary>
-    /// An editor of a property grid, given as a data template.
+    /// The base of the property and editor definitions: the properties they are for.
     /// </summary>
-    public class EditorTemplateDefinition : DependencyObject
+    public abstract class PropertyDefinitionBase : DependencyObject
     {
+        /// <summary>The property names or types the definition is for ("A,B" in XAML).</summary>
+        public IList TargetProperties { get; set; } = new List<object>();
+    }
+
+    /// <summary>
+    /// A property shown by a property grid.
+    /// </summary>
+    public class PropertyDefinition : PropertyDefinitionBase
+    {
+    }
+
+    /// <summary>
+    /// The property definitions of a property grid.
+    /// </summary>
+    public class PropertyDefinitionCollection : ObservableCollection<PropertyDefinition>
+    {
+    }
+
+    /// <summary>
+    /// The base of the editor definitions of a property grid.
+    /// </summary>
+    public abstract class EditorDefinitionBase : PropertyDefinitionBase
+    {
+    }
+
+    /// <summary>
+    /// An editor given as a data template, for the properties named or typed in TargetProperties.
+    /// </summary>
+    public class EditorTemplateDefinition : EditorDefinitionBase
+    {
+        /// <summary>The template of the editor; its data context is the property item.</summary>
+        public DataTemplate EditingTemplate { get; set; }
     }
 
     /// <summary>
     /// The editor definitions of a property grid.
     /// </summary>
-    public class EditorDefinitionCollection : ObservableCollection<EditorTemplateDefinition>
+    public class EditorDefinitionCollection : ObservableCollection<EditorDefinitionBase>
     {
     }
 }
