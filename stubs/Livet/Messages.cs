@@ -191,12 +191,8 @@ namespace Livet.Messaging
     {
         /// <summary>Not set.</summary>
         UnKnown,
-        /// <summary>Modeless.</summary>
-        Normal,
         /// <summary>Modal: the call returns when the window closes.</summary>
-        Modal,
-        /// <summary>A new window, or the open one activated.</summary>
-        NewOrActive
+        Modal
     }
 
     /// <summary>

@@ -140,16 +140,9 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
     }
 
     /// <summary>
-    /// The base of the editor definitions of a property grid.
-    /// </summary>
-    public abstract class EditorDefinitionBase : PropertyDefinitionBase
-    {
-    }
-
-    /// <summary>
     /// An editor given as a data template, for the properties named or typed in TargetProperties.
     /// </summary>
-    public class EditorTemplateDefinition : EditorDefinitionBase
+    public class EditorTemplateDefinition : PropertyDefinitionBase
     {
         /// <summary>The template of the editor; its data context is the property item.</summary>
         public DataTemplate EditingTemplate { get; set; }
@@ -158,7 +151,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
     /// <summary>
     /// The editor definitions of a property grid.
     /// </summary>
-    public class EditorDefinitionCollection : ObservableCollection<EditorDefinitionBase>
+    public class EditorDefinitionCollection : ObservableCollection<EditorTemplateDefinition>
     {
     }
 }
