@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("LmVect")]
 [assembly: InternalsVisibleTo("LmConv")]
 [assembly: InternalsVisibleTo("LmConv.Tests")]
+[assembly: InternalsVisibleTo("LmCore.Tests")]
 [assembly: InternalsVisibleTo("LmCore.Conversion")]
 [assembly: InternalsVisibleTo("LmCore")]
 [assembly: InternalsVisibleTo("Navi")]

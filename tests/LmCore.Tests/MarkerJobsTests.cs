@@ -55,6 +55,31 @@ namespace LmCore.Tests
         }
 
         [Fact]
+        public void FilterResetsAndNamesOnlyAGroupLinkedToAShapeTheMarkerLacks()
+        {
+            fixture.Connect();
+            try
+            {
+                // The stand-in's firmware has no 3D marking: an unlinked group passes as it is.
+                var file = CommonFeatures.MarkingDataManager.CreateNewFile();
+                var unlinked = new MarkingData.ObjectGroup { ID = 1 };
+                var linked = new MarkingData.ObjectGroup { ID = 2, RelatedThreeDimensionalShapeId = 3 };
+                file.Add(unlinked);
+                file.Add(linked);
+
+                var message = new DataInvalidation.MarkingDataFilter(FunctionLimitChecker.Current).FilterMarkingFile(file, false).UserMessage;
+
+                Assert.Equal(MarkingData.ThreeDimensionalShape.UnassignableId, linked.RelatedThreeDimensionalShapeId);
+                var lines = message.Split('\n').Where(l => l.Contains("ID")).ToList();
+                Assert.True(lines.Count == 1 && lines[0].Contains("Change: ") && lines[0].Contains("ID2"), message);
+            }
+            finally
+            {
+                HostConnectionController.GetInstance().Disconnect();
+            }
+        }
+
+        [Fact]
         public void FullBackupIsReadBack()
         {
             var path = fixture.Backup();

@@ -149,6 +149,8 @@ namespace LmUtil.Tests
             string lzs = Path.GetFileName(Directory.GetFiles(_dir, "LZS0001.*").Single());
 
             Ok("/PM", "2", xml);
+            // A file fetched from the marker goes back within the marker's limits.
+            Run("/C", "FUNCTIONLIMIT", "0");
             Ok("/PM", "3", lzs);
             Assert.Contains("MD5 hash of the file in LM", Ok("/VM", "3", lzs));
             string back = FetchXml(3);

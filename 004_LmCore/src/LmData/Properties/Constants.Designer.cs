@@ -4195,7 +4195,7 @@ public sealed partial class Constants : global::System.Configuration.Application
     
     [global::System.Configuration.ApplicationScopedSettingAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Configuration.DefaultSettingValueAttribute("-1")]
+    [global::System.Configuration.DefaultSettingValueAttribute("0")]
     public int ThreeDimensionalShapeIdInit {
         get {
             return ((int)(this["ThreeDimensionalShapeIdInit"]));
@@ -4204,7 +4204,7 @@ public sealed partial class Constants : global::System.Configuration.Application
     
     [global::System.Configuration.ApplicationScopedSettingAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Configuration.DefaultSettingValueAttribute("15")]
+    [global::System.Configuration.DefaultSettingValueAttribute("16")]
     public int ThreeDimensionalShapeIdMax {
         get {
             return ((int)(this["ThreeDimensionalShapeIdMax"]));
@@ -4213,7 +4213,7 @@ public sealed partial class Constants : global::System.Configuration.Application
     
     [global::System.Configuration.ApplicationScopedSettingAttribute()]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Configuration.DefaultSettingValueAttribute("0")]
+    [global::System.Configuration.DefaultSettingValueAttribute("1")]
     public int ThreeDimensionalShapeIdMin {
         get {
             return ((int)(this["ThreeDimensionalShapeIdMin"]));
