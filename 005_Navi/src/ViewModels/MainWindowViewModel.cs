@@ -157,6 +157,16 @@ namespace Navi.ViewModels
         }
 
         /// <summary>
+        /// The title bar's mark after the file name: "*" while the marking data manager has
+        /// changes to save (<see cref="MarkingDataManager.IsNeedToSaveAnything"/>), empty otherwise.
+        /// </summary>
+        public string ModifiedMark
+        {
+            get => this.modifiedMark;
+            private set => this.SetPropertyValue(value, ref this.modifiedMark);
+        }
+
+        /// <summary>
         /// MainWindow.xaml.csに埋め込まれているこのクラスの現在のインスタンスを取得する。
         /// </summary>
         /// <returns>
@@ -229,6 +239,8 @@ namespace Navi.ViewModels
             var markingDataMgr = CommonFeatures.MarkingDataManager;
             this.SubscribeLoadNotificationRequested(markingDataMgr);
             this.SubscribeCurrentAccessModeChanged(markingDataMgr);
+            // The modified mark follows the manager's edits, saves and loads.
+            this.SubscribeNeedToSaveRelatedEvents(markingDataMgr);
 
             // 温度画面モニタ更新周期設定値の共有
             var mrs = MonitorRefreshSettingsHelper.GetInstance().LoadMonitorRefreshSetting();
@@ -397,6 +409,51 @@ namespace Navi.ViewModels
                 this.OnCurrentAccessModeChanged
             );
             this.AddTaggedDisposable(tag, eventListener);
+        }
+
+        /// <summary>
+        /// Subscribes the marking data manager's process-end, data-saved and data-loaded events,
+        /// each of which refreshes <see cref="ModifiedMark"/>.
+        /// </summary>
+        private void SubscribeNeedToSaveRelatedEvents(MarkingDataManager mgr)
+        {
+            const string endProcessTag = "MarkingDataManager_EndProcess";
+            const string dataSavedTag = "MarkingDataManager_DataSaved";
+            const string dataLoadedTag = "MarkingDataManager_DataLoaded";
+            this.RemoveTaggedDisposable(endProcessTag);
+            this.RemoveTaggedDisposable(dataSavedTag);
+            this.RemoveTaggedDisposable(dataLoadedTag);
+
+            if (mgr == null) { return; }
+
+            this.AddTaggedDisposable(endProcessTag, EventListenerFactory.CreateEndProcessEventListener(mgr, this.OnMarkingDataManagerEndProcess));
+            this.AddTaggedDisposable(dataSavedTag, EventListenerFactory.CreateDataSavedEventListener(mgr, this.OnMarkingDataManagerDataSavedOrLoaded));
+            this.AddTaggedDisposable(dataLoadedTag, EventListenerFactory.CreateDataLoadedEventListener(mgr, this.OnMarkingDataManagerDataSavedOrLoaded));
+            this.RefreshModifiedMark(mgr);
+        }
+
+        /// <summary>
+        /// An edit (or a save, load or unload) of the marking data has ended.
+        /// </summary>
+        private void OnMarkingDataManagerEndProcess(object sender, EndProcessEventArgs e)
+        {
+            this.RefreshModifiedMark(sender as MarkingDataManager);
+        }
+
+        /// <summary>
+        /// The marking data has been saved or loaded.
+        /// </summary>
+        private void OnMarkingDataManagerDataSavedOrLoaded(object sender, EventArgs e)
+        {
+            this.RefreshModifiedMark(sender as MarkingDataManager);
+        }
+
+        /// <summary>
+        /// Sets <see cref="ModifiedMark"/> from <see cref="MarkingDataManager.IsNeedToSaveAnything"/>.
+        /// </summary>
+        private void RefreshModifiedMark(MarkingDataManager mgr)
+        {
+            this.ModifiedMark = (mgr?.IsNeedToSaveAnything ?? false) ? "*" : string.Empty;
         }
 
         /// <summary>
@@ -1353,6 +1410,11 @@ namespace Navi.ViewModels
         /// 接続先ホストの変更処理中であることの有無
         /// </summary>
         private bool isHostChanging;
+
+        /// <summary>
+        /// Backing field of <see cref="ModifiedMark"/>.
+        /// </summary>
+        private string modifiedMark = string.Empty;
 
         private ICommand _undoCommand;
         private ICommand _redoCommand;
