@@ -15,10 +15,17 @@ namespace DeleteUserData.ViewModels
         }
 
         /// <summary>
+        /// Whether the dialog may close: false until <see cref="CloseWindow"/> sends MK_CloseDialog,
+        /// so the view refuses any other close (its title-bar button, Alt+F4) while the erase runs.
+        /// </summary>
+        public bool CanClose { get; private set; }
+
+        /// <summary>
         /// ウィンドウを閉じる
         /// </summary>
         public void CloseWindow()
         {
+            CanClose = true;
             // ウィンドウを閉じる
             Messenger.Raise(new WindowActionMessage(WindowAction.Close, "MK_CloseDialog"));
         }

@@ -271,9 +271,9 @@ namespace DeleteUserData.ViewModels
 
                 // 処理中ダイアログを開く
                 initializingDialog = new InitializingDialogViewModel();
-                // The end page below reads initializeResult, which DoWork writes. It holds the
-                // worker's result only if this call returns after RunWorkerCompleted has closed
-                // the dialog.
+                // The end page below reads initializeResult, which DoWork writes. The dialog
+                // closes only when RunWorkerCompleted sends MK_CloseDialog (it refuses any other
+                // close), so this call returns after the worker has finished.
                 RaiseMessage(
                     "MK_ShowInitializingDialog",
                     new TransitionMessage(initializingDialog));
