@@ -34,6 +34,7 @@ namespace ZenlaLix.WPF
                 this.remoteIn.IsChecked = host?.Status?.RemoteStatus == RemoteStatus.RemoteControl;
             }
 
+            this.maintCbx.IsChecked = debugInfo.MaintenanceOut;
             this.sapceCbx.IsChecked = debugInfo.ForceNotEnoughFreeSpace;
 
             // Set last, so the assignments above do not run the change handlers.
@@ -62,6 +63,12 @@ namespace ZenlaLix.WPF
         private void MaintCbx_CheckedChanged(object sender, RoutedEventArgs e)
         {
             if (isLoaded == false) { return; }
+
+            CheckBox cb = sender as CheckBox;
+            DebugInfo debugInfo = DebugInfo.GetInstance();
+            bool val = cb?.IsChecked ?? false;
+
+            debugInfo.MaintenanceOut = val;
         }
 
         private void SapceCbx_CheckedChanged(object sender, RoutedEventArgs e)
