@@ -1,5 +1,6 @@
 // Stand-in for the Extended WPF Toolkit (Xceed.Wpf.Toolkit; compile-only, WPF does not run here):
 // the input controls AutoSelectTextBox, ColorPicker and TimePicker, and the XAML namespace mapping.
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -90,6 +91,39 @@ namespace Xceed.Wpf.Toolkit
     /// </summary>
     public class TimePicker : Control
     {
+        /// <summary>Value dependency property.</summary>
+        public static readonly DependencyProperty ValueProperty =
+            DependencyProperty.Register("Value", typeof(DateTime?), typeof(TimePicker),
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        /// <summary>StartTime dependency property.</summary>
+        public static readonly DependencyProperty StartTimeProperty =
+            DependencyProperty.Register("StartTime", typeof(TimeSpan), typeof(TimePicker), new PropertyMetadata(TimeSpan.Zero));
+
+        /// <summary>EndTime dependency property.</summary>
+        public static readonly DependencyProperty EndTimeProperty =
+            DependencyProperty.Register("EndTime", typeof(TimeSpan), typeof(TimePicker), new PropertyMetadata(new TimeSpan(23, 59, 0)));
+
+        /// <summary>The chosen time (its time of day), or null.</summary>
+        public DateTime? Value
+        {
+            get { return (DateTime?)GetValue(ValueProperty); }
+            set { SetValue(ValueProperty, value); }
+        }
+
+        /// <summary>The first time the drop-down offers.</summary>
+        public TimeSpan StartTime
+        {
+            get { return (TimeSpan)GetValue(StartTimeProperty); }
+            set { SetValue(StartTimeProperty, value); }
+        }
+
+        /// <summary>The last time the drop-down offers.</summary>
+        public TimeSpan EndTime
+        {
+            get { return (TimeSpan)GetValue(EndTimeProperty); }
+            set { SetValue(EndTimeProperty, value); }
+        }
     }
 }
 
