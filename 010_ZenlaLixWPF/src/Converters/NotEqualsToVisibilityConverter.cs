@@ -596,6 +596,73 @@ namespace ZenlaLix.WPF.Converters
 	}
 
 	/// <summary>
+	/// Converts the property item of a DxfLayers property and one of its layers into the
+	/// UpdateDxfLayerCommandParameter that turns that layer's use flag over.
+	/// </summary>
+	[ValueConversion(typeof(object[]), typeof(Navi.Utilities.UpdateDxfLayerCommandParameter))]
+	[MarkupExtensionReturnType(typeof(IMultiValueConverter))]
+	[Localizability(LocalizationCategory.NeverLocalize)]
+	public class DxfLayerToCommandParameterConverter : MarkupExtension, IMultiValueConverter
+	{
+		#region Static fields
+
+		private static DxfLayerToCommandParameterConverter instance = null;
+
+		#endregion Static fields
+
+		public DxfLayerToCommandParameterConverter()
+		{
+		}
+
+		/// <summary>
+		/// Returns the shared converter.
+		/// </summary>
+		/// <param name="serviceProvider">The XAML service provider.</param>
+		/// <returns>The value converter.</returns>
+		public override object ProvideValue(IServiceProvider serviceProvider)
+		{
+			return instance ?? (instance = new DxfLayerToCommandParameterConverter());
+		}
+
+		/// <summary>
+		/// Builds the parameter from values[0], the property item, and values[1], the layer.
+		/// NewValues holds the use flag of every layer of the property, in list order, with the
+		/// flag of the given layer inverted.
+		/// </summary>
+		/// <param name="values">The property item and the layer.</param>
+		/// <param name="targetType">The type of the binding target property.</param>
+		/// <param name="parameter">Not used.</param>
+		/// <param name="culture">Not used.</param>
+		/// <returns>The command parameter, or Binding.DoNothing when the values give none.</returns>
+		public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+		{
+			var propItem = values?.FirstOrDefault() as Xceed.Wpf.Toolkit.PropertyGrid.PropertyItem;
+			var layer = values?.Skip(1).FirstOrDefault() as LmCore.MarkingData.DxfLayer;
+			var desc = propItem?.PropertyDescriptor;
+			if ((desc != null) && (layer != null)) {
+				var layers = desc.GetValue(propItem.Instance) as List<LmCore.MarkingData.DxfLayer>;
+				if (layers != null) {
+					return new Navi.Utilities.UpdateDxfLayerCommandParameter {
+						PropertyDescriptor = desc,
+						Instance = propItem.Instance,
+						NewValues = layers.Select(l => ReferenceEquals(l, layer) ? !l.IsUsed : l.IsUsed).ToArray(),
+					};
+				}
+			}
+
+			return System.Windows.Data.Binding.DoNothing;
+		}
+
+		/// <summary>
+		/// Not supported.
+		/// </summary>
+		public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+		{
+			throw new NotImplementedException();
+		}
+	}
+
+	/// <summary>
 	/// 「RibbonTabItem」 → 「ピン留めコンテンツのテンプレート」に変換するコンバータです．
 	/// </summary>
 	[ValueConversion(typeof(object), typeof(System.Windows.DataTemplate))]
