@@ -820,6 +820,9 @@ namespace Navi.ViewModels
 			    this.MarkingObjectMeshes = null;
 			    this.SelectionInfo3D = null;
 		    }
+
+		    // Evaluated again against the viewer just built (none in 3D).
+		    this.AllowAlignObjects = this.CanAlignObjectsForAll();
 	    }
 
 	    /// <summary>
