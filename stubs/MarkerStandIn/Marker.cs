@@ -14,7 +14,8 @@ using Datagram = VeltaLor.Datalink.Datagram;
 namespace MarkerStandIn
 {
     /// <summary>
-    /// One marker's state. Handle takes one unescaped request frame and returns the reply frame.
+    /// One marker's state. Handle takes one unescaped request frame, with the connection it came
+    /// on, and returns the reply frame.
     /// </summary>
     public class Marker
     {
@@ -38,13 +39,9 @@ namespace MarkerStandIn
         private readonly Dictionary<int, uint[]> countEnlist = new Dictionary<int, uint[]>();
         private readonly uint[] metrics = new uint[21];
         private readonly int[] monitor = new int[100];
-        private ushort lastUid;
-        private byte[] lastReply = new byte[0];
 
-        // open file operations
-        private long readFno = -1, writeFno = -1, deleteFno = -1;
-        private int readPos;
-        private MemoryStream writing;
+        // the connection whose frame is being handled
+        private Channel ch;
 
         // the area file, written in blocks and then saved
         private MemoryStream altpWrite = new MemoryStream();
@@ -62,10 +59,23 @@ namespace MarkerStandIn
 
         #region Frames
 
-        public byte[] Handle(byte[] frame, int n)
+        /// <summary>
+        /// What one connection has open: its file reads, writes and deletes, and its last reply.
+        /// </summary>
+        public class Channel
+        {
+            internal ushort lastUid;
+            internal byte[] lastReply = new byte[0];
+            internal long readFno = -1, writeFno = -1, deleteFno = -1;
+            internal int readPos;
+            internal MemoryStream writing;
+        }
+
+        public byte[] Handle(byte[] frame, int n, Channel channel)
         {
             lock (sync)
             {
+                ch = channel;
                 Datagram req = new Datagram();
                 Datagram res = new Datagram();
                 if (n > req.data.Length)
@@ -105,8 +115,8 @@ namespace MarkerStandIn
                 byte[] reply = Frame(res);
                 if (!sequence)
                 {
-                    lastUid = uid;
-                    lastReply = reply;
+                    ch.lastUid = uid;
+                    ch.lastReply = reply;
                 }
                 return reply;
             }
@@ -171,10 +181,10 @@ namespace MarkerStandIn
                     if (sub == Subcmd.Get) Put(res, 0, 0);   // no console holds the link
                     return Response.OK;
                 case Cmd.SeqUid:
-                    Put(res, lastUid);
+                    Put(res, ch.lastUid);
                     return Response.OK;
                 case Cmd.SeqResend:
-                    PutBytes(res, lastReply, 0, lastReply.Length);
+                    PutBytes(res, ch.lastReply, 0, ch.lastReply.Length);
                     return Response.OK;
                 case Cmd.SeqName:
                     if (sub == Subcmd.None) PutString(res, 0, LMPD_NAME, Encoding.ASCII);
@@ -306,13 +316,13 @@ namespace MarkerStandIn
                 case Cmd.LmfsDelete:
                     return Delete(sub, a0);
                 case Cmd.LmfsFix:
-                    readFno = writeFno = deleteFno = -1;
-                    writing = null;
+                    ch.readFno = ch.writeFno = ch.deleteFno = -1;
+                    ch.writing = null;
                     return Response.OK;
                 case Cmd.LmfsDrive:
                     long used = files.Values.Sum(f => (long)f.Length);
                     Put(res, 1, (uint)((CAPACITY - used) / 4096), (uint)(CAPACITY / 4096), (uint)(FILE_MAX - files.Count), FILE_MAX, 3);
-                    Put(res, readFno >= 0 ? 1u : 0u, writeFno >= 0 ? 1u : 0u, deleteFno >= 0 ? 1u : 0u);
+                    Put(res, ch.readFno >= 0 ? 1u : 0u, ch.writeFno >= 0 ? 1u : 0u, ch.deleteFno >= 0 ? 1u : 0u);
                     return Response.OK;
 
                 // operation: the stand-in selects and loads no file for marking
@@ -452,20 +462,20 @@ namespace MarkerStandIn
             {
                 case Subcmd.Open:
                     if (!files.ContainsKey(fno)) return Response.FDESC;
-                    readFno = fno;
-                    readPos = 0;
+                    ch.readFno = fno;
+                    ch.readPos = 0;
                     return Response.OK;
                 case Subcmd.Data:
-                    if (readFno < 0 || !files.ContainsKey((uint)readFno)) return Response.FDESC;
-                    byte[] f = files[(uint)readFno];
-                    if (readPos >= f.Length) return Response.LAST;
-                    int n = (int)Math.Min(fno, (uint)(f.Length - readPos));   // fno holds the chunk size here
+                    if (ch.readFno < 0 || !files.ContainsKey((uint)ch.readFno)) return Response.FDESC;
+                    byte[] f = files[(uint)ch.readFno];
+                    if (ch.readPos >= f.Length) return Response.LAST;
+                    int n = (int)Math.Min(fno, (uint)(f.Length - ch.readPos));   // fno holds the chunk size here
                     Put(res, (uint)n);
-                    PutBytes(res, f, readPos, n);
-                    readPos += n;
+                    PutBytes(res, f, ch.readPos, n);
+                    ch.readPos += n;
                     return Response.OK;
                 case Subcmd.Close:
-                    readFno = -1;
+                    ch.readFno = -1;
                     return Response.OK;
             }
             return Response.UNIMPL;
@@ -477,26 +487,26 @@ namespace MarkerStandIn
             {
                 case Subcmd.Open:
                     if (req.GetArg(0) >= FILE_MAX) return Response.RANGE;
-                    if (writeFno >= 0) return Response.DENIED;
-                    writeFno = req.GetArg(0);
-                    writing = new MemoryStream();
+                    if (ch.writeFno >= 0) return Response.DENIED;
+                    ch.writeFno = req.GetArg(0);
+                    ch.writing = new MemoryStream();
                     return Response.OK;
                 case Subcmd.Data:
-                    if (writeFno < 0) return Response.FDESC;
+                    if (ch.writeFno < 0) return Response.FDESC;
                     uint size = req.GetArg(0);
-                    if (files.Values.Sum(x => (long)x.Length) + writing.Length + size > CAPACITY) return Response.NOMEM;
-                    writing.Write(Data(req, 1, (int)size), 0, (int)size);
+                    if (files.Values.Sum(x => (long)x.Length) + ch.writing.Length + size > CAPACITY) return Response.NOMEM;
+                    ch.writing.Write(Data(req, 1, (int)size), 0, (int)size);
                     return Response.OK;
                 case Subcmd.Close:
-                    if (writeFno < 0) return Response.FDESC;
-                    uint fno = (uint)writeFno;
+                    if (ch.writeFno < 0) return Response.FDESC;
+                    uint fno = (uint)ch.writeFno;
                     byte[] info = new byte[496];
                     byte[] given = Data(req, 0, 496);
                     Array.Copy(given, info, given.Length);
-                    files[fno] = writing.ToArray();
+                    files[fno] = ch.writing.ToArray();
                     infos[fno] = info;
-                    writeFno = -1;
-                    writing = null;
+                    ch.writeFno = -1;
+                    ch.writing = null;
                     SaveFile(fno);
                     return Response.OK;
             }
@@ -509,14 +519,14 @@ namespace MarkerStandIn
             {
                 case Subcmd.Open:
                     if (!files.ContainsKey(fno)) return Response.FDESC;
-                    deleteFno = fno;
+                    ch.deleteFno = fno;
                     return Response.OK;
                 case Subcmd.Data:
-                    if (deleteFno < 0) return Response.FDESC;
-                    Remove((uint)deleteFno);
+                    if (ch.deleteFno < 0) return Response.FDESC;
+                    Remove((uint)ch.deleteFno);
                     return Response.LAST;
                 case Subcmd.Close:
-                    deleteFno = -1;
+                    ch.deleteFno = -1;
                     return Response.OK;
             }
             return Response.UNIMPL;

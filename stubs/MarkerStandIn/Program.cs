@@ -50,6 +50,7 @@ namespace MarkerStandIn
             using (client)
             {
                 NetworkStream ns = client.GetStream();
+                Marker.Channel channel = new Marker.Channel();
                 byte[] rb = new byte[16 * 1024];
                 byte[] frame = new byte[16 * 1024];
                 int n = 0;
@@ -67,7 +68,7 @@ namespace MarkerStandIn
                             else if (c == EOT)
                             {
                                 soh = false;
-                                byte[] reply = marker.Handle(frame, n);
+                                byte[] reply = marker.Handle(frame, n, channel);
                                 byte[] wire = Escape(reply);
                                 ns.Write(wire, 0, wire.Length);
                             }

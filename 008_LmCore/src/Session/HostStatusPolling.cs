@@ -21,6 +21,11 @@ namespace LmCore.Session
 
         private BackgroundWorker _worker;
 
+        // Set once OnRunWorkerCompleted has closed the channel; Exit waits on it, unless the
+        // handler itself calls Exit (through OnFailedToPolling's listeners) on its own thread.
+        private readonly ManualResetEvent _completed = new ManualResetEvent(true);
+        private Thread _completingThread;
+
         private long _dockedNumber;
         private HostStatus _currentStatus;
         private HostStatus _previousStatus;
@@ -97,6 +102,8 @@ namespace LmCore.Session
             // The caller's UI culture is passed so the worker thread formats and localizes the
             // same way.
             var args = new BackgroundArgs(System.Threading.Thread.CurrentThread.CurrentUICulture);
+            this._completingThread = null;
+            this._completed.Reset();
             this._worker.RunWorkerAsync(args);
         }
 
@@ -114,6 +121,13 @@ namespace LmCore.Session
                 {
                     GuiMessagePump.DoEvents();
                     Thread.Sleep(100);
+                }
+
+                // With no synchronization context the completion runs on the thread pool, where
+                // IsBusy clears just before OnRunWorkerCompleted; wait until it has closed.
+                if (this._completingThread != Thread.CurrentThread)
+                {
+                    this._completed.WaitOne();
                 }
 
                 var worker = this._worker;
@@ -207,6 +221,7 @@ namespace LmCore.Session
 
         private void OnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            this._completingThread = Thread.CurrentThread;
             try
             {
                 // Terminate and Close run whenever the worker ends, whether by Exit or by failure,
@@ -223,6 +238,7 @@ namespace LmCore.Session
             finally
             {
                 this._commands.Close();
+                this._completed.Set();
             }
         }
 
