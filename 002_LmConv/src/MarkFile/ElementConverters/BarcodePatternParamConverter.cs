@@ -157,9 +157,9 @@ namespace LmConv.MarkFile.ElementConverters
         element->power = (ushort)patternSetting.LaserPowerOffset;
         element->speed = (ushort)patternSetting.ScanSpeedOffset;
 
-        // The (ushort) casts keep the low 16 bits, so -1 becomes 65535. Convert.ToUInt16 instead
-        // throws OverflowException for a negative or over-65535 offset.
-        element->pulse = Convert.ToUInt16(patternSetting.PulseCycleOffset);
+        // The (ushort) casts keep the low 16 bits, so -1 becomes 65535. The pulse offset is
+        // stored the same way.
+        element->pulse = (ushort)patternSetting.PulseCycleOffset;
 
         element->repeat = (ushort)patternSetting.RepeatPrintCount;
       }

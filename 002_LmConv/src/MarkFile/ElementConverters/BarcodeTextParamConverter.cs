@@ -99,9 +99,8 @@ namespace LmConv.MarkFile.ElementConverters
                 entry->bold_type = 0;
                 entry->bold_pitch = (ushort)barcode.FillPitch;
                 entry->bold_lines = 0;
-                // Convert.ToUInt16 throws OverflowException on a negative or too-large offset. The
-                // plain casts below wrap silently instead.
-                entry->pulse = Convert.ToUInt16(barcode.HumanReadablePulseCycleOffset);
+                // The cast keeps the low 16 bits, like the other offsets, so -1 is stored as 65535.
+                entry->pulse = (ushort)barcode.HumanReadablePulseCycleOffset;
                 // Stored inverted. The reader negates it back.
                 entry->ignore_linefeed = Convert.ToByte(!barcode.IsInsertLineFeeds);
 

@@ -147,7 +147,7 @@ namespace LmConv.MarkFile.ElementConverters
             element->angle = obj.Angle;
             element->power = (ushort)obj.LaserPowerOffset;
             element->speed = (ushort)obj.ScanSpeedOffset;
-            element->pulse = Convert.ToUInt16(obj.PulseCycleOffset);
+            element->pulse = (ushort)obj.PulseCycleOffset;
             element->layer_id = Convert.ToByte(obj.LayerId);
         }
 
