@@ -22,6 +22,7 @@ namespace LmConv.MarkFile.ElementConverters {
         LaserPower = (int)entry->power,
         ScanSpeed = (int)entry->speed,
         PulseCycle3 = (int)entry->pulse,
+        LineWidth = (int)entry->line_width,
         StartPoint = entry->init_offset,
         EndPoint = entry->term_offset,
         Prescan = entry->init_run,
