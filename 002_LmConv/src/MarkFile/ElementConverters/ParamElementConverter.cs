@@ -160,7 +160,7 @@ namespace LmConv.MarkFile.ElementConverters
             var entry = (TElement*)(buffer + offset);
             var paramEnry = (TParamElement*)entry;
 
-            if (offset > bufferSize || offset + entry->size > bufferSize)
+            if (offset > bufferSize || bufferSize - offset < sizeof(TElement) || entry->size > bufferSize - offset)
                 return null;
 
             SettingBase setting;
@@ -179,7 +179,7 @@ namespace LmConv.MarkFile.ElementConverters
                 while (count < numOfElements)
                 {
                     entry = (TElement*)(buffer + offset);
-                    if (offset > bufferSize || offset + entry->size > bufferSize)
+                    if (offset > bufferSize || bufferSize - offset < sizeof(TElement) || entry->size > bufferSize - offset)
                         return null;
                     if (entry->type != (int)ElementType.StringEntry)
                         break;
@@ -197,7 +197,7 @@ namespace LmConv.MarkFile.ElementConverters
                 while (count < numOfElements)
                 {
                     entry = (TElement*)(buffer + offset);
-                    if (offset > bufferSize || offset + entry->size > bufferSize
+                    if (offset > bufferSize || bufferSize - offset < sizeof(TElement) || entry->size > bufferSize - offset
                         || entry->type != (int)ElementType.StringEntry)
                         break;
 
