@@ -289,7 +289,7 @@ namespace VeltaLor
                 string lotStr = lot.Substring(3,1);
 
 
-                if (!(lotStr == "Z" || lotStr == "N" || lotStr != "T"))
+                if (!(lotStr == "Z" || lotStr == "N" || lotStr == "T"))
                 {
                     if (series == "ZV")
                     {
