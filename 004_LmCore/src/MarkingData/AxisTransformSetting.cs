@@ -156,6 +156,23 @@ namespace LmCore.MarkingData
 				}
 			}
 		}
+
+		/// <summary>
+		/// シリアライズ後に呼ばれるメソッド
+		/// </summary>
+		/// <param name="context"></param>
+		[System.Runtime.Serialization.OnSerialized]
+		private void OnSerialized(System.Runtime.Serialization.StreamingContext context)
+		{
+			// シリアライズ時に無効にしていたOwnerを元のインスタンスで復元する
+			if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context))
+			{
+				if (InnerSettings != null)
+				{
+					InnerSettings.Owner = this;
+				}
+			}
+		}
 		#endregion
 
 		#region プライベートメソッド

@@ -751,6 +751,19 @@ namespace LmCore.MarkingData
             }
         }
 
+        /// <summary>
+        /// Gives the inner settings their owner back once an external-data write is done.
+        /// </summary>
+        /// <param name="context">The serialization context.</param>
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationContextHelper.ConvertToUsage(context) == SerializationUsage.ExternalData && this.InnerSettings != null)
+            {
+                this.InnerSettings.Owner = this;
+            }
+        }
+
         #endregion
     }
 }

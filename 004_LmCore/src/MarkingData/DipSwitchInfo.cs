@@ -151,6 +151,19 @@ namespace LmCore.MarkingData
 				}
 			}
 		}
+
+		/// <summary>
+		/// Gives the inner settings their owner back once an external-data write is done.
+		/// </summary>
+		/// <param name="context">The serialization context.</param>
+		[System.Runtime.Serialization.OnSerialized]
+		private void OnSerialized(System.Runtime.Serialization.StreamingContext context)
+		{
+			if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context) && InnerSettings != null)
+			{
+				InnerSettings.Owner = this;
+			}
+		}
 		#endregion
 
 	}

@@ -751,6 +751,19 @@ namespace LmCore.MarkingData
         }
 
         /// <summary>
+        /// Gives the inner settings their owner back once an external-data write is done.
+        /// </summary>
+        /// <param name="context">The serialization context.</param>
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context) && this.InnerSettings != null)
+            {
+                this.InnerSettings.Owner = this;
+            }
+        }
+
+        /// <summary>
         /// デシリアライズ開始時のメソッドです。
         /// </summary>
         /// <param name="context">シリアライズのデータストリームの由来や送信先をの情報。</param>

@@ -338,6 +338,19 @@ namespace LmCore.MarkingData
                 if (this.InnerSettings != null) { this.InnerSettings.Owner = null; }
             }
         }
+
+        /// <summary>
+        /// Gives the inner settings their owner back once an external-data write is done.
+        /// </summary>
+        /// <param name="context">The serialization context.</param>
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context))
+            {
+                if (this.InnerSettings != null) { this.InnerSettings.Owner = this; }
+            }
+        }
         #endregion
     }
 }
