@@ -429,8 +429,8 @@ namespace LmCore.MarkingData
         {
             get
             {
-                // The constants default applies only to constructed instances. A file lacking this
-                // field loads as 0, because OnDeserializing leaves the field alone.
+                // The constants default applies to constructed instances, and OnDeserializing sets
+                // it for a file lacking this field.
                 return this.powerDropDetectLevel;
             }
 
@@ -677,6 +677,7 @@ namespace LmCore.MarkingData
             this.defaultEastAsianFont = Convert.ToInt32(EastAsianFontOptions.Japanese);
             this.defaultTextFont = InvalidFontSlotNo;
             this.defaultHumanReadableFont = InvalidFontSlotNo;
+            this.powerDropDetectLevel = LmData.Properties.Constants.Default.DefaultPowerDropDetectLevel;
             // Only external-data loads are queued for delayed initialization, where the machine
             // parameters fill font slots still at 0. Other loads keep slot 0 for fonts the file
             // lacked.

@@ -122,8 +122,7 @@ namespace LmCore.MarkingData
         private int markingEnergyThresholdEnable = 0;
 
         /// <summary>
-        /// This default applies only to newly constructed instances. OnDeserializing does not
-        /// restore it, so it is 0 when the stream lacks the field.
+        /// OnDeserializing sets the same default for a stream that lacks the field.
         /// </summary>
         [OptionalField]
         private int markingEnergyThresholdMax = 999999999;
@@ -1002,12 +1001,14 @@ namespace LmCore.MarkingData
         private void OnDeserializing(StreamingContext context)
         {
             // Field initializers do not run when the formatter deserializes an object, so an
-            // OptionalField missing from the stream would stay 0. These three get their defaults
-            // here, and values present in the stream overwrite them afterwards. The other optional
+            // OptionalField missing from the stream would stay 0. These get their defaults here,
+            // and values present in the stream overwrite them afterwards. The other optional
             // fields are not reset: absent ints stay 0 and absent nullable ints stay null.
             this.riseAdjustment = LmData.Properties.Constants.Default.LaserRiseAdjustmentInit;
             this.isSeamlessLoop = 0;
             this.isAdjustDotAlignment = 0;
+            this.markingEnergyThresholdMax = 999999999;
+            this.markingEnergyThresholdMin = 100;
         }
 
         /// <summary>
