@@ -54,9 +54,9 @@ namespace LmCore.MarkingData
 				// グループ図形は座標を持たない
 				foreach (var item in Items.OfType<MarkingObjectBase>())
 				{
-					// Every member gets the same absolute value, not an offset: setting 10 puts
-					// every member at X = 10.
-					item.PositionX = value;
+					// The value is an offset, since the group reads as 0: setting 10 moves
+					// every member 10 along X.
+					item.PositionX += value;
 				}
 			}
 		}
@@ -77,8 +77,8 @@ namespace LmCore.MarkingData
 				// グループ図形は座標を持たない
 				foreach (var item in Items.OfType<MarkingObjectBase>())
 				{
-					// As with PositionX, every member receives the same Y.
-					item.PositionY = value;
+					// As with PositionX, every member is shifted by the value along Y.
+					item.PositionY += value;
 				}
 			}
 		}
