@@ -328,6 +328,19 @@ namespace LmCore.MarkingData
         }
 
         /// <summary>
+        /// シリアライズ完了時のメソッドです。
+        /// </summary>
+        /// <param name="context">シリアライズのデータストリームの由来や送信先をの情報。</param>
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context) && this.InnerSettings != null)
+            {
+                this.InnerSettings.Owner = this;
+            }
+        }
+
+        /// <summary>
         /// デシリアライズ開始時のメソッドです。
         /// </summary>
         /// <param name="context">シリアライズのデータストリームの由来や送信先をの情報。</param>
