@@ -297,6 +297,11 @@ namespace LmCore.MarkingData
 
 			// コピーインスタンス設定を復元
 			changedProperty = new List<string>();
+			if (this.finishTerminal == null)
+			{
+				this.finishTerminal = new int[FINISH_TERMINAL_NUM];
+				InitializeValue();
+			}
 			// From here on, sets are recorded.
 			this.canResist = true;
 		}
