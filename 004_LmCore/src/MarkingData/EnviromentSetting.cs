@@ -701,6 +701,16 @@ namespace LmCore.MarkingData
             }
         }
 
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            // Children detached for external data are registered again once the graph is written.
+            if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context))
+            {
+                this.AttachAllSettings();
+            }
+        }
+
         /// <summary>
         /// 未作成の設定を生成する
         /// </summary>

@@ -449,6 +449,14 @@ namespace LmCore.MarkingData
                 EnvironmentSettingHelper.DetachAllSettings( this , this.InnerSettings );
             }
         }
+        [OnSerialized]
+        private void OnSerialized( StreamingContext context )
+        {
+            if ( SerializationContextHelper.ConvertToUsage( context ) == SerializationUsage.ExternalData )
+            {
+                AttachAllSettings();
+            }
+        }
 
         private void Initialize()
         {

@@ -114,6 +114,19 @@ namespace LmCore.MarkingData
         }
 
         /// <summary>
+        /// Attaches the children again once an external-data write is done.
+        /// </summary>
+        /// <param name="context">The serialization context.</param>
+        [System.Runtime.Serialization.OnSerialized]
+        private void OnSerialized(System.Runtime.Serialization.StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == context.ConvertToUsage())
+            {
+                this.AttachAllSettings();
+            }
+        }
+
+        /// <summary>
         /// 内容を初期化する。
         /// </summary>
         private void Initialize()
