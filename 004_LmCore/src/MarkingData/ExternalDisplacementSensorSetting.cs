@@ -208,6 +208,19 @@ namespace LmCore.MarkingData
       }
     }
 
+    /// <summary>
+    /// Gives the inner settings their owner back once the write is done.
+    /// </summary>
+    /// <param name="context">The serialization context.</param>
+    [OnSerialized]
+    private void OnSerialized(StreamingContext context)
+    {
+      if (InnerSettings != null)
+      {
+        InnerSettings.Owner = this;
+      }
+    }
+
     #endregion
   }
 }
