@@ -373,6 +373,8 @@ namespace LmCore.MarkingData
                 // one before this figure's links are cleared.
                 if (null != this.previousFigure && null != this.nextFigure)
                 {
+                    this.previousFigure.AcceptDisconnect((IConnectableFigure)this);
+                    this.nextFigure.AcceptDisconnect((IConnectableFigure)this);
                     this.previousFigure.ConnectBack(this.nextFigure);
                 }
                 else if (null != this.nextFigure)
