@@ -40,11 +40,11 @@ namespace LmCore.MarkingData
 
         #region Public Properties
         /// <summary>
-        /// The getter returns DefaultOverrideFlags, so the resolvers in OverridingFlyingSetting see
+        /// The getter returns the stored flags, so the resolvers in OverridingFlyingSetting see
         /// that set.
         /// </summary>
         [Browsable(false)]
-        public FlyingOverrideFlagOptions OverrideFlags { get { return DefaultOverrideFlags; } set { this.overrideFlags = value; } }
+        public FlyingOverrideFlagOptions OverrideFlags { get { return this.overrideFlags; } set { this.overrideFlags = value; } }
         #endregion
 
         #region Override Methods
