@@ -167,6 +167,19 @@ namespace LmCore.MarkingData
         }
 
         /// <summary>
+        /// Gives the settings their owner back once an external-data write is done.
+        /// </summary>
+        /// <param name="context">StreamingContext</param>
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == context.ConvertToUsage() && settings != null)
+            {
+                settings.Owner = this;
+            }
+        }
+
+        /// <summary>
         /// デシリアライズ後に呼び出される
         /// </summary>
         /// <param name="context">StreamingContext</param>

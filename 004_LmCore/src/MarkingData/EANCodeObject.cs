@@ -1215,6 +1215,19 @@ namespace LmCore.MarkingData
             }
         }
 
+        /// <summary>
+        /// Gives the settings their owner back once an external-data write is done.
+        /// </summary>
+        /// <param name="context">The serialization stream context.</param>
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == context.ConvertToUsage() && this.settings != null)
+            {
+                this.settings.Owner = this;
+            }
+        }
+
         #endregion
 
         /// <inheritdoc />

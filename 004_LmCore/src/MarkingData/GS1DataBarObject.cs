@@ -1063,10 +1063,21 @@ namespace LmCore.MarkingData {
         /// <param name="context">ストリーミング コンテキスト</param>
         [OnSerializing()]
         protected void OnSerializing(StreamingContext context) {
-            // The Owner link is dropped only when serializing for external data. OnDeserialized
-            // attaches settings to this object again.
+            // The Owner link is dropped only when serializing for external data. OnSerialized
+            // attaches settings to this object again, and OnDeserialized does so for the copy.
             if (SerializationUsage.ExternalData == context.ConvertToUsage() && settings != null) {
                 settings.Owner = null;
+            }
+        }
+
+        /// <summary>
+        /// シリアル化したときに呼び出されます。
+        /// </summary>
+        /// <param name="context">ストリーミング コンテキスト</param>
+        [OnSerialized()]
+        private void OnSerialized(StreamingContext context) {
+            if (SerializationUsage.ExternalData == context.ConvertToUsage() && settings != null) {
+                settings.Owner = this;
             }
         }
 
