@@ -382,10 +382,17 @@ namespace LmCore.MarkingData
             // changedProperty is not stored, so the list is rebuilt before the port setters below
             // raise their events.
             changedProperty = new List<string>();
-            // Ports A and B are set from the resource values on every load. Recording is still off
+            // Ports A and B are set from the resource values only when no value was loaded. Recording is still off
             // here, so these assignments do not appear in ChangedProperty.
-            PortA = int.Parse(Resources.PV200DataPort);
-            PortB = int.Parse(Resources.PV200CommandPort);
+            if (portA == 0)
+            {
+                PortA = int.Parse(Resources.PV200DataPort);
+            }
+
+            if (portB == 0)
+            {
+                PortB = int.Parse(Resources.PV200CommandPort);
+            }
             // Recording is turned on last, so the port resets above stay out of ChangedProperty.
             this.CanResist = true;
         }
