@@ -70,7 +70,7 @@ namespace LmCore.MarkingData
         private int startPositionX = Constants.Default.StartPositionXInitial;
         private int startPositionY = Constants.Default.StartPositionYInitial;
         private int endPositionX   = Constants.Default.EndPositionXInitial;
-        private int endPositionY   = Constants.Default.EndPositionXInitial;
+        private int endPositionY   = Constants.Default.EndPositionYInitial;
 
         #endregion
 
