@@ -692,6 +692,7 @@ namespace LmCore.MarkingData
             // This runs before fields are read. Data without potBacklightColors or potLanguage
             // keeps these defaults, because constructors and initializers do not run.
             InitializePotSettings();
+            this.timeHoldEndTime = DefaultTimeHoldEndTime;
         }
 
         [OnDeserialized]
