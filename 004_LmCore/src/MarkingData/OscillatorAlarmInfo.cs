@@ -165,6 +165,17 @@ namespace LmCore.MarkingData
             }
         }
 
+        [OnSerialized()]
+        private void OnSerialized(StreamingContext context)
+        {
+            // The live instance keeps using its inner settings after writing, so link them back.
+            if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context) &&
+                this.InnerSettings != null)
+            {
+                this.InnerSettings.Owner = this;
+            }
+        }
+
         [OnDeserializing()]
         private void OnDeserializing(StreamingContext context)
         {

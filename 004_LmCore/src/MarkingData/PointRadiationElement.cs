@@ -249,6 +249,15 @@ namespace LmCore.MarkingData
             }
         }
 
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context))
+            {
+                this.SetInnerSettingsOwner(this);
+            }
+        }
+
         /// <summary>
         /// Member order sets the property grid order through PropertyOrder.
         /// </summary>

@@ -510,5 +510,19 @@ namespace LmCore.MarkingData
                 this.InnerSettings.Owner = null;
             }
         }
+
+        /// <summary>
+        /// シリアライズ後に呼ばれるメソッド。
+        /// </summary>
+        /// <param name="context">シリアライズのコンテキスト</param>
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context) &&
+                this.InnerSettings != null)
+            {
+                this.InnerSettings.Owner = this;
+            }
+        }
     }
 }

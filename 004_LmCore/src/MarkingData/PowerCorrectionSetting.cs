@@ -200,6 +200,23 @@ namespace LmCore.MarkingData
         }
 
         /// <summary>
+        /// シリアライズ後に呼ばれるメソッド。
+        /// </summary>
+        /// <param name="context">シリアライズのコンテキスト</param>
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context))
+            {
+                if (this.InnerSettings != null)
+                {
+                    this.InnerSettings.Owner = this;
+                }
+                this.AttachAllSettings();
+            }
+        }
+
+        /// <summary>
         /// 初期化処理をする。
         /// </summary>
         private void Initialize()

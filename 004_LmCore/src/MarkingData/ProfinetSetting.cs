@@ -419,6 +419,20 @@ namespace LmCore.MarkingData
         }
 
         /// <summary>
+        /// シリアライズ後に呼ばれるメソッド。
+        /// </summary>
+        /// <param name="context">シリアライズのコンテキスト</param>
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context)
+                && this.InnerSettings != null)
+            {
+                this.InnerSettings.Owner = this;
+            }
+        }
+
+        /// <summary>
         /// デシリアライズ前に呼ばれるメソッド。
         /// </summary>
         /// <param name="context">シリアライズのコンテキスト</param>

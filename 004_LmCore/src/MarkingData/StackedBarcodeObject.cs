@@ -158,5 +158,14 @@ namespace LmCore.MarkingData
                 if(this.settings != null) { this.settings.Owner = null; }
             }
         }
+
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if(SerializationUsage.ExternalData == context.ConvertToUsage())
+            {
+                if(this.settings != null) { this.settings.Owner = this; }
+            }
+        }
     }
 }

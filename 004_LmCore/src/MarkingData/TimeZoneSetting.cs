@@ -75,5 +75,15 @@ namespace LmCore.MarkingData
                 this.InnerSettings.Owner = null;
             }
         }
+
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if ((SerializationUsage.ExternalData == context.ConvertToUsage())
+                && (this.InnerSettings != null))
+            {
+                this.InnerSettings.Owner = this;
+            }
+        }
     }
 }
