@@ -95,6 +95,16 @@ namespace LmCore.MarkingData
             }
         }
 
+        [OnSerialized()]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (SerializationUsage.ExternalData == SerializationContextHelper.ConvertToUsage(context) &&
+                this.InnerSettings != null)
+            {
+                this.InnerSettings.Owner = this;
+            }
+        }
+
         [OnDeserializing()]
         private void OnDeserializing(StreamingContext context)
         {
