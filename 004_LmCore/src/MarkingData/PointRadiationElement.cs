@@ -45,7 +45,7 @@ namespace LmCore.MarkingData
 
         [TypeConverter(typeof(FixedPointConverter))]
         [FixedPoint(3)]
-        [ShiftableRange("ObjPositionYMin", "ObjPositionYMax")]
+        [ShiftableRange("ObjPositionXMin", "ObjPositionXMax")]
         [PropertyOrder((int)DisplayOrder.PositionX)]
         [LocalizedDisplayName("ObjPositionXName"), LocalizedDescription("")]
         public int PositionX
