@@ -47,8 +47,8 @@ namespace LmCore.MarkingData
         /// <returns>true で等値であることを示す。</returns>
         public bool Equals(PowerCorrectionParameterSetting x, PowerCorrectionParameterSetting y)
         {
-            // Both null count as equal and a single null as unequal, so the hash step below never
-            // receives null.
+            // Both null count as equal and a single null as unequal, so the checks below never
+            // receive null.
             if (x == null && y == null)
             {
                 return true;
@@ -62,9 +62,9 @@ namespace LmCore.MarkingData
                 return false;
             }
 
-            // Matching hash codes end the check as equal. Only differing codes go on to the
+            // The same instance ends the check as equal. Other pairs go on to the
             // field-by-field comparison.
-            if (this.GetHashCode(x) == this.GetHashCode(y))
+            if (object.ReferenceEquals(x, y))
             {
                 return true;
             }
