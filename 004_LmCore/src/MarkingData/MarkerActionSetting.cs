@@ -544,6 +544,7 @@ namespace LmCore.MarkingData
             // The colour array is assigned separately here, from CreateClone, instead of relying
             // on base.Clone for it.
             ret.potBacklightColors = this.potBacklightColors.CreateClone<int[]>();
+            ret.changedProperty = new List<string>(this.changedProperty);
             return ret;
         }
 

@@ -125,6 +125,7 @@ namespace LmCore.MarkingData
         public override object Clone()
         {
             PowerCorrectionSetting temp = (PowerCorrectionSetting)base.Clone();       // MemberwiseCloneで属性もコピーされるため、ここでは参照元の設定をコピーしている。
+            temp.changedProperty = new List<string>(this.changedProperty);
             this.RepairClonedSettings(temp);
             return temp;
         }
