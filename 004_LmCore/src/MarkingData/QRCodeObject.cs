@@ -26,7 +26,7 @@ namespace LmCore.MarkingData
         private const int MAX_IQR_RECT_VER = 15;
 
         private const string NUM_REGEX = @"[0-9\r\n]";
-        private const string ALNUM_REGEX = @"[0-9A-Z $%*+-./:\r\n]";
+        private const string ALNUM_REGEX = @"[0-9A-Z $%*+\-./:\r\n]";
 
         /// <summary>
         /// There is one row per rectangular IQR size, R1 to R15. The row count must equal
