@@ -655,8 +655,8 @@ namespace LmCore.MarkingData {
             // 中間データ変換サービス取得
             var converter = ServiceLocator.Instance.GetService<IResourceFileConverter>();
 
-            // Asks about innerFilepath, which is empty when the resource refers to its own file.
-            bool? result = converter?.HasIntermediateData(innerFilepath);
+            // Asks about InnerFilepath, which falls back to the main file when the resource refers to its own file.
+            bool? result = converter?.HasIntermediateData(InnerFilepath);
             cachedHasIntermediateData = result;
             return result.GetValueOrDefault();
         }
