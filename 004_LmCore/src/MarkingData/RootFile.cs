@@ -642,7 +642,7 @@ namespace LmCore.MarkingData
                 IsSkipEventRegistration = true,
             };
 
-            this.files?.SilentCopyItemsTo(data.files, i => data.Add(i.CreateClone()));
+            this.files?.SilentCopyItemsTo(data.files, i => data.files.Add((MarkingFile)i.CreateClone()));
 
             data.settings = new SettingCollection(data)
             {
