@@ -127,7 +127,7 @@ namespace LmCore.MarkingData
 			}
 			if (!this.settings.Contains(settingBase))
 			{
-				this.settings.Add(settingBase);
+				this.settings.Insert(index, settingBase);
 				return;
 			}
 			throw new InvalidOperationException("指定された設定が既に存在します。");
