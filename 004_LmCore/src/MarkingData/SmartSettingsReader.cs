@@ -108,7 +108,7 @@ namespace LmCore.MarkingData
         }
 
         // Convert strings in smart file to proper types.
-        private int ConvertLaserPower(string laserPowerName) { return Convert.ToInt32(Math.Round(double.Parse(laserPowerName) * 10));}
+        private int ConvertLaserPower(string laserPowerName) { return Convert.ToInt32(Math.Round(double.Parse(laserPowerName, System.Globalization.CultureInfo.InvariantCulture) * 10));}
 
         // Convert strings in smart file to proper types.
         private int ConvertScanSpeed(string scanSpeedName) {return int.Parse(scanSpeedName);}
