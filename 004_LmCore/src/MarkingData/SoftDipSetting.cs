@@ -80,7 +80,7 @@ namespace LmCore.MarkingData
         public bool Dip3
         {
             get { return Enables.ElementAtOrDefault(2); }
-            set { Enables[2] = value; }
+            set { SetEnable(2, value); }
         }
         /// <summary>
         /// 未定義２　設定値
@@ -88,7 +88,7 @@ namespace LmCore.MarkingData
         public bool Dip4
         {
             get { return Enables.ElementAtOrDefault(3); }
-            set { Enables[3] = value; }
+            set { SetEnable(3, value); }
         }
         /// <summary>
         /// 未定義３　設定値
@@ -96,7 +96,7 @@ namespace LmCore.MarkingData
         public bool Dip5
         {
             get { return Enables.ElementAtOrDefault(4); }
-            set { Enables[4] = value; }
+            set { SetEnable(4, value); }
         }
         /// <summary>
         /// 未定義４　設定値
@@ -104,7 +104,7 @@ namespace LmCore.MarkingData
         public bool Dip6
         {
             get { return Enables.ElementAtOrDefault(5); }
-            set { Enables[5] = value; }
+            set { SetEnable(5, value); }
         }
         /// <summary>
         /// 未定義５　設定値
@@ -112,7 +112,7 @@ namespace LmCore.MarkingData
         public bool Dip7
         {
             get { return Enables.ElementAtOrDefault(6); }
-            set { Enables[6] = value; }
+            set { SetEnable(6, value); }
         }
         /// <summary>
         /// 未定義６　設定値
@@ -120,7 +120,7 @@ namespace LmCore.MarkingData
         public bool Dip8
         {
             get { return Enables.ElementAtOrDefault(7); }
-            set { Enables[7] = value; }
+            set { SetEnable(7, value); }
         }
         #region Methods
 
@@ -140,6 +140,18 @@ namespace LmCore.MarkingData
         {
             // Always empty text, whatever the switch states are.
             return string.Empty;
+        }
+        private void SetEnable(int index, bool value)
+        {
+            if (!value && index >= Enables.Count)
+            {
+                return;
+            }
+            while (Enables.Count <= index)
+            {
+                Enables.Add(false);
+            }
+            Enables[index] = value;
         }
         #endregion
     }
