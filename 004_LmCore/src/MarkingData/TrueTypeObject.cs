@@ -831,6 +831,7 @@ namespace LmCore.MarkingData
             this.LineInterval = original.LineInterval;
             this.TextWidth = original.TextWidth;
             this.Radius = original.Radius;
+            this.CharIntervalAngle = original.CharIntervalAngle;
             this.ArcOpenAngle = original.ArcOpenAngle;
             this.IsHatched = original.IsHatched;
             this.IsWithoutOutline = original.IsWithoutOutline;
