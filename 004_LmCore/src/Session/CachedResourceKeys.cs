@@ -58,8 +58,8 @@ namespace LmCore.Session
 		public CachedResourceKeys(CachedResourceKeys keys)
 			: this(InvalidFileNo)
 		{
-			// A null source leaves this copy at -1, with both collections null.
-			if (keys != null) {
+			// A null source, or one at -1, leaves this copy at -1, with both collections null.
+			if (keys != null && CachedResourceKeys.InvalidFileNo != keys.FileNo) {
 				// Runs again with the source number so the logo list and font bits exist before
 				// they are filled from the source.
 				this.Initialize(keys.FileNo);
