@@ -23,6 +23,10 @@ namespace LmCore.Utility
         [OptionalField]
         private System.Collections.ArrayList escapeListMarkingDataPropertyPrivileges;
 
+        // シリアライズ中に退避した元のプロパティアクセス権限
+        [NonSerialized]
+        private List<MarkingDataPropertySet> savedMarkingDataPropertyPrivileges;
+
         // 制限された範囲アクセス権限
         private List<MarkingDataPrivilegedRange> markingDataPrivilegedRanges;
 
@@ -156,8 +160,8 @@ namespace LmCore.Utility
             {
                 // Runs only when the streaming context maps to ExternalData; any other save writes
                 // the lists unfiltered. The steps below replace this instance's own lists with
-                // filtered copies, so after saving this object no longer holds its default
-                // entries.
+                // filtered copies; OnSerialized puts the marking list back, but the other lists
+                // no longer hold their default entries after saving.
                 var marking = new List<MarkingDataPropertySet>();
 
                 this.escapeListMarkingDataPropertyPrivileges = new ArrayList();
@@ -182,8 +186,7 @@ namespace LmCore.Utility
                     {
                         // Only types marked with CompatibilitySupportAttribute stay in
                         // MarkingDataPropertyPrivileges. Every other set is written to the escape
-                        // list as a type name, so it is missing from this instance's list after
-                        // saving; a deserialized copy gets it back through Repair.
+                        // list as a type name; a deserialized copy gets it back through Repair.
                         var attr = type.GetAttributeFrom<CompatibilitySupportAttribute>();
                         if (attr == null)
                         {
@@ -196,6 +199,7 @@ namespace LmCore.Utility
                     }
                 }
 
+                this.savedMarkingDataPropertyPrivileges = this.MarkingDataPropertyPrivileges;
                 this.MarkingDataPropertyPrivileges = marking;
 
                 // Ranges still at their per-type defaults, operations that cannot execute and
@@ -222,6 +226,20 @@ namespace LmCore.Utility
                     => 
                     (!r.IsDefault())).
                     ToList());
+            }
+        }
+
+        /// <summary>
+        /// シリアライズ後の調整 ( restore member )
+        /// </summary>
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            if (this.savedMarkingDataPropertyPrivileges != null)
+            {
+                this.MarkingDataPropertyPrivileges = this.savedMarkingDataPropertyPrivileges;
+                this.savedMarkingDataPropertyPrivileges = null;
+                this.escapeListMarkingDataPropertyPrivileges = null;
             }
         }
 
