@@ -646,7 +646,7 @@ namespace LmCore.Utility
 						// The legacy format holds one start/end pair per type, so the edit text's
 						// bounds are combined with the browse bounds already found.
 						startPos = startPos.HasValue ? Math.Min(startPos.Value, startPos2) : startPos2;
-						endPos = endPos.HasValue ? Math.Min(endPos.Value, endPos2) : endPos2;
+						endPos = endPos.HasValue ? Math.Max(endPos.Value, endPos2) : endPos2;
 					}
 				}
 
