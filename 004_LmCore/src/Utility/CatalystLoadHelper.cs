@@ -23,7 +23,7 @@ namespace LmCore.Utility
         /// </summary>
         static CatalystLoadHelper()
         {
-            IsCheckedCatalystLoaded = true;
+            IsCheckedCatalystLoaded = false;
             IsCatalystLoaded = false;
         }
 
