@@ -212,7 +212,7 @@ namespace LmCore.Utility
         private static bool FloatZero(double target)
         {
             // Absolute tolerance of 1e-6. A value exactly at the tolerance counts as zero.
-            float zero = float.Parse("1.0e-6");
+            float zero = 1.0e-6f;
             if (Math.Abs(target) <= zero)
             {
                 return true;
