@@ -115,7 +115,7 @@ namespace LmCore.Utility
                 authFile.Reconfigure(newAuthFile);
             }
 
-            _savedAuthFile.Reconfigure(newAuthFile);
+            _savedAuthFile?.Reconfigure(newAuthFile);
         }
 
         #region Legacy Interface
@@ -176,6 +176,8 @@ namespace LmCore.Utility
             var impl = AuthEditableSettingDefinitionTable.GetInstance();
             var defs = impl.GetDefinitions(type, FunctionLimitChecker.Current);
             var def = defs.FirstOrDefault(d => StringHelper.CompareOrdinal(d.PropertyName, propertyName));
+            if (def == null)
+                return false;
 
             var setting = _savedAuthFile?.Settings?.Find(def.UnifiedId);
             return setting?.IsEditable ?? false;
