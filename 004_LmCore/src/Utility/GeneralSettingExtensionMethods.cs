@@ -25,7 +25,7 @@ namespace LmCore.Utility
         {
             if (null != setting)
             {
-                return ((displacement < setting.LowerValidDisplacement) || (setting.UpperValidDisplacement < displacement));
+                return ((setting.LowerValidDisplacement <= displacement) && (displacement <= setting.UpperValidDisplacement));
             }
 
             return false;
