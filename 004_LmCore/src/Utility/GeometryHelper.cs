@@ -501,7 +501,7 @@ namespace LmCore.Utility
             double s = vecStart * vecCenter;
             double start_dot = vecStart * vecStart;
 
-            if (s < 0)  //始点側が垂線の足
+            if (s <= 0)  //始点側が垂線の足
             {
                 // The comparison is strict, so a circle that only touches the segment (distance
                 // equal to r) is not a collision.
@@ -520,7 +520,7 @@ namespace LmCore.Utility
                 double hdot = vecCenter * vecCenter;
                 // Pythagoras: h² = |center - start|² - s²/|end - start|². For start (0,0), end
                 // (10,0) and center (5,3): s=50, start_dot=100, hdot=34, so h = √(34 - 25) = 3.
-                double h = Math.Sqrt(hdot - (s / start_dot) * s);
+                double h = Math.Sqrt(Math.Max(0d, hdot - (s / start_dot) * s));
 
                 if (h < r)
                     return true;
