@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 
 namespace LmCore.Utility
 {
@@ -11,7 +12,7 @@ namespace LmCore.Utility
     {
         /// <summary>
         /// Any other input type, or a string that does not parse, fails. With denyReserved false,
-        /// any parsed address passes unless it is loopback.
+        /// any parsed IPv4 address passes unless it is loopback.
         /// </summary>
         public static bool Validate(object obj, bool allowAllZero, bool denyReserved)
         {
@@ -125,9 +126,11 @@ namespace LmCore.Utility
                 case string s:
                     {
                         if (!IPAddress.TryParse(s, out var address)) return null;
+                        if (address.AddressFamily != AddressFamily.InterNetwork) return null;
                         return address;
                     }
                 case IPAddress a:
+                    if (a.AddressFamily != AddressFamily.InterNetwork) return null;
                     return a;
             }
 
