@@ -28,7 +28,7 @@ namespace LmCore.Utility
             this.MinKey = minKey;
             this.MaxKey = maxKey;
 
-            _loadedModelName = AttributeHelper.FindEditingContextProvider().GetCurrentMachineModelName();
+            _loadedModelName = AttributeHelper.FindEditingContextProvider()?.GetCurrentMachineModelName() ?? string.Empty;
         }
 
         #region public
