@@ -206,8 +206,8 @@ namespace LmCore.Utility
                 InitScanSpeedWithMessage(targetSetting, args);
             }
 
-            // Read before any width reset, so the validity check uses the cycle and width the file
-            // had.
+            // Read before any width reset; where the width is reset below, the local width follows
+            // it, so the cycle is checked against the width now in the setting.
             var pulseCycle = targetSetting.PulseCycle3;
             var pulseWidth = targetSetting.PulseWidth;
             // Group 0 reports the change as a frequency and other groups as a pulse cycle; both
@@ -248,6 +248,7 @@ namespace LmCore.Utility
                     else
                     {
                         targetSetting.PulseWidth = args.MachineParameters.PulseWidthInitial;
+                        pulseWidth = args.MachineParameters.PulseWidthInitial;
                     }
                     if (!IsValidLaserFrequencyAndPulseCycle(pulseCycle, pulseWidth, args.MachineParameters))
                     {
