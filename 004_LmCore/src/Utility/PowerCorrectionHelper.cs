@@ -161,11 +161,11 @@ namespace LmCore.Utility
             var xpos_yneg_up = (double)setting.RightBottomCornerPowerCorrectionValue * 0.001;
 
             // 正規化した x,y 座標
-            var xtemp = (x + markingAreaWidth / 2d) / markingAreaWidth;
-            // Normalizes so the left or bottom edge maps to 0 and the center to 0.5. For example,
-            // width 100 maps x -50 to 0 and x 0 to 0.5. A zero width or height makes these values
-            // non-finite.
-            var ytemp = (y + markingAreaHeight / 2d) / markingAreaHeight;
+            var xtemp = x / (markingAreaWidth / 2d);
+            // Normalizes to the range Original takes: the center maps to 0 and the edges to -1
+            // and 1. For example, width 100 maps x -50 to -1 and x 0 to 0. A zero width or height
+            // makes these values non-finite.
+            var ytemp = y / (markingAreaHeight / 2d);
 
             // 各成分値算出
             var Xcamp = 0.0;
@@ -178,11 +178,11 @@ namespace LmCore.Utility
             {
                 if (xtemp > 0.0)
                 {
-                    Xcamp = 1d + xpos_up * Math.Pow(x, xpos_cv);
+                    Xcamp = 1d + xpos_up * Math.Pow(xtemp, xpos_cv);
                 }
                 if (xtemp < 0.0)
                 {
-                    Xcamp = 1d + xneg_up * Math.Pow(-x, xneg_cv);
+                    Xcamp = 1d + xneg_up * Math.Pow(-xtemp, xneg_cv);
                 }
             }
 
@@ -194,30 +194,30 @@ namespace LmCore.Utility
             {
                 if (ytemp > 0.0)
                 {
-                    Ycamp = 1d + ypos_up * Math.Pow(y, ypos_cv);
+                    Ycamp = 1d + ypos_up * Math.Pow(ytemp, ypos_cv);
                 }
                 if (ytemp < 0.0)
                 {
-                    Ycamp = 1d + yneg_up * Math.Pow(-y, yneg_cv);
+                    Ycamp = 1d + yneg_up * Math.Pow(-ytemp, yneg_cv);
                 }
             }
 
             var Zcamp = 0.0;
             if (xtemp > 0.0 && ytemp > 0.0)
             {
-                Zcamp = 1d + xpos_ypos_up * x * y;
+                Zcamp = 1d + xpos_ypos_up * xtemp * ytemp;
             }
             else if (xtemp > 0.0 && ytemp < 0.0)
             {
-                Zcamp = 1d + xpos_yneg_up * x * -y;
+                Zcamp = 1d + xpos_yneg_up * xtemp * -ytemp;
             }
             else if (xtemp < 0.0 && ytemp > 0.0)
             {
-                Zcamp = 1d + xneg_ypos_up * -x * y;
+                Zcamp = 1d + xneg_ypos_up * -xtemp * ytemp;
             }
             else if (xtemp < 0.0 && ytemp < 0.0)
             {
-                Zcamp = 1d + xneg_yneg_up * -x * -y;
+                Zcamp = 1d + xneg_yneg_up * -xtemp * -ytemp;
             }
             else
             {
