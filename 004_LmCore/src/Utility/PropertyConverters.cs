@@ -481,8 +481,8 @@ namespace LmCore.Utility
                item.Name == nameof(GeneralSetting.PremarkingInspectionApplication)
                )
             {
-               // These position-correction items are hidden when PosCorDo is Do.
-               if (model.PosCorDo == DisplayedDoNot.Do)
+               // These position-correction items are hidden when PosCorDo is not Do.
+               if (model.PosCorDo != DisplayedDoNot.Do)
                {
                   active = false;
                   return new DynamicDisplayDescriptor(item, active);
