@@ -24,7 +24,7 @@ namespace LmCore.Utility
 		public static void ValidateAll(this MarkingDataBase target)
 		{
 			// Validates the whole tree under target, with target as the caller.
-			RecursiveValidateCore(target, true, false);
+			RecursiveValidateCore(target, true, true);
 		}
 
 		public static void ValidateAllWithoutClear(this MarkingDataBase target)
@@ -249,7 +249,7 @@ namespace LmCore.Utility
 				if (info.IsBrowsable() && info.PropertyType.IsSubclassOf(typeof(MarkingDataBase)))
 				{
 					var child = (MarkingDataBase)info.GetValue(parent, null);
-					var ret = FindBaseObject(child, propertyName);
+					var ret = (null != child) ? FindBaseObject(child, propertyName) : null;
 					if (null != ret)
 					{ return ret; }
 				}
