@@ -61,6 +61,8 @@ namespace LmCore.Utility
 
         public override string FormatErrorMessage(string name)
         {
+            if (this.instance == null) return base.FormatErrorMessage(name);
+
             var mp = ServiceLocator.Instance.GetService<ISharedEditingContextProvider>().GetCurrentMachineParameters();
             int min, max;
             // The bounds depend on the pulse width, so they are written into the base range just
