@@ -49,6 +49,7 @@ namespace LmCore.Utility
                     // directly.
                     this._currentMachineParameters = f.FindByModelName(value);
                     this.RaisePropertyChanged("CurrentMachineModelName");
+                    this.RaisePropertyChanged("CurrentMachineParameters");
                 }
             }
         }
