@@ -73,10 +73,12 @@ namespace LmCore.Utility
             }
             else
             {
-                // The Process object is disposed straight away; only its Id is needed.
+                // The Process object is disposed straight away; only its Id is needed. The "_"
+                // after the id keeps one process's prefix from matching another process's
+                // folders.
                 using (Process process = Process.GetCurrentProcess())
                 {
-                    CurrentTempDirectoryNamePrefix = LmUtilTempDirectoryNamePrefix + process.Id;
+                    CurrentTempDirectoryNamePrefix = LmUtilTempDirectoryNamePrefix + process.Id + "_";
                 }
             }
 
@@ -162,8 +164,8 @@ namespace LmCore.Utility
         /// </summary>
         public static void DeleteAllTempDirectories()
         {
-            // This is a file-system wildcard, not a regex. It matches folders of every id that
-            // start with the current prefix.
+            // This is a file-system wildcard, not a regex. It matches the folders of every
+            // TempDirectoryID under the current prefix.
             string pattern = CurrentTempDirectoryNamePrefix + "*";
             string[] dirPaths = Directory.GetDirectories(ParentTempDirectory, pattern);
             if (dirPaths != null)
