@@ -63,10 +63,10 @@ namespace LmCore.Utility
                     // ThreeDimensionalShape; everything else displays as empty text.
                     if (context.ConvertInstance<ThreeDimensionalShape>() is ThreeDimensionalShape selectedShape)
                     {
-                        // The unassignable ID shows as blank rather than as a number.
+                        // The unassignable ID shows as the unassigned display name rather than as a number.
                         if (ThreeDimensionalShape.UnassignableId == id)
                         {
-                            return string.Empty;
+                            return LmData.Properties.Resources.RES_UnassignedSettingName;
                         }
 
                         // IDs are zero-padded to two digits: 5 gives "05", while 123 stays "123".
