@@ -65,6 +65,7 @@ namespace LmCore.Utility
         /// <summary>
         /// 更新タイプを取得または設定します。
         /// </summary>
+        [XmlElement("RefreshType", Order = 0)]
         [RefreshProperties(RefreshProperties.All)]
         [LocalizedCategoryName("RES_MonitorRefreshCat")]
         [PropertyOrder((int)DisplayOrder.RefreshType)]
@@ -86,6 +87,7 @@ namespace LmCore.Utility
         /// <summary>
         /// 間隔を取得/設定
         /// </summary>
+        [XmlElement("RefreshFrequency", Order = 1)]
         [TypeConverter(typeof(RefreshFrequencyConverter))]
         [FixedPoint(3, 1)]
         [LocalizedCategoryName("RES_MonitorRefreshCat")]
