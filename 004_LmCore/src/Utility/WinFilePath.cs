@@ -139,7 +139,7 @@ namespace LmCore.Utility
       }
 
       // fi.DirectoryNameは512文字までの制限を持っているので、使用しない
-      var dir = fi.Directory.FullName;
+      var dir = (fi.Directory != null) ? fi.Directory.FullName : fi.FullName;
 
       // FileNameのみの文字列を作成
       var file = Path.Combine(dir, Path.GetFileName(fi.FullName));
