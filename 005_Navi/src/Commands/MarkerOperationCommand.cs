@@ -329,7 +329,18 @@ namespace Navi.Commands
                     gate.WaitngTargetKey = this.uniqueKey;
                 }
 
-                this.Operate(parameter, hostStatus);
+                try
+                {
+                    this.Operate(parameter, hostStatus);
+                }
+                catch
+                {
+                    if (isWaitHostStatus)
+                    {
+                        gate.ResetWaitngFlags();
+                    }
+                    throw;
+                }
 
                 // イベントの発行可否を判定
                 if (!isWaitHostStatus)
