@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Windows.Media.Media3D;
 
@@ -381,10 +382,10 @@ namespace Navi.Media3D
                 var sections = (line ?? string.Empty).Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
                 if (3 <= sections.Length)
                 {
-                    // Parsing uses the current culture's number format.
-                    if (double.TryParse(sections[0], out double x)
-                        && double.TryParse(sections[1], out double y)
-                        && double.TryParse(sections[2], out double z))
+                    // Parsing uses the invariant culture's number format.
+                    if (double.TryParse(sections[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double x)
+                        && double.TryParse(sections[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double y)
+                        && double.TryParse(sections[2], NumberStyles.Float, CultureInfo.InvariantCulture, out double z))
                     {
                         triplet = new Point3D(x, y, z);
                         return true;
