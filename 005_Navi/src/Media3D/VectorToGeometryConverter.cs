@@ -54,11 +54,11 @@ namespace Navi.Media3D
                     {
                         // The 0 == i test is needed because currentSegmentNo starts at 0, which
                         // can equal the first vector's number.
-                        bool isNewSegment = ((currentSegmentNo != vectors[i].segmentNo) || (0 == i));
+                        bool isNewSegment = ((currentSegmentNo != vectors[i].segmentNo) || (0 == i) || (0 == vectors[i - 1].mod.power));
                         this.AppendVector(ref vectors[i], context, isNewSegment);
                     }
-                    // Updated even for skipped vectors, so whether a figure starts depends only on
-                    // the previous vector's segment number.
+                    // Updated even for skipped vectors, so whether a figure starts depends on the
+                    // previous vector's segment number and power.
                     currentSegmentNo = vectors![i].segmentNo;
                 }
             }
