@@ -92,7 +92,7 @@ namespace Navi.MeshMolders
                 Radius = this.HeadRadius,
                 SideCount = this.SideCount,
                 Center = new Point3D(center.X, center.Y + headY, center.Z),
-                IsSetTextureCoords = false,
+                IsSetTextureCoords = this.IsSetTextureCoords,
             };
             head.AppendMesh(mesh);
         }
