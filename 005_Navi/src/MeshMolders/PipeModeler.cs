@@ -167,8 +167,8 @@ namespace Navi.MeshMolders
                 {
                     var center90 = new Vector3D(1, 0, 0);
                     var angle = 90;
-                    normal1 = (Vector3D)RotatePoint((Point3D)normal1, center90, angle, center);
-                    normal2 = (Vector3D)RotatePoint((Point3D)normal2, center90, angle, center);                 
+                    normal1 = (Vector3D)RotatePoint((Point3D)normal1, center90, angle, new Point3D(0, 0, 0));
+                    normal2 = (Vector3D)RotatePoint((Point3D)normal2, center90, angle, new Point3D(0, 0, 0));
                 }
 
                 normal1.Normalize();
