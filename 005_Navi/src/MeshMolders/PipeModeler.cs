@@ -155,12 +155,12 @@ namespace Navi.MeshMolders
                 var normal1 = new Vector3D(cos1, 0, sin1);
                 var normal2 = new Vector3D(cos2, 0, sin2);
 
-                // The flipped Z here must stay paired with the index swap below; changing one
-                // without the other makes shading and facing disagree.
+                // The reversed normals here must stay paired with the index swap below; changing
+                // one without the other makes shading and facing disagree.
                 if (!(hasFullAngle) || revertsZPosSign)
                 {
-                    normal1.Z = -normal1.Z;
-                    normal2.Z = -normal2.Z;
+                    normal1.Negate();
+                    normal2.Negate();
                 }
 
                 if (this.IsHorizontal)

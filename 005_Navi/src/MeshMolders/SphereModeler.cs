@@ -106,7 +106,7 @@ namespace Navi.MeshMolders
                     if (this.IsHemispheric)
                     {
                         // Paired with the index swaps below; both must change together.
-                        normal.Z = -normal.Z;
+                        normal.Negate();
                     }
 
                     normal.Normalize();
