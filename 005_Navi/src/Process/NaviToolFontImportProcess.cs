@@ -25,7 +25,7 @@ namespace Navi.Process
         {
             if (LmCore.SelectedHostHolder.IsOfflineEdit)
             {
-                base.GetRegisteredResources();
+                return base.GetRegisteredResources();
             }
             return Enumerable.Empty<ResourceFile>();
         }
