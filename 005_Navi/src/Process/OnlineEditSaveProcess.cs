@@ -108,11 +108,11 @@ namespace Navi.Process
                     // which skips the precondition check in DoOverwriteSave.
                     return DoOverwriteSave(options.CanCancel);
                 case MessageBoxResult.No: // No -> 破棄して続行
-                    // Even on discard, the current file is written back to the marker when it can
-                    // be controlled; operator permission decides whether the counter question is
-                    // asked.
+                    // Even on discard, the current file is written back to the marker when a write
+                    // is needed and it can be controlled; operator permission decides whether the
+                    // counter question is asked.
                     var isPossibled = SaveProcessUtil.CanSaveOperator();
-                    var isWritten = WriteMarkingFileToMemory(markingFile, isPossibled);
+                    var isWritten = IsNeedWriteMarkingFileToMemory(options) && WriteMarkingFileToMemory(markingFile, isPossibled);
                     // isWritten chooses between rolling back resource files against the written
                     // data and cancelling the edit outright.
                     SaveProcessUtil.RollbackEdit(options.Target == SaveConfirmTarget.All, isWritten);
