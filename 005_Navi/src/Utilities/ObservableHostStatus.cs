@@ -328,11 +328,11 @@ namespace Navi.Utilities
                 this.LaserPumpStatus = LaserPumpType.None;
                 this.DockedNumber = 0;
 
-                // The display message and display type are not in this list and keep whatever they
-                // last held.
                 this.OperationMode = OperationModeType.None;
                 this.ErrorCode = 0;
                 this.DisplayErrorCode = string.Empty;
+                this.DisplayErrorMessage = string.Empty;
+                this.DisplayErrorType = LaserMarkerException.ErrorType.None;
                 this.UncancellableError = false;
                 this.IsMaintenanceOut = false;
             }
