@@ -223,7 +223,7 @@ namespace Navi.ViewModels {
             var admin = this.IsAdmin ?? false;
             // The password is checked only for admin. If it is wrong, the error shows, the dialog
             // stays open and IsCanceled stays true.
-            if (admin && !DataAccessManager.Current.VerifyAdminPassword(this.InputPassword)) {
+            if (admin && DataAccessManager.Current?.VerifyAdminPassword(this.InputPassword) == false) {
                 var errorCode = "E2004";
                 var message = StringHelper.GetErrorMessage(errorCode);
                 var caption = LmData.Properties.Resources.RES_Error;
