@@ -18,7 +18,7 @@ namespace Navi.ViewModels
 
         /// <summary>
         /// Defaults to rank data, so serial data is used only after the user switches away from
-        /// rank.
+        /// rank, or when the current file offers no rank data.
         /// </summary>
         private bool _isSelectedRankInfo = true;
         private bool _allowDataMarking;
@@ -82,6 +82,7 @@ namespace Navi.ViewModels
                 if (rankInfo != null || serialData != null)
                 {
                     RankInfo = rankInfo;
+                    IsSelectedRankInfo = rankInfo != null;
 
                     SerialDataInfo = serialData;
 
