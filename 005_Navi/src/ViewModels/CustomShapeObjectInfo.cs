@@ -468,7 +468,7 @@ namespace Navi.ViewModels
             {
                 return;
             }
-            var replacedItems = e.Targets.OfType<CustomShapeElement>();
+            var replacedItems = e.Targets.OfType<CustomShapeElement>().Where(s => s.Parent == TargetObject);
             UpdateRows(replacedItems);
         }
 

@@ -466,8 +466,8 @@ namespace Navi.ViewModels
             {
                 return;
             }
-            // Targets other than point-radiation elements are ignored.
-            var targets = e.Targets.OfType<PointRadiationElement>();
+            // Targets other than point-radiation elements of this object are ignored.
+            var targets = e.Targets.OfType<PointRadiationElement>().Where(s => s.Parent == TargetObject);
             UpdateRows(targets);
         }
 
