@@ -767,7 +767,10 @@ namespace Navi.ViewModels
                 DispatcherHelper.UIDispatcher.Invoke((Action)(() =>
                 {
                     var contentErrors = this.CreateChildren(SelectedHostHolder.SelectedHost);
-                    counterError.AddRange(contentErrors);
+                    if (contentErrors != null)
+                    {
+                        counterError.AddRange(contentErrors);
+                    }
                 }));
             };
 
