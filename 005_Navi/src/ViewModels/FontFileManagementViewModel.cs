@@ -104,8 +104,8 @@ namespace Navi.ViewModels
 						{
 							isCopiedFileFound = true;
 							// Once the copied file itself has changed the copy is stale, so the
-							// loop stops and the copy is cleared.
-							break;
+							// copy is cleared after the remaining rows are updated.
+							continue;
 						}
 					}
 					// 操作対象が変化した場合、コピー参照が変更された場合は、貼り付け操作を不可にさせる。
