@@ -173,7 +173,7 @@ namespace Navi.ViewModels
             // 選択行数をチェック
 
             var selectedRows = this.SelectedFiles;
-            if(selectedRows == null)
+            if((selectedRows == null) || (selectedRows.Count == 0))
             {
                 return false;
             }
@@ -182,7 +182,7 @@ namespace Navi.ViewModels
             var firstRow = selectedRows.First();
             var res = firstRow.File as ResourceFile;
             // Only the first selected row decides; the other selected rows are not checked.
-            if(res.Type != ResourceType.Font)
+            if((res == null) || (res.Type != ResourceType.Font))
             {
                 return false;
             }
