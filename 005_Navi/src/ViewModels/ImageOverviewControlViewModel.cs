@@ -101,9 +101,9 @@ namespace Navi.ViewModels
 
         internal void MoveViewport(double dcsMoveX, double dcsMoveY)
         {
-            // Nothing is raised when either component is zero or not a valid number, or while no
-            // scale exists.
-            if (DoubleOperations.AreVirtuallyEqual(dcsMoveX, 0.0) || !DoubleOperations.IsValid(dcsMoveX) || DoubleOperations.AreVirtuallyEqual(dcsMoveY, 0.0) || !DoubleOperations.IsValid(dcsMoveY))
+            // Nothing is raised when both components are zero, either is not a valid number, or
+            // while no scale exists.
+            if ((DoubleOperations.AreVirtuallyEqual(dcsMoveX, 0.0) && DoubleOperations.AreVirtuallyEqual(dcsMoveY, 0.0)) || !DoubleOperations.IsValid(dcsMoveX) || !DoubleOperations.IsValid(dcsMoveY))
                 return;
             if (!IsValidScale())
                 return;
