@@ -2481,7 +2481,7 @@ namespace Navi.ViewModels
 						// Selections never mix groups and objects, so the first hit item decides
 						// whether the rectangle result may join the current selection. If it
 						// can't, the selection is left as it was.
-						if (CanSelect(enumerable2.First()))
+						if (enumerable2.Any() && CanSelect(enumerable2.First()))
 						{
 							// Example of the inverse select: with {A, B} selected and {B, C} in
 							// the rectangle, the union is {A, B, C}, the overlap is {B}, and the
@@ -2813,12 +2813,11 @@ namespace Navi.ViewModels
 		private bool UpdateDisplayRegion()
 		{
 			Rect wcsDispRegion = _wcsDispRegion;
-			_wcsDispRegion.Width = CoordinateConverter.ToWorldDistance((int)CanvasSize.Width, Scale);
-			_wcsDispRegion.Height = CoordinateConverter.ToWorldDistance((int)CanvasSize.Height, Scale);
+			double width = CoordinateConverter.ToWorldDistance((int)CanvasSize.Width, Scale);
+			double height = CoordinateConverter.ToWorldDistance((int)CanvasSize.Height, Scale);
 			// The region is centered on the display center, and Y is the top edge because world Y
 			// grows upward. For example, a region 8000 wide with center X 0 starts at X -4000.
-			_wcsDispRegion.X = WcsDisplayCenterX - _wcsDispRegion.Width / 2.0;
-			_wcsDispRegion.Y = WcsDisplayCenterY + _wcsDispRegion.Height / 2.0;
+			_wcsDispRegion = new Rect(WcsDisplayCenterX - width / 2.0, WcsDisplayCenterY + height / 2.0, width, height);
 			// The return value reports whether the region moved, so callers repaint the overview
 			// only when needed.
 			return !wcsDispRegion.Equals(_wcsDispRegion);
