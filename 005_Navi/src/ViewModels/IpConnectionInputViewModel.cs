@@ -91,6 +91,10 @@ namespace Navi.ViewModels
             }
             // One fresh clone is both saved and searched with, so later edits in the form cannot
             // alter it.
+            if (EditingInfo == null)
+            {
+                return;
+            }
             var clone = EditingInfo.CreateClone<IpConnectionInfo>();
             if (PreviousInfo != EditingInfo)
             {
