@@ -298,9 +298,10 @@ namespace Navi.ViewModels
                 var charWidth = (int)(charHeight / 1.248780487804878);
                 var centeringOffset = (charHeight - charWidth) / 2;
 
-                // The preview uses the manager's current file. Only the offsets and font come from
-                // the edited object's clone.
-                thumbnailObj.TempFile = CommonFeatures.MarkingDataManager.GetCurrentFile();
+                // The preview uses the target file stored on the edited object's clone, or the
+                // manager's current file when there is no clone. The offsets and font also come
+                // from the clone.
+                thumbnailObj.TempFile = thumbnailObject?.TempFile ?? CommonFeatures.MarkingDataManager.GetCurrentFile();
                 thumbnailObj.StartRowIndex = rowIndexes.StartRowIndex;
                 thumbnailObj.EndRowIndex = rowIndexes.EndRowIndex;
                 thumbnailObj.CharInterval = charHeight;
