@@ -275,6 +275,9 @@ namespace Navi.ViewModels
 		void OnHostDisconnected(object sender, EventArgs e)
 		{
 			SubscribeHostStatusRefreshed(null);
+			if (_status == MeasureTimeState.WaitStarting || _status == MeasureTimeState.Measuring) {
+				UpdateStatus(MeasureTimeState.Error);
+			}
 		}
 
 		void OnHostConnected(object sender, HostConnectedEventArgs e)
