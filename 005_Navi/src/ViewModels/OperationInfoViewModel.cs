@@ -577,10 +577,12 @@ namespace Navi.ViewModels
 
             this.RemoveTaggedDisposable(TAG_OPERATING);
             this.RemoveTaggedDisposable(TAG_OPERATED);
-            // Unlike the other command factories, this one subscribes without checking result for
-            // null.
-            this.AddTaggedDisposable(TAG_OPERATING, result.SubscribeOperating(this.OnCompleteMaintenanceOperating));
-            this.AddTaggedDisposable(TAG_OPERATED, result.SubscribeOperated(this.OnCompleteMaintenanceOperated));
+            // Like the other command factories, this one subscribes only when result is not null.
+            if (result != null)
+            {
+                this.AddTaggedDisposable(TAG_OPERATING, result.SubscribeOperating(this.OnCompleteMaintenanceOperating));
+                this.AddTaggedDisposable(TAG_OPERATED, result.SubscribeOperated(this.OnCompleteMaintenanceOperated));
+            }
 
             return result;
         }
