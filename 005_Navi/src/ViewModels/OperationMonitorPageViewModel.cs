@@ -564,8 +564,8 @@ namespace Navi.ViewModels
             string tag = $"{nameof(IControlHost)}_{nameof(IControlHost.HostStatusRefreshed)}";
             RemoveTaggedDisposable(tag);    // まずこれまでの購読を解除
 
-            // Subscribed only from InitializeContexts while a control host is present.
-            // OnHostConnected does not subscribe again.
+            // Subscribed from InitializeContexts and OnHostConnected while a control host is
+            // present.
             IDisposable disposable = EventListenerFactory.CreateHostStatusRefreshedEventListener(ctrlHost, OnHostStatusRefreshed);
             AddTaggedDisposable(tag, disposable);   // 処理を予約する
         }
@@ -705,6 +705,7 @@ namespace Navi.ViewModels
                 SubscribeCurrentFileChanged(dataManager);
                 SubscribeCurrentAccessModeChanged(dataManager);
                 SubscribeMarkingDataSelectionChanged(dataManager);
+                SubscribeHostStatusRefreshed(ctrl);
             }
         }
         /// <summary>
