@@ -291,7 +291,7 @@ namespace Navi.ViewModels
         [LocalizedDescription("")]
         [FixedPointAttribute(3)]
         [System.ComponentModel.TypeConverter(typeof(FixedPointConverter))]
-        [ShiftableRangeAttribute("ObjPositionYMin", "ObjPositionYMax")]
+        [ShiftableRangeAttribute("ObjPositionXMin", "ObjPositionXMax")]
         public int PositionX
         {
             get
