@@ -538,7 +538,7 @@ namespace Navi.ViewModels
             if (sender is StartTestMarkingCommand)
             {
                 // マーキングファイルの取得
-                var markingFile = e.Parameter as MarkingFile ?? CommonFeatures.MarkingDataManager.GetCurrentFile();
+                var markingFile = (e.Parameter as Tuple<MarkingFile, bool, int>)?.Item1 ?? e.Parameter as MarkingFile ?? CommonFeatures.MarkingDataManager.GetCurrentFile();
 
                 // Routes confirmation and rename prompts raised by the process to this dialog's
                 // own message keys.

@@ -280,7 +280,7 @@ namespace Navi.ViewModels
             bool handled = true;
             if (sender is StartTestMarkingCommand)
             {
-                var file = (e.Parameter as MarkingFile) ?? CommonFeatures.MarkingDataManager.GetCurrentFile();
+                var file = (e.Parameter as Tuple<MarkingFile, bool, int>)?.Item1 ?? (e.Parameter as MarkingFile) ?? CommonFeatures.MarkingDataManager.GetCurrentFile();
                 var messengerProxy = this.CreateMessengerProxy();
                 messengerProxy.Register(TrueTypeSaveProcessToken.Confirm, "MK_ShowMessageOnSmartSettingEditor");
                 messengerProxy.Register(TrueTypeSaveProcessToken.Rename, "MK_ShowSimpleTextEditorOnSmartSettingEditor");
