@@ -64,7 +64,7 @@ namespace Navi.ViewModels
                 if (_workDisplacement != null)
                 {
                     // The cast truncates toward zero, so 1.2345 mm becomes 1234.
-                    this.OutOfWorkDisplacementRange = generalSetting.IsValidDisplacement((int)(_workDisplacement.Value * MilliToMicro));
+                    this.OutOfWorkDisplacementRange = !generalSetting.IsValidDisplacement((int)(_workDisplacement.Value * MilliToMicro));
                 }
             }
         }
