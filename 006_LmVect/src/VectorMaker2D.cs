@@ -221,7 +221,7 @@ namespace LmVect
                 foreach (var objGrp in objectGrpList) {
                     var objList = objGrp.MarkingObjects;
                     if (objList == null) {
-                        break;
+                        continue;
                     }
 
                     var repeatSetting = objGrp.FindRepeatSetting();
