@@ -991,8 +991,16 @@ namespace LmVect
             {
                 // キャリーイン状態かSourceを辿りながらチェック
                 var src = GetSourceCounter(counter);
+                var checkedIds = new List<int>();
                 while ((src != null) && (src != counter) && CheckCarryInNextTime(src))
                 {
+                    if (checkedIds.Contains(src.ID))
+                    {
+                        // 輪状に参照している状態なので、トリガーまで辿れずキャリーインしない
+                        break;
+                    }
+                    checkedIds.Add(src.ID);
+
                     if (src.CountSourceID == FunctionCounterSetting.SOURCE_ID_TRIGGER)
                     {
                         // トリガーをソースとするカウンタまでキャリーインが続いている場合はキャリーインする
