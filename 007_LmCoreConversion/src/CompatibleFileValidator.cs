@@ -110,7 +110,7 @@ namespace LmCore.Conversion
                 // The method still returns false after truncating, so the caller can log the value
                 // as changed. Example: with MaximumLength 8, a 10-character value keeps its first
                 // 8 characters.
-                if (!isValid && isSubstring)
+                if (!isValid && isSubstring && value.Length > attrib.MaximumLength)
                 {
                     // 切り捨て値を算出
                     value = value.Substring(0, attrib.MaximumLength);
