@@ -231,7 +231,7 @@ namespace LmCore.Conversion
                                 {
                                     sb = sb.Append(FileConversionLogFormatter.TabSpace);
                                     sb = isAppendCode ? sb.Append(string.Format(Constants.Default.FileConversionLogFormat2, l2.Code, l2.OldNames))
-                                         : sb.Append(string.Format(Constants.Default.FileConversionLogFormat4, l2.Code, l2.OldNames));
+                                         : sb.Append(string.Format(Constants.Default.FileConversionLogFormat4, l2.OldNames));
                                     sb = sb.AppendLine();
                                 }
                             }
