@@ -1654,6 +1654,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                                                              },
                                                              ecc,
                                                              qrCodeObject.ErrorCorrection)); // LOG
+                ecc = (int)qrCodeObject.ErrorCorrection;
             }
             qrCodeObject.ErrorCorrection = (MarkingData.QRErrorCorrection)ecc;       
 
