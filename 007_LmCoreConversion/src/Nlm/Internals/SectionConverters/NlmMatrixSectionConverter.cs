@@ -94,7 +94,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                 // adjustments that converted.
                 if(!valid)
                 {
-                    targets.Group.Remove(stepAdjustSetting);
+                    targets.StepRepeat.Remove(stepAdjustSetting);
                     targets.StepAdjusts.Remove(id);
                 }
             }
@@ -321,7 +321,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                         stepAdjustSetting.Angle = angle;
                     }
 
-                    if(int.TryParse(values[6], out var power))
+                    if(values.Length > 6 && int.TryParse(values[6], out var power))
                     {
                         // This uses the same scaling as the angle, so a file power of 80 is stored
                         // as 800.
