@@ -114,7 +114,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
         /// <param name="targets">The output object.</param>
         protected override void OnConvert(FileConversionContext context, SectionConverterTargets targets)
         {
-            foreach (KeyValuePair<int, LookupTextObject> keyValuePair in targets.Texts)
+            foreach (KeyValuePair<int, LookupTextObject> keyValuePair in targets.Texts.ToList())
             {
                 int id = keyValuePair.Key;
                 LookupTextObject textObject = keyValuePair.Value;
@@ -126,8 +126,8 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
 
                 if (!result)
                 {
-                    targets.Owner.Remove(textObject);
-                    targets.Texts.Remove(textObject.ID);
+                    targets.Group.Remove(textObject);
+                    targets.Texts.Remove(id);
                 }
             }
         }
