@@ -154,6 +154,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 					// gives 500/3 = 166.67, stored as 167; H=1 with width 8 gives 12.5, stored as
 					// 13. This must run after the W step, and with no W entry the object's
 					// existing width is used.
+					if (gs1DataBarObject.ElementWidth == 0) return false;
+
 					XXX = Convert.ToInt32(Math.Round((double)XXX / gs1DataBarObject.ElementWidth, 0, MidpointRounding.AwayFromZero));
 
 					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "HeightRatio"), XXX))
@@ -264,7 +266,9 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 
 			if (context.InputData.HasEntry(section, "BT"))
 			{
-				if (context.InputData.TryParse(section, "BT", out tbt) && !context.Validator.IsBoolean(tbt))
+				if (!context.InputData.TryParse(section, "BT", out tbt)) return false;
+
+				if (!context.Validator.IsBoolean(tbt))
 				{
 					context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue,
 						new[] { FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Barcode, id), Resources.ZLM_Barcode1DInfo, Resources.ZLM_BarcodeHumanReadable },

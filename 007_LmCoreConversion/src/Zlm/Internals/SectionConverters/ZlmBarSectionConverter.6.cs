@@ -35,8 +35,9 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // The parsed height is scaled by 100 and then divided by the element width,
                 // rounding halves away from zero. For example, C_H = 3 with ElementWidth = 20
                 // gives 300 / 20 = 15, and 250 / 100 = 2.5 rounds to 3. ElementWidth must already
-                // be set and nonzero here, because a zero width yields infinity or NaN and
-                // Convert.ToInt32 throws.
+                // be set here; a zero width fails the object.
+                if (gs1DataBarObject.ElementWidth == 0)
+                    return false;
                 value = Convert.ToInt32(Math.Round((double)value / (double)gs1DataBarObject.ElementWidth, 0, MidpointRounding.AwayFromZero));
                 if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "CompositeRowHeightRatio"), value))
                 {
