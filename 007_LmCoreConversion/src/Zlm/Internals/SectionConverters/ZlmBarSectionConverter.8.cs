@@ -676,9 +676,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             foreach (var targetKeyName in patterIdList)
             {
                 var patterId = ConvertToId("C", targetKeyName);
-                // An id outside QrCodePatternEntryIds is only logged here and the loop carries on.
-                // The if-chain below then decides, and any id other than 0 to 4 leaves target null
-                // and ends the method with false.
+                // An id outside QrCodePatternEntryIds is logged here and skipped, and the loop
+                // carries on with the next entry.
                 if (!ZlmFileDefinitions.QrCodePatternEntryIds.Contains(patterId))
                 {
                     var kind = EnumHelper.GetDisplayName(qrCodeObject.Kind);
@@ -694,6 +693,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                                     LmData.Properties.Resources.BarcodePatternCat.Replace("\\t", string.Empty)
                                };
                     context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidFormat, logData, format));
+                    continue;
                 }
 
                 TwoDimCodePatternSetting target = null;
