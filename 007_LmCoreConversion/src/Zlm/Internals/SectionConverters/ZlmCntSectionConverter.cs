@@ -77,7 +77,6 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 var counter = counterIdCounterPair.Value;
                 var prefix = string.Empty;
                 var sectionNo = id;
-                var locationNames = new[] { FileConversionLogFormatter.FormatIndexedName(counter, counter.ID) };
 
                 if (targets.Owner is MarkingFile)
                 {
@@ -91,8 +90,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     sectionNo = id + ZlmFileDefinitions.CntSectionIds.Count();
 
                     var locationNames1 = new[] { FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_CommonCounter, sectionNo) };
-                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.HandlingChanged, locationNames1, locationNames));
+                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.HandlingChanged, locationNames1, new[] { FileConversionLogFormatter.FormatIndexedName(counter, counter.ID) }));
                 }
+
+                var locationNames = new[] { FileConversionLogFormatter.FormatIndexedName(counter, counter.ID) };
 
                 oldFunctionName = FileConversionLogFormatter.FormatIndexedName(prefix, sectionNo);
 
