@@ -27,12 +27,16 @@ namespace LmCore.CommandLine
 
             while (args.MoveNext())
             {
-                // Every interpreter runs on every argument. After "/p" consumes the next argument,
-                // the later interpreters see that value, e.g. "/p -s:x" sets both the password and
-                // the source path to "-s:x". If "/p" is last, their Current throws.
+                // Every interpreter runs on every argument, except that "/p" is handled by the
+                // password interpreter alone, since it consumes the next argument as its value.
+                var current = args.Current;
                 foreach (var action in actionGroup)
                 {
                     action(args, option);
+                    if (StringHelper.CompareOrdinal(current.ToLower(), "/p"))
+                    {
+                        break;
+                    }
                 }
             }
 
