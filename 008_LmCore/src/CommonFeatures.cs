@@ -182,7 +182,7 @@ namespace LmCore
             get
             {
                 // While disabled, every caller that reads this property throws instead of getting
-                // false. This includes CanEditMarkingData, CanEditMarkerData and CanEditByAdmin.
+                // false. This includes CanEditMarkerData and CanEditByAdmin.
                 if (IsDataManagerDisabled)
                 {
                     throw new UnreachableException("現在、MarkingDataManagerにアクセスできません。");
@@ -496,10 +496,11 @@ namespace LmCore
         /// <returns>マーキングデータの編集が可能ならtrue、不可ならfalse</returns>
         private static Boolean CanEditMarkingData()
         {
-            // UndoRedoManager is checked before MarkingDataManager. Reading MarkingDataManager
-            // throws while IsDataManagerDisabled is set, instead of returning false.
+            // UndoRedoManager is checked before MarkingDataManager. IsDataManagerDisabled is checked
+            // before MarkingDataManager is read, so edits are ignored instead of throwing.
             return !MarkingDataCondition.GetInstance().IsEditing &&
                    UndoRedoManager != null &&
+                   !IsDataManagerDisabled &&
                    MarkingDataManager != null;
         }
 
