@@ -526,9 +526,12 @@ namespace LmCore.DrawingMedia
                 for (int i = 0; i < cnt; i++)
                 {
                     var context = vector[i].mod.power == 0 ? zeroContext : normalContext;
-                    // A new figure starts at the first vector and whenever segmentNo changes. A
-                    // first segmentNo of 0 still starts one because of the i == 0 test.
-                    bool isNewSegment = (prevSegNo != vector[i].segmentNo) || (i == 0);
+                    // A new figure starts at the first vector, whenever segmentNo changes, and
+                    // whenever the vector moves to the other geometry because its power switches
+                    // between zero and non-zero. A first segmentNo of 0 still starts one because
+                    // of the i == 0 test.
+                    bool isNewSegment = (prevSegNo != vector[i].segmentNo) || (i == 0)
+                        || ((vector[i].mod.power == 0) != (vector[i - 1].mod.power == 0));
                     DrawVector(context, ref vector[i], isNewSegment);
                     prevSegNo = vector[i].segmentNo;
                 }
