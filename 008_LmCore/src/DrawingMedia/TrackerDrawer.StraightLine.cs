@@ -21,6 +21,9 @@ namespace LmCore.DrawingMedia
             ThrowIf.Null(drawContext, nameof(drawContext));
             ThrowIf.Null(tracker, nameof(tracker));
 
+            if (tracker.StartPointHandle is null || tracker.EndPointHandle is null)
+                return;
+
             var start = ToDisplayCoord(tracker.StartPointHandle.Position);
             var end = ToDisplayCoord(tracker.EndPointHandle.Position);
 
