@@ -145,7 +145,7 @@ namespace LmCore.DrawingMedia
 
             // 不規則軌道等の回転の概念が無いものは回転させない。
             if (behavior == RotationBehavior.None)
-                return Transform.Identity;
+                return this.CreateTransform(null, null);
 
             var trackerSrc = behavior.HasFlag(RotationBehavior.RotateByTracker)
                 ? (TrackerBase)this.ResolveDrawingTracker(tracker)
