@@ -352,7 +352,7 @@ namespace LmCore
                 ipBytes = BitConverter.GetBytes(ip);
                 Array.Reverse(ipBytes);
                 var ipString = AddressHelper.ParseIPAddress(ipBytes).ToString();
-                var data_rec = encode.GetString(recDataBytes);
+                var data_rec = encode.GetString(recDataBytes, 0, len);
                 // When one address replies more than once, only its first reply is kept.
                 if (!result.ContainsKey(ipString))
                 {
