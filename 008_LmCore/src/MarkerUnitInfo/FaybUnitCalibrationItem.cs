@@ -488,7 +488,7 @@ namespace LmCore.MarkerUnitInfo
             if (x != null && y == null) {
                 return false;
             }
-            if (GetHashCode(x) == GetHashCode(y)) {
+            if (ReferenceEquals(x, y)) {
                 return true;
             }
 
@@ -508,7 +508,17 @@ namespace LmCore.MarkerUnitInfo
         public int GetHashCode(FaybUnitCalibrationItem obj)
         {
             ThrowIf.Null (obj, "obj");
-            return obj.GetHashCode();
+            unchecked {
+                int hash = 17;
+                hash = hash * 31 + obj.MarkingPositionX;
+                hash = hash * 31 + obj.MarkingPositionY;
+                hash = hash * 31 + obj.Parallelogram;
+                hash = hash * 31 + obj.Trapezoid;
+                hash = hash * 31 + obj.BowShape;
+                hash = hash * 31 + obj.Pincushion;
+                hash = hash * 31 + obj.WdOffset;
+                return hash;
+            }
         }
     }
 
