@@ -256,7 +256,7 @@ namespace LmCore.MarkerUnitInfo
                 var generalSetting = CommonFeatures.MarkingDataManager.GetCurrentFile()?.General;
                 // Under PowerRatio autofocus, the Displacement row is built with the display flag
                 // false; every other row uses the default descriptor.
-                if (generalSetting.GetAutoFocus() == AutoFocusType.PowerRatio)
+                if (generalSetting?.GetAutoFocus() == AutoFocusType.PowerRatio)
                 {
                     return new DynamicDisplayDescriptor(item, false);
                 }
