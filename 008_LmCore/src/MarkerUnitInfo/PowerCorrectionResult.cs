@@ -47,9 +47,9 @@ namespace LmCore.MarkerUnitInfo
         public int? CorrectionRatio
         {
             get { return _correctionRatio; }
-            // Only CorrectionPower goes through SetPropertyValue; this setter and those of
-            // ValidLaserPower and CorrectionDate assign the field directly.
-            set { _correctionRatio = value; }
+            // This setter and those of CorrectionPower, ValidLaserPower and CorrectionDate
+            // all go through SetPropertyValue.
+            set { SetPropertyValue(value, ref _correctionRatio); }
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace LmCore.MarkerUnitInfo
         public ValidLaserPowerRange? ValidLaserPower
         {
             get { return _validLaserPower; }
-            set { _validLaserPower = value; }
+            set { SetPropertyValue(value, ref _validLaserPower); }
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace LmCore.MarkerUnitInfo
             get { return _correctionDate; }
             set
             {
-                _correctionDate = value;
+                SetPropertyValue(value, ref _correctionDate);
             }
         }
 
