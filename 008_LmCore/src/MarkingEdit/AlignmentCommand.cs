@@ -58,8 +58,8 @@ namespace LmCore.MarkingEdit
         public override void Undo()
         {
             LogWriter.Write(TraceEventType.Information);
-            // Undo restores the snapshots and never saves the file.
-            Executor.Update(OldArgs, false);
+            // Undo restores the snapshots and saves the file as Do does.
+            Executor.Update(OldArgs, TakeFileSave);
         }
 
         public override void Redo()

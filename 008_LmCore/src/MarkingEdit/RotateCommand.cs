@@ -45,7 +45,7 @@ namespace LmCore.MarkingEdit
         {
             LogWriter.Write(TraceEventType.Information);
             // 処理を元に戻す
-            Executor.Update(new Dictionary<MarkingDataBase, MarkingDataBase> { [Target] = OldCopy }, false);
+            Executor.Update(new Dictionary<MarkingDataBase, MarkingDataBase> { [Target] = OldCopy }, TakeFileSave);
         }
 
         public override void Redo()
