@@ -111,7 +111,7 @@ namespace LmCore.MarkingEdit
                     var newSepHeight = ean.CompositeSeparationPatternHeightRatio / 10.0;
                     var oldWholeHeight = ean.WholeHeight / 1000.0;
 
-                    var newNarrowElementWidth = newUnit * ScaleX;
+                    var newNarrowElementWidth = DoubleOperations.AreVirtuallyEqual(ScaleX, 0) ? newUnit : newUnit * ScaleX;
                     newSepHeight *= 6;
                     // The separator height follows the element width, so only the rest of the
                     // height takes up ScaleY. E.g. whole height 10, separator 1.2, ScaleX 1,
@@ -155,7 +155,7 @@ namespace LmCore.MarkingEdit
             else if (_barcode is PDF417Object pdf417)
             {
                 var newBarcode = pdf417.CreateClone();
-                var newElementWidth = pdf417.ElementWidth * ScaleX;
+                var newElementWidth = DoubleOperations.AreVirtuallyEqual(ScaleX, 0) ? pdf417.ElementWidth : pdf417.ElementWidth * ScaleX;
                 if (!DoubleOperations.AreVirtuallyEqual(ScaleX, 0))
                 {
                     newBarcode.PositionX = tcsCenter.X;
@@ -206,7 +206,7 @@ namespace LmCore.MarkingEdit
                     }
                 }
 
-                var newWidth = oldWidth * ScaleX;
+                var newWidth = DoubleOperations.AreVirtuallyEqual(ScaleX, 0) ? oldWidth : oldWidth * ScaleX;
                 if (!DoubleOperations.AreVirtuallyEqual(ScaleX, 0))
                 {
                     newBarcode.PositionX = tcsCenter.X;
