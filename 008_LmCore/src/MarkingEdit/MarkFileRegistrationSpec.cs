@@ -67,12 +67,12 @@ namespace LmCore.MarkingEdit
 
             bool valid = true;
 
-            // A null file or file info maps to -1. Only -1 skips the counter check, and the
-            // delegates are then never called.
+            // A null file or file info maps to -1. -1 and memory slots 160 to 229 skip the counter
+            // check, and the delegates are then never called.
             var fileNo = markingFile?.FileInfo?.Fileno ?? -1;
 
             // メモリスロット（160～229）と外部記憶（-1）は設定しない。
-            if (-1 != fileNo)
+            if (-1 != fileNo && (fileNo < 160 || 229 < fileNo))
             {
                 // 登録可能なカウンタ数を取得
                 uint availableNum = getAvailableCountNum();
