@@ -386,6 +386,8 @@ namespace LmCore.MarkingEdit
 
             if (added == null)
             {
+                OnEndProcess(new List<MarkingDataBase>(), ActionState.UPDATE, true);
+
                 return false;
             }
 
