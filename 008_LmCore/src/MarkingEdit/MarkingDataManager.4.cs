@@ -307,14 +307,14 @@ namespace LmCore.MarkingEdit
                 var parent = replaceState.Item3;
                 // The neighbour is read before removal, because removing oldData shifts the
                 // indices. Worked example: oldData at index 3 gives 2, so Settings[2] is used. At
-                // index 0 or 1, or not found (IndexOf -1 gives -2), previous stays null. The cast
+                // index 0, or not found (IndexOf -1 gives -2), previous stays null. The cast
                 // throws if oldData is not a SettingBase.
                 var originalIndexOnSettings = parent.Settings.IndexOf((SettingBase)oldData)-1;
                 MarkingDataBase previous = null;
 
                 // 置き換え前の直前のオブジェクトを記録しておく
                 var count = parent.Settings.Count;
-                if (originalIndexOnSettings > 0 && originalIndexOnSettings <= count)
+                if (originalIndexOnSettings >= 0 && originalIndexOnSettings <= count)
                     previous = parent.Settings.ElementAt(originalIndexOnSettings);
 
                 // 置き換え対象のオブジェクトを親オブジェクトから削除する
