@@ -536,9 +536,9 @@ public partial class MarkingDataManager : IDisposable,
 			if (refreshSettings is not null && refreshSettings.IsAutoRefresh)
 			{
 				var frequency           = refreshSettings.RefreshFrequency;
-				// Reports are thinned by RefreshFrequency / 500. A frequency of 2000 gives 4, so
+				// Reports are thinned by RefreshFrequency / 500, at least 1. A frequency of 2000 gives 4, so
 				// only every 4th counted status refreshes.
-				var denominatorFreq     = (ulong)(frequency / 500);
+				var denominatorFreq     = Math.Max(1UL, (ulong)(frequency / 500));
 				result = this._hostStatusRefreshedCount % denominatorFreq == 0;
 			}
 			else
