@@ -703,11 +703,11 @@ namespace LmCore.MarkingEdit
                 return ClockConfigNotificationType.None;
             }
 
-            // A factory flag of 0, or any active host error, gives None and no notice.
+            // A nonzero factory flag, or any active host error, gives None and no notice.
             var isUnconfigured = sysReserveSetting.heartbeat_config_factory_configured == 0;
             var isOccurred = hostStatus.ErrorType != ErrorType.None;
 
-            if (isUnconfigured || isOccurred)
+            if (!isUnconfigured || isOccurred)
             {
                 return ClockConfigNotificationType.None;
             }
