@@ -50,8 +50,8 @@ namespace LmCore.MarkingEdit
             {
                 // Undo/Redo中にまたUIによるゴニョゴニョでPropertyChangedが呼ばれないようにフラグを立てておく
                 Executor.IsExecutingUndoRedo = true;
-                // Undo never saves the file, whatever TakeFileSave says.
-                Executor.Update(OldData, false);
+                // Undo saves the file in the same way as Do, following TakeFileSave.
+                Executor.Update(OldData, TakeFileSave);
             }
             finally
             {
