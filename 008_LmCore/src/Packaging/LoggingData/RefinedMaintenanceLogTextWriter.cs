@@ -19,10 +19,9 @@ namespace LmCore.Packaging.LoggingData
                 throw new System.NotSupportedException(ExceptionMessage_IncorrectInputType);
             }
 
-            // With no maintenance records nothing is written, even when periodic records exist and
-            // HasData returned true.
-            var mainLogRecords = source.MaintLogRecords;
-            if (null == mainLogRecords || 0 >= mainLogRecords.Count())
+            // When HasData returns false nothing is written.
+            var mainLogRecords = source.MaintLogRecords ?? Enumerable.Empty<RefinedMaintenanceLogRecord>();
+            if (!source.HasData())
             {
                 return;
             }
