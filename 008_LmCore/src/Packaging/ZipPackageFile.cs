@@ -180,7 +180,7 @@ namespace LmCore.Packaging
                         foreach (var part in parts)
                         {
                             // NOTE - .Uriプロパティから"\"を取り除き、圧縮するファイルのディレクトリ部分を削除したファイルパスを作成
-                            var dstFilePath = System.IO.Path.Combine(dstDirectoryPath, part.Uri.OriginalString.Substring(1));
+                            var dstFilePath = System.IO.Path.Combine(dstDirectoryPath, Uri.UnescapeDataString(part.Uri.OriginalString.Substring(1)));
 
                             using (var dstFileStream = WinFileSystemHelper.CreateFileStream(dstFilePath, FileMode.Create, FileAccess.Write, FileShare.None))
                             using (var partStream = part.GetStream())
