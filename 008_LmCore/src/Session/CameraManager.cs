@@ -456,7 +456,7 @@ namespace LmCore.Session
         private void SetAutoExposureWithoutLock(int gain, int exposure)
         {
             _session.Set(VideoCaptureProperties.Gain, gain);
-            _session.Set(VideoCaptureProperties.Focus, exposure);
+            _session.Set(VideoCaptureProperties.Exposure, exposure);
         }
 
         private void SetCodec(VideoCapture camera, CodecType codecType)
