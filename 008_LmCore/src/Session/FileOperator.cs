@@ -90,7 +90,8 @@ namespace LmCore.Session
             BitConverter.GetBytes(byteCount).CopyTo(infoData, 6);
             BitConverter.GetBytes(MarkerFileTime.ToMarkerFileTime(fileInfo.DateModified)).CopyTo(infoData, 8);
             // The name area spans bytes 16 to 271, so the encoded name must fit in 256 bytes. A
-            // longer name makes CopyTo throw.
+            // longer name throws ArgumentException.
+            if (EncodingBox.Unicode.GetByteCount(filename) > 256) throw new ArgumentException("The encoded file name exceeds 256 bytes.", "fileInfo");
             EncodingBox.Unicode.GetBytes(filename).CopyTo(infoData, 16);
             // A null hash leaves the hash bytes zero. UnpackFileInfo always reads 16 bytes from
             // this offset.

@@ -207,6 +207,9 @@ namespace LmCore.Session
         internal override SendFileResult SendFile(LmFileInfo fileInfo, Stream fileData)
         {
             SendFileResult result = SendFileResult.NG;
+            // Packed before the device is touched, so a name that does not fit throws before the
+            // old file is deleted.
+            byte[] infoData = PackFileInfo(fileInfo);
 
             CommandExecuter.Execute(() =>
             {
@@ -270,7 +273,7 @@ namespace LmCore.Session
                         if ((int)result == (int)SendFileResult.OK)
                         {
                             // write fileinfo.
-                            this._commands.LmfsWriteClose(PackFileInfo(fileInfo));
+                            this._commands.LmfsWriteClose(infoData);
                         }
                         else
                         {
