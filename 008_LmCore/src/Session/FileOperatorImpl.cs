@@ -34,12 +34,13 @@ namespace LmCore.Session
                 // when the device list cannot be read.
                 if (table_ == null)
                 {
-                    table_ = new FileTable(_commands);
-                    if (!table_.Synchronize())
+                    FileTable table = new FileTable(_commands);
+                    if (!table.Synchronize())
                     {
                         // Log:ファイル管理テーブルの更新に失敗しました
                         throw new LaserMarkerException("E1100", LaserMarkerException.ErrorType.Error);
                     }
+                    table_ = table;
                 }
                 return table_;
             }
