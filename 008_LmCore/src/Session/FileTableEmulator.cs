@@ -20,7 +20,7 @@ namespace LmCore.Session
         {
             string name = markerName ?? string.Empty;
 
-            tableFilename = Path.Combine(SystemDirectory.PrepareFsysDirectory(), name + @"\filetable");
+            tableFilename = Path.Combine(SystemDirectory.PrepareFsysDirectory(), name, "filetable");
         }
 
         internal override bool Synchronize()
