@@ -181,7 +181,7 @@ namespace LmCore.Session
             {
                 try
                 {
-                    var hostStatus = this.CreateHostStatus(bwWorker, this.PreviousStatus, out isUpdateDockedNumber);
+                    var hostStatus = this.CreateHostStatus(bwWorker, this.CurrentStatus, out isUpdateDockedNumber);
                     if (hostStatus == null)
                     {
                         return; // when cancellation pending.
