@@ -958,7 +958,7 @@ namespace LmCore.Session
                     var rsp = _commands.MtrxReset(item);
                     if(Response.STS_SELF != rsp)
                     {
-                        break;
+                        return;
                     }
                 }
                 result = true;
@@ -986,7 +986,7 @@ namespace LmCore.Session
                     var rsp = _commands.MtrxResetMaintenance(item);
                     if (Response.STS_SELF != rsp)
                     {
-                        break;
+                        return;
                     }
                 }
                 result = true;
