@@ -31,7 +31,7 @@ namespace LmCore.Utility
                     { FinderSettingKind.GammaCorrection, VideoCaptureProperties.Gamma },
                     { FinderSettingKind.AutoExposure, VideoCaptureProperties.AutoExposure },
                     { FinderSettingKind.Gain, VideoCaptureProperties.Gain },
-                    { FinderSettingKind.Exposure, VideoCaptureProperties.Focus },
+                    { FinderSettingKind.Exposure, VideoCaptureProperties.Exposure },
                 };
 
         /// <summary>
