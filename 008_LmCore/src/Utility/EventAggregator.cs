@@ -52,11 +52,16 @@ namespace LmCore.Utility
             if(subscribers != null)
             {
                 var garbages = new List<WeakReference>();
-                foreach(var weakref in subscribers)
+                WeakReference[] snapshot;
+                lock (this.lockThis)
                 {
-                    if (weakref.IsAlive)
+                    snapshot = subscribers.ToArray();
+                }
+                foreach(var weakref in snapshot)
+                {
+                    var target = (ISubscriber<TEventType>)weakref.Target;
+                    if (target != null)
                     {
-                        var target = (ISubscriber<TEventType>)weakref.Target;
                         this.Publish<TEventType>(target, e);
                     }
                     else
