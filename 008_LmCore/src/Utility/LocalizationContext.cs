@@ -14,6 +14,7 @@ namespace LmCore.Utility
     private readonly CultureInfo _tempCulture;
     private readonly CultureInfo _origThreadCulture;
     private readonly CultureInfo _origResourceCulture;
+    private readonly CultureInfo _origUICulture;
 
     /// <summary>
     /// 支援クラスのインスタンスを作成する。
@@ -25,6 +26,7 @@ namespace LmCore.Utility
       // The originals are captured before switching so Dispose can restore them.
       _origThreadCulture   = Thread.CurrentThread.CurrentCulture;
       _origResourceCulture = Resources.Culture;
+      _origUICulture       = Thread.CurrentThread.CurrentUICulture;
 
       // Thread culture, UI culture and resource culture are all set to the same culture.
       SetCulture(_tempCulture, _tempCulture);
@@ -52,6 +54,7 @@ namespace LmCore.Utility
     private void Dispose(bool disposing)
     {
       SetCulture(_origThreadCulture, _origResourceCulture);
+      Thread.CurrentThread.CurrentUICulture = _origUICulture;
     }
     private void SetCulture(CultureInfo threadCulture, CultureInfo resourceCulture)
     {
