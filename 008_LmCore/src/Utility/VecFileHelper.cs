@@ -140,6 +140,15 @@ namespace LmCore.Utility
             var scale = ConversionUtil.GetInstance().GetCompatibleVecScale(legacyModelName);
 
             var isChanged = TryChangeVecScale(vacFile, path, scale);
+            if (!isChanged)
+            {
+                // On failure the original file is put back at its original path.
+                if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+                File.Move(path2, path);
+            }
             File.SetLastWriteTime(path, timeStamp);
 
             return isChanged;
