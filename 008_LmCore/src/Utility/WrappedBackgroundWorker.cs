@@ -216,8 +216,9 @@ namespace LmCore.Utility
         }
 
         /// <summary>
-        /// Handlers must be removed before the actions are cleared. The remove accessors only
-        /// detach while the matching action is set, so clearing first would leave them attached.
+        /// Handlers must be removed before the actions are cleared. The DoWork and ProgressChanged
+        /// remove accessors only detach while the matching action is set, so clearing first would
+        /// leave them attached.
         /// </summary>
         private void UnsubscribeEvents(WorkingItemContainer item)
         {
@@ -254,8 +255,8 @@ namespace LmCore.Utility
 
         /// <summary>
         /// The actions are assigned before subscribing, because each add accessor skips the
-        /// subscription when its action is null. A null progressChanged or completed leaves that
-        /// worker event unhooked. A null doWork lets the job complete without doing any work.
+        /// subscription when its action is null. A null progressChanged leaves that worker event
+        /// unhooked. A null doWork lets the job complete without doing any work.
         /// </summary>
         private WorkingItemContainer CreateAddWorkingItem(Action<BwDoWorkEventContext> doWork,
                                                           Action<ProgressChangedEventArgs> progressChanged,
@@ -430,14 +431,14 @@ namespace LmCore.Utility
             {
                 add
                 {
-                    if ((this._worker != null) && (this.CompletedAction != null))
+                    if (this._worker != null)
                     {
                         this._worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(value);
                     }
                 }
                 remove
                 {
-                    if ((this._worker != null) && (this.CompletedAction != null))
+                    if (this._worker != null)
                     {
                         this._worker.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(value);
                     }
