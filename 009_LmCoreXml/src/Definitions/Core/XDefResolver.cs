@@ -65,8 +65,7 @@ namespace LmCore.Xml.Definitions.Core
         protected static (XPropertyDef, XPropertyDef) Create(XPropertyDef def, string propertyName)
         {
             // The first item is the shared definition used as the key. The second is a new
-            // instance that carries only the XML name and the given property name, with every flag
-            // false.
+            // instance with the same XML name and flags and the given property name.
             return (def, def.Copy(propertyName));
         }
 

@@ -54,9 +54,14 @@ namespace LmCore.Xml.Definitions.Core
         /// </returns>
         internal XPropertyDef Copy(string propertyNameAlt)
         {
-            // The copy takes only the XML name from this instance. Its flags are not carried over,
+            // The copy takes the XML name and the flags from this instance,
             // and this instance is left unchanged.
-            return new XPropertyDef(this.XmlName, propertyNameAlt);
+            return new XPropertyDef(this.XmlName, propertyNameAlt)
+            {
+                Required = this.Required,
+                AllowEmpty = this.AllowEmpty,
+                AllowEmptyValue = this.AllowEmptyValue,
+            };
         }
     }
 }
