@@ -218,6 +218,7 @@ namespace LmCore.Xml.Parsers.Barcode
             this.ParseAndSetValue(loader, XEan128ObjectDef.HumanReadableText_CharacterWidth);
             this.ParseAndSetValue(loader, XEan128ObjectDef.HumanReadableText_CharacterSpacing);
             this.ParseAndSetValue(loader, XEan128ObjectDef.HumanReadableText_Linefeed);
+            this.RefreshPropertyDescriptors();
             this.ParseAndSetValue(loader, XEan128ObjectDef.HumanReadableText_LinefeedSpacing);
             this.ParseAndSetValue(loader, XEan128ObjectDef.HumanReadableText_BoldLineWidth);
             this.ParseAndSetValue(loader, XEan128ObjectDef.HumanReadableText_LaserPowerCorrection);
