@@ -178,7 +178,10 @@ namespace ZenlaLix.WPF.Behaviors
                 // NOTE : AdornerLayerが無い場合はローデッドまで待って再度実施する
                 adorned.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action<UIElement, object?, DataTemplate?, bool>((adorned, content, contentTemplate, isVisible) =>
                 {
-                    UpdateAdorner(adorned, content, contentTemplate, isVisible);
+                    if (AssociatedObject == adorned && AdornerLayer.GetAdornerLayer(adorned) != null)
+                    {
+                        UpdateAdorner(adorned, content, contentTemplate, isVisible);
+                    }
                 }), adorned, content, contentTemplate, isVisible);
                 return;
             }
