@@ -246,6 +246,7 @@ namespace ZenlaLix.WPF.Behaviors
             MarkingDataManager mgr = CommonFeatures.MarkingDataManager;
             SubscribeEndProcess(mgr);
             SubscribeSelectedFilteringShapeIdChanged(mgr);
+            SubscribeMarkingDataSelectionChangedEvent(SelectionInfo);
         }
 
         protected override void OnCleanup()
