@@ -124,7 +124,7 @@ namespace ZenlaLix.WPF.Behaviors
             // 入力値にアルファベット・記号以外の文字が含まれている場合は
             // 記号以外の入力値を除去する
             string newInputtedTxt = txb.Text;
-            if (Regex.IsMatch(newInputtedTxt, InvalidPattern))
+            if (InvalidPattern != null && Regex.IsMatch(newInputtedTxt, InvalidPattern))
             {
                 // With no change list there is no span to remove, so matching text is left as it
                 // is.
