@@ -1787,7 +1787,8 @@ namespace ZenlaLix.WPF.Behaviors
             else
             {
                 // A new marker adorner is created only when the wanted kind (frame or line)
-                // differs from the current one. Otherwise the current adorner stays attached.
+                // differs from the current one. Otherwise the current adorner stays attached and
+                // receives the new DropInfo.
                 if (!dropInfo.DropTargetAdornerType.IsInstanceOfType(this.CurrentDropTargetAdorner))
                 {
                     TreeView parent = dropInfo.VisualTarget;
@@ -1834,6 +1835,10 @@ namespace ZenlaLix.WPF.Behaviors
                             }
                         }
                     }
+                }
+                else
+                {
+                    this.CurrentDropTargetAdorner.DropInfo = dropInfo;
                 }
             }
         }
