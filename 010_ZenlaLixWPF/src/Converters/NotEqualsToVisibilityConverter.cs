@@ -934,7 +934,7 @@ namespace ZenlaLix.WPF.Converters
 		public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			try {
-				if (TypeConverter.CanConvertFrom(Context, targetType)) {
+				if (TypeConverter.CanConvertFrom(Context, value.GetType())) {
 					// ConvertFrom is given no target type, so the result type is whatever the
 					// wrapped converter produces from the value.
 					return TypeConverter.ConvertFrom(Context, culture, value);
