@@ -24,7 +24,7 @@ namespace ZenlaLix.WPF.Converters
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
 			var context = (parameter as ITypeDescriptorContext);
-			var converter = (context != null) ? context.PropertyDescriptor.Converter : TypeDescriptor.GetConverter(value.GetType());
+			var converter = (context != null) ? context.PropertyDescriptor.Converter : (value != null ? TypeDescriptor.GetConverter(value.GetType()) : null);
 			if (converter != null)
 			{
 				var resultType = targetType;
