@@ -1272,7 +1272,7 @@ namespace ZenlaLix.WPF.Dialogs
                     {
                         string line = streamReader.ReadLine();
                         string[] values = line.Split(',');
-                        if (n < CCSampleList.Count)
+                        if (n < CCSampleList.Count && values.Length >= 4)
                         {
                             CCSampleList[n].XsS = values[2];
                             CCSampleList[n].YsS = values[3];
