@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows;
+using System.Windows.Media;
 using System.Windows.Media.Media3D;
 
 namespace Navi.MeshElements
@@ -117,7 +118,10 @@ namespace Navi.MeshElements
                         element.Model = null;
                         element.Model = model;
                         element.Visibility = GetVisibility(key);
-                        AddVisual3DChild(element);
+                        if (VisualTreeHelper.GetParent(element) != this)
+                        {
+                            AddVisual3DChild(element);
+                        }
                     }
                 }
             }
