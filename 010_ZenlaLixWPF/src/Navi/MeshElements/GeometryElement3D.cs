@@ -34,8 +34,7 @@ namespace Navi.MeshElements
                 DependencyProperty.Register(nameof(Geometry),
                                             typeof(Geometry3D),
                                             typeof(GeometryElement3D),
-                                            new PropertyMetadata((Geometry3D?)null,
-                                                                 OnVisualPropertyChanged));
+                                            new PropertyMetadata((Geometry3D?)null));
             ModelProperty =
                 DependencyProperty.Register(nameof(Model),
                                             typeof(Model3D),
