@@ -373,8 +373,10 @@ namespace ZenlaLix.WPF.UserControls
             if (this.AdornedElement is FrameworkElement adorned)
             {
                 // Moves and resizes both report the same rectangle: canvas position plus the
-                // explicit Width and Height.
-                var rect = RectHelper.Create(Canvas.GetLeft(adorned), Canvas.GetTop(adorned), adorned.Width, adorned.Height);
+                // explicit Width and Height, or the rendered size where those are Auto.
+                var width = double.IsNaN(adorned.Width) ? adorned.ActualWidth : adorned.Width;
+                var height = double.IsNaN(adorned.Height) ? adorned.ActualHeight : adorned.Height;
+                var rect = RectHelper.Create(Canvas.GetLeft(adorned), Canvas.GetTop(adorned), width, height);
                 RegionChanged?.Invoke(this, new RegionChangedEventArgs(rect));
                 e.Handled = true;
             }
