@@ -919,14 +919,14 @@ namespace ZenlaLix.WPF.UserControls
         /// <summary>
         /// Returns the inclusive range between the two containers in flattened display order,
         /// whichever end comes first. For example, start at index 5 and end at index 2 gives the
-        /// items at 2, 3, 4 and 5. Returns null when the tree has no realized containers. Returns
-        /// an empty list when either end is not among them, for example a null anchor start.
+        /// items at 2, 3, 4 and 5. Returns an empty list when the tree has no realized containers,
+        /// or when either end is not among them, for example a null anchor start.
         /// </summary>
         private IList<TreeViewItem> GetNewSelectedValuesCandidate(TreeViewItem startContainer, TreeViewItem endContainer)
         {
             var containers = FlattenItems<TreeViewItem>(this);
             if (containers == null || !containers.Any())
-                return null;
+                return new List<TreeViewItem>();
 
             var newValidContainers = new List<TreeViewItem>();
             int startItemIndex = containers.IndexOf(startContainer);
@@ -966,9 +966,9 @@ namespace ZenlaLix.WPF.UserControls
                     // 確認で戻す場合は保持しておく
 
                     currentExpanded = ((TreeViewItem)parentItem).IsExpanded;
-                    // The parent is expanded only when isNotChange is true. If the target is not a
-                    // direct child, the parent is collapsed again before its children are
-                    // searched. So a parent stays expanded only when it directly holds the target.
+                    // The parent is expanded only when isNotChange is true. If the target is not
+                    // found below it, the parent is collapsed again after its children are
+                    // searched. So a parent stays expanded only when it holds the target.
                     if (!((TreeViewItem)parentItem).IsExpanded && isNotChange)
                         ((TreeViewItem)parentItem).IsExpanded = true;
                 }
@@ -980,15 +980,6 @@ namespace ZenlaLix.WPF.UserControls
                 if (container != null)
                 {
                     return container;
-                }
-
-                if (!currentExpanded)
-                {
-                    // 確認のみの場合はもどしておく
-                    if (parentItem is TreeViewItem)
-                    {
-                        ((TreeViewItem)parentItem).IsExpanded = false;
-                    }
                 }
 
                 for (int i = 0; i < parentItem.Items.Count; i++)
@@ -1003,6 +994,15 @@ namespace ZenlaLix.WPF.UserControls
                         }
                     }
                 }
+
+                if (!currentExpanded)
+                {
+                    // 確認のみの場合はもどしておく
+                    if (parentItem is TreeViewItem)
+                    {
+                        ((TreeViewItem)parentItem).IsExpanded = false;
+                    }
+                }
             }
             return null;
         }
@@ -1014,7 +1014,8 @@ namespace ZenlaLix.WPF.UserControls
         /// </summary>
         private TreeViewItem GetRelativeItem(TreeViewItem treeViewItem, int relativePosition)
         {
-            ThrowIf.Null(treeViewItem, "treeViewItem");
+            if (treeViewItem == null)
+                return null;
 
             var containers = FlattenItems<TreeViewItem>(this);
             if (containers == null || !containers.Any())
