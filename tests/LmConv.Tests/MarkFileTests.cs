@@ -49,6 +49,7 @@ namespace LmConv.Tests
             var file = new MarkingFile("job");
             file.AddDirect(new GeneralSetting(file) { XOffset = 120, YOffset = -40, RotateOffset = 15 });
             file.AddDirect(new FunctionCounterSetting(file) { ID = 1, InitialValue = 5, EndValue = 999, StepValue = 2 });
+            file.AddDirect(new LaserBaseSetting(file) { LaserPower = 60, LineWidth = 3 });
 
             var group = new ObjectGroup { ID = 3, Name = "G3", PositionX = 1000, PositionY = -2000, OverWritingNumOfTimes = 2 };
             group.AddDirect(new TextObject { ID = 1, Name = "T1", Data = "LOT-A", CharHeight = 2500, PositionX = 300, Layout = TextLayout.Proportional2 });
@@ -75,6 +76,8 @@ namespace LmConv.Tests
             Assert.Equal(new[] { 120, -40, 15 }, new[] { read.General.XOffset, read.General.YOffset, read.General.RotateOffset });
             var counter = read.Settings.OfType<FunctionCounterSetting>().Single();
             Assert.Equal(new[] { 1, 5, 999, 2 }, new[] { counter.ID, counter.InitialValue, counter.EndValue, counter.StepValue });
+            var laser = read.Settings.OfType<LaserBaseSetting>().Single();
+            Assert.Equal(new[] { 60, 3 }, new[] { laser.LaserPower, laser.LineWidth });
 
             var group = read.ObjectGroups.Single();
             Assert.Equal(new object[] { 3, "G3", 1000, -2000, 2 }, new object[] { group.ID, group.Name, group.PositionX, group.PositionY, group.OverWritingNumOfTimes });
