@@ -114,5 +114,17 @@ namespace LmCore.Conversion.Tests
 
             AssertTextAndBarcode(file, "NLMFILE", "XYZ", "654321");
         }
+
+        [Fact]
+        public void NlmFile_StepAdjustLineWithAngleButNoPower_Converts()
+        {
+            var path = Write("GRID.lmj",
+                "[Model]\nName=LP-430\n[Set]\nComment=GRID\n[String]\n0=XYZ\n[M0]\nSt=0\nE=0\n[Matrix]\nM=16\nL=2\nC=2\n0=1,1,1,100,200,45\n");
+
+            var file = Convert(path, NlmModelSectionConverter.GetNameFromFile(path), LmdauMachineParameters.GetInstance(), NlmFileConverter.GetInstance());
+
+            var adjust = file.ObjectGroups.SelectMany(g => g.Settings.OfType<StepRepeatSetting>()).Single().FineAdjustment.Single();
+            Assert.Equal((100, 200, 450), (adjust.X, adjust.Y, adjust.Angle));
+        }
     }
 }
