@@ -64,8 +64,9 @@ namespace ZenlaLix.WPF.Utilities
         }
 
         /// <summary>
-        /// Non-UIElement3D nodes are always walked. A UIElement3D is never tested itself, and a
-        /// hidden one is skipped along with its children.
+        /// Non-UIElement3D nodes are always walked. A hidden UIElement3D is skipped along with its
+        /// children; a visible one that is not hit-test visible is skipped, but its children are
+        /// still tested.
         /// </summary>
         private static HitTestFilterBehavior FilterCallback(DependencyObject o)
         {
@@ -84,7 +85,7 @@ namespace ZenlaLix.WPF.Utilities
                 if (isVisible)
                 {
                     behavior = isHitTestVisible
-                        ? HitTestFilterBehavior.ContinueSkipSelfAndChildren
+                        ? HitTestFilterBehavior.Continue
                         : HitTestFilterBehavior.ContinueSkipSelf;
                 }
 
