@@ -84,11 +84,30 @@ namespace ZenlaLix.WPF.Utilities
                     // Every later change of the context rebuilds the binding on the target
                     // property. This is also how the target gets its first binding when the
                     // context is still null below.
-                    DPD.AddValueChanged(targetObject, delegate (object s, EventArgs e)
+                    EventHandler valueChanged = delegate (object s, EventArgs e)
                     {
                         UpdateBinding(targetObject, targetProperty);
+                    };
+                    DPD.AddValueChanged(targetObject, valueChanged);
+                    FrameworkElement element = targetObject as FrameworkElement;
+                    if (element != null)
+                    {
+                        bool detached = false;
+                        element.Unloaded += delegate
+                        {
+                            DPD.RemoveValueChanged(targetObject, valueChanged);
+                            detached = true;
+                        };
+                        element.Loaded += delegate
+                        {
+                            if (detached)
+                            {
+                                detached = false;
+                                DPD.AddValueChanged(targetObject, valueChanged);
+                                UpdateBinding(targetObject, targetProperty);
+                            }
+                        };
                     }
-                    );
 
                     bindingExpression.UpdateSource();
 
