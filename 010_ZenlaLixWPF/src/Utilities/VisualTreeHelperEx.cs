@@ -51,10 +51,8 @@ namespace ZenlaLix.WPF.Utilities {
 
             while (ancestor != null)
             {
-                root = ancestor;
-
                 if (ancestor is Visual || ancestor is Visual3D)
-                    break;
+                    root = ancestor;
 
                 ancestor = GetParent(ancestor);
             }
