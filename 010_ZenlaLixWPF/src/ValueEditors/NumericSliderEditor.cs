@@ -126,11 +126,14 @@ namespace ZenlaLix.WPF.ValueEditors
         {
             base.ResolveValueBinding();
 
+            MinimumResolved = Minimum;
+            MaximumResolved = Maximum;
+
             if (Holder?.PropertyDescriptor is PropertyDescriptor pd &&
                 IsAutoRangeEnabled)
             {
                 // The range comes from the property's RangeAttribute only when IsAutoRangeEnabled
-                // is set. Otherwise the resolved values are left as they are, 0 and 1 by default.
+                // is set. Otherwise the resolved values are taken from Minimum and Maximum.
                 if (pd.Attributes.OfType<RangeAttribute>().FirstOrDefault() is RangeAttribute range)
                 {
                     var min = Convert.ToDouble(range.Minimum);
