@@ -144,7 +144,7 @@ namespace LmUtil.Actions
                 {
                     settings.CharEncoding = 0;
                 }
-                try
+                else try
                 {
                     // Any name that Encoding.GetEncoding recognises is stored as its code page; an
                     // unknown name throws and becomes ParameterOutOfRange.
