@@ -122,6 +122,7 @@ namespace LmUtil
                 // エラー発生
                 var exitCode = new ResultInfo(ResultCode.CriticalError).ToExitCode();
                 LmUtilLogWriter.WriteLog(ex, exitCode);
+                Environment.ExitCode = (int)exitCode;
             }
             finally
             {
