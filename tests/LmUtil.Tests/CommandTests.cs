@@ -242,6 +242,9 @@ namespace LmUtil.Tests
                 Assert.Equal((0, "1"), Run("/C", "continue"));
                 Assert.Contains("CONTINUE=1", Run("/C").Output);
                 Assert.Equal((4, "NG(0004)"), Run("/C", "CONTINUE", "2"));
+                Assert.Equal((0, "OK"), Run("/C", "CHARENCODING", "utf-8"));
+                Assert.Equal((0, "OK"), Run("/C", "CHARENCODING", "default"));
+                Assert.Equal((0, "default"), Run("/C", "charencoding"));
             }
             finally
             {
