@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Media.Media3D;
 using Navi.MeshMolders;
-using MaterialMaterial = System.Windows.Media.Media3D.Material;
-using MaterialGeometry3D = System.Windows.Media.Media3D.Geometry3D;
-using MaterialTransform3D = System.Windows.Media.Media3D.Transform3D;
-using MediaMaterial = System.Windows.Media.Media3D.Material;
 
 namespace Navi.MeshElements
 {
@@ -73,37 +69,37 @@ namespace Navi.MeshElements
         public static readonly DependencyProperty ReferenceMaterialProperty =
             DependencyProperty.Register(
                 nameof(ReferenceMaterial),
-                typeof(MaterialMaterial),
+                typeof(Material),
                 typeof(FlyingRelatedElement3D),
-                new PropertyMetadata((MaterialMaterial)default!, OnMaterialPropertyChanged));
+                new PropertyMetadata((Material)default!, OnMaterialPropertyChanged));
 
         public static readonly DependencyProperty Direction0MaterialProperty =
             DependencyProperty.Register(
                 nameof(Direction0Material),
-                typeof(MaterialMaterial),
+                typeof(Material),
                 typeof(FlyingRelatedElement3D),
-                new PropertyMetadata((MaterialMaterial)default!, OnMaterialPropertyChanged));
+                new PropertyMetadata((Material)default!, OnMaterialPropertyChanged));
 
         public static readonly DependencyProperty Direction1MaterialProperty =
             DependencyProperty.Register(
                 nameof(Direction1Material),
-                typeof(MaterialMaterial),
+                typeof(Material),
                 typeof(FlyingRelatedElement3D),
-                new PropertyMetadata((MaterialMaterial)default!, OnMaterialPropertyChanged));
+                new PropertyMetadata((Material)default!, OnMaterialPropertyChanged));
 
         public static readonly DependencyProperty Direction2MaterialProperty =
             DependencyProperty.Register(
                 nameof(Direction2Material),
-                typeof(MaterialMaterial),
+                typeof(Material),
                 typeof(FlyingRelatedElement3D),
-                new PropertyMetadata((MaterialMaterial)default!, OnMaterialPropertyChanged));
+                new PropertyMetadata((Material)default!, OnMaterialPropertyChanged));
 
         public static readonly DependencyProperty Direction3MaterialProperty =
             DependencyProperty.Register(
                 nameof(Direction3Material),
-                typeof(MaterialMaterial),
+                typeof(Material),
                 typeof(FlyingRelatedElement3D),
-                new PropertyMetadata((MaterialMaterial)default!, OnMaterialPropertyChanged));
+                new PropertyMetadata((Material)default!, OnMaterialPropertyChanged));
 
         public FlyingRelatedElement3D()
         {
@@ -146,33 +142,33 @@ namespace Navi.MeshElements
             set => SetValue(DirectionProperty, value);
         }
 
-        public MediaMaterial ReferenceMaterial
+        public Material ReferenceMaterial
         {
-            get => (MediaMaterial)GetValue(ReferenceMaterialProperty);
+            get => (Material)GetValue(ReferenceMaterialProperty);
             set => SetValue(ReferenceMaterialProperty, value);
         }
 
-        public MediaMaterial Direction0Material
+        public Material Direction0Material
         {
-            get => (MediaMaterial)GetValue(Direction0MaterialProperty);
+            get => (Material)GetValue(Direction0MaterialProperty);
             set => SetValue(Direction0MaterialProperty, value);
         }
 
-        public MediaMaterial Direction1Material
+        public Material Direction1Material
         {
-            get => (MediaMaterial)GetValue(Direction1MaterialProperty);
+            get => (Material)GetValue(Direction1MaterialProperty);
             set => SetValue(Direction1MaterialProperty, value);
         }
 
-        public MediaMaterial Direction2Material
+        public Material Direction2Material
         {
-            get => (MediaMaterial)GetValue(Direction2MaterialProperty);
+            get => (Material)GetValue(Direction2MaterialProperty);
             set => SetValue(Direction2MaterialProperty, value);
         }
 
-        public MediaMaterial Direction3Material
+        public Material Direction3Material
         {
-            get => (MediaMaterial)GetValue(Direction3MaterialProperty);
+            get => (Material)GetValue(Direction3MaterialProperty);
             set => SetValue(Direction3MaterialProperty, value);
         }
 
@@ -185,9 +181,9 @@ namespace Navi.MeshElements
             AddElement(ELEMENT_KEY_DIRECTION3, Direction3MaterialProperty);
         }
 
-        protected override MaterialGeometry3D? BuildMesh(string key)
+        protected override Geometry3D? BuildMesh(string key)
         {
-            MaterialGeometry3D? geometry = null;
+            Geometry3D? geometry = null;
             switch (key)
             {
                 case ELEMENT_KEY_REFERENCE:
@@ -245,7 +241,7 @@ namespace Navi.MeshElements
             return !isVisible ? Visibility.Collapsed : Visibility.Visible;
         }
 
-        protected override MaterialTransform3D BuildTransform(string key)
+        protected override Transform3D BuildTransform(string key)
         {
             var transform = base.BuildTransform(key);
             switch (key)
