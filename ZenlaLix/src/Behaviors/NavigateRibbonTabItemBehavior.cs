@@ -95,7 +95,7 @@ namespace ZenlaLix.WPF.Behaviors
             // the callback, so the navigator current at run time is used.
             var async = DispatcherHelper.UIDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ContextIdle, new Action(() => 
             {                
-                Type? pageType = (Type?)this.GetPageType(tabItem);
+                Type? pageType = this.GetPageType(tabItem);
                 ICancelableNavigation? navigator = this.Navigator;
 
                 // Tabs without a Type in NavigationParameter, or a missing navigator, do nothing.
@@ -154,7 +154,7 @@ namespace ZenlaLix.WPF.Behaviors
             {
                 foreach (var item in tabItems)
                 {
-                    Type? navigationParameter = (Type?)this.GetPageType(item);
+                    Type? navigationParameter = this.GetPageType(item);
                     if (navigationParameter == e.ItemType)
                     {
                         item.IsSelected = true;

@@ -560,7 +560,7 @@ namespace ZenlaLix.WPF.Converters
 					// Nested property items point up to their parent item. The walk climbs until
 					// it reaches the grid, so ParentInstance is the grid's top-level
 					// SelectedObject. Instance stays the object that directly owns this property.
-					var uiElem = (FrameworkElement)propItem.ParentElement;
+					var uiElem = propItem.ParentElement;
 					while (uiElem != null) {
 						if (uiElem is Xceed.Wpf.Toolkit.PropertyGrid.PropertyGrid) {
 							model.ParentInstance = (uiElem as Xceed.Wpf.Toolkit.PropertyGrid.PropertyGrid).SelectedObject;

@@ -38,7 +38,7 @@ namespace ZenlaLix.WPF.Utilities
         /// <returns>ShadowProxyの値</returns>
         public static object GetShadowProxy(DependencyObject o)
         {
-            return ((object)o.GetValue(StandardValuesBinder.ShadowProxyProperty));
+            return o.GetValue(StandardValuesBinder.ShadowProxyProperty);
         }
 
         /// <summary>
@@ -362,7 +362,7 @@ namespace ZenlaLix.WPF.Utilities
 
                     // Display text comes from the value converter with the current UI culture, or
                     // from ToString when no converter is passed.
-                    var items = from object v in vcc.Cast<object>() select new StandardValueItem(v, (string)(converter != null ? (string)converter.Convert(v, typeof(string), context, CultureInfo.CurrentUICulture) : v.ToString()));
+                    var items = from object v in vcc.Cast<object>() select new StandardValueItem(v, converter != null ? (string)converter.Convert(v, typeof(string), context, CultureInfo.CurrentUICulture) : v.ToString());
 
                     // Materialised so each conversion runs once, not on every enumeration by the
                     // items control.

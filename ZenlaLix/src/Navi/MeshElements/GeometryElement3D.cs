@@ -52,8 +52,8 @@ namespace Navi.MeshElements
             // shared by every element that sets no material of its own.
             DefaultMaterial = new DiffuseMaterial(Brushes.White);
             DefaultBackMaterial = new DiffuseMaterial(Brushes.Chocolate);
-            MaterialProperty = DependencyProperty.Register("Material", typeof(Material), typeof(GeometryElement3D), (PropertyMetadata?)new PropertyMetadata(DefaultMaterial, GeometryElement3D.OnVisualPropertyChanged));
-            BackMaterialProperty = DependencyProperty.Register("BackMaterial", typeof(Material), typeof(GeometryElement3D), (PropertyMetadata?)new PropertyMetadata(DefaultBackMaterial, GeometryElement3D.OnVisualPropertyChanged));
+            MaterialProperty = DependencyProperty.Register("Material", typeof(Material), typeof(GeometryElement3D), new PropertyMetadata(DefaultMaterial, GeometryElement3D.OnVisualPropertyChanged));
+            BackMaterialProperty = DependencyProperty.Register("BackMaterial", typeof(Material), typeof(GeometryElement3D), new PropertyMetadata(DefaultBackMaterial, GeometryElement3D.OnVisualPropertyChanged));
         }
 
         protected GeometryElement3D()
