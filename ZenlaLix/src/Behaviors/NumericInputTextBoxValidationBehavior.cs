@@ -137,8 +137,7 @@ namespace ZenlaLix.WPF.Behaviors
             // updated.
             if (dp is null) return null!;
 
-            BindingExpression bindingExpression = tbx.GetBindingExpression(dp);
-            return bindingExpression;
+            return tbx.GetBindingExpression(dp);
         }
 
         private void ShowErrorMessage(string errorMessage)

@@ -705,8 +705,7 @@ namespace ZenlaLix.WPF.Converters
 			if (ribbonTabItem != null) {
 				// Only a Fluent RibbonTabItem is read. Any other value leaves the target
 				// unchanged.
-				var temp = ZenlaLix.WPF.AttachedProperties.RibbonProperties.GetPinnedContentTemplate(ribbonTabItem);
-				return temp;
+				return ZenlaLix.WPF.AttachedProperties.RibbonProperties.GetPinnedContentTemplate(ribbonTabItem);
 			}
 
 			return System.Windows.Data.Binding.DoNothing;
@@ -768,8 +767,7 @@ namespace ZenlaLix.WPF.Converters
 			if (ribbonTabItem != null) {
 				// Only a Fluent RibbonTabItem is read. Any other value leaves the target
 				// unchanged.
-				var uses = ZenlaLix.WPF.AttachedProperties.RibbonProperties.GetHasPinnedContentTemplate(ribbonTabItem);
-				return uses;
+				return ZenlaLix.WPF.AttachedProperties.RibbonProperties.GetHasPinnedContentTemplate(ribbonTabItem);
 			}
 
 			return System.Windows.Data.Binding.DoNothing;
@@ -1110,8 +1108,7 @@ namespace ZenlaLix.WPF.Converters
 			return _cachedImages.GetOrAdd(key, t => {
 				var uri = FindUri(key);
 				if (default(Uri) != uri) {
-					var image = Navi.Utilities.ResourceHelper.CreateImage(uri);
-					return image;
+					return Navi.Utilities.ResourceHelper.CreateImage(uri);
 				}
 
 				return default(System.Windows.Media.ImageSource);

@@ -36,8 +36,7 @@ namespace ZenlaLix.WPF.Converters
 
 				if (descriptor != null)
 				{
-					var context = new Navi.Utilities.ContextInformation(descriptor, instance);
-					return context;
+					return new Navi.Utilities.ContextInformation(descriptor, instance);
 				}
 			}
 

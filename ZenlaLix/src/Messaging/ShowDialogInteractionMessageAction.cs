@@ -320,15 +320,13 @@ namespace ZenlaLix.WPF.Messaging
 		{
 			// Counts every open Dialog window, including ones not opened through this action.
 			var windows = Application.Current.Windows.OfType<Dialog>();
-			int count = windows.Count();
-			return count;
+			return windows.Count();
 		}
 
 		private PageNavigationViewModel? GetPageNavigator()
 		{
 			var mainWindowVm = MainWindowViewModel.GetInstanceFromMainWindow();
-			var navigator = mainWindowVm?.PageNavigator;
-			return navigator;
+			return mainWindowVm?.PageNavigator;
 		}
 
 		/// <summary>
@@ -359,8 +357,7 @@ namespace ZenlaLix.WPF.Messaging
 					owner = Application.Current.MainWindow;     // MainWindow を親 Window にしても、BusyIndicator より前面に Dialog が表示されない
 			}
 
-			var targetWindow = owner ?? Application.Current.MainWindow;
-			return targetWindow;
+			return owner ?? Application.Current.MainWindow;
 		}
 
 		/// <summary>

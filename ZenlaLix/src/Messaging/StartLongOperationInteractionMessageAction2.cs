@@ -104,8 +104,7 @@ namespace ZenlaLix.WPF.Messaging
 				}
 			}
 
-			var targetWindow = owner ?? Application.Current.MainWindow;
-			return targetWindow;
+			return owner ?? Application.Current.MainWindow;
 		}
 	}
 }

@@ -1098,8 +1098,7 @@ namespace ZenlaLix.WPF.UserControls
             if (eventSource is Visual || eventSource is System.Windows.Media.Media3D.Visual3D)
             {
                 DependencyObject orginalSource = eventSource as DependencyObject;
-                TreeViewItem target = VisualTreeHelperEx.GetAncestorFromType<TreeViewItem>(orginalSource);
-                return target;
+                return VisualTreeHelperEx.GetAncestorFromType<TreeViewItem>(orginalSource);
             }
             return null;
         }

@@ -20,8 +20,7 @@ namespace ZenlaLix.WPF.UserControls
         protected internal T GetTaggedDisposable<T>(string tag) where T : IDisposable
         {
             // The cast throws if the resource stored under the tag is not a T.
-            var result = (T)CompositeDisposableHelper.GetTaggedDisposable(disposables, tag);
-            return result;
+            return (T)CompositeDisposableHelper.GetTaggedDisposable(disposables, tag);
         }
 
         /// <summary>破棄が必要なリソースを、タグを指定してコンテナに追加します。</summary>

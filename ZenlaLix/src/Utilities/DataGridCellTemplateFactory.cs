@@ -81,8 +81,7 @@ namespace ZenlaLix.WPF.Utilities
                 // so the caller is told the column is read-only.
                 isReadOnly = true;
 
-                DataTemplate result = this.CreateTextBlockCellTemplate(setting);
-                return result;
+                return this.CreateTextBlockCellTemplate(setting);
             }
 
             
@@ -97,8 +96,7 @@ namespace ZenlaLix.WPF.Utilities
             ContextInformation context = new ContextInformation(descriptor, null);
             // The context carries no instance because only the type is known. A converter whose
             // standard values depend on the instance sees null here.
-            DataTemplate template = this.ChoiceNonEditableCellTemplate(setting, context);
-            return template;
+            return this.ChoiceNonEditableCellTemplate(setting, context);
         }
 
         ///<summary>DataGridのセルテンプレートを生成します。</summary>
@@ -113,8 +111,7 @@ namespace ZenlaLix.WPF.Utilities
             //#51 任意の列タイプが指定されている場合は、それを優先する。
             if (typeof(string) == setting.CellTemplateType)
             {
-                DataTemplate result = this.CreateTextBlockCellTemplate(setting);
-                return result;
+                return this.CreateTextBlockCellTemplate(setting);
             }
 
             //プロパティ情報を取得する。取得できないならば終了する。
@@ -124,8 +121,7 @@ namespace ZenlaLix.WPF.Utilities
 
             //テンプレートを選択する。
             ContextInformation context = new ContextInformation(descriptor, item);
-            DataTemplate template = this.ChoiceNonEditableCellTemplate(setting, context);
-            return template;
+            return this.ChoiceNonEditableCellTemplate(setting, context);
         }
 
         ///<summary>変更不可のテンプレートを選択します。</summary>
@@ -199,8 +195,7 @@ namespace ZenlaLix.WPF.Utilities
             grid.AppendChild(rectangle);
             grid.AppendChild(text);
 
-            DataTemplate result = new DataTemplate() { VisualTree = grid };
-            return result;
+            return new DataTemplate() { VisualTree = grid };
         }
 
         ///<summary>コンボボックス表示用のセルテンプレートを生成します。</summary>
@@ -250,8 +245,7 @@ namespace ZenlaLix.WPF.Utilities
             if (s.Margin.HasValue)
                 combo.SetValue(Control.PaddingProperty, s.Margin);
 
-            DataTemplate result = new DataTemplate() { VisualTree = combo };
-            return result;
+            return new DataTemplate() { VisualTree = combo };
         }
     }
 }

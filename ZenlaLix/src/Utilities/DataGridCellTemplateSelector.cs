@@ -37,8 +37,7 @@ namespace ZenlaLix.WPF.Utilities
                 // Builds a new template on every call, with no caching, so each item gets standard
                 // values worked out for its own instance.
                 DataGridCellTemplateFactory factory = new DataGridCellTemplateFactory();
-                DataTemplate template = factory.CreateCellTemplate(item, this.setting);
-                return template;
+                return factory.CreateCellTemplate(item, this.setting);
             }
 
             // The base selector is used when there is no item or no setting.

@@ -252,8 +252,7 @@ namespace ZenlaLix.WPF.Utilities
 
         private Quaternion GetXzPlaneRotation()
         {
-            var x = new Quaternion(new Vector3D(1, 0, 0), 270);
-            return x;
+            return new Quaternion(new Vector3D(1, 0, 0), 270);
         }
     }
 }

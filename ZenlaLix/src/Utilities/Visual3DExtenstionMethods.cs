@@ -188,8 +188,7 @@ namespace ZenlaLix.WPF.Utilities
         {
             // The result is in the space that transform maps to. With null, it is in the space of
             // the visual's parent.
-            Rect3D bounds = Get3DBoundingBoxRecursive(visual3D, transform, filter);
-            return bounds;
+            return Get3DBoundingBoxRecursive(visual3D, transform, filter);
         }
 
         /// <summary>
@@ -267,8 +266,7 @@ namespace ZenlaLix.WPF.Utilities
             }
 
             // t1 * t2 applies the visual's own transform first, then the parent's accumulated one.
-            MatrixTransform3D totalTransform = new MatrixTransform3D(t1.Value * t2.Value);
-            return totalTransform;
+            return new MatrixTransform3D(t1.Value * t2.Value);
         }
 
         /// <summary>
