@@ -111,7 +111,7 @@ namespace LmUtil
                     result_rep.OutputResult(result_info);
 
                     // コンソールアプリケーション結果
-                    Environment.ExitCode = (int)result_info.ToExitCode();
+                    Environment.ExitCode = result_info.ToExitCode();
                 }
             }
             catch (Exception ex)
@@ -122,7 +122,7 @@ namespace LmUtil
                 // エラー発生
                 var exitCode = new ResultInfo(ResultCode.CriticalError).ToExitCode();
                 LmUtilLogWriter.WriteLog(ex, exitCode);
-                Environment.ExitCode = (int)exitCode;
+                Environment.ExitCode = exitCode;
             }
             finally
             {

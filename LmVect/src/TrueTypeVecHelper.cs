@@ -65,10 +65,10 @@ namespace LmVect
                 }
             }
 
-            ((MarkingDataBase)trueType).SetInstanceError("E2611", string.Empty);
-            ((MarkingDataBase)trueType).SetInstanceError("E2073", string.Empty);
+            trueType.SetInstanceError("E2611", string.Empty);
+            trueType.SetInstanceError("E2073", string.Empty);
 
-            ((ResourcedObjectBase)trueType).SetDataResourceKey(PathHelper.GetFileName(trueType.VECFilePath), true);
+            trueType.SetDataResourceKey(PathHelper.GetFileName(trueType.VECFilePath), true);
 
             return true;
         }
@@ -88,7 +88,7 @@ namespace LmVect
             {
                 // The file name is the data resource key, so objects that share a key write to one
                 // file in the logo directory.
-                trueType.VECFilePath = SystemDirectory.PrepareLogoDirectory() + ((ResourcedObjectBase)trueType).DataResourceKey;
+                trueType.VECFilePath = SystemDirectory.PrepareLogoDirectory() + trueType.DataResourceKey;
 
                 string errorID = "E2611";
                 string message = string.Empty;
@@ -99,7 +99,7 @@ namespace LmVect
                     message = StringHelper.GetErrorMessage(errorID);
                     result = false;
                 }
-                ((MarkingDataBase)trueType).SetInstanceError(errorID, message);
+                trueType.SetInstanceError(errorID, message);
 
                 using (TrueTypeVecGenerator generator = new TrueTypeVecGenerator())
                 {
@@ -120,7 +120,7 @@ namespace LmVect
                         {
                             string generateErrorID = "E2073";
                             string generateMessage = StringHelper.GetErrorMessage(generateErrorID, Resources.ObjTypeTrueTypeName);
-                            ((MarkingDataBase)trueType).SetInstanceError(generateErrorID, generateMessage);
+                            trueType.SetInstanceError(generateErrorID, generateMessage);
                             result = false;
                         }
                     }

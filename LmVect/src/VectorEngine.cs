@@ -91,7 +91,7 @@ namespace LmVect
                     // The array is pinned only for the duration of this call.
                     fixed (byte* p = bytes)
                     {
-                        retCode = VectorEngine.VecLibMethods.VecLib_LoadFont((int)i, p);
+                        retCode = VectorEngine.VecLibMethods.VecLib_LoadFont(i, p);
                     }
                 }
                 // Loading stops at the first failure and returns its code. Fonts after that slot
@@ -291,7 +291,7 @@ namespace LmVect
             // This replaces the library-wide week mode that SetParameters set. Later vector
             // calculations use this week setting until SetParameters runs again.
             VectorEngine.VecLibMethods.VecLib_SetWeekMode(weekStartDay, firstWeek);
-            VectorEngine.VecLibMethods.VecLib_CalcWeekNumber(&vecDateTime, (int*)&outWeekNumber);
+            VectorEngine.VecLibMethods.VecLib_CalcWeekNumber(&vecDateTime, &outWeekNumber);
             return outWeekNumber;
         }
 
@@ -307,7 +307,7 @@ namespace LmVect
             // Same side effect as CalcWeekNumber: the global week mode now reflects weekSetting,
             // not the marking parameters.
             VectorEngine.VecLibMethods.VecLib_SetWeekMode(weekStartDay, firstWeek);
-            VectorEngine.VecLibMethods.VecLib_CalcWeekBasedYear(&vecDateTime, (int*)&outYear);
+            VectorEngine.VecLibMethods.VecLib_CalcWeekBasedYear(&vecDateTime, &outYear);
             return outYear;
         }
         /// <summary>

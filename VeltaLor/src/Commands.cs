@@ -503,7 +503,7 @@ namespace VeltaLor
 
         private Response ReadChunk(Cmd cmd, ref uint addr, ref uint size, byte[] data)
         {
-            uint want = (uint)Math.Min(Math.Min(size, (uint)data.Length), CHUNK_MAX);
+            uint want = Math.Min(Math.Min(size, (uint)data.Length), CHUNK_MAX);
             Response r = Call(out Datagram res, cmd, Subcmd.Get, addr, want);
             if (r == Response.OK)
             {

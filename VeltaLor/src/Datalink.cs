@@ -604,7 +604,7 @@ namespace VeltaLor
 						request = res_kkq.GetArg(1);
 						// FAILED from the device and FAILED from exhausted retries look the same
 						// to the caller.
-						return (Response)res_kkq.GetResponse();
+						return res_kkq.GetResponse();
 					}
 				}
 			}
@@ -683,7 +683,7 @@ namespace VeltaLor
 							// Words are laid out as raw bytes in machine order, then decoded as
 							// ASCII.
 							Buffer.BlockCopy (unit_array, 0, byte_array, 0, 32);
-							lmpd_name = ascii.GetString (byte_array, 0, (int)size);
+							lmpd_name = ascii.GetString (byte_array, 0, size);
 							return true;
 						} else if (res_nam.GetResponse() == Response.NG) {
 							return false;
@@ -862,7 +862,7 @@ namespace VeltaLor
 								idx ++;
 							}
 							Buffer.BlockCopy (unit_array, 0, byte_array, 0, 32);
-							lmpd_info = ascii.GetString (byte_array, 0, (int)size);
+							lmpd_info = ascii.GetString (byte_array, 0, size);
 							return true;
 						} else if (res_inf.GetResponse() == Response.NG) {
 							return false;
@@ -930,7 +930,7 @@ namespace VeltaLor
 								idx++;
 							}
 							Buffer.BlockCopy(unit_array, 0, byte_array, 0, 32);
-							info.lmpdname = ascii.GetString(byte_array, 0, (int)size);
+							info.lmpdname = ascii.GetString(byte_array, 0, size);
 
 							// The upper 16 bits of main_version decide. Example: 0x05140000 gives
 							// 0x0514 = 1300, the lowest value that reads the extended words.
@@ -1135,7 +1135,7 @@ namespace VeltaLor
 					transaction_error_count += 1;
 
 					// The failure is counted above even when recovery is off.
-					if (!(bool)recovery_enabled) {
+					if (!recovery_enabled) {
 						exceptional("ﾘｶﾊﾞﾘｴﾗｰ：ﾘｶﾊﾞﾘ無効");
 					}
 

@@ -295,7 +295,7 @@ namespace VeltaLor
 			        Thread.Sleep( 100 );
 			        byte[] cbuf = new byte[RECV_MAX];
 			        status = Read(cbuf, cbuf.Length);
-			        old_cnt = (int)status;
+			        old_cnt = status;
 			    break;
 		    }
 		    return old_cnt;

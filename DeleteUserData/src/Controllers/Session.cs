@@ -286,7 +286,7 @@ namespace DeleteUserData.Controllers
 
                         // A clear bit means the file exists, because GetFileList presets every bit
                         // to 1 for unused.
-                        var mask = (1L << (int)offsetBit);
+                        var mask = (1L << offsetBit);
                         var flag = (fileList[offsetPage] & mask);
                         if (flag == 0)
                         {

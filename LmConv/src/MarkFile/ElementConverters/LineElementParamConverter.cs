@@ -38,13 +38,13 @@ namespace LmConv.MarkFile.ElementConverters
             // ID, flags and coordinates; nothing from the record is copied into it.
             if (minIndex <= p->zukei_comm.index && p->zukei_comm.index <= maxIndex)
             {
-                (line as CustomShapeElement).ID = System.Convert.ToInt32(p->zukei_comm.index);
+                line.ID = System.Convert.ToInt32(p->zukei_comm.index);
 
                 //共通設定
-                (line as CustomShapeElement).IsEnabled = System.Convert.ToBoolean(p->zukei_comm.enabled);
-                (line as CustomShapeElement).IsDashed = System.Convert.ToBoolean(p->zukei_comm.dashed);
-                (line as CustomShapeElement).DashedLineLength = System.Convert.ToInt32(p->zukei_comm.dash_line_real);
-                (line as CustomShapeElement).DashedLinePitch = System.Convert.ToInt32(p->zukei_comm.dash_line_empty);
+                line.IsEnabled = System.Convert.ToBoolean(p->zukei_comm.enabled);
+                line.IsDashed = System.Convert.ToBoolean(p->zukei_comm.dashed);
+                line.DashedLineLength = System.Convert.ToInt32(p->zukei_comm.dash_line_real);
+                line.DashedLinePitch = System.Convert.ToInt32(p->zukei_comm.dash_line_empty);
 
                 //Line特有設定
                 line.StartPositionX = System.Convert.ToInt32(p->start_x);

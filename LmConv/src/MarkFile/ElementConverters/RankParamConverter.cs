@@ -70,7 +70,7 @@ namespace LmConv.MarkFile.ElementConverters
                     {
                         //刻印文字列はRank数を考慮したインデックスを採用
                         var convertIndex = ConvertToIndex(
-                            ((RankNumberSetting)rankNumberSetting).MarkingCharacter.IndexOf(rankText), (rankNumberSetting).ID, modificationSetting.RankTextCount);
+                            rankNumberSetting.MarkingCharacter.IndexOf(rankText), rankNumberSetting.ID, modificationSetting.RankTextCount);
 
                         rankDataConverter.Write(buffer, ref position, ref count, convertIndex, rankText);
                     }
