@@ -363,7 +363,7 @@ namespace LmVect
         /// </summary>
         private static TDateTime ConvertDateTime(DateTime dateTime)
         {
-            var ret = new TDateTime()
+            return new TDateTime()
             {
                 year = (short)dateTime.Year,
                 month = (short)dateTime.Month,
@@ -372,7 +372,6 @@ namespace LmVect
                 second = (short)dateTime.Second,
                 minute = (short)dateTime.Minute
             };
-            return ret;
         }
 
         /// <summary>
@@ -725,8 +724,7 @@ namespace LmVect
             fixed (byte* pDraData = &draDataBytes[0])
             {
                 var dra_size = draDataBytes.Length;
-                var retCode = VectorEngine.VecLibMethods.VecLib_Get_DRA2Size(pDraData, dra_size);
-                return retCode;
+                return VectorEngine.VecLibMethods.VecLib_Get_DRA2Size(pDraData, dra_size);
             }
         }
 
@@ -735,8 +733,7 @@ namespace LmVect
             fixed (byte* pDraData = &draDataBytes[0])
             {
                 var dra_size = draDataBytes.Length;
-                var retCode = VectorEngine.VecLibMethods.VecLib_Get_DRA2SizeEx(pDraData, dra_size, out width, out height);
-                return retCode;
+                return VectorEngine.VecLibMethods.VecLib_Get_DRA2SizeEx(pDraData, dra_size, out width, out height);
             }
         }
         internal unsafe static VecReturnCode GetDraLayerInfo(byte[] draDataBytes, byte[] nameBuffer, uint[] statBuffer)
@@ -746,8 +743,7 @@ namespace LmVect
             fixed (uint* pStatBuffer = statBuffer)
             {
                 var dra_size = draDataBytes.Length;
-                var retCode = VectorEngine.VecLibMethods.VecLib_Get_DRA_LayerInfo_from_Binary(pDraData, dra_size, pNameBuffer, pStatBuffer);
-                return retCode;
+                return VectorEngine.VecLibMethods.VecLib_Get_DRA_LayerInfo_from_Binary(pDraData, dra_size, pNameBuffer, pStatBuffer);
             }
         }
         internal unsafe static VecReturnCode GetDraLayerInfo(string path, byte[] nameBuffer, uint[] statBuffer)
@@ -761,8 +757,7 @@ namespace LmVect
                 // draInfoFileName == ファイル名
                 var draInfoFileName = LmCore.Utility.PathHelper.GetFileName(path);
 
-                var retCode = VectorEngine.VecLibMethods.VecLib_Get_DRA_LayerInfo(draInfoFileName, pNameBuffer, pStatBuffer);
-                return retCode;
+                return VectorEngine.VecLibMethods.VecLib_Get_DRA_LayerInfo(draInfoFileName, pNameBuffer, pStatBuffer);
             }
         }
         internal unsafe static VecReturnCode GenerateDraData(string path, byte[] buffer, out int draSize, out uint warnings)

@@ -80,9 +80,7 @@ namespace LmVect
         /// <returns>作成したVecLibParameter</returns>
         protected VecLibParameter CreateVecLibParameter(RootFile rootFile, MarkingFile markFile, MarkingObjectBase obj)
         {
-            var param = VecLibParameterFactory.GetInstance().Create(obj, markFile, rootFile, workingFuncLimChecker);
-
-            return param;
+            return VecLibParameterFactory.GetInstance().Create(obj, markFile, rootFile, workingFuncLimChecker);
         }
 
         /// <summary>

@@ -227,8 +227,7 @@ namespace LmVect
             using (VectorEngineUser.locker.Lock())
             using (var workingMemory = VecLibWorkingMemory.Rent()) {
                 VectorEngine.SetParameters(param);
-                VecReturnCode ret = VectorEngine.DecodeFunctionCharacter(str, out str2, options, maxLength);
-                return ret;
+                return VectorEngine.DecodeFunctionCharacter(str, out str2, options, maxLength);
             }
         }
         
@@ -243,8 +242,7 @@ namespace LmVect
         {
             using (VectorEngineUser.locker.Lock())
             using (VecLibWorkingMemory.Rent()) {
-                VecReturnCode ret = VectorEngine.ConvertFunctionCharacterForward(str, out str2, maxLength);
-                return ret;
+                return VectorEngine.ConvertFunctionCharacterForward(str, out str2, maxLength);
             }
         }
 
@@ -279,8 +277,7 @@ namespace LmVect
                 VectorEngine.SetParameters(param);
                 TVObject tvObj = new TVObject();
                 StructPacking.Repack(ref tvObj, text, param.MarkingAreaSize);
-                int w = VectorEngine.GetStraightTextWidth(ref tvObj);
-                return w;
+                return VectorEngine.GetStraightTextWidth(ref tvObj);
             }
         }
 
@@ -456,8 +453,7 @@ namespace LmVect
             // 排他的処理
             using (VectorEngineUser.locker.Lock())
             using (VecLibWorkingMemory.Rent()) {
-                VecReturnCode retVecCode = VectorEngine.GetDra2SizeEx(draDataBytes, out width, out height);
-                return retVecCode;
+                return VectorEngine.GetDra2SizeEx(draDataBytes, out width, out height);
             }
         }
 

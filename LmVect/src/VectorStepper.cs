@@ -665,9 +665,8 @@ namespace LmVect
         /// <returns></returns>
         static int CalcBaseVectorIndex(StepRepeatSetting setting)
         {
-            int index = CalcBaseVectorIndex(setting.Row, setting.Col, setting.BasePosition,
+            return CalcBaseVectorIndex(setting.Row, setting.Col, setting.BasePosition,
                 setting.CountStartPosition, setting.MarkingDirection);
-            return index;
         }
 
         /// <summary>

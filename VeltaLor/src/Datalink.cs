@@ -171,8 +171,7 @@ namespace VeltaLor
 			public UInt32 GetArg(int idx)
 			{
 				// Index n reads bytes 8+4n to 11+4n, e.g. index 0 is bytes 8 to 11.
-				UInt32 res = BitConverter.ToUInt32(data, ARGS_FIELD + idx*4);
-				return res;
+				return BitConverter.ToUInt32(data, ARGS_FIELD + idx*4);
 			}
 			public void GetData(byte[] dbyte, int dbcnt)
 			{
@@ -278,8 +277,7 @@ namespace VeltaLor
 				}
 				// Example: an 8-byte SeqStatus packet has words 0x7FF6, 0, 0x0008, 0, summing to
 				// 0x7FFE; the checksum 0x8001 brings the total to 0xFFFF.
-				UInt16 res = (UInt16)(~chks & 0xffff);
-				return res;
+				return (UInt16)(~chks & 0xffff);
 			}
 		};
 

@@ -55,9 +55,7 @@ namespace DeleteUserData.ViewModels
 
             // LaserMarker is null when the search failed, so the start page gets null and sets
             // Detected to false.
-            StartPageViewModel model = new StartPageViewModel(LaserMarker?.LaserMarkerInfo);
-
-            CurrentPage = model;
+            CurrentPage = new StartPageViewModel(LaserMarker?.LaserMarkerInfo);
         }
         #endregion
 

@@ -27,8 +27,7 @@ namespace LmConv.Common
 
             var str = (encoding.GetString(bytes) ?? String.Empty); // 文字列取得
             var length = Math.Max(0, Math.Min(str.Length, strLength)); // 取得できた文字列長をはみ出さない
-            var rtnstr = str.Substring(0, length).TrimEnd('\0'); // strLength文字分の文字列を得る
-            return rtnstr;
+            return str.Substring(0, length).TrimEnd('\0'); // strLength文字分の文字列を得る
         }
 
         internal static String Substring(String str, Int32 charLength)

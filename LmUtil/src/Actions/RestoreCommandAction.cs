@@ -268,13 +268,11 @@ namespace LmUtil.Actions
 
             // This point is reached only when reading and restoring both succeeded and cleanup has
             // run.
-            var result = new ResultInfo(ResultCode.OK)
+            return new ResultInfo(ResultCode.OK)
             {
                 OutputMode = ResultOutputMode.ConsoleOnly | ResultOutputMode.LogOnly | ResultOutputMode.ConsoleTextWithExitCode,
                 ConsoleOutputText = LmUtilTextFormatter.FormatRestoreSuccessMessage()
             };
-
-            return result;
         }
 
         /// <summary>

@@ -39,9 +39,7 @@ namespace LmUtil.Core
             var (ena1, ena2) = this.TakeSummary();
             // uint subtraction in the default unchecked context wraps, so the first value must not
             // be smaller than the second.
-            uint available = ena1 - ena2;
-
-            return available;
+            return ena1 - ena2;
         }
 
         internal uint GetUsedCountNum(int fileNo)

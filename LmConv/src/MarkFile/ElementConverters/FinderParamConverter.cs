@@ -28,12 +28,10 @@ namespace LmConv.MarkFile.ElementConverters
 
       var element = (TFinderParamElement*)paramEntry;
 
-      var setting = new FinderSetting(markingFile)
+      return new FinderSetting(markingFile)
       {
         ReferenceZ = element->reference_z,
       };
-
-      return setting;
     }
 
     protected override unsafe void WriteEntry(

@@ -58,8 +58,7 @@ namespace LmConv.MarkFile.ElementConverters {
 
         // quarity is read only from version 120; older files keep the default QualityAdjustment.
         if (120 <= this.ReadingFileVersion) {
-          var val = Convert.ToInt32(entry->quarity);
-          setting.QualityAdjustment = val;
+          setting.QualityAdjustment = Convert.ToInt32(entry->quarity);
         }
       }
 

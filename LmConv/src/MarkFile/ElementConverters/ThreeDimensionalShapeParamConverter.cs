@@ -22,7 +22,7 @@ namespace LmConv.MarkFile.ElementConverters
 
             // The record number becomes the shape ID. Writing stores the ID as a byte, so IDs
             // above 255 wrap.
-            var setting = new ThreeDimensionalShape(file, entry->num)
+            return new ThreeDimensionalShape(file, entry->num)
             {
                 ShapeType = (ThreeDimensionalShapeType)entry->type,
                 ConcaveConvexType = (ConcaveConvexType)entry->is_concave,
@@ -38,8 +38,6 @@ namespace LmConv.MarkFile.ElementConverters
                 Diameter = entry->diameter,
                 Diameter2 = entry->diameter2
             };
-
-            return setting;
         }
 
         /// <summary>
