@@ -496,11 +496,7 @@ namespace VeltaLor
 			MetricTypeAirFilter = 19, // これは型名と鯖上書式でテレコになっている
 			MetricTypeProtectionGlass = 20,
 
-			/// <summary>
-			/// High part of the head mark count. The members from here on are named as the code calls them; no
-			/// device or file code is given for them here, so their values simply follow the highest one in
-			/// use.
-			/// </summary>
+			/// <summary>High part of the head mark count.</summary>
 			HeadMarkCountH = 21,
 
 			/// <summary>Low part of the head mark count.</summary>

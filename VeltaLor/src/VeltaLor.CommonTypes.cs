@@ -132,10 +132,7 @@ namespace VeltaLor
         BR38400 = 5,
         BR57600 = 6,
         BR115200 = 7,
-        /// <summary>
-        /// 230400 bps. The members from here on are named as the code calls them; no device or file code is
-        /// given for them here, so their values simply follow the highest one in use.
-        /// </summary>
+        /// <summary>230400 bps.</summary>
         Rate230400 = 8,
         /// <summary>460800 bps.</summary>
         Rate460800 = 9,
@@ -173,10 +170,7 @@ namespace VeltaLor
     {
         CR = 0,
         LFCR = 1,
-        /// <summary>
-        /// LF. The members from here on are named as the code calls them; no device or file code is given
-        /// for them here, so their values simply follow the highest one in use.
-        /// </summary>
+        /// <summary>LF.</summary>
         Lf = 2,
         /// <summary>No delimiter.</summary>
         NONE = 3,
