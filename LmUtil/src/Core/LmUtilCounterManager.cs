@@ -18,7 +18,7 @@ namespace LmUtil.Core
         /// null means the summary has not been read yet. Stored as (first, second), and available
         /// is first minus second.
         /// </summary>
-        private (uint enable, uint enabled)? _summary;
+        private (uint max, uint used)? _summary;
         private readonly IDictionary<int, uint> _usedNumList = new Dictionary<int, uint>();
 
         internal LmUtilCounterManager(FileManager fileManager)
@@ -36,10 +36,10 @@ namespace LmUtil.Core
                 return 0;
             }
 
-            var (ena1, ena2) = this.TakeSummary();
+            var (max, used) = this.TakeSummary();
             // uint subtraction in the default unchecked context wraps, so the first value must not
             // be smaller than the second.
-            return ena1 - ena2;
+            return max - used;
         }
 
         internal uint GetUsedCountNum(int fileNo)
@@ -67,8 +67,8 @@ namespace LmUtil.Core
             this.DisableAll(fileNo);
 
             uint currUsed = (uint)markFile.FindCounters(false).Count();
-            var (ena1, ena2) = this.TakeSummary();
-            this._summary = (ena1, ena2 + currUsed);
+            var (max, used) = this.TakeSummary();
+            this._summary = (max, used + currUsed);
 
             this._usedNumList[fileNo] = currUsed;
         }
@@ -81,8 +81,8 @@ namespace LmUtil.Core
             if (null == this._fileManager) { return; }
 
             uint prevUsed = this.TakeUsedNum(fileNo);
-            var (ena1, ena2) = this.TakeSummary();
-            this._summary = (ena1, ena2 - prevUsed);
+            var (max, used) = this.TakeSummary();
+            this._summary = (max, used - prevUsed);
 
             this._usedNumList[fileNo] = 0;
         }
@@ -97,12 +97,12 @@ namespace LmUtil.Core
         /// The first call reads from the device. Every later call returns the locally adjusted
         /// value.
         /// </summary>
-        private (uint enable, uint enabled) TakeSummary()
+        private (uint max, uint used) TakeSummary()
         {
             if (!this._summary.HasValue)
             {
-                this._fileManager.GetCountUsed(out uint ena, out uint enabled);
-                this._summary = (enabled, ena);
+                this._fileManager.GetCountUsed(out uint used, out uint max);
+                this._summary = (max, used);
             }
             return this._summary.Value;
         }
