@@ -26,7 +26,7 @@ namespace LmVect.LogoConv {
             /// シグネチャオフセットまでの予約領域.
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = 40)]
-            public unsafe struct bc {
+            public unsafe struct ReservedArea {
 #pragma warning disable 0169
                 //固定要素
                 public byte FixedElementField;
@@ -34,7 +34,7 @@ namespace LmVect.LogoConv {
             }
 
 #pragma warning disable 0169
-            private bc reserved;
+            private ReservedArea reserved;
 
             public uint signature;
             public ushort fileType;
