@@ -416,12 +416,12 @@ namespace LmCore.Conversion
 			#endregion
 
 			// ファイル番号順で供出
-			List<g<FileInfo, int>> fileNums1 = new List<g<FileInfo, int>>(
-				from f in inDestFileInfos1 select new g<FileInfo, int>(f, this.FileInfoToFileNumber(f)))
+			List<NumberedValue<FileInfo, int>> fileNums1 = new List<NumberedValue<FileInfo, int>>(
+				from f in inDestFileInfos1 select new NumberedValue<FileInfo, int>(f, this.FileInfoToFileNumber(f)))
 				.OrderBy(i => i.Number).ToList();
 
-			List<g<FileInfo, int>> fileNums2 = new List<g<FileInfo, int>>(
-				from f in inDestFileInfos2 select new g<FileInfo, int>(f, this.FileInfoToFileNumber(f)))
+			List<NumberedValue<FileInfo, int>> fileNums2 = new List<NumberedValue<FileInfo, int>>(
+				from f in inDestFileInfos2 select new NumberedValue<FileInfo, int>(f, this.FileInfoToFileNumber(f)))
 				.OrderBy(i => i.Number).ToList();
 
 			// 対応関係を決める
@@ -429,10 +429,10 @@ namespace LmCore.Conversion
 			// Progress is reported only for entries that found a partner.
 			for (int i = 0; i < fileNums1.Count; ++i)
 			{
-				g<FileInfo, int> fn1 = fileNums1[i];
+				NumberedValue<FileInfo, int> fn1 = fileNums1[i];
 
 				// 単に見つからなかった場合だと初期値が返ってしまうので見つかったかどうかを判定に入れる必要がある
-				g<FileInfo, int> fn2 = fn1;
+				NumberedValue<FileInfo, int> fn2 = fn1;
 				bool found = false;
 				// If the second list holds a number twice, the first match wins. If the first list
 				// holds a number twice, each copy pairs with the same file.
@@ -474,10 +474,10 @@ namespace LmCore.Conversion
                 // Except also drops duplicates, so each unpaired number is added once. The
                 // caller's list is appended to and then sorted as a whole, never cleared.
                 List<int> list1 = new List<int>();
-                foreach (g<FileInfo, int> fileNum in fileNums1) { list1.Add(fileNum.Number); }
+                foreach (NumberedValue<FileInfo, int> fileNum in fileNums1) { list1.Add(fileNum.Number); }
 
                 List<int> list2 = new List<int>();
-                foreach (g<FileInfo, int> fileNum in fileNums2) { list2.Add(fileNum.Number); }
+                foreach (NumberedValue<FileInfo, int> fileNum in fileNums2) { list2.Add(fileNum.Number); }
 
                 IEnumerable<int> unconverts1 = list1.Except(list2);
 				IEnumerable<int> unconverts2 = list2.Except(list1);

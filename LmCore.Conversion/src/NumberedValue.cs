@@ -4,9 +4,9 @@ namespace LmCore.Conversion
     /// A value with the number it is sorted and paired by; ZlbArchive pairs extracted files by
     /// their file numbers.
     /// </summary>
-    internal class g<TValue, TNumber>
+    internal class NumberedValue<TValue, TNumber>
     {
-        internal g(TValue value, TNumber number)
+        internal NumberedValue(TValue value, TNumber number)
         {
             this.Value = value;
             this.Number = number;
