@@ -290,8 +290,8 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                 }
 
                 // 出力補正
-                ushort power__;
-                if (!ushort.TryParse(elements[3], out power__))
+                ushort elementPower;
+                if (!ushort.TryParse(elements[3], out elementPower))
                 {
                     var input_ = new[] { input };
                     var output_ = new[] { output };
@@ -301,16 +301,16 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
                 }
 
                 // The per-element power uses the same ×10 scaling. For example, 7 becomes 70.
-                var power___ = Convert.ToInt32(power__);
-                power___ *= 10;
+                var scaledElementPower = Convert.ToInt32(elementPower);
+                scaledElementPower *= 10;
 
                 pd = PropertyNameHelper.GetPropertyDescriptor(re, "LaserPowerOffset");
-                if (!context.Validator.IsInRange(pd, power___))
+                if (!context.Validator.IsInRange(pd, scaledElementPower))
                 {
                     context.Logger2.LogOutOfRange(input, sec_, Resources.NLM_PowerCor);
                 }
 
-                re.LaserPowerOffset = power___;
+                re.LaserPowerOffset = scaledElementPower;
             }
 
             // Reached only when every present entry parsed, including all element lines.

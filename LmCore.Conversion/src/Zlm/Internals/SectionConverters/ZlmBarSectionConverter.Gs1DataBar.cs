@@ -21,8 +21,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 			var section = ConvertToKey("BAR", id);
 
 			var gs1Guards = context.Gs1Guards;
-			int x, y, angle, iinvert, bguard, reductionPeriod, symbolCharacters, width, sepaHeight, pw;
-			int tbt;
+			int x, y, angle, iinvert, bguard, guardValue, symbolCharacters, width, sepaHeight, pw;
+			int useHumanReadable;
 
 			if (context.InputData.HasEntry(section, "X"))
 			{
@@ -100,22 +100,22 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 
 			if (gs1DataBarObject.Invert && context.InputData.HasEntry(section, "G"))
 			{
-				if (context.InputData.TryParse(section, "G", out reductionPeriod))
+				if (context.InputData.TryParse(section, "G", out guardValue))
 				{
-					if (!context.Validator.IsBoolean(reductionPeriod))
+					if (!context.Validator.IsBoolean(guardValue))
 					{
 						context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue,
 							new[] { FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Barcode, id), Resources.ZLM_Barcode1DInfo, Resources.ZLM_BarcodeGuard },
-								null, reductionPeriod, 0));
+								null, guardValue, 0));
 
 						// An invalid G value is logged without an object-side name and treated as
 						// 0 (non-reduced guards).
-						reductionPeriod = 0;
+						guardValue = 0;
 					}
 				}
 				else return false;
 
-				bguard = reductionPeriod;
+				bguard = guardValue;
 			}
 			else
 			{
@@ -144,10 +144,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 			if (context.InputData.HasEntry(section, "H"))
 			{
 				int barHeight;
-				int XXX;
+				int heightRatio;
 				if (context.InputData.TryParse(section, "H", out barHeight))
 				{
-					if (!TryMultiply(barHeight, 100, out XXX)) return false;
+					if (!TryMultiply(barHeight, 100, out heightRatio)) return false;
 
 					// Height is stored as a ratio to element width: H times 100, divided by
 					// ElementWidth, rounded half away from zero. For example, H=5 with width 3
@@ -156,16 +156,16 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 					// existing width is used.
 					if (gs1DataBarObject.ElementWidth == 0) return false;
 
-					XXX = Convert.ToInt32(Math.Round((double)XXX / gs1DataBarObject.ElementWidth, 0, MidpointRounding.AwayFromZero));
+					heightRatio = Convert.ToInt32(Math.Round((double)heightRatio / gs1DataBarObject.ElementWidth, 0, MidpointRounding.AwayFromZero));
 
-					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "HeightRatio"), XXX))
+					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "HeightRatio"), heightRatio))
 					{
 						context.Logger2.LogOutOfRange(FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Barcode, id), Resources.ZLM_Barcode1DInfo, Resources.ZLM_BarcodeHeight);
 					}
 				}
 				else return false;
 
-				gs1DataBarObject.HeightRatio = XXX;
+				gs1DataBarObject.HeightRatio = heightRatio;
 			}
 
 			if (context.InputData.HasEntry(section, "SP"))
@@ -209,77 +209,77 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 
 			if (context.InputData.HasEntry(section, "PH"))
 			{
-				int XXX;
+				int scaledOffset;
 				if (context.InputData.TryParse(section, "PH", out pw))
 				{
 					// Offsets are stored scaled by 10, so PH=3 becomes 30. The range check uses
 					// the scaled value.
-					if (!TryMultiply(pw, 10, out XXX)) return false;
+					if (!TryMultiply(pw, 10, out scaledOffset)) return false;
 
-					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "LaserPowerOffset"), XXX))
+					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "LaserPowerOffset"), scaledOffset))
 					{
 						context.Logger2.LogOutOfRange(FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Barcode, id), Resources.ZLM_Barcode1DInfo, Resources.ZLM_PowerCor);
 					}
 				}
 				else return false;
 
-				gs1DataBarObject.LaserPowerOffset = XXX;
+				gs1DataBarObject.LaserPowerOffset = scaledOffset;
 			}
 
 			if (context.InputData.HasEntry(section, "SH"))
 			{
 				int scanSpeedOffset;
-				int XXX;
+				int scaledOffset;
 				if (context.InputData.TryParse(section, "SH", out scanSpeedOffset))
 				{
 					// Scaled by 10 like PH; a failed scaling stops the conversion.
-					if (!TryMultiply(scanSpeedOffset, 10, out XXX)) return false;
+					if (!TryMultiply(scanSpeedOffset, 10, out scaledOffset)) return false;
 
-					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "ScanSpeedOffset"), XXX))
+					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "ScanSpeedOffset"), scaledOffset))
 					{
 						context.Logger2.LogOutOfRange(FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Barcode, id), Resources.ZLM_Barcode1DInfo, Resources.ZLM_ScanSpeedCor);
 					}
 				}
 				else return false;
 
-				gs1DataBarObject.ScanSpeedOffset = XXX;
+				gs1DataBarObject.ScanSpeedOffset = scaledOffset;
 			}
 
 			if (context.InputData.HasEntry(section, "WH"))
 			{
 				int pulseCycleOffset;
-				int XXX;
+				int scaledOffset;
 				if (context.InputData.TryParse(section, "WH", out pulseCycleOffset))
 				{
 					// Scaled by 10 like PH; a failed scaling stops the conversion.
-					if (!TryMultiply(pulseCycleOffset, 10, out XXX)) return false;
+					if (!TryMultiply(pulseCycleOffset, 10, out scaledOffset)) return false;
 
-					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "PulseCycleOffset"), XXX))
+					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "PulseCycleOffset"), scaledOffset))
 					{
 						context.Logger2.LogOutOfRange(FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Barcode, id), Resources.ZLM_Barcode1DInfo, Resources.ZLM_PulseCycleCor);
 					}
 				}
 				else return false;
 
-				gs1DataBarObject.PulseCycleOffset = XXX;
+				gs1DataBarObject.PulseCycleOffset = scaledOffset;
 			}
 
 			if (context.InputData.HasEntry(section, "BT"))
 			{
-				if (!context.InputData.TryParse(section, "BT", out tbt)) return false;
+				if (!context.InputData.TryParse(section, "BT", out useHumanReadable)) return false;
 
-				if (!context.Validator.IsBoolean(tbt))
+				if (!context.Validator.IsBoolean(useHumanReadable))
 				{
 					context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue,
 						new[] { FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Barcode, id), Resources.ZLM_Barcode1DInfo, Resources.ZLM_BarcodeHumanReadable },
 						new[] { FileConversionLogFormatter.FormatIndexedName(gs1DataBarObject, gs1DataBarObject.ID),
 							PropertyNameHelper.GetCategoryName(() => gs1DataBarObject.UseHumanReadable), PropertyNameHelper.GetDisplayName(() => gs1DataBarObject.UseHumanReadable) },
-						tbt, 1));
+						useHumanReadable, 1));
 
-					tbt = 1;
+					useHumanReadable = 1;
 				}
 
-				gs1DataBarObject.UseHumanReadable = tbt == 1;
+				gs1DataBarObject.UseHumanReadable = useHumanReadable == 1;
 			}
 
 			// The human-readable and composite steps run only after their flags are final. A
@@ -378,12 +378,12 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 
 			if (context.InputData.HasEntry(section, "BF"))
 			{
-				int peace;
+				int fontNumber;
 				if (context.InputData.TryParse(section, "BF", out bf))
 				{
 					// Old font numbers are mapped to current ones. An unmappable number keeps the
 					// object's existing font, and that font is logged as the replacement.
-					try { peace = GetObjectNumberConverter().ConvertFromFormerFontNumber(bf); }
+					try { fontNumber = GetObjectNumberConverter().ConvertFromFormerFontNumber(bf); }
 					catch (ArgumentOutOfRangeException)
 					{
 						var defaultFont = gs1DataBarObject.Font;
@@ -394,12 +394,12 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 								PropertyNameHelper.GetCategoryName(() => gs1DataBarObject.Font), PropertyNameHelper.GetDisplayName(() => gs1DataBarObject.Font) },
 							bf, defaultFont));
 
-						peace = defaultFont;
+						fontNumber = defaultFont;
 					}
 				}
 				else return false;
 
-				gs1DataBarObject.Font = peace;
+				gs1DataBarObject.Font = fontNumber;
 			}
 
 			if (context.InputData.HasEntry(section, "BD"))
@@ -419,58 +419,58 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 			if (context.InputData.HasEntry(section, "BPH"))
 			{
 				int pw;
-				int XXX;
+				int scaledOffset;
 				if (context.InputData.TryParse(section, "BPH", out pw))
 				{
 					// Scaled by 10, the same as the bar's PH offset.
-					if (!TryMultiply(pw, 10, out XXX)) return false;
+					if (!TryMultiply(pw, 10, out scaledOffset)) return false;
 
-					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "HumanReadableLaserPowerOffset"), XXX))
+					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "HumanReadableLaserPowerOffset"), scaledOffset))
 					{
 						context.Logger2.LogOutOfRange(FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Barcode, id), Resources.ZLM_BarcodeHumanReadble1DInfo, Resources.ZLM_PowerCor);
 					}
 				}
 				else return false;
 
-				gs1DataBarObject.HumanReadableLaserPowerOffset = XXX;
+				gs1DataBarObject.HumanReadableLaserPowerOffset = scaledOffset;
 			}
 
 			if (context.InputData.HasEntry(section, "BSH"))
 			{
 				int scanSpeedOffset;
-				int XXX;
+				int scaledOffset;
 				if (context.InputData.TryParse(section, "BSH", out scanSpeedOffset))
 				{
 					// Scaled by 10, the same as the bar's SH offset.
-					if (!TryMultiply(scanSpeedOffset, 10, out XXX)) return false;
+					if (!TryMultiply(scanSpeedOffset, 10, out scaledOffset)) return false;
 
-					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "HumanReadableScanSpeedOffset"), XXX))
+					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "HumanReadableScanSpeedOffset"), scaledOffset))
 					{
 						context.Logger2.LogOutOfRange(FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Barcode, id), Resources.ZLM_BarcodeHumanReadble1DInfo, Resources.ZLM_ScanSpeedCor);
 					}
 				}
 				else return false;
 
-				gs1DataBarObject.HumanReadableScanSpeedOffset = XXX;
+				gs1DataBarObject.HumanReadableScanSpeedOffset = scaledOffset;
 			}
 
 			if (context.InputData.HasEntry(section, "BWH"))
 			{
 				int pulseCycleOffset;
-				int XXX;
+				int scaledOffset;
 				if (context.InputData.TryParse(section, "BWH", out pulseCycleOffset))
 				{
 					// Scaled by 10, the same as the bar's WH offset.
-					if (!TryMultiply(pulseCycleOffset, 10, out XXX)) return false;
+					if (!TryMultiply(pulseCycleOffset, 10, out scaledOffset)) return false;
 
-					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "HumanReadablePulseCycleOffset"), XXX))
+					if (!context.Validator.IsInRange(PropertyNameHelper.GetPropertyDescriptor(gs1DataBarObject, "HumanReadablePulseCycleOffset"), scaledOffset))
 					{
 						context.Logger2.LogOutOfRange(FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_Barcode, id), Resources.ZLM_BarcodeHumanReadble1DInfo, Resources.ZLM_PulseCycleCor);
 					}
 				}
 				else return false;
 
-				gs1DataBarObject.HumanReadablePulseCycleOffset = XXX;
+				gs1DataBarObject.HumanReadablePulseCycleOffset = scaledOffset;
 			}
 
 			return true;

@@ -42,17 +42,17 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // When the section fails, the per-item logs under the Ethernet heading are
                 // replaced by a single invalid-format entry for the whole setting.
                 context.Logger2.RemoveLogs(Resources.ZLM_Ethernet);
-                string[] context2 =
+                string[] oldNames =
                 {
                     Resources.ZLM_EnvironmentSettings,
                     Resources.ZLM_Communication_IOSettings,
                     Resources.ZLM_Ethernet,
                 };
-                string[] context3 =
+                string[] newNames =
                 {
                     PropertyNameHelper.ToDisplayName(ethernet.GetType()),
                 };
-                context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidFormat, context2, context3));
+                context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidFormat, oldNames, newNames));
             }
         }
 
@@ -89,19 +89,19 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     }
                     else
                     {
-                        string[] context2 =
+                        string[] oldNames =
                         {
                             Resources.ZLM_EnvironmentSettings,
                             Resources.ZLM_Communication_IOSettings,
                             Resources.ZLM_Ethernet,
                             Resources.ZLM_IpAddress,
                         };
-                        string[] context3 =
+                        string[] newNames =
                         {
                             PropertyNameHelper.ToDisplayName(ethernet.GetType()),
                             PropertyNameHelper.GetDisplayName(() => ethernet.IP),
                         };
-                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, context2, context3, value, LmData.Properties.Constants.Default.IpAddressInit));
+                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, oldNames, newNames, value, LmData.Properties.Constants.Default.IpAddressInit));
                     }
                 }
             }
@@ -119,19 +119,19 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     }
                     else
                     {
-                        string[] context2 =
+                        string[] oldNames =
                         {
                             Resources.ZLM_EnvironmentSettings,
                             Resources.ZLM_Communication_IOSettings,
                             Resources.ZLM_Ethernet,
                             Resources.ZLM_SubnetMask,
                         };
-                        string[] context3 =
+                        string[] newNames =
                         {
                             PropertyNameHelper.ToDisplayName(ethernet.GetType()),
                             PropertyNameHelper.GetDisplayName(() => ethernet.SubnetMask),
                         };
-                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, context2, context3, value, "255.255.255.0"));
+                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, oldNames, newNames, value, "255.255.255.0"));
                     }
                 }
             }
@@ -148,19 +148,19 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     }
                     else
                     {
-                        string[] context2 =
+                        string[] oldNames =
                         {
                             Resources.ZLM_EnvironmentSettings,
                             Resources.ZLM_Communication_IOSettings,
                             Resources.ZLM_Ethernet,
                             Resources.ZLM_DefaultGateway,
                         };
-                        string[] context3 =
+                        string[] newNames =
                         {
                             PropertyNameHelper.ToDisplayName(ethernet.GetType()),
                             PropertyNameHelper.GetDisplayName(() => ethernet.DefaultGateway),
                         };
-                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, context2, context3, value, "0.0.0.0"));
+                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, oldNames, newNames, value, "0.0.0.0"));
                     }
                 }
             }
@@ -178,19 +178,19 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     }
                     else
                     {
-                        string[] context2 =
+                        string[] oldNames =
                         {
                             Resources.ZLM_EnvironmentSettings,
                             Resources.ZLM_Communication_IOSettings,
                             Resources.ZLM_Ethernet,
                             Resources.ZLM_Port,
                         };
-                        string[] context3 =
+                        string[] newNames =
                         {
                             PropertyNameHelper.ToDisplayName(ethernet.GetType()),
                             PropertyNameHelper.GetDisplayName(() => ethernet.CmdPort),
                         };
-                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, context2, context3, value, 9094));
+                        context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, oldNames, newNames, value, 9094));
                     }
                 }
                 else

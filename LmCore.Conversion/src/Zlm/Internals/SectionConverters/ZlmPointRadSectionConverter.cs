@@ -31,15 +31,15 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // OnConvert never sees it.
                 if (!ZlmFileDefinitions.PointRadSectionIds.Contains(key))
                 {
-                    string[] context2 =
+                    string[] oldNames =
                     {
                         FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_PointRad, key),
                     };
-                    string[] context3 =
+                    string[] newNames =
                     {
                         FileConversionLogFormatter.FormatIndexedName(pointRad),
                     };
-                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidFormat, context2, context3));
+                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidFormat, oldNames, newNames));
                     continue;
                 }
 
@@ -47,14 +47,14 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // A layer number outside LayerIds is logged and replaced with layer 0.
                 if (context.InputData.TryGetInt32(section, "WA", out value1) && !ZlmFileDefinitions.LayerIds.Contains(value1))
                 {
-                    string[] context2 =
+                    string[] oldNames =
                     {
                         FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_PointRad, key),
                         Resources.ZLM_LayerNo,
                     };
-                    int context3 = 0;
-                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, context2, (string[])null, value1, (object)context3));
-                    value1 = context3;
+                    int newLayerId = 0;
+                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidValue, oldNames, (string[])null, value1, (object)newLayerId));
+                    value1 = newLayerId;
                 }
                 int layerId = value1;
 
@@ -86,15 +86,15 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     // for the whole object.
                     context.Logger2.RemoveLogs(FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_PointRad, id));
 
-                    string[] context2 =
+                    string[] oldNames =
                     {
                         FileConversionLogFormatter.FormatIndexedName(Resources.ZLM_PointRad, id)
                     };
-                    string[] context3 =
+                    string[] newNames =
                     {
                         FileConversionLogFormatter.FormatIndexedName(pointRad),
                     };
-                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidFormat, context2, context3));
+                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.InvalidFormat, oldNames, newNames));
                 }
             }
         }
@@ -185,16 +185,16 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // An unsupported L index is logged and skipped. It does not fail the object.
                 if (!ZlmFileDefinitions.PointRadEntryIds.Contains(elementId))
                 {
-                    string[] context2 =
+                    string[] oldNames =
                     {
                         pointRadText,
                         elementText,
                     };
-                    string[] context3 =
+                    string[] newNames =
                     {
                         indexedName,
                     };
-                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.Unsupported, context2, context3));
+                    context.Logger2.Add(FileConversionLog.Create(FileConversionResults.Unsupported, oldNames, newNames));
                     continue;
                 }
 

@@ -41,11 +41,11 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 if (!StringHelper.CheckValidMarkingFileName(commentName, out validaterMessage))
                 {
                     commentName = defaultName;
-                    string[] context2 =
+                    string[] oldNames =
                     {
                         Resources.ZLM_RegistFileName,
                     };
-                    Logs.Add(FileConversionLog.Create(FileConversionResults.InvalidFormat, context2));
+                    Logs.Add(FileConversionLog.Create(FileConversionResults.InvalidFormat, oldNames));
                 }
                 file.Name = commentName;
             }
