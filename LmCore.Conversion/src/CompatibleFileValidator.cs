@@ -141,8 +141,7 @@ namespace LmCore.Conversion
         {
             // A non-enum type returns false before Enum.IsDefined is reached. Enum.IsDefined
             // throws when value is neither the enum type nor its underlying type.
-            bool ret = type.IsEnum && System.Enum.IsDefined(type, value);
-            return ret;
+            return type.IsEnum && System.Enum.IsDefined(type, value);
         }
 
 

@@ -157,8 +157,7 @@ namespace LmCore.Conversion
         private CompatibleMachineInfo GetMachineInfo(string modelName)
         {
             // With duplicate model names, the first entry wins.
-            var info = _machineInfos.Where(m => string.Compare(m.ModelName, modelName) == 0).FirstOrDefault();
-            return info;
+            return _machineInfos.Where(m => string.Compare(m.ModelName, modelName) == 0).FirstOrDefault();
         }
 
         /// <summary>

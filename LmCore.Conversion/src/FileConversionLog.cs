@@ -51,8 +51,7 @@ namespace LmCore.Conversion
             // Detail is always Nothing here, so the last two code digits are that enum's numeric
             // value.
             var code = ConvertToCode(result, FileConversionResultDetails.Nothing);
-            var log2 = Create(code, oldNames, newNames, oldValue, newValue);
-            return log2;
+            return Create(code, oldNames, newNames, oldValue, newValue);
         }
 
         /// <summary>
@@ -133,8 +132,7 @@ namespace LmCore.Conversion
         {
             // All five fields are joined even when empty, so empty fields show up as back-to-back
             // ", ".
-            var result = string.Join(", ", this.Code, this.OldNames, this.NewNames, this.OldValue, this.NewValue);
-            return result;
+            return string.Join(", ", this.Code, this.OldNames, this.NewNames, this.OldValue, this.NewValue);
         }
 
         /// <summary>
@@ -167,8 +165,7 @@ namespace LmCore.Conversion
 
                 // D2 pads to at least two digits (3 → "03"). Values over 99 produce three digits.
                 var tertiary = Convert.ToUInt32(detail).ToString("D2");
-                var ret = primary + secondary + tertiary;
-                return ret;
+                return primary + secondary + tertiary;
             }
 
             return string.Empty;

@@ -154,8 +154,7 @@ namespace LmCore.Conversion
                 sb = sb.AppendLine(Resources.RES_TextRowIndexesDuplicated).Append(logSp1);
             }
 
-            var ret = sb.ToString();
-            return ret;
+            return sb.ToString();
         }
 
         /// <summary>
@@ -240,8 +239,7 @@ namespace LmCore.Conversion
                 }
             }
 
-            var ret = sb.ToString();
-            return ret;
+            return sb.ToString();
         }
     }
 }

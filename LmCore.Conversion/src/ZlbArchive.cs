@@ -372,8 +372,7 @@ namespace LmCore.Conversion
 					WinFileSystemHelper.SetLastWriteTime(destPath, time);
 				}
 
-				FileInfo extractedFileInfo = new FileInfo(destPath);
-				return extractedFileInfo;
+				return new FileInfo(destPath);
 			}
 
 			return null;

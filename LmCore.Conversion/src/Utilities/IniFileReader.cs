@@ -73,8 +73,7 @@ namespace LmCore.Conversion.Utilities
 				}
 				if(0 < item.Count) data.Add(section, item);
 			}
-			var result = new IniFileData(data);
-			return result;
+			return new IniFileData(data);
 		}
 
 		public IniFileData ReadAllValues()
@@ -95,19 +94,16 @@ namespace LmCore.Conversion.Utilities
 				// empty sections.
 				if(0 < item.Count) data.Add(section, item);
 			}
-			var result = new IniFileData(data);
-			return result;
+			return new IniFileData(data);
 		}
 
 		private string[] GetSections()
 		{
-			var sections = GetProfileStrings(null, null, string.Empty);
-			return sections;
+			return GetProfileStrings(null, null, string.Empty);
 		}
 		private string[] GetKeys(string section)
 		{
-			var keys = GetProfileStrings(section, null, string.Empty);
-			return keys;
+			return GetProfileStrings(section, null, string.Empty);
 		}
 
 		private string GetString(string section, string key)
@@ -116,8 +112,7 @@ namespace LmCore.Conversion.Utilities
 			var values = new byte[1024];
 			var count = NativeMethods.GetPrivateProfileStringByByteArray(section, key, string.Empty, values, (uint)values.Length, this._internalPath);
 			// Bytes are decoded as Shift-JIS, whatever the system code page is.
-			var result = LmCore.Utility.EncodingBox.SJIS.GetString(values, 0, (int)count);
-			return result;
+			return LmCore.Utility.EncodingBox.SJIS.GetString(values, 0, (int)count);
 		}
 		/// <summary>
 		/// A null section lists the section names, and a null key lists a section's keys, as a list

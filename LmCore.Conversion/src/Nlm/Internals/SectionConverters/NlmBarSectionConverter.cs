@@ -333,8 +333,7 @@ namespace LmCore.Conversion.Nlm.Internals.SectionConverters
             // Function characters are converted with the V2 decode limit from the default
             // constants. Every barcode data field in this class goes through this one path.
             int maxLength = Constants.Default.DecodeFuncCharMaxV2;
-            string result = ConvertFunctionCharacter(inputData, maxLength, logger, oldNames, newNames);
-            return result;
+            return ConvertFunctionCharacter(inputData, maxLength, logger, oldNames, newNames);
         }
         
         /// <summary>Convert GS1DataBarObject properties by properties of input NLM file.</summary>

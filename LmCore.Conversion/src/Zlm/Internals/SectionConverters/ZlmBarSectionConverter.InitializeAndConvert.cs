@@ -287,16 +287,14 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             }
             // 読み取りに成功した中で最大のインデックスまでデータを連結させてしまう方針としている。
             string newLine = "\r\n";
-            string data = string.Join(newLine, dataList.GetRange(0, lastIndex + 1));
-            return data;
+            return string.Join(newLine, dataList.GetRange(0, lastIndex + 1));
         }
 
         private string ConvertCodeData(string inputData, FileConversionLogger logger, string[] oldNames, string[] newNames)
         {
             // Function characters are converted with the V2 maximum from the constants, and
             // problems are reported through the given logger and names.
-            var outputData = ConvertFunctionCharacter(inputData, LmData.Properties.Constants.Default.DecodeFuncCharMaxV2, logger, oldNames, newNames);
-            return outputData;
+            return ConvertFunctionCharacter(inputData, LmData.Properties.Constants.Default.DecodeFuncCharMaxV2, logger, oldNames, newNames);
         }
 
         #region 内部メソッド

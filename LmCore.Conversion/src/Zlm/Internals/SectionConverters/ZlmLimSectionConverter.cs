@@ -188,7 +188,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
 					// gives true.
 					if (!context.Validator.IsBoolean(isIncludeToday))
 					{
-						int outValue = (int)0;
+						int outValue = 0;
 						string[] oldFcuntionNames = new string[] { oldFunctionName, Properties.Resources.ZLM_ExpiryIncToday };
 						var oldFunctionCategoryName = PropertyNameHelper.GetCategoryName(() => expiry.IsIncludeToday);
 						var oldFunctionDisplayName = PropertyNameHelper.GetDisplayName(() => expiry.IsIncludeToday);

@@ -28,8 +28,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             // Reads only the Model Name entry from the file at path, then goes through GetName so
             // the same default applies as for data that is already loaded.
             var valueData = IniFileReaderEx.ReadValue(path, "Model", "Name");
-            var modelName = GetName(valueData);
-            return modelName;
+            return GetName(valueData);
         }
 
         internal static string GetName(Utilities.IniFileData inputData)
