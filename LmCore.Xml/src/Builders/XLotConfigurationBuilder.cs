@@ -47,7 +47,7 @@ namespace LmCore.Xml.Builders
             el.AddIfNotNull(sct.Build(XFunctionSettingsDef.LotConfiguration_LotType, shouldSkipDefaultValue: true));
             el.AddIfNotNull(sct.Build(XFunctionSettingsDef.LotConfiguration_LotUnit, shouldSkipDefaultValue: true));
 
-            var elcs = Build(XFunctionSettingsDef.LotPeriodCharacters);
+            var periodCharactersElement = Build(XFunctionSettingsDef.LotPeriodCharacters);
             var target = setting.LotTargetType;
             var unit = setting.Unit;
 
@@ -59,10 +59,10 @@ namespace LmCore.Xml.Builders
                 // dropped, ids 1 and 3 are written. Entries that compare equal all get the id of
                 // the first one.
                 var id = setting.PeriodSettings.IndexOf(s) + 1;
-                elcs.AddIfNotNullOrEmpty(BuildLotPeriodCharacter(s, id, target, unit));
+                periodCharactersElement.AddIfNotNullOrEmpty(BuildLotPeriodCharacter(s, id, target, unit));
             }
 
-            el.AddIfNotNullOrEmpty(elcs);
+            el.AddIfNotNullOrEmpty(periodCharactersElement);
 
             return el;
         }

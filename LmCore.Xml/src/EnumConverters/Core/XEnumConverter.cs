@@ -42,11 +42,11 @@ namespace LmCore.Xml.EnumConverters.Core
 
                 foreach (var item in GetStandardValues())
                 {
-                    var ev = item.value;
-                    var ax = item.text;
-                    if (IsSupported(ev) && ev.Equals(enumValue))
+                    var value = item.value;
+                    var text = item.text;
+                    if (IsSupported(value) && value.Equals(enumValue))
                     {
-                        return ax;
+                        return text;
                     }
                 }
             }

@@ -140,10 +140,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // the settings constants.
                 var fontNum = kv.Value.Item1;
                 var oldName = kv.Value.Item2;
-                var os = CreateFontFile(context, value, fontNum, oldName);
-                if (os != null)
+                var fontFile = CreateFontFile(context, value, fontNum, oldName);
+                if (fontFile != null)
                 {
-                    targets.FontFiles.Add(os);
+                    targets.FontFiles.Add(fontFile);
                 }
             }
         }
