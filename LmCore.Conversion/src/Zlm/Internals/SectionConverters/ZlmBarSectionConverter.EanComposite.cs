@@ -46,8 +46,8 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
             {
                 if (context.InputData.TryParse(key, "C_R", out val))
                 {
-                    int val2;
-                    context.InputData.TryGetInt32(key, "M", out val2);
+                    int modelNo;
+                    context.InputData.TryGetInt32(key, "M", out modelNo);
                     // This is reset first so that only the zero-rows path with M equal to 84 turns
                     // it on.
                     eanCodeObject.CompositeMinimizeRow = false;
@@ -55,7 +55,7 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                     // minimum row count; otherwise 0 is stored as CompositeRows.
                     if (val == 0)
                     {
-                        if (val2 == 84)
+                        if (modelNo == (int)ZlmFileDefinitions.Bar.Model.UccEan128CCC01)
                         {
                             eanCodeObject.CompositeMinimizeRow = true;
                             eanCodeObject.CompositeRowsCCC = LmData.Properties.Constants.Default.CompositeRowsMin;
@@ -63,11 +63,11 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                         else
                             eanCodeObject.CompositeRows = val;
                     }
-                    else if (context.Validator.EnabledCompositRowsEAN(eanCodeObject, val, val2))
+                    else if (context.Validator.EnabledCompositRowsEAN(eanCodeObject, val, modelNo))
                     {
                         // M equal to 84 sends the row count to CompositeRowsCCC instead of
                         // CompositeRows.
-                        if (val2 == 84)
+                        if (modelNo == (int)ZlmFileDefinitions.Bar.Model.UccEan128CCC01)
                             eanCodeObject.CompositeRowsCCC = val;
                         else
                             eanCodeObject.CompositeRows = val;

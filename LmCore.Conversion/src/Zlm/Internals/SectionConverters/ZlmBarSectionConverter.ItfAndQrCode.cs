@@ -438,10 +438,10 @@ namespace LmCore.Conversion.Zlm.Internals.SectionConverters
                 // previous value.
                 switch (model)
                 {
-                    case 16:
+                    case (int)ZlmFileDefinitions.Bar.Model.Qr00:
                         qrcodeObject.Model = QRModel.Model1;
                         break;
-                    case 17:
+                    case (int)ZlmFileDefinitions.Bar.Model.Qr01:
                         qrcodeObject.Model = QRModel.Model2;
                         break;
                     default:
