@@ -169,14 +169,14 @@ namespace LmCore.Conversion
 
         private static string ToBase36String(ulong value)
         {
-            ulong buf = 36;
+            ulong radix = 36;
             string ret = string.Empty;
             do {
-                var remainder = value % buf;
+                var remainder = value % radix;
                 // Digits run 0-9 then A-Z and are prepended, most significant first. For example,
                 // 71 gives 35 ('Z') and then 1, so "1Z".
                 ret = ((char)((remainder <= 9) ? (remainder + '0') : ((remainder - 10) + 'A'))) + ret;
-                value = value / buf;
+                value = value / radix;
             } while (0 < value);
             return ret;
         }
