@@ -134,8 +134,7 @@ namespace Navi.Messaging
             var defaultResult = MessageBoxResult.OK;
             // The button captions stay at their empty defaults, and MessageKey is the empty string
             // passed to the base.
-            var msg = new ConfirmationMessage2(text, caption, image, button, defaultResult);
-            return msg;
+            return new ConfirmationMessage2(text, caption, image, button, defaultResult);
         }
     }
 }

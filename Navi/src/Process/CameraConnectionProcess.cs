@@ -129,8 +129,7 @@ namespace Navi.Process
             var button = MessageBoxButton.OK;
             var defaultResult = MessageBoxResult.OK;
 
-            var message = new ConfirmationMessage2(text, caption, image, button, defaultResult);
-            return message;
+            return new ConfirmationMessage2(text, caption, image, button, defaultResult);
         }
 
         private static ConfirmationMessage2 CreateConnectionFailedMessage()
@@ -141,8 +140,7 @@ namespace Navi.Process
             var button = MessageBoxButton.OK;
             var defaultResult = MessageBoxResult.OK;
 
-            var message = new ConfirmationMessage2(text, caption, image, button, defaultResult);
-            return message;
+            return new ConfirmationMessage2(text, caption, image, button, defaultResult);
         }
 
         /// <summary>
@@ -157,8 +155,7 @@ namespace Navi.Process
             var button = MessageBoxButton.OK;
             var defaultResult = MessageBoxResult.OK;
 
-            var message = new ConfirmationMessage2(text, caption, image, button, defaultResult);
-            return message;
+            return new ConfirmationMessage2(text, caption, image, button, defaultResult);
         }
 
         #endregion Method

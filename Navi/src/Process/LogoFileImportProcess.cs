@@ -978,8 +978,7 @@ namespace Navi.Process
                     return false;
                 }
 
-                var result = this.ConfirmUpdateVecScaleCore(detailsText);
-                return result;
+                return this.ConfirmUpdateVecScaleCore(detailsText);
             }
         }
 
@@ -998,8 +997,7 @@ namespace Navi.Process
             const MessageBoxResult defaultResponceMsgboxBtn = MessageBoxResult.No;
 
             var confirm = new ConfirmationMessage2(errorMessage, title, icon, msgboxBtn, defaultResponceMsgboxBtn);
-            bool result = this.GetResponse(LogoFileImportProcessToken.Confirm, confirm)?.Response ?? false;
-            return result;
+            return this.GetResponse(LogoFileImportProcessToken.Confirm, confirm)?.Response ?? false;
         }
 
         private void ShowError(string errorMessage)
@@ -1069,8 +1067,7 @@ namespace Navi.Process
                 msgBtn = MessageBoxButton.OKCancel; // 「いいえ」を選択できない場合は、OK/Cancelで確認する。
             }
 
-            var message = new ConfirmationMessage2(details, title, icon, msgBtn, defaultResult);
-            return message;
+            return new ConfirmationMessage2(details, title, icon, msgBtn, defaultResult);
         }
 
         /// <summary>

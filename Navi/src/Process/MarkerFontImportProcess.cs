@@ -372,8 +372,7 @@ namespace Navi.Process
         /// <returns>登録フォント ファイル リソースのコレクション。</returns>
         protected virtual IEnumerable<ResourceFile> GetRegisteredResources()
         {
-            var resources = CommonFeatures.MarkingDataManager.MyRoot.ResourceFilesInternal.Values;
-            return resources;
+            return CommonFeatures.MarkingDataManager.MyRoot.ResourceFilesInternal.Values;
         }
 
         /// <summary>

@@ -277,8 +277,7 @@ namespace Navi.Process
             if (imptResult is null) return false;
 
             // Files whose spec version is not newer than the current one pass without a prompt.
-            bool initeConfirmed = this.ConfirmSpecVersion(imptResult.GetSpecVersion());
-            return initeConfirmed;
+            return this.ConfirmSpecVersion(imptResult.GetSpecVersion());
         }
         
         /// <summary>

@@ -246,8 +246,7 @@ namespace Navi.Process
                 // through the Busy token.
                 editorCtx = LongOperationExecuter.Execute(async () =>
                 {
-                    var ctx = await mgr.OpenCompatibleFileAsync(requestData);
-                    return ctx;
+                    return await mgr.OpenCompatibleFileAsync(requestData);
                 }
                 , m => GetResponse(NaviFileOpenProcessToken.Busy, m)
                 );
@@ -301,8 +300,7 @@ namespace Navi.Process
 
                 editorCtx = LongOperationExecuter.Execute(async () =>
                 {
-                    var ctx = await mgr.OpenNewFileAsync(fileType, modelName);
-                    return ctx;
+                    return await mgr.OpenNewFileAsync(fileType, modelName);
                 }
                 , m => GetResponse(NaviFileOpenProcessToken.Busy, m)
                 );
@@ -340,8 +338,7 @@ namespace Navi.Process
 
                 editorCtx = LongOperationExecuter.Execute(async () =>
                 {
-                    var ctx = await mgr.OpenFileAsync(path);
-                    return ctx;
+                    return await mgr.OpenFileAsync(path);
                 }
                 , m => GetResponse(NaviFileOpenProcessToken.Busy, m)
                 );
@@ -389,8 +386,7 @@ namespace Navi.Process
         {
             var defaultSourceModel = ConversionUtil.GetInstance().GetModelName(path);
             var fileType = ConversionUtil.GetInstance().ConvertToFileType(path);
-            var requestData = OpenOldFileConversionTargetModelSelector(fileType, isFixedTargetModel, defaultSourceModel);
-            return requestData;
+            return OpenOldFileConversionTargetModelSelector(fileType, isFixedTargetModel, defaultSourceModel);
         }
 
         /// <summary>
@@ -480,8 +476,7 @@ namespace Navi.Process
         public static IEnumerable<string> GetSelectableModels()
         {
             var machines = MachineParameterProvider.GetInstance().GetSelectableMachines(new string[] { "LP-GS051-RL" });
-            var models = machines.Select(m => m.ModelName).ToArray();
-            return models;
+            return machines.Select(m => m.ModelName).ToArray();
         }
 
         /// <summary>
@@ -505,8 +500,7 @@ namespace Navi.Process
                 Raise(NaviFileOpenProcessToken.CompatDir, msg);
             }
 
-            var response = Tuple.Create(dirPath, isCanceled);
-            return response;
+            return Tuple.Create(dirPath, isCanceled);
         }
 
         /// <summary>

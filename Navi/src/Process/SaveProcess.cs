@@ -40,8 +40,7 @@ namespace Navi.Process
 
                 // Step 1 writes into the working directory; step 2, in SaveRescuedFileAs, saves
                 // that file under a name the user picks.
-                var savePath = exportProc.RescueMarkFileStep1(file, workingDir);
-                return savePath;
+                return exportProc.RescueMarkFileStep1(file, workingDir);
             }
             catch
             {

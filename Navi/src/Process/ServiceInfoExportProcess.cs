@@ -135,8 +135,7 @@ namespace Navi.Process
                 // 引数作成。
                 var args = MoldLoggingDataExportArgsFactory.GetInstance().Create(parentDir, host);
                 var manager = new MoldLoggingDataExportManager();
-                var result = await manager.ExportAsync(args);
-                return result;
+                return await manager.ExportAsync(args);
             }, m => this.GetResponse(ServiceInfoExportProcessToken.Busy, m));
         }
 
@@ -179,8 +178,7 @@ namespace Navi.Process
                             return string.Empty;
                         }
                     }
-                    var copyDir = exportDir.CopyTempDirectoryFiles(parentDir);
-                    return copyDir;
+                    return exportDir.CopyTempDirectoryFiles(parentDir);
                 }
                 catch (Exception ex)
                 {

@@ -404,8 +404,7 @@ namespace Navi.Process {
             ConfirmationMessage2 info = CreateConfirmOverwriteMessageForMultipleFiles(editingFileName, fileNumbers, dstFileNo);
 
             // Returns null both for Cancel and when no response comes back.
-            bool? isContinue = GetResponse(TrueTypeSaveProcessToken.Confirm, info)?.Response;
-            return isContinue;
+            return GetResponse(TrueTypeSaveProcessToken.Confirm, info)?.Response;
         }
 
         /// <summary>

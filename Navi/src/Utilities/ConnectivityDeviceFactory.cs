@@ -33,8 +33,7 @@ namespace Navi.Utilities
             LeafStatus leaf)
         {
             // Both overloads always pass an empty string as the last Device argument.
-            var connectDevice = new Device(id, groupId, name, connectionInfo, version, password, status, leaf, "");
-            return connectDevice;
+            return new Device(id, groupId, name, connectionInfo, version, password, status, leaf, "");
         }
 
         /// <summary>
@@ -46,8 +45,7 @@ namespace Navi.Utilities
         {
             // Only the model ID carries data. The DeviceId text, name, version and password are
             // empty, and the other parts are default-constructed.
-            Device connectDevice = new Device(new DeviceId(id, ""), new GroupId(), "", new ConnectionInfo(), "", "", new DeviceStatus(), new LeafStatus(),"");
-            return connectDevice;
+            return new Device(new DeviceId(id, ""), new GroupId(), "", new ConnectionInfo(), "", "", new DeviceStatus(), new LeafStatus(),"");
         }
     }
 }

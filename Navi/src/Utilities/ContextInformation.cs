@@ -36,8 +36,7 @@ namespace Navi.Utilities
                 var instanceAs = instance as IComponent;
                 if (null != instanceAs)
                 {
-                    var target = instanceAs;
-                    return target;
+                    return instanceAs;
                 }
 
                 return null;

@@ -378,8 +378,7 @@ namespace Navi.Utilities
         private string BuildAliasName(IDestinationHost host)
         {
             // A missing alias becomes an empty string, so AliasName is never null.
-            var currentAliasName = (host != null) ? (host.GetAliasName() ?? string.Empty) : string.Empty;
-            return currentAliasName;
+            return (host != null) ? (host.GetAliasName() ?? string.Empty) : string.Empty;
         }
 
         /// <summary>

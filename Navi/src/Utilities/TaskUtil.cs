@@ -101,8 +101,7 @@ namespace Navi.Utilities
             }
 
             // Only faulted tasks report an exception. A canceled task returns null here.
-            AggregateException exception = task.IsFaulted ? task.Exception : null;
-            return exception;
+            return task.IsFaulted ? task.Exception : null;
         }
     }
 }

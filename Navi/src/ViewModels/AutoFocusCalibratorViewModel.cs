@@ -113,8 +113,7 @@ namespace Navi.ViewModels
                 {
                     // Scales the raw value by 1/1000, so 198500 becomes 198.5. A null raw value
                     // returns NaN.
-                    var result = value.Value * 1.0e-3;
-                    return result;
+                    return value.Value * 1.0e-3;
                 }
 
                 return double.NaN;

@@ -1774,8 +1774,7 @@ namespace Navi.ViewModels
 			proxy.Register(LogoFileImportProcessToken.Confirm, "MK_ShowMessageOnProgressViewer");
 			var process = new LogoFileImportProcess(proxy);
 
-			var result = process.ConfirmVecFileContents(resourceFiles, null);
-			return result;
+			return process.ConfirmVecFileContents(resourceFiles, null);
 		}
 
 		/// <summary>

@@ -92,8 +92,7 @@ namespace Navi.ViewModels
             };
             commitMessageArgs.NewValues.Add(Tuple.Create(descriptor, newValue));
 
-            var message = new GenericInteractionMessage<CommitPropertyItemValueMessageArgs>(commitMessageArgs);
-            return message;
+            return new GenericInteractionMessage<CommitPropertyItemValueMessageArgs>(commitMessageArgs);
         }
 
         /// <summary>システムバックアッププロセスのインスタンスを作成する。</summary>

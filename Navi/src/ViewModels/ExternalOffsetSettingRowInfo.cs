@@ -90,8 +90,7 @@ namespace Navi.ViewModels
                 // mm".
                 if (0 < lines.Count)
                 {
-                    var text = string.Join(", ", lines);
-                    return text;
+                    return string.Join(", ", lines);
                 }
             }
 

@@ -296,8 +296,7 @@ namespace Navi.ViewModels
 		    processMessenger.Register(WinFileSaveProcessToken.SaveFile, "MK_ShowSaveFileDialog");
 
 		    var factory = InternalSaveProcessFactory.GetInstance();
-		    var proc = factory.CreateSaveProcess(processMessenger);
-		    return proc;
+		    return factory.CreateSaveProcess(processMessenger);
 	    }
 
         /// <summary>

@@ -1129,8 +1129,7 @@ namespace Navi.ViewModels
             if (!string.IsNullOrEmpty(sourceText))
             {
                 sourceText = sourceText.ToLower();
-                var match = sourceText.Contains(filterText);
-                return match;
+                return sourceText.Contains(filterText);
             }
             return false;
         }

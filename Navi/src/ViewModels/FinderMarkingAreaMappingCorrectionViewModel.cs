@@ -1314,8 +1314,7 @@ namespace Navi.ViewModels
             // bytes of each int are kept, which is why the range check above is needed.
             var destBytes = new byte[] { sourceY[0], sourceY[1], sourceX[0], sourceX[1] };
 
-            int value = BitConverter.ToInt32(destBytes, 0);
-            return value;
+            return BitConverter.ToInt32(destBytes, 0);
         }
 
         public ICommand MoveUpMarkingAreaCornerPointCommand
@@ -1525,8 +1524,7 @@ namespace Navi.ViewModels
         {
             if (image is BitmapSource bitmapSource)
             {
-                var croppedBitmapSource = new CroppedBitmap(bitmapSource, new Int32Rect(left, top, size, size));
-                return croppedBitmapSource;
+                return new CroppedBitmap(bitmapSource, new Int32Rect(left, top, size, size));
             }
             return null;
         }
@@ -1539,8 +1537,7 @@ namespace Navi.ViewModels
 
             // Rect takes (x, y), so the left offset Item2 comes first.
             var imageArea = new Rect(pos.Item2, pos.Item1, imageSize, imageSize);
-            var imageDrawing = new ImageDrawing(croppedImage, imageArea);
-            return imageDrawing;
+            return new ImageDrawing(croppedImage, imageArea);
         }
 
         /// <summary>

@@ -235,8 +235,7 @@ namespace Navi.ViewModels
 			messenger.Register(MarkerFontImportProcessToken.Rename, "MK_ShowSimpleTextEditor");
 			messenger.Register(MarkerFontImportProcessToken.OpenFile, "MK_ShowOpenFileDialog");
 
-			var fontProcess = new SelectedHostFontImportProcess(messenger);
-			return fontProcess;
+			return new SelectedHostFontImportProcess(messenger);
 		}
 	}
 }

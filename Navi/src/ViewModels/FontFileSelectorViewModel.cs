@@ -514,8 +514,7 @@ namespace Navi.ViewModels
 
             // The process gets the current list object; a later RefreshOfflineFontList assigns a
             // new list, which this process does not see.
-            NaviToolFontImportProcess process = new NaviToolFontImportProcess( messenger, this.fontResources );
-            return process;
+            return new NaviToolFontImportProcess( messenger, this.fontResources );
         }
     }
 }

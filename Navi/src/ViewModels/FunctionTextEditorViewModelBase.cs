@@ -165,8 +165,7 @@ namespace Navi.ViewModels
         {
             if (this.TargetObject != null && this.CommitAction != null)
             {
-                bool result = CheckPrecondition?.Invoke() ?? false;
-                return result;
+                return CheckPrecondition?.Invoke() ?? false;
             }
 
             return false;
@@ -428,8 +427,7 @@ namespace Navi.ViewModels
                 return false;
             }
 
-            var result = fontFmly.Source.Contains("EUDC");
-            return result;
+            return fontFmly.Source.Contains("EUDC");
         }
     }
 }

@@ -516,8 +516,7 @@ namespace Navi.ViewModels
                 NaviFileOpenProcessToken.CompatLog,
                 "MK_ShowOldFileConversionLogDialog");
 
-            var ret = new NaviFileOpenProcess(messenger);
-            return ret;
+            return new NaviFileOpenProcess(messenger);
         }
 
         /// <summary>

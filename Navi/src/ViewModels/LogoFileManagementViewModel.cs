@@ -688,8 +688,7 @@ namespace Navi.ViewModels
                 return null;
             }
 
-            var filter = LogoFileManagementViewFilterFactory.GetInstance().CreateFilter(type, filterText);
-            return filter;
+            return LogoFileManagementViewFilterFactory.GetInstance().CreateFilter(type, filterText);
         }
 
         /// <summary>

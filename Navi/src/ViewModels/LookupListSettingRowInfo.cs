@@ -34,8 +34,7 @@ namespace Navi.ViewModels
             if (setting is LookupListItem s)
             {
                 // The summary is the item's Data, shown as is with no conversion or formatting.
-                var text = s.Data;
-                return text;
+                return s.Data;
             }
 
             return string.Empty;

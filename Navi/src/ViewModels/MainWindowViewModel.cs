@@ -892,8 +892,7 @@ namespace Navi.ViewModels
             proxy.Register(WinFileSaveProcessToken.Confirm, "MK_ShowMessage");
             proxy.Register(WinFileSaveProcessToken.SaveFile, "MK_ShowSaveFileDialog");
 
-            var proc = InternalSaveProcessFactory.GetInstance().CreateSaveProcess(proxy);
-            return proc;
+            return InternalSaveProcessFactory.GetInstance().CreateSaveProcess(proxy);
         }
 
         /// <summary>

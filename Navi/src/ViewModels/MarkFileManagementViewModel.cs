@@ -2122,8 +2122,7 @@ public class MarkFileManagementViewModel : FileManagementViewModelBase<MarkFileR
     {
         if (filterType is MarkFileManagementViewFilterType type)
         {
-            var filter = MarkFileManagementViewFilterFactory.GetInstance().CreateFilter(type, filterText);
-            return filter;
+            return MarkFileManagementViewFilterFactory.GetInstance().CreateFilter(type, filterText);
         }
 
         return null;

@@ -393,8 +393,7 @@ namespace Navi.ViewModels
         /// <returns>ベクトルガイドパイロット開始要求を開始できる場合は <c>true</c>、それ以外は <c>false</c> 。</returns>
         private bool CanStartGuideView()
         {
-            bool canStart = this.InnerStartGuideViewCommand.CanExecute(null);
-            return canStart;
+            return this.InnerStartGuideViewCommand.CanExecute(null);
         }
 
         /// <summary>
@@ -599,8 +598,7 @@ namespace Navi.ViewModels
                     // Micrometres to millimetres, e.g. 1250 becomes 1.25; null when nothing has
                     // been captured.
                     const double umTommRatio = 0.001;
-                    double value = innerValue.Value * umTommRatio;
-                    return value;
+                    return innerValue.Value * umTommRatio;
                 }
                 return null;
             }

@@ -860,8 +860,7 @@ namespace Navi.ViewModels
             MonitorRefreshSettings mrs = CommonFeatures.MonitorRefreshSettings;
             // Must stay the same as RefreshManualRefreshAllowable so the button state and the
             // command's can-execute agree.
-            bool canManual = !(mrs?.IsAutoRefresh ?? false);
-            return canManual;
+            return !(mrs?.IsAutoRefresh ?? false);
         }
         /// <summary>
         /// 公開停止状態変更画面を表示する

@@ -64,8 +64,7 @@ namespace Navi.ViewModels
             if (ramSetting != null)
             {
                 // The row summary is the marking text itself.
-                var summery = ramSetting.Data;
-                return summery;
+                return ramSetting.Data;
             }
             return string.Empty;
         }

@@ -208,8 +208,7 @@ namespace Navi.ViewModels
             // 緑：いずれかが書込可能
             // 赤：どちらも書込済
 
-            var result = (mainMacLocked & exMacLocked) ? Brushes.Red : Brushes.Green;
-            return result;
+            return (mainMacLocked & exMacLocked) ? Brushes.Red : Brushes.Green;
         }
 
         /// <summary>
@@ -439,8 +438,7 @@ namespace Navi.ViewModels
                 // A locked address shows its own fourth byte, and an unlocked one shows
                 // GetCurrentMacChar. "X2" on a uint pads to at least two digits but prints more
                 // above 0xFF, so 0x1A3 gives "1A3".
-                var octet3 = _isMainMacLocked ? _currentMainMac[3].ToString("X2") : _currentMacChar.ToString("X2");
-                return octet3;
+                return _isMainMacLocked ? _currentMainMac[3].ToString("X2") : _currentMacChar.ToString("X2");
             }
         }
 
@@ -522,8 +520,7 @@ namespace Navi.ViewModels
         {
             get
             {
-                var octet3 = _isExMacLocked ? _currentExMac[3].ToString("X2") : _currentMacChar.ToString("X2");
-                return octet3;
+                return _isExMacLocked ? _currentExMac[3].ToString("X2") : _currentMacChar.ToString("X2");
             }
         }
 
@@ -614,8 +611,7 @@ namespace Navi.ViewModels
         protected override bool InnerConfirm()
         {
             // 設定書込の確認メッセージを表示
-            var isConfirmed = ConfirmApplySetting(LmData.Properties.Resources.RES_ConfirmMacAddressWriting);
-            return isConfirmed;
+            return ConfirmApplySetting(LmData.Properties.Resources.RES_ConfirmMacAddressWriting);
         }
         #endregion
 

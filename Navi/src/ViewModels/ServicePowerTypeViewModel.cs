@@ -243,8 +243,7 @@ namespace Navi.ViewModels
                 }
             }
 
-            var isConfirmed = ConfirmApplySetting(LmData.Properties.Resources.RES_ConfirmPowerTypeWriting);
-            return isConfirmed;
+            return ConfirmApplySetting(LmData.Properties.Resources.RES_ConfirmPowerTypeWriting);
         }
         #endregion
 

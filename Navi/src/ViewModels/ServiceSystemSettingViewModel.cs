@@ -831,8 +831,7 @@ namespace Navi.ViewModels
             }
 
             // 設定情報書込の確認メッセージを表示
-            var isConfirmed = ConfirmApplySetting(LmData.Properties.Resources.RES_ConfirmSystemSettingWriting);
-            return isConfirmed;
+            return ConfirmApplySetting(LmData.Properties.Resources.RES_ConfirmSystemSettingWriting);
         }
 
         /// <summary>

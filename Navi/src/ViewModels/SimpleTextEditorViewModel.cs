@@ -204,8 +204,7 @@ namespace Navi.ViewModels
 
             var resMsg = GetMessageResponse("MK_ShowMessageOnSimpleTextEditor", message);
 
-            var resResult = resMsg?.Response;
-            return resResult;
+            return resMsg?.Response;
         }
 
         // 反映できるかどうかを返します。

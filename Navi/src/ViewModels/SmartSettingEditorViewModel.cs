@@ -606,8 +606,7 @@ namespace Navi.ViewModels
             var confirm = new ConfirmationMessage2(msg, caption, icon, MessageBoxButton.OKCancel, MessageBoxResult.Cancel);
             // A missing response counts as Cancel, which is also the default button, so nothing is
             // applied unless OK is chosen.
-            var res = this.GetMessageResponse("MK_ShowMessageOnSmartSettingEditor", confirm)?.Response ?? false;
-            return res;
+            return this.GetMessageResponse("MK_ShowMessageOnSmartSettingEditor", confirm)?.Response ?? false;
         }
 
         /// <summary>

@@ -377,8 +377,7 @@ namespace Navi.ViewModels
                 var usage = (SmartLaserSettingUsage)Usages.SelectedItem;
                 // Reading Usages and CurrentContrastLevel here creates them on first use.
                 var contrast = CurrentContrastLevel.Value;
-                var result = SmartLaserSettings.GetInstance().GetContrastLevelData(usage, contrast);
-                return result;
+                return SmartLaserSettings.GetInstance().GetContrastLevelData(usage, contrast);
             }
             return null;
         }

@@ -212,8 +212,7 @@ namespace Navi.ViewModels
                             .AppendFormat(COL_FORMAT, setting.EndCol);
                         break;
                 }
-                string result = builder.ToString();
-                return result;
+                return builder.ToString();
             }
             throw new NotImplementedException("ステップ＆リピート微調整設定が存在しません");
         }

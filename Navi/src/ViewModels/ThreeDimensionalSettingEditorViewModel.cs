@@ -852,8 +852,7 @@ namespace Navi.ViewModels
 				return Enumerable.Empty<object>();
 			}
 
-			var sources = nodes.Select(n => n.Source).ToArray();
-			return sources;
+			return nodes.Select(n => n.Source).ToArray();
 		}
 
 		private void SetSelectedObject(IEnumerable<object> sources, bool checkEquality = true)
@@ -1382,8 +1381,7 @@ namespace Navi.ViewModels
 			if (ThreeDimensionalShape.UnassignableId == targetId)
 			{
 				// Returns the first unassigned node, or null when the tree has none.
-				var ret = nodes.FirstOrDefault(n => n.IsUnassignedNode);
-				return ret;
+				return nodes.FirstOrDefault(n => n.IsUnassignedNode);
 			}
 
 			foreach (var node in nodes)

@@ -380,8 +380,7 @@ namespace Navi.ViewModels
         /// <returns>作成されたプロキシ</returns>
         internal MessengerProxy CreateMessengerProxy()
         {
-            var dmy = new MessengerProxy(this.Messenger2);
-            return dmy;
+            return new MessengerProxy(this.Messenger2);
         }
 
         /// <summary>

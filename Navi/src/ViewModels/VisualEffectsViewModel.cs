@@ -186,8 +186,7 @@ namespace Navi.ViewModels
 
 		private VisualEffectsSettings CreatePreviousSettings(VisualEffectsSettings source)
 		{
-			var prevSettings = (null != source) ? source.CreateClone() : new VisualEffectsSettings();
-			return prevSettings;
+			return (null != source) ? source.CreateClone() : new VisualEffectsSettings();
 		}
 
 		private VisualEffectsSettings Read()
