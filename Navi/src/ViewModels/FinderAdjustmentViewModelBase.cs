@@ -110,7 +110,7 @@ namespace Navi.ViewModels
             // Runs for every close reason, before the subclass's own close handling.
             process.Disconnect( turnOffLight: false , ignoreException: false);
 
-            (this as FinderAdjustmentViewModelBase).ProcessOnCloseDialog();
+            this.ProcessOnCloseDialog();
         }
     }
 }

@@ -995,7 +995,7 @@ namespace Navi.ViewModels
             }
 
             var mgr = CommonFeatures.MarkingDataManager;
-            var root = (MarkingFile)mgr.GetCurrentFile();
+            var root = mgr.GetCurrentFile();
             return CanEditFileContents(root);
         }
 
@@ -1069,7 +1069,7 @@ namespace Navi.ViewModels
             }
 
             var mgr = CommonFeatures.MarkingDataManager;
-            var root = (MarkingFile)mgr.GetCurrentFile();
+            var root = mgr.GetCurrentFile();
             return CanEditFileContents(root);
         }
 

@@ -3012,8 +3012,8 @@ namespace Navi.ViewModels
 			Point result = default(Point);
 			// Coordinates round to the nearest grid multiple. With interval 5000, 12600 gives
 			// 15000. 12500 gives 10000, because Math.Round rounds halves to even.
-			result.X = (int)Math.Round((double)wcsPoint.X / (double)_gridInterval) * _gridInterval;
-			result.Y = (int)Math.Round((double)wcsPoint.Y / (double)_gridInterval) * _gridInterval;
+			result.X = (int)Math.Round(wcsPoint.X / (double)_gridInterval) * _gridInterval;
+			result.Y = (int)Math.Round(wcsPoint.Y / (double)_gridInterval) * _gridInterval;
 			return result;
 		}
 
