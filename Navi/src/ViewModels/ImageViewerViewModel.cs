@@ -79,8 +79,8 @@ namespace Navi.ViewModels
 			{
 				return null;
 			}
-			bool flag = true;
-			bool flag2 = false;
+			bool renderBounds = true;
+			bool renderCameraImage = false;
 			MarkingAreaDrawingInfo markingAreaDrawingInfo = new MarkingAreaDrawingInfo();
 			bool is3DMode = Is3DMode(CurrentFile);
 			SetFlyingSettingRelatedData(markingAreaDrawingInfo, GetCommonFlyingSetting(), CurrentFile.FlyingSetting, is3DMode);
@@ -88,7 +88,7 @@ namespace Navi.ViewModels
 			markingAreaDrawingInfo.WcsDispRegion = _wcsDispRegion;
 			if (IsShowFinderViewer)
 			{
-				flag2 = true;
+				renderCameraImage = true;
 				markingAreaDrawingInfo.MarkingAreaFixedRect = _markingAreaBackground;
 				markingAreaDrawingInfo.CameraImage = CameraImage;
 				markingAreaDrawingInfo.HeadDirection = HeadDirection;
@@ -97,7 +97,7 @@ namespace Navi.ViewModels
 				// that case.
 				if (!markingAreaDrawingInfo.WorkReferencePosition.HasValue)
 				{
-					flag = false;
+					renderBounds = false;
 				}
 			}
 			// The bitmap is 96 DPI, so one pixel equals one WPF unit. Freezing it afterwards makes
@@ -106,11 +106,11 @@ namespace Navi.ViewModels
 			DrawingVisual drawingVisual = new DrawingVisual();
 			using (MarkingAreaGeometry markingAreaGeometry = new MarkingAreaGeometry(Scale, _offset))
 			{
-				if (flag)
+				if (renderBounds)
 				{
 					markingAreaGeometry.RenderBounds(renderTargetBitmap, drawingVisual, markingAreaDrawingInfo);
 				}
-				if (flag2)
+				if (renderCameraImage)
 				{
 					// The camera image is rendered after the bounds into the same bitmap.
 					markingAreaGeometry.RenderCameraImage(renderTargetBitmap, drawingVisual, markingAreaDrawingInfo);
@@ -235,20 +235,20 @@ namespace Navi.ViewModels
 			// otherwise.
 			bool current = CurrentFile.ExternalOffset.CurrentPower == 0;
 			MarkingDataSelectionInfo selectionInfo = MyDataManager.SelectionInfo;
-			IEnumerable<ItemBase> enumerable = selectionInfo.SelectedItems;
-			bool flag = enumerable.Count() != 0;
-			bool flag2 = false;
-			if (flag)
+			IEnumerable<ItemBase> currentSelection = selectionInfo.SelectedItems;
+			bool hasSelection = currentSelection.Count() != 0;
+			bool firstSelectedIsGroup = false;
+			if (hasSelection)
 			{
-				flag2 = enumerable.FirstOrDefault() is ObjectGroup;
+				firstSelectedIsGroup = currentSelection.FirstOrDefault() is ObjectGroup;
 			}
-			int? num = selectionInfo.SelectedFilteringShapeId;
+			int? filterShapeId = selectionInfo.SelectedFilteringShapeId;
 			// The Monitor viewer filters by the monitoring shape id, and other viewers by the
 			// filtering shape id. With an id set, objects of groups tied to another 3D shape are
 			// not drawn.
 			if (ImageViewerType.Monitor == _viewerType)
 			{
-				num = selectionInfo.SelectedMonitoringShapeId;
+				filterShapeId = selectionInfo.SelectedMonitoringShapeId;
 			}
 			DrawingVisual visual = new DrawingVisual();
 			using MarkingDataGeometry geom = new MarkingDataGeometry(Scale, _offset, _transformParameter);
@@ -270,14 +270,14 @@ namespace Navi.ViewModels
 					continue;
 				}
 				bool isSelected = _trackerManager.SelectedTrackers.Contains(tracker);
-				if (flag)
+				if (hasSelection)
 				{
 					// When a group is the first selected item and editing is allowed, an object
 					// counts as selected if its parent group is selected. Otherwise the tracker's
 					// own selection state decides.
-					isSelected = ((!(flag2 && AllowEdit)) ? _trackerManager.SelectedTrackers.Contains(tracker) : enumerable.Contains(markingObjectBase.Parent));
+					isSelected = ((!(firstSelectedIsGroup && AllowEdit)) ? _trackerManager.SelectedTrackers.Contains(tracker) : currentSelection.Contains(markingObjectBase.Parent));
 				}
-				if (num.HasValue && num.Value != objectGroup.RelatedThreeDimensionalShapeId)
+				if (filterShapeId.HasValue && filterShapeId.Value != objectGroup.RelatedThreeDimensionalShapeId)
 				{
 					continue;
 				}
@@ -375,12 +375,12 @@ namespace Navi.ViewModels
 				// trackers are collected and drawn.
 				_trackerManager.UpdateRotateHandle(Scale);
 				IEnumerable<TrackerBase> trackers = ResolveRenderingTrackers();
-				string text = ResolveOperationInfoText();
+				string infoText = ResolveOperationInfoText();
 				using (TrackerGeometry trackerGeometry = new TrackerGeometry(Scale, _offset, _transformParameter))
 				{
 					trackerGeometry.PrepareTransform(CurrentFile);
 					trackerGeometry.RenderTrackers(renderTargetBitmap, drawingVisual, trackers);
-					trackerGeometry.RenderInfoText(renderTargetBitmap, drawingVisual, text, CursorPos);
+					trackerGeometry.RenderInfoText(renderTargetBitmap, drawingVisual, infoText, CursorPos);
 				}
 			}
 			renderTargetBitmap.Freeze();
@@ -398,21 +398,21 @@ namespace Navi.ViewModels
 			// handles.
 			if (IsShowFinderViewer && IsShowMarkingLayoutResolved)
 			{
-				List<TrackerBase> list = new List<TrackerBase>();
+				List<TrackerBase> markableTrackers = new List<TrackerBase>();
 				{
 					foreach (TrackerBase item in selectedTrackers)
 					{
 						ItemBase relatedMarkData = item.RelatedMarkData;
 						if (relatedMarkData is ObjectGroup objectGroup && objectGroup.IsMarkable)
 						{
-							list.Add(item);
+							markableTrackers.Add(item);
 						}
 						else if (relatedMarkData is MarkingObjectBase markingObjectBase && MarkingObjectPropertyResolver.GetIsMarkableResolved(markingObjectBase))
 						{
-							list.Add(item);
+							markableTrackers.Add(item);
 						}
 					}
-					return list;
+					return markableTrackers;
 				}
 			}
 			// A copy is returned, so later changes to the selected trackers do not alter what is
@@ -462,9 +462,9 @@ namespace Navi.ViewModels
 			{
 				return;
 			}
-			int num = _trackerManager.RotatedAngle(_operationBaseTracker);
+			int rotatedAngle = _trackerManager.RotatedAngle(_operationBaseTracker);
 			// The angle comes in thousandths of a degree. For example, 45000 is shown as 45.
-			_objAngleText = string.Format(Resources.RES_ImageViewerAngleTooltipFormat, (double)num / 1000.0);
+			_objAngleText = string.Format(Resources.RES_ImageViewerAngleTooltipFormat, (double)rotatedAngle / 1000.0);
 		}
 
 		private void RefreshExpandInfo()
@@ -473,31 +473,31 @@ namespace Navi.ViewModels
 			{
 				return;
 			}
-			bool flag = true;
+			bool showsSize = true;
 			// Straight lines and non-straight text show no size text while being resized.
 			if (_operationBaseTracker is StraightLineTracker)
 			{
-				flag = false;
+				showsSize = false;
 			}
 			else if (_operationBaseTracker is TextTracker textTracker && !textTracker.CurrentShape.IsStraightText())
 			{
-				flag = false;
+				showsSize = false;
 			}
-			string text = string.Empty;
-			if (flag)
+			string expandInfoText = string.Empty;
+			if (showsSize)
 			{
 				if (_operationBaseTracker is CustomShapeTracker operationBaseTracker)
 				{
-					text = _trackerManager.CreateCustomShapeExpandInfo(operationBaseTracker);
+					expandInfoText = _trackerManager.CreateCustomShapeExpandInfo(operationBaseTracker);
 				}
 				else
 				{
 					int dpWidth = 0, dpHeight = 0;
 					_trackerManager.ExpandedObjSize(_operationBaseTracker, out dpWidth, out dpHeight);
-					text = string.Format(Resources.RES_ImageViewerSizeTooltipFormat, (double)dpWidth / 1000.0, (double)dpHeight / 1000.0);
+					expandInfoText = string.Format(Resources.RES_ImageViewerSizeTooltipFormat, (double)dpWidth / 1000.0, (double)dpHeight / 1000.0);
 				}
 			}
-			_objExpandText = text;
+			_objExpandText = expandInfoText;
 		}
 
 		private Rect _selectionRect = Rect.Empty;
@@ -895,8 +895,8 @@ namespace Navi.ViewModels
 			RemoveTaggedDisposable(tag);
 			if (settings != null)
 			{
-				IDisposable value = EventListenerFactory.CreatePropertyChangedEventListener(settings, OnLmDataSettingsPropertyChanged, true);
-				AddTaggedDisposable(tag, value);
+				IDisposable listener = EventListenerFactory.CreatePropertyChangedEventListener(settings, OnLmDataSettingsPropertyChanged, true);
+				AddTaggedDisposable(tag, listener);
 			}
 		}
 
@@ -914,8 +914,8 @@ namespace Navi.ViewModels
 			RemoveTaggedDisposable(tag);
 			if (context != null)
 			{
-				IDisposable value = EventListenerFactory.CreatePropertyChangedEventListener(context, OnSharedEditingContextPropertyChanged, true);
-				AddTaggedDisposable(tag, value);
+				IDisposable listener = EventListenerFactory.CreatePropertyChangedEventListener(context, OnSharedEditingContextPropertyChanged, true);
+				AddTaggedDisposable(tag, listener);
 			}
 		}
 
@@ -1213,7 +1213,7 @@ namespace Navi.ViewModels
 			RemoveTaggedDisposable(tag);
 			if (vm != null)
 			{
-				IDisposable value = new LivetWeakEventListener<EventHandler<ImageOverviewViewportMovedEventArgs>, ImageOverviewViewportMovedEventArgs>(
+				IDisposable listener = new LivetWeakEventListener<EventHandler<ImageOverviewViewportMovedEventArgs>, ImageOverviewViewportMovedEventArgs>(
 					(EventHandler<ImageOverviewViewportMovedEventArgs> h) => new EventHandler<ImageOverviewViewportMovedEventArgs>(h.Invoke),
 					delegate(EventHandler<ImageOverviewViewportMovedEventArgs> h)
 					{
@@ -1224,7 +1224,7 @@ namespace Navi.ViewModels
 						vm.ViewportMoved -= h;
 					},
 					ImageOverviewControlViewModel_ViewportMoved);
-				AddTaggedDisposable(tag, value);
+				AddTaggedDisposable(tag, listener);
 			}
 		}
 
@@ -1834,30 +1834,30 @@ namespace Navi.ViewModels
 			{
 				return;
 			}
-			bool flag = false;
+			bool trackerActed = false;
 			switch (CurrentTrackerAction)
 			{
 			case TrackerAction.EXPAND:
 				ActExpantion(mousePos);
-				flag = true;
+				trackerActed = true;
 				break;
 			case TrackerAction.MOVE:
 				ActMove(mousePos);
-				flag = true;
+				trackerActed = true;
 				break;
 			case TrackerAction.ROTATE:
 				ActRotate(mousePos);
-				flag = true;
+				trackerActed = true;
 				break;
 			case TrackerAction.RECT_SELECT:
 				ActRectSelect(mousePos);
-				flag = true;
+				trackerActed = true;
 				break;
 			case TrackerAction.NONE:
 				ActNone(mousePos);
 				break;
 			}
-			if (flag)
+			if (trackerActed)
 			{
 				RefreshImages(RefreshImageTarget.Tracker, doUpdateOffset: true);
 			}
@@ -2075,29 +2075,29 @@ namespace Navi.ViewModels
 
 		private void EndOperation()
 		{
-			bool flag = false;
+			bool trackerActionEnded = false;
 			switch (CurrentTrackerAction)
 			{
 			case TrackerAction.EXPAND:
 				EndExpantion();
-				flag = true;
+				trackerActionEnded = true;
 				break;
 			case TrackerAction.MOVE:
 				EndMove();
-				flag = true;
+				trackerActionEnded = true;
 				break;
 			case TrackerAction.ROTATE:
 				EndRotate();
-				flag = true;
+				trackerActionEnded = true;
 				break;
 			case TrackerAction.RECT_SELECT:
 				EndRectSelect();
-				flag = true;
+				trackerActionEnded = true;
 				break;
 			case TrackerAction.NONE:
 				break;
 			}
-			if (flag)
+			if (trackerActionEnded)
 			{
 				RefreshImages(RefreshImageTarget.Tracker, doUpdateOffset: true);
 			}
@@ -2125,24 +2125,24 @@ namespace Navi.ViewModels
 		{
 			if (items != null)
 			{
-				List<ItemBase> list = new List<ItemBase>();
-				bool flag = IsShowFinderViewer && IsShowMarkingLayoutResolved;
+				List<ItemBase> markableItems = new List<ItemBase>();
+				bool markableOnly = IsShowFinderViewer && IsShowMarkingLayoutResolved;
 				foreach (ItemBase item in items)
 				{
 					if (item is ObjectGroup objectGroup)
 					{
-						if (!flag || objectGroup.IsMarkable)
+						if (!markableOnly || objectGroup.IsMarkable)
 						{
-							list.Add(item);
+							markableItems.Add(item);
 							continue;
 						}
 					}
-					if (item is MarkingObjectBase markingObjectBase && (!flag || MarkingObjectPropertyResolver.GetIsMarkableResolved(markingObjectBase)))
+					if (item is MarkingObjectBase markingObjectBase && (!markableOnly || MarkingObjectPropertyResolver.GetIsMarkableResolved(markingObjectBase)))
 					{
-						list.Add(item);
+						markableItems.Add(item);
 					}
 				}
-				return list;
+				return markableItems;
 			}
 			return Enumerable.Empty<ItemBase>();
 		}
@@ -2208,13 +2208,13 @@ namespace Navi.ViewModels
 			ItemBase itemBase = MyDataManager.SelectionInfo.SelectedItems.FirstOrDefault();
 			if (itemBase != null)
 			{
-				bool flag = item is ObjectGroup;
-				bool flag2 = itemBase is ObjectGroup;
-				if (flag && !flag2)
+				bool itemIsGroup = item is ObjectGroup;
+				bool selectionIsGroup = itemBase is ObjectGroup;
+				if (itemIsGroup && !selectionIsGroup)
 				{
 					return false;
 				}
-				if (!flag && flag2)
+				if (!itemIsGroup && selectionIsGroup)
 				{
 					return false;
 				}
@@ -2452,17 +2452,17 @@ namespace Navi.ViewModels
 			// The corners are converted with a fresh parameter that carries only the general mode,
 			// not the offsets. The full _transformParameter is passed to FindTrackers instead.
 			Point wcsStart = CoordinateConverter.ToWorldCoord(new Point(rect.X, rect.Y), _offset, Scale, coordinateTransformParameter);
-			System.Drawing.Point point = MyPointConverter.ConvertWindowPtToDrawPt(wcsStart);
+			System.Drawing.Point drawStart = MyPointConverter.ConvertWindowPtToDrawPt(wcsStart);
 			Point wcsEnd = CoordinateConverter.ToWorldCoord(new Point(rect.X + rect.Width, rect.Y + rect.Height), _offset, Scale, coordinateTransformParameter);
-			System.Drawing.Point point2 = MyPointConverter.ConvertWindowPtToDrawPt(wcsEnd);
-			List<TrackerBase> list = _trackerManager?.FindTrackers(point, point2, _transformParameter)?.ToList();
-			if (list != null)
+			System.Drawing.Point drawEnd = MyPointConverter.ConvertWindowPtToDrawPt(wcsEnd);
+			List<TrackerBase> foundTrackers = _trackerManager?.FindTrackers(drawStart, drawEnd, _transformParameter)?.ToList();
+			if (foundTrackers != null)
 			{
 				MarkingDataSelectionInfo selectionInfo = MyDataManager.SelectionInfo;
 				int? selectedShapeId = selectionInfo.SelectedFilteringShapeId;
 				// Trackers whose group belongs to a different 3D shape than the filtering shape id
 				// are dropped. Trackers with no group or no filter are kept.
-				IEnumerable<TrackerBase> enumerable = list.Where(delegate(TrackerBase t)
+				IEnumerable<TrackerBase> shapeTrackers = foundTrackers.Where(delegate(TrackerBase t)
 				{
 					ObjectGroup objectGroup = t?.RelatedMarkData?.GetParent<ObjectGroup>();
 					if (objectGroup != null && selectedShapeId.HasValue && selectedShapeId != objectGroup.RelatedThreeDimensionalShapeId)
@@ -2471,38 +2471,38 @@ namespace Navi.ViewModels
 					}
 					return true;
 				});
-				if (list.Count != 0)
+				if (foundTrackers.Count != 0)
 				{
-					IEnumerable<ItemBase> items = enumerable.Where((TrackerBase t) => t.RelatedMarkData != null).Select((TrackerBase t) => t.RelatedMarkData);
-					IEnumerable<ItemBase> enumerable2 = FilterSelectedItems(items);
+					IEnumerable<ItemBase> items = shapeTrackers.Where((TrackerBase t) => t.RelatedMarkData != null).Select((TrackerBase t) => t.RelatedMarkData);
+					IEnumerable<ItemBase> hitItems = FilterSelectedItems(items);
 					IEnumerable<ItemBase> selectedItems = selectionInfo.SelectedItems;
 					if (selectedItems.Count() != 0)
 					{
 						// Selections never mix groups and objects, so the first hit item decides
 						// whether the rectangle result may join the current selection. If it
 						// can't, the selection is left as it was.
-						if (enumerable2.Any() && CanSelect(enumerable2.First()))
+						if (hitItems.Any() && CanSelect(hitItems.First()))
 						{
 							// Example of the inverse select: with {A, B} selected and {B, C} in
 							// the rectangle, the union is {A, B, C}, the overlap is {B}, and the
 							// result is {A, C}. Items already selected are toggled off and new
 							// ones are added.
-							ItemBase[] array = selectedItems.Union(enumerable2).ToArray();
+							ItemBase[] mergedItems = selectedItems.Union(hitItems).ToArray();
 							if (_isInvSelect)
 							{
-								ItemBase[] first = selectedItems.Intersect(enumerable2).ToArray();
-								ItemBase[] targets = array.Except(first).ToArray();
+								ItemBase[] first = selectedItems.Intersect(hitItems).ToArray();
+								ItemBase[] targets = mergedItems.Except(first).ToArray();
 								selectionInfo.ReInitialize(targets);
 							}
 							else
 							{
-								selectionInfo.ReInitialize(array);
+								selectionInfo.ReInitialize(mergedItems);
 							}
 						}
 					}
 					else
 					{
-						selectionInfo.ReInitialize(enumerable2);
+						selectionInfo.ReInitialize(hitItems);
 					}
 				}
 			}
@@ -2521,10 +2521,10 @@ namespace Navi.ViewModels
 
 		private void MakeScaleMenu()
 		{
-			int num = Convert.ToInt32((double)Constants.Default.ImageScaleMin * 100.0);
-			int num2 = Convert.ToInt32((double)Constants.Default.ImageScaleMax * 100.0);
-			int i = num;
-			while (i <= num2)
+			int minScalePercent = Convert.ToInt32((double)Constants.Default.ImageScaleMin * 100.0);
+			int maxScalePercent = Convert.ToInt32((double)Constants.Default.ImageScaleMax * 100.0);
+			int i = minScalePercent;
+			while (i <= maxScalePercent)
 			{
 				_scaleItems.Add(i);
 				// Each step is the power of ten below the current value. For example, from 10 the
@@ -2541,17 +2541,17 @@ namespace Navi.ViewModels
 			{
 				return;
 			}
-			int num = Convert.ToInt32((double)Constants.Default.ImageScaleMin * 100.0);
-			int num2 = Convert.ToInt32((double)Constants.Default.ImageScaleMax * 100.0);
+			int minScalePercent = Convert.ToInt32((double)Constants.Default.ImageScaleMin * 100.0);
+			int maxScalePercent = Convert.ToInt32((double)Constants.Default.ImageScaleMax * 100.0);
 			int currentScale = Convert.ToInt32(Scale * 100.0);
 			// The current scale is clamped to the menu range first. Zoom in then picks the next
 			// larger menu item; for example, 137 percent goes to 200.
-			currentScale = Math.Max(num, Math.Min(currentScale, num2));
-			if (currentScale < num2)
+			currentScale = Math.Max(minScalePercent, Math.Min(currentScale, maxScalePercent));
+			if (currentScale < maxScalePercent)
 			{
-				int num3 = _scaleItems.Where((int i) => i > currentScale).Min();
-				num3 = Math.Max(num, Math.Min(num3, num2));
-				SetScale((double)num3 / 100.0);
+				int nextScalePercent = _scaleItems.Where((int i) => i > currentScale).Min();
+				nextScalePercent = Math.Max(minScalePercent, Math.Min(nextScalePercent, maxScalePercent));
+				SetScale((double)nextScalePercent / 100.0);
 			}
 		}
 
@@ -2561,16 +2561,16 @@ namespace Navi.ViewModels
 			{
 				return;
 			}
-			int num = Convert.ToInt32((double)Constants.Default.ImageScaleMin * 100.0);
-			int num2 = Convert.ToInt32((double)Constants.Default.ImageScaleMax * 100.0);
+			int minScalePercent = Convert.ToInt32((double)Constants.Default.ImageScaleMin * 100.0);
+			int maxScalePercent = Convert.ToInt32((double)Constants.Default.ImageScaleMax * 100.0);
 			int currentScale = Convert.ToInt32(Scale * 100.0);
-			currentScale = Math.Max(num, Math.Min(currentScale, num2));
-			if (currentScale > num)
+			currentScale = Math.Max(minScalePercent, Math.Min(currentScale, maxScalePercent));
+			if (currentScale > minScalePercent)
 			{
 				// Zoom out picks the next smaller item; for example, 137 percent goes to 100.
-				int num3 = _scaleItems.Where((int i) => i < currentScale).Max();
-				num3 = Math.Max(num, Math.Min(num3, num2));
-				SetScale((double)num3 / 100.0);
+				int nextScalePercent = _scaleItems.Where((int i) => i < currentScale).Max();
+				nextScalePercent = Math.Max(minScalePercent, Math.Min(nextScalePercent, maxScalePercent));
+				SetScale((double)nextScalePercent / 100.0);
 			}
 		}
 
@@ -2594,19 +2594,19 @@ namespace Navi.ViewModels
 			{
 				return;
 			}
-			bool flag = false;
+			bool scrolled = false;
 			if (horizontalScrollBar.ScrollBarVisible)
 			{
 				int pixel = (int)CoordinateConverter.ToWorldDistance(dcsMoveX, Scale);
 				// The value is subtracted, so the content follows the drag.
-				flag |= horizontalScrollBar.SetScrollValue(horizontalScrollBar.ScrollValue - pixel);
+				scrolled |= horizontalScrollBar.SetScrollValue(horizontalScrollBar.ScrollValue - pixel);
 			}
 			if (verticalScrollBar.ScrollBarVisible)
 			{
 				int pixel2 = (int)CoordinateConverter.ToWorldDistance(dcsMoveY, Scale);
-				flag |= verticalScrollBar.SetScrollValue(verticalScrollBar.ScrollValue - pixel2);
+				scrolled |= verticalScrollBar.SetScrollValue(verticalScrollBar.ScrollValue - pixel2);
 			}
-			if (flag)
+			if (scrolled)
 			{
 				WcsDisplayCenterX = horizontalScrollBar.ScrollValue;
 				// World Y is the negated vertical scroll value, as in the constructor.
@@ -2629,17 +2629,17 @@ namespace Navi.ViewModels
 				return;
 			}
 			ImageViewerScrollBarParam imageViewerScrollBarParam = (isHorizontal ? horizontalScrollBar : verticalScrollBar);
-			bool flag = false;
+			bool scrolled = false;
 			if (imageViewerScrollBarParam.ScrollBarVisible)
 			{
 				double umPerPx = DisplayScaleConverter.ToUmPerPx(Scale);
 				// One wheel notch scrolls half its delta in pixels, converted to world units. For
 				// example, a delta of 120 at 10 units per pixel gives -600, so wheel-up moves the
 				// view up.
-				int num = (int)((double)wheeldata * -0.5 * umPerPx);
-				flag |= imageViewerScrollBarParam.SetScrollValue(imageViewerScrollBarParam.ScrollValue + num);
+				int scrollDelta = (int)((double)wheeldata * -0.5 * umPerPx);
+				scrolled |= imageViewerScrollBarParam.SetScrollValue(imageViewerScrollBarParam.ScrollValue + scrollDelta);
 			}
-			if (flag)
+			if (scrolled)
 			{
 				WcsDisplayCenterX = horizontalScrollBar.ScrollValue;
 				WcsDisplayCenterY = -verticalScrollBar.ScrollValue;
@@ -2660,17 +2660,17 @@ namespace Navi.ViewModels
 			{
 				return;
 			}
-			bool flag = false;
-			flag |= horizontalScrollBar.SetScrollValue((int)hNewValue);
-			flag |= verticalScrollBar.SetScrollValue((int)vNewValue);
-			if (flag)
+			bool scrolled = false;
+			scrolled |= horizontalScrollBar.SetScrollValue((int)hNewValue);
+			scrolled |= verticalScrollBar.SetScrollValue((int)vNewValue);
+			if (scrolled)
 			{
 				WcsDisplayCenterX = horizontalScrollBar.ScrollValue;
 				WcsDisplayCenterY = -verticalScrollBar.ScrollValue;
-				bool num = UpdateDisplayRegion();
+				bool regionChanged = UpdateDisplayRegion();
 				if (doRefresh)
 				{
-					if (num)
+					if (regionChanged)
 					{
 						PaintOverview();
 					}
@@ -2701,30 +2701,30 @@ namespace Navi.ViewModels
 					// The images are built on the UI dispatcher at Render priority. Only the image
 					// types that were requested come back. A null entry still replaces the
 					// property, which clears that layer.
-					Dictionary<ImageType, ImageSource> dictionary = await DispatcherHelper.UIDispatcher.InvokeAsync(() => RefreshImagesCore(target), DispatcherPriority.Render);
-					if (dictionary.TryGetValue(ImageType.AreaBackground, out var value))
+					Dictionary<ImageType, ImageSource> images = await DispatcherHelper.UIDispatcher.InvokeAsync(() => RefreshImagesCore(target), DispatcherPriority.Render);
+					if (images.TryGetValue(ImageType.AreaBackground, out var areaBackgroundImage))
 					{
-						MarkingAreaImage = value;
+						MarkingAreaImage = areaBackgroundImage;
 					}
-					if (dictionary.TryGetValue(ImageType.AreaAxis, out var value2))
+					if (images.TryGetValue(ImageType.AreaAxis, out var areaAxisImage))
 					{
-						MarkingAreaPartsImage = value2;
+						MarkingAreaPartsImage = areaAxisImage;
 					}
-					if (dictionary.TryGetValue(ImageType.RulerV, out var value3))
+					if (images.TryGetValue(ImageType.RulerV, out var verticalRulerImage))
 					{
-						VerticalRuler = value3;
+						VerticalRuler = verticalRulerImage;
 					}
-					if (dictionary.TryGetValue(ImageType.RulerH, out var value4))
+					if (images.TryGetValue(ImageType.RulerH, out var horizontalRulerImage))
 					{
-						HorizontalRuler = value4;
+						HorizontalRuler = horizontalRulerImage;
 					}
-					if (dictionary.TryGetValue(ImageType.MarkingData, out var value5))
+					if (images.TryGetValue(ImageType.MarkingData, out var markingDataImage))
 					{
-						MarkingDataImage = value5;
+						MarkingDataImage = markingDataImage;
 					}
-					if (dictionary.TryGetValue(ImageType.Tracker, out var value6))
+					if (images.TryGetValue(ImageType.Tracker, out var trackerImage))
 					{
-						TrackerImageSource = value6;
+						TrackerImageSource = trackerImage;
 					}
 					_doRefreshImages = false;
 				}
@@ -2765,30 +2765,30 @@ namespace Navi.ViewModels
 
 		private Dictionary<ImageType, ImageSource> RefreshImagesCore(RefreshImageTarget target)
 		{
-			Dictionary<ImageType, ImageSource> dictionary = new Dictionary<ImageType, ImageSource>();
+			Dictionary<ImageType, ImageSource> images = new Dictionary<ImageType, ImageSource>();
 			if (target.HasFlag(RefreshImageTarget.AreaBackground))
 			{
-				dictionary.Add(ImageType.AreaBackground, MakeMarkingAreaBackgroundImage(CanvasSize));
+				images.Add(ImageType.AreaBackground, MakeMarkingAreaBackgroundImage(CanvasSize));
 			}
 			if (target.HasFlag(RefreshImageTarget.AreaAxis))
 			{
-				dictionary.Add(ImageType.AreaAxis, MakeMarkingAreaAxisImage(CanvasSize));
+				images.Add(ImageType.AreaAxis, MakeMarkingAreaAxisImage(CanvasSize));
 			}
 			if (target.HasFlag(RefreshImageTarget.Ruler))
 			{
 				// The Ruler flag always produces both rulers.
-				dictionary.Add(ImageType.RulerV, MakeRulerImage(CanvasSize, isHorizontal: false));
-				dictionary.Add(ImageType.RulerH, MakeRulerImage(CanvasSize, isHorizontal: true));
+				images.Add(ImageType.RulerV, MakeRulerImage(CanvasSize, isHorizontal: false));
+				images.Add(ImageType.RulerH, MakeRulerImage(CanvasSize, isHorizontal: true));
 			}
 			if (target.HasFlag(RefreshImageTarget.MarkingData))
 			{
-				dictionary.Add(ImageType.MarkingData, MakeMakingDataImage(CanvasSize));
+				images.Add(ImageType.MarkingData, MakeMakingDataImage(CanvasSize));
 			}
 			if (target.HasFlag(RefreshImageTarget.Tracker))
 			{
-				dictionary.Add(ImageType.Tracker, MakeTrackerImage(CanvasSize));
+				images.Add(ImageType.Tracker, MakeTrackerImage(CanvasSize));
 			}
-			return dictionary;
+			return images;
 		}
 
 		public async void ZoomByManipulation(double scaleX, double scaleY)
@@ -2831,7 +2831,7 @@ namespace Navi.ViewModels
 			{
 				return ImageViewerScrollBarParamInitializeResult.None;
 			}
-			bool flag = UpdateDisplayRegion();
+			bool regionChanged = UpdateDisplayRegion();
 			bool hasMarkingData = CurrentFile != null;
 			ImageViewerScrollBarParamInitializeResult imageViewerScrollBarParamInitializeResult = ImageViewerScrollBarParam.Initialize(verticalScrollBar, horizontalScrollBar, Scale, _wcsDispRegion, _markingArea, hasMarkingData);
 			// When the scroll values were adjusted, the display center follows them and the region
@@ -2840,7 +2840,7 @@ namespace Navi.ViewModels
 			{
 				WcsDisplayCenterX = horizontalScrollBar.ScrollValue;
 				WcsDisplayCenterY = -verticalScrollBar.ScrollValue;
-				flag |= UpdateDisplayRegion();
+				regionChanged |= UpdateDisplayRegion();
 			}
 			// A pure value change raises ScrollBarParamValueChanged. Any other non-empty result
 			// raises ScrollBarParamInitialized.
@@ -2848,11 +2848,11 @@ namespace Navi.ViewModels
 			{
 				this.ScrollBarParamValueChanged?.Invoke(this, new EventArgs());
 			}
-			else if (imageViewerScrollBarParamInitializeResult != 0)
+			else if (imageViewerScrollBarParamInitializeResult != ImageViewerScrollBarParamInitializeResult.None)
 			{
 				this.ScrollBarParamInitialized?.Invoke(this, new EventArgs());
 			}
-			if (flag)
+			if (regionChanged)
 			{
 				PaintOverview();
 			}
@@ -2861,12 +2861,12 @@ namespace Navi.ViewModels
 
 		private void ToggleShowGrid()
 		{
-			bool flag = !ShowGrid;
-			LastIsShowGrid[_viewerType] = flag;
+			bool newShowGrid = !ShowGrid;
+			LastIsShowGrid[_viewerType] = newShowGrid;
 			bool showGrid = _showGrid;
-			if (showGrid != flag)
+			if (showGrid != newShowGrid)
 			{
-				_showGrid = flag;
+				_showGrid = newShowGrid;
 				// The grid is drawn in the axis layer, so only that layer is rebuilt.
 				RefreshImages(RefreshImageTarget.AreaAxis, doUpdateOffset: false);
 				RaisePropertyChanged("ShowGrid");
@@ -2978,13 +2978,13 @@ namespace Navi.ViewModels
 			// The remembered state is used once and then cleared. An already connected camera is
 			// attached directly. Otherwise the finder reconnects silently only if it was shown
 			// before.
-			bool num = LastIsShowFinder[_viewerType] ?? false;
+			bool wasShowingFinder = LastIsShowFinder[_viewerType] ?? false;
 			LastIsShowFinder[_viewerType] = null;
 			if (instance.IsConnectedCamera)
 			{
 				HandleCameraConnected();
 			}
-			else if (num)
+			else if (wasShowingFinder)
 			{
 				IsShowFinderViewer = TryShowFinderImage(showError: false);
 			}
@@ -3028,33 +3028,33 @@ namespace Navi.ViewModels
 			// from another file.
 			if (!selectionInfo.IsSelectedItemsUpdating && NeedRefresh && AllowEdit)
 			{
-				IEnumerable<ItemBase> enumerable = FilterSelectedItems(selectionInfo.SelectedItems);
-				if (enumerable.Count() > 0 && enumerable.First().GetParent<MarkingFile>() != CurrentFile)
+				IEnumerable<ItemBase> filteredSelection = FilterSelectedItems(selectionInfo.SelectedItems);
+				if (filteredSelection.Count() > 0 && filteredSelection.First().GetParent<MarkingFile>() != CurrentFile)
 				{
 					return;
 				}
-				List<ItemBase> list = _trackerManager.SelectedTrackers.Where((TrackerBase t) => t != null).Select((TrackerBase t) => t.RelatedMarkData).ToList();
-				bool flag = false;
+				List<ItemBase> trackedItems = _trackerManager.SelectedTrackers.Where((TrackerBase t) => t != null).Select((TrackerBase t) => t.RelatedMarkData).ToList();
+				bool needsSync = false;
 				// The trackers are resynchronized only when the count or membership differs from
 				// the filtered selection.
-				if (list.Count != enumerable.Count())
+				if (trackedItems.Count != filteredSelection.Count())
 				{
-					flag = true;
+					needsSync = true;
 				}
 				else
 				{
-					foreach (ItemBase item in enumerable)
+					foreach (ItemBase item in filteredSelection)
 					{
-						if (!list.Contains(item))
+						if (!trackedItems.Contains(item))
 						{
-							flag = true;
+							needsSync = true;
 							break;
 						}
 					}
 				}
-				if (flag)
+				if (needsSync)
 				{
-					_trackerManager.SynchronizeSelect(enumerable.ToArray());
+					_trackerManager.SynchronizeSelect(filteredSelection.ToArray());
 					RefreshImages(RefreshImageTarget.MarkingDataAndTracker, doUpdateOffset: false);
 				}
 			}
@@ -3104,16 +3104,16 @@ namespace Navi.ViewModels
 		{
 			string tag = "DataManager_StartProcess";
 			RemoveTaggedDisposable(tag);
-			IDisposable value = EventListenerFactory.CreateStartProcessEventListener(mgr, MyDataManager_StartProcess);
-			AddTaggedDisposable(tag, value);
+			IDisposable listener = EventListenerFactory.CreateStartProcessEventListener(mgr, MyDataManager_StartProcess);
+			AddTaggedDisposable(tag, listener);
 		}
 
 		private void SubscribeDataManagerEndProcess(MarkingDataManager mgr)
 		{
 			string tag = "DataManager_EndProcess";
 			RemoveTaggedDisposable(tag);
-			IDisposable value = EventListenerFactory.CreateEndProcessEventListener(mgr, MyDataManager_EndProcess);
-			AddTaggedDisposable(tag, value);
+			IDisposable listener = EventListenerFactory.CreateEndProcessEventListener(mgr, MyDataManager_EndProcess);
+			AddTaggedDisposable(tag, listener);
 		}
 
 		private void SubscribeMarkingDataSelectionChanged(MarkingDataManager mgr)
@@ -3136,25 +3136,25 @@ namespace Navi.ViewModels
 			// id listener depends on the viewer type.
 			if (mgr.IsEditAsAdmin)
 			{
-				IDisposable value = EventListenerFactory.CreateSelectedItemsChangedEventListener(mgr, OnSelectedItemsChanged);
-				AddTaggedDisposable(tag, value);
-				IDisposable value2 = EventListenerFactory.CreateSelectedPointRadiationElementsChangedEventListener(mgr, OnSelectedPointRadiationElementsChanged);
-				AddTaggedDisposable(tag2, value2);
-				IDisposable value3 = EventListenerFactory.CreateSelectedCustomShapeElementsChangedEventListener(mgr, OnSelectedCustomShapeElementsChanged);
-				AddTaggedDisposable(tag3, value3);
+				IDisposable itemsListener = EventListenerFactory.CreateSelectedItemsChangedEventListener(mgr, OnSelectedItemsChanged);
+				AddTaggedDisposable(tag, itemsListener);
+				IDisposable pointRadiationElementsListener = EventListenerFactory.CreateSelectedPointRadiationElementsChangedEventListener(mgr, OnSelectedPointRadiationElementsChanged);
+				AddTaggedDisposable(tag2, pointRadiationElementsListener);
+				IDisposable customShapeElementsListener = EventListenerFactory.CreateSelectedCustomShapeElementsChangedEventListener(mgr, OnSelectedCustomShapeElementsChanged);
+				AddTaggedDisposable(tag3, customShapeElementsListener);
 			}
 			switch (_viewerType)
 			{
 			case ImageViewerType.Edit:
 			{
-				IDisposable value5 = EventListenerFactory.CreateSelectedFilteringShapeIdChangedEventListener(mgr, OnSelectedShapeIdChanged);
-				AddTaggedDisposable(tag4, value5);
+				IDisposable filteringShapeIdListener = EventListenerFactory.CreateSelectedFilteringShapeIdChangedEventListener(mgr, OnSelectedShapeIdChanged);
+				AddTaggedDisposable(tag4, filteringShapeIdListener);
 				break;
 			}
 			case ImageViewerType.Monitor:
 			{
-				IDisposable value4 = EventListenerFactory.CreateSelectedMonitoringShapeIdChangedEventListener(mgr, OnSelectedShapeIdChanged);
-				AddTaggedDisposable(tag5, value4);
+				IDisposable monitoringShapeIdListener = EventListenerFactory.CreateSelectedMonitoringShapeIdChangedEventListener(mgr, OnSelectedShapeIdChanged);
+				AddTaggedDisposable(tag5, monitoringShapeIdListener);
 				break;
 			}
 			}
@@ -3166,8 +3166,8 @@ namespace Navi.ViewModels
 			RemoveTaggedDisposable(tag);
 			if (mgr != null)
 			{
-				IDisposable value = EventListenerFactory.CreateCurrentFilePropertyChangedEventListener(mgr, OnDataManagerCurrentFilePropertyChanged);
-				AddTaggedDisposable(tag, value);
+				IDisposable listener = EventListenerFactory.CreateCurrentFilePropertyChangedEventListener(mgr, OnDataManagerCurrentFilePropertyChanged);
+				AddTaggedDisposable(tag, listener);
 			}
 		}
 
@@ -3177,8 +3177,8 @@ namespace Navi.ViewModels
 			RemoveTaggedDisposable(tag);
 			if (mgr != null)
 			{
-				IDisposable value = EventListenerFactory.CreateCurrentFileCollectionChangedEventListener(mgr, OnDataManagerCurrentFileCollectionChanged);
-				AddTaggedDisposable(tag, value);
+				IDisposable listener = EventListenerFactory.CreateCurrentFileCollectionChangedEventListener(mgr, OnDataManagerCurrentFileCollectionChanged);
+				AddTaggedDisposable(tag, listener);
 			}
 		}
 
@@ -3188,8 +3188,8 @@ namespace Navi.ViewModels
 			RemoveTaggedDisposable(tag);
 			if (mgr != null)
 			{
-				IDisposable value = EventListenerFactory.CreateFileDataChangedEventListener(mgr, OnDataManagerFileDataChanged);
-				AddTaggedDisposable(tag, value);
+				IDisposable listener = EventListenerFactory.CreateFileDataChangedEventListener(mgr, OnDataManagerFileDataChanged);
+				AddTaggedDisposable(tag, listener);
 			}
 		}
 
@@ -3226,20 +3226,17 @@ namespace Navi.ViewModels
 		{
 			RefreshImageTarget refreshImageTarget = RefreshImageTarget.None;
 			bool doRefresh = false;
-			bool flag = false;
-			bool flag2 = false;
-			bool flag3 = false;
-			bool flag4 = false;
-			bool flag5 = false;
-			bool flag6 = false;
+			bool updateEstimate = false;
+			bool reloadMarkingArea = false;
+			bool updateOverviewPermission = false;
+			bool updateHeadDirection = false;
+			bool updateMarkingLayoutPermission = false;
+			bool updateFlyingDirection = false;
 			if (e.Action == ActionState.LOAD && e.Targets.Any((MarkingDataBase t) => t is RootFile))
 			{
-				// flag updates the estimate, flag2 reloads the marking area and scroll bars, flag3
-				// updates overview permission, flag4 head direction, flag5 marking layout
-				// permission, and flag6 the flying direction.
-				flag = true;
-				flag6 = true;
-				flag2 = true;
+				updateEstimate = true;
+				updateFlyingDirection = true;
+				reloadMarkingArea = true;
 				CanVisibleOverviewRelatedView = true;
 			}
 			if (e.Targets.Any((MarkingDataBase t) => t is MarkingFile || t is ObjectGroup || t is MarkingObjectBase || (t is SettingBase && !(t is FlyingSettingBase))))
@@ -3248,40 +3245,40 @@ namespace Navi.ViewModels
 			}
 			if (e.Targets.Any((MarkingDataBase t) => t is FlyingSettingBase))
 			{
-				flag = true;
-				flag6 = true;
-				flag2 = true;
-				flag3 = true;
+				updateEstimate = true;
+				updateFlyingDirection = true;
+				reloadMarkingArea = true;
+				updateOverviewPermission = true;
 			}
 			if (e.Targets.Any((MarkingDataBase t) => t is GeneralSetting))
 			{
 				refreshImageTarget |= RefreshImageTarget.MarkingDataAndTracker;
-				flag = true;
-				flag4 = true;
-				flag2 = true;
-				flag3 = true;
-				flag5 = true;
+				updateEstimate = true;
+				updateHeadDirection = true;
+				reloadMarkingArea = true;
+				updateOverviewPermission = true;
+				updateMarkingLayoutPermission = true;
 			}
 			IDestinationHost selectedHost = SelectedHostHolder.SelectedHost;
 			MarkingFile currentFile = CurrentFile;
-			if (flag)
+			if (updateEstimate)
 			{
 				EstimatedMarkingTime?.UpdateIsSupported(selectedHost, MyDataManager?.MyRoot, currentFile);
 				EstimatedMarkingTime?.BeginMonitorUpdatedVectorData();
 			}
-			if (flag4)
+			if (updateHeadDirection)
 			{
 				UpdateHeadDirectionVisibility(selectedHost, currentFile);
 			}
-			if (flag6)
+			if (updateFlyingDirection)
 			{
 				UpdateFlyingDirection();
 			}
-			if (flag5)
+			if (updateMarkingLayoutPermission)
 			{
 				UpdateAllowShowOrHideMarkingLayout(currentFile);
 			}
-			if (flag2)
+			if (reloadMarkingArea)
 			{
 				LoadMarkingArea(doRefresh: false);
 				ImageViewerScrollBarParamInitializeResult imageViewerScrollBarParamInitializeResult = OnUpdateScrollBarRelatedData();
@@ -3293,11 +3290,11 @@ namespace Navi.ViewModels
 					doRefresh = true;
 				}
 			}
-			if (refreshImageTarget != 0)
+			if (refreshImageTarget != RefreshImageTarget.None)
 			{
 				RefreshImages(refreshImageTarget, doRefresh);
 			}
-			if (flag3)
+			if (updateOverviewPermission)
 			{
 				UpdateAllowShowOrHideOverview(currentFile);
 			}
@@ -3332,8 +3329,8 @@ namespace Navi.ViewModels
 				{
 					// An offset adjust setting matters only if it is the entry selected by
 					// ParallelValue. A missing entry or list gives -1.
-					int num = externalOffset.OffsetSettings?.IndexOf(item) ?? (-1);
-					if (num == externalOffset.ParallelValue)
+					int offsetIndex = externalOffset.OffsetSettings?.IndexOf(item) ?? (-1);
+					if (offsetIndex == externalOffset.ParallelValue)
 					{
 						_transformParameter.UpdateExtOffset(item, Scale);
 					}
@@ -3452,12 +3449,12 @@ namespace Navi.ViewModels
 
 		private void UpdateHeadDirectionVisibility(IDestinationHost host, MarkingFile markFile)
 		{
-			bool flag = false;
+			bool headDirectionVisible = false;
 			if (host != null && (SelectedHostHolder.IsBackupEdit || SelectedHostHolder.IsOnline) && FunctionLimitChecker.Current.IsSupported(FunctionLimitKeys.FLK_AXISTRANSFORM) && !Is3DMode(markFile))
 			{
-				flag = true;
+				headDirectionVisible = true;
 			}
-			IsVisibleHeadDirection = flag;
+			IsVisibleHeadDirection = headDirectionVisible;
 		}
 
 		public void ApplyVisualEffects(VisualEffectsSettings setting, bool doRefresh)
@@ -3487,8 +3484,8 @@ namespace Navi.ViewModels
 			RemoveTaggedDisposable(tag);
 			if (mgr != null && _isAllowFinder)
 			{
-				IDisposable value = EventListenerFactory.CreateCameraConnectionStatusChangedEventLisener(mgr, OnCameraManagerCameraConnectionStatusChanged);
-				AddTaggedDisposable(tag, value);
+				IDisposable listener = EventListenerFactory.CreateCameraConnectionStatusChangedEventLisener(mgr, OnCameraManagerCameraConnectionStatusChanged);
+				AddTaggedDisposable(tag, listener);
 			}
 		}
 
@@ -3516,8 +3513,8 @@ namespace Navi.ViewModels
 			RemoveTaggedDisposable(tag);
 			if (mgr != null)
 			{
-				IDisposable value = EventListenerFactory.CreateCameraImageGotEventLisener(mgr, OnCameraManagerCameraImageGot);
-				AddTaggedDisposable(tag, value);
+				IDisposable listener = EventListenerFactory.CreateCameraImageGotEventLisener(mgr, OnCameraManagerCameraImageGot);
+				AddTaggedDisposable(tag, listener);
 			}
 		}
 
@@ -3527,8 +3524,8 @@ namespace Navi.ViewModels
 			RemoveTaggedDisposable(tag);
 			if (mgr != null)
 			{
-				IDisposable value = EventListenerFactory.CreateCameraImageGettingStatusChangedEventLisener(mgr, OnCameraManagerCameraImageGettingStatusChanged);
-				AddTaggedDisposable(tag, value);
+				IDisposable listener = EventListenerFactory.CreateCameraImageGettingStatusChangedEventLisener(mgr, OnCameraManagerCameraImageGettingStatusChanged);
+				AddTaggedDisposable(tag, listener);
 			}
 		}
 
