@@ -63,13 +63,13 @@ namespace Navi.MeshMolders
             switch (ArrowPattern.Default)
             {
                 case ArrowPattern.Default:
-                    this.AppendMesh1(mesh);
+                    this.AppendDefaultArrowMesh(mesh);
                     break;
                 case ArrowPattern.Triangle:
-                    this.AppendMesh2(mesh);
+                    this.AppendTriangleArrowMesh(mesh);
                     break;
                 case ArrowPattern.Double:
-                    this.AppendMesh3(mesh);
+                    this.AppendDoubleArrowMesh(mesh);
                     break;
                 default:
                     break;
@@ -81,7 +81,7 @@ namespace Navi.MeshMolders
         /// The head's base spans y -15..15 at x 0, and its tip is at (20, 0). Both parts span z
         /// -5..5.
         /// </summary>
-        private void AppendMesh1(Media3D.WrappedMeshGeometry3D mesh)
+        private void AppendDefaultArrowMesh(Media3D.WrappedMeshGeometry3D mesh)
         {
             Point3D center = this.Center;
 
@@ -136,7 +136,7 @@ namespace Navi.MeshMolders
         /// Solid triangle. For Length 40 at the origin, its corners are (-20, 20), (-20, -20) and
         /// the tip (20, 0), and it is Depth thick around Center.Z.
         /// </summary>
-        private void AppendMesh2(Media3D.WrappedMeshGeometry3D mesh)
+        private void AppendTriangleArrowMesh(Media3D.WrappedMeshGeometry3D mesh)
         {
             Point3D center = this.Center;
 
@@ -172,7 +172,7 @@ namespace Navi.MeshMolders
         /// Two "&gt;" chevrons, each Length/4 thick. For Length 40 at the origin, the left one is
         /// outlined by (-20,20), (-10,20), tip (0,0), (-10,-20), (-20,-20) and notch (-10,0).
         /// </summary>
-        private void AppendMesh3(Media3D.WrappedMeshGeometry3D mesh)
+        private void AppendDoubleArrowMesh(Media3D.WrappedMeshGeometry3D mesh)
         {
             /* 二重線の矢印 */
 

@@ -254,10 +254,10 @@ namespace Navi.ViewModels
         private void OnEditingShapePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Events from a wrapper that has since been replaced are ignored.
-            if ((sender as NameFilteredObject) is { } obj2
-                && obj2 == EditingShape)
+            if ((sender as NameFilteredObject) is { } editingObject
+                && editingObject == EditingShape)
             {
-                if ((obj2.ReferencedObject as ThreeDimensionalShape) is { } shape
+                if ((editingObject.ReferencedObject as ThreeDimensionalShape) is { } shape
                     && shape == RawEditingShape)
                 {
                     // A valid shape resets the message to an empty string, which re-enables Apply.

@@ -615,13 +615,13 @@ namespace Navi.ViewModels
                 System.Windows.Threading.DispatcherPriority.ContextIdle,
                 new Action(() =>
                 {
-                    var dmy = new ConfirmationMessage2(
+                    var errorBox = new ConfirmationMessage2(
                         errorMessage,
                         Resources.RES_Error,
                         System.Windows.MessageBoxImage.None,
                         System.Windows.MessageBoxButton.OK,
                         System.Windows.MessageBoxResult.OK);
-                    this.RaiseMessage("MK_ShowMessageOnSubWindow", dmy);
+                    this.RaiseMessage("MK_ShowMessageOnSubWindow", errorBox);
                 }));
         }
 
@@ -638,13 +638,13 @@ namespace Navi.ViewModels
                 System.Windows.Threading.DispatcherPriority.ContextIdle,
                 new Action(() =>
                 {
-                    var dmy = new ConfirmationMessage2(
+                    var warningBox = new ConfirmationMessage2(
                         errorMessage,
                         Resources.RES_Confirmation,
                         System.Windows.MessageBoxImage.None,
                         System.Windows.MessageBoxButton.OK,
                         System.Windows.MessageBoxResult.OK);
-                    this.RaiseMessage("MK_ShowMessageOnSubWindow", dmy);
+                    this.RaiseMessage("MK_ShowMessageOnSubWindow", warningBox);
                 }));
         }
 
