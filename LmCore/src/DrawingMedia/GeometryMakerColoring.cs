@@ -197,9 +197,9 @@ namespace LmCore.DrawingMedia
         {
             // Freezing makes the brush immutable and shareable across threads. It also lets the
             // pens that use it be frozen.
-            var bush = new SolidColorBrush(color) { Opacity = opacity };
-            bush.Freeze();
-            return bush;
+            var brush = new SolidColorBrush(color) { Opacity = opacity };
+            brush.Freeze();
+            return brush;
         }
 
         /// <summary>
