@@ -437,7 +437,7 @@ namespace LmCore.MarkerUnitInfo
 
         int MakeInt32 (int low, int high)
         {
-            return (int)((short)low & 0xFFFF | ((short)high & 0xFFFF) << 16);
+            return ((short)low & 0xFFFF | ((short)high & 0xFFFF) << 16);
         }
         #endregion
     }

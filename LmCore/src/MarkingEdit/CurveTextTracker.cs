@@ -724,11 +724,11 @@ namespace LmCore.MarkingEdit
                 {
                     var newOpenAngle = openAngle - _lastOpenAngle;
 
-                    charIntervalAngle = _relatedObj.CharIntervalAngle + (int)RadToMdeg(newOpenAngle / (textCount - 1));
+                    charIntervalAngle = _relatedObj.CharIntervalAngle + RadToMdeg(newOpenAngle / (textCount - 1));
                 }
                 else
                 {
-                    charIntervalAngle = (int)RadToMdeg(openAngle / (textCount - 1));
+                    charIntervalAngle = RadToMdeg(openAngle / (textCount - 1));
                 }
             }
             return charIntervalAngle;
@@ -872,7 +872,7 @@ namespace LmCore.MarkingEdit
                         // 0.04 rad at tRadius 10000 with 5 characters adds 0.04 × 10000 / 4 = 100
                         // to CharInterval.
                         var newOpenAngle = openAngle - _lastOpenAngle;
-                        var diffAngle = (int)RadToMdeg(newOpenAngle / (textCount - 1));
+                        var diffAngle = RadToMdeg(newOpenAngle / (textCount - 1));
                         if (isInnerFixed)
                         {
                             charIntervalAngle = _relatedObj.CharIntervalAngle + diffAngle;
@@ -887,7 +887,7 @@ namespace LmCore.MarkingEdit
                     {
                         // Non-proportional layout overwrites both interval values from the whole
                         // open angle.
-                        charIntervalAngle = (int)RadToMdeg(openAngle / (textCount - 1));
+                        charIntervalAngle = RadToMdeg(openAngle / (textCount - 1));
                         charInterval = (int)Math.Round(openAngle * tRadius / (textCount - 1));
                     }
                 }

@@ -122,8 +122,8 @@ namespace LmCore.MarkingEdit
                 //直線状になったとき
                 if (isStraightLine)
                 {
-                    var v1 = new TMathVector(arcCenter, (Point) LeftMiddleHandle.Position);
-                    var v2 = new TMathVector(arcCenter, (Point) RightMiddleHandle.Position);
+                    var v1 = new TMathVector(arcCenter, LeftMiddleHandle.Position);
+                    var v2 = new TMathVector(arcCenter, RightMiddleHandle.Position);
                     var stangle = v1.Angle;     //'始点角度
                     var edangle = v2.Angle;     //'終点角度
 

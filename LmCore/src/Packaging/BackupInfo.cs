@@ -317,7 +317,7 @@ namespace LmCore.Packaging
 
         #region Fields
 
-        private int _fileVersion = (int)0;
+        private int _fileVersion = 0;
 
         private string _specVersion = string.Empty;
 

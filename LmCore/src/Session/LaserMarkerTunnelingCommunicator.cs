@@ -107,7 +107,7 @@ namespace LmCore.Session
         public bool Open()
         {
             // Any result other than Success leaves the communicator marked closed.
-            _isOpen = ResultCode.Success == (ResultCode)_commands.ExecClientOpen((uint)_client);
+            _isOpen = ResultCode.Success == _commands.ExecClientOpen((uint)_client);
 
             return _isOpen;
         }
@@ -126,7 +126,7 @@ namespace LmCore.Session
             var stopwatch = DateTime.Now;
             int readSize;
 
-            if (ResultCode.Success != (ResultCode)_commands.ExecClientRead((uint)_client, buffer, offset, size, out readSize))
+            if (ResultCode.Success != _commands.ExecClientRead((uint)_client, buffer, offset, size, out readSize))
             {
                 throw new IOException("The connection has been lost.");
             }
@@ -139,7 +139,7 @@ namespace LmCore.Session
                 {
                     throw new IOException("The read operation has been timed out.");
                 }
-                if (ResultCode.Success != (ResultCode)_commands.ExecClientRead((uint)_client, buffer, offset, size, out readSize))
+                if (ResultCode.Success != _commands.ExecClientRead((uint)_client, buffer, offset, size, out readSize))
                 {
                     throw new IOException("The connection has been lost.");
                 }
@@ -162,7 +162,7 @@ namespace LmCore.Session
             // Every write resets this flag: only commands starting with the query-all prefix lift
             // the minimum. It affects later ReadTimeout sets, not the value already stored.
             _limitMinTimeout = !commnd.StartsWith(LPABR30CommandControl.COMMAND_Q_ALL);
-            if (ResultCode.Success != (ResultCode)_commands.ExecClientWrite((uint)_client, buffer, offset, size))
+            if (ResultCode.Success != _commands.ExecClientWrite((uint)_client, buffer, offset, size))
             {
                 throw new IOException("The connection has been lost.");
             }

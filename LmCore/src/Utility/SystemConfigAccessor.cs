@@ -73,7 +73,7 @@ namespace LmCore.Utility
             for (var index = 0; index < length; index++)
             {
                 var pos = start + index;
-                retval[index] = (uint)(this._source?.ElementAtOrDefault(pos) ?? 0);
+                retval[index] = this._source?.ElementAtOrDefault(pos) ?? 0;
             }
             return retval;
         }
@@ -102,7 +102,7 @@ namespace LmCore.Utility
                     {
                         // When data is null or shorter than length, the remaining words are
                         // written as 0.
-                        this._source[pos] = (uint)(data?.ElementAtOrDefault(index) ?? 0);
+                        this._source[pos] = data?.ElementAtOrDefault(index) ?? 0;
                     }
                 }
             }
