@@ -76,8 +76,7 @@ namespace LmCore
 
         protected override LmAltpInfo FindAltpFileInfo()
         {
-            var result = this.GetLocalData().GetAltpInfo();
-            return result;
+            return this.GetLocalData().GetAltpInfo();
         }
 
         protected override LmFileInfo AddMarkingFile(MarkingFile addingFile)
@@ -282,8 +281,7 @@ namespace LmCore
 
         protected override System.Collections.Generic.IEnumerable<LmFileInfo> GetMarkingFileInfoList()
         {
-            var result = this.GetLocalData().GetLmFileInfoList().FindAllSortedMarkFileInfo().ToArray();
-            return result;
+            return this.GetLocalData().GetLmFileInfoList().FindAllSortedMarkFileInfo().ToArray();
         }
 
         /// <summary>

@@ -753,15 +753,13 @@ namespace LmCore
             }
 
             var filePath = packageFileList.FindLmFilePath(item);
-            var markingFile = LmFileConverter.ConvertToMarkingFile(item, filePath, refRootFile);
-            return markingFile;
+            return LmFileConverter.ConvertToMarkingFile(item, filePath, refRootFile);
         }
 
         MarkingFile IDestinationHost.ConvertToMarkingFile(LmFileInfo lmFileInfo, string filePath, RootFile refRootFile)
         {
             LogWriter.Write(System.Diagnostics.TraceEventType.Information);
-            var markingFile = LmFileConverter.ConvertToMarkingFile(lmFileInfo, filePath, refRootFile);
-            return markingFile;
+            return LmFileConverter.ConvertToMarkingFile(lmFileInfo, filePath, refRootFile);
         }
 
         void IDestinationHost.SyncCounterCurrentValues(CounterCurrentValueSyncMode syncMode, RootFile rootFile, MarkingFile markingFile, bool useDisabledValue)
@@ -827,8 +825,7 @@ namespace LmCore
             }
             else
             {
-                string fileTitle = PathHelper.GetFileName(alias);
-                return fileTitle;
+                return PathHelper.GetFileName(alias);
             }
         }
 

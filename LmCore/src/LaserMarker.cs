@@ -297,8 +297,7 @@ namespace LmCore
         {
             // Needs an open session, because ConnectionManager exists only between BeginSession
             // and EndSession.
-            var communicator = ConnectionManager.CreateLaserMarkerTunnelingCommunicator();
-            return communicator;
+            return ConnectionManager.CreateLaserMarkerTunnelingCommunicator();
         }
 
         internal Dictionary<string, string> BroadCast(string data, ushort sendPort, int timeout)
@@ -594,8 +593,7 @@ namespace LmCore
 
             using (var commands = new NaviCommands(new Commands()))
             {
-                var result = TryTakeMarkerInfoCore(commands);
-                return result;
+                return TryTakeMarkerInfoCore(commands);
             }
         }
 
@@ -821,8 +819,7 @@ namespace LmCore
         public LmFileInfo RenameMarkingFile(int targetFileNo, string newName)
         {
             LogWriter.Write();
-            var info = FileManager?.RenameMarkingFile(targetFileNo, newName);
-            return info;
+            return FileManager?.RenameMarkingFile(targetFileNo, newName);
         }
         void IDestinationHost.RemoveMarkingFiles(IEnumerable<LmFileInfo> removingInfoList)
         {
@@ -1187,8 +1184,7 @@ namespace LmCore
 
         public bool IsCounterValueChanged(MarkingFile file)
         {
-            var result = FileManager?.IsCounterValueChanged(file) ?? false;
-            return result;
+            return FileManager?.IsCounterValueChanged(file) ?? false;
         }
 
         #endregion
@@ -1394,8 +1390,7 @@ namespace LmCore
 
         private bool EnableAutoFocus(MarkingFile file)
         {
-            var result = (file != null) && (AutoFocusType.Unused != file.General.GetAutoFocus());
-            return result;
+            return (file != null) && (AutoFocusType.Unused != file.General.GetAutoFocus());
         }
 
         /// <summary>
@@ -2060,14 +2055,13 @@ namespace LmCore
 
             // The detection level is 0 when no result was read.
             var detectLevel = rawPowerMeasureResult?.GetPowerDropDetectionLevel() ?? 0;
-            var result = new PowerMeasureResult
+            return new PowerMeasureResult
             {
                 NoCorrectionPower = noCorPower,
                 CorrectionPower = corPower,
                 PowerRatio = ratio,
                 PowerDropDetectionLevel = detectLevel
             };
-            return result;
         }
 
         public int GetPowerCorrectionRatio()
@@ -2186,14 +2180,13 @@ namespace LmCore
                     var provider = ServiceLocator.Instance.GetService<ISharedEditingContextProvider>();
                     var machineParam = provider.GetCurrentMachineParameters();
 
-                    var result = new PowerCorrectionResult
+                    return new PowerCorrectionResult
                     {
                         CorrectionRatio = rawPowerCorrectionResult.GetPowerCorrectionRatio(),
                         CorrectionPower = null,
                         ValidLaserPower = rawPowerCorrectionResult.GetValidPowerRange(machineParam),
                         CorrectionDate = rawPowerCorrectionResult.GetCorrectDate()
                     };
-                    return result;
                 }
             }
             // Null is returned without a session, or when the device returns no result.
@@ -2217,14 +2210,13 @@ namespace LmCore
                     var provider = ServiceLocator.Instance.GetService<ISharedEditingContextProvider>();
                     var machineParam = provider.GetCurrentMachineParameters();
 
-                    var result = new PowerCorrectionResult
+                    return new PowerCorrectionResult
                     {
                         CorrectionRatio = rawPowerCorrectionResult.GetPowerCorrectionRatio(),
                         CorrectionPower = rawPowerCorrectionResult.GetCorrectionPower(),
                         ValidLaserPower = rawPowerCorrectionResult.GetValidPowerRange(machineParam),
                         CorrectionDate = rawPowerCorrectionResult.GetCorrectDate()
                     };
-                    return result;
                 }
             }
 
@@ -2348,8 +2340,7 @@ namespace LmCore
                 }
             }
 
-            var result = new TestMarkingResult(rawEnegyResult);
-            return result;
+            return new TestMarkingResult(rawEnegyResult);
         }
 
         public bool GetRawTestMarkingResult(out RawMarkingEnergyResult rawEnergyResult)
@@ -3004,14 +2995,12 @@ namespace LmCore
         #region Converting for Import
         public MarkingFile ConvertToMarkingFile(LmFileInfo lmFileInfo, RootFile refRootFile)
         {
-            var file = this.GetMarkingFile(lmFileInfo, refRootFile);
-            return file;
+            return this.GetMarkingFile(lmFileInfo, refRootFile);
         }
 
         public MarkingFile ConvertToMarkingFile(LmFileInfo lmFileInfo, string filePath, RootFile refRootFile)
         {
-            var file = LmFileConverter.ConvertToMarkingFile(lmFileInfo, filePath, refRootFile);
-            return file;
+            return LmFileConverter.ConvertToMarkingFile(lmFileInfo, filePath, refRootFile);
         }
 
         public void SyncCounterCurrentValues(CounterCurrentValueSyncMode syncMode

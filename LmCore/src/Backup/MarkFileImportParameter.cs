@@ -54,13 +54,12 @@ namespace LmCore.Backup
         public static MarkFileImportParameter CreateForPaste(MarkingFile markFile, int targetFileNo, MarkingDataFilter dataFilter)
         {
             var fileName = markFile?.FileInfo?.Filename ?? String.Empty;
-            var parameter = new MarkFileImportParameter(markFile, targetFileNo, fileName)
+            return new MarkFileImportParameter(markFile, targetFileNo, fileName)
             {
                 _dataFilter = dataFilter,
                 _doBuildFilterResults = (markFile != null),
                 IsUpdateScriptRequired = true,
             };
-            return parameter;
         }
 
         /// <summary>

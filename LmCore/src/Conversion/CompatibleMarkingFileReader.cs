@@ -281,7 +281,7 @@ namespace LmCore.Conversion
             }
             var iniFile = IniFileReaderEx.ReadAllValues(requestData.SourceFilePath);
             var rootFile = new RootFile(DateTime.Now, currParams.ModelName);
-            var convContext = new FileConversionContext
+            return new FileConversionContext
             {
                 InputData = iniFile,
                 TargetMachineParameters = currParams,
@@ -293,7 +293,6 @@ namespace LmCore.Conversion
                 WorkingDir = string.Empty,
                 UseExternalSensor = requestData.UseExternalSensor
             };
-            return convContext;
         }
 
         /// <summary>

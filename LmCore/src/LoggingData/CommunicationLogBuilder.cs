@@ -55,8 +55,7 @@ namespace LmCore.LoggingData
                 rows.Add(i, line);
             }
 
-            CommunicationLog log = new CommunicationLog(rows);
-            return log;
+            return new CommunicationLog(rows);
         }
 
 
@@ -88,8 +87,7 @@ namespace LmCore.LoggingData
                 return null;
             }
 
-            uint[] line = Convert(record.RecordVer, record.Direction, record.Port, record.HeadFragment, record.TailFragment, record.HeadLength, (byte)record.Encoding, record.Timestamp, record.FileNo, record.DataLength, record.Data);
-            return line;
+            return Convert(record.RecordVer, record.Direction, record.Port, record.HeadFragment, record.TailFragment, record.HeadLength, (byte)record.Encoding, record.Timestamp, record.FileNo, record.DataLength, record.Data);
         }
 
 

@@ -113,8 +113,7 @@ namespace LmCore.LoggingData
         {
             ThrowIf.Null(record, "record");
 
-            string content = BuildEncodedContent(record.Data, record.Encoding, record.DataLength, record.HeadLength, record.HeadFragment, record.TailFragment);
-            return content;
+            return BuildEncodedContent(record.Data, record.Encoding, record.DataLength, record.HeadLength, record.HeadFragment, record.TailFragment);
         }
 
 
@@ -175,8 +174,7 @@ namespace LmCore.LoggingData
         {
             ThrowIf.Null(record, "record");
 
-            string content = BuildHexadecimalContent(record.Data, record.DataLength, record.HeadLength);
-            return content;
+            return BuildHexadecimalContent(record.Data, record.DataLength, record.HeadLength);
         }
 
 

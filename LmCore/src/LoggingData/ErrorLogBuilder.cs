@@ -51,8 +51,7 @@ namespace LmCore.LoggingData
                 rows.Add(actual);
             }
 
-            ErrorLog log = new ErrorLog(rows);
-            return log;
+            return new ErrorLog(rows);
         }
 
 
@@ -99,8 +98,7 @@ namespace LmCore.LoggingData
                 rows.Add(actual);
             }
 
-            ErrorLog log = new ErrorLog(rows);
-            return log;
+            return new ErrorLog(rows);
         }
 
 
@@ -112,8 +110,7 @@ namespace LmCore.LoggingData
         {
             // The version comes from the entry and the unit combination is passed as 0. The file
             // number is cast to byte first, so only its low 8 bits remain; 300 becomes 44.
-            byte[] converted = Convert((byte)entry.log_version, (byte)0, entry.time, (Int16)entry.error, (Int16)entry.suberror, (byte)entry.type, (Int16)(byte)entry.file_number);
-            return converted;
+            return Convert((byte)entry.log_version, (byte)0, entry.time, (Int16)entry.error, (Int16)entry.suberror, (byte)entry.type, (Int16)(byte)entry.file_number);
         }
 
 
@@ -129,8 +126,7 @@ namespace LmCore.LoggingData
 
             // Application records use fixed version 2, so the unit-combination byte is never
             // written for them.
-            byte[] converted = Convert((byte)2, (byte)0, info.OccurrenceDate, (Int16)info.ErrorCode, (Int16)info.SubErrorCode, (byte)info.ErrorType, (Int16)(byte)info.Fileno);
-            return converted;
+            return Convert((byte)2, (byte)0, info.OccurrenceDate, (Int16)info.ErrorCode, (Int16)info.SubErrorCode, (byte)info.ErrorType, (Int16)(byte)info.Fileno);
         }
 
 
@@ -145,8 +141,7 @@ namespace LmCore.LoggingData
             }
 
             // Stored records keep their own version and unit combination.
-            byte[] ret = Convert(record.RecordVer, record.UnitCombi, record.Timestamp, record.Code, record.SubCode, record.Type, record.FileNo);
-            return ret;
+            return Convert(record.RecordVer, record.UnitCombi, record.Timestamp, record.Code, record.SubCode, record.Type, record.FileNo);
         }
 
 

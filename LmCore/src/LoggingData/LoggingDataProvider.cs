@@ -103,8 +103,7 @@ namespace LmCore.LoggingData
 
             var log = GetCommunicationLog();
             // The builder receives whatever GetCommunicationLog returned, including null.
-            var rets = new RefinedCommunicationLogBuilder().Build(log);
-            return rets;
+            return new RefinedCommunicationLogBuilder().Build(log);
         }
 
         /// <summary>
@@ -148,8 +147,7 @@ namespace LmCore.LoggingData
             LogWriter.Write(TraceEventType.Information);
 
             var eLog = GetErrorLog();
-            var rLog = new RefinedErrorLogBuilder().Build(eLog);
-            return rLog;
+            return new RefinedErrorLogBuilder().Build(eLog);
         }
 
         /// <summary>
@@ -182,8 +180,7 @@ namespace LmCore.LoggingData
             LogWriter.Write(TraceEventType.Information);
 
             var eLog = GetLaserErrorLog();
-            var rLog = new RefinedLaserErrorLogBuilder().Build(eLog);
-            return rLog;
+            return new RefinedLaserErrorLogBuilder().Build(eLog);
         }
 
 
@@ -195,8 +192,7 @@ namespace LmCore.LoggingData
         {
             LogWriter.Write(TraceEventType.Information);
 
-            var n = GetLaserPowerCheckLogCount(LaserPowerCheckLogType.MeasureLog);
-            return n;
+            return GetLaserPowerCheckLogCount(LaserPowerCheckLogType.MeasureLog);
         }
 
         /// <summary>
@@ -236,8 +232,7 @@ namespace LmCore.LoggingData
             var (l, p) = GetLaserPowerMeasureLog();
             // The configured power in watts goes to the builder alongside the measured records;
             // here the log may be null.
-            var rret = new RefinedLaserPowerMeasureLogBuilder(p).Build(l);
-            return rret;
+            return new RefinedLaserPowerMeasureLogBuilder(p).Build(l);
         }
 
         /// <summary>
@@ -261,8 +256,7 @@ namespace LmCore.LoggingData
             var sysReservSetting = _envSettingMgr?.UserEnvironment?.SystemReserveSetting;
             var p = sysReservSetting?.pmonx_config_power_watt ?? 0;
 
-            var rret = new RefinedLaserPowerMeasureLogBuilder(p).Build(l);
-            return rret;
+            return new RefinedLaserPowerMeasureLogBuilder(p).Build(l);
         }
 
 
@@ -274,8 +268,7 @@ namespace LmCore.LoggingData
         {
             LogWriter.Write(TraceEventType.Information);
 
-            var n = GetLaserPowerCheckLogCount(LaserPowerCheckLogType.CorrectionLog);
-            return n;
+            return GetLaserPowerCheckLogCount(LaserPowerCheckLogType.CorrectionLog);
         }
 
         /// <summary>
@@ -289,8 +282,7 @@ namespace LmCore.LoggingData
             // With a count of 0 the following read returns null without asking the controller.
             var n = GetLaserPowerCheckLogCount(type);
 
-            var l = GetLaserPowerCheckLog(LaserPowerCheckLogType.CorrectionLog, 0, n);
-            return l;
+            return GetLaserPowerCheckLog(LaserPowerCheckLogType.CorrectionLog, 0, n);
         }
 
         /// <summary>
@@ -302,8 +294,7 @@ namespace LmCore.LoggingData
             LogWriter.Write(TraceEventType.Information);
 
             var l = GetLaserPowerCorrectionLog();
-            var rLog = new RefinedLaserPowerCorrectionLogBuilder().Build(l);
-            return rLog;
+            return new RefinedLaserPowerCorrectionLogBuilder().Build(l);
         }
 
         /// <summary>
@@ -319,8 +310,7 @@ namespace LmCore.LoggingData
             // Unlike the measure-log overload, a null result is passed straight to the builder
             // instead of returning null.
             var l = GetLaserPowerCheckLog(LaserPowerCheckLogType.CorrectionLog, startIndex, reqCount);
-            var rLog = new RefinedLaserPowerCorrectionLogBuilder().Build(l);
-            return rLog;
+            return new RefinedLaserPowerCorrectionLogBuilder().Build(l);
         }
 
         private int GetLaserPowerCheckLogCount(LaserPowerCheckLogType type)

@@ -398,14 +398,12 @@ namespace LmCore.MarkerUnitInfo
 
         int GetLowWord (VeltaLor.ConfigAddr addr)
         {
-            var value = GetLowWord (_values.GetOrDefault (addr, 0));
-            return value;
+            return GetLowWord (_values.GetOrDefault (addr, 0));
         }
 
         int GetHighWord (VeltaLor.ConfigAddr addr)
         {
-            var value = GetHighWord (_values.GetOrDefault (addr, 0));
-            return value;
+            return GetHighWord (_values.GetOrDefault (addr, 0));
         }
 
         void SetDirectly (VeltaLor.ConfigAddr addr, int value)

@@ -157,8 +157,7 @@ namespace LmCore.MarkerUnitInfo
         {
             // Exact comparison in raw units, so any manual value that differs from the default
             // returns false.
-            var isDefaultMeasuringPower = (LaserPower == DefaultMeasuringPower);
-            return isDefaultMeasuringPower;
+            return (LaserPower == DefaultMeasuringPower);
         }
 
         #endregion

@@ -70,8 +70,7 @@ namespace LmCore.MarkerUnitInfo
         public bool IsCanceled()
         {
             // True for any Valid value outside 1–4, not only for 0.
-            var test = (GetMeasureCorrectResultType() == PowerCheckResultType.InValid);
-            return test;
+            return (GetMeasureCorrectResultType() == PowerCheckResultType.InValid);
         }
 
         #endregion

@@ -110,8 +110,7 @@ namespace LmCore.MarkingData
         /// </summary>
         internal static double ConvertToSecond (double value)
         {
-            double v = value * 0.00000001;
-            return v;
+            return value * 0.00000001;
         }
     }
 }

@@ -113,8 +113,7 @@ namespace LmCore.MarkingEdit {
             var vctLen = vctTrackerPoint.Length;
             // Hits only a ring around the circle edge. For example, radius 100 and margin 5 hit at
             // distances strictly between 95 and 105, and the center never hits.
-            var isHit = ((radius - margin) < vctLen) && (vctLen < (radius + margin));
-            return isHit;
+            return ((radius - margin) < vctLen) && (vctLen < (radius + margin));
         }
 
         /// <summary>最小外接矩形の候補点を返す。カスタムシェイプエレメントトラッカは返さない。</summary>

@@ -882,8 +882,7 @@ namespace LmCore.MarkingEdit
         ResourceFile IResourceFileProvider.GetLogoResource(string key)
         {
             var registrationSpec = LogoFileRegistrationSpec.GetInstance();
-            var resourceFile = registrationSpec.GetRegisteredFile(key);
-            return resourceFile;
+            return registrationSpec.GetRegisteredFile(key);
         }
 
         VecConvertParameter IResourceFileProvider.GetCachedVecConvertParameter(string key)

@@ -894,8 +894,7 @@ namespace LmCore.MarkingEdit
                 {
                     int objGrpAngle = markingObject.ObjectGroupAngle * -1;
                     Point ptOgRotated = GeometryHelper.RotatePoint(wcs, markingObject.ObjectGroupPos, GeometryHelper.MdegToRad(objGrpAngle));
-                    Point ptOgRotAtOrigin = GeometryHelper.RotatePoint(ptOgRotated, new Point(0, 0), 0);
-                    return ptOgRotAtOrigin;
+                    return GeometryHelper.RotatePoint(ptOgRotated, new Point(0, 0), 0);
                 }
             }
 

@@ -1124,8 +1124,7 @@ namespace LmCore.MarkingEdit
 
         private bool IsContain(ICollection<MarkingDataBase> selectedItems, MarkingDataBase obj)
         {
-            var result = selectedItems.Contains(obj);
-            return result;
+            return selectedItems.Contains(obj);
         }
 
         private TrackerBase HitCheck(TrackerBase tracker, System.Drawing.Point wcsMouse, double umPerPx)

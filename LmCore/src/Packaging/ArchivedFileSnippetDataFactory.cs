@@ -86,7 +86,7 @@ namespace LmCore.Packaging
     {
       Utility.ThrowIf.Null(backupInfo, nameof(backupInfo));
       var verFormatter = Utility.VersionFormatter.GetInstance();
-      var systemInfo = new MarkingData.SystemInfo(null) {
+      return new MarkingData.SystemInfo(null) {
         ModelType = backupInfo.GetSystemInfo(BackupFileSpec.BackupInfoModelTypeKey), // Forニューファイルタイプ.
         MainModelType = backupInfo.GetSystemInfo(BackupFileSpec.BackupInfoMainModelTypeKey),
         MainSerial = backupInfo.GetSystemInfo(BackupFileSpec.BackupInfoMainSerialKey),
@@ -104,7 +104,6 @@ namespace LmCore.Packaging
         OptionalNetwork = backupInfo.GetAnybusEnable(),
         NetworkType = backupInfo.GetNetworkType(),
       };
-      return systemInfo;
     }
   }
 }

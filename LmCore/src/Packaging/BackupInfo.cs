@@ -234,8 +234,7 @@ namespace LmCore.Packaging
         internal string GetShortMainVersion()
         {
             string ver = GetSystemInfo(BackupFileSpec.BackupInfoMainVersionKey);
-            string ret = VersionFormatter.GetInstance().TrimBuildVersion(ver);
-            return ret;
+            return VersionFormatter.GetInstance().TrimBuildVersion(ver);
         }
 
         #endregion
@@ -244,8 +243,7 @@ namespace LmCore.Packaging
 
         internal string GetModelName()
         {
-            string modelName = GetSystemInfo(BackupFileSpec.BackupInfoModelTypeKey);
-            return modelName;
+            return GetSystemInfo(BackupFileSpec.BackupInfoModelTypeKey);
         }
 
         internal void SetModelName(string name)

@@ -111,8 +111,7 @@ namespace LmCore.Packaging
         /// </summary>
         internal uint GetUsedCountNum()
         {
-            uint ret = (uint)GetEnableList(false).Sum(i => (long)(uint)i.Value.Sum(j => (long)j));
-            return ret;
+            return (uint)GetEnableList(false).Sum(i => (long)(uint)i.Value.Sum(j => (long)j));
         }
 
         /// <summary>

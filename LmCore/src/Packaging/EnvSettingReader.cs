@@ -71,16 +71,14 @@ namespace LmCore.Packaging
                 address += elemSize;
             }
 
-            EnvSetting envSetting = new EnvSetting(commVersion , pfnInfo , eipInfo , oscInfo);
-            return envSetting;
+            return new EnvSetting(commVersion , pfnInfo , eipInfo , oscInfo);
         }
 
         private UInt32 ReadCommInfo(BinaryReader br)
         {
             ThrowIf.Null(br , "br");
 
-            UInt32 commVersion = br.ReadUInt32();
-            return commVersion;
+            return br.ReadUInt32();
         }
 
         /// <summary>

@@ -120,8 +120,7 @@ namespace LmCore.Packaging
         {
             string fileName = PackageFileNameFormatter.GetInstance()
                 .FormatLmFileInfoFileName(fileNo);
-            string path = FindByFileName(fileName);
-            return path;
+            return FindByFileName(fileName);
         }
         /// <summary>
         /// Numbers come in list order. Duplicates are kept.
@@ -145,8 +144,7 @@ namespace LmCore.Packaging
         internal string FindBackupContentFilePath(BackupContentFileType type)
         {
             string fileName = PackageFileNameFormatter.GetInstance().FormatBackupContentFileName(type);
-            string path = FindByFileName(fileName);
-            return path;
+            return FindByFileName(fileName);
         }
 
 

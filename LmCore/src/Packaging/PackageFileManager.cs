@@ -89,7 +89,7 @@ namespace LmCore.Packaging
 
         private IEnumerable<ManageFileWriter> MakeManageFileWriters()
         {
-            var writers = new List<ManageFileWriter>
+            return new List<ManageFileWriter>
             {
                 new BackupInfoWriter(),
                 new LmFileListWriter(),
@@ -97,7 +97,6 @@ namespace LmCore.Packaging
                 new ReferenceLogoListWriter(),
                 new ReferenceFontListWriter() 
             };
-            return writers;
         }
 
         /// <summary>
@@ -116,8 +115,7 @@ namespace LmCore.Packaging
             var fileName = PackageFileNameFormatter.GetInstance().FormatManageFileName(ManageFileType.CounterList);
             var counterListPath = _refPathList.FindByFileName(fileName);
             var reader = new CounterListReader();
-            var result = reader.Read(counterListPath);
-            return result;
+            return reader.Read(counterListPath);
         }
 
         /// <summary>
@@ -160,8 +158,7 @@ namespace LmCore.Packaging
             var fileName = PackageFileNameFormatter.GetInstance().FormatManageFileName(ManageFileType.ReferenceLogoList);
             var path = _refPathList.FindByFileName(fileName);
             var reader = new ReferenceLogoListReader();
-            var result = reader.Read(path);
-            return result;
+            return reader.Read(path);
         }
 
         /// <summary>
@@ -173,8 +170,7 @@ namespace LmCore.Packaging
             var fileName = PackageFileNameFormatter.GetInstance().FormatManageFileName(ManageFileType.ReferenceFontList);
             var path = _refPathList.FindByFileName(fileName);
             var reader = new ReferenceFontListReader();
-            var result = reader.Read(path);
-            return result;
+            return reader.Read(path);
         }
 
         #endregion
@@ -495,8 +491,7 @@ namespace LmCore.Packaging
             var fileName = PackageFileNameFormatter.GetInstance().FormatManageFileName(ManageFileType.LmFileList);
             var listFilePath = pathList.FindByFileName(fileName);
             var reader = new LmFileListReader();
-            var result = reader.Read(listFilePath);
-            return result;
+            return reader.Read(listFilePath);
         }
 
         /// <summary>
@@ -1883,8 +1878,7 @@ namespace LmCore.Packaging
                 return null;
             }
 
-            var result = SerializationUtil.GetInstance().DeserializeBackupRoot(path, out delayInitializeItems);
-            return result;
+            return SerializationUtil.GetInstance().DeserializeBackupRoot(path, out delayInitializeItems);
         }
 
         internal void AddBackupRoot(LocalArchiver.BackupRoot backupRoot, string workingDir)

@@ -153,8 +153,7 @@ namespace LmCore.Session
             DeviceInfo info;
             this._commands.LmpdInfoEx(out info);
             // A kick is needed only when the device reports extended info and cxlink is nonzero.
-            bool consoleKickNeeded = (info.ex_supported) && (info.cxlink != 0);
-            return consoleKickNeeded;
+            return (info.ex_supported) && (info.cxlink != 0);
         }
 
         private class CustomHostStatusPolling : HostStatusPolling

@@ -432,8 +432,7 @@ namespace LmCore.Session
         /// <returns></returns>
         public VeltaLor.SystemSettingUtility.PowerTypeOption[] GetPowerTypeOptions()
         {
-            var options = VeltaLor.SystemSettingUtility.GetPowerTypeOptions();
-            return options;
+            return VeltaLor.SystemSettingUtility.GetPowerTypeOptions();
         }
 
         /// <summary>
@@ -442,8 +441,7 @@ namespace LmCore.Session
         /// <returns></returns>
         public VeltaLor.SystemSettingUtility.ModelTypeOption[] GetModelTypeOptions()
         {
-            var options = VeltaLor.SystemSettingUtility.GetModelTypeOptions();
-            return options;
+            return VeltaLor.SystemSettingUtility.GetModelTypeOptions();
         }
 
         /// <summary>

@@ -212,8 +212,7 @@ namespace LmCore.Session
             this._commands.LmpdInfoEx(out info);
             // A kick is needed only when the device supports the extended info and reports a
             // nonzero cxlink.
-            Boolean kickNeeded = (info.ex_supported && info.cxlink != 0);
-            return kickNeeded;
+            return (info.ex_supported && info.cxlink != 0);
         }
 
         #endregion

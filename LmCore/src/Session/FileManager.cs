@@ -270,8 +270,7 @@ namespace LmCore.Session
         /// </returns>
         internal CounterCurrentValueTable GetCounterCurrentValues(int fileNo)
         {
-            CounterCurrentValueTable table = GetCounterCurrentValuesFromMarker(fileNo);
-            return table;
+            return GetCounterCurrentValuesFromMarker(fileNo);
         }
 
         /// <summary>

@@ -148,8 +148,7 @@ namespace LmCore.Session
             public static long ToMarkerFileTime(DateTime dateTime)
             {
                 dateTime = DateTime.SpecifyKind(dateTime, DateTimeKind.Utc);
-                long time = dateTime.ToFileTimeUtc();
-                return time;
+                return dateTime.ToFileTimeUtc();
             }
         }
         #endregion

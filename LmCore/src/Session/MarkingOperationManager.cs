@@ -2043,8 +2043,7 @@ namespace LmCore.Session
                     mode = 0;
                     break;
             }
-            var result = GetDisplacement(mode, out _, out displacement, out success);
-            return result;
+            return GetDisplacement(mode, out _, out displacement, out success);
         }
 
         /// <summary>
@@ -2058,8 +2057,7 @@ namespace LmCore.Session
         {
             // Mode 2 returns the raw AD value without calibration.
             int mode = 2;
-            var result = GetDisplacement(mode, out adValue, out displacement, out success);
-            return result;
+            return GetDisplacement(mode, out adValue, out displacement, out success);
         }
 
         /// <summary>

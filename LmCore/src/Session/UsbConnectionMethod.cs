@@ -27,8 +27,7 @@ namespace LmCore.Session
 
         internal override bool Open(INaviCommands commands)
         {
-            bool ret = commands.OpenUsbByName(_deviceName);
-            return ret;
+            return commands.OpenUsbByName(_deviceName);
         }
 
         #endregion Public Method
@@ -42,8 +41,7 @@ namespace LmCore.Session
             {
                 // Two USB methods count as the same only when their device names compare equal
                 // ordinally; a method of any other type never matches.
-                bool ret = LmCore.Utility.StringHelper.CompareOrdinal(_deviceName, usb._deviceName);
-                return ret;
+                return LmCore.Utility.StringHelper.CompareOrdinal(_deviceName, usb._deviceName);
             }
             return false;
         }

@@ -30,8 +30,7 @@ namespace LmCore.Utility
                 // レスポンス受信
                 var countRead = communicator.Read(bytesDataRead, 0, bytesDataRead.Length);
                 // 受信データをAscii文字列に変換
-                string dataRead = EncodingBox.ASCII.GetString(bytesDataRead, 0, countRead);
-                return dataRead;
+                return EncodingBox.ASCII.GetString(bytesDataRead, 0, countRead);
             }
             catch (System.IO.IOException)
             {

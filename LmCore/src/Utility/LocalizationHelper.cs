@@ -120,8 +120,7 @@ namespace LmCore.Utility {
         /// <param name="newCulture"></param>
         /// <returns></returns>
         public string BuildConfirmationCaption(CultureInfo newCulture) {
-            var newCaption = LmData.Properties.Resources.ResourceManager.GetString("RES_Confirmation", newCulture);
-            return newCaption;
+            return LmData.Properties.Resources.ResourceManager.GetString("RES_Confirmation", newCulture);
         }
 
         /// <summary>
@@ -131,8 +130,7 @@ namespace LmCore.Utility {
         /// <remarks>Question.xaml用</remarks>
         /// <returns></returns>
         public string BuildAcceptActionText(CultureInfo newCulture) {
-            var actionText = LmData.Properties.Resources.ResourceManager.GetString("RES_YesButtonContent", newCulture);
-            return actionText;
+            return LmData.Properties.Resources.ResourceManager.GetString("RES_YesButtonContent", newCulture);
         }
 
         /// <summary>
@@ -142,8 +140,7 @@ namespace LmCore.Utility {
         /// <remarks>Question.xaml用</remarks>
         /// <returns></returns>
         public string BuildRejectActionText(CultureInfo newCulture) {
-            var actionText = LmData.Properties.Resources.ResourceManager.GetString("RES_NoButtonContent", newCulture);
-            return actionText;
+            return LmData.Properties.Resources.ResourceManager.GetString("RES_NoButtonContent", newCulture);
         }
 
         /// <summary>

@@ -788,8 +788,7 @@ namespace LmCore.Utility
 			// Only the low byte of HeadVersionLevel is used here, whichever format GetHeadVersion
 			// chose. For example, 0x0105 gives board version 5.
 			var boardVer = headVerLevel & 0xFF;
-			var result = new SystemConfigVersionInfo { Major = boardVer };
-			return result;
+			return new SystemConfigVersionInfo { Major = boardVer };
 		}
 
 		/// <summary>
@@ -831,8 +830,7 @@ namespace LmCore.Utility
 			// Only the low byte of TermVersionLevel is used, for either version format. For
 			// example, 0x0207 gives 7.
 			var boardVer = termVerLevel & 0xFF;
-			var result = new SystemConfigVersionInfo { Major = boardVer };
-			return result;
+			return new SystemConfigVersionInfo { Major = boardVer };
 		}
 
 		/// <summary>
@@ -883,8 +881,7 @@ namespace LmCore.Utility
 		private SystemConfigVersionInfo GetLunitBoardVersion()
 		{
 			var boardVer = Interpret(ConfigAddr.lunitinfo_board_type);
-			var result = new SystemConfigVersionInfo { Major = boardVer };
-			return result;
+			return new SystemConfigVersionInfo { Major = boardVer };
 		}
 
 		/// <summary>
@@ -893,8 +890,7 @@ namespace LmCore.Utility
 		private SystemConfigVersionInfo GetConsoleBoardVersion()
 		{
 			var boardVer = Interpret(ConfigAddr.console_info_board_vers);
-			var result = new SystemConfigVersionInfo { Major = boardVer };
-			return result;
+			return new SystemConfigVersionInfo { Major = boardVer };
 		}
 
 		/// <summary>
@@ -1425,8 +1421,7 @@ namespace LmCore.Utility
 			// high four, so the bit pattern is (higher << 32) | lower. For example, 1.0 is stored
 			// as higher 0x3FF00000 and lower 0x00000000.
 			var data = new[] { b2[0], b2[1], b2[2], b2[3], b1[0], b1[1], b1[2], b1[3] };
-			var result = BitConverter.ToDouble(data, 0);
-			return result;
+			return BitConverter.ToDouble(data, 0);
 		}
 
 		/// <summary>

@@ -175,8 +175,7 @@ namespace LmCore.Utility
 		{
 			// The name depends only on the extension, so within one temp directory every copy with
 			// the same extension maps to the same path.
-			string createdFileName = LmData.Properties.Constants.Default.SystemFileNamePrefix + LmData.Properties.Constants.Default.TempFileNameThumbnail + extension;
-			return createdFileName;
+			return LmData.Properties.Constants.Default.SystemFileNamePrefix + LmData.Properties.Constants.Default.TempFileNameThumbnail + extension;
 		}
 
 		/// <summary>
@@ -763,8 +762,7 @@ namespace LmCore.Utility
 				thumbObj.Height = 100000;
 			}
 
-			var retryMakeVectorResult = this.GenerateVector(thumbObj, trueDataResourceKey);
-			return retryMakeVectorResult;
+			return this.GenerateVector(thumbObj, trueDataResourceKey);
 		}
 
 		/// <summary>

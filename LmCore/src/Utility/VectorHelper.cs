@@ -311,8 +311,7 @@ namespace LmCore.Utility
             // Canvas 200x100 with object 400x100 gives ws 0.5 and hs 1.0, so v = 0.5 × 0.9 = 0.45.
             // A margin of 1 gives v = 0.
             double v = (ws < hs) ? ws * (1 - margin) : hs * (1 - margin);
-            double scale = DrawingMedia.DisplayScaleConverter.ToScale(v);
-            return scale;
+            return DrawingMedia.DisplayScaleConverter.ToScale(v);
         }
 
         /// <summary>
@@ -346,8 +345,7 @@ namespace LmCore.Utility
         internal static bool TryLoadFonts(ResourceFile resourceFile, out string errorCode)
         {
             var vec = new VectorEngineUtility();
-            var result = vec.TryLoadFonts(resourceFile, out errorCode);
-            return result;
+            return vec.TryLoadFonts(resourceFile, out errorCode);
         }
 
         /// <summary>
@@ -580,15 +578,13 @@ namespace LmCore.Utility
         internal static int GetStraightTextWidth(TextObject text)
         {
             var vec = new VectorEngineUtility();
-            int width = vec.GetStraightTextWidth (text);
-            return width;
+            return vec.GetStraightTextWidth (text);
         }
 
         internal static int GetStraightTextWidth(LookupTextObject text)
         {
             var vec = new VectorEngineUtility();
-            int width = vec.GetStraightTextWidth(text);
-            return width;
+            return vec.GetStraightTextWidth(text);
         }
 
         /// <summary>
@@ -616,16 +612,14 @@ namespace LmCore.Utility
         internal static int[] GetArcTextOpenAngleEachRow(TextObject text)
         {
             var vec = new VectorEngineUtility();
-            int[] angles = vec.GetArcTextOpenAngleEachRow(text);
-            return angles;
+            return vec.GetArcTextOpenAngleEachRow(text);
         }
 
 
         internal static int[] GetArcTextOpenAngleEachRow(LookupTextObject text)
         {
             var vec = new VectorEngineUtility();
-            int[] angles = vec.GetArcTextOpenAngleEachRow(text);
-            return angles;
+            return vec.GetArcTextOpenAngleEachRow(text);
         }
         /// <summary>
         /// (テキスト)各行の文字数を配列にして返す。
@@ -635,15 +629,13 @@ namespace LmCore.Utility
         public static int[] GetTextCharCountOfEachRow(TextObject text)
         {
             var vec = new VectorEngineUtility();
-            int[] countArray = vec.GetTextCharCountOfEachRow(text);
-            return countArray;
+            return vec.GetTextCharCountOfEachRow(text);
         }
 
         public static int[] GetTextCharCountOfEachRow(LookupTextObject text)
         {
             var vec = new VectorEngineUtility();
-            int[] countArray = vec.GetTextCharCountOfEachRow(text);
-            return countArray;
+            return vec.GetTextCharCountOfEachRow(text);
         }
 
         /// <summary>
@@ -687,8 +679,7 @@ namespace LmCore.Utility
             var vec = new VectorEngineUtility();
             VecReturnCode code;
             // The engine status is discarded, so callers cannot tell failure from an empty list.
-            var result = vec.GetFontCharList(fontno, out code, fontBytes);
-            return result;
+            return vec.GetFontCharList(fontno, out code, fontBytes);
         }
 
         /// <summary>
@@ -700,8 +691,7 @@ namespace LmCore.Utility
         public static String GetHumanReadable(BarcodeObject barcode, bool isComposite2d)
         {
             var vec = new VectorEngineUtility();
-            string data = vec.GetHumanReadable(barcode, isComposite2d);
-            return data;
+            return vec.GetHumanReadable(barcode, isComposite2d);
         }
 
         /// <summary>

@@ -43,8 +43,7 @@ namespace LmCore.Packaging.LoggingData
                 );
                 list.Add(blob);
             }
-            var ret = new ErrorLog(list);
-            return ret;
+            return new ErrorLog(list);
         }
     }
 }

@@ -85,7 +85,7 @@ namespace LmCore.Packaging.LoggingData
                 // One fixed size applies to every element. It is declared here and again in each
                 // element entry that WriteBlobs writes.
                 var elementSize = CalcElementSize();
-                var entries = new System.Collections.Generic.List<PrimEntry>
+                return new System.Collections.Generic.List<PrimEntry>
                               {
                                   new PrimEntry
                                   {
@@ -94,7 +94,6 @@ namespace LmCore.Packaging.LoggingData
                                       ElementCount = count
                                   }
                               };
-                return entries;
             }
 
             return null;

@@ -56,7 +56,7 @@ namespace LmCore.Packaging.LoggingData
         /// <returns>生成した1次エントリの一覧</returns>
         protected override System.Collections.Generic.IEnumerable<PrimEntry> CreatePrimEntries()
         {
-            var entries = new System.Collections.Generic.List<PrimEntry>
+            return new System.Collections.Generic.List<PrimEntry>
                           {
                               new PrimEntry
                               {
@@ -67,7 +67,6 @@ namespace LmCore.Packaging.LoggingData
                                   ElementCount = 1
                               }
                           };
-            return entries;
         }
 
         /// <summary>

@@ -85,13 +85,12 @@ namespace LmCore.Packaging.LoggingData
                 }
             }
 
-            var ret = new MoldLoggingDataExportResult()
+            return new MoldLoggingDataExportResult()
             {
                 ModelName = modelName,
                 SerialNumber = args.SerialNumber,
                 LoggingStartedDate = loggingStartedDate,
             };
-            return ret;
         }
 
         private static IEnumerable<LoggingDataType> GetTargetTypes(string modelName)
@@ -192,8 +191,7 @@ namespace LmCore.Packaging.LoggingData
                     return provider.GetLaserErrorLog();
                 case LoggingDataType.LaserPowerMeasureLog:
                     // Only the first element of the returned tuple is exported.
-                    LaserPowerCheckLog lpmLog = provider.GetLaserPowerMeasureLog().Item1;
-                    return lpmLog;
+                    return provider.GetLaserPowerMeasureLog().Item1;
                 case LoggingDataType.LaserPowerCorrectionLog:
                     return provider.GetLaserPowerCorrectionLog();
                 case LoggingDataType.MonitoringLog:

@@ -51,13 +51,12 @@ namespace LmCore.Packaging.LoggingData
 		protected override RootEntry CreateRootEntry() {
 			// FileType must stay equal to the 45062 that ShutterLogReader is built with, since
 			// both sides identify the file by it.
-			var retval = new RootEntry {
+			return new RootEntry {
 				FileType = 45062,
 				FileVersion = 1,
 				PrimaryStartAddress = 12,
 				PrimaryCount = 4
 			};
-			return retval;
 		}
 
 		/// <summary>

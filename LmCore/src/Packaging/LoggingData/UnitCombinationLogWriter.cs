@@ -53,13 +53,12 @@ namespace LmCore.Packaging.LoggingData
 		protected override RootEntry CreateRootEntry() {
 			// FileType must stay equal to the 45072 that UnitCombinationLogReader is built with.
 			// PrimaryCount is 1 because only the UnitCombinationLog primitive is ever created.
-			var retval = new RootEntry {
+			return new RootEntry {
 				FileType = 45072,
 				FileVersion = 1,
 				PrimaryStartAddress = 12,
 				PrimaryCount = 1
 			};
-			return retval;
 		}
 
 		/// <summary>
@@ -69,14 +68,13 @@ namespace LmCore.Packaging.LoggingData
 		protected override IEnumerable<PrimEntry> CreatePrimEntries() {
 			var elemCount = _log.GetCount();
 			if (0u < elemCount) {
-				var retval = new List<PrimEntry> {
+				return new List<PrimEntry> {
 					new PrimEntry {
 						PrimaryType = (ushort)PrimType.UnitCombinationLog,
 						FixedSize = 0,
 						ElementCount = elemCount
 					}
 				};
-				return retval;
 			}
 			return null;
 		}
