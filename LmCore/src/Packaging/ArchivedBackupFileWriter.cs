@@ -63,8 +63,7 @@ namespace LmCore.Packaging {
             var mp = MachineParameterProvider.GetInstance().GetOrFailByModelName(targetModelName);
             var currentMp = ServiceLocator.Instance.GetService<ISharedEditingContextProvider>().GetCurrentMachineParameters();
             if (mp != currentMp) {
-                var message = $"{targetModelName}は現在機種ではありません。";
-                throw new InvalidOperationException(message);
+                throw new InvalidOperationException($"{targetModelName}は現在機種ではありません。");
             }
         }        
         #endregion

@@ -62,8 +62,7 @@ namespace LmCore.Packaging
             // model.
             if (!ReferenceEquals(machineParams, currentParams))
             {
-                var message = $"{modelName}は現在機種ではありません。";
-                throw new InvalidOperationException(message);
+                throw new InvalidOperationException($"{modelName}は現在機種ではありません。");
             }
         }
     }

@@ -251,14 +251,12 @@ namespace LmCore.Packaging
     {
       if (string.IsNullOrEmpty(filePath))
       {
-        var text1 = "Exporting file doesn't exist. : Name=empty";
-        throw new FileNotFoundException(text1);
+        throw new FileNotFoundException("Exporting file doesn't exist. : Name=empty");
       }
       else if (!File.Exists(filePath))
       {
         var name = Utility.PathHelper.GetFileNameWithoutExtension(filePath);
-        var text2 = $"Exporting file doesn't exist. : Name={name}";
-        throw new FileNotFoundException(text2);
+        throw new FileNotFoundException($"Exporting file doesn't exist. : Name={name}");
       }
     }
   }
