@@ -283,9 +283,7 @@ namespace LmCore
                 var name   = ModelName;
                 var model  = LmCore.Utility.MachineParameterProvider.GetInstance().FindByModelName(name);
                 // Falls back to the model's own name when no parameter entry exists.
-                var result = model?.ModelName ?? name;
-
-                return result;
+                return model?.ModelName ?? name;
             }
         }
 

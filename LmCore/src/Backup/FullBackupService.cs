@@ -543,13 +543,11 @@ namespace LmCore.Backup
                     LmCore.Exceptions.LaserMarkerException.ErrorType.Fatal);
             }
 
-            EnvSetting envSetting = new EnvSetting(
+            return new EnvSetting(
                 commVersion.Value,
                 mtrxLeftAnybus,
                 mtrxRightAnybus,
                 bufIntegrityCheck);
-
-            return envSetting;
         }
 
         private void BackupLoggingData(ArchivedFileWriteData writeData, String workingDir)

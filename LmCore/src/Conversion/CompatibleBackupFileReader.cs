@@ -362,7 +362,7 @@ namespace LmCore.Conversion
 			PackagingUtil packaging = PackagingUtil.GetInstance();
 			EnvironmentSetting environment = packaging.CreateDefaultEnvironmentSetting(machineParameters, true);
 
-			FileConversionContext convContext = new FileConversionContext
+			return new FileConversionContext
 			{
 				InputData = null,
 				TargetMachineParameters = machineParameters,
@@ -374,8 +374,6 @@ namespace LmCore.Conversion
 				WorkingDir = requestData.WorkingDir,
 				UseExternalSensor = requestData.UseExternalSensor,
 			};
-
-			return convContext;
 		}
 
 		private IEnumerable<ResourceFile> ConvertSysIniFile(SysIniFileConverter converter, string path, string targetModelName, FileConversionContext convContext)

@@ -71,9 +71,7 @@ namespace LmCore.LoggingData
 
             // Command history records are always written as record version 2. The enum values are
             // cast to byte, and the packer then keeps only the bits its masks allow.
-            uint[] line = Convert((byte)2, (byte)info.Direction, (byte)info.Port, (byte)info.HeadFragment, (byte)info.TailFragment, (byte)info.HeadLength, (byte)info.EncodingType, info.Date, (short)info.FileNo, (ushort)info.OriginalDataLength, info.Data);
-
-            return line;
+            return Convert((byte)2, (byte)info.Direction, (byte)info.Port, (byte)info.HeadFragment, (byte)info.TailFragment, (byte)info.HeadLength, (byte)info.EncodingType, info.Date, (short)info.FileNo, (ushort)info.OriginalDataLength, info.Data);
         }
 
 

@@ -58,7 +58,7 @@ namespace LmCore.LoggingData
             var intUintConv      = DeviceValueConverterFactory.GetDecimalPointConverter<uint>(3);
             var intTempConv      = DeviceValueConverterFactory.GetTemperatureConverter();
 
-            var record = new MoldLaserPowerCheckLogRecord()
+            return new MoldLaserPowerCheckLogRecord()
             {
                 RecordVer        = blob.ElementAt(0),
                 UnitCombi        = blob.ElementAt(1),
@@ -81,8 +81,6 @@ namespace LmCore.LoggingData
                 DetachLimitHi    = (short)BitConverter.ToUInt16(              blob,  56),
                 DetachLimitLo    = (short)BitConverter.ToUInt16(              blob,  58),
             };
-
-            return record;
         }
 
         /// <summary>

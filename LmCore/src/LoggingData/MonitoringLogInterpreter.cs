@@ -142,7 +142,7 @@ namespace LmCore.LoggingData
 
             // Fields are read at fixed offsets in the platform's byte order, which is the order in
             // which the sector's uint elements were copied.
-            var record = new MoldMonitoringLogRecord
+            return new MoldMonitoringLogRecord
             {
                 RecordVer = recordBytes.ElementAt(0),
                 Model = recordBytes.ElementAt(1),
@@ -212,8 +212,6 @@ namespace LmCore.LoggingData
                 Gal1Distance = BitConverter.ToUInt32(recordBytes, 120),
                 Gal2Distance = BitConverter.ToUInt32(recordBytes, 124)
             };
-
-            return record;
         }
     }
 }

@@ -49,7 +49,7 @@ namespace LmCore.LoggingData
             // Only bytes 0 to 7 are read; the timestamp sits at 4 to 7.
             if (blob == null || ByteLength > blob.Length) return null;
 
-            var record = new MoldNoticeLogRecord
+            return new MoldNoticeLogRecord
             {
                 RecordVer = blob.ElementAt(0),
                 UnitCombi = blob.ElementAt(1),
@@ -57,8 +57,6 @@ namespace LmCore.LoggingData
                 Type = blob.ElementAt(3),
                 Timestamp = DateTimeHelper.SecondsToLocalTime(BitConverter.ToUInt32(blob, 4))
             };
-
-            return record;
         }
     }
 }

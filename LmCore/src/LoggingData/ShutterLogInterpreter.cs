@@ -50,15 +50,13 @@ namespace LmCore.LoggingData
             // consumed time at bytes 6 to 7.
             if (blob == null || ByteLength > blob.Length) return null;
 
-            var record = new MoldShutterLogRecord
+            return new MoldShutterLogRecord
             {
                 Timestamp = DateTimeHelper.SecondsToLocalTime(BitConverter.ToUInt32(blob, 0)),
                 UnitCombi = blob.ElementAt(4),
                 Action = blob.ElementAt(5),
                 ConsumedTime = BitConverter.ToUInt16(blob, 6)
             };
-
-            return record;
         }
     }
 }

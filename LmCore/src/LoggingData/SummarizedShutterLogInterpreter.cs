@@ -53,7 +53,7 @@ namespace LmCore.LoggingData
             // Bytes 9 to 11 are not read. The last field, at offset 26, ends at byte 28.
             if (blob == null || ByteLength > blob.Length) return null;
 
-            var record = new MoldSummarizedShutterLogRecord
+            return new MoldSummarizedShutterLogRecord
             {
                 StartDateTime = DateTimeHelper.SecondsToLocalTime(BitConverter.ToUInt32(blob, 0)),
                 EndDateTime = DateTimeHelper.SecondsToLocalTime(BitConverter.ToUInt32(blob, 4)),
@@ -69,8 +69,6 @@ namespace LmCore.LoggingData
                 CloseTimeMax = BitConverter.ToUInt16(blob, 24),
                 CloseTimeAve = BitConverter.ToUInt16(blob, 26)
             };
-
-            return record;
         }
     }
 }

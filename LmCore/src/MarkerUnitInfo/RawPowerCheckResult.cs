@@ -105,9 +105,7 @@ namespace LmCore.MarkerUnitInfo
             // digit 2 gives div 100, so 80056 becomes 80000; integer division truncates toward
             // zero for negative values too.
             var div = (int)Math.Pow(10, digit);
-            var floorValue = (value / div) * div;
-
-            return floorValue;
+            return (value / div) * div;
         }
         #endregion
     }

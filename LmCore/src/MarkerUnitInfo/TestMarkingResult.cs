@@ -47,9 +47,7 @@ namespace LmCore.MarkerUnitInfo
             }
 
             // scnt is added as it is; only ccnt goes through ConvertToSecond.
-            var result = Convert.ToDouble(raw.scnt) + MarkingData.MarkingTimeMeasurementResultExtension.ConvertToSecond(Convert.ToDouble(raw.ccnt));
-
-            return result;
+            return Convert.ToDouble(raw.scnt) + MarkingData.MarkingTimeMeasurementResultExtension.ConvertToSecond(Convert.ToDouble(raw.ccnt));
         }
 
         private const uint VALID = 1;

@@ -29,9 +29,7 @@ namespace LmCore.MarkingData
         {
             // scnt is taken as whole seconds and ccnt as the sub-second count: scnt 2 and ccnt
             // 50,000,000 give 2.5 s.
-            var span = Convert.ToDouble (result.scnt) + ConvertToSecond (Convert.ToDouble (result.ccnt));
-
-            return span;
+            return Convert.ToDouble (result.scnt) + ConvertToSecond (Convert.ToDouble (result.ccnt));
         }
 
         public static TFlyingMarkingTimeMeasurementResult GetFlyingResult(this TRawMarkingTimeMeasurementResult result, FlyingMarkingTimeCalculationParameter parameter)

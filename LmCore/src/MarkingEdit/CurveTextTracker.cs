@@ -1217,9 +1217,7 @@ namespace LmCore.MarkingEdit
             // 毎回ベクトルを作成しているのはより汎用的な関数にしたいから.
             var vec = new TMathVector(start, end);
             var result = vec.UnitVector() * distance;
-            var pos = original + result;
-
-            return pos;
+            return original + result;
         }
 
         private void CalcCenterHandlePoint(Point midpoint, out Point innerMidpoint, out Point outerMidpoint)

@@ -73,9 +73,7 @@ namespace LmCore.MarkingEdit
             }
 
             //リソースファイル情報クラスをインスタンス化
-            ResourceFile fInfo = new ResourceFile(outputFilePath, null, slotKey, actualSubtype);
-
-            return fInfo;
+            return new ResourceFile(outputFilePath, null, slotKey, actualSubtype);
         }
 
         /// <summary>
@@ -104,9 +102,7 @@ namespace LmCore.MarkingEdit
             File.SetLastWriteTime(destFile, origResource.FileInfo.DateModified);
 
             //フォントファイル情報クラスをインスタンス化
-            ResourceFile resFile = CreateNewResource(slotkey, destFile, workingDir);
-
-            return resFile;
+            return CreateNewResource(slotkey, destFile, workingDir);
         }
 
         /// <summary>

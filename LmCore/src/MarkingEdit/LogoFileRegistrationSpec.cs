@@ -111,9 +111,7 @@ namespace LmCore.MarkingEdit
 
             key = ResourceFile.BuildKeyWithRegistrableExtension(type, key);
 
-            var newResource = new ResourceFile(filePath, (RootFile)null, key, innerFilePath);
-
-            return newResource;
+            return new ResourceFile(filePath, (RootFile)null, key, innerFilePath);
         }
 
 

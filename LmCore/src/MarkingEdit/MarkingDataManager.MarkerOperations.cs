@@ -628,9 +628,7 @@ namespace LmCore.MarkingEdit
             
             // The backup runs on a worker thread, and Mode is read there, not at the time of the
             // call. The result is null when the marker or context is null.
-            var retVal = await Task.Factory.StartNew(() => SystemBackup(path));
-
-            return retVal;
+            return await Task.Factory.StartNew(() => SystemBackup(path));
         }
 
         private SystemBackupResult SystemBackup(string path)
@@ -660,9 +658,7 @@ namespace LmCore.MarkingEdit
         {
             LogWriter.Write();
 
-            var retVal = await Task.Factory.StartNew(() => SystemRestore(path));
-
-            return retVal;
+            return await Task.Factory.StartNew(() => SystemRestore(path));
         }
 
         private SystemRestoreResult SystemRestore(string path)

@@ -98,10 +98,8 @@ namespace LmCore.MarkingEdit
             Point tcsMouse = WcsToTrackerCoord(wcsMouse);
 
             var hitMargin = TrackerHitTest.CalcDefaultHitMargin<double>(umPerPx);
-            var isOnLine = GeometryHelper.CheckCollision(
+            return GeometryHelper.CheckCollision(
                 measuredStart, measuredEnd, tcsMouse, hitMargin);
-
-            return isOnLine;
         }
 
         /// <summary>

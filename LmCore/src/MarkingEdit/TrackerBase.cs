@@ -559,10 +559,8 @@ namespace LmCore.MarkingEdit
 
             // Both corners must lie inside, so a tracker is hit only when its whole bounding box
             // is within the selection rectangle. Partial overlap is not a hit.
-            var checkedBounds = RectContains(wcsLeftTop, wcsRightBottom, ptBoundsLT) &&
+            return RectContains(wcsLeftTop, wcsRightBottom, ptBoundsLT) &&
                         RectContains(wcsLeftTop, wcsRightBottom, ptBoundsRB);
-
-            return checkedBounds;
         }
 
         /// <summary>
@@ -848,13 +846,11 @@ namespace LmCore.MarkingEdit
                 MarkingObjectBase markObject = this.RelatedMarkData as MarkingObjectBase;
                 if (null != markObject)
                 {
-                    Point ret = new Point
+                    return new Point
                     {
                         X = tcs.X - markObject.ObjectGroupPos.X,
                         Y = tcs.Y - markObject.ObjectGroupPos.Y
                     };
-
-                    return ret;
                 }
             }
 
@@ -1009,9 +1005,7 @@ namespace LmCore.MarkingEdit
                     var p7 = TrackerBase.MovePoint(p6, transParam.LcsGenOffset);
 
                     // (8)システムオフセットの影響を反映
-                    var newPt = TrackerBase.ApplySysOffset(p7, pil, transParam);
-
-                    return newPt;
+                    return TrackerBase.ApplySysOffset(p7, pil, transParam);
                 }
             }
             else
@@ -1062,9 +1056,7 @@ namespace LmCore.MarkingEdit
             // around that pivot.
             var pos = GeometryHelper.MovePoint(ogCenter, obj.PositionX, obj.PositionY);
             var p1 = TrackerBase.RotatePointByMdeg(pos, ogCenter, rotateAngle);
-            var p2 = TrackerBase.RotatePointByMdeg(p, p1, obj.Angle);
-
-            return p2;
+            return TrackerBase.RotatePointByMdeg(p, p1, obj.Angle);
         }
 
         // ２点間を移動させる。

@@ -137,9 +137,7 @@ namespace LmCore.Packaging {
         /// ArchivedFileReadData, which returns an empty sequence.
         /// </summary>
         internal IEnumerable<ResourceFile> GetResourceFiles() {
-            var resourceFiles = _rootFile?.ResourceFilesInternal?.Values;
-
-            return resourceFiles;
+            return _rootFile?.ResourceFilesInternal?.Values;
         }
 
         internal ArchivedFileRefinedLoggingData GetLoggingData() {

@@ -162,9 +162,7 @@ namespace LmCore.Packaging
             var serializeUtil = SerializationUtil.GetInstance();
             var markFiles     = serializeUtil.DetachMarkingFiles(rootFile);
 
-            MarkingFile markFile = (markFiles).FirstOrDefault();
-
-            return markFile;
+            return (markFiles).FirstOrDefault();
         }
 
         /// <summary>

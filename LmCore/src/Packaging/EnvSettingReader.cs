@@ -102,7 +102,7 @@ namespace LmCore.Packaging
             UInt32 size = br.ReadUInt32();
             byte[] name = br.ReadBytes(240);
 
-            var anybusSetup = new AnybusSetup()
+            return new AnybusSetup()
             {
                 cmdver = cmdver ,
                 type = type ,
@@ -123,8 +123,6 @@ namespace LmCore.Packaging
                 in_size = 0 ,
                 out_size = 0
             };
-
-            return anybusSetup;
         }
 
         /// <summary>
@@ -148,7 +146,7 @@ namespace LmCore.Packaging
             Int32 in_size = br.ReadInt32();
             Int32 out_size = br.ReadInt32();
 
-            var anybusSetup = new AnybusSetup()
+            return new AnybusSetup()
             {
                 cmdver = cmdver ,
                 type = type ,
@@ -169,8 +167,6 @@ namespace LmCore.Packaging
                 size = 0 ,
                 name = new byte[] { }
             };
-
-            return anybusSetup;
         }
 
         private byte[] ReadLasLog(BinaryReader br , ushort elemSize)

@@ -29,15 +29,13 @@ namespace LmCore.Packaging
 
         protected override RootEntry CreateRootEntry()
         {
-            var rootEntry = new RootEntry()
+            return new RootEntry()
             {
                 FileType = (UInt16)EnvSettingSpec.EnvFileType.ExtraEnv ,
                 FileVersion = 1 ,
                 PrimaryStartAddress = 12 ,
                 PrimaryCount = 1
             };
-
-            return rootEntry;
         }
 
         protected override IEnumerable<PrimEntry> CreatePrimEntries()
@@ -52,7 +50,7 @@ namespace LmCore.Packaging
             uint elemCount = 1 + (uint)((null != pfnInfo) ? 1 : 0) +
                 (uint)((null != eipInfo) ? 1 : 0) + (uint)((null != lasLog) ? 1 : 0);
 
-            var primEntries = new List<PrimEntry>()
+            return new List<PrimEntry>()
             {
                 new PrimEntry()
                 {
@@ -61,8 +59,6 @@ namespace LmCore.Packaging
                     ElementCount = elemCount
                 }
             };
-
-            return primEntries;
         }
 
         /// <summary>

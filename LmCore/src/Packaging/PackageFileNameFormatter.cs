@@ -99,9 +99,7 @@ namespace LmCore.Packaging
         {
             // The name comes from the BackupRoot type name, so renaming that class changes the
             // file name.
-            string fileName = typeof(BackupRootT).Name + PartFileNameSuffix;
-
-            return fileName;
+            return typeof(BackupRootT).Name + PartFileNameSuffix;
         }
         /// <summary>
         /// マーキングデータのシリアライズファイルのファイル名を整形して返します。
@@ -111,9 +109,7 @@ namespace LmCore.Packaging
         {
             // fno 12 gives "MarkingFile_0012.part". The prefix is the class name, so renaming
             // MarkingFile changes both the names written and the names matched on read.
-            string fileName = string.Format("{0}_{1:D4}{2}", typeof(MarkingFileT).Name, fno, PartFileNameSuffix);
-
-            return fileName;
+            return string.Format("{0}_{1:D4}{2}", typeof(MarkingFileT).Name, fno, PartFileNameSuffix);
         }
         /// <summary>
         /// マニフェストファイルのファイル名を整形して返します。
@@ -122,9 +118,7 @@ namespace LmCore.Packaging
         internal string FormatManageFileName(ManageFileType type)
         {
             string content  = PackagingUtil.GetInstance().ConvertToContentName(type);
-            string fileName = string.Format(FileNameFormat, content);
-
-            return fileName;
+            return string.Format(FileNameFormat, content);
         }
         /// <summary>
         /// バックアップ用ファイルのファイル名を整形して返します。
@@ -171,9 +165,7 @@ namespace LmCore.Packaging
         internal string FormatLmFileName(int fno)
         {
             // The bare file number with no extension, e.g. "12".
-            var fileName = fno.ToString();
-
-            return fileName;
+            return fno.ToString();
         }
         /// <summary>
         /// lmSpekファイル情報ファイルのファイル名を整形して返します。
@@ -181,9 +173,7 @@ namespace LmCore.Packaging
         /// <param name="fno">マーキングファイル番号。</param>
         internal string FormatLmFileInfoFileName(int fno)
         {
-            var fileName = fno + LmFileInfoFileNameSuffix;
-
-            return fileName;
+            return fno + LmFileInfoFileNameSuffix;
         }
         /// <summary>
         /// 指定されたファイル名がlmSpekファイル情報ファイルのファイル名と一致するかどうかを返します。

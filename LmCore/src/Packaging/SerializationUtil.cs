@@ -251,9 +251,7 @@ namespace LmCore.Packaging
                     _version = a[1].Substring(a[1].IndexOf('=') + 1);
                 }
 
-                var ret = Type.GetType(string.Format("{0}, {1}", typeName, assemblyName));
-
-                return ret;
+                return Type.GetType(string.Format("{0}, {1}", typeName, assemblyName));
             }
 
             public override void BindToName(Type serializedType, out string assemblyName, out string typeName)

@@ -42,9 +42,7 @@ namespace LmCore.Packaging
                 return null;
             }
 
-            var ret = ReadSoleElement(br, primEntry, ReadSystemConfig, fileVersion);
-
-            return ret;
+            return ReadSoleElement(br, primEntry, ReadSystemConfig, fileVersion);
         }
 
         private SystemConfig ReadSystemConfig(BinaryReader br, ElemEntry elemEntry, ushort fileVersion)
@@ -66,9 +64,7 @@ namespace LmCore.Packaging
 
             System.Buffer.BlockCopy(bytes, 0, data, 0, Math.Min(srcLen, dstLen));
 
-            var ret = new SystemConfig(data);
-
-            return ret;
+            return new SystemConfig(data);
         }
     }
 
@@ -83,27 +79,23 @@ namespace LmCore.Packaging
 
         protected override bool CanWrite()
         {
-            var ret = _systemConfig != null && _systemConfig.Data != null && (0 < _systemConfig.Data.Length);
-
-            return ret;
+            return _systemConfig != null && _systemConfig.Data != null && (0 < _systemConfig.Data.Length);
         }
 
         protected override RootEntry CreateRootEntry()
         {
-            var rootEntry = new RootEntry
+            return new RootEntry
             {
                 FileType = 0xB001,
                 FileVersion = 1,
                 PrimaryStartAddress = 12,
                 PrimaryCount = 1
             };
-
-            return rootEntry;
         }
 
         protected override System.Collections.Generic.IEnumerable<PrimEntry> CreatePrimEntries()
         {
-            var primEntries = new System.Collections.Generic.List<PrimEntry>
+            return new System.Collections.Generic.List<PrimEntry>
             {
                 new PrimEntry
                 {
@@ -112,8 +104,6 @@ namespace LmCore.Packaging
                     ElementCount = 1
                 }
             };
-
-            return primEntries;
         }
 
         protected override void WriteElements(BinaryWriter bw, ushort primType)

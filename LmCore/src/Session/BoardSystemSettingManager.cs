@@ -750,9 +750,7 @@ namespace LmCore.Session
         public VeltaLor.SystemSettingUtility.ModelNameSet GetModelNames(string modelType)
         {
             // This is a lookup on the model type string with no board access.
-            var model = VeltaLor.SystemSettingUtility.GetModelNames(modelType);
-
-            return model;
+            return VeltaLor.SystemSettingUtility.GetModelNames(modelType);
         }
 
         /// <summary>

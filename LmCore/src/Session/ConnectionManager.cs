@@ -223,9 +223,7 @@ namespace LmCore.Session
         internal ICommunicator CreateLaserMarkerTunnelingCommunicator()
         {
             // Uses the fixed client number 2 for tunneling on this connection.
-            ICommunicator communicator = CommunicatorFactory.Instance.GetLaserMarkerTunnelingCommunicator(this._commands, 2);
-
-            return communicator;
+            return CommunicatorFactory.Instance.GetLaserMarkerTunnelingCommunicator(this._commands, 2);
         }
 
         #endregion

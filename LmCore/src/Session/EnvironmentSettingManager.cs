@@ -3894,9 +3894,7 @@ namespace LmCore.Session
 				bytesX[1]
 			};
 
-			uint mappingData = BitConverter.ToUInt32(bytes, 0);
-
-			return mappingData;
+			return BitConverter.ToUInt32(bytes, 0);
 		}
 
 		/// <summary>

@@ -115,9 +115,7 @@ namespace LmCore.Session
             Buffer.BlockCopy(infoData, 272, hc, 0, 16);
             Int32 parentFileno = BitConverter.ToInt32(infoData, 0);
 
-            var filetemp = new LmFileInfo(fileno, fileSize, ft, fn, mt, hc, parentFileno);
-
-            return filetemp;
+            return new LmFileInfo(fileno, fileSize, ft, fn, mt, hc, parentFileno);
         }
 
         #region private

@@ -26,14 +26,12 @@ namespace LmCore.Session
         {
             // DeleteItems is a new list, so removing from it leaves the target's file list
             // untouched. An empty input simply means nothing to delete.
-            var obj = new SyncOperationStatistics
+            return new SyncOperationStatistics
             {
                 ConflictedItems = new List<ConflictedItem>(),
                 DeleteItems = new List<LmFileInfo>(candidatesForDelete),
                 TransferItems = new List<TransferItem>(),
             };
-
-            return obj;
         }
 
         internal IList<ConflictedItem> ConflictedItems

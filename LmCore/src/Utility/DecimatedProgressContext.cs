@@ -60,9 +60,7 @@ namespace LmCore.Utility {
 				return 0;
 			}
 
-			var progressValue = ProgressValueHelper.CalcPercentage(_StepCount, _TotalCount, 0, 100);
-
-			return progressValue;
+			return ProgressValueHelper.CalcPercentage(_StepCount, _TotalCount, 0, 100);
 		}
 
 		/// <summary>

@@ -264,7 +264,7 @@ namespace LmCore.Utility
                 int.TryParse(pattern[1], out patternY);
             }
 
-            var result = new LPABR30ReadResult
+            return new LPABR30ReadResult
             {
                 Data = data,
                 Overall = overall,
@@ -279,8 +279,6 @@ namespace LmCore.Utility
                 PGY = patternY,
                 DecodeTime = runTime
             };
-
-            return result;
         }
 
         /// <summary>

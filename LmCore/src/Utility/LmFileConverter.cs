@@ -164,9 +164,7 @@ namespace LmCore.Utility
 
       // TrueType dot files are registered the same way as plain logos.
       var logoFileRegSpec = LogoFileRegistrationSpec.GetInstance();
-      var newLogoFile = logoFileRegSpec.CreateNewResource(filePath, string.Empty, string.Empty);
-
-      return newLogoFile;
+      return logoFileRegSpec.CreateNewResource(filePath, string.Empty, string.Empty);
     }
 
     private static ResourceFile CreateDefault(LmFileInfo fileInfo, string workingDir)
@@ -177,9 +175,7 @@ namespace LmCore.Utility
         return null;
 
       // Header and unknown files become plain resources named after the file.
-      var ret = new ResourceFile(filePath, null, PathHelper.GetFileName(filePath), string.Empty);
-      
-      return ret;
+      return new ResourceFile(filePath, null, PathHelper.GetFileName(filePath), string.Empty);
     }
   }
 }

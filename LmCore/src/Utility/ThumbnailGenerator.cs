@@ -308,7 +308,7 @@ namespace LmCore.Utility
 			int fontSize = (int)(textSize * 0.9);
 
 			// A PositionY of minus one pitch shifts the first line down by one line.
-			TextObject thumbObj = new TextObject() {
+			return new TextObject() {
 				CharInterval = textSize,
 				LineInterval = textSize,
 				CharHeight = fontSize,
@@ -317,8 +317,6 @@ namespace LmCore.Utility
 				PositionY = -textSize,
 				Font = slotNumber,
 			};
-
-			return thumbObj;
 		}
 
 		/// <summary>

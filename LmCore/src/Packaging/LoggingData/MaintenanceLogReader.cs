@@ -37,9 +37,7 @@ namespace LmCore.Packaging.LoggingData
                 return null;
             }
 
-            var log = this.ReadSoleElement(br, primEntry, this.ReadMtrxInfo, fileVersion);
-
-            return log;
+            return this.ReadSoleElement(br, primEntry, this.ReadMtrxInfo, fileVersion);
         }
 
 		/// <summary>
@@ -81,9 +79,7 @@ namespace LmCore.Packaging.LoggingData
 	        // read leaves the remaining values at zero.
 	        Buffer.BlockCopy(bytes, 0, data, 0, Math.Min(byteLength, uintLength));
 
-	        var log = new MaintenanceLog(mode, dataCount, data);
-
-            return log;
+	        return new MaintenanceLog(mode, dataCount, data);
         }
     }
 }
