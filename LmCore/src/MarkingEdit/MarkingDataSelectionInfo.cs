@@ -95,16 +95,11 @@ namespace LmCore.MarkingEdit
                     if (disposing)
                     {
                         // イベントハンドラの削除
-                        var sih = Interlocked.CompareExchange(ref SelectedItemsChanged, null, null);
-                        ForceRemoveEventHandlers(sih);
-                        var serih = Interlocked.CompareExchange(ref SelectedPointRadElementsChanged, null, null);
-                        ForceRemoveEventHandlers(serih);
-                        var secteih = Interlocked.CompareExchange(ref SelectedCustomShapeElementsChanged, null, null);
-                        ForceRemoveEventHandlers(secteih);
-                        var sfsihc = Interlocked.CompareExchange(ref SelectedFilteringShapeIdChanged, null, null);
-                        ForceRemoveEventHandlers(sfsihc);
-                        var smsihc = Interlocked.CompareExchange(ref SelectedMonitoringShapeIdChanged, null, null);
-                        ForceRemoveEventHandlers(smsihc);
+                        ForceRemoveEventHandlers(Interlocked.CompareExchange(ref SelectedItemsChanged, null, null));
+                        ForceRemoveEventHandlers(Interlocked.CompareExchange(ref SelectedPointRadElementsChanged, null, null));
+                        ForceRemoveEventHandlers(Interlocked.CompareExchange(ref SelectedCustomShapeElementsChanged, null, null));
+                        ForceRemoveEventHandlers(Interlocked.CompareExchange(ref SelectedFilteringShapeIdChanged, null, null));
+                        ForceRemoveEventHandlers(Interlocked.CompareExchange(ref SelectedMonitoringShapeIdChanged, null, null));
 
                         // Cleared directly, so none of the Selected*Changed events fire during
                         // disposal.
