@@ -87,9 +87,7 @@ namespace LmCore
         UnknownFile = UInt16.MaxValue,
 
         /// <summary>
-        /// Marker executable file, never sent or shown as data. The members from here on are named as
-        /// the code calls them; no device or file code is given for them here, so their values simply
-        /// follow the highest one in use.
+        /// Marker executable file, never sent or shown as data.
         /// </summary>
         LmExe = 0x8016,
 
@@ -200,9 +198,7 @@ namespace LmCore
         BackupFile3 = 0x100,
 
         /// <summary>
-        /// Archived marking file of no known version. The members from here on are named as the code calls
-        /// them; no device or file code is given for them here, so their values simply follow the highest
-        /// one in use.
+        /// Archived marking file of no known version.
         /// </summary>
         Undefined = 0x102,
 

@@ -808,8 +808,6 @@ namespace LmCore.MarkingData
 
 		/// <summary>
 		/// Importing AL interface files into the external software monitor.
-		/// The members from here on are named as the code calls them; no device or file code is given for
-		/// them here, so their values simply follow the highest one in use.
 		/// </summary>
 		[XmlEnum("AlInterfaceImportFile")]
 		AlInterfaceImportFile = 141,
