@@ -747,7 +747,7 @@ namespace LmCore.MarkingData
                 if (context.HasValue)
                 {
                     // 読み込み時は既定値で生成し、外部データなら後から初期化する
-                    this.compatibilitySetting = new CompatibilitySetting((MarkingDataBase)this, false);
+                    this.compatibilitySetting = new CompatibilitySetting(this, false);
                     if (DeserializationUsage.ExternalData == DeserializationContextHelper.ConvertToUsage(context.Value))
                     {
                         // For external data the freshly built CompatibilitySetting is queued on
@@ -758,7 +758,7 @@ namespace LmCore.MarkingData
                 }
                 else
                 {
-                    this.compatibilitySetting = new CompatibilitySetting((MarkingDataBase)this, true);
+                    this.compatibilitySetting = new CompatibilitySetting(this, true);
                 }
             }
 

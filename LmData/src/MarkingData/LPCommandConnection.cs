@@ -337,7 +337,7 @@ namespace LmCore.MarkingData
         {
             // The stored number is passed through ConvertToEnum with the ShiftJIS fallback, so the
             // field holds a value the Encoding getter would return.
-            encoding = Convert.ToInt32( ( (int)encoding ).ConvertToEnum( CommandEncodingOptions.ShiftJIS ) );
+            encoding = Convert.ToInt32( encoding.ConvertToEnum( CommandEncodingOptions.ShiftJIS ) );
             // This list is NonSerialized and would otherwise be null after loading.
             changedProperty = new List<string>();
 

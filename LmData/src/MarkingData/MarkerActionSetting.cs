@@ -336,7 +336,7 @@ namespace LmCore.MarkingData
         [TypeConverter(typeof(TimeHoldEndTimeConverter))]
         public int TimeHoldEndTime
         {
-            get { return (int)timeHoldEndTime; }
+            get { return timeHoldEndTime; }
             set
             {
                 this.timeHoldEndTime = value;

@@ -642,7 +642,7 @@ namespace LmCore.MarkingData
                 IsSkipEventRegistration = true,
             };
 
-            this.files?.SilentCopyItemsTo(data.files, i => data.files.Add((MarkingFile)i.CreateClone()));
+            this.files?.SilentCopyItemsTo(data.files, i => data.files.Add(i.CreateClone()));
 
             data.settings = new SettingCollection(data)
             {
@@ -727,9 +727,9 @@ namespace LmCore.MarkingData
         internal override void Register(MarkingDataBase data)
         {
             // NOTE: IDの追加、修正時に適用される番号をチェック、重複する場合はMAX番号に変更し通知する
-            if ((object)data != null && data is FunctionSettingBase func)
+            if (data != null && data is FunctionSettingBase func)
             {
-                if ((object)data is FunctionCounterSetting)
+                if (data is FunctionCounterSetting)
                 {
                     int min = Constants.Default.CommonCounterIDMin;
                     int max = Constants.Default.CommonCounterIDMax;
@@ -749,9 +749,9 @@ namespace LmCore.MarkingData
                     func.ID = newId;
                     this.CounterNumberingInfo.Regist(newId);
 
-                    MarkingDataIdValidationHelper.ValidateIds<FunctionCounterSetting>((MarkingDataBase)this, newId);
+                    MarkingDataIdValidationHelper.ValidateIds<FunctionCounterSetting>(this, newId);
                 }
-                else if ((object)data is FunctionLimitDateSetting)
+                else if (data is FunctionLimitDateSetting)
                 {
                     int min = Constants.Default.CommonLimitDateIDMin;
                     int max = Constants.Default.CommonLimitDateIDMax;
@@ -764,9 +764,9 @@ namespace LmCore.MarkingData
                     func.ID = newId;
                     this.LimitDateNumberingInfo.Regist(newId);
 
-                    MarkingDataIdValidationHelper.ValidateIds<FunctionLimitDateSetting>((MarkingDataBase)this, newId);
+                    MarkingDataIdValidationHelper.ValidateIds<FunctionLimitDateSetting>(this, newId);
                 }
-                else if ((object)data is FunctionLotSetting)
+                else if (data is FunctionLotSetting)
                 {
                     int min = Constants.Default.CommonLotIDMin;
                     int max = Constants.Default.CommonLotIDMax;
@@ -779,7 +779,7 @@ namespace LmCore.MarkingData
                     func.ID = newId;
                     this.LotNumberingInfo.Regist(newId);
 
-                    MarkingDataIdValidationHelper.ValidateIds<FunctionLotSetting>((MarkingDataBase)this, newId);
+                    MarkingDataIdValidationHelper.ValidateIds<FunctionLotSetting>(this, newId);
                 }
             }
         }
@@ -790,25 +790,25 @@ namespace LmCore.MarkingData
         /// <param name="data">採番を解除する<see cref="FunctionSettingBase"/>派生クラスのインスタンス。</param>
         internal override void Release(MarkingDataBase data)
         {
-            if ((object)data != null && data is FunctionSettingBase func)
+            if (data != null && data is FunctionSettingBase func)
             {
-                if ((object)data is FunctionCounterSetting)
+                if (data is FunctionCounterSetting)
                 {
                     this.CounterNumberingInfo.Release(func.ID);
 
-                    MarkingDataIdValidationHelper.ValidateIds<FunctionCounterSetting>((MarkingDataBase)this, func.ID);
+                    MarkingDataIdValidationHelper.ValidateIds<FunctionCounterSetting>(this, func.ID);
                 }
-                else if ((object)data is FunctionLimitDateSetting)
+                else if (data is FunctionLimitDateSetting)
                 {
                     this.LimitDateNumberingInfo.Release(func.ID);
 
-                    MarkingDataIdValidationHelper.ValidateIds<FunctionLimitDateSetting>((MarkingDataBase)this, func.ID);
+                    MarkingDataIdValidationHelper.ValidateIds<FunctionLimitDateSetting>(this, func.ID);
                 }
-                else if ((object)data is FunctionLotSetting)
+                else if (data is FunctionLotSetting)
                 {
                     this.LotNumberingInfo.Release(func.ID);
 
-                    MarkingDataIdValidationHelper.ValidateIds<FunctionLotSetting>((MarkingDataBase)this, func.ID);
+                    MarkingDataIdValidationHelper.ValidateIds<FunctionLotSetting>(this, func.ID);
                 }
             }
         }
@@ -1064,26 +1064,26 @@ namespace LmCore.MarkingData
             // leaves it registered.
             if (data != null && e != null && e.PropertyName == "ID")
             {
-                if ((object)data is FunctionCounterSetting)
+                if (data is FunctionCounterSetting)
                 {
                     CounterNumberingInfo.Release(e.OldValue);
                     CounterNumberingInfo.Regist(e.NewValue);
 
-                    MarkingDataIdValidationHelper.ValidateIds<FunctionCounterSetting>((MarkingDataBase)this, new[] { e.OldValue, e.NewValue });
+                    MarkingDataIdValidationHelper.ValidateIds<FunctionCounterSetting>(this, new[] { e.OldValue, e.NewValue });
                 }
-                else if ((object)data is FunctionLimitDateSetting)
+                else if (data is FunctionLimitDateSetting)
                 {
                     LimitDateNumberingInfo.Release(e.OldValue);
                     LimitDateNumberingInfo.Regist(e.NewValue);
 
-                    MarkingDataIdValidationHelper.ValidateIds<FunctionLimitDateSetting>((MarkingDataBase)this, new[] { e.OldValue, e.NewValue });
+                    MarkingDataIdValidationHelper.ValidateIds<FunctionLimitDateSetting>(this, new[] { e.OldValue, e.NewValue });
                 }
-                else if ((object)data is FunctionLotSetting)
+                else if (data is FunctionLotSetting)
                 {
                     LotNumberingInfo.Release(e.OldValue);
                     LotNumberingInfo.Regist(e.NewValue);
 
-                    MarkingDataIdValidationHelper.ValidateIds<FunctionLotSetting>((MarkingDataBase)this, new[] { e.OldValue, e.NewValue });
+                    MarkingDataIdValidationHelper.ValidateIds<FunctionLotSetting>(this, new[] { e.OldValue, e.NewValue });
                 }
             }
         }

@@ -18,7 +18,7 @@ namespace LmCore.Utility
             // a continuation.
             if (wait.IsCompleted)
             {
-                return Task.FromResult((IDisposable)this.CreateReleaser(this));
+                return Task.FromResult(this.CreateReleaser(this));
             }
             else
             {
@@ -29,7 +29,7 @@ namespace LmCore.Utility
                 var taskScheduler = TaskScheduler.Default;
 
                 return wait.ContinueWith(
-                    (_, state) => { return (IDisposable)this.CreateReleaser(state); },
+                    (_, state) => { return this.CreateReleaser(state); },
                     this/* state */,
                     ct,
                     co,

@@ -33,8 +33,8 @@ namespace LmCore.Utility
             // offset is added, e.g. x = 25400 at scale 2 gives 192 px plus offset.X.
             double A = PxPerUm * scale;
 
-            p.X = (int)Math.Round(x * A) + (int)offset.X;
-            p.Y = (int)Math.Round(-y * A) + (int)offset.Y;
+            p.X = (int)Math.Round(x * A) + offset.X;
+            p.Y = (int)Math.Round(-y * A) + offset.Y;
 
             return p;
         }

@@ -187,7 +187,7 @@ namespace LmCore.Utility
 			var rotatePoint = GeometryHelper.RotatePoint(tcsEnd, tcsStart, -angle);
 			var tcsMouseRotationPoint = GeometryHelper.RotatePoint(tcsMouse, tcsStart, -angle);
 			// The midpoint of the rotated chord, with integer division.
-			var tcsDivPoint = new Point(((int)(tcsStart.X + rotatePoint.X)) / 2, (int)(tcsStart.Y));
+			var tcsDivPoint = new Point((tcsStart.X + rotatePoint.X) / 2, tcsStart.Y);
 
 			int dy = tcsMouseRotationPoint.Y - tcsDivPoint.Y;
 
@@ -236,7 +236,7 @@ namespace LmCore.Utility
 			var rotatePoint = GeometryHelper.RotatePoint(tcsEnd, tcsStart, -angle);
 
 			var tcsMouseRotationPoint = GeometryHelper.RotatePoint(passPos, tcsStart, -angle);
-			var tcsDivPoint = new Point(((int)(tcsStart.X + rotatePoint.X)) / 2, (int)(tcsStart.Y));
+			var tcsDivPoint = new Point((tcsStart.X + rotatePoint.X) / 2, tcsStart.Y);
 
 			int dy = tcsMouseRotationPoint.Y - tcsDivPoint.Y;
 

@@ -661,7 +661,7 @@ namespace LmCore.Utility
         {
             // Integer division truncates partial hours, so 7199 seconds gives 1. The double
             // overload keeps the fraction, with 5400 giving 1.5.
-            return (UInt32)(second / (60 * 60));
+            return second / (60 * 60);
         }
 
         internal static double SecondsToHours(double second)
@@ -675,7 +675,7 @@ namespace LmCore.Utility
         /// </summary>
         internal static UInt32 HoursToSeconds(UInt32 second)
         {
-            return (UInt32)(second * (60 * 60));
+            return second * (60 * 60);
         }
 
         internal static UInt32 ShutterTickToMs(ushort value)

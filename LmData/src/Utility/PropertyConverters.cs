@@ -827,7 +827,7 @@ namespace LmCore.Utility
                // 端子名と端子番号を表示名に付ける
                var displayInfo =
                   string.Format(Constants.Default.CounterFinishOutputFormat, terminalName, Resources.TerminalNo,
-                        terminalNumber) as string;
+                        terminalNumber);
                // Browsable and read-only state are unchanged. Only the added text differs.
                return new DynamicDisplayDescriptor(item, item.IsBrowsable, item.IsReadOnly, displayInfo);
             }
