@@ -886,8 +886,7 @@ namespace LmCore.MarkingData
             // CharInterval 900 and a longest row of 5 characters, -(1000 + 900 * 4) / 2 = -2300.
             // For null or empty text maxLength stays 0, so the interval is subtracted once: -(1000
             // - 900) / 2 = -50. Integer division truncates toward zero.
-            int textOffsetX = -(CharWidth + (CharInterval * (maxLength - 1))) / 2;
-            return textOffsetX;
+            return -(CharWidth + (CharInterval * (maxLength - 1))) / 2;
         }
 
         /// <summary>
@@ -900,8 +899,7 @@ namespace LmCore.MarkingData
             // heights. With height 10000 and CharHeight 1200, -5000 - 1800 = -6800. Both halvings
             // are integer divisions, so an odd height such as 10001 still gives -5000 for the
             // first term.
-            int textOffsetY = -(height / 2) - (CharHeight * 3 / 2);
-            return textOffsetY;
+            return -(height / 2) - (CharHeight * 3 / 2);
         }
 
         protected override void InternalRaisePropertyChanged(object sender, PropertyChangedEventArgs e)

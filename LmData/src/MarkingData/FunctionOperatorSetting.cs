@@ -88,8 +88,7 @@ namespace LmCore.MarkingData
             get
             {
                 // Always empty, so the text itself is never reported as invalid here.
-                string result = string.Empty;
-                return result;
+                return string.Empty;
             }
         }
 

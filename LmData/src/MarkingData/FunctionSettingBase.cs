@@ -80,8 +80,7 @@ namespace LmCore.MarkingData
             {
                 // Built from the type's display name and the id field rather than the ID property,
                 // so for ID 3 it reads as that name, a space, then 3.
-                var name = GetDisplayNameFromPrefixAndId(LmCore.Utility.EnumHelper.GetDisplayName(this.Type), this.id);
-                return name;
+                return GetDisplayNameFromPrefixAndId(LmCore.Utility.EnumHelper.GetDisplayName(this.Type), this.id);
             }
         }
 

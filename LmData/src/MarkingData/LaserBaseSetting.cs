@@ -299,8 +299,7 @@ namespace LmCore.MarkingData
             get
             {
                 // Derived from PulseCycle3 on every read; no separate frequency value is stored.
-                int frequency = UnitConverter.NsToInternalHz(this.PulseCycle3);
-                return frequency;
+                return UnitConverter.NsToInternalHz(this.PulseCycle3);
             }
 
             set

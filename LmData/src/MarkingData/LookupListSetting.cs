@@ -84,8 +84,7 @@ namespace LmCore.MarkingData
         /// <returns>この設定値のコピー。</returns>
         public override object Clone()
         {
-            var cloned = (LookupListSetting)base.Clone();
-            return cloned;
+            return (LookupListSetting)base.Clone();
         }
 
         [OnDeserialized]

@@ -585,8 +585,7 @@ namespace LmCore.MarkingData {
                 }
 
                 // Keys are compared ordinally. Two specs with the same key make Single throw.
-                PulseCycleSpec spec = this.PulseCycleContainer.Single(c => StringHelper.CompareOrdinal(c.Key, key));
-                return spec;
+                return this.PulseCycleContainer.Single(c => StringHelper.CompareOrdinal(c.Key, key));
             }
 
             return this.PulseCycleContainer.Single();

@@ -671,8 +671,7 @@ namespace LmCore.MarkingData
         {
             // Values outside PotBacklightColors are passed with White as the fallback.
             var enumValue = value.ConvertToEnum<PotBacklightColors>(PotBacklightColors.White);
-            var correctValue = Convert.ToInt32(enumValue);
-            return correctValue;
+            return Convert.ToInt32(enumValue);
         }
 
         [OnSerializing]

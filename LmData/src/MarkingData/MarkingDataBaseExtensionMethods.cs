@@ -10,8 +10,7 @@ namespace LmCore.MarkingData
         {
             if (data is MarkingFile || data is ObjectGroup || data is MarkingObjectBase)
             {
-                var general = data.GetParent<MarkingFile>()?.General;
-                return general;
+                return data.GetParent<MarkingFile>()?.General;
             }
             return null;
         }

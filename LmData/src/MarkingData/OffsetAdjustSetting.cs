@@ -272,8 +272,7 @@ namespace LmCore.MarkingData
 		{
 			// Zero-pads to at least four digits. 7 gives "0007", 12345 stays "12345" and -7 gives
 			// "-0007".
-			string numStr = string.Format("{0:0000}", this.offsetNum);
-			return numStr;
+			return string.Format("{0:0000}", this.offsetNum);
 		}
 
 		/// <summary>

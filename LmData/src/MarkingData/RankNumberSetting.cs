@@ -125,8 +125,7 @@ namespace LmCore.MarkingData
 
 			// The format receives start as {0} and end as {1}.
 			string rangeFormat = LmData.Properties.Constants.Default.RankNumberSettingTableRangeFormat;
-			string range = string.Format(rangeFormat, start, end);
-			return range;
+			return string.Format(rangeFormat, start, end);
 		}
 
 		/// <summary> 表示順序を表す列挙型です。  </summary>

@@ -202,8 +202,7 @@ namespace LmCore.MarkingData
 		{
 			get
 			{
-				PolygonType type = this.isInscribed ? PolygonType.Inscribed : PolygonType.Circumscribed;
-				return type;
+				return this.isInscribed ? PolygonType.Inscribed : PolygonType.Circumscribed;
 			}
 
 			set
@@ -301,8 +300,7 @@ namespace LmCore.MarkingData
 			// Edge of the polygon drawn around a circle of radius r is 2·r·tan(π/n). For r 10000
 			// and n 6, 2·10000·0.57735 gives 11547 after truncation.
 			double d = 2.0d * r * Math.Tan(Math.PI / n);
-			int edge = (int)d;
-			return edge;
+			return (int)d;
 		}
 
 		/// <summary>
@@ -319,8 +317,7 @@ namespace LmCore.MarkingData
 			// Circumradius from the edge is edge / (2·sin(π/n)). For edge 11547 and n 6, 11547 / 1
 			// gives 11547. The cast truncates toward zero.
 			double d = edge / (2.0d * Math.Sin(Math.PI / numOfVertex));
-			int r = (int)d;
-			return r;
+			return (int)d;
 		}
 		#endregion
 

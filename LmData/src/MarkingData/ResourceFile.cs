@@ -417,8 +417,7 @@ namespace LmCore.MarkingData {
             if (!string.IsNullOrEmpty(path2)) {
                 fileName2 = path2.GetFileName();
             }
-            bool result = StringHelper.CompareOrdinalIgnoreCase(fileName1, fileName2);
-            return result;
+            return StringHelper.CompareOrdinalIgnoreCase(fileName1, fileName2);
         }
 
         /// <summary>

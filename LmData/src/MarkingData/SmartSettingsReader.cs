@@ -37,8 +37,7 @@ namespace LmCore.MarkingData
             }
             var currentContext = ServiceLocator.Instance.GetService<ISharedEditingContextProvider>();
             var modelName = currentContext.GetCurrentMachineModelName();
-            var result = this.ReadContrastLevelsCore(stream, modelName);
-            return result;
+            return this.ReadContrastLevelsCore(stream, modelName);
         }
 
         private IDictionary<ContrastLevelKey, ContrastLevelData> ReadContrastLevelsCore(Stream streamSmartFile, string modelName)

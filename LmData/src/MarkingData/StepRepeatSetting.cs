@@ -237,8 +237,7 @@ namespace LmCore.MarkingData
         {
             get
             {
-                StepRepeatCountAnchorOption option = EnumHelper.ConvertToEnum(countStartPosition, StepRepeatCountAnchorOption.BasePosition);
-                return option;
+                return EnumHelper.ConvertToEnum(countStartPosition, StepRepeatCountAnchorOption.BasePosition);
             }
             set
             {

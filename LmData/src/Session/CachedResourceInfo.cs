@@ -116,8 +116,7 @@ namespace LmCore.Session
         public CachedResourceKeys Get(int fileNo)
         {
             // Returns null when no entry has that number. Set keeps at most one entry per number.
-            var keys = this._keysList.FirstOrDefault(k => k.FileNo == fileNo);
-            return keys;
+            return this._keysList.FirstOrDefault(k => k.FileNo == fileNo);
         }
 
         /// <summary>

@@ -210,8 +210,7 @@ namespace LmCore.Session
 				throw new ArgumentNullException("resourceFile");
 			}
 
-			var result = this.ContainsKey(resourceFile.Type, resourceFile.Key);
-			return result;
+			return this.ContainsKey(resourceFile.Type, resourceFile.Key);
 		}
 
 		/// <summary>

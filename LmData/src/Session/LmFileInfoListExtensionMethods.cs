@@ -115,10 +115,9 @@ namespace LmCore.Session
 		internal static IEnumerable<LmFileInfo> FindAllSorted(this IEnumerable<LmFileInfo> list, LmFileType fileType, string fileName)
 		{
 			if ( (null == list) || string.IsNullOrEmpty(fileName)) { return Enumerable.Empty<LmFileInfo>(); }
-			var files = list.Where((i) => (i.FileType == fileType 
+			return list.Where((i) => (i.FileType == fileType 
 				    && StringHelper.CompareOrdinalIgnoreCase(fileName, i.Filename)))
 				    .OrderBy((i) => i.Fileno);
-			return files;
 		}
 
 		/// <summary>
@@ -139,8 +138,7 @@ namespace LmCore.Session
 		internal static IEnumerable<LmFileInfo> FindAllSortedMarkFileInfo(this IEnumerable<LmFileInfo> list)
 		{
 			if ( (null == list) ) { return Enumerable.Empty<LmFileInfo>(); }
-			var files = list.Where((i) => (IsMarkFileInfo(i))).OrderBy((i) => i.Fileno);
-			return files;
+			return list.Where((i) => (IsMarkFileInfo(i))).OrderBy((i) => i.Fileno);
 		}
 
 		/// <summary>
@@ -160,8 +158,7 @@ namespace LmCore.Session
 		internal static IEnumerable<LmFileInfo> FindAllSortedFontFileInfo(this IEnumerable<LmFileInfo> list)
 		{
 			if ( (null == list) ) { return Enumerable.Empty<LmFileInfo>(); }
-			var files = list.Where((i) => (IsFontFileInfo(i))).OrderBy((i) => i.Fileno);
-			return files;
+			return list.Where((i) => (IsFontFileInfo(i))).OrderBy((i) => i.Fileno);
 		}
 
 		/// <summary>
@@ -181,8 +178,7 @@ namespace LmCore.Session
 		internal static IEnumerable<LmFileInfo> FindAllSortedLogoFileInfo(this IEnumerable<LmFileInfo> list)
 		{
 			if ( (null == list) ) { return Enumerable.Empty<LmFileInfo>(); }
-			var files = list.Where((i) => (IsLogoFileInfo(i))).OrderBy((i) => i.Fileno);
-			return files;
+			return list.Where((i) => (IsLogoFileInfo(i))).OrderBy((i) => i.Fileno);
 		}
 
 		#region private

@@ -73,8 +73,7 @@ namespace LmCore.Utility
                 // 解釈後の結果を返す、できなければnullとなる
                 try
                 {
-                    PhysicalAddress addr = PhysicalAddress.Parse(addrString);
-                    return addr;
+                    return PhysicalAddress.Parse(addrString);
                 }
                 catch
                 {

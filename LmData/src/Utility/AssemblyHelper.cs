@@ -32,8 +32,7 @@ namespace LmCore.Utility
         public static Assembly GetLmDataAssembly()
         {
             // The assembly that contains AssemblyHelper itself.
-            var asm = Assembly.GetAssembly(typeof(AssemblyHelper));
-            return asm;
+            return Assembly.GetAssembly(typeof(AssemblyHelper));
         }
     }
 }

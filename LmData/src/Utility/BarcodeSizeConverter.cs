@@ -140,8 +140,7 @@ namespace LmCore.Utility
             // The text shows the size without margin first and the size with margin in
             // parentheses, for example "10.0 (12.0)". Both use the same shift point and decimal
             // count from the property.
-            string ret = string.Format("{0} ({1})", toString(valueWithoutMargin), toString(valueWithMargin));
-            return ret;
+            return string.Format("{0} ({1})", toString(valueWithoutMargin), toString(valueWithMargin));
         }
         #endregion
     }

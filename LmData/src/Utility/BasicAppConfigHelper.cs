@@ -135,8 +135,7 @@ namespace LmCore.Utility
         private BasicAppConfig Read()
         {
             string path = SystemFile.GetBasicAppConfigFilePath();
-            BasicAppConfig instance = XmlSerializationUtil.Deserialize<BasicAppConfig>(path);
-            return instance;
+            return XmlSerializationUtil.Deserialize<BasicAppConfig>(path);
         }
 
         /// <summary>

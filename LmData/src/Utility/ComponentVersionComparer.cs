@@ -17,8 +17,7 @@ namespace LmCore.Utility
             VersionCompareResult minorResult = Compare(source.Minor, comparison.Minor);
             if (VersionCompareResult.Equal != minorResult) { return minorResult; }
 
-            VersionCompareResult buildResult = Compare(source.Build, comparison.Build);
-            return buildResult;
+            return Compare(source.Build, comparison.Build);
         }
 
         private static VersionCompareResult Compare(uint source, uint comparison)

@@ -295,14 +295,13 @@ namespace LmCore.Utility
         {
             // Transforming the four control points transforms the whole curve, since WPF
             // transforms are affine.
-            Bezier pt = new Bezier()
+            return new Bezier()
             {
                 P0 = transform.Transform(bezier.p0.ToWindowsPoint()),
                 P1 = transform.Transform(bezier.p1.ToWindowsPoint()),
                 P2 = transform.Transform(bezier.p2.ToWindowsPoint()),
                 P3 = transform.Transform(bezier.p3.ToWindowsPoint())
             };
-            return pt;
         }
     }
 }

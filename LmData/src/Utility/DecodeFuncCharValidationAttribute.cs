@@ -32,8 +32,7 @@ namespace LmCore.Utility
         {
             // The length goes where the property name would, so {0} in E2105 shows the limit. It
             // is read when the message is built and follows the current feature set.
-            var message = base.FormatErrorMessage(GetMaximumLength().ToString());
-            return message;
+            return base.FormatErrorMessage(GetMaximumLength().ToString());
         }
 
         /// <summary>
@@ -48,8 +47,7 @@ namespace LmCore.Utility
 
             // Null passes; a non-string value throws InvalidCastException.
             int length = value == null ? 0 : ((string)value).Length;
-            bool result = value == null || (length >= minimum && length <= maximum);
-            return result;
+            return value == null || (length >= minimum && length <= maximum);
         }
 
         /// <summary>

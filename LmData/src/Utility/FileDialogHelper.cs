@@ -44,8 +44,7 @@ namespace LmCore.Utility
                     filters.Insert(0, allItemsFilter);
                 }
 
-                var allItemFilter = string.Join("|", filters);
-                return allItemFilter;
+                return string.Join("|", filters);
             }
             return string.Empty;
         }
@@ -59,8 +58,7 @@ namespace LmCore.Utility
             {
                 var filterName = string.Format("{0} ({1})", name, string.Join(", ", extensions));
                 var filterExtension = string.Join(";", extensions);
-                var filter = string.Join("|", filterName, filterExtension);
-                return filter;
+                return string.Join("|", filterName, filterExtension);
             }
             return string.Empty;
         }

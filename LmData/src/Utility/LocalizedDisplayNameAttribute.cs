@@ -79,8 +79,7 @@ namespace LmCore.Utility
 
             // Get display names from resource file.
             var dispNames = resxKeys.Select(k => k.FindStringResource(true)).ToArray();
-            var displayText = JoinDisplayNames(dispNames);
-            return displayText;
+            return JoinDisplayNames(dispNames);
         }
 
         ///<summary>
@@ -89,8 +88,7 @@ namespace LmCore.Utility
         ///<param name="dispNames">sequence of display names</param>
         public static string JoinDisplayNames(params string[] dispNames)
         {
-            var joined = LmCore.Utility.TextEditHelper.JoinIgnoreEmpty(LocalizedDisplayNameAttribute.Delimiter, dispNames ?? new string[] { });
-            return joined;
+            return LmCore.Utility.TextEditHelper.JoinIgnoreEmpty(LocalizedDisplayNameAttribute.Delimiter, dispNames ?? new string[] { });
         }
 
         static readonly string Delimiter = Constants.Default.PropertyFullPathDelimiter;

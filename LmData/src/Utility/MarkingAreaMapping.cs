@@ -96,12 +96,11 @@ namespace LmCore.Utility
             Point rightBottom = CalcRightBottom(z);
 
             // The result carries the requested z, not one of the known heights.
-            var newMappingInfo = new MappingInfo(z,
+            return new MappingInfo(z,
                                                  leftTop,
                                                  rightTop,
                                                  leftBottom,
                                                  rightBottom);
-            return newMappingInfo;
         }
 
         /// <summary>

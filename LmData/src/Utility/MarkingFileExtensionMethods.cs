@@ -35,8 +35,7 @@ namespace LmCore.Utility {
                 }
                 var commonSetting = rootFile?.FlyingSetting;
                 if (commonSetting != null) {
-                    var mode = OverridingFlyingSetting.GetMode(commonSetting, file.FlyingSetting);
-                    return mode;
+                    return OverridingFlyingSetting.GetMode(commonSetting, file.FlyingSetting);
                 }
             }
             return FlyingModeOptions.STILL;

@@ -432,12 +432,11 @@ namespace LmCore.Utility
         {
             var classDisplayName = PropertyNameHelper.ToDisplayName(type);
             var propertyDisplayName = PropertyNameHelper.GetDisplayName(e);
-            var fullPath =
+            return 
                 TextEditHelper.JoinIgnoreEmpty(
                     LmData.Properties.Constants.Default.PropertyFullPathDelimiter,
                     classDisplayName,
                     propertyDisplayName);
-            return fullPath;
         }
 
         private void AddChangedContent(string key, FilteringArgs args)

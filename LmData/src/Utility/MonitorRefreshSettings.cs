@@ -86,8 +86,7 @@ namespace LmCore.Utility
     {
       // Shallow copy. This class's own fields are ints, so the copy's settings change
       // independently.
-      MonitorRefreshSettings instance = (MonitorRefreshSettings)this.MemberwiseClone();
-      return instance;
+      return (MonitorRefreshSettings)this.MemberwiseClone();
     }
 
     /// <summary>

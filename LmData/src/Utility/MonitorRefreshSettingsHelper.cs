@@ -82,9 +82,8 @@ namespace LmCore.Utility
           // Uses the same serializer and type as the save, so the written format reads back.
           DataContractSerializer serializer =
             new DataContractSerializer(typeof(MonitorRefreshSettings));
-          MonitorRefreshSettings setting =
+          return 
             (MonitorRefreshSettings)serializer.ReadObject(fileStream);
-          return setting;
         }
       }
       catch (Exception ex)

@@ -27,8 +27,7 @@ namespace LmCore.Utility
                     uint snValue = Convert.ToUInt32(value);
                     // Each byte, most significant first, becomes two uppercase hex digits:
                     // 0x0A1B2C3D gives "0A-1B-2C-3D".
-                    string ret = string.Format("{0:X2}-{1:X2}-{2:X2}-{3:X2}", (snValue >> 24) & 0xFF, (snValue >> 16) & 0xFF, (snValue >> 8) & 0xFF, snValue & 0xFF);
-                    return ret;
+                    return string.Format("{0:X2}-{1:X2}-{2:X2}-{3:X2}", (snValue >> 24) & 0xFF, (snValue >> 16) & 0xFF, (snValue >> 8) & 0xFF, snValue & 0xFF);
                 }
                 catch
                 {

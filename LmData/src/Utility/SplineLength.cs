@@ -103,8 +103,7 @@ namespace LmCore.Utility
 			double s2 = ft[4] + 4 * ft[5] + ft[6];
 			double s3 = ft[6] + 4 * ft[7] + ft[8];
 
-			double s = k_1_24 * (te - ts) * (s0 + s1 + s2 + s3);
-			return s;
+			return k_1_24 * (te - ts) * (s0 + s1 + s2 + s3);
 		}
 	}
 }

@@ -54,8 +54,7 @@ namespace LmCore.Utility
                 EnsureLegalLengths();
                 // Only MaximumLength is passed, so {0} in the resource text is the length, not the
                 // property name. EnsureLegalLengths throws first on a negative or inverted range.
-                var message = string.Format(CultureInfo.CurrentCulture, this.ErrorMessageString, this.MaximumLength);
-                return message;
+                return string.Format(CultureInfo.CurrentCulture, this.ErrorMessageString, this.MaximumLength);
             }
             else
             {
@@ -72,8 +71,7 @@ namespace LmCore.Utility
         {
             // Base rules: null passes, and a string passes when its length lies between
             // MinimumLength and MaximumLength inclusive.
-            var result = base.IsValid(value);
-            return result;
+            return base.IsValid(value);
         }
 
         /// <summary>

@@ -27,18 +27,16 @@ namespace LmCore.Utility
 		{
 			// The default logo and font folders sit under the startup folder, apart from the
 			// working-folder ones below.
-			var path = Path.Combine(GetStartupDirectoryPath(),
+			return Path.Combine(GetStartupDirectoryPath(),
 					Constants.Default.SystemDirectoryNameLogo,
 					"LPLOGO");
-			return path;
 		}
 
         internal static string GetDefaultFontDirectoryPath()
         {
-            var path = Path.Combine(GetStartupDirectoryPath(),
+            return Path.Combine(GetStartupDirectoryPath(),
                 Constants.Default.SystemDirectoryNameFont,
                 "LPFONT");
-            return path;
         }
 
         // マニュファクチャ初期化フォルダを返す
@@ -46,11 +44,10 @@ namespace LmCore.Utility
 
 		public static string GetManufactureInitDirectoryPath()
 		{
-			var path = Path.Combine(
+			return Path.Combine(
 				GetStartupDirectoryPath(),
 				ManufactureInitFileDir
 				);
-			return path;
 		}
 
         // 取説ディレクトリを返す
@@ -338,9 +335,8 @@ namespace LmCore.Utility
         {
             // Builds the same path as PrepareLogoEditorWorkingDirectoryPath but creates nothing.
             var rootWorkingDirectoryPath = _resolver.GetLogoEditorRootWorkingDirectoryPath();
-            var cadPath = Path.Combine(rootWorkingDirectoryPath,
+            return Path.Combine(rootWorkingDirectoryPath,
                 modelName, "CAD");
-            return cadPath;
         }
 
         internal static string GetAlSettingStartupDirectoryPath()

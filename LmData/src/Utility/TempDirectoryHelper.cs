@@ -222,8 +222,7 @@ namespace LmCore.Utility
             // sequence is lazy, so scanning stops at the first success.
             var beforeCenterlines = Enumerable.Range(0, startIndex);
             var afterCenterlines = Enumerable.Range(startIndex, TempDirectoryMaxIndex - startIndex + 1);
-            var indexGenerator = Enumerable.Concat(afterCenterlines, beforeCenterlines);
-            return indexGenerator;
+            return Enumerable.Concat(afterCenterlines, beforeCenterlines);
         }
 
         #endregion

@@ -156,8 +156,7 @@ namespace LmCore.Utility
             // The compatibility mode is looked up from the marking data reached through the
             // context on every call, so it follows the current data.
             MarkingDataBase batchData = context.ConvertInstance<MarkingDataBase>();
-            PlatformCompatibleMode compatibleMode = MarkerActionSetting.GetPlatformCompatibleModeFrom(batchData);
-            return compatibleMode;
+            return MarkerActionSetting.GetPlatformCompatibleModeFrom(batchData);
         }
 
         /// <summary>
@@ -170,8 +169,7 @@ namespace LmCore.Utility
             MarkingDataBase batchData = context.ConvertInstance<MarkingDataBase>();
             // A null result means no kerning was found. Callers treat that differently:
             // GetStandardValues keeps every layout, while ConvertFrom falls back to Level3.
-            TextKerning? kerning = GeneralSetting.GetKerningFrom(batchData);
-            return kerning;
+            return GeneralSetting.GetKerningFrom(batchData);
         }
     }
 }

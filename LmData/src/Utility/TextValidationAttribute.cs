@@ -79,8 +79,7 @@ namespace LmCore.Utility
         public override string FormatErrorMessage(string name)
         {
             // Base formatting of the E2039 resource, with the property name as {0}.
-            var message = base.FormatErrorMessage(name);
-            return message;
+            return base.FormatErrorMessage(name);
         }
 
         /// <summary>

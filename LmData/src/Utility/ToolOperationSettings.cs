@@ -214,8 +214,7 @@ namespace LmCore.Utility
         {
             // The fields declared here are all int or bool, so the copy does not share them with
             // the original.
-            ToolOperationSettings cloned = (ToolOperationSettings)this.MemberwiseClone();
-            return cloned;
+            return (ToolOperationSettings)this.MemberwiseClone();
         }
 
         public static bool operator ==(ToolOperationSettings t1, ToolOperationSettings t2)

@@ -563,8 +563,7 @@ namespace LmCore.Utility
         {
             // The fields declared here are all value types (int, Color, enum), so changing the
             // copy leaves the original unchanged. Base-class fields are copied as they are.
-            VisualEffectsSettings copy = (VisualEffectsSettings)base.MemberwiseClone();
-            return copy;
+            return (VisualEffectsSettings)base.MemberwiseClone();
         }
         #endregion
 
