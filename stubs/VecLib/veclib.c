@@ -1,5 +1,5 @@
 /*
- * Stand-in for VecLib.dll, the vector renderer that LmVect P/Invokes (LmVect/src/VectorEngine.cs).
+ * Stand-in for VecLib.dll, the vector renderer that LmVect P/Invokes (006_LmVect/src/VectorEngine.cs).
  * It is not a renderer: it keeps the settings it is given, copies the fonts it is handed, and answers
  * from its input. Obj2Vec gives simple geometry from each object's position and size (a box per
  * character, bars and modules derived from the barcode data, outlines of logos and figures); the

@@ -1,6 +1,6 @@
 /*
  * Stand-in for VecLib.dll: structure layouts shared with the C# side
- * (LmVect/src/TVObject.cs, 004 MarkingData/Factor.cs TVVector, VectorEngine.TDateTime).
+ * (006_LmVect/src/TVObject.cs, 004 MarkingData/Factor.cs TVVector, VectorEngine.TDateTime).
  * Strings are UTF-16 (LPWStr), bools are 32-bit.
  */
 #ifndef VECLIB_TYPES_H
@@ -103,7 +103,7 @@ enum {
     OBJ_SPOT, OBJ_ARC, OBJ_ELLIPSE, OBJ_RECT, OBJ_POLYGON, OBJ_KAKOUSPOT, OBJ_ZUKEI, OBJ_GROUP
 };
 
-/* VecReturnCode (LmVect/src/VecReturnCode.cs) */
+/* VecReturnCode (006_LmVect/src/VecReturnCode.cs) */
 enum {
     VEC_ERR_NONE = 0,
     VEC_ERR_RANGE_XY = -90000, VEC_ERR_OTHER = -90001, VEC_ERR_UNEXPECTED_TYPE = -90002,
