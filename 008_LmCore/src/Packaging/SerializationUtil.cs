@@ -161,7 +161,8 @@ namespace LmCore.Packaging
 
             var bf = new BinaryFormatter
             {
-                Context = new StreamingContext(StreamingContextStates.All, new DeserializationContext(DeserializationUsage.LocalData))
+                Context = new StreamingContext(StreamingContextStates.All, new DeserializationContext(DeserializationUsage.LocalData)),
+                Binder = new VersionSerializationBinder()
             };
 
             try
@@ -239,6 +240,22 @@ namespace LmCore.Packaging
         {
             private const string targetAssembly = "LmData";
 
+            /// <summary>
+            /// The assemblies that hold the serialized marking data, and the framework types that its fields and
+            /// collections write besides primitives, enums and structs. A file that names any other type is refused.
+            /// </summary>
+            private static readonly string[] allowedAssemblies = { targetAssembly, "LmCore" };
+
+            private static readonly string[] allowedFrameworkTypes =
+            {
+                "System.String", "System.UnitySerializationHolder", "System.Net.IPAddress", "System.Collections.ArrayList",
+                "System.Collections.Generic.List`1", "System.Collections.Generic.Dictionary`2", "System.Collections.Generic.LinkedList`1",
+                "System.Collections.ObjectModel.ObservableCollection`1+SimpleMonitor",
+                "System.Collections.Generic.GenericEqualityComparer`1", "System.Collections.Generic.ObjectEqualityComparer`1",
+                "System.Collections.Generic.EnumEqualityComparer`1", "System.CultureAwareComparer",
+                "System.Globalization.CompareInfo", "System.Globalization.SortVersion"
+            };
+
             private string _version;
 
             public string Version => _version;
@@ -251,7 +268,30 @@ namespace LmCore.Packaging
                     _version = a[1].Substring(a[1].IndexOf('=') + 1);
                 }
 
-                return Type.GetType(string.Format("{0}, {1}", typeName, assemblyName));
+                var type = Type.GetType(string.Format("{0}, {1}", typeName, assemblyName));
+
+                if (type == null || !IsAllowed(type))
+                {
+                    throw new SerializationException("Unexpected type: " + typeName);
+                }
+
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.HasElementType)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+
+                if (type.IsGenericType && !type.GetGenericArguments().All(IsAllowed))
+                {
+                    return false;
+                }
+
+                return allowedAssemblies.Contains(type.Assembly.GetName().Name) || type.IsValueType
+                    || allowedFrameworkTypes.Contains(type.IsGenericType ? type.GetGenericTypeDefinition().FullName : type.FullName);
             }
 
             public override void BindToName(Type serializedType, out string assemblyName, out string typeName)
