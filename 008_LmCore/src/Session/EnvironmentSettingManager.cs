@@ -715,7 +715,7 @@ namespace LmCore.Session
 				// [r.1対応]
 				if(!context.IsLimited(FunctionLimitKeys.FLK_FEATURE_V2000_1)) {
 					response = _commands.SudoConfigData(ConfigAddr.interlock_activation_mode, markerActionSetting.InterlockActivationMode);
-					result = response == Response.COMMAND_ACCEPTED;
+					result &= response == Response.COMMAND_ACCEPTED;
 				}
 
 			});
