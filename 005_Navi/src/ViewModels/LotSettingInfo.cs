@@ -214,11 +214,11 @@ namespace Navi.ViewModels
             }
 
             // Each flag is true only in calendar mode when Unit includes that field. YearMonth
-            // enables Year and Month, MonthDay enables Month and Day, and HourMin enables Hour and
-            // Minute.
+            // enables Year and Month, MonthDay enables Month and Day, YMD enables Year, Month and
+            // Day, and HourMin enables Hour and Minute.
             CanEditYear = canEditDate && (LotUnitType.YEAR == unitType || LotUnitType.YEAR_MONTH == unitType || LotUnitType.YMD == unitType);
-            CanEditMonth = canEditDate && (LotUnitType.MONTH == unitType || LotUnitType.YEAR_MONTH == unitType || LotUnitType.MONTH_DAY == unitType);
-            CanEditDay = canEditDate && (LotUnitType.DAY == unitType || LotUnitType.MONTH_DAY == unitType);
+            CanEditMonth = canEditDate && (LotUnitType.MONTH == unitType || LotUnitType.YEAR_MONTH == unitType || LotUnitType.MONTH_DAY == unitType || LotUnitType.YMD == unitType);
+            CanEditDay = canEditDate && (LotUnitType.DAY == unitType || LotUnitType.MONTH_DAY == unitType || LotUnitType.YMD == unitType);
             CanEditHour = canEditDate && (LotUnitType.HOUR == unitType || LotUnitType.HOUR_MIN == unitType);
             CanEditMin = canEditDate && (LotUnitType.MINUTE == unitType || LotUnitType.HOUR_MIN == unitType);
             // Week and DayOfWeek each have exactly one unit that enables them.
