@@ -43,12 +43,11 @@ namespace ZenlaLix.WPF.Behaviors
                 var disposable = new Livet.AnonymousDisposable(() =>
                 {
                     // Clearing the field before removing the hook makes a second disposal do
-                    // nothing. The HwndSource itself is disposed as well.
+                    // nothing. The HwndSource belongs to the window and stays alive.
                     if (hookedSource is var hook && hook is not null)
                     {
                         hookedSource = null;
                         hook.RemoveHook(ExternalCooperationManager.WndProc);
-                        hook.Dispose();
                     }
                 });
                 AddTaggedDisposable(key, disposable);
