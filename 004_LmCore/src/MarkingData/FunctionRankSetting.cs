@@ -176,8 +176,8 @@ namespace LmCore.MarkingData
                 // Depends on the parallel mode, and is passed to each condition when it is
                 // created.
                 return ParallelInput == ParallelInputType.FOUR_BITS
-                    ? Constants.Default.RankText8bitCountMax
-                    : Constants.Default.RankText4bitCountMax;
+                    ? Constants.Default.RankText4bitCountMax
+                    : Constants.Default.RankText8bitCountMax;
             }
         }
 
