@@ -131,6 +131,23 @@ namespace LmCore.Tests
         }
 
         [Fact]
+        public void ArchivedSystemInfoOfBackupNotFromControlHostIsWashed()
+        {
+            var backup = fixture.Backup();
+            var workDir = Directory.CreateDirectory(Path.Combine(fixture.WorkDir, "washed")).FullName;
+            var data = ArchivedBackupFileReaderFactory.GetInstance().Create(backup).ReadExportingData(backup, workDir, ArchivedFileExportingDataReadType.ServiceInfo);
+            var backupInfo = data.GetBackupInfo();
+            backupInfo.SetIsCreatedFromControlHost(false);
+            var provider = Packaging.LoggingData.ArchivedLoggingDataProviderFactory.GetInstance().Create(data.GetPackageFileList(), data.GetSystemReserve(), backupInfo, false, false);
+
+            var info = provider.GetSystemInfo();
+
+            Assert.NotNull(info);
+            Assert.Equal("LP-RH300S", info.SystemInfo.ModelType);
+            Assert.Equal(string.Empty, info.SystemInfo.MainSerial);
+        }
+
+        [Fact]
         public void ConsoleModeOnlyWithExportAndRefusesMissingSource()
         {
             var provider = new CommandLineProviderFactory().Create();

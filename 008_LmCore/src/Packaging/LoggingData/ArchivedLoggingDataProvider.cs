@@ -64,8 +64,8 @@ namespace LmCore.Packaging.LoggingData
         public DateTime? DetermineLoggingStartedDate()
         {
             // Archived logs are reported only for backups created from the control host. A null
-            // backup info counts as not created from it, so every getter below returns null in
-            // that case.
+            // backup info counts as not created from it, so every getter below but GetSystemInfo
+            // returns null in that case.
             if (!ResolveIsCreatedFromControlHost(_backupInfo)) {
                 return null;
             }
@@ -314,11 +314,6 @@ namespace LmCore.Packaging.LoggingData
             // when none was supplied.
             BackupInfo backupInfo = _backupInfo ?? pkgMgr.MakeBackupInfo();
             if (backupInfo == null) {
-                return null;
-            }
-            // The control-host check runs only after the fallback, so a backup info built here can
-            // still pass.
-            if (!ResolveIsCreatedFromControlHost(backupInfo)) {
                 return null;
             }
             string modelName = backupInfo.GetModelName();
