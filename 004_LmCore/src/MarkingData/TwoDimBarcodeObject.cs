@@ -457,10 +457,10 @@ namespace LmCore.MarkingData
         [TargetFunctionLimits(FunctionLimitKeys.FLK_TWODIM_QUIETZONE)]
         public int QuietZoneFillPitchHorizontal
         {
-            // Math.Round here uses the default banker's rounding. A pitch of 25 over 2 lines gives
-            // 12, where ModuleFillPitch would give 13. The result is meaningful only after
-            // QuietZoneModuleFillLines holds a nonzero count.
-            get { return (int)Math.Round((double)modulePitchH / (double)QuietZoneModuleFillLines); }
+            // A half rounds away from zero, as in ModuleFillPitch: a pitch of 25 over 2 lines gives
+            // 13. The result is meaningful only after QuietZoneModuleFillLines holds a nonzero
+            // count.
+            get { return (int)Math.Round((double)modulePitchH / (double)QuietZoneModuleFillLines, MidpointRounding.AwayFromZero); }
         }
 
         /// <summary>
@@ -478,9 +478,9 @@ namespace LmCore.MarkingData
         [TargetFunctionLimits(FunctionLimitKeys.FLK_TWODIM_QUIETZONE)]
         public int QuietZoneFillPitchVertical
         {
-            // This uses the same banker's rounding as the horizontal pitch and has the same
-            // nonzero precondition on the line count.
-            get { return (int)Math.Round((double)modulePitchV / (double)QuietZoneModuleFillLines); }
+            // This uses the same rounding as the horizontal pitch and has the same nonzero
+            // precondition on the line count.
+            get { return (int)Math.Round((double)modulePitchV / (double)QuietZoneModuleFillLines, MidpointRounding.AwayFromZero); }
         }
 
         /// <summary>
