@@ -1113,6 +1113,13 @@ namespace LmCore.MarkingEdit
             // 表示文字数
             var textCount = _relatedObj.CalcMaxLength();
 
+            // With one character per row there is no gap to size, so the intervals are kept, as in
+            // MakeUpdateDataWithRadiusOrWidthChanged.
+            if (textCount <= 1)
+            {
+                return objClone.RelatedObj;
+            }
+
             // Only InFixed and ExFixed get a new angle; every other shape gets a new distance.
             if (_relatedObj.Shape == TextShape.ArcInward || _relatedObj.Shape == TextShape.ArcOutward)
             {
