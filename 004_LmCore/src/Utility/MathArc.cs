@@ -123,15 +123,15 @@ namespace LmCore.Utility
 		{
 			var openAngle = CalcOpenAngle(startAngle, endAngle, isMajorArc);
 			double midAngle;
-			// Clockwise adds half the open angle to the start angle; counterclockwise subtracts
-			// it.
+			// Clockwise subtracts half the open angle from the start angle, as the angle falls
+			// along a clockwise sweep; counterclockwise adds it.
 			if ((int)direction == (int)MySweepDirection.Clockwise)
 			{
-				midAngle = startAngle + openAngle / 2;
+				midAngle = startAngle - openAngle / 2;
 			}
 			else
 			{
-				midAngle = startAngle - openAngle / 2;
+				midAngle = startAngle + openAngle / 2;
 			}
 			var toMidPos = TMathVector.PolarVector(radius, midAngle);
 			var midPos = centerPoint + toMidPos;
