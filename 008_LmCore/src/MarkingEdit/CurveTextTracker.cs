@@ -223,7 +223,9 @@ namespace LmCore.MarkingEdit
             CalcCenterHandlePoint(startHandlePosition, out var point_si, out var point_so);
             var endHandlePosition = CalcHandlePosition(endAngle, TrackerRadius, obj.CharWidth, CenterPoint, TextDirection, obj.TextOpenAngle, false);
             CalcCenterHandlePoint(endHandlePosition, out var point_ei, out var point_eo);
-            var middlePoint = MathArc.CalcArcMidPoint(CenterPoint, startAngle, endAngle, Direction, TrackerRadius, _isMajor);
+            // The text's angles rise for a clockwise tracker, against the sweep CalcArcMidPoint takes, so the
+            // middle is asked for with the opposite sweep.
+            var middlePoint = MathArc.CalcArcMidPoint(CenterPoint, startAngle, endAngle, Direction == MySweepDirection.Clockwise ? MySweepDirection.Counterclockwise : MySweepDirection.Clockwise, TrackerRadius, _isMajor);
             CalcCenterHandlePoint(middlePoint, out var point_ci, out var point_co);
 
             // 始点位置のドラッグ可能ハンドルを作る
@@ -795,7 +797,8 @@ namespace LmCore.MarkingEdit
         private void UpdateHandlePosition_WidthOrRadiusChanging()
         {
             Point pointC = CenterPoint;
-            var pointO = MathArc.CalcArcMidPoint(pointC, TrackStartAngle, TrackEndAngle, _direction, TrackerRadius, _isMajor);
+            // As in the handle set-up, the tracker's angles run against CalcArcMidPoint's sweep.
+            var pointO = MathArc.CalcArcMidPoint(pointC, TrackStartAngle, TrackEndAngle, _direction == MySweepDirection.Clockwise ? MySweepDirection.Counterclockwise : MySweepDirection.Clockwise, TrackerRadius, _isMajor);
             CalcCenterHandlePoint(pointO, out var i, out var o);
 
             CurveHandle.Position = pointO;
