@@ -35,10 +35,20 @@ namespace LmVect.Tests
     }
 
     /// <summary>
+    /// The classes that need the infrastructure share one, since they would otherwise run in
+    /// parallel and abandon it under each other.
+    /// </summary>
+    [CollectionDefinition("Infrastructure")]
+    public class InfrastructureCollection : ICollectionFixture<InfrastructureFixture>
+    {
+    }
+
+    /// <summary>
     /// Vectors made through VectorMaker2D, as VectorHelper.MakeVector(target, fontBytes) makes them,
     /// reaching the VecLib stand-in.
     /// </summary>
-    public class VectorMakerTests : IClassFixture<InfrastructureFixture>
+    [Collection("Infrastructure")]
+    public class VectorMakerTests
     {
         /// <summary>A font in the format of LmVect.LogoConv.FonFile holding the given characters.</summary>
         private static byte[] Font(params char[] chars)

@@ -219,8 +219,9 @@ namespace LmVect.LogoConv {
             int offset;
             switch (param.VOrigin) {
                 case TrueTypeVOrigin.Bottom:
-                    // The first row's baseline sits one CharHeight below the origin.
-                    offset = -param.CharHeight;
+                    // The first baseline sits LineInterval × (rows − 1) up, so the last row's
+                    // baseline lands on y = 0.
+                    offset = param.LineInterval * (numOfRows - 1);
                     break;
                 case TrueTypeVOrigin.Middle:
                     // Centres the block of rows on y = 0. Example: CharHeight 100, LineInterval
@@ -229,9 +230,8 @@ namespace LmVect.LogoConv {
                     offset = (param.CharHeight + param.LineInterval * (numOfRows - 1)) / 2 - param.CharHeight;
                     break;
                 case TrueTypeVOrigin.Top:
-                    // The first baseline sits LineInterval × (rows − 1) up, so the last row's
-                    // baseline lands on y = 0.
-                    offset = param.LineInterval * (numOfRows - 1);
+                    // The first row's baseline sits one CharHeight below the origin.
+                    offset = -param.CharHeight;
                     break;
                 default:
                     offset = 0;
