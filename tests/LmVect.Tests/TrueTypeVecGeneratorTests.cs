@@ -52,5 +52,17 @@ namespace LmVect.Tests
             Assert.All(top, p => Assert.InRange(p.Y, -2000, 0));
             Assert.All(bottom, p => Assert.InRange(p.Y, 0, 2000));
         }
+
+        [Theory]
+        [InlineData(TrueTypeHOrigin.Center)]
+        [InlineData(TrueTypeHOrigin.Right)]
+        public void LoneProportionalGlyphOnAnArcStaysOnTheStartAngle(TrueTypeHOrigin hOrigin)
+        {
+            // At angle 0 the glyph stands on the +X side of the centre, centred on the X axis.
+            var points = Points("H", TrueTypeShape.ArcOutward, hOrigin, TrueTypeVOrigin.FirstLine, TrueTypeLayout.Proportional);
+
+            Assert.NotEmpty(points);
+            Assert.InRange(points.Max(p => p.Y) + points.Min(p => p.Y), -50, 50);
+        }
     }
 }

@@ -460,10 +460,11 @@ namespace LmVect.LogoConv {
                     }
                     double tmpWidth = width * scaleX / abs;
                     // The span is measured between the centres of the first and last glyph, so
-                    // those two count half their width. Example: angles 0.2, 0.3, 0.2 rad with
-                    // CharIntervalAngle 0.05 give 0.1 + 0.3 + 0.1 + 2 × 0.05 = 0.6 rad.
+                    // those two count half their width, and a lone glyph counts none. Example:
+                    // angles 0.2, 0.3, 0.2 rad with CharIntervalAngle 0.05 give 0.1 + 0.3 + 0.1 +
+                    // 2 × 0.05 = 0.6 rad.
                     if (i == 0 || i == nodes.Count - 1) {
-                        tmpWidth *= 0.5;
+                        tmpWidth *= nodes.Count == 1 ? 0 : 0.5;
                     }
                     sum += tmpWidth;
                 }
