@@ -14,9 +14,9 @@ namespace LmCore.Conversion.Utilities
 	    public IniFileReader(string path)
 		{
 			try {
-				// A missing file makes no copy, and _internalPath stays null.
+				// A missing file leaves the copy empty, so no other file is read in its place.
+				_internalPath = System.IO.Path.GetTempFileName();
 				if(LmCore.Utility.WinFileSystemHelper.FileExists(path)) {
-					_internalPath = System.IO.Path.GetTempFileName();
 					// Overwrite is required because GetTempFileName has already created the empty
 					// file.
 					LmCore.Utility.WinFileSystemHelper.Copy(path, _internalPath, true);
