@@ -24,7 +24,7 @@ namespace LmUtil.Core
 
         public int? GetDefaultTextFontNumber()
         {
-            return _marker?.UserEnvironment?.Compatibility?.DefaultHumanReadableFont;
+            return _marker?.UserEnvironment?.Compatibility?.DefaultTextFont;
         }
 
         public int? GetDefaultHumanReadableFontNumber()
