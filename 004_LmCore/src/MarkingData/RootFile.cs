@@ -884,6 +884,13 @@ namespace LmCore.MarkingData
                 this.settings.Add(s);
             }
 
+            // The dropped events no longer keep the counter, lot and limit-date caches, so they
+            // are rebuilt from the new settings here, again without any notice.
+            this.Counters = null;
+            this.FunctionLimitDates = null;
+            this.LotSettings = null;
+            this.UpdateCaches();
+
             Updating = false;
         }
 
