@@ -18,8 +18,9 @@ namespace LmCore.Utility
         /// <returns>交点の有無</returns>
         internal static bool CrossPoint(Rect rect, LmCore.Utility.Bezier bez)
         {
-            // Tests the infinite lines through the four edges, not the edge segments. Any root in
-            // [0, 1] counts as a crossing.
+            // Tests the lines through the four edges for roots in [0, 1]. A root counts as a
+            // crossing only where its curve point lies within the rectangle's extent along that
+            // edge, so a curve crossing an edge's extension outside the rectangle does not count.
             bool isCrossed = false;
             var p0 = new Point(rect.X, rect.Y);
             var p1 = new Point(rect.X + rect.Width, rect.Y);
@@ -39,7 +40,11 @@ namespace LmCore.Utility
             var l30 = new LinearEquation(p3, p0);
             var l30cross = GetIntersectionPoint(bez, l30);
 
-            if (l01cross.Length > 0 || l12cross.Length > 0 || l23cross.Length > 0 || l30cross.Length > 0)
+            Func<float, Point> at = t => (Point)(Math.Pow(1 - t, 3) * (Vector)bez.P0 + 3 * t * (1 - t) * (1 - t) * (Vector)bez.P1
+                + 3 * t * t * (1 - t) * (Vector)bez.P2 + Math.Pow(t, 3) * (Vector)bez.P3);
+            Func<float, bool> onX = t => at(t).X >= rect.Left && at(t).X <= rect.Right;
+            Func<float, bool> onY = t => at(t).Y >= rect.Top && at(t).Y <= rect.Bottom;
+            if (l01cross.Any(onX) || l12cross.Any(onY) || l23cross.Any(onX) || l30cross.Any(onY))
             {
                 isCrossed = true;
             }
