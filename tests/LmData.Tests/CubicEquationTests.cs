@@ -25,5 +25,14 @@ namespace LmData.Tests
             // Right of the rectangle, crossing only the lines through its top and bottom edges.
             Assert.False(CrossPoint(Area, Curve(20, -5, 20.5, 2, 21, 8, 22, 15)));
         }
+
+        [Fact]
+        public void ContainsBezierSeesAnArchLeavingThroughTheTop()
+        {
+            // Ends and control points at equal heights leave no t³ term against a horizontal edge.
+            var arch = Curve(2, 5, 2, -10, 8, -10, 8, 5);
+
+            Assert.False((bool)typeof(RectangleExtention).GetMethod("ContainsBezier", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { Area, arch }));
+        }
     }
 }

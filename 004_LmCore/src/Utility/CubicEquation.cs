@@ -116,6 +116,21 @@ namespace LmCore.Utility
                 aa[i] = a[i];
             }
 
+            // Without a t³ term the division below would be by zero, so the roots of
+            // a[1]t² + a[2]t + a[3] = 0 are given instead, with NaN as the third root. When a[1]
+            // is zero too, no finite root is given.
+            if (FloatZero(a[0]))
+            {
+                double disc = a[2] * a[2] - 4 * a[1] * a[3];
+                double sq = Math.Sqrt(Math.Abs(disc));
+                r[0] = (-a[2] + (disc >= 0 ? sq : 0)) / (2 * a[1]);
+                r[1] = (-a[2] - (disc >= 0 ? sq : 0)) / (2 * a[1]);
+                ri[0] = disc >= 0 ? 0 : sq / (2 * a[1]);
+                ri[1] = -ri[0];
+                r[2] = double.NaN;
+                return;
+            }
+
             // Divides through to get a leading coefficient of 1. This is skipped when |a[0]| is
             // within 1e-6 of 1, and aa[0] itself is never changed.
             if (!(FloatZero(Math.Abs(a[0]) - 1)))
