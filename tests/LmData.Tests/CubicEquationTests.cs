@@ -34,5 +34,16 @@ namespace LmData.Tests
 
             Assert.False((bool)typeof(RectangleExtention).GetMethod("ContainsBezier", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { Area, arch }));
         }
+
+        [Theory]
+        [InlineData(1, -0.125)]
+        [InlineData(-1, 0.125)]
+        public void CalculateFindsTheRealRootWhateverTheSignOfTheLeadingTerm(double cube, double constant)
+        {
+            var args = new object[] { new[] { cube, 0, 0, constant }, null, null };
+            typeof(CubicEquation).GetMethod("Calculate", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
+
+            Assert.Equal(0.5, ((double[])args[1])[0], 9);
+        }
     }
 }

@@ -131,9 +131,9 @@ namespace LmCore.Utility
                 return;
             }
 
-            // Divides through to get a leading coefficient of 1. This is skipped when |a[0]| is
+            // Divides through to get a leading coefficient of 1. This is skipped when a[0] is
             // within 1e-6 of 1, and aa[0] itself is never changed.
-            if (!(FloatZero(Math.Abs(a[0]) - 1)))
+            if (!(FloatZero(a[0] - 1)))
             {
                 for (int i = 1; i < 4; i++)
                 {
